@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup state that binds its screen to BuyEnergyPopupView.
+/// </summary>
+public class BuyEnergyPopupState : PopupState<BuyEnergyPopupView>
+{
+	
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup state that binds its screen to BuyRevivePopupView.
+/// </summary>
+public class BuyRevivePopupState : PopupState<BuyRevivePopupView>
+{
+	
+}

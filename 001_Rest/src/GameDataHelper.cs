@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Protos;
+
+public class GameDataHelper
+{
+    public GameDataHelper()
+    {}
+
+    public static string GAME_DATA_CURRENT_VERSION_KEY = "unit-def-current-version";
+
+    /// <summary>
+    /// The key changes with Domain.Version.UnitsVersion, so data cached for one units version is
+    /// not found under another.
+    /// </summary>
+    public static string GetGameDataVersionKey()
+    {
+        return "unit-defs" + Domain.Version.UnitsVersion;
+    }
+
+    /// <summary>
+    /// Replaces the unit, rune, battle environment and interstitial collections with fresh ones
+    /// built from the response. The old contents are dropped even if the response lists are empty.
+    /// </summary>
+    public static void UpdateDomain(GameDataResponse response)
+    {
+        Domain.UnitDefinitions.UnitDefinitions = new Dictionary<int, UnitDefinitionDO>();
+        foreach (UnitDef unitDef in response.Units)
+        {
+            UnitDefinitionDO unitDefDO = new UnitDefinitionDO
+            {
+                Id = unitDef.Id,
+                DefaultName     = unitDef.Name,
+                Rarity          = unitDef.Rarity,
+                ThumbImage      = unitDef.ThumbImage,
+                UnitPrefab      = unitDef.UnitPrefab,
+                PromotionLevel  = unitDef.PromotionLevel,
+                MaxPromotionLevel=unitDef.MaxPromotionLevel,
+                PromoteTo       = unitDef.PromoteTo,
+                PromoteGroup    = unitDef.PromoteGroup,
+                MaxLevel        = unitDef.MaxLevel,
+                BaseHealth      = unitDef.BaseHealth,
+                BasePower       = unitDef.BasePower,
+                MaxTrainingLevel= unitDef.MaxTrainingLevel,
+                TrainingXpWorth = unitDef.TrainingXpWorth,
+                AbilityKey      = unitDef.AbilityDescription,
+                Giant           = unitDef.Giant,
+                Role            = unitDef.Role,
+                Initiative      = unitDef.Initiative,
+                Faction         = new UnitFactionDO(unitDef.Faction),
+                FactionFormationBonus = unitDef.FactionFormationBonus,
+                FactionPrefab   = unitDef.FactionPrefab,
+                BasePrefab      = unitDef.BasePrefab
+            };
+            // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
+            // leaves later collections untouched.
+            Domain.UnitDefinitions.UnitDefinitions.Add(unitDefDO.Id, unitDefDO);
+        }
+
+        Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
+        foreach (RuneDef runeDef in response.Runes)
+        {
+            RuneDefinitionDO runeDefDO = new RuneDefinitionDO
+            {
+                Id       = runeDef.Id,
+                Duration = runeDef.Duration,
+                BuffType = runeDef.BuffType,
+                BuffValue= runeDef.BuffValue,
+                Icon     = runeDef.Icon,
+                BuffTypeIcon = runeDef.BuffTypeIcon,
+                ThumbImage = runeDef.ThumbImage,
+                Prefab  = runeDef.Prefab,
+                Rarity  = runeDef.Rarity
+            };
+            // A repeated rune Id throws here in the same way.
+            Domain.RuneDefinitions.RuneDefinitions.Add(runeDefDO.Id, runeDefDO);
+        }
+        
+        Domain.BattleEnvironments.BattleEnvironments = new List<BattleEnvironmentDO>();
+        foreach(BattleEnvironment battleEnv in response.BattleEnvironments)
+        {
+            BattleEnvironmentDO newBattleEnvDO = new BattleEnvironmentDO
+            {
+                Name = battleEnv.Name,
+                Weight = battleEnv.Weight,
+                MinPveStep = battleEnv.MinPveStep
+            };
+            
+            Domain.BattleEnvironments.BattleEnvironments.Add(newBattleEnvDO);
+        }
+
+        Domain.InterstitialMessages.InterstitialMessages = new List<InterstitialMessageDO>();
+        foreach (InterstitialMessage interstitialMessage in response.InterstitialMessages)
+        {
+            InterstitialMessageDO interstitialMessageDO;
+            // Messages without a zone id keep their link, text and texture keys. Zone-based
+            // messages keep only the zone id and the level requirement.
+            if (string.IsNullOrEmpty(interstitialMessage.BurstlyZoneId))
+            {
+                interstitialMessageDO = new InterstitialMessageDO
+                {
+                    Id = interstitialMessage.Id,
+                    InterstitialLink = interstitialMessage.Link,
+                    MessageKey = interstitialMessage.MessageKey,
+                    TextureKey = interstitialMessage.TextureKey,
+                    TitleKey = interstitialMessage.TitleKey,
+                    PlayerLevelRequirement = interstitialMessage.ViewRequirement != null ? interstitialMessage.ViewRequirement.PlayerLevel : 0
+                };
+            }
+            else
+            {
+                interstitialMessageDO = new InterstitialMessageDO
+                {
+                    BurstlyZoneId = interstitialMessage.BurstlyZoneId,
+                    PlayerLevelRequirement = interstitialMessage.ViewRequirement != null ? interstitialMessage.ViewRequirement.PlayerLevel : 0
+                };
+            }
+
+            if (interstitialMessageDO.PlayerLevelRequirement > 0)
+            {
+                Debug.Log("InterstitialMessage: Player level requirement: " + interstitialMessageDO.PlayerLevelRequirement);
+            }
+
+            Domain.InterstitialMessages.InterstitialMessages.Add(interstitialMessageDO);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Screen state bound to NexusScreenView.
+/// </summary>
+public class NexusScreenState : ScreenState<NexusScreenView>
+{
+}

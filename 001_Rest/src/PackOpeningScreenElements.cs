@@ -1,0 +1,96 @@
+using UnityEngine;
+using iGUI;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Pack-opening reveal screen; it loads the unit details panel asynchronously during Initialize.
+/// </summary>
+public class PackOpeningScreenElements : Elements {
+
+	[Inject] protected CoroutineCreator _coroutineCreator;
+
+	[HideInInspector] public iGUIContainer RuneContainer;
+	[HideInInspector] public iGUIImage RuneImage;
+	[HideInInspector] public iGUIImage RuneFtueGlow;
+	[HideInInspector] public iGUIImage RuneBurstImage;
+
+	[HideInInspector] public iGUIContainer GearContainer;
+	[HideInInspector] public iGUIImage GearImage;
+	[HideInInspector] public iGUIImage GearBurstImage;
+
+	[HideInInspector] public iGUIContainer TomeContainer;
+	[HideInInspector] public iGUIImage TomeImage;
+	[HideInInspector] public iGUIImage TomeBurstImage;
+
+	[HideInInspector] public iGUIContainer PackCurrencyReward;
+	[HideInInspector] public iGUIImage PackCurrencyReward_Icon;
+	[HideInInspector] public iGUILabel PackCurrencyReward_Amount;
+	[HideInInspector] public iGUIImage PackCurrencyBurstImage;
+	
+	[HideInInspector] public iGUIImage PackOpeningFtueScrim;
+	
+	[HideInInspector] public iGUIContainer RuneBadgeContainer;
+	[HideInInspector] public iGUILabel RuneBadgeLabel;
+
+	[HideInInspector] public iGUIImage InitiativeIconFast;
+	[HideInInspector] public iGUIImage InitiativeIconNormal;
+	[HideInInspector] public iGUIImage InitiativeIconSlow;
+
+	[HideInInspector] public iGUIButton nextButton;
+	[HideInInspector] public iGUIButton BuyAnotherButton;
+	[HideInInspector] public iGUIButton SkipButton;
+
+	[HideInInspector] public iGUIButton PackOpenTrainingButton;
+	[HideInInspector] public iGUIButton PackOpenRunesButton;
+	[HideInInspector] public iGUIButton PackOpenSquadButton;
+
+	[HideInInspector] public iGUIContainer UnitDetailsContainer;
+	[HideInInspector] public iGUIContainer SquadButtonsContainer;
+	[HideInInspector] public iGUIContainer NextButtonsContainer;
+    
+    private ResourceHandle _unitDetailsResourceHandle;
+
+    private UnitDetailsSmartElements _unitDetails;
+    public UnitDetailsSmartElements UnitDetails {
+        get {
+            return _unitDetails;
+        }
+    }
+
+    public override void Initialize( Action initializedCallback )
+	{
+		SquadButtonsContainer.enabled = false;
+		nextButton.enabled = false;
+		BuyAnotherButton.enabled = false;
+		UnitDetailsContainer.enabled = false;
+		RuneImage.enabled = false;
+		RuneBurstImage.enabled = false;
+
+		(_coroutineCreator ?? Injector.Instance.Get<CoroutineCreator>(null, null)).DelayActionOneFrame( () => {
+			ResourceCache.Instance.GetResource( "ui.UnitDetailsSmart", ( ResourceHandle handle, List<object> payload ) => {
+	            _unitDetailsResourceHandle = handle;
+	            var prefab = _unitDetailsResourceHandle.Get() as GameObject;
+	            _unitDetails = SmartObjectUtil.PushListItem<UnitDetailsSmartElements>(UnitDetailsContainer, prefab);
+	            _unitDetails.Initialize(initializedCallback);
+	            _unitDetails.EnableLoreFlipAnimation = true;
+	        }, null, ( ResourceError resError, List<object> payload ) => {
+                // initializedCallback still runs on failure, so the screen does not wait forever.
+                // _unitDetails then stays null, and Shutdown would dereference it.
+                Log.Error("Unable to obtain ui.UnitDetailsSmart from resource cache");
+                initializedCallback();
+	        });
+		});
+    }
+
+    /// <summary>
+    /// Shutdown assumes Initialize completed successfully, since both _unitDetails and the handle
+    /// must have been assigned.
+    /// </summary>
+    public override void Shutdown()
+    {
+        _unitDetails.Shutdown();
+        UnitDetailsContainer.removeAll();
+        _unitDetailsResourceHandle.Release();
+    }
+}

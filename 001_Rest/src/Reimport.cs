@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ProtoOutput;
+
+/// <summary>
+/// Holds no members, fields or methods.
+/// </summary>
+public class Reimport{}

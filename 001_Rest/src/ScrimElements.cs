@@ -1,0 +1,8 @@
+using iGUI;
+using UnityEngine;
+
+public class ScrimElements : Elements
+{
+	[HideInInspector]
+	public iGUIImage BackgroundImage;
+}
