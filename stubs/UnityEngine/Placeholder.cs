@@ -1,0 +1,4 @@
+// Stand-in for the engine's UnityEngine assembly (see README.md).
+namespace UnityEngine
+{
+}
