@@ -8,8 +8,8 @@ public sealed partial class GameSerializer : ProtoBuf.Meta.TypeModel {
     /// written.
     /// </summary>
     protected override void Serialize(int key, object value, ProtoWriter writer) {
-        // A key outside 0..280 matches no case, so this method writes nothing and throws nothing.
-        // A caller that passes a wrong key gets an empty field, not an error.
+        // A key outside 0..280 matches no case here; the types added after this list was laid down
+        // take keys from 281 on and are written by SerializeAdded. A key past those writes nothing.
         switch(key) {
             // The keys run from 0 with no gaps, and the cases are ordered by type name. Inserting
             // a type in the middle would shift the key of every type after it. Anything that
@@ -301,9 +301,10 @@ public sealed partial class GameSerializer : ProtoBuf.Meta.TypeModel {
             case 277: Write((Protos.UpdateSquadResponse)value, writer); break;
             case 278: Write((Protos.Voucher)value, writer); break;
             case 279: Write((Protos.XpTable)value, writer); break;
-            // This is the highest key. Adding a type whose name sorts after XpTableRow only needs
-            // a new case 281, and no existing key moves.
+            // This is the highest key of the list in name order. Types added later take keys from
+            // 281 on (the default case), so no existing key moves.
             case 280: Write((Protos.XpTableRow)value, writer); break;
+            default: SerializeAdded(key, value, writer); break;
         }
     }
 

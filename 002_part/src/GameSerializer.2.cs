@@ -1,0 +1,4265 @@
+using System;
+using System.Collections.Generic;
+using ProtoBuf;
+
+/// <summary>
+/// The other half of GameSerializer: the key of each type (the order of GameSerializer.cs, then the
+/// types added after it from 281 on), and the Write/Read pair of every Protos type. Each Read
+/// merges into the object it is given, or makes a new one when given null. Fields a type does not
+/// map are kept in its extension store and written back out after the known ones.
+/// </summary>
+public sealed partial class GameSerializer {
+
+    protected override int GetKeyImpl(System.Type key) {
+        int index;
+        return Keys.TryGetValue(key, out index) ? index : -1;
+    }
+
+    static readonly System.Collections.Generic.Dictionary<System.Type, int> Keys = MakeKeys(new System.Type[] {
+        typeof(Protos.AcceptEncoding),
+        typeof(Protos.AcceptJoinRequest),
+        typeof(Protos.AcceptJoinResponse),
+        typeof(Protos.Achievement),
+        typeof(Protos.AchievementEvent),
+        typeof(Protos.AchievementResponse),
+        typeof(Protos.Ally),
+        typeof(Protos.AllyChangeRequest),
+        typeof(Protos.AllyChangeResponse),
+        typeof(Protos.AllyList),
+        typeof(Protos.AllyListRequest),
+        typeof(Protos.AllyListResponse),
+        typeof(Protos.AllyStatus),
+        typeof(Protos.ApplyRunesRequest),
+        typeof(Protos.ApplyRunesResponse),
+        typeof(Protos.ArchetypeDef),
+        typeof(Protos.ArchetypeSlot),
+        typeof(Protos.AttackRange),
+        typeof(Protos.AuthFacebookRequest),
+        typeof(Protos.AuthFacebookResponse),
+        typeof(Protos.AuthGameCenterRequest),
+        typeof(Protos.AuthGameCenterResponse),
+        typeof(Protos.AuthGoogleRequest),
+        typeof(Protos.AuthGoogleResponse),
+        typeof(Protos.AuthGuestRequest),
+        typeof(Protos.AuthGuestResponse),
+        typeof(Protos.AuthLogoutRequest),
+        typeof(Protos.AuthLogoutResponse),
+        typeof(Protos.BattleAction),
+        typeof(Protos.BattleEnvironment),
+        typeof(Protos.BattleHistoryRequest),
+        typeof(Protos.BattleHistoryResponse),
+        typeof(Protos.BattleRecord),
+        typeof(Protos.BattleReplay),
+        typeof(Protos.BattleReplayRequest),
+        typeof(Protos.BattleReplayResponse),
+        typeof(Protos.BattleRequest),
+        typeof(Protos.BattleResponse),
+        typeof(Protos.BattleResult),
+        typeof(Protos.BattleTip),
+        typeof(Protos.BattleTipLink),
+        typeof(Protos.BindOption),
+        typeof(Protos.BulletPoint),
+        typeof(Protos.BuySquadSlotRequest),
+        typeof(Protos.BuySquadSlotResponse),
+        typeof(Protos.ChangeSettingsRequest),
+        typeof(Protos.ChangeSettingsResponse),
+        typeof(Protos.Claim),
+        typeof(Protos.ClaimAchievementRequest),
+        typeof(Protos.ClaimAllyCodeIncentiveRequest),
+        typeof(Protos.ClaimAllyCodeIncentiveResponse),
+        typeof(Protos.ClaimAllyGiftRequest),
+        typeof(Protos.ClaimAllyGiftResponse),
+        typeof(Protos.ClaimDelayedPurchaseRequest),
+        typeof(Protos.ClaimDelayedPurchaseResponse),
+        typeof(Protos.ClaimFacebookLinkIncentiveRequest),
+        typeof(Protos.ClaimFacebookLinkIncentiveResponse),
+        typeof(Protos.ClaimGameEventRewardRequest),
+        typeof(Protos.ClaimGameEventRewardResponse),
+        typeof(Protos.ClaimGuildEventRewardRequest),
+        typeof(Protos.ClaimGuildEventRewardResponse),
+        typeof(Protos.ClaimProvingGroundsRewardRequest),
+        typeof(Protos.ClaimProvingGroundsRewardResponse),
+        typeof(Protos.ClaimRequest),
+        typeof(Protos.ClaimResponse),
+        typeof(Protos.ClientLog),
+        typeof(Protos.ClientLogRequest),
+        typeof(Protos.ClientLogResponse),
+        typeof(Protos.ClientSpecs),
+        typeof(Protos.ConfigEntry),
+        typeof(Protos.ConnectedPlatforms),
+        typeof(Protos.ConsumeProgressionLevel),
+        typeof(Protos.ConsumeProgressionTable),
+        typeof(Protos.ConsumeProgressionUnlocks),
+        typeof(Protos.ConsumeUnitsRequest),
+        typeof(Protos.ConsumeUnitsResponse),
+        typeof(Protos.ContentEncoding),
+        typeof(Protos.CraftRunesRequest),
+        typeof(Protos.CraftRunesResponse),
+        typeof(Protos.CreateGuildRequest),
+        typeof(Protos.CreateGuildResponse),
+        typeof(Protos.Difficulty),
+        typeof(Protos.DynamicMessage),
+        typeof(Protos.EnrollRequest),
+        typeof(Protos.EnrollResponse),
+        typeof(Protos.EventPlayer),
+        typeof(Protos.FacebookAllyRequest),
+        typeof(Protos.FacebookAllyResponse),
+        typeof(Protos.FailedStoreTransactionEvent),
+        typeof(Protos.Filter),
+        typeof(Protos.FinalizeFacebookAlliancesRequest),
+        typeof(Protos.FinalizeFacebookAlliancesResponse),
+        typeof(Protos.FlushSwrveCacheRequest),
+        typeof(Protos.FlushSwrveCacheResponse),
+        typeof(Protos.FortifyData),
+        typeof(Protos.FortifyDataRarity),
+        typeof(Protos.FortifySlot),
+        typeof(Protos.FortifySlotInput),
+        typeof(Protos.FortifyUnitRequest),
+        typeof(Protos.FortifyUnitResponse),
+        typeof(Protos.Gallery),
+        typeof(Protos.GalleryEntry),
+        typeof(Protos.GameChanger),
+        typeof(Protos.GameChangerEffect),
+        typeof(Protos.GameDataRequest),
+        typeof(Protos.GameDataResponse),
+        typeof(Protos.GameEventRequest),
+        typeof(Protos.GameEventResponse),
+        typeof(Protos.GetGuildByNameRequest),
+        typeof(Protos.GetGuildSearchResponse),
+        typeof(Protos.GetKeysCheatRequest),
+        typeof(Protos.GetKeysCheatResponse),
+        typeof(Protos.GetRecommendedGuildsRequest),
+        typeof(Protos.GetRosterRequest),
+        typeof(Protos.GetRosterResponse),
+        typeof(Protos.GetRunesRequest),
+        typeof(Protos.GetRunesResponse),
+        typeof(Protos.GetVouchersCheatRequest),
+        typeof(Protos.GetVouchersCheatResponse),
+        typeof(Protos.Gift),
+        typeof(Protos.GuaranteeMessage),
+        typeof(Protos.GuildData),
+        typeof(Protos.GuildEventMessage),
+        typeof(Protos.GuildEventMessageParam),
+        typeof(Protos.GuildIcon),
+        typeof(Protos.GuildInfoRequest),
+        typeof(Protos.GuildInfoResponse),
+        typeof(Protos.GuildMember),
+        typeof(Protos.GuildMessagesRequest),
+        typeof(Protos.GuildMessagesResponse),
+        typeof(Protos.GuildPendingJoinRequest),
+        typeof(Protos.GuildPlayerChat),
+        typeof(Protos.GuildRank),
+        typeof(Protos.GuildResponseCode),
+        typeof(Protos.GuildStatus),
+        typeof(Protos.HelpRequest),
+        typeof(Protos.HelpResponse),
+        typeof(Protos.HighlightColor),
+        typeof(Protos.IncreaseSquadLevelRequest),
+        typeof(Protos.Initiative),
+        typeof(Protos.InterstitialAnnouncementContent),
+        typeof(Protos.InterstitialLinkTyped),
+        typeof(Protos.InterstitialMessage),
+        typeof(Protos.InterstitialMessageRequest),
+        typeof(Protos.InterstitialMessageResponse),
+        typeof(Protos.InterstitialParam),
+        typeof(Protos.InterstitialParamKeyTyped),
+        typeof(Protos.Inventory),
+        typeof(Protos.InventoryDelta),
+        typeof(Protos.InventoryItem),
+        typeof(Protos.JoinGuildRequest),
+        typeof(Protos.JoinGuildResponse),
+        typeof(Protos.Key),
+        typeof(Protos.Leaderboard),
+        typeof(Protos.LeaderboardPlayer),
+        typeof(Protos.LeaderboardRequest),
+        typeof(Protos.LeaderboardResponse),
+        typeof(Protos.LeaveGuildRequest),
+        typeof(Protos.LeaveGuildResponse),
+        typeof(Protos.LinkFacebookRequest),
+        typeof(Protos.LinkFacebookResponse),
+        typeof(Protos.LoadingScreen),
+        typeof(Protos.LocalizationBundleRequest),
+        typeof(Protos.LocalizationBundleResponse),
+        typeof(Protos.LossOffer),
+        typeof(Protos.MapStatus),
+        typeof(Protos.MatchedPlayer),
+        typeof(Protos.MatchMakingRequest),
+        typeof(Protos.MatchMakingResponse),
+        typeof(Protos.MetadataRequest),
+        typeof(Protos.MetadataResponse),
+        typeof(Protos.NexusMapEvent),
+        typeof(Protos.NexusMapStatus),
+        typeof(Protos.NexusNodeStatus),
+        typeof(Protos.Node),
+        typeof(Protos.NodePosition),
+        typeof(Protos.ObservedGuildInfo),
+        typeof(Protos.Offer),
+        typeof(Protos.Outcome),
+        typeof(Protos.OutcomeReason),
+        typeof(Protos.PayToContinueRequest),
+        typeof(Protos.PayToContinueResponse),
+        typeof(Protos.PingRequest),
+        typeof(Protos.PingResponse),
+        typeof(Protos.PlayerAttackedEvent),
+        typeof(Protos.PlayerBuyInEvent),
+        typeof(Protos.PlayerConsumedUnitsEvent),
+        typeof(Protos.PlayerCurrencyGivenEvent),
+        typeof(Protos.PlayerDetailChangedEvent),
+        typeof(Protos.PlayerFortifiedUnitEvent),
+        typeof(Protos.PlayerGameEvent),
+        typeof(Protos.PlayerLevelUpRequest),
+        typeof(Protos.PlayerLevelUpResponse),
+        typeof(Protos.PlayerPurchaseEvent),
+        typeof(Protos.PlayerRequest),
+        typeof(Protos.PlayerResponse),
+        typeof(Protos.PlayerRewardedEvent),
+        typeof(Protos.PlayerSessionEndEvent),
+        typeof(Protos.PlayerSessionStartEvent),
+        typeof(Protos.PlayerUpdateRequest),
+        typeof(Protos.PlayerUpdateResponse),
+        typeof(Protos.PlaynomicsRewardRequest),
+        typeof(Protos.PlaynomicsRewardResponse),
+        typeof(Protos.ProvingGroundsEvent),
+        typeof(Protos.PurchasedItem),
+        typeof(Protos.PurchaseEvent),
+        typeof(Protos.PurgeRosterRequest),
+        typeof(Protos.PurgeRosterResponse),
+        typeof(Protos.PVEAward),
+        typeof(Protos.PveMap),
+        typeof(Protos.PVESquadRequest),
+        typeof(Protos.PVESquadResponse),
+        typeof(Protos.PVEStatus),
+        typeof(Protos.PVEStatusRequest),
+        typeof(Protos.PVEStatusResponse),
+        typeof(Protos.PVPEvent),
+        typeof(Protos.PVPEventAward),
+        typeof(Protos.Rank),
+        typeof(Protos.RankChangeRequest),
+        typeof(Protos.RankChangeResponse),
+        typeof(Protos.RawAssetManifest),
+        typeof(Protos.RawAssetManifestRecord),
+        typeof(Protos.RefreshTransactionRequest),
+        typeof(Protos.RefreshTransactionResponse),
+        typeof(Protos.RemovePlayerRequest),
+        typeof(Protos.RemovePlayerResponse),
+        typeof(Protos.RequestEnvelope),
+        typeof(Protos.ResetMapProgressRequest),
+        typeof(Protos.ResetMapProgressResponse),
+        typeof(Protos.ResetPurchaseCounterRequest),
+        typeof(Protos.ResetPurchaseCounterResponse),
+        typeof(Protos.ResponseCode),
+        typeof(Protos.ResponseEnvelope),
+        typeof(Protos.RewardedItem),
+        typeof(Protos.RewardReason),
+        typeof(Protos.RewardTransactionEvent),
+        typeof(Protos.Rune),
+        typeof(Protos.RuneCraftingMode),
+        typeof(Protos.RuneCraftingResponseCode),
+        typeof(Protos.RuneDef),
+        typeof(Protos.SendAllyGiftRequest),
+        typeof(Protos.SendAllyGiftResponse),
+        typeof(Protos.SetAllowPushNotificationsRequest),
+        typeof(Protos.SetAllowPushNotificationsResponse),
+        typeof(Protos.SetEarlyFeatureAccessRequest),
+        typeof(Protos.SetEarlyFeatureAccessResponse),
+        typeof(Protos.ShareIncentiveRequest),
+        typeof(Protos.ShareIncentiveResponse),
+        typeof(Protos.ShareType),
+        typeof(Protos.ShowroomItem),
+        typeof(Protos.Squad),
+        typeof(Protos.SquadCell),
+        typeof(Protos.SquadMaxLevelUpRequest),
+        typeof(Protos.SquadMaxLevelUpResponse),
+        typeof(Protos.StatusAilments),
+        typeof(Protos.Store),
+        typeof(Protos.StoreItem),
+        typeof(Protos.StorePlatform),
+        typeof(Protos.StoreReceipt),
+        typeof(Protos.StoreReceiptQueue),
+        typeof(Protos.StoreRequest),
+        typeof(Protos.StoreResponse),
+        typeof(Protos.StoreTransactionRequest),
+        typeof(Protos.StoreTransactionResponse),
+        typeof(Protos.Target),
+        typeof(Protos.TutorialMessage),
+        typeof(Protos.Unit),
+        typeof(Protos.UnitBattleData),
+        typeof(Protos.UnitDef),
+        typeof(Protos.UnitEquippedRune),
+        typeof(Protos.UnlockFullCodexRequest),
+        typeof(Protos.UnlockFullCodexResponse),
+        typeof(Protos.UnlockNexusEventRequest),
+        typeof(Protos.UnlockNexusEventResponse),
+        typeof(Protos.UpdateFtueStateRequest),
+        typeof(Protos.UpdateFtueStateResponse),
+        typeof(Protos.UpdateSquadRequest),
+        typeof(Protos.UpdateSquadResponse),
+        typeof(Protos.Voucher),
+        typeof(Protos.XpTable),
+        typeof(Protos.XpTableRow),
+        typeof(Protos.AchievementRequest),
+        typeof(Protos.AssignGearRequest),
+        typeof(Protos.AssignGearResponse),
+        typeof(Protos.BurstlyRequest),
+        typeof(Protos.BurstlyResponse),
+        typeof(Protos.BuyPrestigeSlotRequest),
+        typeof(Protos.BuyPrestigeSlotResponse),
+        typeof(Protos.BuySquadPrestigeRuneRequest),
+        typeof(Protos.BuySquadPrestigeRuneResponse),
+        typeof(Protos.DisplayItemType),
+        typeof(Protos.EventType),
+        typeof(Protos.EvoUpgradeUnitRequest),
+        typeof(Protos.EvoUpgradeUnitResponse),
+        typeof(Protos.GameEvent),
+        typeof(Protos.GameEventAward),
+        typeof(Protos.GameEventType),
+        typeof(Protos.Gear),
+        typeof(Protos.InterstitialLink),
+        typeof(Protos.InterstitialMessageEntry),
+        typeof(Protos.PlayerPromotedUnitEvent),
+        typeof(Protos.PlayerTrainedUnitEvent),
+        typeof(Protos.PrestigeSlotCode),
+        typeof(Protos.PromoteUnitRequest),
+        typeof(Protos.PromoteUnitResponse),
+        typeof(Protos.Rarity),
+        typeof(Protos.TelemetryBatch),
+        typeof(Protos.TelemetryEvent),
+        typeof(Protos.TelemetryEventType),
+        typeof(Protos.TrainUnitRequest),
+        typeof(Protos.TrainUnitResponse),
+        typeof(Protos.ViewRequirement),
+    });
+
+    /// <summary>
+    /// Reads one object of the type that key names. value is the object to merge into, or null for a
+    /// new one; the object read is returned.
+    /// </summary>
+    protected override object Deserialize(int key, object value, ProtoReader source) {
+        switch(key) {
+            case 0: return Read(value == null ? default(Protos.AcceptEncoding) : (Protos.AcceptEncoding)value, source);
+            case 1: return Read((Protos.AcceptJoinRequest)value, source);
+            case 2: return Read((Protos.AcceptJoinResponse)value, source);
+            case 3: return Read((Protos.Achievement)value, source);
+            case 4: return Read((Protos.AchievementEvent)value, source);
+            case 5: return Read((Protos.AchievementResponse)value, source);
+            case 6: return Read((Protos.Ally)value, source);
+            case 7: return Read((Protos.AllyChangeRequest)value, source);
+            case 8: return Read((Protos.AllyChangeResponse)value, source);
+            case 9: return Read((Protos.AllyList)value, source);
+            case 10: return Read((Protos.AllyListRequest)value, source);
+            case 11: return Read((Protos.AllyListResponse)value, source);
+            case 12: return Read(value == null ? default(Protos.AllyStatus) : (Protos.AllyStatus)value, source);
+            case 13: return Read((Protos.ApplyRunesRequest)value, source);
+            case 14: return Read((Protos.ApplyRunesResponse)value, source);
+            case 15: return Read((Protos.ArchetypeDef)value, source);
+            case 16: return Read((Protos.ArchetypeSlot)value, source);
+            case 17: return Read((Protos.AttackRange)value, source);
+            case 18: return Read((Protos.AuthFacebookRequest)value, source);
+            case 19: return Read((Protos.AuthFacebookResponse)value, source);
+            case 20: return Read((Protos.AuthGameCenterRequest)value, source);
+            case 21: return Read((Protos.AuthGameCenterResponse)value, source);
+            case 22: return Read((Protos.AuthGoogleRequest)value, source);
+            case 23: return Read((Protos.AuthGoogleResponse)value, source);
+            case 24: return Read((Protos.AuthGuestRequest)value, source);
+            case 25: return Read((Protos.AuthGuestResponse)value, source);
+            case 26: return Read((Protos.AuthLogoutRequest)value, source);
+            case 27: return Read((Protos.AuthLogoutResponse)value, source);
+            case 28: return Read((Protos.BattleAction)value, source);
+            case 29: return Read((Protos.BattleEnvironment)value, source);
+            case 30: return Read((Protos.BattleHistoryRequest)value, source);
+            case 31: return Read((Protos.BattleHistoryResponse)value, source);
+            case 32: return Read((Protos.BattleRecord)value, source);
+            case 33: return Read((Protos.BattleReplay)value, source);
+            case 34: return Read((Protos.BattleReplayRequest)value, source);
+            case 35: return Read((Protos.BattleReplayResponse)value, source);
+            case 36: return Read((Protos.BattleRequest)value, source);
+            case 37: return Read((Protos.BattleResponse)value, source);
+            case 38: return Read((Protos.BattleResult)value, source);
+            case 39: return Read((Protos.BattleTip)value, source);
+            case 40: return Read((Protos.BattleTipLink)value, source);
+            case 41: return Read(value == null ? default(Protos.BindOption) : (Protos.BindOption)value, source);
+            case 42: return Read((Protos.BulletPoint)value, source);
+            case 43: return Read((Protos.BuySquadSlotRequest)value, source);
+            case 44: return Read((Protos.BuySquadSlotResponse)value, source);
+            case 45: return Read((Protos.ChangeSettingsRequest)value, source);
+            case 46: return Read((Protos.ChangeSettingsResponse)value, source);
+            case 47: return Read((Protos.Claim)value, source);
+            case 48: return Read((Protos.ClaimAchievementRequest)value, source);
+            case 49: return Read((Protos.ClaimAllyCodeIncentiveRequest)value, source);
+            case 50: return Read((Protos.ClaimAllyCodeIncentiveResponse)value, source);
+            case 51: return Read((Protos.ClaimAllyGiftRequest)value, source);
+            case 52: return Read((Protos.ClaimAllyGiftResponse)value, source);
+            case 53: return Read((Protos.ClaimDelayedPurchaseRequest)value, source);
+            case 54: return Read((Protos.ClaimDelayedPurchaseResponse)value, source);
+            case 55: return Read((Protos.ClaimFacebookLinkIncentiveRequest)value, source);
+            case 56: return Read((Protos.ClaimFacebookLinkIncentiveResponse)value, source);
+            case 57: return Read((Protos.ClaimGameEventRewardRequest)value, source);
+            case 58: return Read((Protos.ClaimGameEventRewardResponse)value, source);
+            case 59: return Read((Protos.ClaimGuildEventRewardRequest)value, source);
+            case 60: return Read((Protos.ClaimGuildEventRewardResponse)value, source);
+            case 61: return Read((Protos.ClaimProvingGroundsRewardRequest)value, source);
+            case 62: return Read((Protos.ClaimProvingGroundsRewardResponse)value, source);
+            case 63: return Read((Protos.ClaimRequest)value, source);
+            case 64: return Read((Protos.ClaimResponse)value, source);
+            case 65: return Read((Protos.ClientLog)value, source);
+            case 66: return Read((Protos.ClientLogRequest)value, source);
+            case 67: return Read((Protos.ClientLogResponse)value, source);
+            case 68: return Read((Protos.ClientSpecs)value, source);
+            case 69: return Read((Protos.ConfigEntry)value, source);
+            case 70: return Read((Protos.ConnectedPlatforms)value, source);
+            case 71: return Read((Protos.ConsumeProgressionLevel)value, source);
+            case 72: return Read((Protos.ConsumeProgressionTable)value, source);
+            case 73: return Read((Protos.ConsumeProgressionUnlocks)value, source);
+            case 74: return Read((Protos.ConsumeUnitsRequest)value, source);
+            case 75: return Read((Protos.ConsumeUnitsResponse)value, source);
+            case 76: return Read(value == null ? default(Protos.ContentEncoding) : (Protos.ContentEncoding)value, source);
+            case 77: return Read((Protos.CraftRunesRequest)value, source);
+            case 78: return Read((Protos.CraftRunesResponse)value, source);
+            case 79: return Read((Protos.CreateGuildRequest)value, source);
+            case 80: return Read((Protos.CreateGuildResponse)value, source);
+            case 81: return Read(value == null ? default(Protos.Difficulty) : (Protos.Difficulty)value, source);
+            case 82: return Read((Protos.DynamicMessage)value, source);
+            case 83: return Read((Protos.EnrollRequest)value, source);
+            case 84: return Read((Protos.EnrollResponse)value, source);
+            case 85: return Read((Protos.EventPlayer)value, source);
+            case 86: return Read((Protos.FacebookAllyRequest)value, source);
+            case 87: return Read((Protos.FacebookAllyResponse)value, source);
+            case 88: return Read((Protos.FailedStoreTransactionEvent)value, source);
+            case 89: return Read((Protos.Filter)value, source);
+            case 90: return Read((Protos.FinalizeFacebookAlliancesRequest)value, source);
+            case 91: return Read((Protos.FinalizeFacebookAlliancesResponse)value, source);
+            case 92: return Read((Protos.FlushSwrveCacheRequest)value, source);
+            case 93: return Read((Protos.FlushSwrveCacheResponse)value, source);
+            case 94: return Read((Protos.FortifyData)value, source);
+            case 95: return Read((Protos.FortifyDataRarity)value, source);
+            case 96: return Read((Protos.FortifySlot)value, source);
+            case 97: return Read((Protos.FortifySlotInput)value, source);
+            case 98: return Read((Protos.FortifyUnitRequest)value, source);
+            case 99: return Read((Protos.FortifyUnitResponse)value, source);
+            case 100: return Read((Protos.Gallery)value, source);
+            case 101: return Read((Protos.GalleryEntry)value, source);
+            case 102: return Read((Protos.GameChanger)value, source);
+            case 103: return Read((Protos.GameChangerEffect)value, source);
+            case 104: return Read((Protos.GameDataRequest)value, source);
+            case 105: return Read((Protos.GameDataResponse)value, source);
+            case 106: return Read((Protos.GameEventRequest)value, source);
+            case 107: return Read((Protos.GameEventResponse)value, source);
+            case 108: return Read((Protos.GetGuildByNameRequest)value, source);
+            case 109: return Read((Protos.GetGuildSearchResponse)value, source);
+            case 110: return Read((Protos.GetKeysCheatRequest)value, source);
+            case 111: return Read((Protos.GetKeysCheatResponse)value, source);
+            case 112: return Read((Protos.GetRecommendedGuildsRequest)value, source);
+            case 113: return Read((Protos.GetRosterRequest)value, source);
+            case 114: return Read((Protos.GetRosterResponse)value, source);
+            case 115: return Read((Protos.GetRunesRequest)value, source);
+            case 116: return Read((Protos.GetRunesResponse)value, source);
+            case 117: return Read((Protos.GetVouchersCheatRequest)value, source);
+            case 118: return Read((Protos.GetVouchersCheatResponse)value, source);
+            case 119: return Read((Protos.Gift)value, source);
+            case 120: return Read((Protos.GuaranteeMessage)value, source);
+            case 121: return Read((Protos.GuildData)value, source);
+            case 122: return Read((Protos.GuildEventMessage)value, source);
+            case 123: return Read((Protos.GuildEventMessageParam)value, source);
+            case 124: return Read((Protos.GuildIcon)value, source);
+            case 125: return Read((Protos.GuildInfoRequest)value, source);
+            case 126: return Read((Protos.GuildInfoResponse)value, source);
+            case 127: return Read((Protos.GuildMember)value, source);
+            case 128: return Read((Protos.GuildMessagesRequest)value, source);
+            case 129: return Read((Protos.GuildMessagesResponse)value, source);
+            case 130: return Read((Protos.GuildPendingJoinRequest)value, source);
+            case 131: return Read((Protos.GuildPlayerChat)value, source);
+            case 132: return Read(value == null ? default(Protos.GuildRank) : (Protos.GuildRank)value, source);
+            case 133: return Read(value == null ? default(Protos.GuildResponseCode) : (Protos.GuildResponseCode)value, source);
+            case 134: return Read(value == null ? default(Protos.GuildStatus) : (Protos.GuildStatus)value, source);
+            case 135: return Read((Protos.HelpRequest)value, source);
+            case 136: return Read((Protos.HelpResponse)value, source);
+            case 137: return Read((Protos.HighlightColor)value, source);
+            case 138: return Read((Protos.IncreaseSquadLevelRequest)value, source);
+            case 139: return Read(value == null ? default(Protos.Initiative) : (Protos.Initiative)value, source);
+            case 140: return Read((Protos.InterstitialAnnouncementContent)value, source);
+            case 141: return Read((Protos.InterstitialLinkTyped)value, source);
+            case 142: return Read((Protos.InterstitialMessage)value, source);
+            case 143: return Read((Protos.InterstitialMessageRequest)value, source);
+            case 144: return Read((Protos.InterstitialMessageResponse)value, source);
+            case 145: return Read((Protos.InterstitialParam)value, source);
+            case 146: return Read((Protos.InterstitialParamKeyTyped)value, source);
+            case 147: return Read((Protos.Inventory)value, source);
+            case 148: return Read((Protos.InventoryDelta)value, source);
+            case 149: return Read((Protos.InventoryItem)value, source);
+            case 150: return Read((Protos.JoinGuildRequest)value, source);
+            case 151: return Read((Protos.JoinGuildResponse)value, source);
+            case 152: return Read((Protos.Key)value, source);
+            case 153: return Read((Protos.Leaderboard)value, source);
+            case 154: return Read((Protos.LeaderboardPlayer)value, source);
+            case 155: return Read((Protos.LeaderboardRequest)value, source);
+            case 156: return Read((Protos.LeaderboardResponse)value, source);
+            case 157: return Read((Protos.LeaveGuildRequest)value, source);
+            case 158: return Read((Protos.LeaveGuildResponse)value, source);
+            case 159: return Read((Protos.LinkFacebookRequest)value, source);
+            case 160: return Read((Protos.LinkFacebookResponse)value, source);
+            case 161: return Read((Protos.LoadingScreen)value, source);
+            case 162: return Read((Protos.LocalizationBundleRequest)value, source);
+            case 163: return Read((Protos.LocalizationBundleResponse)value, source);
+            case 164: return Read((Protos.LossOffer)value, source);
+            case 165: return Read((Protos.MapStatus)value, source);
+            case 166: return Read((Protos.MatchedPlayer)value, source);
+            case 167: return Read((Protos.MatchMakingRequest)value, source);
+            case 168: return Read((Protos.MatchMakingResponse)value, source);
+            case 169: return Read((Protos.MetadataRequest)value, source);
+            case 170: return Read((Protos.MetadataResponse)value, source);
+            case 171: return Read((Protos.NexusMapEvent)value, source);
+            case 172: return Read((Protos.NexusMapStatus)value, source);
+            case 173: return Read((Protos.NexusNodeStatus)value, source);
+            case 174: return Read((Protos.Node)value, source);
+            case 175: return Read((Protos.NodePosition)value, source);
+            case 176: return Read((Protos.ObservedGuildInfo)value, source);
+            case 177: return Read((Protos.Offer)value, source);
+            case 178: return Read(value == null ? default(Protos.Outcome) : (Protos.Outcome)value, source);
+            case 179: return Read(value == null ? default(Protos.OutcomeReason) : (Protos.OutcomeReason)value, source);
+            case 180: return Read((Protos.PayToContinueRequest)value, source);
+            case 181: return Read((Protos.PayToContinueResponse)value, source);
+            case 182: return Read((Protos.PingRequest)value, source);
+            case 183: return Read((Protos.PingResponse)value, source);
+            case 184: return Read((Protos.PlayerAttackedEvent)value, source);
+            case 185: return Read((Protos.PlayerBuyInEvent)value, source);
+            case 186: return Read((Protos.PlayerConsumedUnitsEvent)value, source);
+            case 187: return Read((Protos.PlayerCurrencyGivenEvent)value, source);
+            case 188: return Read((Protos.PlayerDetailChangedEvent)value, source);
+            case 189: return Read((Protos.PlayerFortifiedUnitEvent)value, source);
+            case 190: return Read((Protos.PlayerGameEvent)value, source);
+            case 191: return Read((Protos.PlayerLevelUpRequest)value, source);
+            case 192: return Read((Protos.PlayerLevelUpResponse)value, source);
+            case 193: return Read((Protos.PlayerPurchaseEvent)value, source);
+            case 194: return Read((Protos.PlayerRequest)value, source);
+            case 195: return Read((Protos.PlayerResponse)value, source);
+            case 196: return Read((Protos.PlayerRewardedEvent)value, source);
+            case 197: return Read((Protos.PlayerSessionEndEvent)value, source);
+            case 198: return Read((Protos.PlayerSessionStartEvent)value, source);
+            case 199: return Read((Protos.PlayerUpdateRequest)value, source);
+            case 200: return Read((Protos.PlayerUpdateResponse)value, source);
+            case 201: return Read((Protos.PlaynomicsRewardRequest)value, source);
+            case 202: return Read((Protos.PlaynomicsRewardResponse)value, source);
+            case 203: return Read((Protos.ProvingGroundsEvent)value, source);
+            case 204: return Read((Protos.PurchasedItem)value, source);
+            case 205: return Read((Protos.PurchaseEvent)value, source);
+            case 206: return Read((Protos.PurgeRosterRequest)value, source);
+            case 207: return Read((Protos.PurgeRosterResponse)value, source);
+            case 208: return Read((Protos.PVEAward)value, source);
+            case 209: return Read((Protos.PveMap)value, source);
+            case 210: return Read((Protos.PVESquadRequest)value, source);
+            case 211: return Read((Protos.PVESquadResponse)value, source);
+            case 212: return Read((Protos.PVEStatus)value, source);
+            case 213: return Read((Protos.PVEStatusRequest)value, source);
+            case 214: return Read((Protos.PVEStatusResponse)value, source);
+            case 215: return Read((Protos.PVPEvent)value, source);
+            case 216: return Read((Protos.PVPEventAward)value, source);
+            case 217: return Read((Protos.Rank)value, source);
+            case 218: return Read((Protos.RankChangeRequest)value, source);
+            case 219: return Read((Protos.RankChangeResponse)value, source);
+            case 220: return Read((Protos.RawAssetManifest)value, source);
+            case 221: return Read((Protos.RawAssetManifestRecord)value, source);
+            case 222: return Read((Protos.RefreshTransactionRequest)value, source);
+            case 223: return Read((Protos.RefreshTransactionResponse)value, source);
+            case 224: return Read((Protos.RemovePlayerRequest)value, source);
+            case 225: return Read((Protos.RemovePlayerResponse)value, source);
+            case 226: return Read((Protos.RequestEnvelope)value, source);
+            case 227: return Read((Protos.ResetMapProgressRequest)value, source);
+            case 228: return Read((Protos.ResetMapProgressResponse)value, source);
+            case 229: return Read((Protos.ResetPurchaseCounterRequest)value, source);
+            case 230: return Read((Protos.ResetPurchaseCounterResponse)value, source);
+            case 231: return Read(value == null ? default(Protos.ResponseCode) : (Protos.ResponseCode)value, source);
+            case 232: return Read((Protos.ResponseEnvelope)value, source);
+            case 233: return Read((Protos.RewardedItem)value, source);
+            case 234: return Read(value == null ? default(Protos.RewardReason) : (Protos.RewardReason)value, source);
+            case 235: return Read((Protos.RewardTransactionEvent)value, source);
+            case 236: return Read((Protos.Rune)value, source);
+            case 237: return Read(value == null ? default(Protos.RuneCraftingMode) : (Protos.RuneCraftingMode)value, source);
+            case 238: return Read(value == null ? default(Protos.RuneCraftingResponseCode) : (Protos.RuneCraftingResponseCode)value, source);
+            case 239: return Read((Protos.RuneDef)value, source);
+            case 240: return Read((Protos.SendAllyGiftRequest)value, source);
+            case 241: return Read((Protos.SendAllyGiftResponse)value, source);
+            case 242: return Read((Protos.SetAllowPushNotificationsRequest)value, source);
+            case 243: return Read((Protos.SetAllowPushNotificationsResponse)value, source);
+            case 244: return Read((Protos.SetEarlyFeatureAccessRequest)value, source);
+            case 245: return Read((Protos.SetEarlyFeatureAccessResponse)value, source);
+            case 246: return Read((Protos.ShareIncentiveRequest)value, source);
+            case 247: return Read((Protos.ShareIncentiveResponse)value, source);
+            case 248: return Read(value == null ? default(Protos.ShareType) : (Protos.ShareType)value, source);
+            case 249: return Read((Protos.ShowroomItem)value, source);
+            case 250: return Read((Protos.Squad)value, source);
+            case 251: return Read((Protos.SquadCell)value, source);
+            case 252: return Read((Protos.SquadMaxLevelUpRequest)value, source);
+            case 253: return Read((Protos.SquadMaxLevelUpResponse)value, source);
+            case 254: return Read(value == null ? default(Protos.StatusAilments) : (Protos.StatusAilments)value, source);
+            case 255: return Read((Protos.Store)value, source);
+            case 256: return Read((Protos.StoreItem)value, source);
+            case 257: return Read(value == null ? default(Protos.StorePlatform) : (Protos.StorePlatform)value, source);
+            case 258: return Read((Protos.StoreReceipt)value, source);
+            case 259: return Read((Protos.StoreReceiptQueue)value, source);
+            case 260: return Read((Protos.StoreRequest)value, source);
+            case 261: return Read((Protos.StoreResponse)value, source);
+            case 262: return Read((Protos.StoreTransactionRequest)value, source);
+            case 263: return Read((Protos.StoreTransactionResponse)value, source);
+            case 264: return Read((Protos.Target)value, source);
+            case 265: return Read((Protos.TutorialMessage)value, source);
+            case 266: return Read((Protos.Unit)value, source);
+            case 267: return Read((Protos.UnitBattleData)value, source);
+            case 268: return Read((Protos.UnitDef)value, source);
+            case 269: return Read((Protos.UnitEquippedRune)value, source);
+            case 270: return Read((Protos.UnlockFullCodexRequest)value, source);
+            case 271: return Read((Protos.UnlockFullCodexResponse)value, source);
+            case 272: return Read((Protos.UnlockNexusEventRequest)value, source);
+            case 273: return Read((Protos.UnlockNexusEventResponse)value, source);
+            case 274: return Read((Protos.UpdateFtueStateRequest)value, source);
+            case 275: return Read((Protos.UpdateFtueStateResponse)value, source);
+            case 276: return Read((Protos.UpdateSquadRequest)value, source);
+            case 277: return Read((Protos.UpdateSquadResponse)value, source);
+            case 278: return Read((Protos.Voucher)value, source);
+            case 279: return Read((Protos.XpTable)value, source);
+            case 280: return Read((Protos.XpTableRow)value, source);
+            case 281: return Read((Protos.AchievementRequest)value, source);
+            case 282: return Read((Protos.AssignGearRequest)value, source);
+            case 283: return Read((Protos.AssignGearResponse)value, source);
+            case 284: return Read((Protos.BurstlyRequest)value, source);
+            case 285: return Read((Protos.BurstlyResponse)value, source);
+            case 286: return Read((Protos.BuyPrestigeSlotRequest)value, source);
+            case 287: return Read((Protos.BuyPrestigeSlotResponse)value, source);
+            case 288: return Read((Protos.BuySquadPrestigeRuneRequest)value, source);
+            case 289: return Read((Protos.BuySquadPrestigeRuneResponse)value, source);
+            case 290: return Read(value == null ? default(Protos.DisplayItemType) : (Protos.DisplayItemType)value, source);
+            case 291: return Read(value == null ? default(Protos.EventType) : (Protos.EventType)value, source);
+            case 292: return Read((Protos.EvoUpgradeUnitRequest)value, source);
+            case 293: return Read((Protos.EvoUpgradeUnitResponse)value, source);
+            case 294: return Read((Protos.GameEvent)value, source);
+            case 295: return Read((Protos.GameEventAward)value, source);
+            case 296: return Read(value == null ? default(Protos.GameEventType) : (Protos.GameEventType)value, source);
+            case 297: return Read((Protos.Gear)value, source);
+            case 298: return Read(value == null ? default(Protos.InterstitialLink) : (Protos.InterstitialLink)value, source);
+            case 299: return Read((Protos.InterstitialMessageEntry)value, source);
+            case 300: return Read((Protos.PlayerPromotedUnitEvent)value, source);
+            case 301: return Read((Protos.PlayerTrainedUnitEvent)value, source);
+            case 302: return Read(value == null ? default(Protos.PrestigeSlotCode) : (Protos.PrestigeSlotCode)value, source);
+            case 303: return Read((Protos.PromoteUnitRequest)value, source);
+            case 304: return Read((Protos.PromoteUnitResponse)value, source);
+            case 305: return Read(value == null ? default(Protos.Rarity) : (Protos.Rarity)value, source);
+            case 306: return Read((Protos.TelemetryBatch)value, source);
+            case 307: return Read((Protos.TelemetryEvent)value, source);
+            case 308: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
+            case 309: return Read((Protos.TrainUnitRequest)value, source);
+            case 310: return Read((Protos.TrainUnitResponse)value, source);
+            case 311: return Read((Protos.ViewRequirement)value, source);
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Writes a type added after the keys 0 to 280 were laid down (keys from 281 on).
+    /// </summary>
+    void SerializeAdded(int key, object value, ProtoWriter writer) {
+        switch(key) {
+            case 281: Write((Protos.AchievementRequest)value, writer); break;
+            case 282: Write((Protos.AssignGearRequest)value, writer); break;
+            case 283: Write((Protos.AssignGearResponse)value, writer); break;
+            case 284: Write((Protos.BurstlyRequest)value, writer); break;
+            case 285: Write((Protos.BurstlyResponse)value, writer); break;
+            case 286: Write((Protos.BuyPrestigeSlotRequest)value, writer); break;
+            case 287: Write((Protos.BuyPrestigeSlotResponse)value, writer); break;
+            case 288: Write((Protos.BuySquadPrestigeRuneRequest)value, writer); break;
+            case 289: Write((Protos.BuySquadPrestigeRuneResponse)value, writer); break;
+            case 290: Write((Protos.DisplayItemType)value, writer); break;
+            case 291: Write((Protos.EventType)value, writer); break;
+            case 292: Write((Protos.EvoUpgradeUnitRequest)value, writer); break;
+            case 293: Write((Protos.EvoUpgradeUnitResponse)value, writer); break;
+            case 294: Write((Protos.GameEvent)value, writer); break;
+            case 295: Write((Protos.GameEventAward)value, writer); break;
+            case 296: Write((Protos.GameEventType)value, writer); break;
+            case 297: Write((Protos.Gear)value, writer); break;
+            case 298: Write((Protos.InterstitialLink)value, writer); break;
+            case 299: Write((Protos.InterstitialMessageEntry)value, writer); break;
+            case 300: Write((Protos.PlayerPromotedUnitEvent)value, writer); break;
+            case 301: Write((Protos.PlayerTrainedUnitEvent)value, writer); break;
+            case 302: Write((Protos.PrestigeSlotCode)value, writer); break;
+            case 303: Write((Protos.PromoteUnitRequest)value, writer); break;
+            case 304: Write((Protos.PromoteUnitResponse)value, writer); break;
+            case 305: Write((Protos.Rarity)value, writer); break;
+            case 306: Write((Protos.TelemetryBatch)value, writer); break;
+            case 307: Write((Protos.TelemetryEvent)value, writer); break;
+            case 308: Write((Protos.TelemetryEventType)value, writer); break;
+            case 309: Write((Protos.TrainUnitRequest)value, writer); break;
+            case 310: Write((Protos.TrainUnitResponse)value, writer); break;
+            case 311: Write((Protos.ViewRequirement)value, writer); break;
+        }
+    }
+
+    static void Write(Protos.AcceptEncoding value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.AcceptEncoding Read(Protos.AcceptEncoding value, ProtoReader reader) {
+        return ReadEnum<Protos.AcceptEncoding>(reader);
+    }
+
+    static void Write(Protos.AcceptJoinRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AcceptJoinRequest Read(Protos.AcceptJoinRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AcceptJoinRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AcceptJoinResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AcceptJoinResponse Read(Protos.AcceptJoinResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AcceptJoinResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Achievement obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Achievement Read(Protos.Achievement obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Achievement();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AchievementEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AchievementEvent Read(Protos.AchievementEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AchievementEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AchievementResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AchievementResponse Read(Protos.AchievementResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AchievementResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Ally obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Ally Read(Protos.Ally obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Ally();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AllyChangeRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AllyChangeRequest Read(Protos.AllyChangeRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AllyChangeRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AllyChangeResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AllyChangeResponse Read(Protos.AllyChangeResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AllyChangeResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AllyList obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AllyList Read(Protos.AllyList obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AllyList();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AllyListRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AllyListRequest Read(Protos.AllyListRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AllyListRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AllyListResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AllyListResponse Read(Protos.AllyListResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AllyListResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AllyStatus value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.AllyStatus Read(Protos.AllyStatus value, ProtoReader reader) {
+        return ReadEnum<Protos.AllyStatus>(reader);
+    }
+
+    static void Write(Protos.ApplyRunesRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ApplyRunesRequest Read(Protos.ApplyRunesRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ApplyRunesRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ApplyRunesResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ApplyRunesResponse Read(Protos.ApplyRunesResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ApplyRunesResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ArchetypeDef obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ArchetypeDef Read(Protos.ArchetypeDef obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ArchetypeDef();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ArchetypeSlot obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ArchetypeSlot Read(Protos.ArchetypeSlot obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ArchetypeSlot();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AttackRange obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AttackRange Read(Protos.AttackRange obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AttackRange();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthFacebookRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthFacebookRequest Read(Protos.AuthFacebookRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthFacebookRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthFacebookResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthFacebookResponse Read(Protos.AuthFacebookResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthFacebookResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthGameCenterRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthGameCenterRequest Read(Protos.AuthGameCenterRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthGameCenterRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthGameCenterResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthGameCenterResponse Read(Protos.AuthGameCenterResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthGameCenterResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthGoogleRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthGoogleRequest Read(Protos.AuthGoogleRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthGoogleRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthGoogleResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthGoogleResponse Read(Protos.AuthGoogleResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthGoogleResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthGuestRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthGuestRequest Read(Protos.AuthGuestRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthGuestRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthGuestResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthGuestResponse Read(Protos.AuthGuestResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthGuestResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthLogoutRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthLogoutRequest Read(Protos.AuthLogoutRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthLogoutRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AuthLogoutResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AuthLogoutResponse Read(Protos.AuthLogoutResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AuthLogoutResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleAction obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleAction Read(Protos.BattleAction obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleAction();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleEnvironment obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleEnvironment Read(Protos.BattleEnvironment obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleEnvironment();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleHistoryRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleHistoryRequest Read(Protos.BattleHistoryRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleHistoryRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleHistoryResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleHistoryResponse Read(Protos.BattleHistoryResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleHistoryResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleRecord obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleRecord Read(Protos.BattleRecord obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleRecord();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleReplay obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleReplay Read(Protos.BattleReplay obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleReplay();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleReplayRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleReplayRequest Read(Protos.BattleReplayRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleReplayRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleReplayResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleReplayResponse Read(Protos.BattleReplayResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleReplayResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleRequest Read(Protos.BattleRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleResponse Read(Protos.BattleResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleResult obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleResult Read(Protos.BattleResult obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleResult();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleTip obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleTip Read(Protos.BattleTip obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleTip();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BattleTipLink obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BattleTipLink Read(Protos.BattleTipLink obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BattleTipLink();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BindOption value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.BindOption Read(Protos.BindOption value, ProtoReader reader) {
+        return ReadEnum<Protos.BindOption>(reader);
+    }
+
+    static void Write(Protos.BulletPoint obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BulletPoint Read(Protos.BulletPoint obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BulletPoint();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BuySquadSlotRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BuySquadSlotRequest Read(Protos.BuySquadSlotRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BuySquadSlotRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BuySquadSlotResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BuySquadSlotResponse Read(Protos.BuySquadSlotResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BuySquadSlotResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ChangeSettingsRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ChangeSettingsRequest Read(Protos.ChangeSettingsRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ChangeSettingsRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ChangeSettingsResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ChangeSettingsResponse Read(Protos.ChangeSettingsResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ChangeSettingsResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Claim obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Claim Read(Protos.Claim obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Claim();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimAchievementRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimAchievementRequest Read(Protos.ClaimAchievementRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimAchievementRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimAllyCodeIncentiveRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimAllyCodeIncentiveRequest Read(Protos.ClaimAllyCodeIncentiveRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimAllyCodeIncentiveRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimAllyCodeIncentiveResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimAllyCodeIncentiveResponse Read(Protos.ClaimAllyCodeIncentiveResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimAllyCodeIncentiveResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimAllyGiftRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimAllyGiftRequest Read(Protos.ClaimAllyGiftRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimAllyGiftRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimAllyGiftResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimAllyGiftResponse Read(Protos.ClaimAllyGiftResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimAllyGiftResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimDelayedPurchaseRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimDelayedPurchaseRequest Read(Protos.ClaimDelayedPurchaseRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimDelayedPurchaseRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimDelayedPurchaseResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimDelayedPurchaseResponse Read(Protos.ClaimDelayedPurchaseResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimDelayedPurchaseResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimFacebookLinkIncentiveRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimFacebookLinkIncentiveRequest Read(Protos.ClaimFacebookLinkIncentiveRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimFacebookLinkIncentiveRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimFacebookLinkIncentiveResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimFacebookLinkIncentiveResponse Read(Protos.ClaimFacebookLinkIncentiveResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimFacebookLinkIncentiveResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimGameEventRewardRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimGameEventRewardRequest Read(Protos.ClaimGameEventRewardRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimGameEventRewardRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimGameEventRewardResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimGameEventRewardResponse Read(Protos.ClaimGameEventRewardResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimGameEventRewardResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimGuildEventRewardRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimGuildEventRewardRequest Read(Protos.ClaimGuildEventRewardRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimGuildEventRewardRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimGuildEventRewardResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimGuildEventRewardResponse Read(Protos.ClaimGuildEventRewardResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimGuildEventRewardResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimProvingGroundsRewardRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimProvingGroundsRewardRequest Read(Protos.ClaimProvingGroundsRewardRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimProvingGroundsRewardRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimProvingGroundsRewardResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimProvingGroundsRewardResponse Read(Protos.ClaimProvingGroundsRewardResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimProvingGroundsRewardResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimRequest Read(Protos.ClaimRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClaimResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClaimResponse Read(Protos.ClaimResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClaimResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClientLog obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClientLog Read(Protos.ClientLog obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClientLog();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClientLogRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClientLogRequest Read(Protos.ClientLogRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClientLogRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClientLogResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClientLogResponse Read(Protos.ClientLogResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClientLogResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ClientSpecs obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ClientSpecs Read(Protos.ClientSpecs obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ClientSpecs();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConfigEntry obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConfigEntry Read(Protos.ConfigEntry obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConfigEntry();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConnectedPlatforms obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConnectedPlatforms Read(Protos.ConnectedPlatforms obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConnectedPlatforms();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConsumeProgressionLevel obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConsumeProgressionLevel Read(Protos.ConsumeProgressionLevel obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConsumeProgressionLevel();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConsumeProgressionTable obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConsumeProgressionTable Read(Protos.ConsumeProgressionTable obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConsumeProgressionTable();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConsumeProgressionUnlocks obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConsumeProgressionUnlocks Read(Protos.ConsumeProgressionUnlocks obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConsumeProgressionUnlocks();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConsumeUnitsRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConsumeUnitsRequest Read(Protos.ConsumeUnitsRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConsumeUnitsRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ConsumeUnitsResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ConsumeUnitsResponse Read(Protos.ConsumeUnitsResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ConsumeUnitsResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ContentEncoding value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.ContentEncoding Read(Protos.ContentEncoding value, ProtoReader reader) {
+        return ReadEnum<Protos.ContentEncoding>(reader);
+    }
+
+    static void Write(Protos.CraftRunesRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.CraftRunesRequest Read(Protos.CraftRunesRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.CraftRunesRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.CraftRunesResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.CraftRunesResponse Read(Protos.CraftRunesResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.CraftRunesResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.CreateGuildRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.CreateGuildRequest Read(Protos.CreateGuildRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.CreateGuildRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.CreateGuildResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.CreateGuildResponse Read(Protos.CreateGuildResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.CreateGuildResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Difficulty value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.Difficulty Read(Protos.Difficulty value, ProtoReader reader) {
+        return ReadEnum<Protos.Difficulty>(reader);
+    }
+
+    static void Write(Protos.DynamicMessage obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.DynamicMessage Read(Protos.DynamicMessage obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.DynamicMessage();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.EnrollRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.EnrollRequest Read(Protos.EnrollRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.EnrollRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.EnrollResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.EnrollResponse Read(Protos.EnrollResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.EnrollResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.EventPlayer obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.EventPlayer Read(Protos.EventPlayer obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.EventPlayer();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FacebookAllyRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FacebookAllyRequest Read(Protos.FacebookAllyRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FacebookAllyRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FacebookAllyResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FacebookAllyResponse Read(Protos.FacebookAllyResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FacebookAllyResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FailedStoreTransactionEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FailedStoreTransactionEvent Read(Protos.FailedStoreTransactionEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FailedStoreTransactionEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Filter obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Filter Read(Protos.Filter obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Filter();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FinalizeFacebookAlliancesRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FinalizeFacebookAlliancesRequest Read(Protos.FinalizeFacebookAlliancesRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FinalizeFacebookAlliancesRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FinalizeFacebookAlliancesResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FinalizeFacebookAlliancesResponse Read(Protos.FinalizeFacebookAlliancesResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FinalizeFacebookAlliancesResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FlushSwrveCacheRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FlushSwrveCacheRequest Read(Protos.FlushSwrveCacheRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FlushSwrveCacheRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FlushSwrveCacheResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FlushSwrveCacheResponse Read(Protos.FlushSwrveCacheResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FlushSwrveCacheResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FortifyData obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FortifyData Read(Protos.FortifyData obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FortifyData();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FortifyDataRarity obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FortifyDataRarity Read(Protos.FortifyDataRarity obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FortifyDataRarity();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FortifySlot obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FortifySlot Read(Protos.FortifySlot obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FortifySlot();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FortifySlotInput obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FortifySlotInput Read(Protos.FortifySlotInput obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FortifySlotInput();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FortifyUnitRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FortifyUnitRequest Read(Protos.FortifyUnitRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FortifyUnitRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.FortifyUnitResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.FortifyUnitResponse Read(Protos.FortifyUnitResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.FortifyUnitResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Gallery obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Gallery Read(Protos.Gallery obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Gallery();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GalleryEntry obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GalleryEntry Read(Protos.GalleryEntry obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GalleryEntry();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameChanger obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameChanger Read(Protos.GameChanger obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameChanger();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameChangerEffect obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameChangerEffect Read(Protos.GameChangerEffect obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameChangerEffect();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameDataRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameDataRequest Read(Protos.GameDataRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameDataRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameDataResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameDataResponse Read(Protos.GameDataResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameDataResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameEventRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameEventRequest Read(Protos.GameEventRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameEventRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameEventResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameEventResponse Read(Protos.GameEventResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameEventResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetGuildByNameRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetGuildByNameRequest Read(Protos.GetGuildByNameRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetGuildByNameRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetGuildSearchResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetGuildSearchResponse Read(Protos.GetGuildSearchResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetGuildSearchResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetKeysCheatRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetKeysCheatRequest Read(Protos.GetKeysCheatRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetKeysCheatRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetKeysCheatResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetKeysCheatResponse Read(Protos.GetKeysCheatResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetKeysCheatResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetRecommendedGuildsRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetRecommendedGuildsRequest Read(Protos.GetRecommendedGuildsRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetRecommendedGuildsRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetRosterRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetRosterRequest Read(Protos.GetRosterRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetRosterRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetRosterResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetRosterResponse Read(Protos.GetRosterResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetRosterResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetRunesRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetRunesRequest Read(Protos.GetRunesRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetRunesRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetRunesResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetRunesResponse Read(Protos.GetRunesResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetRunesResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetVouchersCheatRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetVouchersCheatRequest Read(Protos.GetVouchersCheatRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetVouchersCheatRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GetVouchersCheatResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GetVouchersCheatResponse Read(Protos.GetVouchersCheatResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GetVouchersCheatResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Gift obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Gift Read(Protos.Gift obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Gift();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuaranteeMessage obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuaranteeMessage Read(Protos.GuaranteeMessage obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuaranteeMessage();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildData obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildData Read(Protos.GuildData obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildData();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildEventMessage obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildEventMessage Read(Protos.GuildEventMessage obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildEventMessage();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildEventMessageParam obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildEventMessageParam Read(Protos.GuildEventMessageParam obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildEventMessageParam();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildIcon obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildIcon Read(Protos.GuildIcon obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildIcon();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildInfoRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildInfoRequest Read(Protos.GuildInfoRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildInfoRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildInfoResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildInfoResponse Read(Protos.GuildInfoResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildInfoResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildMember obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildMember Read(Protos.GuildMember obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildMember();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildMessagesRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildMessagesRequest Read(Protos.GuildMessagesRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildMessagesRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildMessagesResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildMessagesResponse Read(Protos.GuildMessagesResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildMessagesResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildPendingJoinRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildPendingJoinRequest Read(Protos.GuildPendingJoinRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildPendingJoinRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildPlayerChat obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GuildPlayerChat Read(Protos.GuildPlayerChat obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GuildPlayerChat();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GuildRank value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.GuildRank Read(Protos.GuildRank value, ProtoReader reader) {
+        return ReadEnum<Protos.GuildRank>(reader);
+    }
+
+    static void Write(Protos.GuildResponseCode value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.GuildResponseCode Read(Protos.GuildResponseCode value, ProtoReader reader) {
+        return ReadEnum<Protos.GuildResponseCode>(reader);
+    }
+
+    static void Write(Protos.GuildStatus value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.GuildStatus Read(Protos.GuildStatus value, ProtoReader reader) {
+        return ReadEnum<Protos.GuildStatus>(reader);
+    }
+
+    static void Write(Protos.HelpRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.HelpRequest Read(Protos.HelpRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.HelpRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.HelpResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.HelpResponse Read(Protos.HelpResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.HelpResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.HighlightColor obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.HighlightColor Read(Protos.HighlightColor obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.HighlightColor();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.IncreaseSquadLevelRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.IncreaseSquadLevelRequest Read(Protos.IncreaseSquadLevelRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.IncreaseSquadLevelRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Initiative value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.Initiative Read(Protos.Initiative value, ProtoReader reader) {
+        return ReadEnum<Protos.Initiative>(reader);
+    }
+
+    static void Write(Protos.InterstitialAnnouncementContent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialAnnouncementContent Read(Protos.InterstitialAnnouncementContent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialAnnouncementContent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialLinkTyped obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialLinkTyped Read(Protos.InterstitialLinkTyped obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialLinkTyped();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialMessage obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialMessage Read(Protos.InterstitialMessage obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialMessage();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialMessageRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialMessageRequest Read(Protos.InterstitialMessageRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialMessageRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialMessageResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialMessageResponse Read(Protos.InterstitialMessageResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialMessageResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialParam obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialParam Read(Protos.InterstitialParam obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialParam();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialParamKeyTyped obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialParamKeyTyped Read(Protos.InterstitialParamKeyTyped obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialParamKeyTyped();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Inventory obj, ProtoWriter writer) {
+        foreach(Protos.InventoryItem item in obj.Item) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.PurchasedItem item in obj.Purchased) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Inventory Read(Protos.Inventory obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Inventory();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Item.Add(Read((Protos.InventoryItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Purchased.Add(Read((Protos.PurchasedItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.InventoryDelta obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InventoryDelta Read(Protos.InventoryDelta obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InventoryDelta();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InventoryItem obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InventoryItem Read(Protos.InventoryItem obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InventoryItem();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.JoinGuildRequest obj, ProtoWriter writer) {
+        if(obj.GuildId != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GuildId, writer); }
+        if(obj.ApplicationText != null && obj.ApplicationText != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.ApplicationText, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.JoinGuildRequest Read(Protos.JoinGuildRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.JoinGuildRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GuildId = reader.ReadString(); break;
+                case 2: obj.ApplicationText = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.JoinGuildResponse obj, ProtoWriter writer) {
+        WriteEnum(1, obj.ResponseCode, writer);
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.JoinGuildResponse Read(Protos.JoinGuildResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.JoinGuildResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.Key obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Key Read(Protos.Key obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Key();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Leaderboard obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Leaderboard Read(Protos.Leaderboard obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Leaderboard();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LeaderboardPlayer obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LeaderboardPlayer Read(Protos.LeaderboardPlayer obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LeaderboardPlayer();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LeaderboardRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LeaderboardRequest Read(Protos.LeaderboardRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LeaderboardRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LeaderboardResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LeaderboardResponse Read(Protos.LeaderboardResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LeaderboardResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LeaveGuildRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LeaveGuildRequest Read(Protos.LeaveGuildRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LeaveGuildRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LeaveGuildResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LeaveGuildResponse Read(Protos.LeaveGuildResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LeaveGuildResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LinkFacebookRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LinkFacebookRequest Read(Protos.LinkFacebookRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LinkFacebookRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LinkFacebookResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LinkFacebookResponse Read(Protos.LinkFacebookResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LinkFacebookResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LoadingScreen obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LoadingScreen Read(Protos.LoadingScreen obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LoadingScreen();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LocalizationBundleRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LocalizationBundleRequest Read(Protos.LocalizationBundleRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LocalizationBundleRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LocalizationBundleResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LocalizationBundleResponse Read(Protos.LocalizationBundleResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LocalizationBundleResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.LossOffer obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.LossOffer Read(Protos.LossOffer obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.LossOffer();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.MapStatus obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.MapStatus Read(Protos.MapStatus obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.MapStatus();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.MatchedPlayer obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.MatchedPlayer Read(Protos.MatchedPlayer obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.MatchedPlayer();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.MatchMakingRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.MatchMakingRequest Read(Protos.MatchMakingRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.MatchMakingRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.MatchMakingResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.MatchMakingResponse Read(Protos.MatchMakingResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.MatchMakingResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.MetadataRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.MetadataRequest Read(Protos.MetadataRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.MetadataRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.MetadataResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.MetadataResponse Read(Protos.MetadataResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.MetadataResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.NexusMapEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.NexusMapEvent Read(Protos.NexusMapEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.NexusMapEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.NexusMapStatus obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.NexusMapStatus Read(Protos.NexusMapStatus obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.NexusMapStatus();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.NexusNodeStatus obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.NexusNodeStatus Read(Protos.NexusNodeStatus obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.NexusNodeStatus();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Node obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Node Read(Protos.Node obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Node();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.NodePosition obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.NodePosition Read(Protos.NodePosition obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.NodePosition();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ObservedGuildInfo obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ObservedGuildInfo Read(Protos.ObservedGuildInfo obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ObservedGuildInfo();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Offer obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Offer Read(Protos.Offer obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Offer();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Outcome value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.Outcome Read(Protos.Outcome value, ProtoReader reader) {
+        return ReadEnum<Protos.Outcome>(reader);
+    }
+
+    static void Write(Protos.OutcomeReason value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.OutcomeReason Read(Protos.OutcomeReason value, ProtoReader reader) {
+        return ReadEnum<Protos.OutcomeReason>(reader);
+    }
+
+    static void Write(Protos.PayToContinueRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PayToContinueRequest Read(Protos.PayToContinueRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PayToContinueRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PayToContinueResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PayToContinueResponse Read(Protos.PayToContinueResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PayToContinueResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PingRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PingRequest Read(Protos.PingRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PingRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PingResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PingResponse Read(Protos.PingResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PingResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerAttackedEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerAttackedEvent Read(Protos.PlayerAttackedEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerAttackedEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerBuyInEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerBuyInEvent Read(Protos.PlayerBuyInEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerBuyInEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerConsumedUnitsEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerConsumedUnitsEvent Read(Protos.PlayerConsumedUnitsEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerConsumedUnitsEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerCurrencyGivenEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerCurrencyGivenEvent Read(Protos.PlayerCurrencyGivenEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerCurrencyGivenEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerDetailChangedEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerDetailChangedEvent Read(Protos.PlayerDetailChangedEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerDetailChangedEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerFortifiedUnitEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerFortifiedUnitEvent Read(Protos.PlayerFortifiedUnitEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerFortifiedUnitEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerGameEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerGameEvent Read(Protos.PlayerGameEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerGameEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerLevelUpRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerLevelUpRequest Read(Protos.PlayerLevelUpRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerLevelUpRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerLevelUpResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerLevelUpResponse Read(Protos.PlayerLevelUpResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerLevelUpResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerPurchaseEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerPurchaseEvent Read(Protos.PlayerPurchaseEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerPurchaseEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerRequest Read(Protos.PlayerRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerResponse Read(Protos.PlayerResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerRewardedEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerRewardedEvent Read(Protos.PlayerRewardedEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerRewardedEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerSessionEndEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerSessionEndEvent Read(Protos.PlayerSessionEndEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerSessionEndEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerSessionStartEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerSessionStartEvent Read(Protos.PlayerSessionStartEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerSessionStartEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerUpdateRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerUpdateRequest Read(Protos.PlayerUpdateRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerUpdateRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerUpdateResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerUpdateResponse Read(Protos.PlayerUpdateResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerUpdateResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlaynomicsRewardRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlaynomicsRewardRequest Read(Protos.PlaynomicsRewardRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlaynomicsRewardRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlaynomicsRewardResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlaynomicsRewardResponse Read(Protos.PlaynomicsRewardResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlaynomicsRewardResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ProvingGroundsEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ProvingGroundsEvent Read(Protos.ProvingGroundsEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ProvingGroundsEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PurchasedItem obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PurchasedItem Read(Protos.PurchasedItem obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PurchasedItem();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PurchaseEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PurchaseEvent Read(Protos.PurchaseEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PurchaseEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PurgeRosterRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PurgeRosterRequest Read(Protos.PurgeRosterRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PurgeRosterRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PurgeRosterResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PurgeRosterResponse Read(Protos.PurgeRosterResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PurgeRosterResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVEAward obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVEAward Read(Protos.PVEAward obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVEAward();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PveMap obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PveMap Read(Protos.PveMap obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PveMap();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVESquadRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVESquadRequest Read(Protos.PVESquadRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVESquadRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVESquadResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVESquadResponse Read(Protos.PVESquadResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVESquadResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVEStatus obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVEStatus Read(Protos.PVEStatus obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVEStatus();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVEStatusRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVEStatusRequest Read(Protos.PVEStatusRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVEStatusRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVEStatusResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVEStatusResponse Read(Protos.PVEStatusResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVEStatusResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVPEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVPEvent Read(Protos.PVPEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVPEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PVPEventAward obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PVPEventAward Read(Protos.PVPEventAward obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PVPEventAward();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Rank obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Rank Read(Protos.Rank obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Rank();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RankChangeRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RankChangeRequest Read(Protos.RankChangeRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RankChangeRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RankChangeResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RankChangeResponse Read(Protos.RankChangeResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RankChangeResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RawAssetManifest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RawAssetManifest Read(Protos.RawAssetManifest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RawAssetManifest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RawAssetManifestRecord obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RawAssetManifestRecord Read(Protos.RawAssetManifestRecord obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RawAssetManifestRecord();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RefreshTransactionRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RefreshTransactionRequest Read(Protos.RefreshTransactionRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RefreshTransactionRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RefreshTransactionResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RefreshTransactionResponse Read(Protos.RefreshTransactionResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RefreshTransactionResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RemovePlayerRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RemovePlayerRequest Read(Protos.RemovePlayerRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RemovePlayerRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RemovePlayerResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RemovePlayerResponse Read(Protos.RemovePlayerResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RemovePlayerResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RequestEnvelope obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RequestEnvelope Read(Protos.RequestEnvelope obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RequestEnvelope();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ResetMapProgressRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ResetMapProgressRequest Read(Protos.ResetMapProgressRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ResetMapProgressRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ResetMapProgressResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ResetMapProgressResponse Read(Protos.ResetMapProgressResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ResetMapProgressResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ResetPurchaseCounterRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ResetPurchaseCounterRequest Read(Protos.ResetPurchaseCounterRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ResetPurchaseCounterRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ResetPurchaseCounterResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ResetPurchaseCounterResponse Read(Protos.ResetPurchaseCounterResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ResetPurchaseCounterResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ResponseCode value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.ResponseCode Read(Protos.ResponseCode value, ProtoReader reader) {
+        return ReadEnum<Protos.ResponseCode>(reader);
+    }
+
+    static void Write(Protos.ResponseEnvelope obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ResponseEnvelope Read(Protos.ResponseEnvelope obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ResponseEnvelope();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RewardedItem obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RewardedItem Read(Protos.RewardedItem obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RewardedItem();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RewardReason value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.RewardReason Read(Protos.RewardReason value, ProtoReader reader) {
+        return ReadEnum<Protos.RewardReason>(reader);
+    }
+
+    static void Write(Protos.RewardTransactionEvent obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RewardTransactionEvent Read(Protos.RewardTransactionEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RewardTransactionEvent();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Rune obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Rune Read(Protos.Rune obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Rune();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.RuneCraftingMode value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.RuneCraftingMode Read(Protos.RuneCraftingMode value, ProtoReader reader) {
+        return ReadEnum<Protos.RuneCraftingMode>(reader);
+    }
+
+    static void Write(Protos.RuneCraftingResponseCode value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.RuneCraftingResponseCode Read(Protos.RuneCraftingResponseCode value, ProtoReader reader) {
+        return ReadEnum<Protos.RuneCraftingResponseCode>(reader);
+    }
+
+    static void Write(Protos.RuneDef obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RuneDef Read(Protos.RuneDef obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RuneDef();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.SendAllyGiftRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SendAllyGiftRequest Read(Protos.SendAllyGiftRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SendAllyGiftRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.SendAllyGiftResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SendAllyGiftResponse Read(Protos.SendAllyGiftResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SendAllyGiftResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.SetAllowPushNotificationsRequest obj, ProtoWriter writer) {
+        ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AllowPushNotifications, writer);
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SetAllowPushNotificationsRequest Read(Protos.SetAllowPushNotificationsRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SetAllowPushNotificationsRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AllowPushNotifications = reader.ReadBoolean(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SetAllowPushNotificationsResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SetAllowPushNotificationsResponse Read(Protos.SetAllowPushNotificationsResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SetAllowPushNotificationsResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.SetEarlyFeatureAccessRequest obj, ProtoWriter writer) {
+        if(obj.EarlyFeatureAccess != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EarlyFeatureAccess, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SetEarlyFeatureAccessRequest Read(Protos.SetEarlyFeatureAccessRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SetEarlyFeatureAccessRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EarlyFeatureAccess = reader.ReadBoolean(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SetEarlyFeatureAccessResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SetEarlyFeatureAccessResponse Read(Protos.SetEarlyFeatureAccessResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SetEarlyFeatureAccessResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.ShareIncentiveRequest obj, ProtoWriter writer) {
+        if(obj.ShareType != Protos.ShareType.NULL) { WriteEnum(1, obj.ShareType, writer); }
+        if(obj.ShareDestination != null && obj.ShareDestination != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.ShareDestination, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ShareIncentiveRequest Read(Protos.ShareIncentiveRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ShareIncentiveRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ShareType = ReadEnum<Protos.ShareType>(reader); break;
+                case 2: obj.ShareDestination = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.ShareIncentiveResponse obj, ProtoWriter writer) {
+        if(obj.ShareIncentive != null) { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ShareIncentive, writer); Write(obj.ShareIncentive, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ShareIncentiveResponse Read(Protos.ShareIncentiveResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ShareIncentiveResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 20: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ShareIncentive = Read(obj.ShareIncentive, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 21: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.ShareType value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.ShareType Read(Protos.ShareType value, ProtoReader reader) {
+        return ReadEnum<Protos.ShareType>(reader);
+    }
+
+    static void Write(Protos.ShowroomItem obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ShowroomItem Read(Protos.ShowroomItem obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ShowroomItem();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.Squad obj, ProtoWriter writer) {
+        foreach(Protos.SquadCell item in obj.Cell) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GiantUnitId != null && obj.GiantUnitId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.GiantUnitId, writer); }
+        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
+        foreach(string item in obj.RuneId) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Squad Read(Protos.Squad obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Squad();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Cell.Add(Read((Protos.SquadCell)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.GiantUnitId = reader.ReadString(); break;
+                case 3: obj.SquadIndex = reader.ReadInt32(); break;
+                case 4: obj.RuneId.Add(reader.ReadString()); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SquadCell obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SquadCell Read(Protos.SquadCell obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SquadCell();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.SquadMaxLevelUpRequest obj, ProtoWriter writer) {
+        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SquadMaxLevelUpRequest Read(Protos.SquadMaxLevelUpRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SquadMaxLevelUpRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.SquadIndex = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SquadMaxLevelUpResponse obj, ProtoWriter writer) {
+        if(obj.Roster != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Roster, writer); Write(obj.Roster, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SquadMaxLevelUpResponse Read(Protos.SquadMaxLevelUpResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SquadMaxLevelUpResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Roster = Read(obj.Roster, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.StatusAilments value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.StatusAilments Read(Protos.StatusAilments value, ProtoReader reader) {
+        return ReadEnum<Protos.StatusAilments>(reader);
+    }
+
+    static void Write(Protos.Store obj, ProtoWriter writer) {
+        foreach(Protos.StoreItem item in obj.StoreItem) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.StoreVersion != null && obj.StoreVersion != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.StoreVersion, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Store Read(Protos.Store obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Store();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.StoreItem.Add(Read((Protos.StoreItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.StoreVersion = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.StoreItem obj, ProtoWriter writer) {
+        if(obj.Id != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        foreach(Protos.Offer item in obj.Offer) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Order != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Order, writer); }
+        if(obj.ItemType != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ItemType, writer); }
+        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
+        if(obj.PurchaseLimit != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PurchaseLimit, writer); }
+        if(obj.UiHeaderbg != null && obj.UiHeaderbg != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.UiHeaderbg, writer); }
+        if(obj.UiIcon != null && obj.UiIcon != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.UiIcon, writer); }
+        if(obj.MinRosterSpace != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinRosterSpace, writer); }
+        if(obj.Filter != null) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Filter, writer); Write(obj.Filter, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
+        foreach(Protos.BulletPoint item in obj.BulletPoint) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Featured != false) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Featured, writer); }
+        if(obj.Hidden != false) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Hidden, writer); }
+        if(obj.Category != null && obj.Category != "") { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); ProtoWriter.WriteString(obj.Category, writer); }
+        if(obj.ShowBanner != false) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ShowBanner, writer); }
+        if(obj.BannerTextLocKey != null && obj.BannerTextLocKey != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.BannerTextLocKey, writer); }
+        if(obj.HideUnaffordable != false) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HideUnaffordable, writer); }
+        if(obj.UiMainbg != null && obj.UiMainbg != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.UiMainbg, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreItem Read(Protos.StoreItem obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreItem();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Offer.Add(Read((Protos.Offer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.Order = reader.ReadInt32(); break;
+                case 4: obj.ItemType = reader.ReadInt32(); break;
+                case 5: obj.Quantity = reader.ReadInt32(); break;
+                case 7: obj.PurchaseLimit = reader.ReadInt32(); break;
+                case 8: obj.UiHeaderbg = reader.ReadString(); break;
+                case 9: obj.UiIcon = reader.ReadString(); break;
+                case 10: obj.MinRosterSpace = reader.ReadInt32(); break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Filter = Read(obj.Filter, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 12: obj.StartTime = reader.ReadInt64(); break;
+                case 13: obj.EndTime = reader.ReadInt64(); break;
+                case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BulletPoint.Add(Read((Protos.BulletPoint)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 15: obj.Featured = reader.ReadBoolean(); break;
+                case 16: obj.Hidden = reader.ReadBoolean(); break;
+                case 17: obj.Category = reader.ReadString(); break;
+                case 18: obj.ShowBanner = reader.ReadBoolean(); break;
+                case 19: obj.BannerTextLocKey = reader.ReadString(); break;
+                case 20: obj.HideUnaffordable = reader.ReadBoolean(); break;
+                case 21: obj.UiMainbg = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.StorePlatform value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.StorePlatform Read(Protos.StorePlatform value, ProtoReader reader) {
+        return ReadEnum<Protos.StorePlatform>(reader);
+    }
+
+    static void Write(Protos.StoreReceipt obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreReceipt Read(Protos.StoreReceipt obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreReceipt();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.StoreReceiptQueue obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreReceiptQueue Read(Protos.StoreReceiptQueue obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreReceiptQueue();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.StoreRequest obj, ProtoWriter writer) {
+        if(obj.StorePlatform != Protos.StorePlatform.DEV) { WriteEnum(1, obj.StorePlatform, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreRequest Read(Protos.StoreRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.StorePlatform = ReadEnum<Protos.StorePlatform>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.StoreResponse obj, ProtoWriter writer) {
+        foreach(Protos.StoreItem item in obj.StoreItem) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.StoreVersion != null && obj.StoreVersion != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.StoreVersion, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreResponse Read(Protos.StoreResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.StoreItem.Add(Read((Protos.StoreItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.StoreVersion = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.StoreTransactionRequest obj, ProtoWriter writer) {
+        if(obj.ItemId != null && obj.ItemId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ItemId, writer); }
+        if(obj.PaymentCurrency != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PaymentCurrency, writer); }
+        if(obj.Receipt != null && obj.Receipt != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Receipt, writer); }
+        if(obj.Signature != null && obj.Signature != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Signature, writer); }
+        if(obj.StorePlatform != Protos.StorePlatform.DEV) { WriteEnum(7, obj.StorePlatform, writer); }
+        if(obj.StoreVersion != null && obj.StoreVersion != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.StoreVersion, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreTransactionRequest Read(Protos.StoreTransactionRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreTransactionRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ItemId = reader.ReadString(); break;
+                case 2: obj.PaymentCurrency = reader.ReadInt32(); break;
+                case 4: obj.Receipt = reader.ReadString(); break;
+                case 5: obj.Signature = reader.ReadString(); break;
+                case 7: obj.StorePlatform = ReadEnum<Protos.StorePlatform>(reader); break;
+                case 8: obj.StoreVersion = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.StoreTransactionResponse obj, ProtoWriter writer) {
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PurchasedResult != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PurchasedResult, writer); Write(obj.PurchasedResult, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AmountSpent != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AmountSpent, writer); }
+        if(obj.Store != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Store, writer); Write(obj.Store, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.StoreTransactionResponse Read(Protos.StoreTransactionResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.StoreTransactionResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PurchasedResult = Read(obj.PurchasedResult, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.AmountSpent = reader.ReadInt32(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Store = Read(obj.Store, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 8: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 9: obj.EnergyFullTime = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.Target obj, ProtoWriter writer) {
+        if(obj.TargetUnitId != null && obj.TargetUnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.TargetUnitId, writer); }
+        if(obj.HealthDelta != 0) { ProtoWriter.WriteFieldHeader(2, WireType.SignedVariant, writer); ProtoWriter.WriteInt32(obj.HealthDelta, writer); }
+        if(obj.PowerDelta != 0) { ProtoWriter.WriteFieldHeader(3, WireType.SignedVariant, writer); ProtoWriter.WriteInt32(obj.PowerDelta, writer); }
+        if(obj.InitiativeDelta != 0) { ProtoWriter.WriteFieldHeader(4, WireType.SignedVariant, writer); ProtoWriter.WriteInt32(obj.InitiativeDelta, writer); }
+        if(obj.HealthFactionDelta != 0) { ProtoWriter.WriteFieldHeader(5, WireType.SignedVariant, writer); ProtoWriter.WriteInt32(obj.HealthFactionDelta, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Target Read(Protos.Target obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Target();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.TargetUnitId = reader.ReadString(); break;
+                case 2: obj.HealthDelta = reader.ReadInt32(); break;
+                case 3: obj.PowerDelta = reader.ReadInt32(); break;
+                case 4: obj.InitiativeDelta = reader.ReadInt32(); break;
+                case 5: obj.HealthFactionDelta = reader.ReadInt32(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.TutorialMessage obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Title != null && obj.Title != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Title, writer); }
+        if(obj.Message != null && obj.Message != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Message, writer); }
+        if(obj.Submessage != null && obj.Submessage != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Submessage, writer); }
+        if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.TutorialMessage Read(Protos.TutorialMessage obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.TutorialMessage();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Title = reader.ReadString(); break;
+                case 3: obj.Message = reader.ReadString(); break;
+                case 4: obj.Submessage = reader.ReadString(); break;
+                case 5: obj.Icon = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.Unit obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.DefinitionId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.DefinitionId, writer); }
+        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
+        if(obj.Level != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Level, writer); }
+        if(obj.Power != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Power, writer); }
+        if(obj.Health != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Health, writer); }
+        if(obj.CurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentLevelXp, writer); }
+        if(obj.NextLevelXp != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NextLevelXp, writer); }
+        if(obj.TrainingXp != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingXp, writer); }
+        if(obj.TrainingLevel != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingLevel, writer); }
+        if(obj.TrainingCurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingCurrentLevelXp, writer); }
+        if(obj.TrainingNextLevelXp != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingNextLevelXp, writer); }
+        if(obj.BattleMaxHealth != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BattleMaxHealth, writer); }
+        if(obj.IsBoss != false) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsBoss, writer); }
+        if(obj.PreBonusXp != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreBonusXp, writer); }
+        if(obj.PreBonusLevel != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreBonusLevel, writer); }
+        if(obj.PreBonusCurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreBonusCurrentLevelXp, writer); }
+        if(obj.PreBonusNextLevelXp != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreBonusNextLevelXp, writer); }
+        if(obj.CreatedTimeUtc != 0L) { ProtoWriter.WriteFieldHeader(19, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CreatedTimeUtc, writer); }
+        if(obj.ConsumeXp != 0) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ConsumeXp, writer); }
+        if(obj.ConsumeLevel != 0) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ConsumeLevel, writer); }
+        if(obj.CritChance != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CritChance, writer); }
+        if(obj.FortificationSlotsUnlocked != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortificationSlotsUnlocked, writer); }
+        foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Unit Read(Protos.Unit obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Unit();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.DefinitionId = reader.ReadInt32(); break;
+                case 3: obj.Xp = reader.ReadInt32(); break;
+                case 4: obj.Level = reader.ReadInt32(); break;
+                case 5: obj.Power = reader.ReadInt32(); break;
+                case 6: obj.Health = reader.ReadInt32(); break;
+                case 7: obj.CurrentLevelXp = reader.ReadInt32(); break;
+                case 8: obj.NextLevelXp = reader.ReadInt32(); break;
+                case 9: obj.TrainingXp = reader.ReadInt32(); break;
+                case 10: obj.TrainingLevel = reader.ReadInt32(); break;
+                case 11: obj.TrainingCurrentLevelXp = reader.ReadInt32(); break;
+                case 12: obj.TrainingNextLevelXp = reader.ReadInt32(); break;
+                case 13: obj.BattleMaxHealth = reader.ReadInt32(); break;
+                case 14: obj.IsBoss = reader.ReadBoolean(); break;
+                case 15: obj.PreBonusXp = reader.ReadInt32(); break;
+                case 16: obj.PreBonusLevel = reader.ReadInt32(); break;
+                case 17: obj.PreBonusCurrentLevelXp = reader.ReadInt32(); break;
+                case 18: obj.PreBonusNextLevelXp = reader.ReadInt32(); break;
+                case 19: obj.CreatedTimeUtc = reader.ReadInt64(); break;
+                case 20: obj.ConsumeXp = reader.ReadInt32(); break;
+                case 21: obj.ConsumeLevel = reader.ReadInt32(); break;
+                case 22: obj.CritChance = reader.ReadInt32(); break;
+                case 23: obj.FortificationSlotsUnlocked = reader.ReadInt32(); break;
+                case 24: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.UnitBattleData obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Enemy != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Enemy, writer); }
+        if(obj.Squad != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Squad, writer); }
+        if(obj.Power != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Power, writer); }
+        if(obj.Health != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Health, writer); }
+        if(obj.MaxHealth != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxHealth, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnitBattleData Read(Protos.UnitBattleData obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnitBattleData();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Enemy = reader.ReadBoolean(); break;
+                case 3: obj.Squad = reader.ReadInt32(); break;
+                case 4: obj.Power = reader.ReadInt32(); break;
+                case 5: obj.Health = reader.ReadInt32(); break;
+                case 6: obj.MaxHealth = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.UnitDef obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnitDef Read(Protos.UnitDef obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnitDef();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UnitEquippedRune obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnitEquippedRune Read(Protos.UnitEquippedRune obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnitEquippedRune();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UnlockFullCodexRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnlockFullCodexRequest Read(Protos.UnlockFullCodexRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnlockFullCodexRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UnlockFullCodexResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnlockFullCodexResponse Read(Protos.UnlockFullCodexResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnlockFullCodexResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UnlockNexusEventRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnlockNexusEventRequest Read(Protos.UnlockNexusEventRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnlockNexusEventRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UnlockNexusEventResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UnlockNexusEventResponse Read(Protos.UnlockNexusEventResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UnlockNexusEventResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UpdateFtueStateRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UpdateFtueStateRequest Read(Protos.UpdateFtueStateRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UpdateFtueStateRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UpdateFtueStateResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UpdateFtueStateResponse Read(Protos.UpdateFtueStateResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UpdateFtueStateResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UpdateSquadRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UpdateSquadRequest Read(Protos.UpdateSquadRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UpdateSquadRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.UpdateSquadResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.UpdateSquadResponse Read(Protos.UpdateSquadResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.UpdateSquadResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.Voucher obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Voucher Read(Protos.Voucher obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Voucher();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.XpTable obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.XpTable Read(Protos.XpTable obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.XpTable();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.XpTableRow obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.XpTableRow Read(Protos.XpTableRow obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.XpTableRow();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AchievementRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AchievementRequest Read(Protos.AchievementRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AchievementRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AssignGearRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AssignGearRequest Read(Protos.AssignGearRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AssignGearRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.AssignGearResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.AssignGearResponse Read(Protos.AssignGearResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.AssignGearResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BurstlyRequest obj, ProtoWriter writer) {
+        if(obj.EventType != Protos.EventType.OPENOFFERWALL) { WriteEnum(1, obj.EventType, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BurstlyRequest Read(Protos.BurstlyRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BurstlyRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventType = ReadEnum<Protos.EventType>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.BurstlyResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BurstlyResponse Read(Protos.BurstlyResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BurstlyResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BuyPrestigeSlotRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BuyPrestigeSlotRequest Read(Protos.BuyPrestigeSlotRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BuyPrestigeSlotRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BuyPrestigeSlotResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BuyPrestigeSlotResponse Read(Protos.BuyPrestigeSlotResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BuyPrestigeSlotResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BuySquadPrestigeRuneRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BuySquadPrestigeRuneRequest Read(Protos.BuySquadPrestigeRuneRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BuySquadPrestigeRuneRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.BuySquadPrestigeRuneResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.BuySquadPrestigeRuneResponse Read(Protos.BuySquadPrestigeRuneResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.BuySquadPrestigeRuneResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.DisplayItemType value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.DisplayItemType Read(Protos.DisplayItemType value, ProtoReader reader) {
+        return ReadEnum<Protos.DisplayItemType>(reader);
+    }
+
+    static void Write(Protos.EventType value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.EventType Read(Protos.EventType value, ProtoReader reader) {
+        return ReadEnum<Protos.EventType>(reader);
+    }
+
+    static void Write(Protos.EvoUpgradeUnitRequest obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.EvoUpgradeUnitRequest Read(Protos.EvoUpgradeUnitRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.EvoUpgradeUnitRequest();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.EvoUpgradeUnitResponse obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.EvoUpgradeUnitResponse Read(Protos.EvoUpgradeUnitResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.EvoUpgradeUnitResponse();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.GameEvent obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
+        if(obj.TextureKey != null && obj.TextureKey != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.TextureKey, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
+        foreach(Protos.GameEventAward item in obj.EventAward) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.BattleEnvironment item in obj.BattleEnvironment) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.LoadingScreen item in obj.LoadingScreen) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GameChangerType != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GameChangerType, writer); }
+        if(obj.GameChangerValue != null && obj.GameChangerValue != "") { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerValue, writer); }
+        if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
+        if(obj.MaxBanners != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxBanners, writer); }
+        if(obj.FinalRank != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FinalRank, writer); }
+        if(obj.FinalLeaderboardSize != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FinalLeaderboardSize, writer); }
+        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
+        foreach(Protos.GameEventAward item in obj.RankedEventAward) { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EventInstructionsKey != null && obj.EventInstructionsKey != "") { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); ProtoWriter.WriteString(obj.EventInstructionsKey, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.RewardColumnsToDisplay != 0) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RewardColumnsToDisplay, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameEvent Read(Protos.GameEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameEvent();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.TitleKey = reader.ReadString(); break;
+                case 3: obj.DescriptionKey = reader.ReadString(); break;
+                case 4: obj.TextureKey = reader.ReadString(); break;
+                case 5: obj.StartTime = reader.ReadInt64(); break;
+                case 6: obj.EndTime = reader.ReadInt64(); break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventAward.Add(Read((Protos.GameEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleEnvironment.Add(Read((Protos.BattleEnvironment)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.LoadingScreen.Add(Read((Protos.LoadingScreen)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 10: obj.GameChangerType = reader.ReadInt32(); break;
+                case 11: obj.GameChangerValue = reader.ReadString(); break;
+                case 12: obj.Banners = reader.ReadInt32(); break;
+                case 13: obj.MaxBanners = reader.ReadInt32(); break;
+                case 14: obj.FinalRank = reader.ReadInt32(); break;
+                case 15: obj.FinalLeaderboardSize = reader.ReadInt32(); break;
+                case 16: obj.ClaimedReward = reader.ReadBoolean(); break;
+                case 17: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedEventAward.Add(Read((Protos.GameEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 18: obj.EventInstructionsKey = reader.ReadString(); break;
+                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 20: obj.Completed = reader.ReadBoolean(); break;
+                case 21: obj.RewardColumnsToDisplay = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.GameEventAward obj, ProtoWriter writer) {
+        if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(int item in obj.UnitRarityPreview) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(int item in obj.RuneRarityPreview) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
+        if(obj.TrophyGain != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyGain, writer); }
+        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GameEventAward Read(Protos.GameEventAward obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GameEventAward();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Banners = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: ReadRepeated(obj.UnitRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 4: ReadRepeated(obj.RuneRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 5: obj.XpGain = reader.ReadInt32(); break;
+                case 6: obj.TrophyGain = reader.ReadInt32(); break;
+                case 7: obj.Rank = reader.ReadInt32(); break;
+                case 8: obj.TitleKey = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.GameEventType value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.GameEventType Read(Protos.GameEventType value, ProtoReader reader) {
+        return ReadEnum<Protos.GameEventType>(reader);
+    }
+
+    static void Write(Protos.Gear obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.Gear Read(Protos.Gear obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.Gear();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.InterstitialLink value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.InterstitialLink Read(Protos.InterstitialLink value, ProtoReader reader) {
+        return ReadEnum<Protos.InterstitialLink>(reader);
+    }
+
+    static void Write(Protos.InterstitialMessageEntry obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.InterstitialMessageEntry Read(Protos.InterstitialMessageEntry obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.InterstitialMessageEntry();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PlayerPromotedUnitEvent obj, ProtoWriter writer) {
+        if(obj.Player != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Player, writer); Write(obj.Player, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.NewUnit != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.NewUnit, writer); Write(obj.NewUnit, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.SeedUnit) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Timestamp != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Timestamp, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerPromotedUnitEvent Read(Protos.PlayerPromotedUnitEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerPromotedUnitEvent();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player = Read(obj.Player, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NewUnit = Read(obj.NewUnit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.SeedUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.Timestamp = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.PlayerTrainedUnitEvent obj, ProtoWriter writer) {
+        if(obj.Player != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Player, writer); Write(obj.Player, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.TargetUnit != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.TargetUnit, writer); Write(obj.TargetUnit, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.SeedUnit) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Timestamp != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Timestamp, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerTrainedUnitEvent Read(Protos.PlayerTrainedUnitEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerTrainedUnitEvent();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player = Read(obj.Player, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.TargetUnit = Read(obj.TargetUnit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.SeedUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.Timestamp = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.PrestigeSlotCode value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.PrestigeSlotCode Read(Protos.PrestigeSlotCode value, ProtoReader reader) {
+        return ReadEnum<Protos.PrestigeSlotCode>(reader);
+    }
+
+    static void Write(Protos.PromoteUnitRequest obj, ProtoWriter writer) {
+        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
+        if(obj.SeedId != null && obj.SeedId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.SeedId, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PromoteUnitRequest Read(Protos.PromoteUnitRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PromoteUnitRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.TargetId = reader.ReadString(); break;
+                case 2: obj.SeedId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.PromoteUnitResponse obj, ProtoWriter writer) {
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PromoteUnitResponse Read(Protos.PromoteUnitResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PromoteUnitResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.Rarity value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.Rarity Read(Protos.Rarity value, ProtoReader reader) {
+        return ReadEnum<Protos.Rarity>(reader);
+    }
+
+    static void Write(Protos.TelemetryBatch obj, ProtoWriter writer) {
+        foreach(Protos.TelemetryEvent item in obj.Events) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.TelemetryBatch Read(Protos.TelemetryBatch obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.TelemetryBatch();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Events.Add(Read((Protos.TelemetryEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.TelemetryEvent obj, ProtoWriter writer) {
+        foreach(string item in obj.Datam) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.TelemetryEvent Read(Protos.TelemetryEvent obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.TelemetryEvent();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Datam.Add(reader.ReadString()); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.TelemetryEventType value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.TelemetryEventType Read(Protos.TelemetryEventType value, ProtoReader reader) {
+        return ReadEnum<Protos.TelemetryEventType>(reader);
+    }
+
+    static void Write(Protos.TrainUnitRequest obj, ProtoWriter writer) {
+        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
+        foreach(string item in obj.SeedId) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.TrainUnitRequest Read(Protos.TrainUnitRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.TrainUnitRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.TargetId = reader.ReadString(); break;
+                case 2: obj.SeedId.Add(reader.ReadString()); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.TrainUnitResponse obj, ProtoWriter writer) {
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.TrainUnitResponse Read(Protos.TrainUnitResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.TrainUnitResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.ViewRequirement obj, ProtoWriter writer) {
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.ViewRequirement Read(Protos.ViewRequirement obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.ViewRequirement();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.PlayerLevel = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static Dictionary<Type, int> MakeKeys(Type[] types) {
+        Dictionary<Type, int> keys = new Dictionary<Type, int>();
+        for(int i = 0; i < types.Length; i++) keys.Add(types[i], i);
+        return keys;
+    }
+
+    /// <summary>
+    /// An enum travels as its integer value. A value with no member in the enum is refused, as
+    /// protobuf-net refuses it.
+    /// </summary>
+    static void WriteEnum<T>(int field, T value, ProtoWriter writer) where T : struct, Enum {
+        if(!Enum.IsDefined(typeof(T), value)) ProtoWriter.ThrowEnumException(writer, value);
+        ProtoWriter.WriteFieldHeader(field, WireType.Variant, writer);
+        ProtoWriter.WriteInt32(Convert.ToInt32(value), writer);
+    }
+
+    static T ReadEnum<T>(ProtoReader reader) where T : struct, Enum {
+        int wire = reader.ReadInt32();
+        if(!Enum.IsDefined(typeof(T), wire)) reader.ThrowEnumException(typeof(T), wire);
+        return (T)Enum.ToObject(typeof(T), wire);
+    }
+
+    /// <summary>
+    /// Repeated numbers, bools and enums are written one tag per element, but a packed field (one
+    /// length-delimited run) is read as well.
+    /// </summary>
+    static void ReadRepeated<T>(List<T> list, WireType wireType, Func<ProtoReader, T> read, ProtoReader reader) {
+        if(reader.WireType == WireType.String) {
+            SubItemToken token = ProtoReader.StartSubItem(reader);
+            while(ProtoReader.HasSubValue(wireType, reader)) list.Add(read(reader));
+            ProtoReader.EndSubItem(token, reader);
+        } else {
+            list.Add(read(reader));
+        }
+    }
+}
+
