@@ -314,9 +314,12 @@ public sealed partial class GameSerializer {
         typeof(Protos.GameEventAward),
         typeof(Protos.GameEventType),
         typeof(Protos.Gear),
+        typeof(Protos.GearResponseCode),
         typeof(Protos.InterstitialLink),
         typeof(Protos.InterstitialMessageEntry),
+        typeof(Protos.PackCounter),
         typeof(Protos.PlayerPromotedUnitEvent),
+        typeof(Protos.PlayerStats),
         typeof(Protos.PlayerTrainedUnitEvent),
         typeof(Protos.PrestigeSlotCode),
         typeof(Protos.PromoteUnitRequest),
@@ -634,20 +637,23 @@ public sealed partial class GameSerializer {
             case 295: return Read((Protos.GameEventAward)value, source);
             case 296: return Read(value == null ? default(Protos.GameEventType) : (Protos.GameEventType)value, source);
             case 297: return Read((Protos.Gear)value, source);
-            case 298: return Read(value == null ? default(Protos.InterstitialLink) : (Protos.InterstitialLink)value, source);
-            case 299: return Read((Protos.InterstitialMessageEntry)value, source);
-            case 300: return Read((Protos.PlayerPromotedUnitEvent)value, source);
-            case 301: return Read((Protos.PlayerTrainedUnitEvent)value, source);
-            case 302: return Read(value == null ? default(Protos.PrestigeSlotCode) : (Protos.PrestigeSlotCode)value, source);
-            case 303: return Read((Protos.PromoteUnitRequest)value, source);
-            case 304: return Read((Protos.PromoteUnitResponse)value, source);
-            case 305: return Read(value == null ? default(Protos.Rarity) : (Protos.Rarity)value, source);
-            case 306: return Read((Protos.TelemetryBatch)value, source);
-            case 307: return Read((Protos.TelemetryEvent)value, source);
-            case 308: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
-            case 309: return Read((Protos.TrainUnitRequest)value, source);
-            case 310: return Read((Protos.TrainUnitResponse)value, source);
-            case 311: return Read((Protos.ViewRequirement)value, source);
+            case 298: return Read(value == null ? default(Protos.GearResponseCode) : (Protos.GearResponseCode)value, source);
+            case 299: return Read(value == null ? default(Protos.InterstitialLink) : (Protos.InterstitialLink)value, source);
+            case 300: return Read((Protos.InterstitialMessageEntry)value, source);
+            case 301: return Read((Protos.PackCounter)value, source);
+            case 302: return Read((Protos.PlayerPromotedUnitEvent)value, source);
+            case 303: return Read((Protos.PlayerStats)value, source);
+            case 304: return Read((Protos.PlayerTrainedUnitEvent)value, source);
+            case 305: return Read(value == null ? default(Protos.PrestigeSlotCode) : (Protos.PrestigeSlotCode)value, source);
+            case 306: return Read((Protos.PromoteUnitRequest)value, source);
+            case 307: return Read((Protos.PromoteUnitResponse)value, source);
+            case 308: return Read(value == null ? default(Protos.Rarity) : (Protos.Rarity)value, source);
+            case 309: return Read((Protos.TelemetryBatch)value, source);
+            case 310: return Read((Protos.TelemetryEvent)value, source);
+            case 311: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
+            case 312: return Read((Protos.TrainUnitRequest)value, source);
+            case 313: return Read((Protos.TrainUnitResponse)value, source);
+            case 314: return Read((Protos.ViewRequirement)value, source);
         }
         return null;
     }
@@ -674,20 +680,23 @@ public sealed partial class GameSerializer {
             case 295: Write((Protos.GameEventAward)value, writer); break;
             case 296: Write((Protos.GameEventType)value, writer); break;
             case 297: Write((Protos.Gear)value, writer); break;
-            case 298: Write((Protos.InterstitialLink)value, writer); break;
-            case 299: Write((Protos.InterstitialMessageEntry)value, writer); break;
-            case 300: Write((Protos.PlayerPromotedUnitEvent)value, writer); break;
-            case 301: Write((Protos.PlayerTrainedUnitEvent)value, writer); break;
-            case 302: Write((Protos.PrestigeSlotCode)value, writer); break;
-            case 303: Write((Protos.PromoteUnitRequest)value, writer); break;
-            case 304: Write((Protos.PromoteUnitResponse)value, writer); break;
-            case 305: Write((Protos.Rarity)value, writer); break;
-            case 306: Write((Protos.TelemetryBatch)value, writer); break;
-            case 307: Write((Protos.TelemetryEvent)value, writer); break;
-            case 308: Write((Protos.TelemetryEventType)value, writer); break;
-            case 309: Write((Protos.TrainUnitRequest)value, writer); break;
-            case 310: Write((Protos.TrainUnitResponse)value, writer); break;
-            case 311: Write((Protos.ViewRequirement)value, writer); break;
+            case 298: Write((Protos.GearResponseCode)value, writer); break;
+            case 299: Write((Protos.InterstitialLink)value, writer); break;
+            case 300: Write((Protos.InterstitialMessageEntry)value, writer); break;
+            case 301: Write((Protos.PackCounter)value, writer); break;
+            case 302: Write((Protos.PlayerPromotedUnitEvent)value, writer); break;
+            case 303: Write((Protos.PlayerStats)value, writer); break;
+            case 304: Write((Protos.PlayerTrainedUnitEvent)value, writer); break;
+            case 305: Write((Protos.PrestigeSlotCode)value, writer); break;
+            case 306: Write((Protos.PromoteUnitRequest)value, writer); break;
+            case 307: Write((Protos.PromoteUnitResponse)value, writer); break;
+            case 308: Write((Protos.Rarity)value, writer); break;
+            case 309: Write((Protos.TelemetryBatch)value, writer); break;
+            case 310: Write((Protos.TelemetryEvent)value, writer); break;
+            case 311: Write((Protos.TelemetryEventType)value, writer); break;
+            case 312: Write((Protos.TrainUnitRequest)value, writer); break;
+            case 313: Write((Protos.TrainUnitResponse)value, writer); break;
+            case 314: Write((Protos.ViewRequirement)value, writer); break;
         }
     }
 
@@ -700,32 +709,63 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AcceptJoinRequest obj, ProtoWriter writer) {
+        if(obj.PlayerId != null && obj.PlayerId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AcceptJoinRequest Read(Protos.AcceptJoinRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AcceptJoinRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.PlayerId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.AcceptJoinResponse obj, ProtoWriter writer) {
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AcceptJoinResponse Read(Protos.AcceptJoinResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AcceptJoinResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.Achievement obj, ProtoWriter writer) {
+        if(obj.Achieved != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Achieved, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Progress != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Progress, writer); }
+        if(obj.ProgressDelta != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ProgressDelta, writer); }
+        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Achievement Read(Protos.Achievement obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Achievement();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Achieved = reader.ReadBoolean(); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.Progress = reader.ReadInt64(); break;
+                case 4: obj.ProgressDelta = reader.ReadInt64(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -740,12 +780,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AchievementResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AchievementResponse Read(Protos.AchievementResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AchievementResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -760,22 +809,36 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AllyChangeRequest obj, ProtoWriter writer) {
+        if(obj.AllyId != null && obj.AllyId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AllyId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AllyChangeRequest Read(Protos.AllyChangeRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AllyChangeRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AllyId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.AllyChangeResponse obj, ProtoWriter writer) {
+        if(obj.Ally != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Ally, writer); Write(obj.Ally, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AllyChangeResponse Read(Protos.AllyChangeResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AllyChangeResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Ally = Read(obj.Ally, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -818,52 +881,103 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ApplyRunesRequest obj, ProtoWriter writer) {
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.RuneToDelete) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ApplyRunesRequest Read(Protos.ApplyRunesRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ApplyRunesRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RuneToDelete.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.SquadIndex = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ApplyRunesResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ApplyRunesResponse Read(Protos.ApplyRunesResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ApplyRunesResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ArchetypeDef obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        foreach(Protos.ArchetypeSlot item in obj.Slot) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ArchetypeDef Read(Protos.ArchetypeDef obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ArchetypeDef();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Slot.Add(Read((Protos.ArchetypeSlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ArchetypeSlot obj, ProtoWriter writer) {
+        if(obj.Value != 0F) { ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.Value, writer); }
+        if(obj.TargetAttribute != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TargetAttribute, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ArchetypeSlot Read(Protos.ArchetypeSlot obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ArchetypeSlot();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Value = reader.ReadSingle(); break;
+                case 2: obj.TargetAttribute = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.AttackRange obj, ProtoWriter writer) {
+        if(obj.AbsoluteRange != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AbsoluteRange, writer); }
+        if(obj.EndInclusive != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EndInclusive, writer); }
+        if(obj.RelativeRange != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RelativeRange, writer); }
+        if(obj.StartInclusive != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StartInclusive, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AttackRange Read(Protos.AttackRange obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AttackRange();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AbsoluteRange = reader.ReadInt32(); break;
+                case 2: obj.EndInclusive = reader.ReadInt32(); break;
+                case 3: obj.RelativeRange = reader.ReadInt32(); break;
+                case 4: obj.StartInclusive = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -878,12 +992,27 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthFacebookResponse obj, ProtoWriter writer) {
+        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
+        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
+        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthFacebookResponse Read(Protos.AuthFacebookResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthFacebookResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
+                case 2: obj.AuthId = reader.ReadString(); break;
+                case 3: obj.AuthToken = reader.ReadString(); break;
+                case 4: obj.BindChallenge = reader.ReadBoolean(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -898,12 +1027,27 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGameCenterResponse obj, ProtoWriter writer) {
+        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
+        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
+        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGameCenterResponse Read(Protos.AuthGameCenterResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGameCenterResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
+                case 2: obj.AuthId = reader.ReadString(); break;
+                case 3: obj.AuthToken = reader.ReadString(); break;
+                case 4: obj.BindChallenge = reader.ReadBoolean(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -918,12 +1062,27 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGoogleResponse obj, ProtoWriter writer) {
+        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
+        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
+        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGoogleResponse Read(Protos.AuthGoogleResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGoogleResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
+                case 2: obj.AuthId = reader.ReadString(); break;
+                case 3: obj.AuthToken = reader.ReadString(); break;
+                case 4: obj.BindChallenge = reader.ReadBoolean(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -938,12 +1097,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGuestResponse obj, ProtoWriter writer) {
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGuestResponse Read(Protos.AuthGuestResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGuestResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AuthId = reader.ReadString(); break;
+                case 2: obj.AuthToken = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -968,52 +1136,103 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleAction obj, ProtoWriter writer) {
+        foreach(Protos.StatusAilments item in obj.Ailment) WriteEnum(1, item, writer);
+        foreach(Protos.Target item in obj.Target) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AbilityId != null && obj.AbilityId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AbilityId, writer); }
+        if(obj.ActionId != null && obj.ActionId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.ActionId, writer); }
+        if(obj.Crit != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Crit, writer); }
+        if(obj.ReplayAttack != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ReplayAttack, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleAction Read(Protos.BattleAction obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleAction();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: ReadRepeated(obj.Ailment, WireType.Variant, r => ReadEnum<Protos.StatusAilments>(r), reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Target.Add(Read((Protos.Target)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.AbilityId = reader.ReadString(); break;
+                case 4: obj.ActionId = reader.ReadString(); break;
+                case 5: obj.Crit = reader.ReadBoolean(); break;
+                case 6: obj.ReplayAttack = reader.ReadBoolean(); break;
+                case 7: obj.UnitId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleEnvironment obj, ProtoWriter writer) {
+        if(obj.MinPveStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPveStep, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.Weight != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Weight, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleEnvironment Read(Protos.BattleEnvironment obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleEnvironment();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.MinPveStep = reader.ReadInt32(); break;
+                case 2: obj.Name = reader.ReadString(); break;
+                case 3: obj.Weight = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleHistoryRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleHistoryRequest Read(Protos.BattleHistoryRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleHistoryRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleHistoryResponse obj, ProtoWriter writer) {
+        foreach(Protos.BattleRecord item in obj.Battle) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleHistoryResponse Read(Protos.BattleHistoryResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleHistoryResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Battle.Add(Read((Protos.BattleRecord)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleRecord obj, ProtoWriter writer) {
+        if(obj.UnixTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.UnixTime, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleRecord Read(Protos.BattleRecord obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleRecord();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnixTime = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1028,42 +1247,76 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleReplayRequest obj, ProtoWriter writer) {
+        if(obj.BattleId != null && obj.BattleId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BattleId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleReplayRequest Read(Protos.BattleReplayRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleReplayRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BattleId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleReplayResponse obj, ProtoWriter writer) {
+        if(obj.BattleReplay != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.BattleReplay, writer); Write(obj.BattleReplay, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleReplayResponse Read(Protos.BattleReplayResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleReplayResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleReplay = Read(obj.BattleReplay, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
+        if(obj.PveNodeStep != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PveNodeStep, writer); }
+        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
+        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleRequest Read(Protos.BattleRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                case 2: obj.PveNodeStep = reader.ReadInt32(); break;
+                case 3: obj.SquadIndex = reader.ReadInt32(); break;
+                case 4: obj.TargetId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleResponse obj, ProtoWriter writer) {
+        if(obj.Result != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Result, writer); Write(obj.Result, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleResponse Read(Protos.BattleResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Result = Read(obj.Result, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1106,12 +1359,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BulletPoint obj, ProtoWriter writer) {
+        if(obj.IconKey != null && obj.IconKey != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.IconKey, writer); }
+        if(obj.TextKey != null && obj.TextKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.TextKey, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BulletPoint Read(Protos.BulletPoint obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BulletPoint();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.IconKey = reader.ReadString(); break;
+                case 2: obj.TextKey = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1136,62 +1398,124 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ChangeSettingsRequest obj, ProtoWriter writer) {
+        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
+        if(obj.Icon != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Icon, writer); }
+        if(obj.Language != null && obj.Language != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Language, writer); }
+        if(obj.MessageOfTheDay != null && obj.MessageOfTheDay != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MessageOfTheDay, writer); }
+        if(obj.RequiredLevel != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RequiredLevel, writer); }
+        if(obj.Status != Protos.GuildStatus.GS_OPEN) { WriteEnum(6, obj.Status, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ChangeSettingsRequest Read(Protos.ChangeSettingsRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ChangeSettingsRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Description = reader.ReadString(); break;
+                case 2: obj.Icon = reader.ReadInt32(); break;
+                case 3: obj.Language = reader.ReadString(); break;
+                case 4: obj.MessageOfTheDay = reader.ReadString(); break;
+                case 5: obj.RequiredLevel = reader.ReadInt32(); break;
+                case 6: obj.Status = ReadEnum<Protos.GuildStatus>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ChangeSettingsResponse obj, ProtoWriter writer) {
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ChangeSettingsResponse Read(Protos.ChangeSettingsResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ChangeSettingsResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.Claim obj, ProtoWriter writer) {
+        if(obj.Claimed != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Claimed, writer); }
+        if(obj.Param != null && obj.Param != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Param, writer); }
+        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
+        if(obj.Type != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Type, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Claim Read(Protos.Claim obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Claim();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Claimed = reader.ReadBoolean(); break;
+                case 2: obj.Param = reader.ReadString(); break;
+                case 3: obj.Quantity = reader.ReadInt32(); break;
+                case 4: obj.Type = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimAchievementRequest obj, ProtoWriter writer) {
+        if(obj.AchievementId != null && obj.AchievementId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AchievementId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimAchievementRequest Read(Protos.ClaimAchievementRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimAchievementRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AchievementId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimAllyCodeIncentiveRequest obj, ProtoWriter writer) {
+        if(obj.MessageId != null && obj.MessageId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.MessageId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimAllyCodeIncentiveRequest Read(Protos.ClaimAllyCodeIncentiveRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimAllyCodeIncentiveRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.MessageId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimAllyCodeIncentiveResponse obj, ProtoWriter writer) {
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimAllyCodeIncentiveResponse Read(Protos.ClaimAllyCodeIncentiveResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimAllyCodeIncentiveResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1216,142 +1540,266 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ClaimDelayedPurchaseRequest obj, ProtoWriter writer) {
+        if(obj.MessageId != null && obj.MessageId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.MessageId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimDelayedPurchaseRequest Read(Protos.ClaimDelayedPurchaseRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimDelayedPurchaseRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.MessageId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimDelayedPurchaseResponse obj, ProtoWriter writer) {
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PurchasedResult != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PurchasedResult, writer); Write(obj.PurchasedResult, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimDelayedPurchaseResponse Read(Protos.ClaimDelayedPurchaseResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimDelayedPurchaseResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PurchasedResult = Read(obj.PurchasedResult, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimFacebookLinkIncentiveRequest obj, ProtoWriter writer) {
+        if(obj.MessageId != null && obj.MessageId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.MessageId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimFacebookLinkIncentiveRequest Read(Protos.ClaimFacebookLinkIncentiveRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimFacebookLinkIncentiveRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.MessageId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimFacebookLinkIncentiveResponse obj, ProtoWriter writer) {
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimFacebookLinkIncentiveResponse Read(Protos.ClaimFacebookLinkIncentiveResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimFacebookLinkIncentiveResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimGameEventRewardRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimGameEventRewardRequest Read(Protos.ClaimGameEventRewardRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimGameEventRewardRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimGameEventRewardResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimGameEventRewardResponse Read(Protos.ClaimGameEventRewardResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimGameEventRewardResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimGuildEventRewardRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimGuildEventRewardRequest Read(Protos.ClaimGuildEventRewardRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimGuildEventRewardRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimGuildEventRewardResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimGuildEventRewardResponse Read(Protos.ClaimGuildEventRewardResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimGuildEventRewardResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimProvingGroundsRewardRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimProvingGroundsRewardRequest Read(Protos.ClaimProvingGroundsRewardRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimProvingGroundsRewardRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimProvingGroundsRewardResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimProvingGroundsRewardResponse Read(Protos.ClaimProvingGroundsRewardResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimProvingGroundsRewardResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimRequest obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimRequest Read(Protos.ClaimRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClaimResponse obj, ProtoWriter writer) {
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClaimResponse Read(Protos.ClaimResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClaimResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 2: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 3: obj.Id = reader.ReadString(); break;
+                case 4: obj.StaminaFullTime = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClientLog obj, ProtoWriter writer) {
+        if(obj.Level != null && obj.Level != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Level, writer); }
+        if(obj.Message != null && obj.Message != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Message, writer); }
+        if(obj.StackTrace != null && obj.StackTrace != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.StackTrace, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClientLog Read(Protos.ClientLog obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClientLog();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Level = reader.ReadString(); break;
+                case 2: obj.Message = reader.ReadString(); break;
+                case 3: obj.StackTrace = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ClientLogRequest obj, ProtoWriter writer) {
+        foreach(Protos.ClientLog item in obj.Log) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ClientLogRequest Read(Protos.ClientLogRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ClientLogRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Log.Add(Read((Protos.ClientLog)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1426,22 +1874,42 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ConsumeUnitsRequest obj, ProtoWriter writer) {
+        foreach(string item in obj.SeedId) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ConsumeUnitsRequest Read(Protos.ConsumeUnitsRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ConsumeUnitsRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.SeedId.Add(reader.ReadString()); break;
+                case 2: obj.TargetId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ConsumeUnitsResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ConsumeUnitsResponse Read(Protos.ConsumeUnitsResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ConsumeUnitsResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1454,42 +1922,92 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.CraftRunesRequest obj, ProtoWriter writer) {
+        if(obj.CraftingMode != Protos.RuneCraftingMode.SINGLE) { WriteEnum(1, obj.CraftingMode, writer); }
+        foreach(Protos.Rune item in obj.InputRunes) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.CraftRunesRequest Read(Protos.CraftRunesRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.CraftRunesRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CraftingMode = ReadEnum<Protos.RuneCraftingMode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InputRunes.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.CraftRunesResponse obj, ProtoWriter writer) {
+        if(obj.CraftedRuneCount != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CraftedRuneCount, writer); }
+        if(obj.ResponseCode != Protos.RuneCraftingResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        foreach(Protos.Rune item in obj.RuneInventory) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.CraftRunesResponse Read(Protos.CraftRunesResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.CraftRunesResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CraftedRuneCount = reader.ReadInt32(); break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.RuneCraftingResponseCode>(reader); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RuneInventory.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.CreateGuildRequest obj, ProtoWriter writer) {
+        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
+        if(obj.Icon != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Icon, writer); }
+        if(obj.Language != null && obj.Language != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Language, writer); }
+        if(obj.MessageOfTheDay != null && obj.MessageOfTheDay != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MessageOfTheDay, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.RequiredLevel != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RequiredLevel, writer); }
+        if(obj.Status != Protos.GuildStatus.GS_OPEN) { WriteEnum(7, obj.Status, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.CreateGuildRequest Read(Protos.CreateGuildRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.CreateGuildRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Description = reader.ReadString(); break;
+                case 2: obj.Icon = reader.ReadInt32(); break;
+                case 3: obj.Language = reader.ReadString(); break;
+                case 4: obj.MessageOfTheDay = reader.ReadString(); break;
+                case 5: obj.Name = reader.ReadString(); break;
+                case 6: obj.RequiredLevel = reader.ReadInt32(); break;
+                case 7: obj.Status = ReadEnum<Protos.GuildStatus>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.CreateGuildResponse obj, ProtoWriter writer) {
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.PlayerRemainingGold != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerRemainingGold, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.CreateGuildResponse Read(Protos.CreateGuildResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.CreateGuildResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 3: obj.PlayerRemainingGold = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1572,12 +2090,33 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Filter obj, ProtoWriter writer) {
+        if(obj.MaxPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPlayerLevel, writer); }
+        if(obj.MaxPlayerSpend != 0D) { ProtoWriter.WriteFieldHeader(2, WireType.Fixed64, writer); ProtoWriter.WriteDouble(obj.MaxPlayerSpend, writer); }
+        if(obj.MaxPveMapNodeUnlocked != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPveMapNodeUnlocked, writer); }
+        if(obj.MaxPveMapUnlocked != null && obj.MaxPveMapUnlocked != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MaxPveMapUnlocked, writer); }
+        if(obj.MinPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPlayerLevel, writer); }
+        if(obj.MinPlayerSpend != 0D) { ProtoWriter.WriteFieldHeader(6, WireType.Fixed64, writer); ProtoWriter.WriteDouble(obj.MinPlayerSpend, writer); }
+        if(obj.MinPveMapNodeUnlocked != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPveMapNodeUnlocked, writer); }
+        if(obj.MinPveMapUnlocked != null && obj.MinPveMapUnlocked != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.MinPveMapUnlocked, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Filter Read(Protos.Filter obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Filter();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.MaxPlayerLevel = reader.ReadInt32(); break;
+                case 2: obj.MaxPlayerSpend = reader.ReadDouble(); break;
+                case 3: obj.MaxPveMapNodeUnlocked = reader.ReadInt32(); break;
+                case 4: obj.MaxPveMapUnlocked = reader.ReadString(); break;
+                case 5: obj.MinPlayerLevel = reader.ReadInt32(); break;
+                case 6: obj.MinPlayerSpend = reader.ReadDouble(); break;
+                case 7: obj.MinPveMapNodeUnlocked = reader.ReadInt32(); break;
+                case 8: obj.MinPveMapUnlocked = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1622,12 +2161,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.FortifyData obj, ProtoWriter writer) {
+        if(obj.FactionBonus != 0F) { ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.FactionBonus, writer); }
+        foreach(Protos.FortifyDataRarity item in obj.RarityLevelBonus) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.FortifyData Read(Protos.FortifyData obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.FortifyData();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.FactionBonus = reader.ReadSingle(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RarityLevelBonus.Add(Read((Protos.FortifyDataRarity)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1642,72 +2190,137 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.FortifySlot obj, ProtoWriter writer) {
+        if(obj.Index != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Index, writer); }
+        if(obj.UnitDefId != null && obj.UnitDefId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.UnitDefId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.FortifySlot Read(Protos.FortifySlot obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.FortifySlot();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Index = reader.ReadInt32(); break;
+                case 2: obj.UnitDefId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.FortifySlotInput obj, ProtoWriter writer) {
+        if(obj.Index != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Index, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.FortifySlotInput Read(Protos.FortifySlotInput obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.FortifySlotInput();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Index = reader.ReadInt32(); break;
+                case 2: obj.UnitId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.FortifyUnitRequest obj, ProtoWriter writer) {
+        if(obj.ParentUnitId != null && obj.ParentUnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ParentUnitId, writer); }
+        foreach(Protos.FortifySlotInput item in obj.Slot) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.FortifyUnitRequest Read(Protos.FortifyUnitRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.FortifyUnitRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ParentUnitId = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Slot.Add(Read((Protos.FortifySlotInput)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.FortifyUnitResponse obj, ProtoWriter writer) {
+        foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ParentUnitId != null && obj.ParentUnitId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.ParentUnitId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.FortifyUnitResponse Read(Protos.FortifyUnitResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.FortifyUnitResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.ParentUnitId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.Gallery obj, ProtoWriter writer) {
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Gallery Read(Protos.Gallery obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Gallery();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GalleryEntry obj, ProtoWriter writer) {
+        if(obj.Defeated != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Defeated, writer); }
+        if(obj.Fought != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Fought, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Owned != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Owned, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GalleryEntry Read(Protos.GalleryEntry obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GalleryEntry();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Defeated = reader.ReadBoolean(); break;
+                case 2: obj.Fought = reader.ReadBoolean(); break;
+                case 3: obj.Id = reader.ReadString(); break;
+                case 4: obj.Owned = reader.ReadBoolean(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GameChanger obj, ProtoWriter writer) {
+        if(obj.Type != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Type, writer); }
+        if(obj.Value != null && obj.Value != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Value, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GameChanger Read(Protos.GameChanger obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GameChanger();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Type = reader.ReadInt32(); break;
+                case 2: obj.Value = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1732,12 +2345,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GameDataResponse obj, ProtoWriter writer) {
+        foreach(Protos.BattleEnvironment item in obj.BattleEnvironments) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.RuneDef item in obj.Runes) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitDef item in obj.Units) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GameDataResponse Read(Protos.GameDataResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GameDataResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleEnvironments.Add(Read((Protos.BattleEnvironment)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Runes.Add(Read((Protos.RuneDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Units.Add(Read((Protos.UnitDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1752,32 +2378,55 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GameEventResponse obj, ProtoWriter writer) {
+        foreach(Protos.PVPEvent item in obj.PvpEvent) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GameEventResponse Read(Protos.GameEventResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GameEventResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PvpEvent.Add(Read((Protos.PVPEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GetGuildByNameRequest obj, ProtoWriter writer) {
+        if(obj.GuildName != null && obj.GuildName != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GuildName, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GetGuildByNameRequest Read(Protos.GetGuildByNameRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GetGuildByNameRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GuildName = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GetGuildSearchResponse obj, ProtoWriter writer) {
+        foreach(Protos.GuildData item in obj.GuildData) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GetGuildSearchResponse Read(Protos.GetGuildSearchResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GetGuildSearchResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData.Add(Read((Protos.GuildData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1792,12 +2441,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GetKeysCheatResponse obj, ProtoWriter writer) {
+        if(obj.KeyId != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.KeyId, writer); }
+        if(obj.NumKeys != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumKeys, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GetKeysCheatResponse Read(Protos.GetKeysCheatResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GetKeysCheatResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.KeyId = reader.ReadInt32(); break;
+                case 2: obj.NumKeys = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1812,22 +2470,42 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GetRosterRequest obj, ProtoWriter writer) {
+        if(obj.UnitDefList != null && obj.UnitDefList != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitDefList, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GetRosterRequest Read(Protos.GetRosterRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GetRosterRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnitDefList = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GetRosterResponse obj, ProtoWriter writer) {
+        if(obj.Gallery != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Gallery, writer); Write(obj.Gallery, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.SquadSlotsAvailable != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadSlotsAvailable, writer); }
+        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GetRosterResponse Read(Protos.GetRosterResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GetRosterResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gallery = Read(obj.Gallery, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.SquadSlotsAvailable = reader.ReadInt32(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1842,12 +2520,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GetRunesResponse obj, ProtoWriter writer) {
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GetRunesResponse Read(Protos.GetRunesResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GetRunesResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1882,32 +2567,81 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuaranteeMessage obj, ProtoWriter writer) {
+        if(obj.IconDescriptionKey != null && obj.IconDescriptionKey != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.IconDescriptionKey, writer); }
+        if(obj.IconKey != null && obj.IconKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.IconKey, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuaranteeMessage Read(Protos.GuaranteeMessage obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuaranteeMessage();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.IconDescriptionKey = reader.ReadString(); break;
+                case 2: obj.IconKey = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildData obj, ProtoWriter writer) {
+        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
+        if(obj.Language != null && obj.Language != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Language, writer); }
+        foreach(Protos.GuildMember item in obj.Members) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GuildPendingJoinRequest item in obj.PendingRequests) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Status != Protos.GuildStatus.GS_OPEN) { WriteEnum(5, obj.Status, writer); }
+        if(obj.CreationDate != 0L) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CreationDate, writer); }
+        if(obj.Icon != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Icon, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.MessageOfTheDay != null && obj.MessageOfTheDay != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.MessageOfTheDay, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.RequiredPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RequiredPlayerLevel, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildData Read(Protos.GuildData obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildData();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Description = reader.ReadString(); break;
+                case 2: obj.Language = reader.ReadString(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Members.Add(Read((Protos.GuildMember)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PendingRequests.Add(Read((Protos.GuildPendingJoinRequest)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.Status = ReadEnum<Protos.GuildStatus>(reader); break;
+                case 6: obj.CreationDate = reader.ReadInt64(); break;
+                case 7: obj.Icon = reader.ReadInt32(); break;
+                case 8: obj.Id = reader.ReadString(); break;
+                case 9: obj.MessageOfTheDay = reader.ReadString(); break;
+                case 10: obj.Name = reader.ReadString(); break;
+                case 11: obj.RequiredPlayerLevel = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildEventMessage obj, ProtoWriter writer) {
+        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
+        if(obj.Time != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Time, writer); }
+        foreach(Protos.GuildEventMessageParam item in obj.Params) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Title != null && obj.Title != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Title, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildEventMessage Read(Protos.GuildEventMessage obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildEventMessage();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Text = reader.ReadString(); break;
+                case 2: obj.Time = reader.ReadInt64(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Params.Add(Read((Protos.GuildEventMessageParam)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.Title = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1942,62 +2676,138 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildInfoResponse obj, ProtoWriter writer) {
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildInfoResponse Read(Protos.GuildInfoResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildInfoResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildMember obj, ProtoWriter writer) {
+        if(obj.Rank != Protos.GuildRank.GR_MEMBER) { WriteEnum(1, obj.Rank, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.JoinDate != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.JoinDate, writer); }
+        if(obj.LastLoginDate != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.LastLoginDate, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildMember Read(Protos.GuildMember obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildMember();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Rank = ReadEnum<Protos.GuildRank>(reader); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.JoinDate = reader.ReadInt64(); break;
+                case 4: obj.LastLoginDate = reader.ReadInt64(); break;
+                case 5: obj.Name = reader.ReadString(); break;
+                case 6: obj.PlayerLevel = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildMessagesRequest obj, ProtoWriter writer) {
+        if(obj.NewChatText != null && obj.NewChatText != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.NewChatText, writer); }
+        if(obj.LastKnownMessageTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.LastKnownMessageTime, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildMessagesRequest Read(Protos.GuildMessagesRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildMessagesRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.NewChatText = reader.ReadString(); break;
+                case 2: obj.LastKnownMessageTime = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildMessagesResponse obj, ProtoWriter writer) {
+        foreach(Protos.GuildPlayerChat item in obj.ChatMessages) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GuildEventMessage item in obj.EventMessages) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(3, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildMessagesResponse Read(Protos.GuildMessagesResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildMessagesResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ChatMessages.Add(Read((Protos.GuildPlayerChat)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventMessages.Add(Read((Protos.GuildEventMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildPendingJoinRequest obj, ProtoWriter writer) {
+        if(obj.ApplicationText != null && obj.ApplicationText != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ApplicationText, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.RequestDate != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.RequestDate, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildPendingJoinRequest Read(Protos.GuildPendingJoinRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildPendingJoinRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ApplicationText = reader.ReadString(); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.Name = reader.ReadString(); break;
+                case 4: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 5: obj.RequestDate = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.GuildPlayerChat obj, ProtoWriter writer) {
+        if(obj.PlayerRank != Protos.GuildRank.GR_MEMBER) { WriteEnum(1, obj.PlayerRank, writer); }
+        if(obj.Time != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Time, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.PlayerName != null && obj.PlayerName != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerName, writer); }
+        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildPlayerChat Read(Protos.GuildPlayerChat obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildPlayerChat();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.PlayerRank = ReadEnum<Protos.GuildRank>(reader); break;
+                case 2: obj.Time = reader.ReadInt64(); break;
+                case 3: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 4: obj.PlayerName = reader.ReadString(); break;
+                case 5: obj.Text = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2026,12 +2836,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.HelpRequest obj, ProtoWriter writer) {
+        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
+        if(obj.Email != null && obj.Email != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Email, writer); }
+        if(obj.IssueType != null && obj.IssueType != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.IssueType, writer); }
+        if(obj.ClientSpecs != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ClientSpecs, writer); Write(obj.ClientSpecs, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.HelpRequest Read(Protos.HelpRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.HelpRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Description = reader.ReadString(); break;
+                case 2: obj.Email = reader.ReadString(); break;
+                case 3: obj.IssueType = reader.ReadString(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ClientSpecs = Read(obj.ClientSpecs, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2074,12 +2897,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InterstitialAnnouncementContent obj, ProtoWriter writer) {
+        if(obj.Data != null && obj.Data != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Data, writer); }
+        foreach(string item in obj.ListData) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.Modifier != null && obj.Modifier != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Modifier, writer); }
+        if(obj.Type != null && obj.Type != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Type, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.InterstitialAnnouncementContent Read(Protos.InterstitialAnnouncementContent obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InterstitialAnnouncementContent();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Data = reader.ReadString(); break;
+                case 2: obj.ListData.Add(reader.ReadString()); break;
+                case 3: obj.Modifier = reader.ReadString(); break;
+                case 4: obj.Type = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2094,12 +2930,77 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InterstitialMessage obj, ProtoWriter writer) {
+        if(obj.AnnouncementButtonText != null && obj.AnnouncementButtonText != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AnnouncementButtonText, writer); }
+        foreach(Protos.InterstitialAnnouncementContent item in obj.AnnouncementContent) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AnnouncementFooterText != null && obj.AnnouncementFooterText != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AnnouncementFooterText, writer); }
+        if(obj.BulkPackId != null && obj.BulkPackId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.BulkPackId, writer); }
+        if(obj.BurstlyZoneId != null && obj.BurstlyZoneId != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.BurstlyZoneId, writer); }
+        foreach(Protos.Claim item in obj.Claim) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(string item in obj.Data) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.ExpireTime != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ExpireTime, writer); }
+        if(obj.Featured != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Featured, writer); }
+        foreach(Protos.GuaranteeMessage item in obj.GuaranteeMessage) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        foreach(int item in obj.InterstitialType) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        if(obj.LoadingScreenSubtextKey != null && obj.LoadingScreenSubtextKey != "") { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); ProtoWriter.WriteString(obj.LoadingScreenSubtextKey, writer); }
+        if(obj.LoadingScreenTextKey != null && obj.LoadingScreenTextKey != "") { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); ProtoWriter.WriteString(obj.LoadingScreenTextKey, writer); }
+        if(obj.LoadingScreenWeight != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LoadingScreenWeight, writer); }
+        if(obj.MaxViewCount != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxViewCount, writer); }
+        if(obj.MessageKey != null && obj.MessageKey != "") { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); ProtoWriter.WriteString(obj.MessageKey, writer); }
+        if(obj.MessageType != null && obj.MessageType != "") { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); ProtoWriter.WriteString(obj.MessageType, writer); }
+        if(obj.PackId != null && obj.PackId != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.PackId, writer); }
+        foreach(Protos.InterstitialParam item in obj.Param) { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.SubtitleKey != null && obj.SubtitleKey != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.SubtitleKey, writer); }
+        if(obj.SummaryKey != null && obj.SummaryKey != "") { ProtoWriter.WriteFieldHeader(23, WireType.String, writer); ProtoWriter.WriteString(obj.SummaryKey, writer); }
+        if(obj.SummaryThumb != null && obj.SummaryThumb != "") { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); ProtoWriter.WriteString(obj.SummaryThumb, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.UrlLink != null && obj.UrlLink != "") { ProtoWriter.WriteFieldHeader(26, WireType.String, writer); ProtoWriter.WriteString(obj.UrlLink, writer); }
+        if(obj.HiddenAfter != 0L) { ProtoWriter.WriteFieldHeader(27, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenAfter, writer); }
+        if(obj.HiddenUntil != 0L) { ProtoWriter.WriteFieldHeader(28, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenUntil, writer); }
+        if(obj.Link != null && obj.Link != "") { ProtoWriter.WriteFieldHeader(29, WireType.String, writer); ProtoWriter.WriteString(obj.Link, writer); }
+        foreach(string item in obj.TextureKey) { ProtoWriter.WriteFieldHeader(30, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.InterstitialMessage Read(Protos.InterstitialMessage obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InterstitialMessage();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AnnouncementButtonText = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AnnouncementContent.Add(Read((Protos.InterstitialAnnouncementContent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.AnnouncementFooterText = reader.ReadString(); break;
+                case 4: obj.BulkPackId = reader.ReadString(); break;
+                case 5: obj.BurstlyZoneId = reader.ReadString(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Claim.Add(Read((Protos.Claim)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: obj.Data.Add(reader.ReadString()); break;
+                case 8: obj.ExpireTime = reader.ReadInt64(); break;
+                case 9: obj.Featured = reader.ReadBoolean(); break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteeMessage.Add(Read((Protos.GuaranteeMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 11: obj.Id = reader.ReadString(); break;
+                case 12: ReadRepeated(obj.InterstitialType, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 13: obj.LoadingScreenSubtextKey = reader.ReadString(); break;
+                case 14: obj.LoadingScreenTextKey = reader.ReadString(); break;
+                case 15: obj.LoadingScreenWeight = reader.ReadInt32(); break;
+                case 16: obj.MaxViewCount = reader.ReadInt32(); break;
+                case 17: obj.MessageKey = reader.ReadString(); break;
+                case 18: obj.MessageType = reader.ReadString(); break;
+                case 19: obj.PackId = reader.ReadString(); break;
+                case 20: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Param.Add(Read((Protos.InterstitialParam)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 21: obj.StartTime = reader.ReadInt64(); break;
+                case 22: obj.SubtitleKey = reader.ReadString(); break;
+                case 23: obj.SummaryKey = reader.ReadString(); break;
+                case 24: obj.SummaryThumb = reader.ReadString(); break;
+                case 25: obj.TitleKey = reader.ReadString(); break;
+                case 26: obj.UrlLink = reader.ReadString(); break;
+                case 27: obj.HiddenAfter = reader.ReadInt64(); break;
+                case 28: obj.HiddenUntil = reader.ReadInt64(); break;
+                case 29: obj.Link = reader.ReadString(); break;
+                case 30: obj.TextureKey.Add(reader.ReadString()); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2114,22 +3015,38 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InterstitialMessageResponse obj, ProtoWriter writer) {
+        foreach(Protos.InterstitialMessage item in obj.Messages) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.InterstitialMessageResponse Read(Protos.InterstitialMessageResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InterstitialMessageResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Messages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.InterstitialParam obj, ProtoWriter writer) {
+        if(obj.Value != null && obj.Value != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Value, writer); }
+        if(obj.Key != null && obj.Key != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Key, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.InterstitialParam Read(Protos.InterstitialParam obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InterstitialParam();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Value = reader.ReadString(); break;
+                case 2: obj.Key = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2163,22 +3080,44 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InventoryDelta obj, ProtoWriter writer) {
+        foreach(Protos.Gear item in obj.Gear) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryItem item in obj.Item) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.InventoryDelta Read(Protos.InventoryDelta obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InventoryDelta();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gear.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Item.Add(Read((Protos.InventoryItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.InventoryItem obj, ProtoWriter writer) {
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.InventoryItem Read(Protos.InventoryItem obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InventoryItem();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadInt32(); break;
+                case 2: obj.Quantity = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2241,32 +3180,73 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LeaderboardPlayer obj, ProtoWriter writer) {
+        if(obj.FullName != null && obj.FullName != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.FullName, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
+        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
+        if(obj.SquadXp != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadXp, writer); }
+        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
+        if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LeaderboardPlayer Read(Protos.LeaderboardPlayer obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LeaderboardPlayer();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.FullName = reader.ReadString(); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.Losses = reader.ReadInt32(); break;
+                case 4: obj.Rank = reader.ReadInt32(); break;
+                case 5: obj.SquadXp = reader.ReadInt32(); break;
+                case 6: obj.Wins = reader.ReadInt32(); break;
+                case 7: obj.PlayerXp = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.LeaderboardRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
+        if(obj.Limit != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Limit, writer); }
+        if(obj.Start != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Start, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LeaderboardRequest Read(Protos.LeaderboardRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LeaderboardRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                case 2: obj.Limit = reader.ReadInt32(); break;
+                case 3: obj.Start = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.LeaderboardResponse obj, ProtoWriter writer) {
+        foreach(Protos.LeaderboardPlayer item in obj.Player) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.TotalCount != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalCount, writer); }
+        foreach(Protos.LeaderboardPlayer item in obj.GuildMembers) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LeaderboardResponse Read(Protos.LeaderboardResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LeaderboardResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player.Add(Read((Protos.LeaderboardPlayer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.TotalCount = reader.ReadInt32(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildMembers.Add(Read((Protos.LeaderboardPlayer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2331,12 +3311,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LocalizationBundleResponse obj, ProtoWriter writer) {
+        if(obj.LocalizationBundle != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteBytes(obj.LocalizationBundle, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LocalizationBundleResponse Read(Protos.LocalizationBundleResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LocalizationBundleResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.LocalizationBundle = ProtoReader.AppendBytes(obj.LocalizationBundle, reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2351,42 +3338,110 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.MapStatus obj, ProtoWriter writer) {
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.CurrentStep != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentStep, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        foreach(Protos.Node item in obj.Node) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
+        if(obj.TotalSteps != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalSteps, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.MapStatus Read(Protos.MapStatus obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.MapStatus();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Completed = reader.ReadBoolean(); break;
+                case 2: obj.CurrentStep = reader.ReadInt32(); break;
+                case 3: obj.Id = reader.ReadString(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Node.Add(Read((Protos.Node)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.Prefab = reader.ReadString(); break;
+                case 6: obj.Step = reader.ReadInt32(); break;
+                case 7: obj.TotalSteps = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.MatchedPlayer obj, ProtoWriter writer) {
+        if(obj.AvatarRef != null && obj.AvatarRef != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AvatarRef, writer); }
+        if(obj.FullName != null && obj.FullName != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.FullName, writer); }
+        if(obj.GuildInfo != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildInfo, writer); Write(obj.GuildInfo, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Level != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Level, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.SquadUnit) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.TrophiesGain != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesGain, writer); }
+        if(obj.TrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesLoss, writer); }
+        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
+        if(obj.GuaranteedAward != null) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuaranteedAward, writer); Write(obj.GuaranteedAward, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.MatchedPlayer Read(Protos.MatchedPlayer obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.MatchedPlayer();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AvatarRef = reader.ReadString(); break;
+                case 2: obj.FullName = reader.ReadString(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildInfo = Read(obj.GuildInfo, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.Id = reader.ReadString(); break;
+                case 5: obj.Level = reader.ReadInt32(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.SquadUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 8: obj.TrophiesGain = reader.ReadInt32(); break;
+                case 9: obj.TrophiesLoss = reader.ReadInt32(); break;
+                case 10: obj.Xp = reader.ReadInt32(); break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteedAward = Read(obj.GuaranteedAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.MatchMakingRequest obj, ProtoWriter writer) {
+        if(obj.EnemyPlayerId != null && obj.EnemyPlayerId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EnemyPlayerId, writer); }
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.MatchMakingRequest Read(Protos.MatchMakingRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.MatchMakingRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EnemyPlayerId = reader.ReadString(); break;
+                case 2: obj.EventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.MatchMakingResponse obj, ProtoWriter writer) {
+        if(obj.CurrentGuildEventRank != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentGuildEventRank, writer); }
+        if(obj.Player != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Player, writer); Write(obj.Player, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.RemainingNexts != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RemainingNexts, writer); }
+        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.MatchMakingResponse Read(Protos.MatchMakingResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.MatchMakingResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CurrentGuildEventRank = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player = Read(obj.Player, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.RemainingNexts = reader.ReadInt32(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2401,52 +3456,205 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.MetadataResponse obj, ProtoWriter writer) {
+        if(obj.AssetVersion != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AssetVersion, writer); }
+        if(obj.LatestStoreCatalogVersion != null && obj.LatestStoreCatalogVersion != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.LatestStoreCatalogVersion, writer); }
+        if(obj.LatestUnitDefinitionVersion != null && obj.LatestUnitDefinitionVersion != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.LatestUnitDefinitionVersion, writer); }
+        if(obj.AssetSubpath != null && obj.AssetSubpath != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.AssetSubpath, writer); }
+        foreach(Protos.ConfigEntry item in obj.Config) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.DebugMode != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.DebugMode, writer); }
+        if(obj.LatestLocalizationBundleVersion != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LatestLocalizationBundleVersion, writer); }
+        if(obj.ServerTimestamp != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ServerTimestamp, writer); }
+        if(obj.TexFormat != null && obj.TexFormat != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.TexFormat, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.MetadataResponse Read(Protos.MetadataResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.MetadataResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AssetVersion = reader.ReadInt32(); break;
+                case 2: obj.LatestStoreCatalogVersion = reader.ReadString(); break;
+                case 3: obj.LatestUnitDefinitionVersion = reader.ReadString(); break;
+                case 4: obj.AssetSubpath = reader.ReadString(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Config.Add(Read((Protos.ConfigEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: obj.DebugMode = reader.ReadBoolean(); break;
+                case 7: obj.LatestLocalizationBundleVersion = reader.ReadInt32(); break;
+                case 8: obj.ServerTimestamp = reader.ReadInt64(); break;
+                case 9: obj.TexFormat = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.NexusMapEvent obj, ProtoWriter writer) {
+        if(obj.DescriptionImage != null && obj.DescriptionImage != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionImage, writer); }
+        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
+        if(obj.DescriptionLongKey != null && obj.DescriptionLongKey != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionLongKey, writer); }
+        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
+        if(obj.EventSubtitle != null && obj.EventSubtitle != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.EventSubtitle, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.LastUnlockedUnixTimestamp != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.LastUnlockedUnixTimestamp, writer); }
+        if(obj.MaximumRuns != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaximumRuns, writer); }
+        foreach(Protos.NexusMapStatus item in obj.NexusMapStatus) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Priority != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Priority, writer); }
+        if(obj.RemainingAvailableRuns != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RemainingAvailableRuns, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.TimeLimit != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TimeLimit, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.TutorialMessageId != null && obj.TutorialMessageId != "") { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); ProtoWriter.WriteString(obj.TutorialMessageId, writer); }
+        if(obj.UnlockInvItemId != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemId, writer); }
+        if(obj.UnlockInvItemQty != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemQty, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.NexusMapEvent Read(Protos.NexusMapEvent obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.NexusMapEvent();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.DescriptionImage = reader.ReadString(); break;
+                case 2: obj.DescriptionKey = reader.ReadString(); break;
+                case 3: obj.DescriptionLongKey = reader.ReadString(); break;
+                case 4: obj.EndTime = reader.ReadInt64(); break;
+                case 5: obj.EventSubtitle = reader.ReadString(); break;
+                case 6: obj.Id = reader.ReadString(); break;
+                case 7: obj.LastUnlockedUnixTimestamp = reader.ReadInt64(); break;
+                case 8: obj.MaximumRuns = reader.ReadInt32(); break;
+                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMapStatus.Add(Read((Protos.NexusMapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 10: obj.Priority = reader.ReadInt32(); break;
+                case 11: obj.RemainingAvailableRuns = reader.ReadInt32(); break;
+                case 12: obj.StartTime = reader.ReadInt64(); break;
+                case 13: obj.TimeLimit = reader.ReadInt32(); break;
+                case 14: obj.TitleKey = reader.ReadString(); break;
+                case 15: obj.TutorialMessageId = reader.ReadString(); break;
+                case 16: obj.UnlockInvItemId = reader.ReadInt32(); break;
+                case 17: obj.UnlockInvItemQty = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.NexusMapStatus obj, ProtoWriter writer) {
+        if(obj.ChaserUnit != null && obj.ChaserUnit != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnit, writer); }
+        if(obj.ChaserUnitAcquired != null && obj.ChaserUnitAcquired != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnitAcquired, writer); }
+        if(obj.ChaserUnitNotAcquired != null && obj.ChaserUnitNotAcquired != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnitNotAcquired, writer); }
+        if(obj.Committed != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Committed, writer); }
+        if(obj.Completions != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Completions, writer); }
+        if(obj.DelayedRewards != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.DelayedRewards, writer); Write(obj.DelayedRewards, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GameChangerDescKey != null && obj.GameChangerDescKey != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerDescKey, writer); }
+        if(obj.GameChangerTextureKey != null && obj.GameChangerTextureKey != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerTextureKey, writer); }
+        if(obj.MapDescKey != null && obj.MapDescKey != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.MapDescKey, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.MapStep != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MapStep, writer); }
+        if(obj.MapTitleKey != null && obj.MapTitleKey != "") { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); ProtoWriter.WriteString(obj.MapTitleKey, writer); }
+        foreach(Protos.NexusNodeStatus item in obj.NexusNodeStatus) { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Reset != false) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Reset, writer); }
+        if(obj.SortOrder != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SortOrder, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.NexusMapStatus Read(Protos.NexusMapStatus obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.NexusMapStatus();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ChaserUnit = reader.ReadString(); break;
+                case 2: obj.ChaserUnitAcquired = reader.ReadString(); break;
+                case 3: obj.ChaserUnitNotAcquired = reader.ReadString(); break;
+                case 4: obj.Committed = reader.ReadBoolean(); break;
+                case 5: obj.Completions = reader.ReadInt32(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.DelayedRewards = Read(obj.DelayedRewards, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: obj.GameChangerDescKey = reader.ReadString(); break;
+                case 8: obj.GameChangerTextureKey = reader.ReadString(); break;
+                case 9: obj.MapDescKey = reader.ReadString(); break;
+                case 10: obj.MapId = reader.ReadString(); break;
+                case 11: obj.MapStep = reader.ReadInt32(); break;
+                case 12: obj.MapTitleKey = reader.ReadString(); break;
+                case 13: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusNodeStatus.Add(Read((Protos.NexusNodeStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 14: obj.Reset = reader.ReadBoolean(); break;
+                case 15: obj.SortOrder = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.NexusNodeStatus obj, ProtoWriter writer) {
+        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
+        if(obj.PreviousWins != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreviousWins, writer); }
+        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
+        if(obj.NodeStep != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NodeStep, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.NexusNodeStatus Read(Protos.NexusNodeStatus obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.NexusNodeStatus();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Losses = reader.ReadInt32(); break;
+                case 2: obj.PreviousWins = reader.ReadInt32(); break;
+                case 3: obj.Wins = reader.ReadInt32(); break;
+                case 4: obj.NodeStep = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.Node obj, ProtoWriter writer) {
+        if(obj.BattleEnvironment != null && obj.BattleEnvironment != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BattleEnvironment, writer); }
+        if(obj.Boss != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Boss, writer); }
+        if(obj.ChargeOnRetry != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ChargeOnRetry, writer); }
+        if(obj.EnergyCost != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyCost, writer); }
+        if(obj.EventEndTime != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EventEndTime, writer); }
+        if(obj.Grind != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Grind, writer); }
+        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
+        if(obj.OnEvent != false) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.OnEvent, writer); }
+        if(obj.PotionCost != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PotionCost, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
+        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
+        if(obj.WinsToMaster != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.WinsToMaster, writer); }
+        if(obj.ChallengeAward != null) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ChallengeAward, writer); Write(obj.ChallengeAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.DefaultAward != null) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.DefaultAward, writer); Write(obj.DefaultAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FirstWinAward != null) { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FirstWinAward, writer); Write(obj.FirstWinAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GrindAward != null) { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GrindAward, writer); Write(obj.GrindAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.NodeMasteryAward != null) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.NodeMasteryAward, writer); Write(obj.NodeMasteryAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Position != null) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Position, writer); Write(obj.Position, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Node Read(Protos.Node obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Node();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BattleEnvironment = reader.ReadString(); break;
+                case 2: obj.Boss = reader.ReadBoolean(); break;
+                case 3: obj.ChargeOnRetry = reader.ReadBoolean(); break;
+                case 4: obj.EnergyCost = reader.ReadInt32(); break;
+                case 5: obj.EventEndTime = reader.ReadInt64(); break;
+                case 6: obj.Grind = reader.ReadBoolean(); break;
+                case 7: obj.Losses = reader.ReadInt32(); break;
+                case 8: obj.OnEvent = reader.ReadBoolean(); break;
+                case 9: obj.PotionCost = reader.ReadInt32(); break;
+                case 10: obj.Prefab = reader.ReadString(); break;
+                case 11: obj.Step = reader.ReadInt32(); break;
+                case 12: obj.Wins = reader.ReadInt32(); break;
+                case 13: obj.WinsToMaster = reader.ReadInt32(); break;
+                case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ChallengeAward = Read(obj.ChallengeAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.DefaultAward = Read(obj.DefaultAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 16: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FirstWinAward = Read(obj.FirstWinAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 17: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GrindAward = Read(obj.GrindAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NodeMasteryAward = Read(obj.NodeMasteryAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Position = Read(obj.Position, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2461,22 +3669,48 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ObservedGuildInfo obj, ProtoWriter writer) {
+        if(obj.GuildEventRank != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildEventRank, writer); }
+        if(obj.GuildIcon != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildIcon, writer); }
+        if(obj.GuildName != null && obj.GuildName != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.GuildName, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ObservedGuildInfo Read(Protos.ObservedGuildInfo obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ObservedGuildInfo();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GuildEventRank = reader.ReadInt32(); break;
+                case 2: obj.GuildIcon = reader.ReadInt32(); break;
+                case 3: obj.GuildName = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.Offer obj, ProtoWriter writer) {
+        if(obj.CostKey != null && obj.CostKey != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.CostKey, writer); }
+        if(obj.CurrencySubtype != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrencySubtype, writer); }
+        if(obj.InAppProductId != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InAppProductId, writer); }
+        if(obj.PaymentCurrency != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PaymentCurrency, writer); }
+        if(obj.Price != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Price, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Offer Read(Protos.Offer obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Offer();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CostKey = reader.ReadString(); break;
+                case 2: obj.CurrencySubtype = reader.ReadInt32(); break;
+                case 3: obj.InAppProductId = reader.ReadInt32(); break;
+                case 4: obj.PaymentCurrency = reader.ReadInt32(); break;
+                case 5: obj.Price = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2497,12 +3731,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PayToContinueRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PayToContinueRequest Read(Protos.PayToContinueRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PayToContinueRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                case 2: obj.MapId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2637,22 +3880,176 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PlayerRequest obj, ProtoWriter writer) {
+        if(obj.Combined != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Combined, writer); }
+        if(obj.HardReset != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HardReset, writer); }
+        if(obj.StorePlatform != Protos.StorePlatform.DEV) { WriteEnum(3, obj.StorePlatform, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PlayerRequest Read(Protos.PlayerRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PlayerRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Combined = reader.ReadBoolean(); break;
+                case 2: obj.HardReset = reader.ReadBoolean(); break;
+                case 3: obj.StorePlatform = ReadEnum<Protos.StorePlatform>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.PlayerResponse obj, ProtoWriter writer) {
+        if(obj.AgeGateDay != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateDay, writer); }
+        if(obj.AgeGateMonth != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateMonth, writer); }
+        if(obj.AgeGatePassed != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AgeGatePassed, writer); }
+        if(obj.AgeGateShown != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AgeGateShown, writer); }
+        if(obj.AgeGateYear != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateYear, writer); }
+        if(obj.AllowPushNotifications != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AllowPushNotifications, writer); }
+        if(obj.AllyCode != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AllyCode, writer); }
+        if(obj.AmountSpent != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AmountSpent, writer); }
+        if(obj.CanSubmitTicket != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.CanSubmitTicket, writer); }
+        if(obj.ConnectedPlatforms != null) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ConnectedPlatforms, writer); Write(obj.ConnectedPlatforms, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ConsumeFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ConsumeFeatureUnlockLevel, writer); }
+        if(obj.ConsumeSameFactionBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(12, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSameFactionBonusCoefficient, writer); }
+        if(obj.ConsumeSamePromoteGroupBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(13, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSamePromoteGroupBonusCoefficient, writer); }
+        if(obj.ConsumeSamePromoteLevelBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(14, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSamePromoteLevelBonusCoefficient, writer); }
+        if(obj.CurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentLevelXp, writer); }
+        if(obj.EarlyFeatureAccess != false) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EarlyFeatureAccess, writer); }
+        if(obj.EnergyMax != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyMax, writer); }
+        if(obj.EnergyRefreshCost != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyRefreshCost, writer); }
+        if(obj.EnergyRegenRate != 0) { ProtoWriter.WriteFieldHeader(19, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyRegenRate, writer); }
+        if(obj.EulaAccepted != false) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EulaAccepted, writer); }
+        if(obj.FortifyFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortifyFeatureUnlockLevel, writer); }
+        if(obj.FtueComplete != false) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueComplete, writer); }
+        if(obj.FtueCompleteConsume != false) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteConsume, writer); }
+        if(obj.FtueCompleteFortify != false) { ProtoWriter.WriteFieldHeader(24, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteFortify, writer); }
+        if(obj.FtueState != 0) { ProtoWriter.WriteFieldHeader(25, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FtueState, writer); }
+        if(obj.FtueStep != 0) { ProtoWriter.WriteFieldHeader(26, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FtueStep, writer); }
+        foreach(Protos.Gear item in obj.Gear) { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(28, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GuildFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(29, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildFeatureUnlockLevel, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(30, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.IsIncentiveForAllyCodeEntryAvailable != false) { ProtoWriter.WriteFieldHeader(32, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsIncentiveForAllyCodeEntryAvailable, writer); }
+        if(obj.Level != 0) { ProtoWriter.WriteFieldHeader(33, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Level, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(34, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.NameChangeCount != 0) { ProtoWriter.WriteFieldHeader(35, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NameChangeCount, writer); }
+        if(obj.NextLevelXp != 0) { ProtoWriter.WriteFieldHeader(36, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NextLevelXp, writer); }
+        foreach(Protos.NexusMapEvent item in obj.NexusMapEvent) { ProtoWriter.WriteFieldHeader(37, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.NumberOfAllyIncentiveAwardsAvailable != 0) { ProtoWriter.WriteFieldHeader(38, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumberOfAllyIncentiveAwardsAvailable, writer); }
+        if(obj.PlayerPvemapsCompleted != 0) { ProtoWriter.WriteFieldHeader(39, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerPvemapsCompleted, writer); }
+        if(obj.PotionMax != 0) { ProtoWriter.WriteFieldHeader(40, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PotionMax, writer); }
+        foreach(Protos.ProvingGroundsEvent item in obj.ProvingGroundsWeek) { ProtoWriter.WriteFieldHeader(41, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.PVPEvent item in obj.PvpEvent) { ProtoWriter.WriteFieldHeader(42, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(43, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ShowPendingPaymentIcon != false) { ProtoWriter.WriteFieldHeader(44, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ShowPendingPaymentIcon, writer); }
+        if(obj.StaminaMax != 0) { ProtoWriter.WriteFieldHeader(45, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaMax, writer); }
+        if(obj.StaminaRefreshCost != 0) { ProtoWriter.WriteFieldHeader(46, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaRefreshCost, writer); }
+        if(obj.StaminaRegenRate != 0) { ProtoWriter.WriteFieldHeader(47, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaRegenRate, writer); }
+        foreach(string item in obj.SwrveAbVariants) { ProtoWriter.WriteFieldHeader(48, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.SynergyId != null && obj.SynergyId != "") { ProtoWriter.WriteFieldHeader(49, WireType.String, writer); ProtoWriter.WriteString(obj.SynergyId, writer); }
+        if(obj.Trophies != 0) { ProtoWriter.WriteFieldHeader(50, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Trophies, writer); }
+        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(51, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(52, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ConsumeLevelXpBonusWorthsGiant != null && obj.ConsumeLevelXpBonusWorthsGiant != "") { ProtoWriter.WriteFieldHeader(53, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeLevelXpBonusWorthsGiant, writer); }
+        if(obj.ConsumeLevelXpBonusWorthsStandard != null && obj.ConsumeLevelXpBonusWorthsStandard != "") { ProtoWriter.WriteFieldHeader(54, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeLevelXpBonusWorthsStandard, writer); }
+        if(obj.ConsumeXpBaseWorthsGiant != null && obj.ConsumeXpBaseWorthsGiant != "") { ProtoWriter.WriteFieldHeader(55, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeXpBaseWorthsGiant, writer); }
+        if(obj.ConsumeXpBaseWorthsStandard != null && obj.ConsumeXpBaseWorthsStandard != "") { ProtoWriter.WriteFieldHeader(56, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeXpBaseWorthsStandard, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(57, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(58, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.Gallery != null) { ProtoWriter.WriteFieldHeader(59, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Gallery, writer); Write(obj.Gallery, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.LeaderboardRank != 0) { ProtoWriter.WriteFieldHeader(60, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LeaderboardRank, writer); }
+        if(obj.PlayerStats != null) { ProtoWriter.WriteFieldHeader(61, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerStats, writer); Write(obj.PlayerStats, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PveStatus != null) { ProtoWriter.WriteFieldHeader(62, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PveStatus, writer); Write(obj.PveStatus, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ShareIncentive != null) { ProtoWriter.WriteFieldHeader(63, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ShareIncentive, writer); Write(obj.ShareIncentive, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(64, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.SquadSlotsAvailable != 0) { ProtoWriter.WriteFieldHeader(65, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadSlotsAvailable, writer); }
+        if(obj.SquadSlotsCosts != null && obj.SquadSlotsCosts != "") { ProtoWriter.WriteFieldHeader(66, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsCosts, writer); }
+        if(obj.SquadSlotsLevels != null && obj.SquadSlotsLevels != "") { ProtoWriter.WriteFieldHeader(67, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsLevels, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(68, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(69, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PlayerResponse Read(Protos.PlayerResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PlayerResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AgeGateDay = reader.ReadInt64(); break;
+                case 2: obj.AgeGateMonth = reader.ReadInt64(); break;
+                case 3: obj.AgeGatePassed = reader.ReadBoolean(); break;
+                case 4: obj.AgeGateShown = reader.ReadBoolean(); break;
+                case 5: obj.AgeGateYear = reader.ReadInt64(); break;
+                case 6: obj.AllowPushNotifications = reader.ReadBoolean(); break;
+                case 7: obj.AllyCode = reader.ReadInt64(); break;
+                case 8: obj.AmountSpent = reader.ReadInt32(); break;
+                case 9: obj.CanSubmitTicket = reader.ReadBoolean(); break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConnectedPlatforms = Read(obj.ConnectedPlatforms, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 11: obj.ConsumeFeatureUnlockLevel = reader.ReadInt32(); break;
+                case 12: obj.ConsumeSameFactionBonusCoefficient = reader.ReadSingle(); break;
+                case 13: obj.ConsumeSamePromoteGroupBonusCoefficient = reader.ReadSingle(); break;
+                case 14: obj.ConsumeSamePromoteLevelBonusCoefficient = reader.ReadSingle(); break;
+                case 15: obj.CurrentLevelXp = reader.ReadInt32(); break;
+                case 16: obj.EarlyFeatureAccess = reader.ReadBoolean(); break;
+                case 17: obj.EnergyMax = reader.ReadInt32(); break;
+                case 18: obj.EnergyRefreshCost = reader.ReadInt32(); break;
+                case 19: obj.EnergyRegenRate = reader.ReadInt32(); break;
+                case 20: obj.EulaAccepted = reader.ReadBoolean(); break;
+                case 21: obj.FortifyFeatureUnlockLevel = reader.ReadInt32(); break;
+                case 22: obj.FtueComplete = reader.ReadBoolean(); break;
+                case 23: obj.FtueCompleteConsume = reader.ReadBoolean(); break;
+                case 24: obj.FtueCompleteFortify = reader.ReadBoolean(); break;
+                case 25: obj.FtueState = reader.ReadInt32(); break;
+                case 26: obj.FtueStep = reader.ReadInt32(); break;
+                case 27: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gear.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 28: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 29: obj.GuildFeatureUnlockLevel = reader.ReadInt32(); break;
+                case 30: obj.Id = reader.ReadString(); break;
+                case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 32: obj.IsIncentiveForAllyCodeEntryAvailable = reader.ReadBoolean(); break;
+                case 33: obj.Level = reader.ReadInt32(); break;
+                case 34: obj.Name = reader.ReadString(); break;
+                case 35: obj.NameChangeCount = reader.ReadInt32(); break;
+                case 36: obj.NextLevelXp = reader.ReadInt32(); break;
+                case 37: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMapEvent.Add(Read((Protos.NexusMapEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 38: obj.NumberOfAllyIncentiveAwardsAvailable = reader.ReadInt32(); break;
+                case 39: obj.PlayerPvemapsCompleted = reader.ReadInt32(); break;
+                case 40: obj.PotionMax = reader.ReadInt32(); break;
+                case 41: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ProvingGroundsWeek.Add(Read((Protos.ProvingGroundsEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 42: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PvpEvent.Add(Read((Protos.PVPEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 43: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 44: obj.ShowPendingPaymentIcon = reader.ReadBoolean(); break;
+                case 45: obj.StaminaMax = reader.ReadInt32(); break;
+                case 46: obj.StaminaRefreshCost = reader.ReadInt32(); break;
+                case 47: obj.StaminaRegenRate = reader.ReadInt32(); break;
+                case 48: obj.SwrveAbVariants.Add(reader.ReadString()); break;
+                case 49: obj.SynergyId = reader.ReadString(); break;
+                case 50: obj.Trophies = reader.ReadInt32(); break;
+                case 51: obj.Xp = reader.ReadInt32(); break;
+                case 52: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 53: obj.ConsumeLevelXpBonusWorthsGiant = reader.ReadString(); break;
+                case 54: obj.ConsumeLevelXpBonusWorthsStandard = reader.ReadString(); break;
+                case 55: obj.ConsumeXpBaseWorthsGiant = reader.ReadString(); break;
+                case 56: obj.ConsumeXpBaseWorthsStandard = reader.ReadString(); break;
+                case 57: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 58: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 59: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gallery = Read(obj.Gallery, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 60: obj.LeaderboardRank = reader.ReadInt32(); break;
+                case 61: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerStats = Read(obj.PlayerStats, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 62: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PveStatus = Read(obj.PveStatus, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 63: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ShareIncentive = Read(obj.ShareIncentive, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 64: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 65: obj.SquadSlotsAvailable = reader.ReadInt32(); break;
+                case 66: obj.SquadSlotsCosts = reader.ReadString(); break;
+                case 67: obj.SquadSlotsLevels = reader.ReadString(); break;
+                case 68: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 69: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2687,12 +4084,23 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PlayerUpdateRequest obj, ProtoWriter writer) {
+        if(obj.EulaAccepted != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EulaAccepted, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.SynergySellId != null && obj.SynergySellId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.SynergySellId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PlayerUpdateRequest Read(Protos.PlayerUpdateRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PlayerUpdateRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EulaAccepted = reader.ReadBoolean(); break;
+                case 2: obj.Name = reader.ReadString(); break;
+                case 3: obj.SynergySellId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2727,22 +4135,50 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ProvingGroundsEvent obj, ProtoWriter writer) {
+        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
+        foreach(Protos.PVPEventAward item in obj.RankedAward) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ProvingGroundsEvent Read(Protos.ProvingGroundsEvent obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ProvingGroundsEvent();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ClaimedReward = reader.ReadBoolean(); break;
+                case 2: obj.Completed = reader.ReadBoolean(); break;
+                case 3: obj.EndTime = reader.ReadInt64(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.StartTime = reader.ReadInt64(); break;
+                case 6: obj.Id = reader.ReadInt32(); break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.PurchasedItem obj, ProtoWriter writer) {
+        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PurchasedItem Read(Protos.PurchasedItem obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PurchasedItem();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Quantity = reader.ReadInt32(); break;
+                case 2: obj.Id = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2787,22 +4223,44 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PveMap obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        foreach(Protos.Node item in obj.Node) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PveMap Read(Protos.PveMap obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PveMap();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Node.Add(Read((Protos.Node)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.Prefab = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.PVESquadRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVESquadRequest Read(Protos.PVESquadRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVESquadRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                case 2: obj.MapId = reader.ReadString(); break;
+                case 3: obj.Step = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2837,32 +4295,115 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVEStatusResponse obj, ProtoWriter writer) {
+        if(obj.CurrentMapStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentMapStep, writer); }
+        foreach(Protos.MapStatus item in obj.MapStatus) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVEStatusResponse Read(Protos.PVEStatusResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVEStatusResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CurrentMapStep = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MapStatus.Add(Read((Protos.MapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.PVPEvent obj, ProtoWriter writer) {
+        foreach(Protos.AttackRange item in obj.AttackRanges) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
+        if(obj.ClaimedGuildReward != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedGuildReward, writer); }
+        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
+        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
+        foreach(Protos.PVPEventAward item in obj.EventAward) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EventInstructionsKey != null && obj.EventInstructionsKey != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.EventInstructionsKey, writer); }
+        foreach(Protos.GameChanger item in obj.GameChanger) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.PVPEventAward item in obj.GuildAward) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GuildEvent != false) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.GuildEvent, writer); }
+        if(obj.GuildEventMinimumBanners != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildEventMinimumBanners, writer); }
+        if(obj.MaxBanners != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxBanners, writer); }
+        foreach(Protos.PVPEventAward item in obj.RankedEventAward) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.RewardColumnsToDisplay != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RewardColumnsToDisplay, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.TextureKey != null && obj.TextureKey != "") { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); ProtoWriter.WriteString(obj.TextureKey, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.EventType != null && obj.EventType != "") { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); ProtoWriter.WriteString(obj.EventType, writer); }
+        if(obj.GuildRank != null) { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildRank, writer); Write(obj.GuildRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(23, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVPEvent Read(Protos.PVPEvent obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVPEvent();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AttackRanges.Add(Read((Protos.AttackRange)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.Banners = reader.ReadInt32(); break;
+                case 3: obj.ClaimedGuildReward = reader.ReadBoolean(); break;
+                case 4: obj.ClaimedReward = reader.ReadBoolean(); break;
+                case 5: obj.Completed = reader.ReadBoolean(); break;
+                case 6: obj.DescriptionKey = reader.ReadString(); break;
+                case 7: obj.EndTime = reader.ReadInt64(); break;
+                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: obj.EventInstructionsKey = reader.ReadString(); break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChanger.Add(Read((Protos.GameChanger)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 12: obj.GuildEvent = reader.ReadBoolean(); break;
+                case 13: obj.GuildEventMinimumBanners = reader.ReadInt32(); break;
+                case 14: obj.MaxBanners = reader.ReadInt32(); break;
+                case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedEventAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 16: obj.RewardColumnsToDisplay = reader.ReadInt32(); break;
+                case 17: obj.StartTime = reader.ReadInt64(); break;
+                case 18: obj.TextureKey = reader.ReadString(); break;
+                case 19: obj.TitleKey = reader.ReadString(); break;
+                case 20: obj.EventType = reader.ReadString(); break;
+                case 21: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildRank = Read(obj.GuildRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 22: obj.Id = reader.ReadInt32(); break;
+                case 23: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.PVPEventAward obj, ProtoWriter writer) {
+        if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
+        if(obj.DisplayItemId != null && obj.DisplayItemId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.DisplayItemId, writer); }
+        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
+        foreach(int item in obj.RuneRarityPreview) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.TrophyGain != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyGain, writer); }
+        foreach(int item in obj.UnitRarityPreview) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
+        if(obj.DisplayItemType != Protos.DisplayItemType.DISPLAY_UNIT) { WriteEnum(9, obj.DisplayItemType, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVPEventAward Read(Protos.PVPEventAward obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVPEventAward();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Banners = reader.ReadInt32(); break;
+                case 2: obj.DisplayItemId = reader.ReadString(); break;
+                case 3: obj.Rank = reader.ReadInt32(); break;
+                case 4: ReadRepeated(obj.RuneRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 5: obj.TitleKey = reader.ReadString(); break;
+                case 6: obj.TrophyGain = reader.ReadInt32(); break;
+                case 7: ReadRepeated(obj.UnitRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 8: obj.XpGain = reader.ReadInt32(); break;
+                case 9: obj.DisplayItemType = ReadEnum<Protos.DisplayItemType>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2877,12 +4418,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RankChangeRequest obj, ProtoWriter writer) {
+        if(obj.TargetRank != Protos.GuildRank.GR_MEMBER) { WriteEnum(1, obj.TargetRank, writer); }
+        if(obj.PlayerId != null && obj.PlayerId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RankChangeRequest Read(Protos.RankChangeRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RankChangeRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.TargetRank = ReadEnum<Protos.GuildRank>(reader); break;
+                case 2: obj.PlayerId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2937,12 +4487,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RemovePlayerRequest obj, ProtoWriter writer) {
+        if(obj.PlayerId != null && obj.PlayerId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RemovePlayerRequest Read(Protos.RemovePlayerRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RemovePlayerRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.PlayerId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2967,12 +4524,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ResetMapProgressRequest obj, ProtoWriter writer) {
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ResetMapProgressRequest Read(Protos.ResetMapProgressRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ResetMapProgressRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EventId = reader.ReadString(); break;
+                case 2: obj.MapId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3015,12 +4581,27 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ResponseEnvelope obj, ProtoWriter writer) {
+        if(obj.Code != Protos.ResponseCode.OK) { WriteEnum(1, obj.Code, writer); }
+        if(obj.ContentEncoding != Protos.ContentEncoding.UNENCODED) { WriteEnum(2, obj.ContentEncoding, writer); }
+        if(obj.CorrelationId != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CorrelationId, writer); }
+        if(obj.Message != null && obj.Message != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Message, writer); }
+        if(obj.Payload != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteBytes(obj.Payload, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ResponseEnvelope Read(Protos.ResponseEnvelope obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ResponseEnvelope();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Code = ReadEnum<Protos.ResponseCode>(reader); break;
+                case 2: obj.ContentEncoding = ReadEnum<Protos.ContentEncoding>(reader); break;
+                case 3: obj.CorrelationId = reader.ReadInt32(); break;
+                case 4: obj.Message = reader.ReadString(); break;
+                case 5: obj.Payload = ProtoReader.AppendBytes(obj.Payload, reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3053,12 +4634,27 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Rune obj, ProtoWriter writer) {
+        if(obj.ExpireTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ExpireTime, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.InventoryExpireTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.InventoryExpireTime, writer); }
+        if(obj.NewlyOwned != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.NewlyOwned, writer); }
+        if(obj.RuneDefId != null && obj.RuneDefId != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.RuneDefId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Rune Read(Protos.Rune obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Rune();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ExpireTime = reader.ReadInt64(); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.InventoryExpireTime = reader.ReadInt64(); break;
+                case 4: obj.NewlyOwned = reader.ReadBoolean(); break;
+                case 5: obj.RuneDefId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3079,12 +4675,35 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RuneDef obj, ProtoWriter writer) {
+        if(obj.BuffType != null && obj.BuffType != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BuffType, writer); }
+        if(obj.BuffTypeIcon != null && obj.BuffTypeIcon != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.BuffTypeIcon, writer); }
+        if(obj.BuffValue != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BuffValue, writer); }
+        if(obj.Duration != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Duration, writer); }
+        if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
+        if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RuneDef Read(Protos.RuneDef obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RuneDef();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BuffType = reader.ReadString(); break;
+                case 2: obj.BuffTypeIcon = reader.ReadString(); break;
+                case 3: obj.BuffValue = reader.ReadInt32(); break;
+                case 4: obj.Duration = reader.ReadInt32(); break;
+                case 5: obj.Icon = reader.ReadString(); break;
+                case 6: obj.Id = reader.ReadString(); break;
+                case 7: obj.Prefab = reader.ReadString(); break;
+                case 8: obj.Rarity = reader.ReadInt32(); break;
+                case 9: obj.ThumbImage = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3249,12 +4868,23 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.SquadCell obj, ProtoWriter writer) {
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.Y != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Y, writer); }
+        if(obj.X != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.X, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.SquadCell Read(Protos.SquadCell obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.SquadCell();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnitId = reader.ReadString(); break;
+                case 2: obj.Y = reader.ReadInt32(); break;
+                case 3: obj.X = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3383,22 +5013,42 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.StoreReceipt obj, ProtoWriter writer) {
+        if(obj.Receipt != null && obj.Receipt != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Receipt, writer); }
+        if(obj.Signature != null && obj.Signature != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Signature, writer); }
+        if(obj.StoreVersion != null && obj.StoreVersion != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.StoreVersion, writer); }
+        if(obj.TransactionId != null && obj.TransactionId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.TransactionId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.StoreReceipt Read(Protos.StoreReceipt obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.StoreReceipt();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Receipt = reader.ReadString(); break;
+                case 2: obj.Signature = reader.ReadString(); break;
+                case 3: obj.StoreVersion = reader.ReadString(); break;
+                case 4: obj.TransactionId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.StoreReceiptQueue obj, ProtoWriter writer) {
+        foreach(Protos.StoreReceipt item in obj.Receipts) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.StoreReceiptQueue Read(Protos.StoreReceiptQueue obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.StoreReceiptQueue();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Receipts.Add(Read((Protos.StoreReceipt)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3641,22 +5291,86 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UnitDef obj, ProtoWriter writer) {
+        if(obj.AbilityDescription != null && obj.AbilityDescription != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AbilityDescription, writer); }
+        if(obj.BaseHealth != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BaseHealth, writer); }
+        if(obj.BasePower != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BasePower, writer); }
+        if(obj.BasePrefab != null && obj.BasePrefab != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.BasePrefab, writer); }
+        if(obj.FactionFormationBonus != 0F) { ProtoWriter.WriteFieldHeader(5, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.FactionFormationBonus, writer); }
+        if(obj.FactionPrefab != null && obj.FactionPrefab != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.FactionPrefab, writer); }
+        if(obj.Giant != false) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Giant, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Initiative != Protos.Initiative.SLOW) { WriteEnum(9, obj.Initiative, writer); }
+        if(obj.MaxLevel != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxLevel, writer); }
+        if(obj.MaxPromotionLevel != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPromotionLevel, writer); }
+        if(obj.MaxTrainingLevel != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxTrainingLevel, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.PromoteGroup != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromoteGroup, writer); }
+        if(obj.PromoteTo != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromoteTo, writer); }
+        if(obj.PromotionLevel != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromotionLevel, writer); }
+        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
+        if(obj.Role != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Role, writer); }
+        if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
+        if(obj.TrainingXpWorth != 0) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingXpWorth, writer); }
+        if(obj.UnitPrefab != null && obj.UnitPrefab != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.UnitPrefab, writer); }
+        if(obj.Faction != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Faction, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UnitDef Read(Protos.UnitDef obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UnitDef();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AbilityDescription = reader.ReadString(); break;
+                case 2: obj.BaseHealth = reader.ReadInt32(); break;
+                case 3: obj.BasePower = reader.ReadInt32(); break;
+                case 4: obj.BasePrefab = reader.ReadString(); break;
+                case 5: obj.FactionFormationBonus = reader.ReadSingle(); break;
+                case 6: obj.FactionPrefab = reader.ReadString(); break;
+                case 7: obj.Giant = reader.ReadBoolean(); break;
+                case 8: obj.Id = reader.ReadInt32(); break;
+                case 9: obj.Initiative = ReadEnum<Protos.Initiative>(reader); break;
+                case 10: obj.MaxLevel = reader.ReadInt32(); break;
+                case 11: obj.MaxPromotionLevel = reader.ReadInt32(); break;
+                case 12: obj.MaxTrainingLevel = reader.ReadInt32(); break;
+                case 13: obj.Name = reader.ReadString(); break;
+                case 14: obj.PromoteGroup = reader.ReadInt32(); break;
+                case 15: obj.PromoteTo = reader.ReadInt32(); break;
+                case 16: obj.PromotionLevel = reader.ReadInt32(); break;
+                case 17: obj.Rarity = reader.ReadInt32(); break;
+                case 18: obj.Role = reader.ReadInt32(); break;
+                case 19: obj.ThumbImage = reader.ReadString(); break;
+                case 20: obj.TrainingXpWorth = reader.ReadInt32(); break;
+                case 21: obj.UnitPrefab = reader.ReadString(); break;
+                case 22: obj.Faction = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.UnitEquippedRune obj, ProtoWriter writer) {
+        if(obj.BuffType != null && obj.BuffType != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BuffType, writer); }
+        if(obj.BuffValue != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BuffValue, writer); }
+        if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.BuffTypeIcon != null && obj.BuffTypeIcon != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.BuffTypeIcon, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UnitEquippedRune Read(Protos.UnitEquippedRune obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UnitEquippedRune();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BuffType = reader.ReadString(); break;
+                case 2: obj.BuffValue = reader.ReadInt32(); break;
+                case 3: obj.Icon = reader.ReadString(); break;
+                case 4: obj.UnitId = reader.ReadString(); break;
+                case 5: obj.BuffTypeIcon = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3681,62 +5395,120 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UnlockNexusEventRequest obj, ProtoWriter writer) {
+        if(obj.InvItemId != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemId, writer); }
+        if(obj.InvItemQty != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemQty, writer); }
+        if(obj.NexusEventId != null && obj.NexusEventId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.NexusEventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UnlockNexusEventRequest Read(Protos.UnlockNexusEventRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UnlockNexusEventRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.InvItemId = reader.ReadInt32(); break;
+                case 2: obj.InvItemQty = reader.ReadInt32(); break;
+                case 3: obj.NexusEventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.UnlockNexusEventResponse obj, ProtoWriter writer) {
+        if(obj.TimeUnlockedUnixTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.TimeUnlockedUnixTime, writer); }
+        if(obj.InvItemId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemId, writer); }
+        if(obj.InvItemQty != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemQty, writer); }
+        if(obj.NexusEventId != null && obj.NexusEventId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.NexusEventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UnlockNexusEventResponse Read(Protos.UnlockNexusEventResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UnlockNexusEventResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.TimeUnlockedUnixTime = reader.ReadInt64(); break;
+                case 2: obj.InvItemId = reader.ReadInt32(); break;
+                case 3: obj.InvItemQty = reader.ReadInt32(); break;
+                case 4: obj.NexusEventId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.UpdateFtueStateRequest obj, ProtoWriter writer) {
+        if(obj.FtueCompleteConsume != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteConsume, writer); }
+        if(obj.FtueCompleteFortify != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteFortify, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UpdateFtueStateRequest Read(Protos.UpdateFtueStateRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UpdateFtueStateRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.FtueCompleteConsume = reader.ReadBoolean(); break;
+                case 2: obj.FtueCompleteFortify = reader.ReadBoolean(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.UpdateFtueStateResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FtueCompleteReward != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FtueCompleteReward, writer); Write(obj.FtueCompleteReward, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UpdateFtueStateResponse Read(Protos.UpdateFtueStateResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UpdateFtueStateResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FtueCompleteReward = Read(obj.FtueCompleteReward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.UpdateSquadRequest obj, ProtoWriter writer) {
+        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UpdateSquadRequest Read(Protos.UpdateSquadRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UpdateSquadRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.UpdateSquadResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.UpdateSquadResponse Read(Protos.UpdateSquadResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.UpdateSquadResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3781,22 +5553,44 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AssignGearRequest obj, ProtoWriter writer) {
+        if(obj.GearId != null && obj.GearId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearId, writer); }
+        if(obj.UnitGearSlot != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnitGearSlot, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AssignGearRequest Read(Protos.AssignGearRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AssignGearRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GearId = reader.ReadString(); break;
+                case 2: obj.UnitGearSlot = reader.ReadInt32(); break;
+                case 3: obj.UnitId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.AssignGearResponse obj, ProtoWriter writer) {
+        if(obj.GearUsed != null && obj.GearUsed != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearUsed, writer); }
+        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AssignGearResponse Read(Protos.AssignGearResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AssignGearResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GearUsed = reader.ReadString(); break;
+                case 2: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3828,42 +5622,76 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BuyPrestigeSlotRequest obj, ProtoWriter writer) {
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BuyPrestigeSlotRequest Read(Protos.BuyPrestigeSlotRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BuyPrestigeSlotRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnitId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BuyPrestigeSlotResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.PrestigeSlotCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GemCost != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GemCost, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BuyPrestigeSlotResponse Read(Protos.BuyPrestigeSlotResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BuyPrestigeSlotResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.PrestigeSlotCode>(reader); break;
+                case 2: obj.GemCost = reader.ReadInt32(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BuySquadPrestigeRuneRequest obj, ProtoWriter writer) {
+        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BuySquadPrestigeRuneRequest Read(Protos.BuySquadPrestigeRuneRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BuySquadPrestigeRuneRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.SquadIndex = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BuySquadPrestigeRuneResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.PrestigeSlotCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GemCost != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GemCost, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BuySquadPrestigeRuneResponse Read(Protos.BuySquadPrestigeRuneResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BuySquadPrestigeRuneResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.PrestigeSlotCode>(reader); break;
+                case 2: obj.GemCost = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3884,22 +5712,40 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.EvoUpgradeUnitRequest obj, ProtoWriter writer) {
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.EvoUpgradeUnitRequest Read(Protos.EvoUpgradeUnitRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.EvoUpgradeUnitRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnitId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.EvoUpgradeUnitResponse obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.EvoUpgradeUnitResponse Read(Protos.EvoUpgradeUnitResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.EvoUpgradeUnitResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4000,13 +5846,30 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Gear obj, ProtoWriter writer) {
+        if(obj.GearDefId != null && obj.GearDefId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearDefId, writer); }
+        if(obj.GearId != null && obj.GearId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.GearId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Gear Read(Protos.Gear obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Gear();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GearDefId = reader.ReadString(); break;
+                case 2: obj.GearId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
+    }
+
+    static void Write(Protos.GearResponseCode value, ProtoWriter writer) {
+        WriteEnum(1, value, writer);
+    }
+
+    static Protos.GearResponseCode Read(Protos.GearResponseCode value, ProtoReader reader) {
+        return ReadEnum<Protos.GearResponseCode>(reader);
     }
 
     static void Write(Protos.InterstitialLink value, ProtoWriter writer) {
@@ -4023,6 +5886,16 @@ public sealed partial class GameSerializer {
 
     static Protos.InterstitialMessageEntry Read(Protos.InterstitialMessageEntry obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.InterstitialMessageEntry();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        return obj;
+    }
+
+    static void Write(Protos.PackCounter obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PackCounter Read(Protos.PackCounter obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PackCounter();
         while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
         return obj;
     }
@@ -4047,6 +5920,16 @@ public sealed partial class GameSerializer {
                 default: reader.AppendExtensionData(obj); break;
             }
         }
+        return obj;
+    }
+
+    static void Write(Protos.PlayerStats obj, ProtoWriter writer) {
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.PlayerStats Read(Protos.PlayerStats obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.PlayerStats();
+        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
         return obj;
     }
 

@@ -7,11 +7,21 @@ namespace Protos {
 	public enum AcceptEncoding {
 		[ProtoEnum(Value=0, Name=@"IDENTITY")]
 		IDENTITY = 0,
+		[ProtoEnum(Value=1, Name=@"GZIP")]
+		GZIP = 1,
 	}
 
 	[ProtoContract(Name=@"AcceptJoinRequest")]
 	[global::System.Serializable]
 	public class AcceptJoinRequest : IExtensible {
+		private string _playerId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"player_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string PlayerId {
+			get { return _playerId; }
+			set { _playerId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -20,6 +30,22 @@ namespace Protos {
 	[ProtoContract(Name=@"AcceptJoinResponse")]
 	[global::System.Serializable]
 	public class AcceptJoinResponse : IExtensible {
+		private GuildData _guildData = null;
+		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
+		private GuildResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -28,6 +54,46 @@ namespace Protos {
 	[ProtoContract(Name=@"Achievement")]
 	[global::System.Serializable]
 	public class Achievement : IExtensible {
+		private bool _achieved;
+		[ProtoMember(1, IsRequired=false, Name=@"achieved", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Achieved {
+			get { return _achieved; }
+			set { _achieved = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private long _progress;
+		[ProtoMember(3, IsRequired=false, Name=@"progress", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long Progress {
+			get { return _progress; }
+			set { _progress = value; }
+		}
+
+		private long _progressDelta;
+		[ProtoMember(4, IsRequired=false, Name=@"progress_delta", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ProgressDelta {
+			get { return _progressDelta; }
+			set { _progressDelta = value; }
+		}
+
+		private InventoryDelta _award = null;
+		[ProtoMember(5, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta Award {
+			get { return _award; }
+			set { _award = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -44,6 +110,18 @@ namespace Protos {
 	[ProtoContract(Name=@"AchievementResponse")]
 	[global::System.Serializable]
 	public class AchievementResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -60,6 +138,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AllyChangeRequest")]
 	[global::System.Serializable]
 	public class AllyChangeRequest : IExtensible {
+		private string _allyId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"ally_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AllyId {
+			get { return _allyId; }
+			set { _allyId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -68,6 +154,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AllyChangeResponse")]
 	[global::System.Serializable]
 	public class AllyChangeResponse : IExtensible {
+		private Ally _ally = null;
+		[ProtoMember(1, IsRequired=false, Name=@"ally", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Ally Ally {
+			get { return _ally; }
+			set { _ally = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -112,6 +206,26 @@ namespace Protos {
 	[ProtoContract(Name=@"ApplyRunesRequest")]
 	[global::System.Serializable]
 	public class ApplyRunesRequest : IExtensible {
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(1, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private readonly List<Rune> _runeToDelete = new List<Rune>();
+		[ProtoMember(2, Name=@"rune_to_delete", DataFormat = DataFormat.Default)]
+		public List<Rune> RuneToDelete {
+			get { return _runeToDelete; }
+		}
+
+		private int _squadIndex;
+		[ProtoMember(3, IsRequired=false, Name=@"squad_index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadIndex {
+			get { return _squadIndex; }
+			set { _squadIndex = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -120,6 +234,18 @@ namespace Protos {
 	[ProtoContract(Name=@"ApplyRunesResponse")]
 	[global::System.Serializable]
 	public class ApplyRunesResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(2, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -128,6 +254,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ArchetypeDef")]
 	[global::System.Serializable]
 	public class ArchetypeDef : IExtensible {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private readonly List<ArchetypeSlot> _slot = new List<ArchetypeSlot>();
+		[ProtoMember(2, Name=@"slot", DataFormat = DataFormat.Default)]
+		public List<ArchetypeSlot> Slot {
+			get { return _slot; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -136,6 +276,22 @@ namespace Protos {
 	[ProtoContract(Name=@"ArchetypeSlot")]
 	[global::System.Serializable]
 	public class ArchetypeSlot : IExtensible {
+		private float _value;
+		[ProtoMember(1, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float Value {
+			get { return _value; }
+			set { _value = value; }
+		}
+
+		private int _targetAttribute;
+		[ProtoMember(2, IsRequired=false, Name=@"target_attribute", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TargetAttribute {
+			get { return _targetAttribute; }
+			set { _targetAttribute = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -144,6 +300,30 @@ namespace Protos {
 	[ProtoContract(Name=@"AssignGearRequest")]
 	[global::System.Serializable]
 	public class AssignGearRequest : IExtensible {
+		private string _gearId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"gear_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearId {
+			get { return _gearId; }
+			set { _gearId = value; }
+		}
+
+		private int _unitGearSlot;
+		[ProtoMember(2, IsRequired=false, Name=@"unit_gear_slot", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int UnitGearSlot {
+			get { return _unitGearSlot; }
+			set { _unitGearSlot = value; }
+		}
+
+		private string _unitId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -152,6 +332,30 @@ namespace Protos {
 	[ProtoContract(Name=@"AssignGearResponse")]
 	[global::System.Serializable]
 	public class AssignGearResponse : IExtensible {
+		private string _gearUsed = "";
+		[ProtoMember(1, IsRequired=false, Name=@"gear_used", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearUsed {
+			get { return _gearUsed; }
+			set { _gearUsed = value; }
+		}
+
+		private GearResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GearResponseCode.SUCCESS)]
+		public GearResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private Unit _unit = null;
+		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Unit Unit {
+			get { return _unit; }
+			set { _unit = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -160,6 +364,38 @@ namespace Protos {
 	[ProtoContract(Name=@"AttackRange")]
 	[global::System.Serializable]
 	public class AttackRange : IExtensible {
+		private int _absoluteRange;
+		[ProtoMember(1, IsRequired=false, Name=@"absolute_range", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int AbsoluteRange {
+			get { return _absoluteRange; }
+			set { _absoluteRange = value; }
+		}
+
+		private int _endInclusive;
+		[ProtoMember(2, IsRequired=false, Name=@"end_inclusive", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EndInclusive {
+			get { return _endInclusive; }
+			set { _endInclusive = value; }
+		}
+
+		private int _relativeRange;
+		[ProtoMember(3, IsRequired=false, Name=@"relative_range", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RelativeRange {
+			get { return _relativeRange; }
+			set { _relativeRange = value; }
+		}
+
+		private int _startInclusive;
+		[ProtoMember(4, IsRequired=false, Name=@"start_inclusive", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StartInclusive {
+			get { return _startInclusive; }
+			set { _startInclusive = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -176,6 +412,44 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthFacebookResponse")]
 	[global::System.Serializable]
 	public class AuthFacebookResponse : IExtensible {
+		private bool _isFirstFacebookLogin;
+		[ProtoMember(1, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsFirstFacebookLogin {
+			get { return _isFirstFacebookLogin; }
+			set { _isFirstFacebookLogin = value; }
+		}
+
+		private string _authId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthId {
+			get { return _authId; }
+			set { _authId = value; }
+		}
+
+		private string _authToken = "";
+		[ProtoMember(3, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthToken {
+			get { return _authToken; }
+			set { _authToken = value; }
+		}
+
+		private bool _bindChallenge;
+		[ProtoMember(4, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool BindChallenge {
+			get { return _bindChallenge; }
+			set { _bindChallenge = value; }
+		}
+
+		private readonly List<PlayerResponse> _conflictingPlayer = new List<PlayerResponse>();
+		[ProtoMember(5, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
+		public List<PlayerResponse> ConflictingPlayer {
+			get { return _conflictingPlayer; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -192,6 +466,44 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGameCenterResponse")]
 	[global::System.Serializable]
 	public class AuthGameCenterResponse : IExtensible {
+		private bool _isFirstFacebookLogin;
+		[ProtoMember(1, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsFirstFacebookLogin {
+			get { return _isFirstFacebookLogin; }
+			set { _isFirstFacebookLogin = value; }
+		}
+
+		private string _authId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthId {
+			get { return _authId; }
+			set { _authId = value; }
+		}
+
+		private string _authToken = "";
+		[ProtoMember(3, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthToken {
+			get { return _authToken; }
+			set { _authToken = value; }
+		}
+
+		private bool _bindChallenge;
+		[ProtoMember(4, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool BindChallenge {
+			get { return _bindChallenge; }
+			set { _bindChallenge = value; }
+		}
+
+		private readonly List<PlayerResponse> _conflictingPlayer = new List<PlayerResponse>();
+		[ProtoMember(5, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
+		public List<PlayerResponse> ConflictingPlayer {
+			get { return _conflictingPlayer; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -208,6 +520,44 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGoogleResponse")]
 	[global::System.Serializable]
 	public class AuthGoogleResponse : IExtensible {
+		private bool _isFirstFacebookLogin;
+		[ProtoMember(1, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsFirstFacebookLogin {
+			get { return _isFirstFacebookLogin; }
+			set { _isFirstFacebookLogin = value; }
+		}
+
+		private string _authId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthId {
+			get { return _authId; }
+			set { _authId = value; }
+		}
+
+		private string _authToken = "";
+		[ProtoMember(3, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthToken {
+			get { return _authToken; }
+			set { _authToken = value; }
+		}
+
+		private bool _bindChallenge;
+		[ProtoMember(4, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool BindChallenge {
+			get { return _bindChallenge; }
+			set { _bindChallenge = value; }
+		}
+
+		private readonly List<PlayerResponse> _conflictingPlayer = new List<PlayerResponse>();
+		[ProtoMember(5, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
+		public List<PlayerResponse> ConflictingPlayer {
+			get { return _conflictingPlayer; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -224,6 +574,22 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGuestResponse")]
 	[global::System.Serializable]
 	public class AuthGuestResponse : IExtensible {
+		private string _authId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthId {
+			get { return _authId; }
+			set { _authId = value; }
+		}
+
+		private string _authToken = "";
+		[ProtoMember(2, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthToken {
+			get { return _authToken; }
+			set { _authToken = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -248,6 +614,58 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleAction")]
 	[global::System.Serializable]
 	public class BattleAction : IExtensible {
+		private readonly List<StatusAilments> _ailment = new List<StatusAilments>();
+		[ProtoMember(1, Name=@"ailment", DataFormat = DataFormat.TwosComplement)]
+		public List<StatusAilments> Ailment {
+			get { return _ailment; }
+		}
+
+		private readonly List<Target> _target = new List<Target>();
+		[ProtoMember(2, Name=@"target", DataFormat = DataFormat.Default)]
+		public List<Target> Target {
+			get { return _target; }
+		}
+
+		private string _abilityId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"ability_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AbilityId {
+			get { return _abilityId; }
+			set { _abilityId = value; }
+		}
+
+		private string _actionId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"action_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ActionId {
+			get { return _actionId; }
+			set { _actionId = value; }
+		}
+
+		private bool _crit;
+		[ProtoMember(5, IsRequired=false, Name=@"crit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Crit {
+			get { return _crit; }
+			set { _crit = value; }
+		}
+
+		private bool _replayAttack;
+		[ProtoMember(6, IsRequired=false, Name=@"replay_attack", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ReplayAttack {
+			get { return _replayAttack; }
+			set { _replayAttack = value; }
+		}
+
+		private string _unitId = "";
+		[ProtoMember(7, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -256,6 +674,30 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleEnvironment")]
 	[global::System.Serializable]
 	public class BattleEnvironment : IExtensible {
+		private int _minPveStep;
+		[ProtoMember(1, IsRequired=false, Name=@"min_pve_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MinPveStep {
+			get { return _minPveStep; }
+			set { _minPveStep = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(2, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _weight;
+		[ProtoMember(3, IsRequired=false, Name=@"weight", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Weight {
+			get { return _weight; }
+			set { _weight = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -264,6 +706,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleHistoryRequest")]
 	[global::System.Serializable]
 	public class BattleHistoryRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -272,6 +722,12 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleHistoryResponse")]
 	[global::System.Serializable]
 	public class BattleHistoryResponse : IExtensible {
+		private readonly List<BattleRecord> _battle = new List<BattleRecord>();
+		[ProtoMember(1, Name=@"battle", DataFormat = DataFormat.Default)]
+		public List<BattleRecord> Battle {
+			get { return _battle; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -280,6 +736,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleRecord")]
 	[global::System.Serializable]
 	public class BattleRecord : IExtensible {
+		private long _unixTime;
+		[ProtoMember(1, IsRequired=false, Name=@"unix_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long UnixTime {
+			get { return _unixTime; }
+			set { _unixTime = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -296,6 +760,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleReplayRequest")]
 	[global::System.Serializable]
 	public class BattleReplayRequest : IExtensible {
+		private string _battleId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"battle_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BattleId {
+			get { return _battleId; }
+			set { _battleId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -304,6 +776,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleReplayResponse")]
 	[global::System.Serializable]
 	public class BattleReplayResponse : IExtensible {
+		private BattleReplay _battleReplay = null;
+		[ProtoMember(1, IsRequired=false, Name=@"battle_replay", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public BattleReplay BattleReplay {
+			get { return _battleReplay; }
+			set { _battleReplay = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -312,6 +792,38 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleRequest")]
 	[global::System.Serializable]
 	public class BattleRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
+		private int _pveNodeStep;
+		[ProtoMember(2, IsRequired=false, Name=@"pve_node_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PveNodeStep {
+			get { return _pveNodeStep; }
+			set { _pveNodeStep = value; }
+		}
+
+		private int _squadIndex;
+		[ProtoMember(3, IsRequired=false, Name=@"squad_index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadIndex {
+			get { return _squadIndex; }
+			set { _squadIndex = value; }
+		}
+
+		private string _targetId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"target_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetId {
+			get { return _targetId; }
+			set { _targetId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -320,6 +832,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleResponse")]
 	[global::System.Serializable]
 	public class BattleResponse : IExtensible {
+		private BattleResult _result = null;
+		[ProtoMember(1, IsRequired=false, Name=@"result", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public BattleResult Result {
+			get { return _result; }
+			set { _result = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -351,21 +871,37 @@ namespace Protos {
 
 	[ProtoContract(Name=@"BindOption")]
 	public enum BindOption {
-		[ProtoEnum(Value=0, Name=@"BIND_PROMPT")]
-		BIND_PROMPT = 0,
-		[ProtoEnum(Value=1, Name=@"BIND_ACCEPT")]
-		BIND_ACCEPT = 1,
-		[ProtoEnum(Value=2, Name=@"BIND_DENY")]
-		BIND_DENY = 2,
-		[ProtoEnum(Value=3, Name=@"BIND_OPTION_USE_THIS_ACCOUNT")]
-		BIND_OPTION_USE_THIS_ACCOUNT = 3,
-		[ProtoEnum(Value=4, Name=@"BIND_OPTION_CREATE_NEW_ACCOUNT")]
-		BIND_OPTION_CREATE_NEW_ACCOUNT = 4,
+		[ProtoEnum(Value=0, Name=@"BIND_ACCEPT")]
+		BIND_ACCEPT = 0,
+		[ProtoEnum(Value=1, Name=@"BIND_DENY")]
+		BIND_DENY = 1,
+		[ProtoEnum(Value=2, Name=@"BIND_PROMPT")]
+		BIND_PROMPT = 2,
+		[ProtoEnum(Value=0, Name=@"BIND_OPTION_USE_THIS_ACCOUNT")]
+		BIND_OPTION_USE_THIS_ACCOUNT = 0,
+		[ProtoEnum(Value=1, Name=@"BIND_OPTION_CREATE_NEW_ACCOUNT")]
+		BIND_OPTION_CREATE_NEW_ACCOUNT = 1,
 	}
 
 	[ProtoContract(Name=@"BulletPoint")]
 	[global::System.Serializable]
 	public class BulletPoint : IExtensible {
+		private string _iconKey = "";
+		[ProtoMember(1, IsRequired=false, Name=@"icon_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string IconKey {
+			get { return _iconKey; }
+			set { _iconKey = value; }
+		}
+
+		private string _textKey = "";
+		[ProtoMember(2, IsRequired=false, Name=@"text_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TextKey {
+			get { return _textKey; }
+			set { _textKey = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -374,6 +910,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BuyPrestigeSlotRequest")]
 	[global::System.Serializable]
 	public class BuyPrestigeSlotRequest : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -382,6 +926,30 @@ namespace Protos {
 	[ProtoContract(Name=@"BuyPrestigeSlotResponse")]
 	[global::System.Serializable]
 	public class BuyPrestigeSlotResponse : IExtensible {
+		private PrestigeSlotCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(PrestigeSlotCode.SUCCESS)]
+		public PrestigeSlotCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private int _gemCost;
+		[ProtoMember(2, IsRequired=false, Name=@"gem_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GemCost {
+			get { return _gemCost; }
+			set { _gemCost = value; }
+		}
+
+		private Unit _unit = null;
+		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Unit Unit {
+			get { return _unit; }
+			set { _unit = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -390,6 +958,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BuySquadPrestigeRuneRequest")]
 	[global::System.Serializable]
 	public class BuySquadPrestigeRuneRequest : IExtensible {
+		private int _squadIndex;
+		[ProtoMember(1, IsRequired=false, Name=@"squad_index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadIndex {
+			get { return _squadIndex; }
+			set { _squadIndex = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -398,6 +974,22 @@ namespace Protos {
 	[ProtoContract(Name=@"BuySquadPrestigeRuneResponse")]
 	[global::System.Serializable]
 	public class BuySquadPrestigeRuneResponse : IExtensible {
+		private PrestigeSlotCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(PrestigeSlotCode.SUCCESS)]
+		public PrestigeSlotCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private int _gemCost;
+		[ProtoMember(2, IsRequired=false, Name=@"gem_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GemCost {
+			get { return _gemCost; }
+			set { _gemCost = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -422,6 +1014,54 @@ namespace Protos {
 	[ProtoContract(Name=@"ChangeSettingsRequest")]
 	[global::System.Serializable]
 	public class ChangeSettingsRequest : IExtensible {
+		private string _description = "";
+		[ProtoMember(1, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Description {
+			get { return _description; }
+			set { _description = value; }
+		}
+
+		private int _icon;
+		[ProtoMember(2, IsRequired=false, Name=@"icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _language = "";
+		[ProtoMember(3, IsRequired=false, Name=@"language", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Language {
+			get { return _language; }
+			set { _language = value; }
+		}
+
+		private string _messageOfTheDay = "";
+		[ProtoMember(4, IsRequired=false, Name=@"message_of_the_day", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageOfTheDay {
+			get { return _messageOfTheDay; }
+			set { _messageOfTheDay = value; }
+		}
+
+		private int _requiredLevel;
+		[ProtoMember(5, IsRequired=false, Name=@"required_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RequiredLevel {
+			get { return _requiredLevel; }
+			set { _requiredLevel = value; }
+		}
+
+		private GuildStatus _status;
+		[ProtoMember(6, IsRequired=false, Name=@"status", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildStatus.GS_OPEN)]
+		public GuildStatus Status {
+			get { return _status; }
+			set { _status = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -430,6 +1070,22 @@ namespace Protos {
 	[ProtoContract(Name=@"ChangeSettingsResponse")]
 	[global::System.Serializable]
 	public class ChangeSettingsResponse : IExtensible {
+		private GuildData _guildData = null;
+		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
+		private GuildResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -438,6 +1094,38 @@ namespace Protos {
 	[ProtoContract(Name=@"Claim")]
 	[global::System.Serializable]
 	public class Claim : IExtensible {
+		private bool _claimed;
+		[ProtoMember(1, IsRequired=false, Name=@"claimed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Claimed {
+			get { return _claimed; }
+			set { _claimed = value; }
+		}
+
+		private string _param = "";
+		[ProtoMember(2, IsRequired=false, Name=@"param", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Param {
+			get { return _param; }
+			set { _param = value; }
+		}
+
+		private int _quantity;
+		[ProtoMember(3, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Quantity {
+			get { return _quantity; }
+			set { _quantity = value; }
+		}
+
+		private int _type;
+		[ProtoMember(4, IsRequired=false, Name=@"type", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Type {
+			get { return _type; }
+			set { _type = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -446,6 +1134,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimAchievementRequest")]
 	[global::System.Serializable]
 	public class ClaimAchievementRequest : IExtensible {
+		private string _achievementId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"achievement_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AchievementId {
+			get { return _achievementId; }
+			set { _achievementId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -454,6 +1150,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimAllyCodeIncentiveRequest")]
 	[global::System.Serializable]
 	public class ClaimAllyCodeIncentiveRequest : IExtensible {
+		private string _messageId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"message_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageId {
+			get { return _messageId; }
+			set { _messageId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -462,6 +1166,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimAllyCodeIncentiveResponse")]
 	[global::System.Serializable]
 	public class ClaimAllyCodeIncentiveResponse : IExtensible {
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private InventoryDelta _award = null;
+		[ProtoMember(2, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta Award {
+			get { return _award; }
+			set { _award = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -486,6 +1204,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimDelayedPurchaseRequest")]
 	[global::System.Serializable]
 	public class ClaimDelayedPurchaseRequest : IExtensible {
+		private string _messageId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"message_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageId {
+			get { return _messageId; }
+			set { _messageId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -494,6 +1220,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimDelayedPurchaseResponse")]
 	[global::System.Serializable]
 	public class ClaimDelayedPurchaseResponse : IExtensible {
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private InventoryDelta _purchasedResult = null;
+		[ProtoMember(2, IsRequired=false, Name=@"purchased_result", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta PurchasedResult {
+			get { return _purchasedResult; }
+			set { _purchasedResult = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -502,6 +1242,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimFacebookLinkIncentiveRequest")]
 	[global::System.Serializable]
 	public class ClaimFacebookLinkIncentiveRequest : IExtensible {
+		private string _messageId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"message_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageId {
+			get { return _messageId; }
+			set { _messageId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -510,6 +1258,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimFacebookLinkIncentiveResponse")]
 	[global::System.Serializable]
 	public class ClaimFacebookLinkIncentiveResponse : IExtensible {
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private InventoryDelta _award = null;
+		[ProtoMember(2, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta Award {
+			get { return _award; }
+			set { _award = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -518,6 +1280,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimGameEventRewardRequest")]
 	[global::System.Serializable]
 	public class ClaimGameEventRewardRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -526,6 +1296,24 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimGameEventRewardResponse")]
 	[global::System.Serializable]
 	public class ClaimGameEventRewardResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
+		[ProtoMember(2, Name=@"award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> Award {
+			get { return _award; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(3, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -534,6 +1322,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimGuildEventRewardRequest")]
 	[global::System.Serializable]
 	public class ClaimGuildEventRewardRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -542,6 +1338,24 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimGuildEventRewardResponse")]
 	[global::System.Serializable]
 	public class ClaimGuildEventRewardResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
+		[ProtoMember(2, Name=@"award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> Award {
+			get { return _award; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(3, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -550,6 +1364,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimProvingGroundsRewardRequest")]
 	[global::System.Serializable]
 	public class ClaimProvingGroundsRewardRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -558,6 +1380,24 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimProvingGroundsRewardResponse")]
 	[global::System.Serializable]
 	public class ClaimProvingGroundsRewardResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
+		[ProtoMember(3, Name=@"award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> Award {
+			get { return _award; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -566,6 +1406,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimRequest")]
 	[global::System.Serializable]
 	public class ClaimRequest : IExtensible {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -574,6 +1422,38 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimResponse")]
 	[global::System.Serializable]
 	public class ClaimResponse : IExtensible {
+		private long _currentServerTime;
+		[ProtoMember(1, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
+		private long _energyFullTime;
+		[ProtoMember(2, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(3, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private long _staminaFullTime;
+		[ProtoMember(4, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -582,6 +1462,30 @@ namespace Protos {
 	[ProtoContract(Name=@"ClientLog")]
 	[global::System.Serializable]
 	public class ClientLog : IExtensible {
+		private string _level = "";
+		[ProtoMember(1, IsRequired=false, Name=@"level", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Level {
+			get { return _level; }
+			set { _level = value; }
+		}
+
+		private string _message = "";
+		[ProtoMember(2, IsRequired=false, Name=@"message", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Message {
+			get { return _message; }
+			set { _message = value; }
+		}
+
+		private string _stackTrace = "";
+		[ProtoMember(3, IsRequired=false, Name=@"stack_trace", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string StackTrace {
+			get { return _stackTrace; }
+			set { _stackTrace = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -590,6 +1494,12 @@ namespace Protos {
 	[ProtoContract(Name=@"ClientLogRequest")]
 	[global::System.Serializable]
 	public class ClientLogRequest : IExtensible {
+		private readonly List<ClientLog> _log = new List<ClientLog>();
+		[ProtoMember(1, Name=@"log", DataFormat = DataFormat.Default)]
+		public List<ClientLog> Log {
+			get { return _log; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -654,6 +1564,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeUnitsRequest")]
 	[global::System.Serializable]
 	public class ConsumeUnitsRequest : IExtensible {
+		private readonly List<string> _seedId = new List<string>();
+		[ProtoMember(1, Name=@"seed_id", DataFormat = DataFormat.Default)]
+		public List<string> SeedId {
+			get { return _seedId; }
+		}
+
+		private string _targetId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"target_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetId {
+			get { return _targetId; }
+			set { _targetId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -662,6 +1586,26 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeUnitsResponse")]
 	[global::System.Serializable]
 	public class ConsumeUnitsResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private Unit _unit = null;
+		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Unit Unit {
+			get { return _unit; }
+			set { _unit = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -678,6 +1622,20 @@ namespace Protos {
 	[ProtoContract(Name=@"CraftRunesRequest")]
 	[global::System.Serializable]
 	public class CraftRunesRequest : IExtensible {
+		private RuneCraftingMode _craftingMode;
+		[ProtoMember(1, IsRequired=false, Name=@"crafting_mode", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(RuneCraftingMode.SINGLE)]
+		public RuneCraftingMode CraftingMode {
+			get { return _craftingMode; }
+			set { _craftingMode = value; }
+		}
+
+		private readonly List<Rune> _inputRunes = new List<Rune>();
+		[ProtoMember(2, Name=@"input_runes", DataFormat = DataFormat.Default)]
+		public List<Rune> InputRunes {
+			get { return _inputRunes; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -686,6 +1644,28 @@ namespace Protos {
 	[ProtoContract(Name=@"CraftRunesResponse")]
 	[global::System.Serializable]
 	public class CraftRunesResponse : IExtensible {
+		private int _craftedRuneCount;
+		[ProtoMember(1, IsRequired=false, Name=@"crafted_rune_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CraftedRuneCount {
+			get { return _craftedRuneCount; }
+			set { _craftedRuneCount = value; }
+		}
+
+		private RuneCraftingResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(RuneCraftingResponseCode.SUCCESS)]
+		public RuneCraftingResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private readonly List<Rune> _runeInventory = new List<Rune>();
+		[ProtoMember(3, Name=@"rune_inventory", DataFormat = DataFormat.Default)]
+		public List<Rune> RuneInventory {
+			get { return _runeInventory; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -694,6 +1674,62 @@ namespace Protos {
 	[ProtoContract(Name=@"CreateGuildRequest")]
 	[global::System.Serializable]
 	public class CreateGuildRequest : IExtensible {
+		private string _description = "";
+		[ProtoMember(1, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Description {
+			get { return _description; }
+			set { _description = value; }
+		}
+
+		private int _icon;
+		[ProtoMember(2, IsRequired=false, Name=@"icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _language = "";
+		[ProtoMember(3, IsRequired=false, Name=@"language", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Language {
+			get { return _language; }
+			set { _language = value; }
+		}
+
+		private string _messageOfTheDay = "";
+		[ProtoMember(4, IsRequired=false, Name=@"message_of_the_day", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageOfTheDay {
+			get { return _messageOfTheDay; }
+			set { _messageOfTheDay = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(5, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _requiredLevel;
+		[ProtoMember(6, IsRequired=false, Name=@"required_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RequiredLevel {
+			get { return _requiredLevel; }
+			set { _requiredLevel = value; }
+		}
+
+		private GuildStatus _status;
+		[ProtoMember(7, IsRequired=false, Name=@"status", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildStatus.GS_OPEN)]
+		public GuildStatus Status {
+			get { return _status; }
+			set { _status = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -702,6 +1738,30 @@ namespace Protos {
 	[ProtoContract(Name=@"CreateGuildResponse")]
 	[global::System.Serializable]
 	public class CreateGuildResponse : IExtensible {
+		private GuildData _guildData = null;
+		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
+		private GuildResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private int _playerRemainingGold;
+		[ProtoMember(3, IsRequired=false, Name=@"player_remaining_gold", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerRemainingGold {
+			get { return _playerRemainingGold; }
+			set { _playerRemainingGold = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -764,6 +1824,14 @@ namespace Protos {
 	[ProtoContract(Name=@"EvoUpgradeUnitRequest")]
 	[global::System.Serializable]
 	public class EvoUpgradeUnitRequest : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -772,6 +1840,26 @@ namespace Protos {
 	[ProtoContract(Name=@"EvoUpgradeUnitResponse")]
 	[global::System.Serializable]
 	public class EvoUpgradeUnitResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private Unit _unit = null;
+		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Unit Unit {
+			get { return _unit; }
+			set { _unit = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -804,6 +1892,70 @@ namespace Protos {
 	[ProtoContract(Name=@"Filter")]
 	[global::System.Serializable]
 	public class Filter : IExtensible {
+		private int _maxPlayerLevel;
+		[ProtoMember(1, IsRequired=false, Name=@"max_player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxPlayerLevel {
+			get { return _maxPlayerLevel; }
+			set { _maxPlayerLevel = value; }
+		}
+
+		private double _maxPlayerSpend;
+		[ProtoMember(2, IsRequired=false, Name=@"max_player_spend", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(double))]
+		public double MaxPlayerSpend {
+			get { return _maxPlayerSpend; }
+			set { _maxPlayerSpend = value; }
+		}
+
+		private int _maxPveMapNodeUnlocked;
+		[ProtoMember(3, IsRequired=false, Name=@"max_pve_map_node_unlocked", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxPveMapNodeUnlocked {
+			get { return _maxPveMapNodeUnlocked; }
+			set { _maxPveMapNodeUnlocked = value; }
+		}
+
+		private string _maxPveMapUnlocked = "";
+		[ProtoMember(4, IsRequired=false, Name=@"max_pve_map_unlocked", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MaxPveMapUnlocked {
+			get { return _maxPveMapUnlocked; }
+			set { _maxPveMapUnlocked = value; }
+		}
+
+		private int _minPlayerLevel;
+		[ProtoMember(5, IsRequired=false, Name=@"min_player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MinPlayerLevel {
+			get { return _minPlayerLevel; }
+			set { _minPlayerLevel = value; }
+		}
+
+		private double _minPlayerSpend;
+		[ProtoMember(6, IsRequired=false, Name=@"min_player_spend", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(double))]
+		public double MinPlayerSpend {
+			get { return _minPlayerSpend; }
+			set { _minPlayerSpend = value; }
+		}
+
+		private int _minPveMapNodeUnlocked;
+		[ProtoMember(7, IsRequired=false, Name=@"min_pve_map_node_unlocked", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MinPveMapNodeUnlocked {
+			get { return _minPveMapNodeUnlocked; }
+			set { _minPveMapNodeUnlocked = value; }
+		}
+
+		private string _minPveMapUnlocked = "";
+		[ProtoMember(8, IsRequired=false, Name=@"min_pve_map_unlocked", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MinPveMapUnlocked {
+			get { return _minPveMapUnlocked; }
+			set { _minPveMapUnlocked = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -844,6 +1996,20 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifyData")]
 	[global::System.Serializable]
 	public class FortifyData : IExtensible {
+		private float _factionBonus;
+		[ProtoMember(1, IsRequired=false, Name=@"faction_bonus", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float FactionBonus {
+			get { return _factionBonus; }
+			set { _factionBonus = value; }
+		}
+
+		private readonly List<FortifyDataRarity> _rarityLevelBonus = new List<FortifyDataRarity>();
+		[ProtoMember(2, Name=@"rarity_level_bonus", DataFormat = DataFormat.Default)]
+		public List<FortifyDataRarity> RarityLevelBonus {
+			get { return _rarityLevelBonus; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -860,6 +2026,22 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifySlot")]
 	[global::System.Serializable]
 	public class FortifySlot : IExtensible {
+		private int _index;
+		[ProtoMember(1, IsRequired=false, Name=@"index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Index {
+			get { return _index; }
+			set { _index = value; }
+		}
+
+		private string _unitDefId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"unit_def_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitDefId {
+			get { return _unitDefId; }
+			set { _unitDefId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -868,6 +2050,22 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifySlotInput")]
 	[global::System.Serializable]
 	public class FortifySlotInput : IExtensible {
+		private int _index;
+		[ProtoMember(1, IsRequired=false, Name=@"index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Index {
+			get { return _index; }
+			set { _index = value; }
+		}
+
+		private string _unitId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -876,6 +2074,20 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifyUnitRequest")]
 	[global::System.Serializable]
 	public class FortifyUnitRequest : IExtensible {
+		private string _parentUnitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"parent_unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ParentUnitId {
+			get { return _parentUnitId; }
+			set { _parentUnitId = value; }
+		}
+
+		private readonly List<FortifySlotInput> _slot = new List<FortifySlotInput>();
+		[ProtoMember(2, Name=@"slot", DataFormat = DataFormat.Default)]
+		public List<FortifySlotInput> Slot {
+			get { return _slot; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -884,6 +2096,20 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifyUnitResponse")]
 	[global::System.Serializable]
 	public class FortifyUnitResponse : IExtensible {
+		private readonly List<FortifySlot> _fortifySlot = new List<FortifySlot>();
+		[ProtoMember(1, Name=@"fortify_slot", DataFormat = DataFormat.Default)]
+		public List<FortifySlot> FortifySlot {
+			get { return _fortifySlot; }
+		}
+
+		private string _parentUnitId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"parent_unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ParentUnitId {
+			get { return _parentUnitId; }
+			set { _parentUnitId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -892,6 +2118,12 @@ namespace Protos {
 	[ProtoContract(Name=@"Gallery")]
 	[global::System.Serializable]
 	public class Gallery : IExtensible {
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -900,6 +2132,38 @@ namespace Protos {
 	[ProtoContract(Name=@"GalleryEntry")]
 	[global::System.Serializable]
 	public class GalleryEntry : IExtensible {
+		private bool _defeated;
+		[ProtoMember(1, IsRequired=false, Name=@"defeated", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Defeated {
+			get { return _defeated; }
+			set { _defeated = value; }
+		}
+
+		private bool _fought;
+		[ProtoMember(2, IsRequired=false, Name=@"fought", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Fought {
+			get { return _fought; }
+			set { _fought = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(3, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private bool _owned;
+		[ProtoMember(4, IsRequired=false, Name=@"owned", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Owned {
+			get { return _owned; }
+			set { _owned = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -908,6 +2172,22 @@ namespace Protos {
 	[ProtoContract(Name=@"GameChanger")]
 	[global::System.Serializable]
 	public class GameChanger : IExtensible {
+		private int _type;
+		[ProtoMember(1, IsRequired=false, Name=@"type", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Type {
+			get { return _type; }
+			set { _type = value; }
+		}
+
+		private string _value = "";
+		[ProtoMember(2, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Value {
+			get { return _value; }
+			set { _value = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -932,6 +2212,30 @@ namespace Protos {
 	[ProtoContract(Name=@"GameDataResponse")]
 	[global::System.Serializable]
 	public class GameDataResponse : IExtensible {
+		private readonly List<BattleEnvironment> _battleEnvironments = new List<BattleEnvironment>();
+		[ProtoMember(1, Name=@"battle_environments", DataFormat = DataFormat.Default)]
+		public List<BattleEnvironment> BattleEnvironments {
+			get { return _battleEnvironments; }
+		}
+
+		private readonly List<InterstitialMessage> _interstitialMessages = new List<InterstitialMessage>();
+		[ProtoMember(2, Name=@"interstitial_messages", DataFormat = DataFormat.Default)]
+		public List<InterstitialMessage> InterstitialMessages {
+			get { return _interstitialMessages; }
+		}
+
+		private readonly List<RuneDef> _runes = new List<RuneDef>();
+		[ProtoMember(3, Name=@"runes", DataFormat = DataFormat.Default)]
+		public List<RuneDef> Runes {
+			get { return _runes; }
+		}
+
+		private readonly List<UnitDef> _units = new List<UnitDef>();
+		[ProtoMember(4, Name=@"units", DataFormat = DataFormat.Default)]
+		public List<UnitDef> Units {
+			get { return _units; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -948,6 +2252,12 @@ namespace Protos {
 	[ProtoContract(Name=@"GameEventResponse")]
 	[global::System.Serializable]
 	public class GameEventResponse : IExtensible {
+		private readonly List<PVPEvent> _pvpEvent = new List<PVPEvent>();
+		[ProtoMember(1, Name=@"pvp_event", DataFormat = DataFormat.Default)]
+		public List<PVPEvent> PvpEvent {
+			get { return _pvpEvent; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -956,6 +2266,22 @@ namespace Protos {
 	[ProtoContract(Name=@"Gear")]
 	[global::System.Serializable]
 	public class Gear : IExtensible {
+		private string _gearDefId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"gear_def_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearDefId {
+			get { return _gearDefId; }
+			set { _gearDefId = value; }
+		}
+
+		private string _gearId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"gear_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearId {
+			get { return _gearId; }
+			set { _gearId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -964,6 +2290,14 @@ namespace Protos {
 	[ProtoContract(Name=@"GetGuildByNameRequest")]
 	[global::System.Serializable]
 	public class GetGuildByNameRequest : IExtensible {
+		private string _guildName = "";
+		[ProtoMember(1, IsRequired=false, Name=@"guild_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GuildName {
+			get { return _guildName; }
+			set { _guildName = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -972,6 +2306,20 @@ namespace Protos {
 	[ProtoContract(Name=@"GetGuildSearchResponse")]
 	[global::System.Serializable]
 	public class GetGuildSearchResponse : IExtensible {
+		private readonly List<GuildData> _guildData = new List<GuildData>();
+		[ProtoMember(1, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		public List<GuildData> GuildData {
+			get { return _guildData; }
+		}
+
+		private GuildResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -988,6 +2336,22 @@ namespace Protos {
 	[ProtoContract(Name=@"GetKeysCheatResponse")]
 	[global::System.Serializable]
 	public class GetKeysCheatResponse : IExtensible {
+		private int _keyId;
+		[ProtoMember(1, IsRequired=false, Name=@"key_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int KeyId {
+			get { return _keyId; }
+			set { _keyId = value; }
+		}
+
+		private int _numKeys;
+		[ProtoMember(2, IsRequired=false, Name=@"num_keys", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NumKeys {
+			get { return _numKeys; }
+			set { _numKeys = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1004,6 +2368,14 @@ namespace Protos {
 	[ProtoContract(Name=@"GetRosterRequest")]
 	[global::System.Serializable]
 	public class GetRosterRequest : IExtensible {
+		private string _unitDefList = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_def_list", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitDefList {
+			get { return _unitDefList; }
+			set { _unitDefList = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1012,6 +2384,34 @@ namespace Protos {
 	[ProtoContract(Name=@"GetRosterResponse")]
 	[global::System.Serializable]
 	public class GetRosterResponse : IExtensible {
+		private Gallery _gallery = null;
+		[ProtoMember(1, IsRequired=false, Name=@"gallery", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Gallery Gallery {
+			get { return _gallery; }
+			set { _gallery = value; }
+		}
+
+		private int _squadSlotsAvailable;
+		[ProtoMember(2, IsRequired=false, Name=@"squad_slots_available", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadSlotsAvailable {
+			get { return _squadSlotsAvailable; }
+			set { _squadSlotsAvailable = value; }
+		}
+
+		private readonly List<Squad> _squad = new List<Squad>();
+		[ProtoMember(3, Name=@"squad", DataFormat = DataFormat.Default)]
+		public List<Squad> Squad {
+			get { return _squad; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(4, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1028,6 +2428,12 @@ namespace Protos {
 	[ProtoContract(Name=@"GetRunesResponse")]
 	[global::System.Serializable]
 	public class GetRunesResponse : IExtensible {
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(1, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1060,6 +2466,22 @@ namespace Protos {
 	[ProtoContract(Name=@"GuaranteeMessage")]
 	[global::System.Serializable]
 	public class GuaranteeMessage : IExtensible {
+		private string _iconDescriptionKey = "";
+		[ProtoMember(1, IsRequired=false, Name=@"icon_description_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string IconDescriptionKey {
+			get { return _iconDescriptionKey; }
+			set { _iconDescriptionKey = value; }
+		}
+
+		private string _iconKey = "";
+		[ProtoMember(2, IsRequired=false, Name=@"icon_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string IconKey {
+			get { return _iconKey; }
+			set { _iconKey = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1068,6 +2490,90 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildData")]
 	[global::System.Serializable]
 	public class GuildData : IExtensible {
+		private string _description = "";
+		[ProtoMember(1, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Description {
+			get { return _description; }
+			set { _description = value; }
+		}
+
+		private string _language = "";
+		[ProtoMember(2, IsRequired=false, Name=@"language", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Language {
+			get { return _language; }
+			set { _language = value; }
+		}
+
+		private readonly List<GuildMember> _members = new List<GuildMember>();
+		[ProtoMember(3, Name=@"members", DataFormat = DataFormat.Default)]
+		public List<GuildMember> Members {
+			get { return _members; }
+		}
+
+		private readonly List<GuildPendingJoinRequest> _pendingRequests = new List<GuildPendingJoinRequest>();
+		[ProtoMember(4, Name=@"pending_requests", DataFormat = DataFormat.Default)]
+		public List<GuildPendingJoinRequest> PendingRequests {
+			get { return _pendingRequests; }
+		}
+
+		private GuildStatus _status;
+		[ProtoMember(5, IsRequired=false, Name=@"status", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildStatus.GS_OPEN)]
+		public GuildStatus Status {
+			get { return _status; }
+			set { _status = value; }
+		}
+
+		private long _creationDate;
+		[ProtoMember(6, IsRequired=false, Name=@"creation_date", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CreationDate {
+			get { return _creationDate; }
+			set { _creationDate = value; }
+		}
+
+		private int _icon;
+		[ProtoMember(7, IsRequired=false, Name=@"icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(8, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private string _messageOfTheDay = "";
+		[ProtoMember(9, IsRequired=false, Name=@"message_of_the_day", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageOfTheDay {
+			get { return _messageOfTheDay; }
+			set { _messageOfTheDay = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(10, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _requiredPlayerLevel;
+		[ProtoMember(11, IsRequired=false, Name=@"required_player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RequiredPlayerLevel {
+			get { return _requiredPlayerLevel; }
+			set { _requiredPlayerLevel = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1076,6 +2582,36 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildEventMessage")]
 	[global::System.Serializable]
 	public class GuildEventMessage : IExtensible {
+		private string _text = "";
+		[ProtoMember(1, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Text {
+			get { return _text; }
+			set { _text = value; }
+		}
+
+		private long _time;
+		[ProtoMember(2, IsRequired=false, Name=@"time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long Time {
+			get { return _time; }
+			set { _time = value; }
+		}
+
+		private readonly List<GuildEventMessageParam> _params = new List<GuildEventMessageParam>();
+		[ProtoMember(3, Name=@"params", DataFormat = DataFormat.Default)]
+		public List<GuildEventMessageParam> Params {
+			get { return _params; }
+		}
+
+		private string _title = "";
+		[ProtoMember(4, IsRequired=false, Name=@"title", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Title {
+			get { return _title; }
+			set { _title = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1108,6 +2644,22 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildInfoResponse")]
 	[global::System.Serializable]
 	public class GuildInfoResponse : IExtensible {
+		private GuildData _guildData = null;
+		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
+		private GuildResponseCode _responseCode;
+		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1116,6 +2668,54 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildMember")]
 	[global::System.Serializable]
 	public class GuildMember : IExtensible {
+		private GuildRank _rank;
+		[ProtoMember(1, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
+		public GuildRank Rank {
+			get { return _rank; }
+			set { _rank = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private long _joinDate;
+		[ProtoMember(3, IsRequired=false, Name=@"join_date", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long JoinDate {
+			get { return _joinDate; }
+			set { _joinDate = value; }
+		}
+
+		private long _lastLoginDate;
+		[ProtoMember(4, IsRequired=false, Name=@"last_login_date", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long LastLoginDate {
+			get { return _lastLoginDate; }
+			set { _lastLoginDate = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(5, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _playerLevel;
+		[ProtoMember(6, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerLevel {
+			get { return _playerLevel; }
+			set { _playerLevel = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1124,6 +2724,22 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildMessagesRequest")]
 	[global::System.Serializable]
 	public class GuildMessagesRequest : IExtensible {
+		private string _newChatText = "";
+		[ProtoMember(1, IsRequired=false, Name=@"new_chat_text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string NewChatText {
+			get { return _newChatText; }
+			set { _newChatText = value; }
+		}
+
+		private long _lastKnownMessageTime;
+		[ProtoMember(2, IsRequired=false, Name=@"last_known_message_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long LastKnownMessageTime {
+			get { return _lastKnownMessageTime; }
+			set { _lastKnownMessageTime = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1132,6 +2748,26 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildMessagesResponse")]
 	[global::System.Serializable]
 	public class GuildMessagesResponse : IExtensible {
+		private readonly List<GuildPlayerChat> _chatMessages = new List<GuildPlayerChat>();
+		[ProtoMember(1, Name=@"chat_messages", DataFormat = DataFormat.Default)]
+		public List<GuildPlayerChat> ChatMessages {
+			get { return _chatMessages; }
+		}
+
+		private readonly List<GuildEventMessage> _eventMessages = new List<GuildEventMessage>();
+		[ProtoMember(2, Name=@"event_messages", DataFormat = DataFormat.Default)]
+		public List<GuildEventMessage> EventMessages {
+			get { return _eventMessages; }
+		}
+
+		private GuildResponseCode _responseCode;
+		[ProtoMember(3, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1140,6 +2776,46 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildPendingJoinRequest")]
 	[global::System.Serializable]
 	public class GuildPendingJoinRequest : IExtensible {
+		private string _applicationText = "";
+		[ProtoMember(1, IsRequired=false, Name=@"application_text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ApplicationText {
+			get { return _applicationText; }
+			set { _applicationText = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(3, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _playerLevel;
+		[ProtoMember(4, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerLevel {
+			get { return _playerLevel; }
+			set { _playerLevel = value; }
+		}
+
+		private long _requestDate;
+		[ProtoMember(5, IsRequired=false, Name=@"request_date", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long RequestDate {
+			get { return _requestDate; }
+			set { _requestDate = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1148,6 +2824,46 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildPlayerChat")]
 	[global::System.Serializable]
 	public class GuildPlayerChat : IExtensible {
+		private GuildRank _playerRank;
+		[ProtoMember(1, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
+		public GuildRank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
+		}
+
+		private long _time;
+		[ProtoMember(2, IsRequired=false, Name=@"time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long Time {
+			get { return _time; }
+			set { _time = value; }
+		}
+
+		private int _playerLevel;
+		[ProtoMember(3, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerLevel {
+			get { return _playerLevel; }
+			set { _playerLevel = value; }
+		}
+
+		private string _playerName = "";
+		[ProtoMember(4, IsRequired=false, Name=@"player_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string PlayerName {
+			get { return _playerName; }
+			set { _playerName = value; }
+		}
+
+		private string _text = "";
+		[ProtoMember(5, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Text {
+			get { return _text; }
+			set { _text = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1167,12 +2883,28 @@ namespace Protos {
 	public enum GuildResponseCode {
 		[ProtoEnum(Value=0, Name=@"SUCCESS")]
 		SUCCESS = 0,
-		[ProtoEnum(Value=1, Name=@"OK")]
-		OK = 1,
-		[ProtoEnum(Value=2, Name=@"GUILDRESPONSE_SUCCESS")]
-		GUILDRESPONSE_SUCCESS = 2,
-		[ProtoEnum(Value=3, Name=@"G_SUCCESS")]
-		G_SUCCESS = 3,
+		[ProtoEnum(Value=0, Name=@"OK")]
+		OK = 0,
+		[ProtoEnum(Value=0, Name=@"GUILDRESPONSE_SUCCESS")]
+		GUILDRESPONSE_SUCCESS = 0,
+		[ProtoEnum(Value=0, Name=@"G_SUCCESS")]
+		G_SUCCESS = 0,
+		[ProtoEnum(Value=1, Name=@"GUILD_NOT_FOUND")]
+		GUILD_NOT_FOUND = 1,
+		[ProtoEnum(Value=2, Name=@"NOT_IN_GUILD")]
+		NOT_IN_GUILD = 2,
+		[ProtoEnum(Value=3, Name=@"GUILD_FULL")]
+		GUILD_FULL = 3,
+		[ProtoEnum(Value=4, Name=@"GUILD_APPLICATIONS_FULL")]
+		GUILD_APPLICATIONS_FULL = 4,
+		[ProtoEnum(Value=5, Name=@"GUILD_NAME_NOT_UNIQUE")]
+		GUILD_NAME_NOT_UNIQUE = 5,
+		[ProtoEnum(Value=6, Name=@"GUILD_NAME_CONTAINS_PROFANITY")]
+		GUILD_NAME_CONTAINS_PROFANITY = 6,
+		[ProtoEnum(Value=7, Name=@"GUILD_CAN_NOT_CHANGE_STATUS_WITH_PENDING_APPLICATIONS")]
+		GUILD_CAN_NOT_CHANGE_STATUS_WITH_PENDING_APPLICATIONS = 7,
+		[ProtoEnum(Value=8, Name=@"CHAT_MESSAGE_TOO_LONG")]
+		CHAT_MESSAGE_TOO_LONG = 8,
 	}
 
 	[ProtoContract(Name=@"GuildStatus")]
@@ -1188,6 +2920,38 @@ namespace Protos {
 	[ProtoContract(Name=@"HelpRequest")]
 	[global::System.Serializable]
 	public class HelpRequest : IExtensible {
+		private string _description = "";
+		[ProtoMember(1, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Description {
+			get { return _description; }
+			set { _description = value; }
+		}
+
+		private string _email = "";
+		[ProtoMember(2, IsRequired=false, Name=@"email", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Email {
+			get { return _email; }
+			set { _email = value; }
+		}
+
+		private string _issueType = "";
+		[ProtoMember(3, IsRequired=false, Name=@"issue_type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string IssueType {
+			get { return _issueType; }
+			set { _issueType = value; }
+		}
+
+		private ClientSpecs _clientSpecs = null;
+		[ProtoMember(4, IsRequired=false, Name=@"client_specs", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ClientSpecs ClientSpecs {
+			get { return _clientSpecs; }
+			set { _clientSpecs = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1219,17 +2983,47 @@ namespace Protos {
 
 	[ProtoContract(Name=@"Initiative")]
 	public enum Initiative {
-		[ProtoEnum(Value=0, Name=@"FAST")]
-		FAST = 0,
+		[ProtoEnum(Value=0, Name=@"SLOW")]
+		SLOW = 0,
 		[ProtoEnum(Value=1, Name=@"MEDIUM")]
 		MEDIUM = 1,
-		[ProtoEnum(Value=2, Name=@"SLOW")]
-		SLOW = 2,
+		[ProtoEnum(Value=2, Name=@"FAST")]
+		FAST = 2,
 	}
 
 	[ProtoContract(Name=@"InterstitialAnnouncementContent")]
 	[global::System.Serializable]
 	public class InterstitialAnnouncementContent : IExtensible {
+		private string _data = "";
+		[ProtoMember(1, IsRequired=false, Name=@"data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Data {
+			get { return _data; }
+			set { _data = value; }
+		}
+
+		private readonly List<string> _listData = new List<string>();
+		[ProtoMember(2, Name=@"list_data", DataFormat = DataFormat.Default)]
+		public List<string> ListData {
+			get { return _listData; }
+		}
+
+		private string _modifier = "";
+		[ProtoMember(3, IsRequired=false, Name=@"modifier", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Modifier {
+			get { return _modifier; }
+			set { _modifier = value; }
+		}
+
+		private string _type = "";
+		[ProtoMember(4, IsRequired=false, Name=@"type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Type {
+			get { return _type; }
+			set { _type = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1246,6 +3040,232 @@ namespace Protos {
 	[ProtoContract(Name=@"InterstitialMessage")]
 	[global::System.Serializable]
 	public class InterstitialMessage : IExtensible {
+		private string _announcementButtonText = "";
+		[ProtoMember(1, IsRequired=false, Name=@"announcement_button_text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AnnouncementButtonText {
+			get { return _announcementButtonText; }
+			set { _announcementButtonText = value; }
+		}
+
+		private readonly List<InterstitialAnnouncementContent> _announcementContent = new List<InterstitialAnnouncementContent>();
+		[ProtoMember(2, Name=@"announcement_content", DataFormat = DataFormat.Default)]
+		public List<InterstitialAnnouncementContent> AnnouncementContent {
+			get { return _announcementContent; }
+		}
+
+		private string _announcementFooterText = "";
+		[ProtoMember(3, IsRequired=false, Name=@"announcement_footer_text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AnnouncementFooterText {
+			get { return _announcementFooterText; }
+			set { _announcementFooterText = value; }
+		}
+
+		private string _bulkPackId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"bulk_pack_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BulkPackId {
+			get { return _bulkPackId; }
+			set { _bulkPackId = value; }
+		}
+
+		private string _burstlyZoneId = "";
+		[ProtoMember(5, IsRequired=false, Name=@"burstly_zone_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BurstlyZoneId {
+			get { return _burstlyZoneId; }
+			set { _burstlyZoneId = value; }
+		}
+
+		private readonly List<Claim> _claim = new List<Claim>();
+		[ProtoMember(6, Name=@"claim", DataFormat = DataFormat.Default)]
+		public List<Claim> Claim {
+			get { return _claim; }
+		}
+
+		private readonly List<string> _data = new List<string>();
+		[ProtoMember(7, Name=@"data", DataFormat = DataFormat.Default)]
+		public List<string> Data {
+			get { return _data; }
+		}
+
+		private long _expireTime;
+		[ProtoMember(8, IsRequired=false, Name=@"expire_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ExpireTime {
+			get { return _expireTime; }
+			set { _expireTime = value; }
+		}
+
+		private bool _featured;
+		[ProtoMember(9, IsRequired=false, Name=@"featured", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Featured {
+			get { return _featured; }
+			set { _featured = value; }
+		}
+
+		private readonly List<GuaranteeMessage> _guaranteeMessage = new List<GuaranteeMessage>();
+		[ProtoMember(10, Name=@"guarantee_message", DataFormat = DataFormat.Default)]
+		public List<GuaranteeMessage> GuaranteeMessage {
+			get { return _guaranteeMessage; }
+		}
+
+		private string _id = "";
+		[ProtoMember(11, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private readonly List<int> _interstitialType = new List<int>();
+		[ProtoMember(12, Name=@"interstitial_type", DataFormat = DataFormat.TwosComplement)]
+		public List<int> InterstitialType {
+			get { return _interstitialType; }
+		}
+
+		private string _loadingScreenSubtextKey = "";
+		[ProtoMember(13, IsRequired=false, Name=@"loading_screen_subtext_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LoadingScreenSubtextKey {
+			get { return _loadingScreenSubtextKey; }
+			set { _loadingScreenSubtextKey = value; }
+		}
+
+		private string _loadingScreenTextKey = "";
+		[ProtoMember(14, IsRequired=false, Name=@"loading_screen_text_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LoadingScreenTextKey {
+			get { return _loadingScreenTextKey; }
+			set { _loadingScreenTextKey = value; }
+		}
+
+		private int _loadingScreenWeight;
+		[ProtoMember(15, IsRequired=false, Name=@"loading_screen_weight", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int LoadingScreenWeight {
+			get { return _loadingScreenWeight; }
+			set { _loadingScreenWeight = value; }
+		}
+
+		private int _maxViewCount;
+		[ProtoMember(16, IsRequired=false, Name=@"max_view_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxViewCount {
+			get { return _maxViewCount; }
+			set { _maxViewCount = value; }
+		}
+
+		private string _messageKey = "";
+		[ProtoMember(17, IsRequired=false, Name=@"message_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageKey {
+			get { return _messageKey; }
+			set { _messageKey = value; }
+		}
+
+		private string _messageType = "";
+		[ProtoMember(18, IsRequired=false, Name=@"message_type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MessageType {
+			get { return _messageType; }
+			set { _messageType = value; }
+		}
+
+		private string _packId = "";
+		[ProtoMember(19, IsRequired=false, Name=@"pack_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string PackId {
+			get { return _packId; }
+			set { _packId = value; }
+		}
+
+		private readonly List<InterstitialParam> _param = new List<InterstitialParam>();
+		[ProtoMember(20, Name=@"param", DataFormat = DataFormat.Default)]
+		public List<InterstitialParam> Param {
+			get { return _param; }
+		}
+
+		private long _startTime;
+		[ProtoMember(21, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
+		}
+
+		private string _subtitleKey = "";
+		[ProtoMember(22, IsRequired=false, Name=@"subtitle_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SubtitleKey {
+			get { return _subtitleKey; }
+			set { _subtitleKey = value; }
+		}
+
+		private string _summaryKey = "";
+		[ProtoMember(23, IsRequired=false, Name=@"summary_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SummaryKey {
+			get { return _summaryKey; }
+			set { _summaryKey = value; }
+		}
+
+		private string _summaryThumb = "";
+		[ProtoMember(24, IsRequired=false, Name=@"summary_thumb", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SummaryThumb {
+			get { return _summaryThumb; }
+			set { _summaryThumb = value; }
+		}
+
+		private string _titleKey = "";
+		[ProtoMember(25, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
+		}
+
+		private string _urlLink = "";
+		[ProtoMember(26, IsRequired=false, Name=@"url_link", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UrlLink {
+			get { return _urlLink; }
+			set { _urlLink = value; }
+		}
+
+		private long _hiddenAfter;
+		[ProtoMember(27, IsRequired=false, Name=@"hidden_after", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long HiddenAfter {
+			get { return _hiddenAfter; }
+			set { _hiddenAfter = value; }
+		}
+
+		private long _hiddenUntil;
+		[ProtoMember(28, IsRequired=false, Name=@"hidden_until", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long HiddenUntil {
+			get { return _hiddenUntil; }
+			set { _hiddenUntil = value; }
+		}
+
+		private string _link = "";
+		[ProtoMember(29, IsRequired=false, Name=@"link", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Link {
+			get { return _link; }
+			set { _link = value; }
+		}
+
+		private readonly List<string> _textureKey = new List<string>();
+		[ProtoMember(30, Name=@"texture_key", DataFormat = DataFormat.Default)]
+		public List<string> TextureKey {
+			get { return _textureKey; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1270,6 +3290,12 @@ namespace Protos {
 	[ProtoContract(Name=@"InterstitialMessageResponse")]
 	[global::System.Serializable]
 	public class InterstitialMessageResponse : IExtensible {
+		private readonly List<InterstitialMessage> _messages = new List<InterstitialMessage>();
+		[ProtoMember(1, Name=@"messages", DataFormat = DataFormat.Default)]
+		public List<InterstitialMessage> Messages {
+			get { return _messages; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1278,6 +3304,22 @@ namespace Protos {
 	[ProtoContract(Name=@"InterstitialParam")]
 	[global::System.Serializable]
 	public class InterstitialParam : IExtensible {
+		private string _value = "";
+		[ProtoMember(1, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Value {
+			get { return _value; }
+			set { _value = value; }
+		}
+
+		private string _key = "";
+		[ProtoMember(2, IsRequired=false, Name=@"key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Key {
+			get { return _key; }
+			set { _key = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1294,6 +3336,30 @@ namespace Protos {
 	[ProtoContract(Name=@"InventoryDelta")]
 	[global::System.Serializable]
 	public class InventoryDelta : IExtensible {
+		private readonly List<Gear> _gear = new List<Gear>();
+		[ProtoMember(1, Name=@"gear", DataFormat = DataFormat.Default)]
+		public List<Gear> Gear {
+			get { return _gear; }
+		}
+
+		private readonly List<InventoryItem> _item = new List<InventoryItem>();
+		[ProtoMember(2, Name=@"item", DataFormat = DataFormat.Default)]
+		public List<InventoryItem> Item {
+			get { return _item; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(3, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(4, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1302,6 +3368,22 @@ namespace Protos {
 	[ProtoContract(Name=@"InventoryItem")]
 	[global::System.Serializable]
 	public class InventoryItem : IExtensible {
+		private int _id;
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private int _quantity;
+		[ProtoMember(2, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Quantity {
+			get { return _quantity; }
+			set { _quantity = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1326,6 +3408,62 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaderboardPlayer")]
 	[global::System.Serializable]
 	public class LeaderboardPlayer : IExtensible {
+		private string _fullName = "";
+		[ProtoMember(1, IsRequired=false, Name=@"full_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string FullName {
+			get { return _fullName; }
+			set { _fullName = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private int _losses;
+		[ProtoMember(3, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Losses {
+			get { return _losses; }
+			set { _losses = value; }
+		}
+
+		private int _rank;
+		[ProtoMember(4, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rank {
+			get { return _rank; }
+			set { _rank = value; }
+		}
+
+		private int _squadXp;
+		[ProtoMember(5, IsRequired=false, Name=@"squad_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadXp {
+			get { return _squadXp; }
+			set { _squadXp = value; }
+		}
+
+		private int _wins;
+		[ProtoMember(6, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Wins {
+			get { return _wins; }
+			set { _wins = value; }
+		}
+
+		private int _playerXp;
+		[ProtoMember(7, IsRequired=false, Name=@"player_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerXp {
+			get { return _playerXp; }
+			set { _playerXp = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1334,6 +3472,30 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaderboardRequest")]
 	[global::System.Serializable]
 	public class LeaderboardRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
+		private int _limit;
+		[ProtoMember(2, IsRequired=false, Name=@"limit", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Limit {
+			get { return _limit; }
+			set { _limit = value; }
+		}
+
+		private int _start;
+		[ProtoMember(3, IsRequired=false, Name=@"start", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Start {
+			get { return _start; }
+			set { _start = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1342,6 +3504,26 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaderboardResponse")]
 	[global::System.Serializable]
 	public class LeaderboardResponse : IExtensible {
+		private readonly List<LeaderboardPlayer> _player = new List<LeaderboardPlayer>();
+		[ProtoMember(1, Name=@"player", DataFormat = DataFormat.Default)]
+		public List<LeaderboardPlayer> Player {
+			get { return _player; }
+		}
+
+		private int _totalCount;
+		[ProtoMember(2, IsRequired=false, Name=@"total_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TotalCount {
+			get { return _totalCount; }
+			set { _totalCount = value; }
+		}
+
+		private readonly List<LeaderboardPlayer> _guildMembers = new List<LeaderboardPlayer>();
+		[ProtoMember(3, Name=@"guild_members", DataFormat = DataFormat.Default)]
+		public List<LeaderboardPlayer> GuildMembers {
+			get { return _guildMembers; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1398,6 +3580,14 @@ namespace Protos {
 	[ProtoContract(Name=@"LocalizationBundleResponse")]
 	[global::System.Serializable]
 	public class LocalizationBundleResponse : IExtensible {
+		private byte[] _localizationBundle = null;
+		[ProtoMember(1, IsRequired=false, Name=@"localization_bundle", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public byte[] LocalizationBundle {
+			get { return _localizationBundle; }
+			set { _localizationBundle = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1414,6 +3604,60 @@ namespace Protos {
 	[ProtoContract(Name=@"MapStatus")]
 	[global::System.Serializable]
 	public class MapStatus : IExtensible {
+		private bool _completed;
+		[ProtoMember(1, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Completed {
+			get { return _completed; }
+			set { _completed = value; }
+		}
+
+		private int _currentStep;
+		[ProtoMember(2, IsRequired=false, Name=@"current_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentStep {
+			get { return _currentStep; }
+			set { _currentStep = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(3, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private readonly List<Node> _node = new List<Node>();
+		[ProtoMember(4, Name=@"node", DataFormat = DataFormat.Default)]
+		public List<Node> Node {
+			get { return _node; }
+		}
+
+		private string _prefab = "";
+		[ProtoMember(5, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Prefab {
+			get { return _prefab; }
+			set { _prefab = value; }
+		}
+
+		private int _step;
+		[ProtoMember(6, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Step {
+			get { return _step; }
+			set { _step = value; }
+		}
+
+		private int _totalSteps;
+		[ProtoMember(7, IsRequired=false, Name=@"total_steps", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TotalSteps {
+			get { return _totalSteps; }
+			set { _totalSteps = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1422,6 +3666,22 @@ namespace Protos {
 	[ProtoContract(Name=@"MatchMakingRequest")]
 	[global::System.Serializable]
 	public class MatchMakingRequest : IExtensible {
+		private string _enemyPlayerId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"enemy_player_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EnemyPlayerId {
+			get { return _enemyPlayerId; }
+			set { _enemyPlayerId = value; }
+		}
+
+		private string _eventId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1430,6 +3690,36 @@ namespace Protos {
 	[ProtoContract(Name=@"MatchMakingResponse")]
 	[global::System.Serializable]
 	public class MatchMakingResponse : IExtensible {
+		private int _currentGuildEventRank;
+		[ProtoMember(1, IsRequired=false, Name=@"current_guild_event_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentGuildEventRank {
+			get { return _currentGuildEventRank; }
+			set { _currentGuildEventRank = value; }
+		}
+
+		private MatchedPlayer _player = null;
+		[ProtoMember(2, IsRequired=false, Name=@"player", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public MatchedPlayer Player {
+			get { return _player; }
+			set { _player = value; }
+		}
+
+		private int _remainingNexts;
+		[ProtoMember(3, IsRequired=false, Name=@"remaining_nexts", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RemainingNexts {
+			get { return _remainingNexts; }
+			set { _remainingNexts = value; }
+		}
+
+		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
+		[ProtoMember(4, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
+		public List<UnitBattleData> UnitBattleData {
+			get { return _unitBattleData; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1438,6 +3728,90 @@ namespace Protos {
 	[ProtoContract(Name=@"MatchedPlayer")]
 	[global::System.Serializable]
 	public class MatchedPlayer : IExtensible {
+		private string _avatarRef = "";
+		[ProtoMember(1, IsRequired=false, Name=@"avatar_ref", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AvatarRef {
+			get { return _avatarRef; }
+			set { _avatarRef = value; }
+		}
+
+		private string _fullName = "";
+		[ProtoMember(2, IsRequired=false, Name=@"full_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string FullName {
+			get { return _fullName; }
+			set { _fullName = value; }
+		}
+
+		private ObservedGuildInfo _guildInfo = null;
+		[ProtoMember(3, IsRequired=false, Name=@"guild_info", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ObservedGuildInfo GuildInfo {
+			get { return _guildInfo; }
+			set { _guildInfo = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(4, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private int _level;
+		[ProtoMember(5, IsRequired=false, Name=@"level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Level {
+			get { return _level; }
+			set { _level = value; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(6, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private readonly List<Unit> _squadUnit = new List<Unit>();
+		[ProtoMember(7, Name=@"squad_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> SquadUnit {
+			get { return _squadUnit; }
+		}
+
+		private int _trophiesGain;
+		[ProtoMember(8, IsRequired=false, Name=@"trophies_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophiesGain {
+			get { return _trophiesGain; }
+			set { _trophiesGain = value; }
+		}
+
+		private int _trophiesLoss;
+		[ProtoMember(9, IsRequired=false, Name=@"trophies_loss", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophiesLoss {
+			get { return _trophiesLoss; }
+			set { _trophiesLoss = value; }
+		}
+
+		private int _xp;
+		[ProtoMember(10, IsRequired=false, Name=@"xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Xp {
+			get { return _xp; }
+			set { _xp = value; }
+		}
+
+		private InventoryDelta _guaranteedAward = null;
+		[ProtoMember(11, IsRequired=false, Name=@"guaranteed_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta GuaranteedAward {
+			get { return _guaranteedAward; }
+			set { _guaranteedAward = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1454,6 +3828,76 @@ namespace Protos {
 	[ProtoContract(Name=@"MetadataResponse")]
 	[global::System.Serializable]
 	public class MetadataResponse : IExtensible {
+		private int _assetVersion;
+		[ProtoMember(1, IsRequired=false, Name=@"asset_version", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int AssetVersion {
+			get { return _assetVersion; }
+			set { _assetVersion = value; }
+		}
+
+		private string _latestStoreCatalogVersion = "";
+		[ProtoMember(2, IsRequired=false, Name=@"latest_store_catalog_version", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LatestStoreCatalogVersion {
+			get { return _latestStoreCatalogVersion; }
+			set { _latestStoreCatalogVersion = value; }
+		}
+
+		private string _latestUnitDefinitionVersion = "";
+		[ProtoMember(3, IsRequired=false, Name=@"latest_unit_definition_version", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LatestUnitDefinitionVersion {
+			get { return _latestUnitDefinitionVersion; }
+			set { _latestUnitDefinitionVersion = value; }
+		}
+
+		private string _assetSubpath = "";
+		[ProtoMember(4, IsRequired=false, Name=@"asset_subpath", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AssetSubpath {
+			get { return _assetSubpath; }
+			set { _assetSubpath = value; }
+		}
+
+		private readonly List<ConfigEntry> _config = new List<ConfigEntry>();
+		[ProtoMember(5, Name=@"config", DataFormat = DataFormat.Default)]
+		public List<ConfigEntry> Config {
+			get { return _config; }
+		}
+
+		private bool _debugMode;
+		[ProtoMember(6, IsRequired=false, Name=@"debug_mode", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool DebugMode {
+			get { return _debugMode; }
+			set { _debugMode = value; }
+		}
+
+		private int _latestLocalizationBundleVersion;
+		[ProtoMember(7, IsRequired=false, Name=@"latest_localization_bundle_version", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int LatestLocalizationBundleVersion {
+			get { return _latestLocalizationBundleVersion; }
+			set { _latestLocalizationBundleVersion = value; }
+		}
+
+		private long _serverTimestamp;
+		[ProtoMember(8, IsRequired=false, Name=@"server_timestamp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ServerTimestamp {
+			get { return _serverTimestamp; }
+			set { _serverTimestamp = value; }
+		}
+
+		private string _texFormat = "";
+		[ProtoMember(9, IsRequired=false, Name=@"tex_format", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TexFormat {
+			get { return _texFormat; }
+			set { _texFormat = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1462,6 +3906,140 @@ namespace Protos {
 	[ProtoContract(Name=@"NexusMapEvent")]
 	[global::System.Serializable]
 	public class NexusMapEvent : IExtensible {
+		private string _descriptionImage = "";
+		[ProtoMember(1, IsRequired=false, Name=@"description_image", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DescriptionImage {
+			get { return _descriptionImage; }
+			set { _descriptionImage = value; }
+		}
+
+		private string _descriptionKey = "";
+		[ProtoMember(2, IsRequired=false, Name=@"description_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DescriptionKey {
+			get { return _descriptionKey; }
+			set { _descriptionKey = value; }
+		}
+
+		private string _descriptionLongKey = "";
+		[ProtoMember(3, IsRequired=false, Name=@"description_long_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DescriptionLongKey {
+			get { return _descriptionLongKey; }
+			set { _descriptionLongKey = value; }
+		}
+
+		private long _endTime;
+		[ProtoMember(4, IsRequired=false, Name=@"end_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EndTime {
+			get { return _endTime; }
+			set { _endTime = value; }
+		}
+
+		private string _eventSubtitle = "";
+		[ProtoMember(5, IsRequired=false, Name=@"event_subtitle", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventSubtitle {
+			get { return _eventSubtitle; }
+			set { _eventSubtitle = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(6, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private long _lastUnlockedUnixTimestamp;
+		[ProtoMember(7, IsRequired=false, Name=@"last_unlocked_unix_timestamp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long LastUnlockedUnixTimestamp {
+			get { return _lastUnlockedUnixTimestamp; }
+			set { _lastUnlockedUnixTimestamp = value; }
+		}
+
+		private int _maximumRuns;
+		[ProtoMember(8, IsRequired=false, Name=@"maximum_runs", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaximumRuns {
+			get { return _maximumRuns; }
+			set { _maximumRuns = value; }
+		}
+
+		private readonly List<NexusMapStatus> _nexusMapStatus = new List<NexusMapStatus>();
+		[ProtoMember(9, Name=@"nexus_map_status", DataFormat = DataFormat.Default)]
+		public List<NexusMapStatus> NexusMapStatus {
+			get { return _nexusMapStatus; }
+		}
+
+		private int _priority;
+		[ProtoMember(10, IsRequired=false, Name=@"priority", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Priority {
+			get { return _priority; }
+			set { _priority = value; }
+		}
+
+		private int _remainingAvailableRuns;
+		[ProtoMember(11, IsRequired=false, Name=@"remaining_available_runs", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RemainingAvailableRuns {
+			get { return _remainingAvailableRuns; }
+			set { _remainingAvailableRuns = value; }
+		}
+
+		private long _startTime;
+		[ProtoMember(12, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
+		}
+
+		private int _timeLimit;
+		[ProtoMember(13, IsRequired=false, Name=@"time_limit", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TimeLimit {
+			get { return _timeLimit; }
+			set { _timeLimit = value; }
+		}
+
+		private string _titleKey = "";
+		[ProtoMember(14, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
+		}
+
+		private string _tutorialMessageId = "";
+		[ProtoMember(15, IsRequired=false, Name=@"tutorial_message_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TutorialMessageId {
+			get { return _tutorialMessageId; }
+			set { _tutorialMessageId = value; }
+		}
+
+		private int _unlockInvItemId;
+		[ProtoMember(16, IsRequired=false, Name=@"unlock_inv_item_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int UnlockInvItemId {
+			get { return _unlockInvItemId; }
+			set { _unlockInvItemId = value; }
+		}
+
+		private int _unlockInvItemQty;
+		[ProtoMember(17, IsRequired=false, Name=@"unlock_inv_item_qty", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int UnlockInvItemQty {
+			get { return _unlockInvItemQty; }
+			set { _unlockInvItemQty = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1470,6 +4048,124 @@ namespace Protos {
 	[ProtoContract(Name=@"NexusMapStatus")]
 	[global::System.Serializable]
 	public class NexusMapStatus : IExtensible {
+		private string _chaserUnit = "";
+		[ProtoMember(1, IsRequired=false, Name=@"chaser_unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ChaserUnit {
+			get { return _chaserUnit; }
+			set { _chaserUnit = value; }
+		}
+
+		private string _chaserUnitAcquired = "";
+		[ProtoMember(2, IsRequired=false, Name=@"chaser_unit_acquired", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ChaserUnitAcquired {
+			get { return _chaserUnitAcquired; }
+			set { _chaserUnitAcquired = value; }
+		}
+
+		private string _chaserUnitNotAcquired = "";
+		[ProtoMember(3, IsRequired=false, Name=@"chaser_unit_not_acquired", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ChaserUnitNotAcquired {
+			get { return _chaserUnitNotAcquired; }
+			set { _chaserUnitNotAcquired = value; }
+		}
+
+		private bool _committed;
+		[ProtoMember(4, IsRequired=false, Name=@"committed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Committed {
+			get { return _committed; }
+			set { _committed = value; }
+		}
+
+		private int _completions;
+		[ProtoMember(5, IsRequired=false, Name=@"completions", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Completions {
+			get { return _completions; }
+			set { _completions = value; }
+		}
+
+		private InventoryDelta _delayedRewards = null;
+		[ProtoMember(6, IsRequired=false, Name=@"delayed_rewards", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta DelayedRewards {
+			get { return _delayedRewards; }
+			set { _delayedRewards = value; }
+		}
+
+		private string _gameChangerDescKey = "";
+		[ProtoMember(7, IsRequired=false, Name=@"game_changer_desc_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GameChangerDescKey {
+			get { return _gameChangerDescKey; }
+			set { _gameChangerDescKey = value; }
+		}
+
+		private string _gameChangerTextureKey = "";
+		[ProtoMember(8, IsRequired=false, Name=@"game_changer_texture_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GameChangerTextureKey {
+			get { return _gameChangerTextureKey; }
+			set { _gameChangerTextureKey = value; }
+		}
+
+		private string _mapDescKey = "";
+		[ProtoMember(9, IsRequired=false, Name=@"map_desc_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapDescKey {
+			get { return _mapDescKey; }
+			set { _mapDescKey = value; }
+		}
+
+		private string _mapId = "";
+		[ProtoMember(10, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapId {
+			get { return _mapId; }
+			set { _mapId = value; }
+		}
+
+		private int _mapStep;
+		[ProtoMember(11, IsRequired=false, Name=@"map_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MapStep {
+			get { return _mapStep; }
+			set { _mapStep = value; }
+		}
+
+		private string _mapTitleKey = "";
+		[ProtoMember(12, IsRequired=false, Name=@"map_title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapTitleKey {
+			get { return _mapTitleKey; }
+			set { _mapTitleKey = value; }
+		}
+
+		private readonly List<NexusNodeStatus> _nexusNodeStatus = new List<NexusNodeStatus>();
+		[ProtoMember(13, Name=@"nexus_node_status", DataFormat = DataFormat.Default)]
+		public List<NexusNodeStatus> NexusNodeStatus {
+			get { return _nexusNodeStatus; }
+		}
+
+		private bool _reset;
+		[ProtoMember(14, IsRequired=false, Name=@"reset", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Reset {
+			get { return _reset; }
+			set { _reset = value; }
+		}
+
+		private int _sortOrder;
+		[ProtoMember(15, IsRequired=false, Name=@"sort_order", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SortOrder {
+			get { return _sortOrder; }
+			set { _sortOrder = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1478,6 +4174,38 @@ namespace Protos {
 	[ProtoContract(Name=@"NexusNodeStatus")]
 	[global::System.Serializable]
 	public class NexusNodeStatus : IExtensible {
+		private int _losses;
+		[ProtoMember(1, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Losses {
+			get { return _losses; }
+			set { _losses = value; }
+		}
+
+		private int _previousWins;
+		[ProtoMember(2, IsRequired=false, Name=@"previous_wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PreviousWins {
+			get { return _previousWins; }
+			set { _previousWins = value; }
+		}
+
+		private int _wins;
+		[ProtoMember(3, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Wins {
+			get { return _wins; }
+			set { _wins = value; }
+		}
+
+		private int _nodeStep;
+		[ProtoMember(4, IsRequired=false, Name=@"node_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NodeStep {
+			get { return _nodeStep; }
+			set { _nodeStep = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1486,6 +4214,158 @@ namespace Protos {
 	[ProtoContract(Name=@"Node")]
 	[global::System.Serializable]
 	public class Node : IExtensible {
+		private string _battleEnvironment = "";
+		[ProtoMember(1, IsRequired=false, Name=@"battle_environment", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BattleEnvironment {
+			get { return _battleEnvironment; }
+			set { _battleEnvironment = value; }
+		}
+
+		private bool _boss;
+		[ProtoMember(2, IsRequired=false, Name=@"boss", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Boss {
+			get { return _boss; }
+			set { _boss = value; }
+		}
+
+		private bool _chargeOnRetry;
+		[ProtoMember(3, IsRequired=false, Name=@"charge_on_retry", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ChargeOnRetry {
+			get { return _chargeOnRetry; }
+			set { _chargeOnRetry = value; }
+		}
+
+		private int _energyCost;
+		[ProtoMember(4, IsRequired=false, Name=@"energy_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyCost {
+			get { return _energyCost; }
+			set { _energyCost = value; }
+		}
+
+		private long _eventEndTime;
+		[ProtoMember(5, IsRequired=false, Name=@"event_end_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EventEndTime {
+			get { return _eventEndTime; }
+			set { _eventEndTime = value; }
+		}
+
+		private bool _grind;
+		[ProtoMember(6, IsRequired=false, Name=@"grind", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Grind {
+			get { return _grind; }
+			set { _grind = value; }
+		}
+
+		private int _losses;
+		[ProtoMember(7, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Losses {
+			get { return _losses; }
+			set { _losses = value; }
+		}
+
+		private bool _onEvent;
+		[ProtoMember(8, IsRequired=false, Name=@"on_event", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool OnEvent {
+			get { return _onEvent; }
+			set { _onEvent = value; }
+		}
+
+		private int _potionCost;
+		[ProtoMember(9, IsRequired=false, Name=@"potion_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PotionCost {
+			get { return _potionCost; }
+			set { _potionCost = value; }
+		}
+
+		private string _prefab = "";
+		[ProtoMember(10, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Prefab {
+			get { return _prefab; }
+			set { _prefab = value; }
+		}
+
+		private int _step;
+		[ProtoMember(11, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Step {
+			get { return _step; }
+			set { _step = value; }
+		}
+
+		private int _wins;
+		[ProtoMember(12, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Wins {
+			get { return _wins; }
+			set { _wins = value; }
+		}
+
+		private int _winsToMaster;
+		[ProtoMember(13, IsRequired=false, Name=@"wins_to_master", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int WinsToMaster {
+			get { return _winsToMaster; }
+			set { _winsToMaster = value; }
+		}
+
+		private PVEAward _challengeAward = null;
+		[ProtoMember(14, IsRequired=false, Name=@"challenge_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEAward ChallengeAward {
+			get { return _challengeAward; }
+			set { _challengeAward = value; }
+		}
+
+		private PVEAward _defaultAward = null;
+		[ProtoMember(15, IsRequired=false, Name=@"default_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEAward DefaultAward {
+			get { return _defaultAward; }
+			set { _defaultAward = value; }
+		}
+
+		private PVEAward _firstWinAward = null;
+		[ProtoMember(16, IsRequired=false, Name=@"first_win_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEAward FirstWinAward {
+			get { return _firstWinAward; }
+			set { _firstWinAward = value; }
+		}
+
+		private PVEAward _grindAward = null;
+		[ProtoMember(17, IsRequired=false, Name=@"grind_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEAward GrindAward {
+			get { return _grindAward; }
+			set { _grindAward = value; }
+		}
+
+		private PVEAward _nodeMasteryAward = null;
+		[ProtoMember(18, IsRequired=false, Name=@"node_mastery_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEAward NodeMasteryAward {
+			get { return _nodeMasteryAward; }
+			set { _nodeMasteryAward = value; }
+		}
+
+		private NodePosition _position = null;
+		[ProtoMember(19, IsRequired=false, Name=@"position", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public NodePosition Position {
+			get { return _position; }
+			set { _position = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1502,6 +4382,30 @@ namespace Protos {
 	[ProtoContract(Name=@"ObservedGuildInfo")]
 	[global::System.Serializable]
 	public class ObservedGuildInfo : IExtensible {
+		private int _guildEventRank;
+		[ProtoMember(1, IsRequired=false, Name=@"guild_event_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildEventRank {
+			get { return _guildEventRank; }
+			set { _guildEventRank = value; }
+		}
+
+		private int _guildIcon;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildIcon {
+			get { return _guildIcon; }
+			set { _guildIcon = value; }
+		}
+
+		private string _guildName = "";
+		[ProtoMember(3, IsRequired=false, Name=@"guild_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GuildName {
+			get { return _guildName; }
+			set { _guildName = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1510,6 +4414,46 @@ namespace Protos {
 	[ProtoContract(Name=@"Offer")]
 	[global::System.Serializable]
 	public class Offer : IExtensible {
+		private string _costKey = "";
+		[ProtoMember(1, IsRequired=false, Name=@"cost_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string CostKey {
+			get { return _costKey; }
+			set { _costKey = value; }
+		}
+
+		private int _currencySubtype;
+		[ProtoMember(2, IsRequired=false, Name=@"currency_subtype", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrencySubtype {
+			get { return _currencySubtype; }
+			set { _currencySubtype = value; }
+		}
+
+		private int _inAppProductId;
+		[ProtoMember(3, IsRequired=false, Name=@"in_app_product_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InAppProductId {
+			get { return _inAppProductId; }
+			set { _inAppProductId = value; }
+		}
+
+		private int _paymentCurrency;
+		[ProtoMember(4, IsRequired=false, Name=@"payment_currency", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PaymentCurrency {
+			get { return _paymentCurrency; }
+			set { _paymentCurrency = value; }
+		}
+
+		private int _price;
+		[ProtoMember(5, IsRequired=false, Name=@"price", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Price {
+			get { return _price; }
+			set { _price = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1521,10 +4465,10 @@ namespace Protos {
 		WIN = 0,
 		[ProtoEnum(Value=1, Name=@"LOSE")]
 		LOSE = 1,
-		[ProtoEnum(Value=2, Name=@"VICTORY")]
-		VICTORY = 2,
-		[ProtoEnum(Value=3, Name=@"DEFEAT")]
-		DEFEAT = 3,
+		[ProtoEnum(Value=0, Name=@"VICTORY")]
+		VICTORY = 0,
+		[ProtoEnum(Value=1, Name=@"DEFEAT")]
+		DEFEAT = 1,
 	}
 
 	[ProtoContract(Name=@"OutcomeReason")]
@@ -1544,6 +4488,30 @@ namespace Protos {
 	[ProtoContract(Name=@"PVESquadRequest")]
 	[global::System.Serializable]
 	public class PVESquadRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
+		private string _mapId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapId {
+			get { return _mapId; }
+			set { _mapId = value; }
+		}
+
+		private int _step;
+		[ProtoMember(3, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Step {
+			get { return _step; }
+			set { _step = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1576,6 +4544,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PVEStatusResponse")]
 	[global::System.Serializable]
 	public class PVEStatusResponse : IExtensible {
+		private int _currentMapStep;
+		[ProtoMember(1, IsRequired=false, Name=@"current_map_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentMapStep {
+			get { return _currentMapStep; }
+			set { _currentMapStep = value; }
+		}
+
+		private readonly List<MapStatus> _mapStatus = new List<MapStatus>();
+		[ProtoMember(2, Name=@"map_status", DataFormat = DataFormat.Default)]
+		public List<MapStatus> MapStatus {
+			get { return _mapStatus; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1584,6 +4566,180 @@ namespace Protos {
 	[ProtoContract(Name=@"PVPEvent")]
 	[global::System.Serializable]
 	public class PVPEvent : IExtensible {
+		private readonly List<AttackRange> _attackRanges = new List<AttackRange>();
+		[ProtoMember(1, Name=@"attack_ranges", DataFormat = DataFormat.Default)]
+		public List<AttackRange> AttackRanges {
+			get { return _attackRanges; }
+		}
+
+		private int _banners;
+		[ProtoMember(2, IsRequired=false, Name=@"banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Banners {
+			get { return _banners; }
+			set { _banners = value; }
+		}
+
+		private bool _claimedGuildReward;
+		[ProtoMember(3, IsRequired=false, Name=@"claimed_guild_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ClaimedGuildReward {
+			get { return _claimedGuildReward; }
+			set { _claimedGuildReward = value; }
+		}
+
+		private bool _claimedReward;
+		[ProtoMember(4, IsRequired=false, Name=@"claimed_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ClaimedReward {
+			get { return _claimedReward; }
+			set { _claimedReward = value; }
+		}
+
+		private bool _completed;
+		[ProtoMember(5, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Completed {
+			get { return _completed; }
+			set { _completed = value; }
+		}
+
+		private string _descriptionKey = "";
+		[ProtoMember(6, IsRequired=false, Name=@"description_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DescriptionKey {
+			get { return _descriptionKey; }
+			set { _descriptionKey = value; }
+		}
+
+		private long _endTime;
+		[ProtoMember(7, IsRequired=false, Name=@"end_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EndTime {
+			get { return _endTime; }
+			set { _endTime = value; }
+		}
+
+		private readonly List<PVPEventAward> _eventAward = new List<PVPEventAward>();
+		[ProtoMember(8, Name=@"event_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> EventAward {
+			get { return _eventAward; }
+		}
+
+		private string _eventInstructionsKey = "";
+		[ProtoMember(9, IsRequired=false, Name=@"event_instructions_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventInstructionsKey {
+			get { return _eventInstructionsKey; }
+			set { _eventInstructionsKey = value; }
+		}
+
+		private readonly List<GameChanger> _gameChanger = new List<GameChanger>();
+		[ProtoMember(10, Name=@"game_changer", DataFormat = DataFormat.Default)]
+		public List<GameChanger> GameChanger {
+			get { return _gameChanger; }
+		}
+
+		private readonly List<PVPEventAward> _guildAward = new List<PVPEventAward>();
+		[ProtoMember(11, Name=@"guild_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> GuildAward {
+			get { return _guildAward; }
+		}
+
+		private bool _guildEvent;
+		[ProtoMember(12, IsRequired=false, Name=@"guild_event", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool GuildEvent {
+			get { return _guildEvent; }
+			set { _guildEvent = value; }
+		}
+
+		private int _guildEventMinimumBanners;
+		[ProtoMember(13, IsRequired=false, Name=@"guild_event_minimum_banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildEventMinimumBanners {
+			get { return _guildEventMinimumBanners; }
+			set { _guildEventMinimumBanners = value; }
+		}
+
+		private int _maxBanners;
+		[ProtoMember(14, IsRequired=false, Name=@"max_banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxBanners {
+			get { return _maxBanners; }
+			set { _maxBanners = value; }
+		}
+
+		private readonly List<PVPEventAward> _rankedEventAward = new List<PVPEventAward>();
+		[ProtoMember(15, Name=@"ranked_event_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> RankedEventAward {
+			get { return _rankedEventAward; }
+		}
+
+		private int _rewardColumnsToDisplay;
+		[ProtoMember(16, IsRequired=false, Name=@"reward_columns_to_display", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RewardColumnsToDisplay {
+			get { return _rewardColumnsToDisplay; }
+			set { _rewardColumnsToDisplay = value; }
+		}
+
+		private long _startTime;
+		[ProtoMember(17, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
+		}
+
+		private string _textureKey = "";
+		[ProtoMember(18, IsRequired=false, Name=@"texture_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TextureKey {
+			get { return _textureKey; }
+			set { _textureKey = value; }
+		}
+
+		private string _titleKey = "";
+		[ProtoMember(19, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
+		}
+
+		private string _eventType = "";
+		[ProtoMember(20, IsRequired=false, Name=@"event_type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventType {
+			get { return _eventType; }
+			set { _eventType = value; }
+		}
+
+		private Rank _guildRank = null;
+		[ProtoMember(21, IsRequired=false, Name=@"guild_rank", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Rank GuildRank {
+			get { return _guildRank; }
+			set { _guildRank = value; }
+		}
+
+		private int _id;
+		[ProtoMember(22, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private Rank _playerRank = null;
+		[ProtoMember(23, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Rank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1592,6 +4748,74 @@ namespace Protos {
 	[ProtoContract(Name=@"PVPEventAward")]
 	[global::System.Serializable]
 	public class PVPEventAward : IExtensible {
+		private int _banners;
+		[ProtoMember(1, IsRequired=false, Name=@"banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Banners {
+			get { return _banners; }
+			set { _banners = value; }
+		}
+
+		private string _displayItemId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"display_item_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DisplayItemId {
+			get { return _displayItemId; }
+			set { _displayItemId = value; }
+		}
+
+		private int _rank;
+		[ProtoMember(3, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rank {
+			get { return _rank; }
+			set { _rank = value; }
+		}
+
+		private readonly List<int> _runeRarityPreview = new List<int>();
+		[ProtoMember(4, Name=@"rune_rarity_preview", DataFormat = DataFormat.TwosComplement)]
+		public List<int> RuneRarityPreview {
+			get { return _runeRarityPreview; }
+		}
+
+		private string _titleKey = "";
+		[ProtoMember(5, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
+		}
+
+		private int _trophyGain;
+		[ProtoMember(6, IsRequired=false, Name=@"trophy_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophyGain {
+			get { return _trophyGain; }
+			set { _trophyGain = value; }
+		}
+
+		private readonly List<int> _unitRarityPreview = new List<int>();
+		[ProtoMember(7, Name=@"unit_rarity_preview", DataFormat = DataFormat.TwosComplement)]
+		public List<int> UnitRarityPreview {
+			get { return _unitRarityPreview; }
+		}
+
+		private int _xpGain;
+		[ProtoMember(8, IsRequired=false, Name=@"xp_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpGain {
+			get { return _xpGain; }
+			set { _xpGain = value; }
+		}
+
+		private DisplayItemType _displayItemType;
+		[ProtoMember(9, IsRequired=false, Name=@"display_item_type", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(DisplayItemType.DISPLAY_UNIT)]
+		public DisplayItemType DisplayItemType {
+			get { return _displayItemType; }
+			set { _displayItemType = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1600,6 +4824,22 @@ namespace Protos {
 	[ProtoContract(Name=@"PayToContinueRequest")]
 	[global::System.Serializable]
 	public class PayToContinueRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
+		private string _mapId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapId {
+			get { return _mapId; }
+			set { _mapId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1712,6 +4952,30 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerRequest")]
 	[global::System.Serializable]
 	public class PlayerRequest : IExtensible {
+		private bool _combined;
+		[ProtoMember(1, IsRequired=false, Name=@"combined", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Combined {
+			get { return _combined; }
+			set { _combined = value; }
+		}
+
+		private bool _hardReset;
+		[ProtoMember(2, IsRequired=false, Name=@"hard_reset", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool HardReset {
+			get { return _hardReset; }
+			set { _hardReset = value; }
+		}
+
+		private StorePlatform _storePlatform;
+		[ProtoMember(3, IsRequired=false, Name=@"store_platform", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(StorePlatform.DEV)]
+		public StorePlatform StorePlatform {
+			get { return _storePlatform; }
+			set { _storePlatform = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1720,6 +4984,538 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerResponse")]
 	[global::System.Serializable]
 	public class PlayerResponse : IExtensible {
+		private long _ageGateDay;
+		[ProtoMember(1, IsRequired=false, Name=@"age_gate_day", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AgeGateDay {
+			get { return _ageGateDay; }
+			set { _ageGateDay = value; }
+		}
+
+		private long _ageGateMonth;
+		[ProtoMember(2, IsRequired=false, Name=@"age_gate_month", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AgeGateMonth {
+			get { return _ageGateMonth; }
+			set { _ageGateMonth = value; }
+		}
+
+		private bool _ageGatePassed;
+		[ProtoMember(3, IsRequired=false, Name=@"age_gate_passed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AgeGatePassed {
+			get { return _ageGatePassed; }
+			set { _ageGatePassed = value; }
+		}
+
+		private bool _ageGateShown;
+		[ProtoMember(4, IsRequired=false, Name=@"age_gate_shown", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AgeGateShown {
+			get { return _ageGateShown; }
+			set { _ageGateShown = value; }
+		}
+
+		private long _ageGateYear;
+		[ProtoMember(5, IsRequired=false, Name=@"age_gate_year", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AgeGateYear {
+			get { return _ageGateYear; }
+			set { _ageGateYear = value; }
+		}
+
+		private bool _allowPushNotifications;
+		[ProtoMember(6, IsRequired=false, Name=@"allow_push_notifications", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AllowPushNotifications {
+			get { return _allowPushNotifications; }
+			set { _allowPushNotifications = value; }
+		}
+
+		private long _allyCode;
+		[ProtoMember(7, IsRequired=false, Name=@"ally_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AllyCode {
+			get { return _allyCode; }
+			set { _allyCode = value; }
+		}
+
+		private int _amountSpent;
+		[ProtoMember(8, IsRequired=false, Name=@"amount_spent", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int AmountSpent {
+			get { return _amountSpent; }
+			set { _amountSpent = value; }
+		}
+
+		private bool _canSubmitTicket;
+		[ProtoMember(9, IsRequired=false, Name=@"can_submit_ticket", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool CanSubmitTicket {
+			get { return _canSubmitTicket; }
+			set { _canSubmitTicket = value; }
+		}
+
+		private ConnectedPlatforms _connectedPlatforms = null;
+		[ProtoMember(10, IsRequired=false, Name=@"connected_platforms", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ConnectedPlatforms ConnectedPlatforms {
+			get { return _connectedPlatforms; }
+			set { _connectedPlatforms = value; }
+		}
+
+		private int _consumeFeatureUnlockLevel;
+		[ProtoMember(11, IsRequired=false, Name=@"consume_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int ConsumeFeatureUnlockLevel {
+			get { return _consumeFeatureUnlockLevel; }
+			set { _consumeFeatureUnlockLevel = value; }
+		}
+
+		private float _consumeSameFactionBonusCoefficient;
+		[ProtoMember(12, IsRequired=false, Name=@"consume_same_faction_bonus_coefficient", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float ConsumeSameFactionBonusCoefficient {
+			get { return _consumeSameFactionBonusCoefficient; }
+			set { _consumeSameFactionBonusCoefficient = value; }
+		}
+
+		private float _consumeSamePromoteGroupBonusCoefficient;
+		[ProtoMember(13, IsRequired=false, Name=@"consume_same_promote_group_bonus_coefficient", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float ConsumeSamePromoteGroupBonusCoefficient {
+			get { return _consumeSamePromoteGroupBonusCoefficient; }
+			set { _consumeSamePromoteGroupBonusCoefficient = value; }
+		}
+
+		private float _consumeSamePromoteLevelBonusCoefficient;
+		[ProtoMember(14, IsRequired=false, Name=@"consume_same_promote_level_bonus_coefficient", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float ConsumeSamePromoteLevelBonusCoefficient {
+			get { return _consumeSamePromoteLevelBonusCoefficient; }
+			set { _consumeSamePromoteLevelBonusCoefficient = value; }
+		}
+
+		private int _currentLevelXp;
+		[ProtoMember(15, IsRequired=false, Name=@"current_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentLevelXp {
+			get { return _currentLevelXp; }
+			set { _currentLevelXp = value; }
+		}
+
+		private bool _earlyFeatureAccess;
+		[ProtoMember(16, IsRequired=false, Name=@"early_feature_access", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool EarlyFeatureAccess {
+			get { return _earlyFeatureAccess; }
+			set { _earlyFeatureAccess = value; }
+		}
+
+		private int _energyMax;
+		[ProtoMember(17, IsRequired=false, Name=@"energy_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyMax {
+			get { return _energyMax; }
+			set { _energyMax = value; }
+		}
+
+		private int _energyRefreshCost;
+		[ProtoMember(18, IsRequired=false, Name=@"energy_refresh_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyRefreshCost {
+			get { return _energyRefreshCost; }
+			set { _energyRefreshCost = value; }
+		}
+
+		private int _energyRegenRate;
+		[ProtoMember(19, IsRequired=false, Name=@"energy_regen_rate", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyRegenRate {
+			get { return _energyRegenRate; }
+			set { _energyRegenRate = value; }
+		}
+
+		private bool _eulaAccepted;
+		[ProtoMember(20, IsRequired=false, Name=@"eula_accepted", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool EulaAccepted {
+			get { return _eulaAccepted; }
+			set { _eulaAccepted = value; }
+		}
+
+		private int _fortifyFeatureUnlockLevel;
+		[ProtoMember(21, IsRequired=false, Name=@"fortify_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FortifyFeatureUnlockLevel {
+			get { return _fortifyFeatureUnlockLevel; }
+			set { _fortifyFeatureUnlockLevel = value; }
+		}
+
+		private bool _ftueComplete;
+		[ProtoMember(22, IsRequired=false, Name=@"ftue_complete", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueComplete {
+			get { return _ftueComplete; }
+			set { _ftueComplete = value; }
+		}
+
+		private bool _ftueCompleteConsume;
+		[ProtoMember(23, IsRequired=false, Name=@"ftue_complete_consume", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteConsume {
+			get { return _ftueCompleteConsume; }
+			set { _ftueCompleteConsume = value; }
+		}
+
+		private bool _ftueCompleteFortify;
+		[ProtoMember(24, IsRequired=false, Name=@"ftue_complete_fortify", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteFortify {
+			get { return _ftueCompleteFortify; }
+			set { _ftueCompleteFortify = value; }
+		}
+
+		private int _ftueState;
+		[ProtoMember(25, IsRequired=false, Name=@"ftue_state", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FtueState {
+			get { return _ftueState; }
+			set { _ftueState = value; }
+		}
+
+		private int _ftueStep;
+		[ProtoMember(26, IsRequired=false, Name=@"ftue_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FtueStep {
+			get { return _ftueStep; }
+			set { _ftueStep = value; }
+		}
+
+		private readonly List<Gear> _gear = new List<Gear>();
+		[ProtoMember(27, Name=@"gear", DataFormat = DataFormat.Default)]
+		public List<Gear> Gear {
+			get { return _gear; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(28, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
+		private int _guildFeatureUnlockLevel;
+		[ProtoMember(29, IsRequired=false, Name=@"guild_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildFeatureUnlockLevel {
+			get { return _guildFeatureUnlockLevel; }
+			set { _guildFeatureUnlockLevel = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(30, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private readonly List<InterstitialMessage> _interstitialMessages = new List<InterstitialMessage>();
+		[ProtoMember(31, Name=@"interstitial_messages", DataFormat = DataFormat.Default)]
+		public List<InterstitialMessage> InterstitialMessages {
+			get { return _interstitialMessages; }
+		}
+
+		private bool _isIncentiveForAllyCodeEntryAvailable;
+		[ProtoMember(32, IsRequired=false, Name=@"is_incentive_for_ally_code_entry_available", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsIncentiveForAllyCodeEntryAvailable {
+			get { return _isIncentiveForAllyCodeEntryAvailable; }
+			set { _isIncentiveForAllyCodeEntryAvailable = value; }
+		}
+
+		private int _level;
+		[ProtoMember(33, IsRequired=false, Name=@"level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Level {
+			get { return _level; }
+			set { _level = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(34, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _nameChangeCount;
+		[ProtoMember(35, IsRequired=false, Name=@"name_change_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NameChangeCount {
+			get { return _nameChangeCount; }
+			set { _nameChangeCount = value; }
+		}
+
+		private int _nextLevelXp;
+		[ProtoMember(36, IsRequired=false, Name=@"next_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NextLevelXp {
+			get { return _nextLevelXp; }
+			set { _nextLevelXp = value; }
+		}
+
+		private readonly List<NexusMapEvent> _nexusMapEvent = new List<NexusMapEvent>();
+		[ProtoMember(37, Name=@"nexus_map_event", DataFormat = DataFormat.Default)]
+		public List<NexusMapEvent> NexusMapEvent {
+			get { return _nexusMapEvent; }
+		}
+
+		private int _numberOfAllyIncentiveAwardsAvailable;
+		[ProtoMember(38, IsRequired=false, Name=@"number_of_ally_incentive_awards_available", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NumberOfAllyIncentiveAwardsAvailable {
+			get { return _numberOfAllyIncentiveAwardsAvailable; }
+			set { _numberOfAllyIncentiveAwardsAvailable = value; }
+		}
+
+		private int _playerPvemapsCompleted;
+		[ProtoMember(39, IsRequired=false, Name=@"player_pvemaps_completed", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerPvemapsCompleted {
+			get { return _playerPvemapsCompleted; }
+			set { _playerPvemapsCompleted = value; }
+		}
+
+		private int _potionMax;
+		[ProtoMember(40, IsRequired=false, Name=@"potion_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PotionMax {
+			get { return _potionMax; }
+			set { _potionMax = value; }
+		}
+
+		private readonly List<ProvingGroundsEvent> _provingGroundsWeek = new List<ProvingGroundsEvent>();
+		[ProtoMember(41, Name=@"proving_grounds_week", DataFormat = DataFormat.Default)]
+		public List<ProvingGroundsEvent> ProvingGroundsWeek {
+			get { return _provingGroundsWeek; }
+		}
+
+		private readonly List<PVPEvent> _pvpEvent = new List<PVPEvent>();
+		[ProtoMember(42, Name=@"pvp_event", DataFormat = DataFormat.Default)]
+		public List<PVPEvent> PvpEvent {
+			get { return _pvpEvent; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(43, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private bool _showPendingPaymentIcon;
+		[ProtoMember(44, IsRequired=false, Name=@"show_pending_payment_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ShowPendingPaymentIcon {
+			get { return _showPendingPaymentIcon; }
+			set { _showPendingPaymentIcon = value; }
+		}
+
+		private int _staminaMax;
+		[ProtoMember(45, IsRequired=false, Name=@"stamina_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StaminaMax {
+			get { return _staminaMax; }
+			set { _staminaMax = value; }
+		}
+
+		private int _staminaRefreshCost;
+		[ProtoMember(46, IsRequired=false, Name=@"stamina_refresh_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StaminaRefreshCost {
+			get { return _staminaRefreshCost; }
+			set { _staminaRefreshCost = value; }
+		}
+
+		private int _staminaRegenRate;
+		[ProtoMember(47, IsRequired=false, Name=@"stamina_regen_rate", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StaminaRegenRate {
+			get { return _staminaRegenRate; }
+			set { _staminaRegenRate = value; }
+		}
+
+		private readonly List<string> _swrveAbVariants = new List<string>();
+		[ProtoMember(48, Name=@"swrve_ab_variants", DataFormat = DataFormat.Default)]
+		public List<string> SwrveAbVariants {
+			get { return _swrveAbVariants; }
+		}
+
+		private string _synergyId = "";
+		[ProtoMember(49, IsRequired=false, Name=@"synergy_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SynergyId {
+			get { return _synergyId; }
+			set { _synergyId = value; }
+		}
+
+		private int _trophies;
+		[ProtoMember(50, IsRequired=false, Name=@"trophies", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Trophies {
+			get { return _trophies; }
+			set { _trophies = value; }
+		}
+
+		private int _xp;
+		[ProtoMember(51, IsRequired=false, Name=@"xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Xp {
+			get { return _xp; }
+			set { _xp = value; }
+		}
+
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(52, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private string _consumeLevelXpBonusWorthsGiant = "";
+		[ProtoMember(53, IsRequired=false, Name=@"consume_level_xp_bonus_worths_giant", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeLevelXpBonusWorthsGiant {
+			get { return _consumeLevelXpBonusWorthsGiant; }
+			set { _consumeLevelXpBonusWorthsGiant = value; }
+		}
+
+		private string _consumeLevelXpBonusWorthsStandard = "";
+		[ProtoMember(54, IsRequired=false, Name=@"consume_level_xp_bonus_worths_standard", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeLevelXpBonusWorthsStandard {
+			get { return _consumeLevelXpBonusWorthsStandard; }
+			set { _consumeLevelXpBonusWorthsStandard = value; }
+		}
+
+		private string _consumeXpBaseWorthsGiant = "";
+		[ProtoMember(55, IsRequired=false, Name=@"consume_xp_base_worths_giant", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeXpBaseWorthsGiant {
+			get { return _consumeXpBaseWorthsGiant; }
+			set { _consumeXpBaseWorthsGiant = value; }
+		}
+
+		private string _consumeXpBaseWorthsStandard = "";
+		[ProtoMember(56, IsRequired=false, Name=@"consume_xp_base_worths_standard", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeXpBaseWorthsStandard {
+			get { return _consumeXpBaseWorthsStandard; }
+			set { _consumeXpBaseWorthsStandard = value; }
+		}
+
+		private long _currentServerTime;
+		[ProtoMember(57, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
+		private long _energyFullTime;
+		[ProtoMember(58, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
+		}
+
+		private Gallery _gallery = null;
+		[ProtoMember(59, IsRequired=false, Name=@"gallery", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Gallery Gallery {
+			get { return _gallery; }
+			set { _gallery = value; }
+		}
+
+		private int _leaderboardRank;
+		[ProtoMember(60, IsRequired=false, Name=@"leaderboard_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int LeaderboardRank {
+			get { return _leaderboardRank; }
+			set { _leaderboardRank = value; }
+		}
+
+		private PlayerStats _playerStats = null;
+		[ProtoMember(61, IsRequired=false, Name=@"player_stats", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PlayerStats PlayerStats {
+			get { return _playerStats; }
+			set { _playerStats = value; }
+		}
+
+		private PVEStatus _pveStatus = null;
+		[ProtoMember(62, IsRequired=false, Name=@"pve_status", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEStatus PveStatus {
+			get { return _pveStatus; }
+			set { _pveStatus = value; }
+		}
+
+		private InventoryDelta _shareIncentive = null;
+		[ProtoMember(63, IsRequired=false, Name=@"share_incentive", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta ShareIncentive {
+			get { return _shareIncentive; }
+			set { _shareIncentive = value; }
+		}
+
+		private readonly List<Squad> _squad = new List<Squad>();
+		[ProtoMember(64, Name=@"squad", DataFormat = DataFormat.Default)]
+		public List<Squad> Squad {
+			get { return _squad; }
+		}
+
+		private int _squadSlotsAvailable;
+		[ProtoMember(65, IsRequired=false, Name=@"squad_slots_available", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadSlotsAvailable {
+			get { return _squadSlotsAvailable; }
+			set { _squadSlotsAvailable = value; }
+		}
+
+		private string _squadSlotsCosts = "";
+		[ProtoMember(66, IsRequired=false, Name=@"squad_slots_costs", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SquadSlotsCosts {
+			get { return _squadSlotsCosts; }
+			set { _squadSlotsCosts = value; }
+		}
+
+		private string _squadSlotsLevels = "";
+		[ProtoMember(67, IsRequired=false, Name=@"squad_slots_levels", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SquadSlotsLevels {
+			get { return _squadSlotsLevels; }
+			set { _squadSlotsLevels = value; }
+		}
+
+		private long _staminaFullTime;
+		[ProtoMember(68, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(69, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1752,6 +5548,30 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerUpdateRequest")]
 	[global::System.Serializable]
 	public class PlayerUpdateRequest : IExtensible {
+		private bool _eulaAccepted;
+		[ProtoMember(1, IsRequired=false, Name=@"eula_accepted", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool EulaAccepted {
+			get { return _eulaAccepted; }
+			set { _eulaAccepted = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(2, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private string _synergySellId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"synergy_sell_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SynergySellId {
+			get { return _synergySellId; }
+			set { _synergySellId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1783,21 +5603,75 @@ namespace Protos {
 
 	[ProtoContract(Name=@"PrestigeSlotCode")]
 	public enum PrestigeSlotCode {
+		[ProtoEnum(Value=0, Name=@"SUCCESS")]
+		SUCCESS = 0,
 		[ProtoEnum(Value=0, Name=@"PRESTIGE_SLOT_SUCCESS")]
 		PRESTIGE_SLOT_SUCCESS = 0,
+		[ProtoEnum(Value=0, Name=@"PRESTIGE_SUCCESS")]
+		PRESTIGE_SUCCESS = 0,
 		[ProtoEnum(Value=1, Name=@"PRESTIGE_SLOT_NOT_ENOUGH_FUNDS")]
 		PRESTIGE_SLOT_NOT_ENOUGH_FUNDS = 1,
-		[ProtoEnum(Value=2, Name=@"SUCCESS")]
-		SUCCESS = 2,
-		[ProtoEnum(Value=3, Name=@"PRESTIGE_SUCCESS")]
-		PRESTIGE_SUCCESS = 3,
-		[ProtoEnum(Value=4, Name=@"PRESTIGE_INSUFFICIENT_GEMS")]
-		PRESTIGE_INSUFFICIENT_GEMS = 4,
+		[ProtoEnum(Value=1, Name=@"PRESTIGE_INSUFFICIENT_GEMS")]
+		PRESTIGE_INSUFFICIENT_GEMS = 1,
 	}
 
 	[ProtoContract(Name=@"ProvingGroundsEvent")]
 	[global::System.Serializable]
 	public class ProvingGroundsEvent : IExtensible {
+		private bool _claimedReward;
+		[ProtoMember(1, IsRequired=false, Name=@"claimed_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ClaimedReward {
+			get { return _claimedReward; }
+			set { _claimedReward = value; }
+		}
+
+		private bool _completed;
+		[ProtoMember(2, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Completed {
+			get { return _completed; }
+			set { _completed = value; }
+		}
+
+		private long _endTime;
+		[ProtoMember(3, IsRequired=false, Name=@"end_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EndTime {
+			get { return _endTime; }
+			set { _endTime = value; }
+		}
+
+		private readonly List<PVPEventAward> _rankedAward = new List<PVPEventAward>();
+		[ProtoMember(4, Name=@"ranked_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> RankedAward {
+			get { return _rankedAward; }
+		}
+
+		private long _startTime;
+		[ProtoMember(5, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
+		}
+
+		private int _id;
+		[ProtoMember(6, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private Rank _playerRank = null;
+		[ProtoMember(7, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Rank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1814,6 +5688,22 @@ namespace Protos {
 	[ProtoContract(Name=@"PurchasedItem")]
 	[global::System.Serializable]
 	public class PurchasedItem : IExtensible {
+		private int _quantity;
+		[ProtoMember(1, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Quantity {
+			get { return _quantity; }
+			set { _quantity = value; }
+		}
+
+		private int _id;
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1838,6 +5728,28 @@ namespace Protos {
 	[ProtoContract(Name=@"PveMap")]
 	[global::System.Serializable]
 	public class PveMap : IExtensible {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private readonly List<Node> _node = new List<Node>();
+		[ProtoMember(2, Name=@"node", DataFormat = DataFormat.Default)]
+		public List<Node> Node {
+			get { return _node; }
+		}
+
+		private string _prefab = "";
+		[ProtoMember(3, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Prefab {
+			get { return _prefab; }
+			set { _prefab = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1854,6 +5766,22 @@ namespace Protos {
 	[ProtoContract(Name=@"RankChangeRequest")]
 	[global::System.Serializable]
 	public class RankChangeRequest : IExtensible {
+		private GuildRank _targetRank;
+		[ProtoMember(1, IsRequired=false, Name=@"target_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
+		public GuildRank TargetRank {
+			get { return _targetRank; }
+			set { _targetRank = value; }
+		}
+
+		private string _playerId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"player_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string PlayerId {
+			get { return _playerId; }
+			set { _playerId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1912,6 +5840,14 @@ namespace Protos {
 	[ProtoContract(Name=@"RemovePlayerRequest")]
 	[global::System.Serializable]
 	public class RemovePlayerRequest : IExtensible {
+		private string _playerId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"player_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string PlayerId {
+			get { return _playerId; }
+			set { _playerId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1936,6 +5872,22 @@ namespace Protos {
 	[ProtoContract(Name=@"ResetMapProgressRequest")]
 	[global::System.Serializable]
 	public class ResetMapProgressRequest : IExtensible {
+		private string _eventId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
+		}
+
+		private string _mapId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapId {
+			get { return _mapId; }
+			set { _mapId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1976,6 +5928,46 @@ namespace Protos {
 	[ProtoContract(Name=@"ResponseEnvelope")]
 	[global::System.Serializable]
 	public class ResponseEnvelope : IExtensible {
+		private ResponseCode _code;
+		[ProtoMember(1, IsRequired=false, Name=@"code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(ResponseCode.OK)]
+		public ResponseCode Code {
+			get { return _code; }
+			set { _code = value; }
+		}
+
+		private ContentEncoding _contentEncoding;
+		[ProtoMember(2, IsRequired=false, Name=@"content_encoding", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(ContentEncoding.UNENCODED)]
+		public ContentEncoding ContentEncoding {
+			get { return _contentEncoding; }
+			set { _contentEncoding = value; }
+		}
+
+		private int _correlationId;
+		[ProtoMember(3, IsRequired=false, Name=@"correlation_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CorrelationId {
+			get { return _correlationId; }
+			set { _correlationId = value; }
+		}
+
+		private string _message = "";
+		[ProtoMember(4, IsRequired=false, Name=@"message", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Message {
+			get { return _message; }
+			set { _message = value; }
+		}
+
+		private byte[] _payload = null;
+		[ProtoMember(5, IsRequired=false, Name=@"payload", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public byte[] Payload {
+			get { return _payload; }
+			set { _payload = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2006,6 +5998,46 @@ namespace Protos {
 	[ProtoContract(Name=@"Rune")]
 	[global::System.Serializable]
 	public class Rune : IExtensible {
+		private long _expireTime;
+		[ProtoMember(1, IsRequired=false, Name=@"expire_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ExpireTime {
+			get { return _expireTime; }
+			set { _expireTime = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private long _inventoryExpireTime;
+		[ProtoMember(3, IsRequired=false, Name=@"inventory_expire_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long InventoryExpireTime {
+			get { return _inventoryExpireTime; }
+			set { _inventoryExpireTime = value; }
+		}
+
+		private bool _newlyOwned;
+		[ProtoMember(4, IsRequired=false, Name=@"newly_owned", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool NewlyOwned {
+			get { return _newlyOwned; }
+			set { _newlyOwned = value; }
+		}
+
+		private string _runeDefId = "";
+		[ProtoMember(5, IsRequired=false, Name=@"rune_def_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string RuneDefId {
+			get { return _runeDefId; }
+			set { _runeDefId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2030,6 +6062,78 @@ namespace Protos {
 	[ProtoContract(Name=@"RuneDef")]
 	[global::System.Serializable]
 	public class RuneDef : IExtensible {
+		private string _buffType = "";
+		[ProtoMember(1, IsRequired=false, Name=@"buff_type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BuffType {
+			get { return _buffType; }
+			set { _buffType = value; }
+		}
+
+		private string _buffTypeIcon = "";
+		[ProtoMember(2, IsRequired=false, Name=@"buff_type_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BuffTypeIcon {
+			get { return _buffTypeIcon; }
+			set { _buffTypeIcon = value; }
+		}
+
+		private int _buffValue;
+		[ProtoMember(3, IsRequired=false, Name=@"buff_value", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BuffValue {
+			get { return _buffValue; }
+			set { _buffValue = value; }
+		}
+
+		private int _duration;
+		[ProtoMember(4, IsRequired=false, Name=@"duration", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Duration {
+			get { return _duration; }
+			set { _duration = value; }
+		}
+
+		private string _icon = "";
+		[ProtoMember(5, IsRequired=false, Name=@"icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(6, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private string _prefab = "";
+		[ProtoMember(7, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Prefab {
+			get { return _prefab; }
+			set { _prefab = value; }
+		}
+
+		private int _rarity;
+		[ProtoMember(8, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rarity {
+			get { return _rarity; }
+			set { _rarity = value; }
+		}
+
+		private string _thumbImage = "";
+		[ProtoMember(9, IsRequired=false, Name=@"thumb_image", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ThumbImage {
+			get { return _thumbImage; }
+			set { _thumbImage = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2055,29 +6159,53 @@ namespace Protos {
 	public enum ShareType {
 		[ProtoEnum(Value=0, Name=@"NULL")]
 		NULL = 0,
-		[ProtoEnum(Value=9, Name=@"NONE")]
-		NONE = 9,
-		[ProtoEnum(Value=1, Name=@"SHARE_EMAIL")]
-		SHARE_EMAIL = 1,
-		[ProtoEnum(Value=2, Name=@"SHARE_FACEBOOK")]
-		SHARE_FACEBOOK = 2,
+		[ProtoEnum(Value=1, Name=@"SHARE_FACEBOOK")]
+		SHARE_FACEBOOK = 1,
+		[ProtoEnum(Value=2, Name=@"SHARE_EMAIL")]
+		SHARE_EMAIL = 2,
 		[ProtoEnum(Value=3, Name=@"SHARE_TEXT_MESSAGE")]
 		SHARE_TEXT_MESSAGE = 3,
-		[ProtoEnum(Value=4, Name=@"SHARE_TYPE_EMAIL")]
-		SHARE_TYPE_EMAIL = 4,
-		[ProtoEnum(Value=5, Name=@"SHARE_TYPE_TEXT")]
-		SHARE_TYPE_TEXT = 5,
-		[ProtoEnum(Value=6, Name=@"SHARE_UNKNOWN")]
-		SHARE_UNKNOWN = 6,
-		[ProtoEnum(Value=7, Name=@"E_MAIL")]
-		E_MAIL = 7,
-		[ProtoEnum(Value=8, Name=@"TEXT")]
-		TEXT = 8,
+		[ProtoEnum(Value=0, Name=@"NONE")]
+		NONE = 0,
+		[ProtoEnum(Value=0, Name=@"SHARE_UNKNOWN")]
+		SHARE_UNKNOWN = 0,
+		[ProtoEnum(Value=2, Name=@"E_MAIL")]
+		E_MAIL = 2,
+		[ProtoEnum(Value=3, Name=@"TEXT")]
+		TEXT = 3,
+		[ProtoEnum(Value=2, Name=@"SHARE_TYPE_EMAIL")]
+		SHARE_TYPE_EMAIL = 2,
+		[ProtoEnum(Value=3, Name=@"SHARE_TYPE_TEXT")]
+		SHARE_TYPE_TEXT = 3,
 	}
 
 	[ProtoContract(Name=@"SquadCell")]
 	[global::System.Serializable]
 	public class SquadCell : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
+		private int _y;
+		[ProtoMember(2, IsRequired=false, Name=@"y", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Y {
+			get { return _y; }
+			set { _y = value; }
+		}
+
+		private int _x;
+		[ProtoMember(3, IsRequired=false, Name=@"x", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int X {
+			get { return _x; }
+			set { _x = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2108,6 +6236,38 @@ namespace Protos {
 	[ProtoContract(Name=@"StoreReceipt")]
 	[global::System.Serializable]
 	public class StoreReceipt : IExtensible {
+		private string _receipt = "";
+		[ProtoMember(1, IsRequired=false, Name=@"receipt", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Receipt {
+			get { return _receipt; }
+			set { _receipt = value; }
+		}
+
+		private string _signature = "";
+		[ProtoMember(2, IsRequired=false, Name=@"signature", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Signature {
+			get { return _signature; }
+			set { _signature = value; }
+		}
+
+		private string _storeVersion = "";
+		[ProtoMember(3, IsRequired=false, Name=@"store_version", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string StoreVersion {
+			get { return _storeVersion; }
+			set { _storeVersion = value; }
+		}
+
+		private string _transactionId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"transaction_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TransactionId {
+			get { return _transactionId; }
+			set { _transactionId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2116,6 +6276,12 @@ namespace Protos {
 	[ProtoContract(Name=@"StoreReceiptQueue")]
 	[global::System.Serializable]
 	public class StoreReceiptQueue : IExtensible {
+		private readonly List<StoreReceipt> _receipts = new List<StoreReceipt>();
+		[ProtoMember(1, Name=@"receipts", DataFormat = DataFormat.Default)]
+		public List<StoreReceipt> Receipts {
+			get { return _receipts; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2130,6 +6296,182 @@ namespace Protos {
 	[ProtoContract(Name=@"UnitDef")]
 	[global::System.Serializable]
 	public class UnitDef : IExtensible {
+		private string _abilityDescription = "";
+		[ProtoMember(1, IsRequired=false, Name=@"ability_description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AbilityDescription {
+			get { return _abilityDescription; }
+			set { _abilityDescription = value; }
+		}
+
+		private int _baseHealth;
+		[ProtoMember(2, IsRequired=false, Name=@"base_health", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BaseHealth {
+			get { return _baseHealth; }
+			set { _baseHealth = value; }
+		}
+
+		private int _basePower;
+		[ProtoMember(3, IsRequired=false, Name=@"base_power", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BasePower {
+			get { return _basePower; }
+			set { _basePower = value; }
+		}
+
+		private string _basePrefab = "";
+		[ProtoMember(4, IsRequired=false, Name=@"base_prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BasePrefab {
+			get { return _basePrefab; }
+			set { _basePrefab = value; }
+		}
+
+		private float _factionFormationBonus;
+		[ProtoMember(5, IsRequired=false, Name=@"faction_formation_bonus", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float FactionFormationBonus {
+			get { return _factionFormationBonus; }
+			set { _factionFormationBonus = value; }
+		}
+
+		private string _factionPrefab = "";
+		[ProtoMember(6, IsRequired=false, Name=@"faction_prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string FactionPrefab {
+			get { return _factionPrefab; }
+			set { _factionPrefab = value; }
+		}
+
+		private bool _giant;
+		[ProtoMember(7, IsRequired=false, Name=@"giant", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Giant {
+			get { return _giant; }
+			set { _giant = value; }
+		}
+
+		private int _id;
+		[ProtoMember(8, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private Initiative _initiative;
+		[ProtoMember(9, IsRequired=false, Name=@"initiative", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Initiative.SLOW)]
+		public Initiative Initiative {
+			get { return _initiative; }
+			set { _initiative = value; }
+		}
+
+		private int _maxLevel;
+		[ProtoMember(10, IsRequired=false, Name=@"max_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxLevel {
+			get { return _maxLevel; }
+			set { _maxLevel = value; }
+		}
+
+		private int _maxPromotionLevel;
+		[ProtoMember(11, IsRequired=false, Name=@"max_promotion_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxPromotionLevel {
+			get { return _maxPromotionLevel; }
+			set { _maxPromotionLevel = value; }
+		}
+
+		private int _maxTrainingLevel;
+		[ProtoMember(12, IsRequired=false, Name=@"max_training_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxTrainingLevel {
+			get { return _maxTrainingLevel; }
+			set { _maxTrainingLevel = value; }
+		}
+
+		private string _name = "";
+		[ProtoMember(13, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _promoteGroup;
+		[ProtoMember(14, IsRequired=false, Name=@"promote_group", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PromoteGroup {
+			get { return _promoteGroup; }
+			set { _promoteGroup = value; }
+		}
+
+		private int _promoteTo;
+		[ProtoMember(15, IsRequired=false, Name=@"promote_to", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PromoteTo {
+			get { return _promoteTo; }
+			set { _promoteTo = value; }
+		}
+
+		private int _promotionLevel;
+		[ProtoMember(16, IsRequired=false, Name=@"promotion_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PromotionLevel {
+			get { return _promotionLevel; }
+			set { _promotionLevel = value; }
+		}
+
+		private int _rarity;
+		[ProtoMember(17, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rarity {
+			get { return _rarity; }
+			set { _rarity = value; }
+		}
+
+		private int _role;
+		[ProtoMember(18, IsRequired=false, Name=@"role", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Role {
+			get { return _role; }
+			set { _role = value; }
+		}
+
+		private string _thumbImage = "";
+		[ProtoMember(19, IsRequired=false, Name=@"thumb_image", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ThumbImage {
+			get { return _thumbImage; }
+			set { _thumbImage = value; }
+		}
+
+		private int _trainingXpWorth;
+		[ProtoMember(20, IsRequired=false, Name=@"training_xp_worth", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrainingXpWorth {
+			get { return _trainingXpWorth; }
+			set { _trainingXpWorth = value; }
+		}
+
+		private string _unitPrefab = "";
+		[ProtoMember(21, IsRequired=false, Name=@"unit_prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitPrefab {
+			get { return _unitPrefab; }
+			set { _unitPrefab = value; }
+		}
+
+		private int _faction;
+		[ProtoMember(22, IsRequired=false, Name=@"faction", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Faction {
+			get { return _faction; }
+			set { _faction = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2138,6 +6480,46 @@ namespace Protos {
 	[ProtoContract(Name=@"UnitEquippedRune")]
 	[global::System.Serializable]
 	public class UnitEquippedRune : IExtensible {
+		private string _buffType = "";
+		[ProtoMember(1, IsRequired=false, Name=@"buff_type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BuffType {
+			get { return _buffType; }
+			set { _buffType = value; }
+		}
+
+		private int _buffValue;
+		[ProtoMember(2, IsRequired=false, Name=@"buff_value", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BuffValue {
+			get { return _buffValue; }
+			set { _buffValue = value; }
+		}
+
+		private string _icon = "";
+		[ProtoMember(3, IsRequired=false, Name=@"icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _unitId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
+		private string _buffTypeIcon = "";
+		[ProtoMember(5, IsRequired=false, Name=@"buff_type_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BuffTypeIcon {
+			get { return _buffTypeIcon; }
+			set { _buffTypeIcon = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2162,6 +6544,30 @@ namespace Protos {
 	[ProtoContract(Name=@"UnlockNexusEventRequest")]
 	[global::System.Serializable]
 	public class UnlockNexusEventRequest : IExtensible {
+		private int _invItemId;
+		[ProtoMember(1, IsRequired=false, Name=@"inv_item_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InvItemId {
+			get { return _invItemId; }
+			set { _invItemId = value; }
+		}
+
+		private int _invItemQty;
+		[ProtoMember(2, IsRequired=false, Name=@"inv_item_qty", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InvItemQty {
+			get { return _invItemQty; }
+			set { _invItemQty = value; }
+		}
+
+		private string _nexusEventId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"nexus_event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string NexusEventId {
+			get { return _nexusEventId; }
+			set { _nexusEventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2170,6 +6576,38 @@ namespace Protos {
 	[ProtoContract(Name=@"UnlockNexusEventResponse")]
 	[global::System.Serializable]
 	public class UnlockNexusEventResponse : IExtensible {
+		private long _timeUnlockedUnixTime;
+		[ProtoMember(1, IsRequired=false, Name=@"time_unlocked_unix_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long TimeUnlockedUnixTime {
+			get { return _timeUnlockedUnixTime; }
+			set { _timeUnlockedUnixTime = value; }
+		}
+
+		private int _invItemId;
+		[ProtoMember(2, IsRequired=false, Name=@"inv_item_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InvItemId {
+			get { return _invItemId; }
+			set { _invItemId = value; }
+		}
+
+		private int _invItemQty;
+		[ProtoMember(3, IsRequired=false, Name=@"inv_item_qty", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InvItemQty {
+			get { return _invItemQty; }
+			set { _invItemQty = value; }
+		}
+
+		private string _nexusEventId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"nexus_event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string NexusEventId {
+			get { return _nexusEventId; }
+			set { _nexusEventId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2178,6 +6616,22 @@ namespace Protos {
 	[ProtoContract(Name=@"UpdateFtueStateRequest")]
 	[global::System.Serializable]
 	public class UpdateFtueStateRequest : IExtensible {
+		private bool _ftueCompleteConsume;
+		[ProtoMember(1, IsRequired=false, Name=@"ftue_complete_consume", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteConsume {
+			get { return _ftueCompleteConsume; }
+			set { _ftueCompleteConsume = value; }
+		}
+
+		private bool _ftueCompleteFortify;
+		[ProtoMember(2, IsRequired=false, Name=@"ftue_complete_fortify", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteFortify {
+			get { return _ftueCompleteFortify; }
+			set { _ftueCompleteFortify = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2186,6 +6640,26 @@ namespace Protos {
 	[ProtoContract(Name=@"UpdateFtueStateResponse")]
 	[global::System.Serializable]
 	public class UpdateFtueStateResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private InventoryDelta _ftueCompleteReward = null;
+		[ProtoMember(3, IsRequired=false, Name=@"ftue_complete_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta FtueCompleteReward {
+			get { return _ftueCompleteReward; }
+			set { _ftueCompleteReward = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2194,6 +6668,12 @@ namespace Protos {
 	[ProtoContract(Name=@"UpdateSquadRequest")]
 	[global::System.Serializable]
 	public class UpdateSquadRequest : IExtensible {
+		private readonly List<Squad> _squad = new List<Squad>();
+		[ProtoMember(1, Name=@"squad", DataFormat = DataFormat.Default)]
+		public List<Squad> Squad {
+			get { return _squad; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2202,6 +6682,12 @@ namespace Protos {
 	[ProtoContract(Name=@"UpdateSquadResponse")]
 	[global::System.Serializable]
 	public class UpdateSquadResponse : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2226,6 +6712,38 @@ namespace Protos {
 	[ProtoContract(Name=@"XpTableRow")]
 	[global::System.Serializable]
 	public class XpTableRow : IExtensible {
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"GearResponseCode")]
+	public enum GearResponseCode {
+		[ProtoEnum(Value=0, Name=@"SUCCESS")]
+		SUCCESS = 0,
+		[ProtoEnum(Value=0, Name=@"RESPONSE_SUCCESS")]
+		RESPONSE_SUCCESS = 0,
+		[ProtoEnum(Value=1, Name=@"RESPONSE_CATEGORY_EXCLUSION")]
+		RESPONSE_CATEGORY_EXCLUSION = 1,
+		[ProtoEnum(Value=2, Name=@"RESPONSE_DUPLICATE_GEAR")]
+		RESPONSE_DUPLICATE_GEAR = 2,
+		[ProtoEnum(Value=3, Name=@"RESPONSE_AURAS_CANNOT_STACK")]
+		RESPONSE_AURAS_CANNOT_STACK = 3,
+		[ProtoEnum(Value=4, Name=@"RESPONSE_INVALID_PRESTIGE_GEAR")]
+		RESPONSE_INVALID_PRESTIGE_GEAR = 4,
+	}
+
+	[ProtoContract(Name=@"PlayerStats")]
+	[global::System.Serializable]
+	public class PlayerStats : IExtensible {
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"PackCounter")]
+	[global::System.Serializable]
+	public class PackCounter : IExtensible {
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
