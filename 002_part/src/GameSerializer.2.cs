@@ -843,12 +843,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AllyList obj, ProtoWriter writer) {
+        foreach(Protos.Ally item in obj.Ally) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.MaxSize != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxSize, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AllyList Read(Protos.AllyList obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AllyList();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Ally.Add(Read((Protos.Ally)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.MaxSize = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -863,12 +872,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AllyListResponse obj, ProtoWriter writer) {
+        if(obj.AllyList != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.AllyList, writer); Write(obj.AllyList, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AllyListResponse Read(Protos.AllyListResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AllyListResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllyList = Read(obj.AllyList, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1221,6 +1237,16 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.BattleRecord obj, ProtoWriter writer) {
         if(obj.UnixTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.UnixTime, writer); }
+        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(2, obj.Outcome, writer); }
+        if(obj.TargetGuildInfo != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.TargetGuildInfo, writer); Write(obj.TargetGuildInfo, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Initiated != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Initiated, writer); }
+        if(obj.ReplayAvailable != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ReplayAvailable, writer); }
+        if(obj.TargetPlayerAvatarRef != null && obj.TargetPlayerAvatarRef != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerAvatarRef, writer); }
+        if(obj.TargetPlayerFullName != null && obj.TargetPlayerFullName != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerFullName, writer); }
+        if(obj.TargetPlayerId != null && obj.TargetPlayerId != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerId, writer); }
+        if(obj.TimeTillNextRevenge != 0L) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.TimeTillNextRevenge, writer); }
+        if(obj.TotalXp != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalXp, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1230,6 +1256,16 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.UnixTime = reader.ReadInt64(); break;
+                case 2: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.TargetGuildInfo = Read(obj.TargetGuildInfo, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.Id = reader.ReadString(); break;
+                case 5: obj.Initiated = reader.ReadBoolean(); break;
+                case 6: obj.ReplayAvailable = reader.ReadBoolean(); break;
+                case 7: obj.TargetPlayerAvatarRef = reader.ReadString(); break;
+                case 8: obj.TargetPlayerFullName = reader.ReadString(); break;
+                case 9: obj.TargetPlayerId = reader.ReadString(); break;
+                case 10: obj.TimeTillNextRevenge = reader.ReadInt64(); break;
+                case 11: obj.TotalXp = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1237,12 +1273,37 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleReplay obj, ProtoWriter writer) {
+        if(obj.AllySquad != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.AllySquad, writer); Write(obj.AllySquad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.AllyUnit) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EnemySquad != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.EnemySquad, writer); Write(obj.EnemySquad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.EnemyUnit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.BattleAction item in obj.Action) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.EnemyRune) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(8, obj.Outcome, writer); }
+        if(obj.OutcomeReason != Protos.OutcomeReason.NONE) { WriteEnum(9, obj.OutcomeReason, writer); }
+        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleReplay Read(Protos.BattleReplay obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleReplay();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllySquad = Read(obj.AllySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemySquad = Read(obj.EnemySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Action.Add(Read((Protos.BattleAction)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyRune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 8: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
+                case 9: obj.OutcomeReason = ReadEnum<Protos.OutcomeReason>(reader); break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1321,22 +1382,112 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleResult obj, ProtoWriter writer) {
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AwardDelayedLoot != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AwardDelayedLoot, writer); }
+        if(obj.EnemySquad != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.EnemySquad, writer); Write(obj.EnemySquad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.EnemyUnit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitEquippedRune item in obj.EnemyUnitEquippedRune) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(7, obj.Outcome, writer); }
+        if(obj.PlayerCurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerCurrentLevelXp, writer); }
+        if(obj.PlayerInventory != null) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerInventory, writer); Write(obj.PlayerInventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.PlayerMaxBanners != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerMaxBanners, writer); }
+        if(obj.PlayerNextLevelXp != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerNextLevelXp, writer); }
+        if(obj.PlayerTrophies != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerTrophies, writer); }
+        if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
+        if(obj.ReplayTrophiesGain != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ReplayTrophiesGain, writer); }
+        if(obj.ReplayTrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ReplayTrophiesLoss, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.TrophiesDelta != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesDelta, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitEquippedRune item in obj.UnitEquippedRune) { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.BattleAction item in obj.Action) { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryDelta item in obj.BattleAward) { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CanRequestAlly != false) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.CanRequestAlly, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(24, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        foreach(Protos.Rune item in obj.EnemyRune) { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(26, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.OutcomeReason != Protos.OutcomeReason.NONE) { WriteEnum(28, obj.OutcomeReason, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(29, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.RateThisApp != false) { ProtoWriter.WriteFieldHeader(30, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.RateThisApp, writer); }
+        if(obj.ReplayAward != null) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ReplayAward, writer); Write(obj.ReplayAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(32, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        if(obj.TrophyBannerAwardBonus != 0) { ProtoWriter.WriteFieldHeader(33, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyBannerAwardBonus, writer); }
+        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(34, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.XpBannerAwardBonus != 0) { ProtoWriter.WriteFieldHeader(35, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpBannerAwardBonus, writer); }
+        if(obj.XpRuneBonus != 0) { ProtoWriter.WriteFieldHeader(36, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpRuneBonus, writer); }
+        foreach(Protos.BattleTip item in obj.BattleTip) { ProtoWriter.WriteFieldHeader(37, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GameChangerEffect item in obj.GameChangerEffect) { ProtoWriter.WriteFieldHeader(38, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.LossOffer != null) { ProtoWriter.WriteFieldHeader(39, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.LossOffer, writer); Write(obj.LossOffer, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleResult Read(Protos.BattleResult obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleResult();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.AwardDelayedLoot = reader.ReadBoolean(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemySquad = Read(obj.EnemySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnitEquippedRune.Add(Read((Protos.UnitEquippedRune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
+                case 8: obj.PlayerCurrentLevelXp = reader.ReadInt32(); break;
+                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerInventory = Read(obj.PlayerInventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 10: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 11: obj.PlayerMaxBanners = reader.ReadInt32(); break;
+                case 12: obj.PlayerNextLevelXp = reader.ReadInt32(); break;
+                case 13: obj.PlayerTrophies = reader.ReadInt32(); break;
+                case 14: obj.PlayerXp = reader.ReadInt32(); break;
+                case 15: obj.ReplayTrophiesGain = reader.ReadInt32(); break;
+                case 16: obj.ReplayTrophiesLoss = reader.ReadInt32(); break;
+                case 17: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 18: obj.TrophiesDelta = reader.ReadInt32(); break;
+                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 20: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitEquippedRune.Add(Read((Protos.UnitEquippedRune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 21: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Action.Add(Read((Protos.BattleAction)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 22: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleAward.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 23: obj.CanRequestAlly = reader.ReadBoolean(); break;
+                case 24: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 25: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyRune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 26: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 27: obj.Id = reader.ReadString(); break;
+                case 28: obj.OutcomeReason = ReadEnum<Protos.OutcomeReason>(reader); break;
+                case 29: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 30: obj.RateThisApp = reader.ReadBoolean(); break;
+                case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ReplayAward = Read(obj.ReplayAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 32: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 33: obj.TrophyBannerAwardBonus = reader.ReadInt32(); break;
+                case 34: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 35: obj.XpBannerAwardBonus = reader.ReadInt32(); break;
+                case 36: obj.XpRuneBonus = reader.ReadInt32(); break;
+                case 37: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleTip.Add(Read((Protos.BattleTip)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 38: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChangerEffect.Add(Read((Protos.GameChangerEffect)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 39: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.LossOffer = Read(obj.LossOffer, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.BattleTip obj, ProtoWriter writer) {
+        if(obj.Key != null && obj.Key != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Key, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BattleTip Read(Protos.BattleTip obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BattleTip();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Key = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1388,12 +1539,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BuySquadSlotResponse obj, ProtoWriter writer) {
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.BuySquadSlotResponse Read(Protos.BuySquadSlotResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.BuySquadSlotResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1559,6 +1717,8 @@ public sealed partial class GameSerializer {
     static void Write(Protos.ClaimDelayedPurchaseResponse obj, ProtoWriter writer) {
         foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.PurchasedResult != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PurchasedResult, writer); Write(obj.PurchasedResult, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Store != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Store, writer); Write(obj.Store, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1569,6 +1729,8 @@ public sealed partial class GameSerializer {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PurchasedResult = Read(obj.PurchasedResult, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Store = Read(obj.Store, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1747,6 +1909,7 @@ public sealed partial class GameSerializer {
         if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
         if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1759,6 +1922,7 @@ public sealed partial class GameSerializer {
                 case 2: obj.EnergyFullTime = reader.ReadInt64(); break;
                 case 3: obj.Id = reader.ReadString(); break;
                 case 4: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2180,12 +2344,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.FortifyDataRarity obj, ProtoWriter writer) {
+        foreach(float item in obj.TierLevelBonus) { ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, writer); ProtoWriter.WriteSingle(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.FortifyDataRarity Read(Protos.FortifyDataRarity obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.FortifyDataRarity();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: ReadRepeated(obj.TierLevelBonus, WireType.Fixed32, r => r.ReadSingle(), reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2325,12 +2496,27 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GameChangerEffect obj, ProtoWriter writer) {
+        if(obj.EffectValue != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EffectValue, writer); }
+        if(obj.EffectValueDescription != null && obj.EffectValueDescription != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.EffectValueDescription, writer); }
+        foreach(string item in obj.EnemyItemTargetId) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        foreach(string item in obj.PlayerItemTargetId) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.Type != null && obj.Type != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Type, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GameChangerEffect Read(Protos.GameChangerEffect obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GameChangerEffect();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.EffectValue = reader.ReadInt32(); break;
+                case 2: obj.EffectValueDescription = reader.ReadString(); break;
+                case 3: obj.EnemyItemTargetId.Add(reader.ReadString()); break;
+                case 4: obj.PlayerItemTargetId.Add(reader.ReadString()); break;
+                case 5: obj.Type = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2646,12 +2832,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildEventMessageParam obj, ProtoWriter writer) {
+        if(obj.LocKey != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.LocKey, writer); }
+        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.GuildEventMessageParam Read(Protos.GuildEventMessageParam obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.GuildEventMessageParam();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.LocKey = reader.ReadBoolean(); break;
+                case 2: obj.Text = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2869,12 +3064,23 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.HighlightColor obj, ProtoWriter writer) {
+        if(obj.R != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.R, writer); }
+        if(obj.G != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.G, writer); }
+        if(obj.B != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.B, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.HighlightColor Read(Protos.HighlightColor obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.HighlightColor();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.R = reader.ReadInt32(); break;
+                case 2: obj.G = reader.ReadInt32(); break;
+                case 3: obj.B = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2960,6 +3166,7 @@ public sealed partial class GameSerializer {
         if(obj.HiddenUntil != 0L) { ProtoWriter.WriteFieldHeader(28, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenUntil, writer); }
         if(obj.Link != null && obj.Link != "") { ProtoWriter.WriteFieldHeader(29, WireType.String, writer); ProtoWriter.WriteString(obj.Link, writer); }
         foreach(string item in obj.TextureKey) { ProtoWriter.WriteFieldHeader(30, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.ViewRequirement != null) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ViewRequirement, writer); Write(obj.ViewRequirement, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2998,6 +3205,7 @@ public sealed partial class GameSerializer {
                 case 28: obj.HiddenUntil = reader.ReadInt64(); break;
                 case 29: obj.Link = reader.ReadString(); break;
                 case 30: obj.TextureKey.Add(reader.ReadString()); break;
+                case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ViewRequirement = Read(obj.ViewRequirement, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3084,6 +3292,9 @@ public sealed partial class GameSerializer {
         foreach(Protos.InventoryItem item in obj.Item) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ReasonCode != null && obj.ReasonCode != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.ReasonCode, writer); }
+        if(obj.Delayed != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Delayed, writer); }
+        if(obj.ReasonDetail != null && obj.ReasonDetail != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.ReasonDetail, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3096,6 +3307,9 @@ public sealed partial class GameSerializer {
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Item.Add(Read((Protos.InventoryItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.ReasonCode = reader.ReadString(); break;
+                case 6: obj.Delayed = reader.ReadBoolean(); break;
+                case 7: obj.ReasonDetail = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3187,6 +3401,7 @@ public sealed partial class GameSerializer {
         if(obj.SquadXp != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadXp, writer); }
         if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
         if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
+        if(obj.GuildIcon != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildIcon, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3202,6 +3417,7 @@ public sealed partial class GameSerializer {
                 case 5: obj.SquadXp = reader.ReadInt32(); break;
                 case 6: obj.Wins = reader.ReadInt32(); break;
                 case 7: obj.PlayerXp = reader.ReadInt32(); break;
+                case 8: obj.GuildIcon = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3328,12 +3544,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LossOffer obj, ProtoWriter writer) {
+        if(obj.InterstitialId != null && obj.InterstitialId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.InterstitialId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LossOffer Read(Protos.LossOffer obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LossOffer();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.InterstitialId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3378,6 +3601,7 @@ public sealed partial class GameSerializer {
         if(obj.TrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesLoss, writer); }
         if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
         if(obj.GuaranteedAward != null) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuaranteedAward, writer); Write(obj.GuaranteedAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Squad != null) { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Squad, writer); Write(obj.Squad, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3397,6 +3621,7 @@ public sealed partial class GameSerializer {
                 case 9: obj.TrophiesLoss = reader.ReadInt32(); break;
                 case 10: obj.Xp = reader.ReadInt32(); break;
                 case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteedAward = Read(obj.GuaranteedAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 12: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad = Read(obj.Squad, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3506,6 +3731,7 @@ public sealed partial class GameSerializer {
         if(obj.TutorialMessageId != null && obj.TutorialMessageId != "") { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); ProtoWriter.WriteString(obj.TutorialMessageId, writer); }
         if(obj.UnlockInvItemId != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemId, writer); }
         if(obj.UnlockInvItemQty != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemQty, writer); }
+        if(obj.HighlightColor != null) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.HighlightColor, writer); Write(obj.HighlightColor, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3531,6 +3757,7 @@ public sealed partial class GameSerializer {
                 case 15: obj.TutorialMessageId = reader.ReadString(); break;
                 case 16: obj.UnlockInvItemId = reader.ReadInt32(); break;
                 case 17: obj.UnlockInvItemQty = reader.ReadInt32(); break;
+                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.HighlightColor = Read(obj.HighlightColor, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3659,12 +3886,23 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.NodePosition obj, ProtoWriter writer) {
+        if(obj.X != 0F) { ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.X, writer); }
+        if(obj.Y != 0F) { ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.Y, writer); }
+        if(obj.Z != 0F) { ProtoWriter.WriteFieldHeader(3, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.Z, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.NodePosition Read(Protos.NodePosition obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.NodePosition();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.X = reader.ReadSingle(); break;
+                case 2: obj.Y = reader.ReadSingle(); break;
+                case 3: obj.Z = reader.ReadSingle(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3970,6 +4208,8 @@ public sealed partial class GameSerializer {
         if(obj.SquadSlotsLevels != null && obj.SquadSlotsLevels != "") { ProtoWriter.WriteFieldHeader(67, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsLevels, writer); }
         if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(68, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
         foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(69, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(70, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Store != null) { ProtoWriter.WriteFieldHeader(71, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Store, writer); Write(obj.Store, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4047,6 +4287,8 @@ public sealed partial class GameSerializer {
                 case 67: obj.SquadSlotsLevels = reader.ReadString(); break;
                 case 68: obj.StaminaFullTime = reader.ReadInt64(); break;
                 case 69: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 70: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 71: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Store = Read(obj.Store, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4213,12 +4455,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVEAward obj, ProtoWriter writer) {
+        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVEAward Read(Protos.PVEAward obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVEAward();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.XpGain = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4275,12 +4526,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVEStatus obj, ProtoWriter writer) {
+        if(obj.CurrentMapStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentMapStep, writer); }
+        foreach(Protos.MapStatus item in obj.MapStatus) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVEStatus Read(Protos.PVEStatus obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVEStatus();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.CurrentMapStep = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MapStatus.Add(Read((Protos.MapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4384,6 +4644,7 @@ public sealed partial class GameSerializer {
         foreach(int item in obj.UnitRarityPreview) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
         if(obj.DisplayItemType != Protos.DisplayItemType.DISPLAY_UNIT) { WriteEnum(9, obj.DisplayItemType, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4401,6 +4662,7 @@ public sealed partial class GameSerializer {
                 case 7: ReadRepeated(obj.UnitRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 8: obj.XpGain = reader.ReadInt32(); break;
                 case 9: obj.DisplayItemType = ReadEnum<Protos.DisplayItemType>(reader); break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4408,12 +4670,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Rank obj, ProtoWriter writer) {
+        if(obj.Place != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Place, writer); }
+        if(obj.Size != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Size, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Rank Read(Protos.Rank obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Rank();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Place = reader.ReadInt32(); break;
+                case 2: obj.Size = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -5891,12 +6162,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PackCounter obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Value != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Value, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PackCounter Read(Protos.PackCounter obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PackCounter();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Value = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -5924,12 +6204,35 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PlayerStats obj, ProtoWriter writer) {
+        if(obj.AscendancyRank != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AscendancyRank, writer); }
+        if(obj.BestTrophyCount != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BestTrophyCount, writer); }
+        if(obj.CurrentPvpStreak != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentPvpStreak, writer); }
+        if(obj.PvpWins != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PvpWins, writer); }
+        if(obj.PvpLosses != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PvpLosses, writer); }
+        if(obj.PvpEventWins != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PvpEventWins, writer); }
+        if(obj.PvpEventLosses != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PvpEventLosses, writer); }
+        if(obj.BestBannerCount != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BestBannerCount, writer); }
+        if(obj.JoinDate != 0L) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.JoinDate, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PlayerStats Read(Protos.PlayerStats obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PlayerStats();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AscendancyRank = reader.ReadInt32(); break;
+                case 2: obj.BestTrophyCount = reader.ReadInt32(); break;
+                case 3: obj.CurrentPvpStreak = reader.ReadInt32(); break;
+                case 4: obj.PvpWins = reader.ReadInt32(); break;
+                case 5: obj.PvpLosses = reader.ReadInt32(); break;
+                case 6: obj.PvpEventWins = reader.ReadInt32(); break;
+                case 7: obj.PvpEventLosses = reader.ReadInt32(); break;
+                case 8: obj.BestBannerCount = reader.ReadInt32(); break;
+                case 9: obj.JoinDate = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 

@@ -170,6 +170,20 @@ namespace Protos {
 	[ProtoContract(Name=@"AllyList")]
 	[global::System.Serializable]
 	public class AllyList : IExtensible {
+		private readonly List<Ally> _ally = new List<Ally>();
+		[ProtoMember(1, Name=@"ally", DataFormat = DataFormat.Default)]
+		public List<Ally> Ally {
+			get { return _ally; }
+		}
+
+		private int _maxSize;
+		[ProtoMember(2, IsRequired=false, Name=@"max_size", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxSize {
+			get { return _maxSize; }
+			set { _maxSize = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -186,6 +200,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AllyListResponse")]
 	[global::System.Serializable]
 	public class AllyListResponse : IExtensible {
+		private AllyList _allyList = null;
+		[ProtoMember(1, IsRequired=false, Name=@"ally_list", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public AllyList AllyList {
+			get { return _allyList; }
+			set { _allyList = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -744,6 +766,86 @@ namespace Protos {
 			set { _unixTime = value; }
 		}
 
+		private Outcome _outcome;
+		[ProtoMember(2, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
+		public Outcome Outcome {
+			get { return _outcome; }
+			set { _outcome = value; }
+		}
+
+		private ObservedGuildInfo _targetGuildInfo = null;
+		[ProtoMember(3, IsRequired=false, Name=@"target_guild_info", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ObservedGuildInfo TargetGuildInfo {
+			get { return _targetGuildInfo; }
+			set { _targetGuildInfo = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(4, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private bool _initiated;
+		[ProtoMember(5, IsRequired=false, Name=@"initiated", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Initiated {
+			get { return _initiated; }
+			set { _initiated = value; }
+		}
+
+		private bool _replayAvailable;
+		[ProtoMember(6, IsRequired=false, Name=@"replay_available", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ReplayAvailable {
+			get { return _replayAvailable; }
+			set { _replayAvailable = value; }
+		}
+
+		private string _targetPlayerAvatarRef = "";
+		[ProtoMember(7, IsRequired=false, Name=@"target_player_avatar_ref", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetPlayerAvatarRef {
+			get { return _targetPlayerAvatarRef; }
+			set { _targetPlayerAvatarRef = value; }
+		}
+
+		private string _targetPlayerFullName = "";
+		[ProtoMember(8, IsRequired=false, Name=@"target_player_full_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetPlayerFullName {
+			get { return _targetPlayerFullName; }
+			set { _targetPlayerFullName = value; }
+		}
+
+		private string _targetPlayerId = "";
+		[ProtoMember(9, IsRequired=false, Name=@"target_player_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetPlayerId {
+			get { return _targetPlayerId; }
+			set { _targetPlayerId = value; }
+		}
+
+		private long _timeTillNextRevenge;
+		[ProtoMember(10, IsRequired=false, Name=@"time_till_next_revenge", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long TimeTillNextRevenge {
+			get { return _timeTillNextRevenge; }
+			set { _timeTillNextRevenge = value; }
+		}
+
+		private int _totalXp;
+		[ProtoMember(11, IsRequired=false, Name=@"total_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TotalXp {
+			get { return _totalXp; }
+			set { _totalXp = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -752,6 +854,74 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleReplay")]
 	[global::System.Serializable]
 	public class BattleReplay : IExtensible {
+		private Squad _allySquad = null;
+		[ProtoMember(1, IsRequired=false, Name=@"ally_squad", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Squad AllySquad {
+			get { return _allySquad; }
+			set { _allySquad = value; }
+		}
+
+		private readonly List<Unit> _allyUnit = new List<Unit>();
+		[ProtoMember(2, Name=@"ally_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> AllyUnit {
+			get { return _allyUnit; }
+		}
+
+		private Squad _enemySquad = null;
+		[ProtoMember(3, IsRequired=false, Name=@"enemy_squad", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Squad EnemySquad {
+			get { return _enemySquad; }
+			set { _enemySquad = value; }
+		}
+
+		private readonly List<Unit> _enemyUnit = new List<Unit>();
+		[ProtoMember(4, Name=@"enemy_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> EnemyUnit {
+			get { return _enemyUnit; }
+		}
+
+		private readonly List<BattleAction> _action = new List<BattleAction>();
+		[ProtoMember(5, Name=@"action", DataFormat = DataFormat.Default)]
+		public List<BattleAction> Action {
+			get { return _action; }
+		}
+
+		private readonly List<Rune> _enemyRune = new List<Rune>();
+		[ProtoMember(6, Name=@"enemy_rune", DataFormat = DataFormat.Default)]
+		public List<Rune> EnemyRune {
+			get { return _enemyRune; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(7, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private Outcome _outcome;
+		[ProtoMember(8, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
+		public Outcome Outcome {
+			get { return _outcome; }
+			set { _outcome = value; }
+		}
+
+		private OutcomeReason _outcomeReason;
+		[ProtoMember(9, IsRequired=false, Name=@"outcome_reason", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(OutcomeReason.NONE)]
+		public OutcomeReason OutcomeReason {
+			get { return _outcomeReason; }
+			set { _outcomeReason = value; }
+		}
+
+		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
+		[ProtoMember(10, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
+		public List<UnitBattleData> UnitBattleData {
+			get { return _unitBattleData; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -848,6 +1018,292 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleResult")]
 	[global::System.Serializable]
 	public class BattleResult : IExtensible {
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private bool _awardDelayedLoot;
+		[ProtoMember(2, IsRequired=false, Name=@"award_delayed_loot", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AwardDelayedLoot {
+			get { return _awardDelayedLoot; }
+			set { _awardDelayedLoot = value; }
+		}
+
+		private Squad _enemySquad = null;
+		[ProtoMember(3, IsRequired=false, Name=@"enemy_squad", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Squad EnemySquad {
+			get { return _enemySquad; }
+			set { _enemySquad = value; }
+		}
+
+		private readonly List<Unit> _enemyUnit = new List<Unit>();
+		[ProtoMember(4, Name=@"enemy_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> EnemyUnit {
+			get { return _enemyUnit; }
+		}
+
+		private readonly List<UnitEquippedRune> _enemyUnitEquippedRune = new List<UnitEquippedRune>();
+		[ProtoMember(5, Name=@"enemy_unit_equipped_rune", DataFormat = DataFormat.Default)]
+		public List<UnitEquippedRune> EnemyUnitEquippedRune {
+			get { return _enemyUnitEquippedRune; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(6, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private Outcome _outcome;
+		[ProtoMember(7, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
+		public Outcome Outcome {
+			get { return _outcome; }
+			set { _outcome = value; }
+		}
+
+		private int _playerCurrentLevelXp;
+		[ProtoMember(8, IsRequired=false, Name=@"player_current_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerCurrentLevelXp {
+			get { return _playerCurrentLevelXp; }
+			set { _playerCurrentLevelXp = value; }
+		}
+
+		private Inventory _playerInventory = null;
+		[ProtoMember(9, IsRequired=false, Name=@"player_inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory PlayerInventory {
+			get { return _playerInventory; }
+			set { _playerInventory = value; }
+		}
+
+		private int _playerLevel;
+		[ProtoMember(10, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerLevel {
+			get { return _playerLevel; }
+			set { _playerLevel = value; }
+		}
+
+		private int _playerMaxBanners;
+		[ProtoMember(11, IsRequired=false, Name=@"player_max_banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerMaxBanners {
+			get { return _playerMaxBanners; }
+			set { _playerMaxBanners = value; }
+		}
+
+		private int _playerNextLevelXp;
+		[ProtoMember(12, IsRequired=false, Name=@"player_next_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerNextLevelXp {
+			get { return _playerNextLevelXp; }
+			set { _playerNextLevelXp = value; }
+		}
+
+		private int _playerTrophies;
+		[ProtoMember(13, IsRequired=false, Name=@"player_trophies", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerTrophies {
+			get { return _playerTrophies; }
+			set { _playerTrophies = value; }
+		}
+
+		private int _playerXp;
+		[ProtoMember(14, IsRequired=false, Name=@"player_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerXp {
+			get { return _playerXp; }
+			set { _playerXp = value; }
+		}
+
+		private int _replayTrophiesGain;
+		[ProtoMember(15, IsRequired=false, Name=@"replay_trophies_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int ReplayTrophiesGain {
+			get { return _replayTrophiesGain; }
+			set { _replayTrophiesGain = value; }
+		}
+
+		private int _replayTrophiesLoss;
+		[ProtoMember(16, IsRequired=false, Name=@"replay_trophies_loss", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int ReplayTrophiesLoss {
+			get { return _replayTrophiesLoss; }
+			set { _replayTrophiesLoss = value; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(17, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private int _trophiesDelta;
+		[ProtoMember(18, IsRequired=false, Name=@"trophies_delta", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophiesDelta {
+			get { return _trophiesDelta; }
+			set { _trophiesDelta = value; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(19, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
+		}
+
+		private readonly List<UnitEquippedRune> _unitEquippedRune = new List<UnitEquippedRune>();
+		[ProtoMember(20, Name=@"unit_equipped_rune", DataFormat = DataFormat.Default)]
+		public List<UnitEquippedRune> UnitEquippedRune {
+			get { return _unitEquippedRune; }
+		}
+
+		private readonly List<BattleAction> _action = new List<BattleAction>();
+		[ProtoMember(21, Name=@"action", DataFormat = DataFormat.Default)]
+		public List<BattleAction> Action {
+			get { return _action; }
+		}
+
+		private readonly List<InventoryDelta> _battleAward = new List<InventoryDelta>();
+		[ProtoMember(22, Name=@"battle_award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> BattleAward {
+			get { return _battleAward; }
+		}
+
+		private bool _canRequestAlly;
+		[ProtoMember(23, IsRequired=false, Name=@"can_request_ally", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool CanRequestAlly {
+			get { return _canRequestAlly; }
+			set { _canRequestAlly = value; }
+		}
+
+		private long _currentServerTime;
+		[ProtoMember(24, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
+		private readonly List<Rune> _enemyRune = new List<Rune>();
+		[ProtoMember(25, Name=@"enemy_rune", DataFormat = DataFormat.Default)]
+		public List<Rune> EnemyRune {
+			get { return _enemyRune; }
+		}
+
+		private long _energyFullTime;
+		[ProtoMember(26, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
+		}
+
+		private string _id = "";
+		[ProtoMember(27, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private OutcomeReason _outcomeReason;
+		[ProtoMember(28, IsRequired=false, Name=@"outcome_reason", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(OutcomeReason.NONE)]
+		public OutcomeReason OutcomeReason {
+			get { return _outcomeReason; }
+			set { _outcomeReason = value; }
+		}
+
+		private Rank _playerRank = null;
+		[ProtoMember(29, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Rank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
+		}
+
+		private bool _rateThisApp;
+		[ProtoMember(30, IsRequired=false, Name=@"rate_this_app", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool RateThisApp {
+			get { return _rateThisApp; }
+			set { _rateThisApp = value; }
+		}
+
+		private InventoryDelta _replayAward = null;
+		[ProtoMember(31, IsRequired=false, Name=@"replay_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta ReplayAward {
+			get { return _replayAward; }
+			set { _replayAward = value; }
+		}
+
+		private long _staminaFullTime;
+		[ProtoMember(32, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
+		private int _trophyBannerAwardBonus;
+		[ProtoMember(33, IsRequired=false, Name=@"trophy_banner_award_bonus", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophyBannerAwardBonus {
+			get { return _trophyBannerAwardBonus; }
+			set { _trophyBannerAwardBonus = value; }
+		}
+
+		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
+		[ProtoMember(34, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
+		public List<UnitBattleData> UnitBattleData {
+			get { return _unitBattleData; }
+		}
+
+		private int _xpBannerAwardBonus;
+		[ProtoMember(35, IsRequired=false, Name=@"xp_banner_award_bonus", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpBannerAwardBonus {
+			get { return _xpBannerAwardBonus; }
+			set { _xpBannerAwardBonus = value; }
+		}
+
+		private int _xpRuneBonus;
+		[ProtoMember(36, IsRequired=false, Name=@"xp_rune_bonus", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpRuneBonus {
+			get { return _xpRuneBonus; }
+			set { _xpRuneBonus = value; }
+		}
+
+		private readonly List<BattleTip> _battleTip = new List<BattleTip>();
+		[ProtoMember(37, Name=@"battle_tip", DataFormat = DataFormat.Default)]
+		public List<BattleTip> BattleTip {
+			get { return _battleTip; }
+		}
+
+		private readonly List<GameChangerEffect> _gameChangerEffect = new List<GameChangerEffect>();
+		[ProtoMember(38, Name=@"game_changer_effect", DataFormat = DataFormat.Default)]
+		public List<GameChangerEffect> GameChangerEffect {
+			get { return _gameChangerEffect; }
+		}
+
+		private LossOffer _lossOffer = null;
+		[ProtoMember(39, IsRequired=false, Name=@"loss_offer", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public LossOffer LossOffer {
+			get { return _lossOffer; }
+			set { _lossOffer = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -856,6 +1312,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleTip")]
 	[global::System.Serializable]
 	public class BattleTip : IExtensible {
+		private string _key = "";
+		[ProtoMember(1, IsRequired=false, Name=@"key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Key {
+			get { return _key; }
+			set { _key = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1006,6 +1470,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BuySquadSlotResponse")]
 	[global::System.Serializable]
 	public class BuySquadSlotResponse : IExtensible {
+		private Inventory _inventory = null;
+		[ProtoMember(1, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1234,6 +1706,22 @@ namespace Protos {
 			set { _purchasedResult = value; }
 		}
 
+		private Inventory _inventory = null;
+		[ProtoMember(3, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
+		private Store _store = null;
+		[ProtoMember(4, IsRequired=false, Name=@"store", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Store Store {
+			get { return _store; }
+			set { _store = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -1452,6 +1940,14 @@ namespace Protos {
 		public long StaminaFullTime {
 			get { return _staminaFullTime; }
 			set { _staminaFullTime = value; }
+		}
+
+		private InventoryDelta _inventoryDelta = null;
+		[ProtoMember(5, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta InventoryDelta {
+			get { return _inventoryDelta; }
+			set { _inventoryDelta = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2018,6 +2514,12 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifyDataRarity")]
 	[global::System.Serializable]
 	public class FortifyDataRarity : IExtensible {
+		private readonly List<float> _tierLevelBonus = new List<float>();
+		[ProtoMember(1, Name=@"tier_level_bonus", DataFormat = DataFormat.Default)]
+		public List<float> TierLevelBonus {
+			get { return _tierLevelBonus; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2196,6 +2698,42 @@ namespace Protos {
 	[ProtoContract(Name=@"GameChangerEffect")]
 	[global::System.Serializable]
 	public class GameChangerEffect : IExtensible {
+		private int _effectValue;
+		[ProtoMember(1, IsRequired=false, Name=@"effect_value", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EffectValue {
+			get { return _effectValue; }
+			set { _effectValue = value; }
+		}
+
+		private string _effectValueDescription = "";
+		[ProtoMember(2, IsRequired=false, Name=@"effect_value_description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EffectValueDescription {
+			get { return _effectValueDescription; }
+			set { _effectValueDescription = value; }
+		}
+
+		private readonly List<string> _enemyItemTargetId = new List<string>();
+		[ProtoMember(3, Name=@"enemy_item_target_id", DataFormat = DataFormat.Default)]
+		public List<string> EnemyItemTargetId {
+			get { return _enemyItemTargetId; }
+		}
+
+		private readonly List<string> _playerItemTargetId = new List<string>();
+		[ProtoMember(4, Name=@"player_item_target_id", DataFormat = DataFormat.Default)]
+		public List<string> PlayerItemTargetId {
+			get { return _playerItemTargetId; }
+		}
+
+		private string _type = "";
+		[ProtoMember(5, IsRequired=false, Name=@"type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Type {
+			get { return _type; }
+			set { _type = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2620,6 +3158,22 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildEventMessageParam")]
 	[global::System.Serializable]
 	public class GuildEventMessageParam : IExtensible {
+		private bool _locKey;
+		[ProtoMember(1, IsRequired=false, Name=@"loc_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool LocKey {
+			get { return _locKey; }
+			set { _locKey = value; }
+		}
+
+		private string _text = "";
+		[ProtoMember(2, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Text {
+			get { return _text; }
+			set { _text = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2968,6 +3522,30 @@ namespace Protos {
 	[ProtoContract(Name=@"HighlightColor")]
 	[global::System.Serializable]
 	public class HighlightColor : IExtensible {
+		private int _r;
+		[ProtoMember(1, IsRequired=false, Name=@"r", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int R {
+			get { return _r; }
+			set { _r = value; }
+		}
+
+		private int _g;
+		[ProtoMember(2, IsRequired=false, Name=@"g", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int G {
+			get { return _g; }
+			set { _g = value; }
+		}
+
+		private int _b;
+		[ProtoMember(3, IsRequired=false, Name=@"b", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int B {
+			get { return _b; }
+			set { _b = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -3266,6 +3844,14 @@ namespace Protos {
 			get { return _textureKey; }
 		}
 
+		private ViewRequirement _viewRequirement = null;
+		[ProtoMember(31, IsRequired=false, Name=@"view_requirement", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ViewRequirement ViewRequirement {
+			get { return _viewRequirement; }
+			set { _viewRequirement = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -3358,6 +3944,30 @@ namespace Protos {
 		[ProtoMember(4, Name=@"unit", DataFormat = DataFormat.Default)]
 		public List<Unit> Unit {
 			get { return _unit; }
+		}
+
+		private string _reasonCode = "";
+		[ProtoMember(5, IsRequired=false, Name=@"reason_code", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ReasonCode {
+			get { return _reasonCode; }
+			set { _reasonCode = value; }
+		}
+
+		private bool _delayed;
+		[ProtoMember(6, IsRequired=false, Name=@"delayed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Delayed {
+			get { return _delayed; }
+			set { _delayed = value; }
+		}
+
+		private string _reasonDetail = "";
+		[ProtoMember(7, IsRequired=false, Name=@"reason_detail", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ReasonDetail {
+			get { return _reasonDetail; }
+			set { _reasonDetail = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3462,6 +4072,14 @@ namespace Protos {
 		public int PlayerXp {
 			get { return _playerXp; }
 			set { _playerXp = value; }
+		}
+
+		private int _guildIcon;
+		[ProtoMember(8, IsRequired=false, Name=@"guild_icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildIcon {
+			get { return _guildIcon; }
+			set { _guildIcon = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3596,6 +4214,14 @@ namespace Protos {
 	[ProtoContract(Name=@"LossOffer")]
 	[global::System.Serializable]
 	public class LossOffer : IExtensible {
+		private string _interstitialId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"interstitial_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string InterstitialId {
+			get { return _interstitialId; }
+			set { _interstitialId = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -3810,6 +4436,14 @@ namespace Protos {
 		public InventoryDelta GuaranteedAward {
 			get { return _guaranteedAward; }
 			set { _guaranteedAward = value; }
+		}
+
+		private Squad _squad = null;
+		[ProtoMember(12, IsRequired=false, Name=@"squad", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Squad Squad {
+			get { return _squad; }
+			set { _squad = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4038,6 +4672,14 @@ namespace Protos {
 		public int UnlockInvItemQty {
 			get { return _unlockInvItemQty; }
 			set { _unlockInvItemQty = value; }
+		}
+
+		private HighlightColor _highlightColor = null;
+		[ProtoMember(18, IsRequired=false, Name=@"highlight_color", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public HighlightColor HighlightColor {
+			get { return _highlightColor; }
+			set { _highlightColor = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4374,6 +5016,30 @@ namespace Protos {
 	[ProtoContract(Name=@"NodePosition")]
 	[global::System.Serializable]
 	public class NodePosition : IExtensible {
+		private float _x;
+		[ProtoMember(1, IsRequired=false, Name=@"x", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float X {
+			get { return _x; }
+			set { _x = value; }
+		}
+
+		private float _y;
+		[ProtoMember(2, IsRequired=false, Name=@"y", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float Y {
+			get { return _y; }
+			set { _y = value; }
+		}
+
+		private float _z;
+		[ProtoMember(3, IsRequired=false, Name=@"z", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float Z {
+			get { return _z; }
+			set { _z = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -4469,17 +5135,39 @@ namespace Protos {
 		VICTORY = 0,
 		[ProtoEnum(Value=1, Name=@"DEFEAT")]
 		DEFEAT = 1,
+		[ProtoEnum(Value=0, Name=@"Victory")]
+		Victory = 0,
+		[ProtoEnum(Value=0, Name=@"Player")]
+		Player = 0,
+		[ProtoEnum(Value=0, Name=@"Win_LEFT")]
+		Win_LEFT = 0,
 	}
 
 	[ProtoContract(Name=@"OutcomeReason")]
 	public enum OutcomeReason {
-		[ProtoEnum(Value=0, Name=@"NORMAL")]
-		NORMAL = 0,
+		[ProtoEnum(Value=0, Name=@"NONE")]
+		NONE = 0,
 	}
 
 	[ProtoContract(Name=@"PVEAward")]
 	[global::System.Serializable]
 	public class PVEAward : IExtensible {
+		private int _xpGain;
+		[ProtoMember(1, IsRequired=false, Name=@"xp_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpGain {
+			get { return _xpGain; }
+			set { _xpGain = value; }
+		}
+
+		private InventoryDelta _inventoryDelta = null;
+		[ProtoMember(2, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta InventoryDelta {
+			get { return _inventoryDelta; }
+			set { _inventoryDelta = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -4528,6 +5216,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PVEStatus")]
 	[global::System.Serializable]
 	public class PVEStatus : IExtensible {
+		private int _currentMapStep;
+		[ProtoMember(1, IsRequired=false, Name=@"current_map_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentMapStep {
+			get { return _currentMapStep; }
+			set { _currentMapStep = value; }
+		}
+
+		private readonly List<MapStatus> _mapStatus = new List<MapStatus>();
+		[ProtoMember(2, Name=@"map_status", DataFormat = DataFormat.Default)]
+		public List<MapStatus> MapStatus {
+			get { return _mapStatus; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -4814,6 +5516,14 @@ namespace Protos {
 		public DisplayItemType DisplayItemType {
 			get { return _displayItemType; }
 			set { _displayItemType = value; }
+		}
+
+		private InventoryDelta _inventoryDelta = null;
+		[ProtoMember(10, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta InventoryDelta {
+			get { return _inventoryDelta; }
+			set { _inventoryDelta = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5516,6 +6226,22 @@ namespace Protos {
 			get { return _unit; }
 		}
 
+		private Inventory _inventory = null;
+		[ProtoMember(70, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
+		private Store _store = null;
+		[ProtoMember(71, IsRequired=false, Name=@"store", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Store Store {
+			get { return _store; }
+			set { _store = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -5758,6 +6484,22 @@ namespace Protos {
 	[ProtoContract(Name=@"Rank")]
 	[global::System.Serializable]
 	public class Rank : IExtensible {
+		private int _place;
+		[ProtoMember(1, IsRequired=false, Name=@"place", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Place {
+			get { return _place; }
+			set { _place = value; }
+		}
+
+		private int _size;
+		[ProtoMember(2, IsRequired=false, Name=@"size", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Size {
+			get { return _size; }
+			set { _size = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6736,6 +7478,78 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerStats")]
 	[global::System.Serializable]
 	public class PlayerStats : IExtensible {
+		private int _ascendancyRank;
+		[ProtoMember(1, IsRequired=false, Name=@"ascendancy_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int AscendancyRank {
+			get { return _ascendancyRank; }
+			set { _ascendancyRank = value; }
+		}
+
+		private int _bestTrophyCount;
+		[ProtoMember(2, IsRequired=false, Name=@"best_trophy_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BestTrophyCount {
+			get { return _bestTrophyCount; }
+			set { _bestTrophyCount = value; }
+		}
+
+		private int _currentPvpStreak;
+		[ProtoMember(3, IsRequired=false, Name=@"current_pvp_streak", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentPvpStreak {
+			get { return _currentPvpStreak; }
+			set { _currentPvpStreak = value; }
+		}
+
+		private int _pvpWins;
+		[ProtoMember(4, IsRequired=false, Name=@"pvp_wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PvpWins {
+			get { return _pvpWins; }
+			set { _pvpWins = value; }
+		}
+
+		private int _pvpLosses;
+		[ProtoMember(5, IsRequired=false, Name=@"pvp_losses", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PvpLosses {
+			get { return _pvpLosses; }
+			set { _pvpLosses = value; }
+		}
+
+		private int _pvpEventWins;
+		[ProtoMember(6, IsRequired=false, Name=@"pvp_event_wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PvpEventWins {
+			get { return _pvpEventWins; }
+			set { _pvpEventWins = value; }
+		}
+
+		private int _pvpEventLosses;
+		[ProtoMember(7, IsRequired=false, Name=@"pvp_event_losses", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PvpEventLosses {
+			get { return _pvpEventLosses; }
+			set { _pvpEventLosses = value; }
+		}
+
+		private int _bestBannerCount;
+		[ProtoMember(8, IsRequired=false, Name=@"best_banner_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BestBannerCount {
+			get { return _bestBannerCount; }
+			set { _bestBannerCount = value; }
+		}
+
+		private long _joinDate;
+		[ProtoMember(9, IsRequired=false, Name=@"join_date", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long JoinDate {
+			get { return _joinDate; }
+			set { _joinDate = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6744,6 +7558,22 @@ namespace Protos {
 	[ProtoContract(Name=@"PackCounter")]
 	[global::System.Serializable]
 	public class PackCounter : IExtensible {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private int _value;
+		[ProtoMember(2, IsRequired=false, Name=@"value", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Value {
+			get { return _value; }
+			set { _value = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
