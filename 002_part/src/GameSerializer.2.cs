@@ -3271,6 +3271,12 @@ public sealed partial class GameSerializer {
     static void Write(Protos.Inventory obj, ProtoWriter writer) {
         foreach(Protos.InventoryItem item in obj.Item) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.PurchasedItem item in obj.Purchased) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.VipBronzeEnd != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.VipBronzeEnd, writer); }
+        if(obj.VipSilverEnd != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.VipSilverEnd, writer); }
+        if(obj.VipGoldEnd != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.VipGoldEnd, writer); }
+        if(obj.VipBronzeDaysToClaim != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.VipBronzeDaysToClaim, writer); }
+        if(obj.VipSilverDaysToClaim != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.VipSilverDaysToClaim, writer); }
+        if(obj.VipGoldDaysToClaim != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.VipGoldDaysToClaim, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3281,6 +3287,12 @@ public sealed partial class GameSerializer {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Item.Add(Read((Protos.InventoryItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Purchased.Add(Read((Protos.PurchasedItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.VipBronzeEnd = reader.ReadInt64(); break;
+                case 4: obj.VipSilverEnd = reader.ReadInt64(); break;
+                case 5: obj.VipGoldEnd = reader.ReadInt64(); break;
+                case 6: obj.VipBronzeDaysToClaim = reader.ReadInt32(); break;
+                case 7: obj.VipSilverDaysToClaim = reader.ReadInt32(); break;
+                case 8: obj.VipGoldDaysToClaim = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5120,6 +5132,7 @@ public sealed partial class GameSerializer {
         if(obj.GiantUnitId != null && obj.GiantUnitId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.GiantUnitId, writer); }
         if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
         foreach(string item in obj.RuneId) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.PrestigeRuneUnlocked != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.PrestigeRuneUnlocked, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5132,6 +5145,7 @@ public sealed partial class GameSerializer {
                 case 2: obj.GiantUnitId = reader.ReadString(); break;
                 case 3: obj.SquadIndex = reader.ReadInt32(); break;
                 case 4: obj.RuneId.Add(reader.ReadString()); break;
+                case 5: obj.PrestigeRuneUnlocked = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5241,6 +5255,10 @@ public sealed partial class GameSerializer {
         if(obj.BannerTextLocKey != null && obj.BannerTextLocKey != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.BannerTextLocKey, writer); }
         if(obj.HideUnaffordable != false) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HideUnaffordable, writer); }
         if(obj.UiMainbg != null && obj.UiMainbg != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.UiMainbg, writer); }
+        foreach(Protos.PackCounter item in obj.PackCounter) { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FeaturedImage != null && obj.FeaturedImage != "") { ProtoWriter.WriteFieldHeader(23, WireType.String, writer); ProtoWriter.WriteString(obj.FeaturedImage, writer); }
+        if(obj.MinGearSpace != 0) { ProtoWriter.WriteFieldHeader(24, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinGearSpace, writer); }
+        if(obj.LootBoxInfo != null && obj.LootBoxInfo != "") { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); ProtoWriter.WriteString(obj.LootBoxInfo, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5269,6 +5287,10 @@ public sealed partial class GameSerializer {
                 case 19: obj.BannerTextLocKey = reader.ReadString(); break;
                 case 20: obj.HideUnaffordable = reader.ReadBoolean(); break;
                 case 21: obj.UiMainbg = reader.ReadString(); break;
+                case 22: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PackCounter.Add(Read((Protos.PackCounter)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 23: obj.FeaturedImage = reader.ReadString(); break;
+                case 24: obj.MinGearSpace = reader.ReadInt32(); break;
+                case 25: obj.LootBoxInfo = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

@@ -217,6 +217,14 @@ namespace Protos
 		{
 			get { return _runeId; }
 		}
+		private bool _prestigeRuneUnlocked = default(bool);
+		[global::ProtoBuf.ProtoMember(5, IsRequired = false, Name=@"prestige_rune_unlocked", DataFormat = global::ProtoBuf.DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValue(default(bool))]
+		public bool PrestigeRuneUnlocked
+		{
+			get { return _prestigeRuneUnlocked; }
+			set { _prestigeRuneUnlocked = value; }
+		}
 
 		private global::ProtoBuf.IExtension extensionObject;
 		global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
@@ -491,6 +499,36 @@ namespace Protos
 		{
 			get { return _uiMainbg; }
 			set { _uiMainbg = value; }
+		}
+		private readonly global::System.Collections.Generic.List<Protos.PackCounter> _packCounter = new global::System.Collections.Generic.List<Protos.PackCounter>();
+		[global::ProtoBuf.ProtoMember(22, Name=@"pack_counter", DataFormat = global::ProtoBuf.DataFormat.Default)]
+		public global::System.Collections.Generic.List<Protos.PackCounter> PackCounter
+		{
+			get { return _packCounter; }
+		}
+		private string _featuredImage = string.Empty;
+		[global::System.ComponentModel.DefaultValue("")]
+		[global::ProtoBuf.ProtoMember(23, IsRequired = false, Name=@"featured_image", DataFormat = global::ProtoBuf.DataFormat.Default)]
+		public string FeaturedImage
+		{
+			get { return _featuredImage; }
+			set { _featuredImage = value; }
+		}
+		private int _minGearSpace = default(int);
+		[global::ProtoBuf.ProtoMember(24, IsRequired = false, Name=@"min_gear_space", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValue(default(int))]
+		public int MinGearSpace
+		{
+			get { return _minGearSpace; }
+			set { _minGearSpace = value; }
+		}
+		private string _lootBoxInfo = string.Empty;
+		[global::System.ComponentModel.DefaultValue("")]
+		[global::ProtoBuf.ProtoMember(25, IsRequired = false, Name=@"loot_box_info", DataFormat = global::ProtoBuf.DataFormat.Default)]
+		public string LootBoxInfo
+		{
+			get { return _lootBoxInfo; }
+			set { _lootBoxInfo = value; }
 		}
 
 		private global::ProtoBuf.IExtension extensionObject;

@@ -26,6 +26,60 @@ namespace Protos
             get { return _purchased; }
         }
 
+        private long _vipBronzeEnd;
+        [ProtoMember(3, IsRequired = false, Name = @"vip_bronze_end", DataFormat = DataFormat.TwosComplement)]
+        [System.ComponentModel.DefaultValue(default(long))]
+        public long VipBronzeEnd
+        {
+            get { return _vipBronzeEnd; }
+            set { _vipBronzeEnd = value; }
+        }
+
+        private long _vipSilverEnd;
+        [ProtoMember(4, IsRequired = false, Name = @"vip_silver_end", DataFormat = DataFormat.TwosComplement)]
+        [System.ComponentModel.DefaultValue(default(long))]
+        public long VipSilverEnd
+        {
+            get { return _vipSilverEnd; }
+            set { _vipSilverEnd = value; }
+        }
+
+        private long _vipGoldEnd;
+        [ProtoMember(5, IsRequired = false, Name = @"vip_gold_end", DataFormat = DataFormat.TwosComplement)]
+        [System.ComponentModel.DefaultValue(default(long))]
+        public long VipGoldEnd
+        {
+            get { return _vipGoldEnd; }
+            set { _vipGoldEnd = value; }
+        }
+
+        private int _vipBronzeDaysToClaim;
+        [ProtoMember(6, IsRequired = false, Name = @"vip_bronze_days_to_claim", DataFormat = DataFormat.TwosComplement)]
+        [System.ComponentModel.DefaultValue(default(int))]
+        public int VipBronzeDaysToClaim
+        {
+            get { return _vipBronzeDaysToClaim; }
+            set { _vipBronzeDaysToClaim = value; }
+        }
+
+        private int _vipSilverDaysToClaim;
+        [ProtoMember(7, IsRequired = false, Name = @"vip_silver_days_to_claim", DataFormat = DataFormat.TwosComplement)]
+        [System.ComponentModel.DefaultValue(default(int))]
+        public int VipSilverDaysToClaim
+        {
+            get { return _vipSilverDaysToClaim; }
+            set { _vipSilverDaysToClaim = value; }
+        }
+
+        private int _vipGoldDaysToClaim;
+        [ProtoMember(8, IsRequired = false, Name = @"vip_gold_days_to_claim", DataFormat = DataFormat.TwosComplement)]
+        [System.ComponentModel.DefaultValue(default(int))]
+        public int VipGoldDaysToClaim
+        {
+            get { return _vipGoldDaysToClaim; }
+            set { _vipGoldDaysToClaim = value; }
+        }
+
         /// <summary>
         /// Keeps fields this contract does not know, so they survive a decode and re-encode.
         /// </summary>

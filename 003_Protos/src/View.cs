@@ -15,7 +15,16 @@ namespace Protos
         [ProtoEnum(Name = @"UNIT_STORE", Value = 1)]
         UNITSTORE = 1,
         [ProtoEnum(Name = @"MAIN_SCREEN", Value = 2)]
-        MAINSCREEN = 2
+        MAINSCREEN = 2,
+        /// <summary>
+        /// Older names of the same three links; they travel as the same wire values.
+        /// </summary>
+        [ProtoEnum(Name = @"GEMS", Value = 0)]
+        GEMS = 0,
+        [ProtoEnum(Name = @"HEROES", Value = 1)]
+        HEROES = 1,
+        [ProtoEnum(Name = @"RUNES", Value = 2)]
+        RUNES = 2
     }
     [Serializable, ProtoContract(Name = @"ViewRequirement")]
     public class ViewRequirement : IExtensible
