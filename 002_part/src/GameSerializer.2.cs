@@ -726,8 +726,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AcceptJoinResponse obj, ProtoWriter writer) {
-        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -736,8 +736,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -745,11 +745,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Achievement obj, ProtoWriter writer) {
-        if(obj.Achieved != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Achieved, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.Progress != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Progress, writer); }
-        if(obj.ProgressDelta != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ProgressDelta, writer); }
-        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Achieved != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Achieved, writer); }
+        if(obj.Progress != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Progress, writer); }
+        if(obj.ProgressDelta != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ProgressDelta, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -758,11 +758,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Achieved = reader.ReadBoolean(); break;
-                case 2: obj.Id = reader.ReadString(); break;
-                case 3: obj.Progress = reader.ReadInt64(); break;
-                case 4: obj.ProgressDelta = reader.ReadInt64(); break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.Achieved = reader.ReadBoolean(); break;
+                case 4: obj.Progress = reader.ReadInt64(); break;
+                case 5: obj.ProgressDelta = reader.ReadInt64(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -898,8 +898,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.ApplyRunesRequest obj, ProtoWriter writer) {
         foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Rune item in obj.RuneToDelete) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
+        if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
+        foreach(Protos.Rune item in obj.RuneToDelete) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -909,8 +909,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RuneToDelete.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: obj.SquadIndex = reader.ReadInt32(); break;
+                case 2: obj.SquadIndex = reader.ReadInt32(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RuneToDelete.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -918,8 +918,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ApplyRunesResponse obj, ProtoWriter writer) {
-        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -928,8 +928,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -956,8 +956,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ArchetypeSlot obj, ProtoWriter writer) {
-        if(obj.Value != 0F) { ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.Value, writer); }
-        if(obj.TargetAttribute != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TargetAttribute, writer); }
+        if(obj.TargetAttribute != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TargetAttribute, writer); }
+        if(obj.Value != 0F) { ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.Value, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -966,8 +966,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Value = reader.ReadSingle(); break;
-                case 2: obj.TargetAttribute = reader.ReadInt32(); break;
+                case 1: obj.TargetAttribute = reader.ReadInt32(); break;
+                case 2: obj.Value = reader.ReadSingle(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -975,10 +975,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AttackRange obj, ProtoWriter writer) {
-        if(obj.AbsoluteRange != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AbsoluteRange, writer); }
+        if(obj.StartInclusive != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StartInclusive, writer); }
         if(obj.EndInclusive != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EndInclusive, writer); }
-        if(obj.RelativeRange != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RelativeRange, writer); }
-        if(obj.StartInclusive != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StartInclusive, writer); }
+        if(obj.AbsoluteRange != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AbsoluteRange, writer); }
+        if(obj.RelativeRange != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RelativeRange, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -987,10 +987,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.AbsoluteRange = reader.ReadInt32(); break;
+                case 1: obj.StartInclusive = reader.ReadInt32(); break;
                 case 2: obj.EndInclusive = reader.ReadInt32(); break;
-                case 3: obj.RelativeRange = reader.ReadInt32(); break;
-                case 4: obj.StartInclusive = reader.ReadInt32(); break;
+                case 3: obj.AbsoluteRange = reader.ReadInt32(); break;
+                case 4: obj.RelativeRange = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1008,11 +1008,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthFacebookResponse obj, ProtoWriter writer) {
-        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
-        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
-        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
-        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
-        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
+        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
+        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1021,11 +1021,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
-                case 2: obj.AuthId = reader.ReadString(); break;
-                case 3: obj.AuthToken = reader.ReadString(); break;
-                case 4: obj.BindChallenge = reader.ReadBoolean(); break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.AuthId = reader.ReadString(); break;
+                case 2: obj.AuthToken = reader.ReadString(); break;
+                case 3: obj.BindChallenge = reader.ReadBoolean(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1043,11 +1043,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGameCenterResponse obj, ProtoWriter writer) {
-        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
-        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
-        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
-        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
-        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
+        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
+        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1056,11 +1056,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
-                case 2: obj.AuthId = reader.ReadString(); break;
-                case 3: obj.AuthToken = reader.ReadString(); break;
-                case 4: obj.BindChallenge = reader.ReadBoolean(); break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.AuthId = reader.ReadString(); break;
+                case 2: obj.BindChallenge = reader.ReadBoolean(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.AuthToken = reader.ReadString(); break;
+                case 5: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1078,11 +1078,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGoogleResponse obj, ProtoWriter writer) {
-        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
-        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
-        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
-        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
-        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AuthId != null && obj.AuthId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AuthId, writer); }
+        if(obj.AuthToken != null && obj.AuthToken != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AuthToken, writer); }
+        if(obj.BindChallenge != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.BindChallenge, writer); }
+        foreach(Protos.PlayerResponse item in obj.ConflictingPlayer) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.IsFirstFacebookLogin != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsFirstFacebookLogin, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1091,11 +1091,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
-                case 2: obj.AuthId = reader.ReadString(); break;
-                case 3: obj.AuthToken = reader.ReadString(); break;
-                case 4: obj.BindChallenge = reader.ReadBoolean(); break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.AuthId = reader.ReadString(); break;
+                case 2: obj.AuthToken = reader.ReadString(); break;
+                case 3: obj.BindChallenge = reader.ReadBoolean(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConflictingPlayer.Add(Read((Protos.PlayerResponse)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.IsFirstFacebookLogin = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1152,13 +1152,13 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleAction obj, ProtoWriter writer) {
-        foreach(Protos.StatusAilments item in obj.Ailment) WriteEnum(1, item, writer);
-        foreach(Protos.Target item in obj.Target) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.AbilityId != null && obj.AbilityId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AbilityId, writer); }
-        if(obj.ActionId != null && obj.ActionId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.ActionId, writer); }
-        if(obj.Crit != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Crit, writer); }
-        if(obj.ReplayAttack != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ReplayAttack, writer); }
-        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.ActionId != null && obj.ActionId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ActionId, writer); }
+        if(obj.AbilityId != null && obj.AbilityId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AbilityId, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.Crit != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Crit, writer); }
+        if(obj.ReplayAttack != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ReplayAttack, writer); }
+        foreach(Protos.Target item in obj.Target) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.StatusAilments item in obj.Ailment) WriteEnum(7, item, writer);
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1167,13 +1167,13 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: ReadRepeated(obj.Ailment, WireType.Variant, r => ReadEnum<Protos.StatusAilments>(r), reader); break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Target.Add(Read((Protos.Target)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: obj.AbilityId = reader.ReadString(); break;
-                case 4: obj.ActionId = reader.ReadString(); break;
-                case 5: obj.Crit = reader.ReadBoolean(); break;
-                case 6: obj.ReplayAttack = reader.ReadBoolean(); break;
-                case 7: obj.UnitId = reader.ReadString(); break;
+                case 1: obj.ActionId = reader.ReadString(); break;
+                case 2: obj.AbilityId = reader.ReadString(); break;
+                case 3: obj.UnitId = reader.ReadString(); break;
+                case 4: obj.Crit = reader.ReadBoolean(); break;
+                case 5: obj.ReplayAttack = reader.ReadBoolean(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Target.Add(Read((Protos.Target)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: ReadRepeated(obj.Ailment, WireType.Variant, r => ReadEnum<Protos.StatusAilments>(r), reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1181,9 +1181,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleEnvironment obj, ProtoWriter writer) {
-        if(obj.MinPveStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPveStep, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
-        if(obj.Weight != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Weight, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.Weight != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Weight, writer); }
+        if(obj.MinPveStep != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPveStep, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1192,9 +1192,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.MinPveStep = reader.ReadInt32(); break;
-                case 2: obj.Name = reader.ReadString(); break;
-                case 3: obj.Weight = reader.ReadInt32(); break;
+                case 1: obj.Name = reader.ReadString(); break;
+                case 2: obj.Weight = reader.ReadInt32(); break;
+                case 3: obj.MinPveStep = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1236,17 +1236,17 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleRecord obj, ProtoWriter writer) {
-        if(obj.UnixTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.UnixTime, writer); }
-        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(2, obj.Outcome, writer); }
-        if(obj.TargetGuildInfo != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.TargetGuildInfo, writer); Write(obj.TargetGuildInfo, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.TargetPlayerAvatarRef != null && obj.TargetPlayerAvatarRef != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerAvatarRef, writer); }
+        if(obj.TargetPlayerId != null && obj.TargetPlayerId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerId, writer); }
+        if(obj.TargetPlayerFullName != null && obj.TargetPlayerFullName != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerFullName, writer); }
         if(obj.Initiated != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Initiated, writer); }
-        if(obj.ReplayAvailable != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ReplayAvailable, writer); }
-        if(obj.TargetPlayerAvatarRef != null && obj.TargetPlayerAvatarRef != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerAvatarRef, writer); }
-        if(obj.TargetPlayerFullName != null && obj.TargetPlayerFullName != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerFullName, writer); }
-        if(obj.TargetPlayerId != null && obj.TargetPlayerId != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.TargetPlayerId, writer); }
+        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(6, obj.Outcome, writer); }
+        if(obj.TotalXp != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalXp, writer); }
+        if(obj.UnixTime != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.UnixTime, writer); }
+        if(obj.ReplayAvailable != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ReplayAvailable, writer); }
         if(obj.TimeTillNextRevenge != 0L) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.TimeTillNextRevenge, writer); }
-        if(obj.TotalXp != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalXp, writer); }
+        if(obj.TargetGuildInfo != null) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.TargetGuildInfo, writer); Write(obj.TargetGuildInfo, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1255,17 +1255,17 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.UnixTime = reader.ReadInt64(); break;
-                case 2: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.TargetGuildInfo = Read(obj.TargetGuildInfo, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: obj.Id = reader.ReadString(); break;
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.TargetPlayerAvatarRef = reader.ReadString(); break;
+                case 3: obj.TargetPlayerId = reader.ReadString(); break;
+                case 4: obj.TargetPlayerFullName = reader.ReadString(); break;
                 case 5: obj.Initiated = reader.ReadBoolean(); break;
-                case 6: obj.ReplayAvailable = reader.ReadBoolean(); break;
-                case 7: obj.TargetPlayerAvatarRef = reader.ReadString(); break;
-                case 8: obj.TargetPlayerFullName = reader.ReadString(); break;
-                case 9: obj.TargetPlayerId = reader.ReadString(); break;
+                case 6: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
+                case 7: obj.TotalXp = reader.ReadInt32(); break;
+                case 8: obj.UnixTime = reader.ReadInt64(); break;
+                case 9: obj.ReplayAvailable = reader.ReadBoolean(); break;
                 case 10: obj.TimeTillNextRevenge = reader.ReadInt64(); break;
-                case 11: obj.TotalXp = reader.ReadInt32(); break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.TargetGuildInfo = Read(obj.TargetGuildInfo, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1273,15 +1273,15 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleReplay obj, ProtoWriter writer) {
-        if(obj.AllySquad != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.AllySquad, writer); Write(obj.AllySquad, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Unit item in obj.AllyUnit) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.EnemySquad != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.EnemySquad, writer); Write(obj.EnemySquad, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Unit item in obj.EnemyUnit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.BattleAction item in obj.Action) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Rune item in obj.EnemyRune) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(8, obj.Outcome, writer); }
-        if(obj.OutcomeReason != Protos.OutcomeReason.NONE) { WriteEnum(9, obj.OutcomeReason, writer); }
+        foreach(Protos.BattleAction item in obj.Action) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(2, obj.Outcome, writer); }
+        if(obj.OutcomeReason != Protos.OutcomeReason.NONE) { WriteEnum(3, obj.OutcomeReason, writer); }
+        if(obj.AllySquad != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.AllySquad, writer); Write(obj.AllySquad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.AllyUnit) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EnemySquad != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.EnemySquad, writer); Write(obj.EnemySquad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.EnemyUnit) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.EnemyRune) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -1291,15 +1291,15 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllySquad = Read(obj.AllySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemySquad = Read(obj.EnemySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Action.Add(Read((Protos.BattleAction)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyRune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 8: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
-                case 9: obj.OutcomeReason = ReadEnum<Protos.OutcomeReason>(reader); break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Action.Add(Read((Protos.BattleAction)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
+                case 3: obj.OutcomeReason = ReadEnum<Protos.OutcomeReason>(reader); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllySquad = Read(obj.AllySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AllyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemySquad = Read(obj.EnemySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyRune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -1342,10 +1342,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleRequest obj, ProtoWriter writer) {
-        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
+        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
         if(obj.PveNodeStep != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PveNodeStep, writer); }
         if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
-        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1354,10 +1354,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.EventId = reader.ReadString(); break;
+                case 1: obj.TargetId = reader.ReadString(); break;
                 case 2: obj.PveNodeStep = reader.ReadInt32(); break;
                 case 3: obj.SquadIndex = reader.ReadInt32(); break;
-                case 4: obj.TargetId = reader.ReadString(); break;
+                case 4: obj.EventId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1382,45 +1382,45 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.BattleResult obj, ProtoWriter writer) {
-        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.AwardDelayedLoot != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AwardDelayedLoot, writer); }
-        if(obj.EnemySquad != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.EnemySquad, writer); Write(obj.EnemySquad, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Unit item in obj.EnemyUnit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.UnitEquippedRune item in obj.EnemyUnitEquippedRune) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(7, obj.Outcome, writer); }
-        if(obj.PlayerCurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerCurrentLevelXp, writer); }
-        if(obj.PlayerInventory != null) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerInventory, writer); Write(obj.PlayerInventory, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
-        if(obj.PlayerMaxBanners != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerMaxBanners, writer); }
-        if(obj.PlayerNextLevelXp != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerNextLevelXp, writer); }
-        if(obj.PlayerTrophies != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerTrophies, writer); }
-        if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
-        if(obj.ReplayTrophiesGain != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ReplayTrophiesGain, writer); }
-        if(obj.ReplayTrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ReplayTrophiesLoss, writer); }
-        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.TrophiesDelta != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesDelta, writer); }
-        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.UnitEquippedRune item in obj.UnitEquippedRune) { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.BattleAction item in obj.Action) { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.InventoryDelta item in obj.BattleAward) { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.CanRequestAlly != false) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.CanRequestAlly, writer); }
-        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(24, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
-        foreach(Protos.Rune item in obj.EnemyRune) { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(26, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.OutcomeReason != Protos.OutcomeReason.NONE) { WriteEnum(28, obj.OutcomeReason, writer); }
-        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(29, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.RateThisApp != false) { ProtoWriter.WriteFieldHeader(30, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.RateThisApp, writer); }
+        foreach(Protos.BattleAction item in obj.Action) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Outcome != Protos.Outcome.WIN) { WriteEnum(3, obj.Outcome, writer); }
+        if(obj.OutcomeReason != Protos.OutcomeReason.NONE) { WriteEnum(4, obj.OutcomeReason, writer); }
+        if(obj.EnemySquad != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.EnemySquad, writer); Write(obj.EnemySquad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.EnemyUnit) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.RateThisApp != false) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.RateThisApp, writer); }
+        if(obj.CanRequestAlly != false) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.CanRequestAlly, writer); }
+        if(obj.XpRuneBonus != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpRuneBonus, writer); }
+        if(obj.XpBannerAwardBonus != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpBannerAwardBonus, writer); }
+        if(obj.TrophyBannerAwardBonus != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyBannerAwardBonus, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.EnemyRune) { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitEquippedRune item in obj.UnitEquippedRune) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitEquippedRune item in obj.EnemyUnitEquippedRune) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.LossOffer != null) { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.LossOffer, writer); Write(obj.LossOffer, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
+        if(obj.PlayerCurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(19, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerCurrentLevelXp, writer); }
+        if(obj.PlayerNextLevelXp != 0) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerNextLevelXp, writer); }
+        if(obj.PlayerTrophies != 0) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerTrophies, writer); }
+        if(obj.TrophiesDelta != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesDelta, writer); }
+        if(obj.PlayerMaxBanners != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerMaxBanners, writer); }
+        foreach(Protos.InventoryDelta item in obj.BattleAward) { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.AwardDelayedLoot != false) { ProtoWriter.WriteFieldHeader(25, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AwardDelayedLoot, writer); }
+        if(obj.PlayerInventory != null) { ProtoWriter.WriteFieldHeader(26, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerInventory, writer); Write(obj.PlayerInventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(28, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ReplayTrophiesGain != 0) { ProtoWriter.WriteFieldHeader(29, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ReplayTrophiesGain, writer); }
+        if(obj.ReplayTrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(30, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ReplayTrophiesLoss, writer); }
         if(obj.ReplayAward != null) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ReplayAward, writer); Write(obj.ReplayAward, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(32, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
-        if(obj.TrophyBannerAwardBonus != 0) { ProtoWriter.WriteFieldHeader(33, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyBannerAwardBonus, writer); }
-        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(34, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.XpBannerAwardBonus != 0) { ProtoWriter.WriteFieldHeader(35, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpBannerAwardBonus, writer); }
-        if(obj.XpRuneBonus != 0) { ProtoWriter.WriteFieldHeader(36, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpRuneBonus, writer); }
-        foreach(Protos.BattleTip item in obj.BattleTip) { ProtoWriter.WriteFieldHeader(37, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GameChangerEffect item in obj.GameChangerEffect) { ProtoWriter.WriteFieldHeader(38, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.LossOffer != null) { ProtoWriter.WriteFieldHeader(39, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.LossOffer, writer); Write(obj.LossOffer, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(32, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.BattleTip item in obj.BattleTip) { ProtoWriter.WriteFieldHeader(33, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GameChangerEffect item in obj.GameChangerEffect) { ProtoWriter.WriteFieldHeader(34, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(35, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(36, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(37, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(38, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(39, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1429,45 +1429,45 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.AwardDelayedLoot = reader.ReadBoolean(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemySquad = Read(obj.EnemySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnitEquippedRune.Add(Read((Protos.UnitEquippedRune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 7: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
-                case 8: obj.PlayerCurrentLevelXp = reader.ReadInt32(); break;
-                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerInventory = Read(obj.PlayerInventory, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 10: obj.PlayerLevel = reader.ReadInt32(); break;
-                case 11: obj.PlayerMaxBanners = reader.ReadInt32(); break;
-                case 12: obj.PlayerNextLevelXp = reader.ReadInt32(); break;
-                case 13: obj.PlayerTrophies = reader.ReadInt32(); break;
-                case 14: obj.PlayerXp = reader.ReadInt32(); break;
-                case 15: obj.ReplayTrophiesGain = reader.ReadInt32(); break;
-                case 16: obj.ReplayTrophiesLoss = reader.ReadInt32(); break;
-                case 17: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 18: obj.TrophiesDelta = reader.ReadInt32(); break;
-                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 20: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitEquippedRune.Add(Read((Protos.UnitEquippedRune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 21: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Action.Add(Read((Protos.BattleAction)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 22: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleAward.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 23: obj.CanRequestAlly = reader.ReadBoolean(); break;
-                case 24: obj.CurrentServerTime = reader.ReadInt64(); break;
-                case 25: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyRune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 26: obj.EnergyFullTime = reader.ReadInt64(); break;
-                case 27: obj.Id = reader.ReadString(); break;
-                case 28: obj.OutcomeReason = ReadEnum<Protos.OutcomeReason>(reader); break;
-                case 29: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 30: obj.RateThisApp = reader.ReadBoolean(); break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Action.Add(Read((Protos.BattleAction)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.Outcome = ReadEnum<Protos.Outcome>(reader); break;
+                case 4: obj.OutcomeReason = ReadEnum<Protos.OutcomeReason>(reader); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemySquad = Read(obj.EnemySquad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: obj.RateThisApp = reader.ReadBoolean(); break;
+                case 8: obj.CanRequestAlly = reader.ReadBoolean(); break;
+                case 9: obj.XpRuneBonus = reader.ReadInt32(); break;
+                case 10: obj.XpBannerAwardBonus = reader.ReadInt32(); break;
+                case 11: obj.TrophyBannerAwardBonus = reader.ReadInt32(); break;
+                case 12: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 13: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyRune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitEquippedRune.Add(Read((Protos.UnitEquippedRune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EnemyUnitEquippedRune.Add(Read((Protos.UnitEquippedRune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 16: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.LossOffer = Read(obj.LossOffer, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 17: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 18: obj.PlayerXp = reader.ReadInt32(); break;
+                case 19: obj.PlayerCurrentLevelXp = reader.ReadInt32(); break;
+                case 20: obj.PlayerNextLevelXp = reader.ReadInt32(); break;
+                case 21: obj.PlayerTrophies = reader.ReadInt32(); break;
+                case 22: obj.TrophiesDelta = reader.ReadInt32(); break;
+                case 23: obj.PlayerMaxBanners = reader.ReadInt32(); break;
+                case 24: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleAward.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 25: obj.AwardDelayedLoot = reader.ReadBoolean(); break;
+                case 26: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerInventory = Read(obj.PlayerInventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 27: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 28: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 29: obj.ReplayTrophiesGain = reader.ReadInt32(); break;
+                case 30: obj.ReplayTrophiesLoss = reader.ReadInt32(); break;
                 case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ReplayAward = Read(obj.ReplayAward, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 32: obj.StaminaFullTime = reader.ReadInt64(); break;
-                case 33: obj.TrophyBannerAwardBonus = reader.ReadInt32(); break;
-                case 34: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 35: obj.XpBannerAwardBonus = reader.ReadInt32(); break;
-                case 36: obj.XpRuneBonus = reader.ReadInt32(); break;
-                case 37: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleTip.Add(Read((Protos.BattleTip)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 38: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChangerEffect.Add(Read((Protos.GameChangerEffect)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 39: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.LossOffer = Read(obj.LossOffer, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 32: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 33: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleTip.Add(Read((Protos.BattleTip)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 34: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChangerEffect.Add(Read((Protos.GameChangerEffect)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 35: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 36: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 37: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 38: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 39: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1583,8 +1583,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ChangeSettingsResponse obj, ProtoWriter writer) {
-        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1593,8 +1593,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1602,9 +1602,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Claim obj, ProtoWriter writer) {
-        if(obj.Claimed != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Claimed, writer); }
-        if(obj.Param != null && obj.Param != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Param, writer); }
-        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
+        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
+        if(obj.Claimed != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Claimed, writer); }
+        if(obj.Param != null && obj.Param != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Param, writer); }
         if(obj.Type != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Type, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -1614,9 +1614,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Claimed = reader.ReadBoolean(); break;
-                case 2: obj.Param = reader.ReadString(); break;
-                case 3: obj.Quantity = reader.ReadInt32(); break;
+                case 1: obj.Quantity = reader.ReadInt32(); break;
+                case 2: obj.Claimed = reader.ReadBoolean(); break;
+                case 3: obj.Param = reader.ReadString(); break;
                 case 4: obj.Type = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -1659,8 +1659,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ClaimAllyCodeIncentiveResponse obj, ProtoWriter writer) {
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1669,8 +1669,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1715,8 +1715,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ClaimDelayedPurchaseResponse obj, ProtoWriter writer) {
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.PurchasedResult != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PurchasedResult, writer); Write(obj.PurchasedResult, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PurchasedResult != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PurchasedResult, writer); Write(obj.PurchasedResult, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.Store != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Store, writer); Write(obj.Store, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
@@ -1727,8 +1727,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PurchasedResult = Read(obj.PurchasedResult, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PurchasedResult = Read(obj.PurchasedResult, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Store = Read(obj.Store, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
@@ -1755,8 +1755,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ClaimFacebookLinkIncentiveResponse obj, ProtoWriter writer) {
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Award != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Award, writer); Write(obj.Award, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1765,8 +1765,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award = Read(obj.Award, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1792,8 +1792,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.ClaimGameEventRewardResponse obj, ProtoWriter writer) {
         foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1803,8 +1803,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1830,8 +1830,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.ClaimGuildEventRewardResponse obj, ProtoWriter writer) {
         foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryDelta item in obj.Award) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1841,8 +1841,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Award.Add(Read((Protos.InventoryDelta)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -1905,11 +1905,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ClaimResponse obj, ProtoWriter writer) {
-        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
-        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
-        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -1918,11 +1918,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.CurrentServerTime = reader.ReadInt64(); break;
-                case 2: obj.EnergyFullTime = reader.ReadInt64(); break;
-                case 3: obj.Id = reader.ReadString(); break;
-                case 4: obj.StaminaFullTime = reader.ReadInt64(); break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 3: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 4: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 5: obj.Id = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2038,8 +2038,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ConsumeUnitsRequest obj, ProtoWriter writer) {
-        foreach(string item in obj.SeedId) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
-        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
+        if(obj.TargetId != null && obj.TargetId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.TargetId, writer); }
+        foreach(string item in obj.SeedId) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2048,8 +2048,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.SeedId.Add(reader.ReadString()); break;
-                case 2: obj.TargetId = reader.ReadString(); break;
+                case 1: obj.TargetId = reader.ReadString(); break;
+                case 2: obj.SeedId.Add(reader.ReadString()); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2057,9 +2057,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ConsumeUnitsResponse obj, ProtoWriter writer) {
-        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2068,9 +2068,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2105,8 +2105,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.CraftRunesResponse obj, ProtoWriter writer) {
-        if(obj.CraftedRuneCount != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CraftedRuneCount, writer); }
-        if(obj.ResponseCode != Protos.RuneCraftingResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.RuneCraftingResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.CraftedRuneCount != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CraftedRuneCount, writer); }
         foreach(Protos.Rune item in obj.RuneInventory) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -2116,8 +2116,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.CraftedRuneCount = reader.ReadInt32(); break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.RuneCraftingResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.RuneCraftingResponseCode>(reader); break;
+                case 2: obj.CraftedRuneCount = reader.ReadInt32(); break;
                 case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RuneInventory.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -2155,8 +2155,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.CreateGuildResponse obj, ProtoWriter writer) {
-        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.PlayerRemainingGold != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerRemainingGold, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -2166,8 +2166,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: obj.PlayerRemainingGold = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -2254,13 +2254,13 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Filter obj, ProtoWriter writer) {
-        if(obj.MaxPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPlayerLevel, writer); }
-        if(obj.MaxPlayerSpend != 0D) { ProtoWriter.WriteFieldHeader(2, WireType.Fixed64, writer); ProtoWriter.WriteDouble(obj.MaxPlayerSpend, writer); }
-        if(obj.MaxPveMapNodeUnlocked != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPveMapNodeUnlocked, writer); }
-        if(obj.MaxPveMapUnlocked != null && obj.MaxPveMapUnlocked != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MaxPveMapUnlocked, writer); }
-        if(obj.MinPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPlayerLevel, writer); }
-        if(obj.MinPlayerSpend != 0D) { ProtoWriter.WriteFieldHeader(6, WireType.Fixed64, writer); ProtoWriter.WriteDouble(obj.MinPlayerSpend, writer); }
-        if(obj.MinPveMapNodeUnlocked != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPveMapNodeUnlocked, writer); }
+        if(obj.MinPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPlayerLevel, writer); }
+        if(obj.MaxPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPlayerLevel, writer); }
+        if(obj.MinPlayerSpend != 0D) { ProtoWriter.WriteFieldHeader(3, WireType.Fixed64, writer); ProtoWriter.WriteDouble(obj.MinPlayerSpend, writer); }
+        if(obj.MaxPlayerSpend != 0D) { ProtoWriter.WriteFieldHeader(4, WireType.Fixed64, writer); ProtoWriter.WriteDouble(obj.MaxPlayerSpend, writer); }
+        if(obj.MinPveMapNodeUnlocked != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MinPveMapNodeUnlocked, writer); }
+        if(obj.MaxPveMapNodeUnlocked != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPveMapNodeUnlocked, writer); }
+        if(obj.MaxPveMapUnlocked != null && obj.MaxPveMapUnlocked != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.MaxPveMapUnlocked, writer); }
         if(obj.MinPveMapUnlocked != null && obj.MinPveMapUnlocked != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.MinPveMapUnlocked, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -2270,13 +2270,13 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.MaxPlayerLevel = reader.ReadInt32(); break;
-                case 2: obj.MaxPlayerSpend = reader.ReadDouble(); break;
-                case 3: obj.MaxPveMapNodeUnlocked = reader.ReadInt32(); break;
-                case 4: obj.MaxPveMapUnlocked = reader.ReadString(); break;
-                case 5: obj.MinPlayerLevel = reader.ReadInt32(); break;
-                case 6: obj.MinPlayerSpend = reader.ReadDouble(); break;
-                case 7: obj.MinPveMapNodeUnlocked = reader.ReadInt32(); break;
+                case 1: obj.MinPlayerLevel = reader.ReadInt32(); break;
+                case 2: obj.MaxPlayerLevel = reader.ReadInt32(); break;
+                case 3: obj.MinPlayerSpend = reader.ReadDouble(); break;
+                case 4: obj.MaxPlayerSpend = reader.ReadDouble(); break;
+                case 5: obj.MinPveMapNodeUnlocked = reader.ReadInt32(); break;
+                case 6: obj.MaxPveMapNodeUnlocked = reader.ReadInt32(); break;
+                case 7: obj.MaxPveMapUnlocked = reader.ReadString(); break;
                 case 8: obj.MinPveMapUnlocked = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -2361,8 +2361,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.FortifySlot obj, ProtoWriter writer) {
-        if(obj.Index != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Index, writer); }
-        if(obj.UnitDefId != null && obj.UnitDefId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.UnitDefId, writer); }
+        if(obj.UnitDefId != null && obj.UnitDefId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitDefId, writer); }
+        if(obj.Index != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Index, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2371,8 +2371,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Index = reader.ReadInt32(); break;
-                case 2: obj.UnitDefId = reader.ReadString(); break;
+                case 1: obj.UnitDefId = reader.ReadString(); break;
+                case 2: obj.Index = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2380,8 +2380,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.FortifySlotInput obj, ProtoWriter writer) {
-        if(obj.Index != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Index, writer); }
-        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.Index != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Index, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2390,8 +2390,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Index = reader.ReadInt32(); break;
-                case 2: obj.UnitId = reader.ReadString(); break;
+                case 1: obj.UnitId = reader.ReadString(); break;
+                case 2: obj.Index = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2418,8 +2418,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.FortifyUnitResponse obj, ProtoWriter writer) {
-        foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ParentUnitId != null && obj.ParentUnitId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.ParentUnitId, writer); }
+        if(obj.ParentUnitId != null && obj.ParentUnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ParentUnitId, writer); }
+        foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2428,8 +2428,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.ParentUnitId = reader.ReadString(); break;
+                case 1: obj.ParentUnitId = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2454,10 +2454,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GalleryEntry obj, ProtoWriter writer) {
-        if(obj.Defeated != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Defeated, writer); }
-        if(obj.Fought != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Fought, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.Owned != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Owned, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Owned != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Owned, writer); }
+        if(obj.Fought != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Fought, writer); }
+        if(obj.Defeated != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Defeated, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2466,10 +2466,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Defeated = reader.ReadBoolean(); break;
-                case 2: obj.Fought = reader.ReadBoolean(); break;
-                case 3: obj.Id = reader.ReadString(); break;
-                case 4: obj.Owned = reader.ReadBoolean(); break;
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Owned = reader.ReadBoolean(); break;
+                case 3: obj.Fought = reader.ReadBoolean(); break;
+                case 4: obj.Defeated = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2477,8 +2477,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GameChanger obj, ProtoWriter writer) {
-        if(obj.Type != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Type, writer); }
-        if(obj.Value != null && obj.Value != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Value, writer); }
+        if(obj.Value != null && obj.Value != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Value, writer); }
+        if(obj.Type != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Type, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2487,8 +2487,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Type = reader.ReadInt32(); break;
-                case 2: obj.Value = reader.ReadString(); break;
+                case 1: obj.Value = reader.ReadString(); break;
+                case 2: obj.Type = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2496,11 +2496,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GameChangerEffect obj, ProtoWriter writer) {
-        if(obj.EffectValue != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EffectValue, writer); }
-        if(obj.EffectValueDescription != null && obj.EffectValueDescription != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.EffectValueDescription, writer); }
-        foreach(string item in obj.EnemyItemTargetId) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.Type != null && obj.Type != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Type, writer); }
+        if(obj.EffectValue != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EffectValue, writer); }
+        if(obj.EffectValueDescription != null && obj.EffectValueDescription != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.EffectValueDescription, writer); }
         foreach(string item in obj.PlayerItemTargetId) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
-        if(obj.Type != null && obj.Type != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Type, writer); }
+        foreach(string item in obj.EnemyItemTargetId) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2509,11 +2509,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.EffectValue = reader.ReadInt32(); break;
-                case 2: obj.EffectValueDescription = reader.ReadString(); break;
-                case 3: obj.EnemyItemTargetId.Add(reader.ReadString()); break;
+                case 1: obj.Type = reader.ReadString(); break;
+                case 2: obj.EffectValue = reader.ReadInt32(); break;
+                case 3: obj.EffectValueDescription = reader.ReadString(); break;
                 case 4: obj.PlayerItemTargetId.Add(reader.ReadString()); break;
-                case 5: obj.Type = reader.ReadString(); break;
+                case 5: obj.EnemyItemTargetId.Add(reader.ReadString()); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2531,10 +2531,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GameDataResponse obj, ProtoWriter writer) {
-        foreach(Protos.BattleEnvironment item in obj.BattleEnvironments) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.RuneDef item in obj.Runes) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.UnitDef item in obj.Units) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.UnitDef item in obj.Units) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.RuneDef item in obj.Runes) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.BattleEnvironment item in obj.BattleEnvironments) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2543,10 +2543,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleEnvironments.Add(Read((Protos.BattleEnvironment)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Runes.Add(Read((Protos.RuneDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Units.Add(Read((Protos.UnitDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Units.Add(Read((Protos.UnitDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Runes.Add(Read((Protos.RuneDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleEnvironments.Add(Read((Protos.BattleEnvironment)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2598,8 +2598,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GetGuildSearchResponse obj, ProtoWriter writer) {
-        foreach(Protos.GuildData item in obj.GuildData) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        foreach(Protos.GuildData item in obj.GuildData) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2608,8 +2608,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData.Add(Read((Protos.GuildData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData.Add(Read((Protos.GuildData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2673,10 +2673,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GetRosterResponse obj, ProtoWriter writer) {
-        if(obj.Gallery != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Gallery, writer); Write(obj.Gallery, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.SquadSlotsAvailable != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadSlotsAvailable, writer); }
-        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Gallery != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Gallery, writer); Write(obj.Gallery, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.SquadSlotsAvailable != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadSlotsAvailable, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2685,10 +2685,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gallery = Read(obj.Gallery, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.SquadSlotsAvailable = reader.ReadInt32(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gallery = Read(obj.Gallery, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.SquadSlotsAvailable = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2753,8 +2753,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuaranteeMessage obj, ProtoWriter writer) {
-        if(obj.IconDescriptionKey != null && obj.IconDescriptionKey != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.IconDescriptionKey, writer); }
-        if(obj.IconKey != null && obj.IconKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.IconKey, writer); }
+        if(obj.IconKey != null && obj.IconKey != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.IconKey, writer); }
+        if(obj.IconDescriptionKey != null && obj.IconDescriptionKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.IconDescriptionKey, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2763,8 +2763,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.IconDescriptionKey = reader.ReadString(); break;
-                case 2: obj.IconKey = reader.ReadString(); break;
+                case 1: obj.IconKey = reader.ReadString(); break;
+                case 2: obj.IconDescriptionKey = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2772,17 +2772,17 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildData obj, ProtoWriter writer) {
-        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
-        if(obj.Language != null && obj.Language != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Language, writer); }
-        foreach(Protos.GuildMember item in obj.Members) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GuildPendingJoinRequest item in obj.PendingRequests) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
+        if(obj.Icon != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Icon, writer); }
+        if(obj.MessageOfTheDay != null && obj.MessageOfTheDay != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MessageOfTheDay, writer); }
         if(obj.Status != Protos.GuildStatus.GS_OPEN) { WriteEnum(5, obj.Status, writer); }
         if(obj.CreationDate != 0L) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CreationDate, writer); }
-        if(obj.Icon != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Icon, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.MessageOfTheDay != null && obj.MessageOfTheDay != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.MessageOfTheDay, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
-        if(obj.RequiredPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RequiredPlayerLevel, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Language != null && obj.Language != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.Language, writer); }
+        if(obj.RequiredPlayerLevel != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RequiredPlayerLevel, writer); }
+        foreach(Protos.GuildMember item in obj.Members) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GuildPendingJoinRequest item in obj.PendingRequests) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2791,17 +2791,17 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Description = reader.ReadString(); break;
-                case 2: obj.Language = reader.ReadString(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Members.Add(Read((Protos.GuildMember)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PendingRequests.Add(Read((Protos.GuildPendingJoinRequest)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.Name = reader.ReadString(); break;
+                case 2: obj.Description = reader.ReadString(); break;
+                case 3: obj.Icon = reader.ReadInt32(); break;
+                case 4: obj.MessageOfTheDay = reader.ReadString(); break;
                 case 5: obj.Status = ReadEnum<Protos.GuildStatus>(reader); break;
                 case 6: obj.CreationDate = reader.ReadInt64(); break;
-                case 7: obj.Icon = reader.ReadInt32(); break;
-                case 8: obj.Id = reader.ReadString(); break;
-                case 9: obj.MessageOfTheDay = reader.ReadString(); break;
-                case 10: obj.Name = reader.ReadString(); break;
-                case 11: obj.RequiredPlayerLevel = reader.ReadInt32(); break;
+                case 7: obj.Id = reader.ReadString(); break;
+                case 8: obj.Language = reader.ReadString(); break;
+                case 9: obj.RequiredPlayerLevel = reader.ReadInt32(); break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Members.Add(Read((Protos.GuildMember)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PendingRequests.Add(Read((Protos.GuildPendingJoinRequest)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2809,10 +2809,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildEventMessage obj, ProtoWriter writer) {
-        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
+        if(obj.Title != null && obj.Title != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Title, writer); }
         if(obj.Time != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Time, writer); }
-        foreach(Protos.GuildEventMessageParam item in obj.Params) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Title != null && obj.Title != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Title, writer); }
+        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
+        foreach(Protos.GuildEventMessageParam item in obj.Params) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2821,10 +2821,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Text = reader.ReadString(); break;
+                case 1: obj.Title = reader.ReadString(); break;
                 case 2: obj.Time = reader.ReadInt64(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Params.Add(Read((Protos.GuildEventMessageParam)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: obj.Title = reader.ReadString(); break;
+                case 3: obj.Text = reader.ReadString(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Params.Add(Read((Protos.GuildEventMessageParam)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2871,8 +2871,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildInfoResponse obj, ProtoWriter writer) {
-        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2881,8 +2881,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2890,12 +2890,12 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildMember obj, ProtoWriter writer) {
-        if(obj.Rank != Protos.GuildRank.GR_MEMBER) { WriteEnum(1, obj.Rank, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
         if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         if(obj.JoinDate != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.JoinDate, writer); }
         if(obj.LastLoginDate != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.LastLoginDate, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
-        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.Rank != Protos.GuildRank.GR_MEMBER) { WriteEnum(6, obj.Rank, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2904,12 +2904,12 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Rank = ReadEnum<Protos.GuildRank>(reader); break;
+                case 1: obj.Name = reader.ReadString(); break;
                 case 2: obj.Id = reader.ReadString(); break;
                 case 3: obj.JoinDate = reader.ReadInt64(); break;
                 case 4: obj.LastLoginDate = reader.ReadInt64(); break;
-                case 5: obj.Name = reader.ReadString(); break;
-                case 6: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 5: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 6: obj.Rank = ReadEnum<Protos.GuildRank>(reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2936,9 +2936,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildMessagesResponse obj, ProtoWriter writer) {
-        foreach(Protos.GuildPlayerChat item in obj.ChatMessages) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GuildEventMessage item in obj.EventMessages) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(3, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        foreach(Protos.GuildPlayerChat item in obj.ChatMessages) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GuildEventMessage item in obj.EventMessages) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2947,9 +2947,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ChatMessages.Add(Read((Protos.GuildPlayerChat)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventMessages.Add(Read((Protos.GuildEventMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ChatMessages.Add(Read((Protos.GuildPlayerChat)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventMessages.Add(Read((Protos.GuildEventMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2957,11 +2957,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildPendingJoinRequest obj, ProtoWriter writer) {
-        if(obj.ApplicationText != null && obj.ApplicationText != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ApplicationText, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
         if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
-        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
-        if(obj.RequestDate != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.RequestDate, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.RequestDate != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.RequestDate, writer); }
+        if(obj.ApplicationText != null && obj.ApplicationText != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.ApplicationText, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2970,11 +2970,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ApplicationText = reader.ReadString(); break;
+                case 1: obj.Name = reader.ReadString(); break;
                 case 2: obj.Id = reader.ReadString(); break;
-                case 3: obj.Name = reader.ReadString(); break;
-                case 4: obj.PlayerLevel = reader.ReadInt32(); break;
-                case 5: obj.RequestDate = reader.ReadInt64(); break;
+                case 3: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 4: obj.RequestDate = reader.ReadInt64(); break;
+                case 5: obj.ApplicationText = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -2982,11 +2982,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.GuildPlayerChat obj, ProtoWriter writer) {
-        if(obj.PlayerRank != Protos.GuildRank.GR_MEMBER) { WriteEnum(1, obj.PlayerRank, writer); }
+        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
         if(obj.Time != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Time, writer); }
-        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
-        if(obj.PlayerName != null && obj.PlayerName != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerName, writer); }
-        if(obj.Text != null && obj.Text != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Text, writer); }
+        if(obj.PlayerName != null && obj.PlayerName != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerName, writer); }
+        if(obj.PlayerLevel != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerLevel, writer); }
+        if(obj.PlayerRank != Protos.GuildRank.GR_MEMBER) { WriteEnum(5, obj.PlayerRank, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2995,11 +2995,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.PlayerRank = ReadEnum<Protos.GuildRank>(reader); break;
+                case 1: obj.Text = reader.ReadString(); break;
                 case 2: obj.Time = reader.ReadInt64(); break;
-                case 3: obj.PlayerLevel = reader.ReadInt32(); break;
-                case 4: obj.PlayerName = reader.ReadString(); break;
-                case 5: obj.Text = reader.ReadString(); break;
+                case 3: obj.PlayerName = reader.ReadString(); break;
+                case 4: obj.PlayerLevel = reader.ReadInt32(); break;
+                case 5: obj.PlayerRank = ReadEnum<Protos.GuildRank>(reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3103,10 +3103,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InterstitialAnnouncementContent obj, ProtoWriter writer) {
-        if(obj.Data != null && obj.Data != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Data, writer); }
-        foreach(string item in obj.ListData) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
-        if(obj.Modifier != null && obj.Modifier != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Modifier, writer); }
-        if(obj.Type != null && obj.Type != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Type, writer); }
+        if(obj.Type != null && obj.Type != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Type, writer); }
+        if(obj.Data != null && obj.Data != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Data, writer); }
+        foreach(string item in obj.ListData) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.Modifier != null && obj.Modifier != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Modifier, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3115,10 +3115,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Data = reader.ReadString(); break;
-                case 2: obj.ListData.Add(reader.ReadString()); break;
-                case 3: obj.Modifier = reader.ReadString(); break;
-                case 4: obj.Type = reader.ReadString(); break;
+                case 1: obj.Type = reader.ReadString(); break;
+                case 2: obj.Data = reader.ReadString(); break;
+                case 3: obj.ListData.Add(reader.ReadString()); break;
+                case 4: obj.Modifier = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3136,37 +3136,37 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InterstitialMessage obj, ProtoWriter writer) {
-        if(obj.AnnouncementButtonText != null && obj.AnnouncementButtonText != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AnnouncementButtonText, writer); }
-        foreach(Protos.InterstitialAnnouncementContent item in obj.AnnouncementContent) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.AnnouncementFooterText != null && obj.AnnouncementFooterText != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AnnouncementFooterText, writer); }
-        if(obj.BulkPackId != null && obj.BulkPackId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.BulkPackId, writer); }
-        if(obj.BurstlyZoneId != null && obj.BurstlyZoneId != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.BurstlyZoneId, writer); }
-        foreach(Protos.Claim item in obj.Claim) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(string item in obj.Data) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
-        if(obj.ExpireTime != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ExpireTime, writer); }
-        if(obj.Featured != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Featured, writer); }
-        foreach(Protos.GuaranteeMessage item in obj.GuaranteeMessage) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        foreach(int item in obj.InterstitialType) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
-        if(obj.LoadingScreenSubtextKey != null && obj.LoadingScreenSubtextKey != "") { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); ProtoWriter.WriteString(obj.LoadingScreenSubtextKey, writer); }
-        if(obj.LoadingScreenTextKey != null && obj.LoadingScreenTextKey != "") { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); ProtoWriter.WriteString(obj.LoadingScreenTextKey, writer); }
-        if(obj.LoadingScreenWeight != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LoadingScreenWeight, writer); }
-        if(obj.MaxViewCount != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxViewCount, writer); }
-        if(obj.MessageKey != null && obj.MessageKey != "") { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); ProtoWriter.WriteString(obj.MessageKey, writer); }
-        if(obj.MessageType != null && obj.MessageType != "") { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); ProtoWriter.WriteString(obj.MessageType, writer); }
+        if(obj.BurstlyZoneId != null && obj.BurstlyZoneId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BurstlyZoneId, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Link != null && obj.Link != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Link, writer); }
+        if(obj.MessageKey != null && obj.MessageKey != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MessageKey, writer); }
+        foreach(string item in obj.TextureKey) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.ViewRequirement != null) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ViewRequirement, writer); Write(obj.ViewRequirement, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.HiddenUntil != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenUntil, writer); }
+        if(obj.HiddenAfter != 0L) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenAfter, writer); }
+        if(obj.UrlLink != null && obj.UrlLink != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.UrlLink, writer); }
+        if(obj.SubtitleKey != null && obj.SubtitleKey != "") { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); ProtoWriter.WriteString(obj.SubtitleKey, writer); }
+        if(obj.MaxViewCount != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxViewCount, writer); }
+        if(obj.ExpireTime != 0L) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ExpireTime, writer); }
+        if(obj.SummaryKey != null && obj.SummaryKey != "") { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); ProtoWriter.WriteString(obj.SummaryKey, writer); }
+        if(obj.SummaryThumb != null && obj.SummaryThumb != "") { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); ProtoWriter.WriteString(obj.SummaryThumb, writer); }
+        if(obj.LoadingScreenTextKey != null && obj.LoadingScreenTextKey != "") { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); ProtoWriter.WriteString(obj.LoadingScreenTextKey, writer); }
+        if(obj.LoadingScreenSubtextKey != null && obj.LoadingScreenSubtextKey != "") { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); ProtoWriter.WriteString(obj.LoadingScreenSubtextKey, writer); }
+        if(obj.LoadingScreenWeight != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LoadingScreenWeight, writer); }
         if(obj.PackId != null && obj.PackId != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.PackId, writer); }
-        foreach(Protos.InterstitialParam item in obj.Param) { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.BulkPackId != null && obj.BulkPackId != "") { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); ProtoWriter.WriteString(obj.BulkPackId, writer); }
         if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
-        if(obj.SubtitleKey != null && obj.SubtitleKey != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.SubtitleKey, writer); }
-        if(obj.SummaryKey != null && obj.SummaryKey != "") { ProtoWriter.WriteFieldHeader(23, WireType.String, writer); ProtoWriter.WriteString(obj.SummaryKey, writer); }
-        if(obj.SummaryThumb != null && obj.SummaryThumb != "") { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); ProtoWriter.WriteString(obj.SummaryThumb, writer); }
-        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
-        if(obj.UrlLink != null && obj.UrlLink != "") { ProtoWriter.WriteFieldHeader(26, WireType.String, writer); ProtoWriter.WriteString(obj.UrlLink, writer); }
-        if(obj.HiddenAfter != 0L) { ProtoWriter.WriteFieldHeader(27, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenAfter, writer); }
-        if(obj.HiddenUntil != 0L) { ProtoWriter.WriteFieldHeader(28, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.HiddenUntil, writer); }
-        if(obj.Link != null && obj.Link != "") { ProtoWriter.WriteFieldHeader(29, WireType.String, writer); ProtoWriter.WriteString(obj.Link, writer); }
-        foreach(string item in obj.TextureKey) { ProtoWriter.WriteFieldHeader(30, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
-        if(obj.ViewRequirement != null) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ViewRequirement, writer); Write(obj.ViewRequirement, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.MessageType != null && obj.MessageType != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.MessageType, writer); }
+        if(obj.Featured != false) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Featured, writer); }
+        if(obj.AnnouncementFooterText != null && obj.AnnouncementFooterText != "") { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); ProtoWriter.WriteString(obj.AnnouncementFooterText, writer); }
+        if(obj.AnnouncementButtonText != null && obj.AnnouncementButtonText != "") { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); ProtoWriter.WriteString(obj.AnnouncementButtonText, writer); }
+        foreach(string item in obj.Data) { ProtoWriter.WriteFieldHeader(26, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        foreach(Protos.GuaranteeMessage item in obj.GuaranteeMessage) { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Claim item in obj.Claim) { ProtoWriter.WriteFieldHeader(28, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InterstitialParam item in obj.Param) { ProtoWriter.WriteFieldHeader(29, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(int item in obj.InterstitialType) { ProtoWriter.WriteFieldHeader(30, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(Protos.InterstitialAnnouncementContent item in obj.AnnouncementContent) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3175,37 +3175,37 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.AnnouncementButtonText = reader.ReadString(); break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AnnouncementContent.Add(Read((Protos.InterstitialAnnouncementContent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: obj.AnnouncementFooterText = reader.ReadString(); break;
-                case 4: obj.BulkPackId = reader.ReadString(); break;
-                case 5: obj.BurstlyZoneId = reader.ReadString(); break;
-                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Claim.Add(Read((Protos.Claim)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 7: obj.Data.Add(reader.ReadString()); break;
-                case 8: obj.ExpireTime = reader.ReadInt64(); break;
-                case 9: obj.Featured = reader.ReadBoolean(); break;
-                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteeMessage.Add(Read((Protos.GuaranteeMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 11: obj.Id = reader.ReadString(); break;
-                case 12: ReadRepeated(obj.InterstitialType, WireType.Variant, r => r.ReadInt32(), reader); break;
-                case 13: obj.LoadingScreenSubtextKey = reader.ReadString(); break;
-                case 14: obj.LoadingScreenTextKey = reader.ReadString(); break;
-                case 15: obj.LoadingScreenWeight = reader.ReadInt32(); break;
-                case 16: obj.MaxViewCount = reader.ReadInt32(); break;
-                case 17: obj.MessageKey = reader.ReadString(); break;
-                case 18: obj.MessageType = reader.ReadString(); break;
+                case 1: obj.BurstlyZoneId = reader.ReadString(); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.Link = reader.ReadString(); break;
+                case 4: obj.MessageKey = reader.ReadString(); break;
+                case 5: obj.TextureKey.Add(reader.ReadString()); break;
+                case 6: obj.TitleKey = reader.ReadString(); break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ViewRequirement = Read(obj.ViewRequirement, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 8: obj.HiddenUntil = reader.ReadInt64(); break;
+                case 9: obj.HiddenAfter = reader.ReadInt64(); break;
+                case 10: obj.UrlLink = reader.ReadString(); break;
+                case 11: obj.SubtitleKey = reader.ReadString(); break;
+                case 12: obj.MaxViewCount = reader.ReadInt32(); break;
+                case 13: obj.ExpireTime = reader.ReadInt64(); break;
+                case 14: obj.SummaryKey = reader.ReadString(); break;
+                case 15: obj.SummaryThumb = reader.ReadString(); break;
+                case 16: obj.LoadingScreenTextKey = reader.ReadString(); break;
+                case 17: obj.LoadingScreenSubtextKey = reader.ReadString(); break;
+                case 18: obj.LoadingScreenWeight = reader.ReadInt32(); break;
                 case 19: obj.PackId = reader.ReadString(); break;
-                case 20: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Param.Add(Read((Protos.InterstitialParam)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 20: obj.BulkPackId = reader.ReadString(); break;
                 case 21: obj.StartTime = reader.ReadInt64(); break;
-                case 22: obj.SubtitleKey = reader.ReadString(); break;
-                case 23: obj.SummaryKey = reader.ReadString(); break;
-                case 24: obj.SummaryThumb = reader.ReadString(); break;
-                case 25: obj.TitleKey = reader.ReadString(); break;
-                case 26: obj.UrlLink = reader.ReadString(); break;
-                case 27: obj.HiddenAfter = reader.ReadInt64(); break;
-                case 28: obj.HiddenUntil = reader.ReadInt64(); break;
-                case 29: obj.Link = reader.ReadString(); break;
-                case 30: obj.TextureKey.Add(reader.ReadString()); break;
-                case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ViewRequirement = Read(obj.ViewRequirement, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 22: obj.MessageType = reader.ReadString(); break;
+                case 23: obj.Featured = reader.ReadBoolean(); break;
+                case 24: obj.AnnouncementFooterText = reader.ReadString(); break;
+                case 25: obj.AnnouncementButtonText = reader.ReadString(); break;
+                case 26: obj.Data.Add(reader.ReadString()); break;
+                case 27: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteeMessage.Add(Read((Protos.GuaranteeMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 28: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Claim.Add(Read((Protos.Claim)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 29: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Param.Add(Read((Protos.InterstitialParam)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 30: ReadRepeated(obj.InterstitialType, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AnnouncementContent.Add(Read((Protos.InterstitialAnnouncementContent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3240,8 +3240,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InterstitialParam obj, ProtoWriter writer) {
-        if(obj.Value != null && obj.Value != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Value, writer); }
-        if(obj.Key != null && obj.Key != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Key, writer); }
+        if(obj.Key != null && obj.Key != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Key, writer); }
+        if(obj.Value != null && obj.Value != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Value, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3250,8 +3250,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Value = reader.ReadString(); break;
-                case 2: obj.Key = reader.ReadString(); break;
+                case 1: obj.Key = reader.ReadString(); break;
+                case 2: obj.Value = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3300,10 +3300,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.InventoryDelta obj, ProtoWriter writer) {
-        foreach(Protos.Gear item in obj.Gear) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.InventoryItem item in obj.Item) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InventoryItem item in obj.Item) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Gear item in obj.Gear) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.ReasonCode != null && obj.ReasonCode != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.ReasonCode, writer); }
         if(obj.Delayed != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Delayed, writer); }
         if(obj.ReasonDetail != null && obj.ReasonDetail != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.ReasonDetail, writer); }
@@ -3315,10 +3315,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gear.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Item.Add(Read((Protos.InventoryItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Item.Add(Read((Protos.InventoryItem)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gear.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 5: obj.ReasonCode = reader.ReadString(); break;
                 case 6: obj.Delayed = reader.ReadBoolean(); break;
                 case 7: obj.ReasonDetail = reader.ReadString(); break;
@@ -3406,14 +3406,14 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LeaderboardPlayer obj, ProtoWriter writer) {
-        if(obj.FullName != null && obj.FullName != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.FullName, writer); }
+        if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
         if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
-        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
-        if(obj.SquadXp != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadXp, writer); }
-        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
-        if(obj.PlayerXp != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerXp, writer); }
-        if(obj.GuildIcon != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildIcon, writer); }
+        if(obj.FullName != null && obj.FullName != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.FullName, writer); }
+        if(obj.SquadXp != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadXp, writer); }
+        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
+        if(obj.GuildIcon != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildIcon, writer); }
+        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
+        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3422,14 +3422,14 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.FullName = reader.ReadString(); break;
+                case 1: obj.PlayerXp = reader.ReadInt32(); break;
                 case 2: obj.Id = reader.ReadString(); break;
-                case 3: obj.Losses = reader.ReadInt32(); break;
-                case 4: obj.Rank = reader.ReadInt32(); break;
-                case 5: obj.SquadXp = reader.ReadInt32(); break;
-                case 6: obj.Wins = reader.ReadInt32(); break;
-                case 7: obj.PlayerXp = reader.ReadInt32(); break;
-                case 8: obj.GuildIcon = reader.ReadInt32(); break;
+                case 3: obj.FullName = reader.ReadString(); break;
+                case 4: obj.SquadXp = reader.ReadInt32(); break;
+                case 5: obj.Rank = reader.ReadInt32(); break;
+                case 6: obj.GuildIcon = reader.ReadInt32(); break;
+                case 7: obj.Wins = reader.ReadInt32(); break;
+                case 8: obj.Losses = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3438,8 +3438,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.LeaderboardRequest obj, ProtoWriter writer) {
         if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
-        if(obj.Limit != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Limit, writer); }
-        if(obj.Start != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Start, writer); }
+        if(obj.Start != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Start, writer); }
+        if(obj.Limit != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Limit, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3449,8 +3449,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.EventId = reader.ReadString(); break;
-                case 2: obj.Limit = reader.ReadInt32(); break;
-                case 3: obj.Start = reader.ReadInt32(); break;
+                case 2: obj.Start = reader.ReadInt32(); break;
+                case 3: obj.Limit = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3458,9 +3458,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LeaderboardResponse obj, ProtoWriter writer) {
-        foreach(Protos.LeaderboardPlayer item in obj.Player) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.TotalCount != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalCount, writer); }
-        foreach(Protos.LeaderboardPlayer item in obj.GuildMembers) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.TotalCount != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalCount, writer); }
+        foreach(Protos.LeaderboardPlayer item in obj.GuildMembers) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.LeaderboardPlayer item in obj.Player) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3469,9 +3469,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player.Add(Read((Protos.LeaderboardPlayer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.TotalCount = reader.ReadInt32(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildMembers.Add(Read((Protos.LeaderboardPlayer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.TotalCount = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildMembers.Add(Read((Protos.LeaderboardPlayer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player.Add(Read((Protos.LeaderboardPlayer)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3573,13 +3573,13 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.MapStatus obj, ProtoWriter writer) {
-        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
-        if(obj.CurrentStep != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentStep, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        foreach(Protos.Node item in obj.Node) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
-        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
-        if(obj.TotalSteps != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalSteps, writer); }
+        if(obj.CurrentStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentStep, writer); }
+        if(obj.TotalSteps != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TotalSteps, writer); }
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        foreach(Protos.Node item in obj.Node) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3588,13 +3588,13 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Completed = reader.ReadBoolean(); break;
-                case 2: obj.CurrentStep = reader.ReadInt32(); break;
-                case 3: obj.Id = reader.ReadString(); break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Node.Add(Read((Protos.Node)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 5: obj.Prefab = reader.ReadString(); break;
-                case 6: obj.Step = reader.ReadInt32(); break;
-                case 7: obj.TotalSteps = reader.ReadInt32(); break;
+                case 1: obj.CurrentStep = reader.ReadInt32(); break;
+                case 2: obj.TotalSteps = reader.ReadInt32(); break;
+                case 3: obj.Completed = reader.ReadBoolean(); break;
+                case 4: obj.Step = reader.ReadInt32(); break;
+                case 5: obj.Id = reader.ReadString(); break;
+                case 6: obj.Prefab = reader.ReadString(); break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Node.Add(Read((Protos.Node)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3602,18 +3602,18 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.MatchedPlayer obj, ProtoWriter writer) {
-        if(obj.AvatarRef != null && obj.AvatarRef != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AvatarRef, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         if(obj.FullName != null && obj.FullName != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.FullName, writer); }
-        if(obj.GuildInfo != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildInfo, writer); Write(obj.GuildInfo, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.AvatarRef != null && obj.AvatarRef != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.AvatarRef, writer); }
+        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
         if(obj.Level != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Level, writer); }
-        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Unit item in obj.SquadUnit) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.TrophiesGain != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesGain, writer); }
-        if(obj.TrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesLoss, writer); }
-        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
-        if(obj.GuaranteedAward != null) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuaranteedAward, writer); Write(obj.GuaranteedAward, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Squad != null) { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Squad, writer); Write(obj.Squad, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.TrophiesGain != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesGain, writer); }
+        if(obj.TrophiesLoss != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophiesLoss, writer); }
+        if(obj.GuildInfo != null) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildInfo, writer); Write(obj.GuildInfo, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Squad != null) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Squad, writer); Write(obj.Squad, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.SquadUnit) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GuaranteedAward != null) { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuaranteedAward, writer); Write(obj.GuaranteedAward, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3622,18 +3622,18 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.AvatarRef = reader.ReadString(); break;
+                case 1: obj.Id = reader.ReadString(); break;
                 case 2: obj.FullName = reader.ReadString(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildInfo = Read(obj.GuildInfo, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 4: obj.Id = reader.ReadString(); break;
+                case 3: obj.AvatarRef = reader.ReadString(); break;
+                case 4: obj.Xp = reader.ReadInt32(); break;
                 case 5: obj.Level = reader.ReadInt32(); break;
-                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.SquadUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 8: obj.TrophiesGain = reader.ReadInt32(); break;
-                case 9: obj.TrophiesLoss = reader.ReadInt32(); break;
-                case 10: obj.Xp = reader.ReadInt32(); break;
-                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteedAward = Read(obj.GuaranteedAward, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 12: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad = Read(obj.Squad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: obj.TrophiesGain = reader.ReadInt32(); break;
+                case 7: obj.TrophiesLoss = reader.ReadInt32(); break;
+                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildInfo = Read(obj.GuildInfo, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad = Read(obj.Squad, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.SquadUnit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 12: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuaranteedAward = Read(obj.GuaranteedAward, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3660,10 +3660,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.MatchMakingResponse obj, ProtoWriter writer) {
-        if(obj.CurrentGuildEventRank != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentGuildEventRank, writer); }
+        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.Player != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Player, writer); Write(obj.Player, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.RemainingNexts != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RemainingNexts, writer); }
-        foreach(Protos.UnitBattleData item in obj.UnitBattleData) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentGuildEventRank != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentGuildEventRank, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3672,10 +3672,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.CurrentGuildEventRank = reader.ReadInt32(); break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Player = Read(obj.Player, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: obj.RemainingNexts = reader.ReadInt32(); break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.UnitBattleData.Add(Read((Protos.UnitBattleData)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.CurrentGuildEventRank = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3693,15 +3693,15 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.MetadataResponse obj, ProtoWriter writer) {
-        if(obj.AssetVersion != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AssetVersion, writer); }
-        if(obj.LatestStoreCatalogVersion != null && obj.LatestStoreCatalogVersion != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.LatestStoreCatalogVersion, writer); }
-        if(obj.LatestUnitDefinitionVersion != null && obj.LatestUnitDefinitionVersion != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.LatestUnitDefinitionVersion, writer); }
-        if(obj.AssetSubpath != null && obj.AssetSubpath != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.AssetSubpath, writer); }
-        foreach(Protos.ConfigEntry item in obj.Config) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.DebugMode != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.DebugMode, writer); }
-        if(obj.LatestLocalizationBundleVersion != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LatestLocalizationBundleVersion, writer); }
-        if(obj.ServerTimestamp != 0L) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ServerTimestamp, writer); }
-        if(obj.TexFormat != null && obj.TexFormat != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.TexFormat, writer); }
+        if(obj.ServerTimestamp != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ServerTimestamp, writer); }
+        if(obj.AssetVersion != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AssetVersion, writer); }
+        if(obj.LatestStoreCatalogVersion != null && obj.LatestStoreCatalogVersion != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.LatestStoreCatalogVersion, writer); }
+        if(obj.LatestUnitDefinitionVersion != null && obj.LatestUnitDefinitionVersion != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.LatestUnitDefinitionVersion, writer); }
+        if(obj.LatestLocalizationBundleVersion != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LatestLocalizationBundleVersion, writer); }
+        if(obj.AssetSubpath != null && obj.AssetSubpath != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.AssetSubpath, writer); }
+        if(obj.TexFormat != null && obj.TexFormat != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.TexFormat, writer); }
+        foreach(Protos.ConfigEntry item in obj.Config) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.DebugMode != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.DebugMode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3710,15 +3710,15 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.AssetVersion = reader.ReadInt32(); break;
-                case 2: obj.LatestStoreCatalogVersion = reader.ReadString(); break;
-                case 3: obj.LatestUnitDefinitionVersion = reader.ReadString(); break;
-                case 4: obj.AssetSubpath = reader.ReadString(); break;
-                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Config.Add(Read((Protos.ConfigEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 6: obj.DebugMode = reader.ReadBoolean(); break;
-                case 7: obj.LatestLocalizationBundleVersion = reader.ReadInt32(); break;
-                case 8: obj.ServerTimestamp = reader.ReadInt64(); break;
-                case 9: obj.TexFormat = reader.ReadString(); break;
+                case 1: obj.ServerTimestamp = reader.ReadInt64(); break;
+                case 2: obj.AssetVersion = reader.ReadInt32(); break;
+                case 3: obj.LatestStoreCatalogVersion = reader.ReadString(); break;
+                case 4: obj.LatestUnitDefinitionVersion = reader.ReadString(); break;
+                case 5: obj.LatestLocalizationBundleVersion = reader.ReadInt32(); break;
+                case 6: obj.AssetSubpath = reader.ReadString(); break;
+                case 7: obj.TexFormat = reader.ReadString(); break;
+                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Config.Add(Read((Protos.ConfigEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: obj.DebugMode = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3726,24 +3726,24 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.NexusMapEvent obj, ProtoWriter writer) {
-        if(obj.DescriptionImage != null && obj.DescriptionImage != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionImage, writer); }
-        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
-        if(obj.DescriptionLongKey != null && obj.DescriptionLongKey != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionLongKey, writer); }
-        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
-        if(obj.EventSubtitle != null && obj.EventSubtitle != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.EventSubtitle, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.LastUnlockedUnixTimestamp != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.LastUnlockedUnixTimestamp, writer); }
-        if(obj.MaximumRuns != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaximumRuns, writer); }
-        foreach(Protos.NexusMapStatus item in obj.NexusMapStatus) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Priority != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Priority, writer); }
-        if(obj.RemainingAvailableRuns != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RemainingAvailableRuns, writer); }
-        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
-        if(obj.TimeLimit != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TimeLimit, writer); }
-        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
-        if(obj.TutorialMessageId != null && obj.TutorialMessageId != "") { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); ProtoWriter.WriteString(obj.TutorialMessageId, writer); }
-        if(obj.UnlockInvItemId != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemId, writer); }
-        if(obj.UnlockInvItemQty != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemQty, writer); }
-        if(obj.HighlightColor != null) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.HighlightColor, writer); Write(obj.HighlightColor, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Priority != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Priority, writer); }
+        if(obj.EventSubtitle != null && obj.EventSubtitle != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.EventSubtitle, writer); }
+        if(obj.HighlightColor != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.HighlightColor, writer); Write(obj.HighlightColor, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
+        if(obj.DescriptionLongKey != null && obj.DescriptionLongKey != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionLongKey, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.DescriptionImage != null && obj.DescriptionImage != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionImage, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
+        if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
+        if(obj.TutorialMessageId != null && obj.TutorialMessageId != "") { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); ProtoWriter.WriteString(obj.TutorialMessageId, writer); }
+        if(obj.UnlockInvItemId != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemId, writer); }
+        if(obj.UnlockInvItemQty != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnlockInvItemQty, writer); }
+        if(obj.TimeLimit != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TimeLimit, writer); }
+        if(obj.MaximumRuns != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaximumRuns, writer); }
+        if(obj.LastUnlockedUnixTimestamp != 0L) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.LastUnlockedUnixTimestamp, writer); }
+        if(obj.RemainingAvailableRuns != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RemainingAvailableRuns, writer); }
+        foreach(Protos.NexusMapStatus item in obj.NexusMapStatus) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3752,24 +3752,24 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.DescriptionImage = reader.ReadString(); break;
-                case 2: obj.DescriptionKey = reader.ReadString(); break;
-                case 3: obj.DescriptionLongKey = reader.ReadString(); break;
-                case 4: obj.EndTime = reader.ReadInt64(); break;
-                case 5: obj.EventSubtitle = reader.ReadString(); break;
-                case 6: obj.Id = reader.ReadString(); break;
-                case 7: obj.LastUnlockedUnixTimestamp = reader.ReadInt64(); break;
-                case 8: obj.MaximumRuns = reader.ReadInt32(); break;
-                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMapStatus.Add(Read((Protos.NexusMapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 10: obj.Priority = reader.ReadInt32(); break;
-                case 11: obj.RemainingAvailableRuns = reader.ReadInt32(); break;
-                case 12: obj.StartTime = reader.ReadInt64(); break;
-                case 13: obj.TimeLimit = reader.ReadInt32(); break;
-                case 14: obj.TitleKey = reader.ReadString(); break;
-                case 15: obj.TutorialMessageId = reader.ReadString(); break;
-                case 16: obj.UnlockInvItemId = reader.ReadInt32(); break;
-                case 17: obj.UnlockInvItemQty = reader.ReadInt32(); break;
-                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.HighlightColor = Read(obj.HighlightColor, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Priority = reader.ReadInt32(); break;
+                case 3: obj.EventSubtitle = reader.ReadString(); break;
+                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.HighlightColor = Read(obj.HighlightColor, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: obj.DescriptionKey = reader.ReadString(); break;
+                case 6: obj.DescriptionLongKey = reader.ReadString(); break;
+                case 7: obj.TitleKey = reader.ReadString(); break;
+                case 8: obj.DescriptionImage = reader.ReadString(); break;
+                case 9: obj.StartTime = reader.ReadInt64(); break;
+                case 10: obj.EndTime = reader.ReadInt64(); break;
+                case 11: obj.TutorialMessageId = reader.ReadString(); break;
+                case 12: obj.UnlockInvItemId = reader.ReadInt32(); break;
+                case 13: obj.UnlockInvItemQty = reader.ReadInt32(); break;
+                case 14: obj.TimeLimit = reader.ReadInt32(); break;
+                case 15: obj.MaximumRuns = reader.ReadInt32(); break;
+                case 16: obj.LastUnlockedUnixTimestamp = reader.ReadInt64(); break;
+                case 17: obj.RemainingAvailableRuns = reader.ReadInt32(); break;
+                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMapStatus.Add(Read((Protos.NexusMapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3777,21 +3777,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.NexusMapStatus obj, ProtoWriter writer) {
-        if(obj.ChaserUnit != null && obj.ChaserUnit != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnit, writer); }
-        if(obj.ChaserUnitAcquired != null && obj.ChaserUnitAcquired != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnitAcquired, writer); }
-        if(obj.ChaserUnitNotAcquired != null && obj.ChaserUnitNotAcquired != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnitNotAcquired, writer); }
-        if(obj.Committed != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Committed, writer); }
-        if(obj.Completions != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Completions, writer); }
-        if(obj.DelayedRewards != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.DelayedRewards, writer); Write(obj.DelayedRewards, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.GameChangerDescKey != null && obj.GameChangerDescKey != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerDescKey, writer); }
-        if(obj.GameChangerTextureKey != null && obj.GameChangerTextureKey != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerTextureKey, writer); }
-        if(obj.MapDescKey != null && obj.MapDescKey != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.MapDescKey, writer); }
-        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
-        if(obj.MapStep != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MapStep, writer); }
-        if(obj.MapTitleKey != null && obj.MapTitleKey != "") { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); ProtoWriter.WriteString(obj.MapTitleKey, writer); }
-        foreach(Protos.NexusNodeStatus item in obj.NexusNodeStatus) { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Reset != false) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Reset, writer); }
-        if(obj.SortOrder != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SortOrder, writer); }
+        if(obj.MapStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MapStep, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.MapDescKey != null && obj.MapDescKey != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.MapDescKey, writer); }
+        if(obj.MapTitleKey != null && obj.MapTitleKey != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.MapTitleKey, writer); }
+        if(obj.SortOrder != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SortOrder, writer); }
+        if(obj.Completions != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Completions, writer); }
+        if(obj.Committed != false) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Committed, writer); }
+        if(obj.Reset != false) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Reset, writer); }
+        if(obj.ChaserUnit != null && obj.ChaserUnit != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnit, writer); }
+        if(obj.GameChangerDescKey != null && obj.GameChangerDescKey != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerDescKey, writer); }
+        if(obj.GameChangerTextureKey != null && obj.GameChangerTextureKey != "") { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); ProtoWriter.WriteString(obj.GameChangerTextureKey, writer); }
+        if(obj.ChaserUnitNotAcquired != null && obj.ChaserUnitNotAcquired != "") { ProtoWriter.WriteFieldHeader(12, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnitNotAcquired, writer); }
+        if(obj.ChaserUnitAcquired != null && obj.ChaserUnitAcquired != "") { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); ProtoWriter.WriteString(obj.ChaserUnitAcquired, writer); }
+        foreach(Protos.NexusNodeStatus item in obj.NexusNodeStatus) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.DelayedRewards != null) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.DelayedRewards, writer); Write(obj.DelayedRewards, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3800,21 +3800,21 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ChaserUnit = reader.ReadString(); break;
-                case 2: obj.ChaserUnitAcquired = reader.ReadString(); break;
-                case 3: obj.ChaserUnitNotAcquired = reader.ReadString(); break;
-                case 4: obj.Committed = reader.ReadBoolean(); break;
-                case 5: obj.Completions = reader.ReadInt32(); break;
-                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.DelayedRewards = Read(obj.DelayedRewards, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 7: obj.GameChangerDescKey = reader.ReadString(); break;
-                case 8: obj.GameChangerTextureKey = reader.ReadString(); break;
-                case 9: obj.MapDescKey = reader.ReadString(); break;
-                case 10: obj.MapId = reader.ReadString(); break;
-                case 11: obj.MapStep = reader.ReadInt32(); break;
-                case 12: obj.MapTitleKey = reader.ReadString(); break;
-                case 13: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusNodeStatus.Add(Read((Protos.NexusNodeStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 14: obj.Reset = reader.ReadBoolean(); break;
-                case 15: obj.SortOrder = reader.ReadInt32(); break;
+                case 1: obj.MapStep = reader.ReadInt32(); break;
+                case 2: obj.MapId = reader.ReadString(); break;
+                case 3: obj.MapDescKey = reader.ReadString(); break;
+                case 4: obj.MapTitleKey = reader.ReadString(); break;
+                case 5: obj.SortOrder = reader.ReadInt32(); break;
+                case 6: obj.Completions = reader.ReadInt32(); break;
+                case 7: obj.Committed = reader.ReadBoolean(); break;
+                case 8: obj.Reset = reader.ReadBoolean(); break;
+                case 9: obj.ChaserUnit = reader.ReadString(); break;
+                case 10: obj.GameChangerDescKey = reader.ReadString(); break;
+                case 11: obj.GameChangerTextureKey = reader.ReadString(); break;
+                case 12: obj.ChaserUnitNotAcquired = reader.ReadString(); break;
+                case 13: obj.ChaserUnitAcquired = reader.ReadString(); break;
+                case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusNodeStatus.Add(Read((Protos.NexusNodeStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.DelayedRewards = Read(obj.DelayedRewards, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3822,10 +3822,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.NexusNodeStatus obj, ProtoWriter writer) {
-        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
-        if(obj.PreviousWins != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreviousWins, writer); }
-        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
-        if(obj.NodeStep != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NodeStep, writer); }
+        if(obj.NodeStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NodeStep, writer); }
+        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
+        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
+        if(obj.PreviousWins != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PreviousWins, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3834,10 +3834,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Losses = reader.ReadInt32(); break;
-                case 2: obj.PreviousWins = reader.ReadInt32(); break;
-                case 3: obj.Wins = reader.ReadInt32(); break;
-                case 4: obj.NodeStep = reader.ReadInt32(); break;
+                case 1: obj.NodeStep = reader.ReadInt32(); break;
+                case 2: obj.Wins = reader.ReadInt32(); break;
+                case 3: obj.Losses = reader.ReadInt32(); break;
+                case 4: obj.PreviousWins = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3845,25 +3845,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Node obj, ProtoWriter writer) {
-        if(obj.BattleEnvironment != null && obj.BattleEnvironment != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BattleEnvironment, writer); }
-        if(obj.Boss != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Boss, writer); }
-        if(obj.ChargeOnRetry != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ChargeOnRetry, writer); }
-        if(obj.EnergyCost != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyCost, writer); }
-        if(obj.EventEndTime != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EventEndTime, writer); }
-        if(obj.Grind != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Grind, writer); }
-        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
+        if(obj.Boss != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Boss, writer); }
+        if(obj.BattleEnvironment != null && obj.BattleEnvironment != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.BattleEnvironment, writer); }
+        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
+        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
+        if(obj.Losses != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Losses, writer); }
+        if(obj.WinsToMaster != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.WinsToMaster, writer); }
+        if(obj.Grind != false) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Grind, writer); }
         if(obj.OnEvent != false) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.OnEvent, writer); }
-        if(obj.PotionCost != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PotionCost, writer); }
-        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
-        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
-        if(obj.Wins != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Wins, writer); }
-        if(obj.WinsToMaster != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.WinsToMaster, writer); }
-        if(obj.ChallengeAward != null) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ChallengeAward, writer); Write(obj.ChallengeAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EventEndTime != 0L) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EventEndTime, writer); }
+        if(obj.EnergyCost != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyCost, writer); }
+        if(obj.ChargeOnRetry != false) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ChargeOnRetry, writer); }
+        if(obj.PotionCost != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PotionCost, writer); }
+        if(obj.Position != null) { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Position, writer); Write(obj.Position, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
         if(obj.DefaultAward != null) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.DefaultAward, writer); Write(obj.DefaultAward, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.FirstWinAward != null) { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FirstWinAward, writer); Write(obj.FirstWinAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ChallengeAward != null) { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ChallengeAward, writer); Write(obj.ChallengeAward, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.GrindAward != null) { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GrindAward, writer); Write(obj.GrindAward, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.NodeMasteryAward != null) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.NodeMasteryAward, writer); Write(obj.NodeMasteryAward, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Position != null) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Position, writer); Write(obj.Position, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FirstWinAward != null) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FirstWinAward, writer); Write(obj.FirstWinAward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.NodeMasteryAward != null) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.NodeMasteryAward, writer); Write(obj.NodeMasteryAward, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3872,25 +3872,25 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.BattleEnvironment = reader.ReadString(); break;
-                case 2: obj.Boss = reader.ReadBoolean(); break;
-                case 3: obj.ChargeOnRetry = reader.ReadBoolean(); break;
-                case 4: obj.EnergyCost = reader.ReadInt32(); break;
-                case 5: obj.EventEndTime = reader.ReadInt64(); break;
-                case 6: obj.Grind = reader.ReadBoolean(); break;
-                case 7: obj.Losses = reader.ReadInt32(); break;
+                case 1: obj.Boss = reader.ReadBoolean(); break;
+                case 2: obj.BattleEnvironment = reader.ReadString(); break;
+                case 3: obj.Step = reader.ReadInt32(); break;
+                case 4: obj.Wins = reader.ReadInt32(); break;
+                case 5: obj.Losses = reader.ReadInt32(); break;
+                case 6: obj.WinsToMaster = reader.ReadInt32(); break;
+                case 7: obj.Grind = reader.ReadBoolean(); break;
                 case 8: obj.OnEvent = reader.ReadBoolean(); break;
-                case 9: obj.PotionCost = reader.ReadInt32(); break;
-                case 10: obj.Prefab = reader.ReadString(); break;
-                case 11: obj.Step = reader.ReadInt32(); break;
-                case 12: obj.Wins = reader.ReadInt32(); break;
-                case 13: obj.WinsToMaster = reader.ReadInt32(); break;
-                case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ChallengeAward = Read(obj.ChallengeAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: obj.EventEndTime = reader.ReadInt64(); break;
+                case 10: obj.EnergyCost = reader.ReadInt32(); break;
+                case 11: obj.ChargeOnRetry = reader.ReadBoolean(); break;
+                case 12: obj.PotionCost = reader.ReadInt32(); break;
+                case 13: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Position = Read(obj.Position, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 14: obj.Prefab = reader.ReadString(); break;
                 case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.DefaultAward = Read(obj.DefaultAward, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 16: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FirstWinAward = Read(obj.FirstWinAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 16: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ChallengeAward = Read(obj.ChallengeAward, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 17: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GrindAward = Read(obj.GrindAward, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NodeMasteryAward = Read(obj.NodeMasteryAward, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Position = Read(obj.Position, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FirstWinAward = Read(obj.FirstWinAward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NodeMasteryAward = Read(obj.NodeMasteryAward, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3919,9 +3919,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ObservedGuildInfo obj, ProtoWriter writer) {
-        if(obj.GuildEventRank != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildEventRank, writer); }
+        if(obj.GuildName != null && obj.GuildName != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GuildName, writer); }
         if(obj.GuildIcon != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildIcon, writer); }
-        if(obj.GuildName != null && obj.GuildName != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.GuildName, writer); }
+        if(obj.GuildEventRank != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildEventRank, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3930,9 +3930,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.GuildEventRank = reader.ReadInt32(); break;
+                case 1: obj.GuildName = reader.ReadString(); break;
                 case 2: obj.GuildIcon = reader.ReadInt32(); break;
-                case 3: obj.GuildName = reader.ReadString(); break;
+                case 3: obj.GuildEventRank = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3940,11 +3940,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Offer obj, ProtoWriter writer) {
-        if(obj.CostKey != null && obj.CostKey != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.CostKey, writer); }
-        if(obj.CurrencySubtype != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrencySubtype, writer); }
-        if(obj.InAppProductId != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InAppProductId, writer); }
-        if(obj.PaymentCurrency != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PaymentCurrency, writer); }
-        if(obj.Price != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Price, writer); }
+        if(obj.CurrencySubtype != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrencySubtype, writer); }
+        if(obj.PaymentCurrency != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PaymentCurrency, writer); }
+        if(obj.Price != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Price, writer); }
+        if(obj.InAppProductId != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InAppProductId, writer); }
+        if(obj.CostKey != null && obj.CostKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.CostKey, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3953,11 +3953,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.CostKey = reader.ReadString(); break;
-                case 2: obj.CurrencySubtype = reader.ReadInt32(); break;
-                case 3: obj.InAppProductId = reader.ReadInt32(); break;
-                case 4: obj.PaymentCurrency = reader.ReadInt32(); break;
-                case 5: obj.Price = reader.ReadInt32(); break;
+                case 1: obj.CurrencySubtype = reader.ReadInt32(); break;
+                case 2: obj.PaymentCurrency = reader.ReadInt32(); break;
+                case 3: obj.Price = reader.ReadInt32(); break;
+                case 4: obj.InAppProductId = reader.ReadInt32(); break;
+                case 5: obj.CostKey = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3981,8 +3981,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PayToContinueRequest obj, ProtoWriter writer) {
-        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
-        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -3991,8 +3991,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.EventId = reader.ReadString(); break;
-                case 2: obj.MapId = reader.ReadString(); break;
+                case 1: obj.MapId = reader.ReadString(); break;
+                case 2: obj.EventId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4130,8 +4130,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PlayerRequest obj, ProtoWriter writer) {
-        if(obj.Combined != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Combined, writer); }
-        if(obj.HardReset != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HardReset, writer); }
+        if(obj.HardReset != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HardReset, writer); }
+        if(obj.Combined != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Combined, writer); }
         if(obj.StorePlatform != Protos.StorePlatform.DEV) { WriteEnum(3, obj.StorePlatform, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -4141,8 +4141,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Combined = reader.ReadBoolean(); break;
-                case 2: obj.HardReset = reader.ReadBoolean(); break;
+                case 1: obj.HardReset = reader.ReadBoolean(); break;
+                case 2: obj.Combined = reader.ReadBoolean(); break;
                 case 3: obj.StorePlatform = ReadEnum<Protos.StorePlatform>(reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -4151,77 +4151,77 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PlayerResponse obj, ProtoWriter writer) {
-        if(obj.AgeGateDay != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateDay, writer); }
-        if(obj.AgeGateMonth != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateMonth, writer); }
-        if(obj.AgeGatePassed != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AgeGatePassed, writer); }
-        if(obj.AgeGateShown != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AgeGateShown, writer); }
-        if(obj.AgeGateYear != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateYear, writer); }
-        if(obj.AllowPushNotifications != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AllowPushNotifications, writer); }
-        if(obj.AllyCode != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AllyCode, writer); }
-        if(obj.AmountSpent != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AmountSpent, writer); }
-        if(obj.CanSubmitTicket != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.CanSubmitTicket, writer); }
-        if(obj.ConnectedPlatforms != null) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ConnectedPlatforms, writer); Write(obj.ConnectedPlatforms, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ConsumeFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ConsumeFeatureUnlockLevel, writer); }
-        if(obj.ConsumeSameFactionBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(12, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSameFactionBonusCoefficient, writer); }
-        if(obj.ConsumeSamePromoteGroupBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(13, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSamePromoteGroupBonusCoefficient, writer); }
-        if(obj.ConsumeSamePromoteLevelBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(14, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSamePromoteLevelBonusCoefficient, writer); }
-        if(obj.CurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentLevelXp, writer); }
-        if(obj.EarlyFeatureAccess != false) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EarlyFeatureAccess, writer); }
-        if(obj.EnergyMax != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyMax, writer); }
-        if(obj.EnergyRefreshCost != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyRefreshCost, writer); }
-        if(obj.EnergyRegenRate != 0) { ProtoWriter.WriteFieldHeader(19, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyRegenRate, writer); }
-        if(obj.EulaAccepted != false) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EulaAccepted, writer); }
-        if(obj.FortifyFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortifyFeatureUnlockLevel, writer); }
-        if(obj.FtueComplete != false) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueComplete, writer); }
-        if(obj.FtueCompleteConsume != false) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteConsume, writer); }
-        if(obj.FtueCompleteFortify != false) { ProtoWriter.WriteFieldHeader(24, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteFortify, writer); }
-        if(obj.FtueState != 0) { ProtoWriter.WriteFieldHeader(25, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FtueState, writer); }
-        if(obj.FtueStep != 0) { ProtoWriter.WriteFieldHeader(26, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FtueStep, writer); }
-        foreach(Protos.Gear item in obj.Gear) { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(28, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.GuildFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(29, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildFeatureUnlockLevel, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(30, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(31, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.IsIncentiveForAllyCodeEntryAvailable != false) { ProtoWriter.WriteFieldHeader(32, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsIncentiveForAllyCodeEntryAvailable, writer); }
-        if(obj.Level != 0) { ProtoWriter.WriteFieldHeader(33, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Level, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(34, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
-        if(obj.NameChangeCount != 0) { ProtoWriter.WriteFieldHeader(35, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NameChangeCount, writer); }
-        if(obj.NextLevelXp != 0) { ProtoWriter.WriteFieldHeader(36, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NextLevelXp, writer); }
-        foreach(Protos.NexusMapEvent item in obj.NexusMapEvent) { ProtoWriter.WriteFieldHeader(37, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.NumberOfAllyIncentiveAwardsAvailable != 0) { ProtoWriter.WriteFieldHeader(38, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumberOfAllyIncentiveAwardsAvailable, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.SynergyId != null && obj.SynergyId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.SynergyId, writer); }
+        if(obj.Level != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Level, writer); }
+        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
+        if(obj.NextLevelXp != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NextLevelXp, writer); }
+        if(obj.CurrentLevelXp != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentLevelXp, writer); }
+        if(obj.Trophies != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Trophies, writer); }
+        if(obj.FtueState != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FtueState, writer); }
+        if(obj.FtueComplete != false) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueComplete, writer); }
+        if(obj.FtueStep != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FtueStep, writer); }
+        if(obj.AmountSpent != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.AmountSpent, writer); }
+        if(obj.NameChangeCount != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NameChangeCount, writer); }
+        if(obj.EulaAccepted != false) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EulaAccepted, writer); }
+        if(obj.SquadSlotsCosts != null && obj.SquadSlotsCosts != "") { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsCosts, writer); }
+        if(obj.SquadSlotsLevels != null && obj.SquadSlotsLevels != "") { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsLevels, writer); }
+        if(obj.ConsumeXpBaseWorthsStandard != null && obj.ConsumeXpBaseWorthsStandard != "") { ProtoWriter.WriteFieldHeader(17, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeXpBaseWorthsStandard, writer); }
+        if(obj.ConsumeXpBaseWorthsGiant != null && obj.ConsumeXpBaseWorthsGiant != "") { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeXpBaseWorthsGiant, writer); }
+        if(obj.ConsumeLevelXpBonusWorthsStandard != null && obj.ConsumeLevelXpBonusWorthsStandard != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeLevelXpBonusWorthsStandard, writer); }
+        if(obj.ConsumeLevelXpBonusWorthsGiant != null && obj.ConsumeLevelXpBonusWorthsGiant != "") { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeLevelXpBonusWorthsGiant, writer); }
+        if(obj.ConsumeSamePromoteGroupBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(21, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSamePromoteGroupBonusCoefficient, writer); }
+        if(obj.ConsumeSameFactionBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(22, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSameFactionBonusCoefficient, writer); }
+        if(obj.ConsumeSamePromoteLevelBonusCoefficient != 0F) { ProtoWriter.WriteFieldHeader(23, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.ConsumeSamePromoteLevelBonusCoefficient, writer); }
+        if(obj.ConnectedPlatforms != null) { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ConnectedPlatforms, writer); Write(obj.ConnectedPlatforms, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FortifyFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(25, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortifyFeatureUnlockLevel, writer); }
+        if(obj.ConsumeFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(26, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ConsumeFeatureUnlockLevel, writer); }
+        if(obj.FtueCompleteFortify != false) { ProtoWriter.WriteFieldHeader(27, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteFortify, writer); }
+        if(obj.FtueCompleteConsume != false) { ProtoWriter.WriteFieldHeader(28, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteConsume, writer); }
+        if(obj.StaminaRegenRate != 0) { ProtoWriter.WriteFieldHeader(29, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaRegenRate, writer); }
+        if(obj.EnergyRegenRate != 0) { ProtoWriter.WriteFieldHeader(30, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyRegenRate, writer); }
+        if(obj.StaminaRefreshCost != 0) { ProtoWriter.WriteFieldHeader(31, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaRefreshCost, writer); }
+        if(obj.EnergyRefreshCost != 0) { ProtoWriter.WriteFieldHeader(32, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyRefreshCost, writer); }
+        if(obj.StaminaMax != 0) { ProtoWriter.WriteFieldHeader(33, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaMax, writer); }
+        if(obj.EnergyMax != 0) { ProtoWriter.WriteFieldHeader(34, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.EnergyMax, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(35, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(36, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(37, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.CanSubmitTicket != false) { ProtoWriter.WriteFieldHeader(38, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.CanSubmitTicket, writer); }
         if(obj.PlayerPvemapsCompleted != 0) { ProtoWriter.WriteFieldHeader(39, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PlayerPvemapsCompleted, writer); }
-        if(obj.PotionMax != 0) { ProtoWriter.WriteFieldHeader(40, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PotionMax, writer); }
-        foreach(Protos.ProvingGroundsEvent item in obj.ProvingGroundsWeek) { ProtoWriter.WriteFieldHeader(41, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.PVPEvent item in obj.PvpEvent) { ProtoWriter.WriteFieldHeader(42, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(43, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ShowPendingPaymentIcon != false) { ProtoWriter.WriteFieldHeader(44, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ShowPendingPaymentIcon, writer); }
-        if(obj.StaminaMax != 0) { ProtoWriter.WriteFieldHeader(45, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaMax, writer); }
-        if(obj.StaminaRefreshCost != 0) { ProtoWriter.WriteFieldHeader(46, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaRefreshCost, writer); }
-        if(obj.StaminaRegenRate != 0) { ProtoWriter.WriteFieldHeader(47, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.StaminaRegenRate, writer); }
-        foreach(string item in obj.SwrveAbVariants) { ProtoWriter.WriteFieldHeader(48, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
-        if(obj.SynergyId != null && obj.SynergyId != "") { ProtoWriter.WriteFieldHeader(49, WireType.String, writer); ProtoWriter.WriteString(obj.SynergyId, writer); }
-        if(obj.Trophies != 0) { ProtoWriter.WriteFieldHeader(50, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Trophies, writer); }
-        if(obj.Xp != 0) { ProtoWriter.WriteFieldHeader(51, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Xp, writer); }
-        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(52, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ConsumeLevelXpBonusWorthsGiant != null && obj.ConsumeLevelXpBonusWorthsGiant != "") { ProtoWriter.WriteFieldHeader(53, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeLevelXpBonusWorthsGiant, writer); }
-        if(obj.ConsumeLevelXpBonusWorthsStandard != null && obj.ConsumeLevelXpBonusWorthsStandard != "") { ProtoWriter.WriteFieldHeader(54, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeLevelXpBonusWorthsStandard, writer); }
-        if(obj.ConsumeXpBaseWorthsGiant != null && obj.ConsumeXpBaseWorthsGiant != "") { ProtoWriter.WriteFieldHeader(55, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeXpBaseWorthsGiant, writer); }
-        if(obj.ConsumeXpBaseWorthsStandard != null && obj.ConsumeXpBaseWorthsStandard != "") { ProtoWriter.WriteFieldHeader(56, WireType.String, writer); ProtoWriter.WriteString(obj.ConsumeXpBaseWorthsStandard, writer); }
-        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(57, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
-        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(58, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
-        if(obj.Gallery != null) { ProtoWriter.WriteFieldHeader(59, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Gallery, writer); Write(obj.Gallery, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.LeaderboardRank != 0) { ProtoWriter.WriteFieldHeader(60, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LeaderboardRank, writer); }
-        if(obj.PlayerStats != null) { ProtoWriter.WriteFieldHeader(61, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerStats, writer); Write(obj.PlayerStats, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.PveStatus != null) { ProtoWriter.WriteFieldHeader(62, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PveStatus, writer); Write(obj.PveStatus, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.ShareIncentive != null) { ProtoWriter.WriteFieldHeader(63, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ShareIncentive, writer); Write(obj.ShareIncentive, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(64, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.SquadSlotsAvailable != 0) { ProtoWriter.WriteFieldHeader(65, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadSlotsAvailable, writer); }
-        if(obj.SquadSlotsCosts != null && obj.SquadSlotsCosts != "") { ProtoWriter.WriteFieldHeader(66, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsCosts, writer); }
-        if(obj.SquadSlotsLevels != null && obj.SquadSlotsLevels != "") { ProtoWriter.WriteFieldHeader(67, WireType.String, writer); ProtoWriter.WriteString(obj.SquadSlotsLevels, writer); }
-        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(68, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
-        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(69, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(70, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Store != null) { ProtoWriter.WriteFieldHeader(71, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Store, writer); Write(obj.Store, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EarlyFeatureAccess != false) { ProtoWriter.WriteFieldHeader(40, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EarlyFeatureAccess, writer); }
+        if(obj.AllyCode != 0L) { ProtoWriter.WriteFieldHeader(41, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AllyCode, writer); }
+        if(obj.IsIncentiveForAllyCodeEntryAvailable != false) { ProtoWriter.WriteFieldHeader(42, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.IsIncentiveForAllyCodeEntryAvailable, writer); }
+        if(obj.NumberOfAllyIncentiveAwardsAvailable != 0) { ProtoWriter.WriteFieldHeader(43, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumberOfAllyIncentiveAwardsAvailable, writer); }
+        if(obj.ShareIncentive != null) { ProtoWriter.WriteFieldHeader(44, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ShareIncentive, writer); Write(obj.ShareIncentive, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(45, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(string item in obj.SwrveAbVariants) { ProtoWriter.WriteFieldHeader(46, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        if(obj.LeaderboardRank != 0) { ProtoWriter.WriteFieldHeader(47, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.LeaderboardRank, writer); }
+        if(obj.AllowPushNotifications != false) { ProtoWriter.WriteFieldHeader(48, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AllowPushNotifications, writer); }
+        foreach(Protos.PVPEvent item in obj.PvpEvent) { ProtoWriter.WriteFieldHeader(49, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.ProvingGroundsEvent item in obj.ProvingGroundsWeek) { ProtoWriter.WriteFieldHeader(50, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.NexusMapEvent item in obj.NexusMapEvent) { ProtoWriter.WriteFieldHeader(51, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Rune item in obj.Rune) { ProtoWriter.WriteFieldHeader(52, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Gear item in obj.Gear) { ProtoWriter.WriteFieldHeader(53, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Unit item in obj.Unit) { ProtoWriter.WriteFieldHeader(54, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Squad item in obj.Squad) { ProtoWriter.WriteFieldHeader(55, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Gallery != null) { ProtoWriter.WriteFieldHeader(56, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Gallery, writer); Write(obj.Gallery, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.SquadSlotsAvailable != 0) { ProtoWriter.WriteFieldHeader(57, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadSlotsAvailable, writer); }
+        if(obj.PveStatus != null) { ProtoWriter.WriteFieldHeader(58, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PveStatus, writer); Write(obj.PveStatus, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(59, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Store != null) { ProtoWriter.WriteFieldHeader(60, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Store, writer); Write(obj.Store, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(61, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ShowPendingPaymentIcon != false) { ProtoWriter.WriteFieldHeader(62, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ShowPendingPaymentIcon, writer); }
+        if(obj.PotionMax != 0) { ProtoWriter.WriteFieldHeader(63, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PotionMax, writer); }
+        if(obj.AgeGateShown != false) { ProtoWriter.WriteFieldHeader(64, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AgeGateShown, writer); }
+        if(obj.AgeGatePassed != false) { ProtoWriter.WriteFieldHeader(65, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.AgeGatePassed, writer); }
+        if(obj.AgeGateDay != 0L) { ProtoWriter.WriteFieldHeader(66, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateDay, writer); }
+        if(obj.AgeGateMonth != 0L) { ProtoWriter.WriteFieldHeader(67, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateMonth, writer); }
+        if(obj.AgeGateYear != 0L) { ProtoWriter.WriteFieldHeader(68, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AgeGateYear, writer); }
+        if(obj.GuildFeatureUnlockLevel != 0) { ProtoWriter.WriteFieldHeader(69, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildFeatureUnlockLevel, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(70, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PlayerStats != null) { ProtoWriter.WriteFieldHeader(71, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerStats, writer); Write(obj.PlayerStats, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4230,77 +4230,77 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.AgeGateDay = reader.ReadInt64(); break;
-                case 2: obj.AgeGateMonth = reader.ReadInt64(); break;
-                case 3: obj.AgeGatePassed = reader.ReadBoolean(); break;
-                case 4: obj.AgeGateShown = reader.ReadBoolean(); break;
-                case 5: obj.AgeGateYear = reader.ReadInt64(); break;
-                case 6: obj.AllowPushNotifications = reader.ReadBoolean(); break;
-                case 7: obj.AllyCode = reader.ReadInt64(); break;
-                case 8: obj.AmountSpent = reader.ReadInt32(); break;
-                case 9: obj.CanSubmitTicket = reader.ReadBoolean(); break;
-                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConnectedPlatforms = Read(obj.ConnectedPlatforms, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 11: obj.ConsumeFeatureUnlockLevel = reader.ReadInt32(); break;
-                case 12: obj.ConsumeSameFactionBonusCoefficient = reader.ReadSingle(); break;
-                case 13: obj.ConsumeSamePromoteGroupBonusCoefficient = reader.ReadSingle(); break;
-                case 14: obj.ConsumeSamePromoteLevelBonusCoefficient = reader.ReadSingle(); break;
-                case 15: obj.CurrentLevelXp = reader.ReadInt32(); break;
-                case 16: obj.EarlyFeatureAccess = reader.ReadBoolean(); break;
-                case 17: obj.EnergyMax = reader.ReadInt32(); break;
-                case 18: obj.EnergyRefreshCost = reader.ReadInt32(); break;
-                case 19: obj.EnergyRegenRate = reader.ReadInt32(); break;
-                case 20: obj.EulaAccepted = reader.ReadBoolean(); break;
-                case 21: obj.FortifyFeatureUnlockLevel = reader.ReadInt32(); break;
-                case 22: obj.FtueComplete = reader.ReadBoolean(); break;
-                case 23: obj.FtueCompleteConsume = reader.ReadBoolean(); break;
-                case 24: obj.FtueCompleteFortify = reader.ReadBoolean(); break;
-                case 25: obj.FtueState = reader.ReadInt32(); break;
-                case 26: obj.FtueStep = reader.ReadInt32(); break;
-                case 27: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gear.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 28: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 29: obj.GuildFeatureUnlockLevel = reader.ReadInt32(); break;
-                case 30: obj.Id = reader.ReadString(); break;
-                case 31: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 32: obj.IsIncentiveForAllyCodeEntryAvailable = reader.ReadBoolean(); break;
-                case 33: obj.Level = reader.ReadInt32(); break;
-                case 34: obj.Name = reader.ReadString(); break;
-                case 35: obj.NameChangeCount = reader.ReadInt32(); break;
-                case 36: obj.NextLevelXp = reader.ReadInt32(); break;
-                case 37: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMapEvent.Add(Read((Protos.NexusMapEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 38: obj.NumberOfAllyIncentiveAwardsAvailable = reader.ReadInt32(); break;
+                case 1: obj.Name = reader.ReadString(); break;
+                case 2: obj.Id = reader.ReadString(); break;
+                case 3: obj.SynergyId = reader.ReadString(); break;
+                case 4: obj.Level = reader.ReadInt32(); break;
+                case 5: obj.Xp = reader.ReadInt32(); break;
+                case 6: obj.NextLevelXp = reader.ReadInt32(); break;
+                case 7: obj.CurrentLevelXp = reader.ReadInt32(); break;
+                case 8: obj.Trophies = reader.ReadInt32(); break;
+                case 9: obj.FtueState = reader.ReadInt32(); break;
+                case 10: obj.FtueComplete = reader.ReadBoolean(); break;
+                case 11: obj.FtueStep = reader.ReadInt32(); break;
+                case 12: obj.AmountSpent = reader.ReadInt32(); break;
+                case 13: obj.NameChangeCount = reader.ReadInt32(); break;
+                case 14: obj.EulaAccepted = reader.ReadBoolean(); break;
+                case 15: obj.SquadSlotsCosts = reader.ReadString(); break;
+                case 16: obj.SquadSlotsLevels = reader.ReadString(); break;
+                case 17: obj.ConsumeXpBaseWorthsStandard = reader.ReadString(); break;
+                case 18: obj.ConsumeXpBaseWorthsGiant = reader.ReadString(); break;
+                case 19: obj.ConsumeLevelXpBonusWorthsStandard = reader.ReadString(); break;
+                case 20: obj.ConsumeLevelXpBonusWorthsGiant = reader.ReadString(); break;
+                case 21: obj.ConsumeSamePromoteGroupBonusCoefficient = reader.ReadSingle(); break;
+                case 22: obj.ConsumeSameFactionBonusCoefficient = reader.ReadSingle(); break;
+                case 23: obj.ConsumeSamePromoteLevelBonusCoefficient = reader.ReadSingle(); break;
+                case 24: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConnectedPlatforms = Read(obj.ConnectedPlatforms, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 25: obj.FortifyFeatureUnlockLevel = reader.ReadInt32(); break;
+                case 26: obj.ConsumeFeatureUnlockLevel = reader.ReadInt32(); break;
+                case 27: obj.FtueCompleteFortify = reader.ReadBoolean(); break;
+                case 28: obj.FtueCompleteConsume = reader.ReadBoolean(); break;
+                case 29: obj.StaminaRegenRate = reader.ReadInt32(); break;
+                case 30: obj.EnergyRegenRate = reader.ReadInt32(); break;
+                case 31: obj.StaminaRefreshCost = reader.ReadInt32(); break;
+                case 32: obj.EnergyRefreshCost = reader.ReadInt32(); break;
+                case 33: obj.StaminaMax = reader.ReadInt32(); break;
+                case 34: obj.EnergyMax = reader.ReadInt32(); break;
+                case 35: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 36: obj.StaminaFullTime = reader.ReadInt64(); break;
+                case 37: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 38: obj.CanSubmitTicket = reader.ReadBoolean(); break;
                 case 39: obj.PlayerPvemapsCompleted = reader.ReadInt32(); break;
-                case 40: obj.PotionMax = reader.ReadInt32(); break;
-                case 41: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ProvingGroundsWeek.Add(Read((Protos.ProvingGroundsEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 42: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PvpEvent.Add(Read((Protos.PVPEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 43: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 44: obj.ShowPendingPaymentIcon = reader.ReadBoolean(); break;
-                case 45: obj.StaminaMax = reader.ReadInt32(); break;
-                case 46: obj.StaminaRefreshCost = reader.ReadInt32(); break;
-                case 47: obj.StaminaRegenRate = reader.ReadInt32(); break;
-                case 48: obj.SwrveAbVariants.Add(reader.ReadString()); break;
-                case 49: obj.SynergyId = reader.ReadString(); break;
-                case 50: obj.Trophies = reader.ReadInt32(); break;
-                case 51: obj.Xp = reader.ReadInt32(); break;
-                case 52: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 53: obj.ConsumeLevelXpBonusWorthsGiant = reader.ReadString(); break;
-                case 54: obj.ConsumeLevelXpBonusWorthsStandard = reader.ReadString(); break;
-                case 55: obj.ConsumeXpBaseWorthsGiant = reader.ReadString(); break;
-                case 56: obj.ConsumeXpBaseWorthsStandard = reader.ReadString(); break;
-                case 57: obj.CurrentServerTime = reader.ReadInt64(); break;
-                case 58: obj.EnergyFullTime = reader.ReadInt64(); break;
-                case 59: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gallery = Read(obj.Gallery, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 60: obj.LeaderboardRank = reader.ReadInt32(); break;
-                case 61: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerStats = Read(obj.PlayerStats, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 62: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PveStatus = Read(obj.PveStatus, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 63: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ShareIncentive = Read(obj.ShareIncentive, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 64: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 65: obj.SquadSlotsAvailable = reader.ReadInt32(); break;
-                case 66: obj.SquadSlotsCosts = reader.ReadString(); break;
-                case 67: obj.SquadSlotsLevels = reader.ReadString(); break;
-                case 68: obj.StaminaFullTime = reader.ReadInt64(); break;
-                case 69: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 70: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 71: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Store = Read(obj.Store, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 40: obj.EarlyFeatureAccess = reader.ReadBoolean(); break;
+                case 41: obj.AllyCode = reader.ReadInt64(); break;
+                case 42: obj.IsIncentiveForAllyCodeEntryAvailable = reader.ReadBoolean(); break;
+                case 43: obj.NumberOfAllyIncentiveAwardsAvailable = reader.ReadInt32(); break;
+                case 44: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ShareIncentive = Read(obj.ShareIncentive, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 45: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 46: obj.SwrveAbVariants.Add(reader.ReadString()); break;
+                case 47: obj.LeaderboardRank = reader.ReadInt32(); break;
+                case 48: obj.AllowPushNotifications = reader.ReadBoolean(); break;
+                case 49: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PvpEvent.Add(Read((Protos.PVPEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 50: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ProvingGroundsWeek.Add(Read((Protos.ProvingGroundsEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 51: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMapEvent.Add(Read((Protos.NexusMapEvent)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 52: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 53: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gear.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 54: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit.Add(Read((Protos.Unit)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 55: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Squad.Add(Read((Protos.Squad)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 56: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Gallery = Read(obj.Gallery, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 57: obj.SquadSlotsAvailable = reader.ReadInt32(); break;
+                case 58: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PveStatus = Read(obj.PveStatus, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 59: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 60: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Store = Read(obj.Store, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 61: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 62: obj.ShowPendingPaymentIcon = reader.ReadBoolean(); break;
+                case 63: obj.PotionMax = reader.ReadInt32(); break;
+                case 64: obj.AgeGateShown = reader.ReadBoolean(); break;
+                case 65: obj.AgeGatePassed = reader.ReadBoolean(); break;
+                case 66: obj.AgeGateDay = reader.ReadInt64(); break;
+                case 67: obj.AgeGateMonth = reader.ReadInt64(); break;
+                case 68: obj.AgeGateYear = reader.ReadInt64(); break;
+                case 69: obj.GuildFeatureUnlockLevel = reader.ReadInt32(); break;
+                case 70: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 71: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerStats = Read(obj.PlayerStats, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4338,8 +4338,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PlayerUpdateRequest obj, ProtoWriter writer) {
-        if(obj.EulaAccepted != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EulaAccepted, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.EulaAccepted != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.EulaAccepted, writer); }
         if(obj.SynergySellId != null && obj.SynergySellId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.SynergySellId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -4349,8 +4349,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.EulaAccepted = reader.ReadBoolean(); break;
-                case 2: obj.Name = reader.ReadString(); break;
+                case 1: obj.Name = reader.ReadString(); break;
+                case 2: obj.EulaAccepted = reader.ReadBoolean(); break;
                 case 3: obj.SynergySellId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -4389,13 +4389,13 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ProvingGroundsEvent obj, ProtoWriter writer) {
-        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
-        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
         if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
-        foreach(Protos.PVPEventAward item in obj.RankedAward) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
-        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
+        foreach(Protos.PVPEventAward item in obj.RankedAward) { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4404,13 +4404,13 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ClaimedReward = reader.ReadBoolean(); break;
-                case 2: obj.Completed = reader.ReadBoolean(); break;
+                case 1: obj.Id = reader.ReadInt32(); break;
+                case 2: obj.StartTime = reader.ReadInt64(); break;
                 case 3: obj.EndTime = reader.ReadInt64(); break;
-                case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 5: obj.StartTime = reader.ReadInt64(); break;
-                case 6: obj.Id = reader.ReadInt32(); break;
-                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 4: obj.Completed = reader.ReadBoolean(); break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: obj.ClaimedReward = reader.ReadBoolean(); break;
+                case 7: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4418,8 +4418,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PurchasedItem obj, ProtoWriter writer) {
-        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4428,8 +4428,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Quantity = reader.ReadInt32(); break;
-                case 2: obj.Id = reader.ReadInt32(); break;
+                case 1: obj.Id = reader.ReadInt32(); break;
+                case 2: obj.Quantity = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4467,8 +4467,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVEAward obj, ProtoWriter writer) {
-        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
-        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4477,8 +4477,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.XpGain = reader.ReadInt32(); break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.XpGain = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4487,8 +4487,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.PveMap obj, ProtoWriter writer) {
         if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        foreach(Protos.Node item in obj.Node) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        foreach(Protos.Node item in obj.Node) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4498,8 +4498,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.Id = reader.ReadString(); break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Node.Add(Read((Protos.Node)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: obj.Prefab = reader.ReadString(); break;
+                case 2: obj.Prefab = reader.ReadString(); break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Node.Add(Read((Protos.Node)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4507,9 +4507,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVESquadRequest obj, ProtoWriter writer) {
-        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
-        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
-        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.Step != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Step, writer); }
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4518,9 +4518,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.EventId = reader.ReadString(); break;
-                case 2: obj.MapId = reader.ReadString(); break;
-                case 3: obj.Step = reader.ReadInt32(); break;
+                case 1: obj.MapId = reader.ReadString(); break;
+                case 2: obj.Step = reader.ReadInt32(); break;
+                case 3: obj.EventId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4538,8 +4538,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVEStatus obj, ProtoWriter writer) {
-        if(obj.CurrentMapStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentMapStep, writer); }
-        foreach(Protos.MapStatus item in obj.MapStatus) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.MapStatus item in obj.MapStatus) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentMapStep != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentMapStep, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4548,8 +4548,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.CurrentMapStep = reader.ReadInt32(); break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MapStatus.Add(Read((Protos.MapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MapStatus.Add(Read((Protos.MapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.CurrentMapStep = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4567,8 +4567,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVEStatusResponse obj, ProtoWriter writer) {
-        if(obj.CurrentMapStep != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentMapStep, writer); }
-        foreach(Protos.MapStatus item in obj.MapStatus) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.MapStatus item in obj.MapStatus) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentMapStep != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CurrentMapStep, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4577,8 +4577,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.CurrentMapStep = reader.ReadInt32(); break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MapStatus.Add(Read((Protos.MapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MapStatus.Add(Read((Protos.MapStatus)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.CurrentMapStep = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4586,29 +4586,29 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVPEvent obj, ProtoWriter writer) {
-        foreach(Protos.AttackRange item in obj.AttackRanges) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
-        if(obj.ClaimedGuildReward != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedGuildReward, writer); }
-        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
-        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
-        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
+        foreach(Protos.GameChanger item in obj.GameChanger) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
+        if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
+        if(obj.TextureKey != null && obj.TextureKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.TextureKey, writer); }
+        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
         if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
-        foreach(Protos.PVPEventAward item in obj.EventAward) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.EventInstructionsKey != null && obj.EventInstructionsKey != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.EventInstructionsKey, writer); }
-        foreach(Protos.GameChanger item in obj.GameChanger) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.PVPEventAward item in obj.GuildAward) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.GuildEvent != false) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.GuildEvent, writer); }
-        if(obj.GuildEventMinimumBanners != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildEventMinimumBanners, writer); }
-        if(obj.MaxBanners != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxBanners, writer); }
-        foreach(Protos.PVPEventAward item in obj.RankedEventAward) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.RewardColumnsToDisplay != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RewardColumnsToDisplay, writer); }
-        if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
-        if(obj.TextureKey != null && obj.TextureKey != "") { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); ProtoWriter.WriteString(obj.TextureKey, writer); }
-        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
-        if(obj.EventType != null && obj.EventType != "") { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); ProtoWriter.WriteString(obj.EventType, writer); }
-        if(obj.GuildRank != null) { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildRank, writer); Write(obj.GuildRank, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
-        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(23, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
+        if(obj.PlayerRank != null) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PlayerRank, writer); Write(obj.PlayerRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ClaimedReward != false) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedReward, writer); }
+        if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
+        if(obj.MaxBanners != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxBanners, writer); }
+        if(obj.EventInstructionsKey != null && obj.EventInstructionsKey != "") { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); ProtoWriter.WriteString(obj.EventInstructionsKey, writer); }
+        if(obj.RewardColumnsToDisplay != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.RewardColumnsToDisplay, writer); }
+        if(obj.GuildEvent != false) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.GuildEvent, writer); }
+        if(obj.ClaimedGuildReward != false) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.ClaimedGuildReward, writer); }
+        if(obj.GuildEventMinimumBanners != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GuildEventMinimumBanners, writer); }
+        if(obj.GuildRank != null) { ProtoWriter.WriteFieldHeader(18, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildRank, writer); Write(obj.GuildRank, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.PVPEventAward item in obj.EventAward) { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.PVPEventAward item in obj.RankedEventAward) { ProtoWriter.WriteFieldHeader(20, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.PVPEventAward item in obj.GuildAward) { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.AttackRange item in obj.AttackRanges) { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.EventType != null && obj.EventType != "") { ProtoWriter.WriteFieldHeader(23, WireType.String, writer); ProtoWriter.WriteString(obj.EventType, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4617,29 +4617,29 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AttackRanges.Add(Read((Protos.AttackRange)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.Banners = reader.ReadInt32(); break;
-                case 3: obj.ClaimedGuildReward = reader.ReadBoolean(); break;
-                case 4: obj.ClaimedReward = reader.ReadBoolean(); break;
-                case 5: obj.Completed = reader.ReadBoolean(); break;
-                case 6: obj.DescriptionKey = reader.ReadString(); break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChanger.Add(Read((Protos.GameChanger)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.Id = reader.ReadInt32(); break;
+                case 3: obj.TitleKey = reader.ReadString(); break;
+                case 4: obj.DescriptionKey = reader.ReadString(); break;
+                case 5: obj.TextureKey = reader.ReadString(); break;
+                case 6: obj.StartTime = reader.ReadInt64(); break;
                 case 7: obj.EndTime = reader.ReadInt64(); break;
-                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 9: obj.EventInstructionsKey = reader.ReadString(); break;
-                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChanger.Add(Read((Protos.GameChanger)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 12: obj.GuildEvent = reader.ReadBoolean(); break;
-                case 13: obj.GuildEventMinimumBanners = reader.ReadInt32(); break;
-                case 14: obj.MaxBanners = reader.ReadInt32(); break;
-                case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedEventAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 16: obj.RewardColumnsToDisplay = reader.ReadInt32(); break;
-                case 17: obj.StartTime = reader.ReadInt64(); break;
-                case 18: obj.TextureKey = reader.ReadString(); break;
-                case 19: obj.TitleKey = reader.ReadString(); break;
-                case 20: obj.EventType = reader.ReadString(); break;
-                case 21: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildRank = Read(obj.GuildRank, reader); ProtoReader.EndSubItem(token, reader); } break;
-                case 22: obj.Id = reader.ReadInt32(); break;
-                case 23: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 8: obj.Completed = reader.ReadBoolean(); break;
+                case 9: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PlayerRank = Read(obj.PlayerRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 10: obj.ClaimedReward = reader.ReadBoolean(); break;
+                case 11: obj.Banners = reader.ReadInt32(); break;
+                case 12: obj.MaxBanners = reader.ReadInt32(); break;
+                case 13: obj.EventInstructionsKey = reader.ReadString(); break;
+                case 14: obj.RewardColumnsToDisplay = reader.ReadInt32(); break;
+                case 15: obj.GuildEvent = reader.ReadBoolean(); break;
+                case 16: obj.ClaimedGuildReward = reader.ReadBoolean(); break;
+                case 17: obj.GuildEventMinimumBanners = reader.ReadInt32(); break;
+                case 18: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildRank = Read(obj.GuildRank, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 19: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.EventAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 20: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.RankedEventAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 21: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildAward.Add(Read((Protos.PVPEventAward)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 22: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.AttackRanges.Add(Read((Protos.AttackRange)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 23: obj.EventType = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4648,15 +4648,15 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.PVPEventAward obj, ProtoWriter writer) {
         if(obj.Banners != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Banners, writer); }
-        if(obj.DisplayItemId != null && obj.DisplayItemId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.DisplayItemId, writer); }
-        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
-        foreach(int item in obj.RuneRarityPreview) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
-        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
-        if(obj.TrophyGain != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyGain, writer); }
-        foreach(int item in obj.UnitRarityPreview) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
-        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
+        foreach(int item in obj.UnitRarityPreview) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(int item in obj.RuneRarityPreview) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        if(obj.XpGain != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.XpGain, writer); }
+        if(obj.TrophyGain != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyGain, writer); }
+        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Rank != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rank, writer); }
+        if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
         if(obj.DisplayItemType != Protos.DisplayItemType.DISPLAY_UNIT) { WriteEnum(9, obj.DisplayItemType, writer); }
-        if(obj.InventoryDelta != null) { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.InventoryDelta, writer); Write(obj.InventoryDelta, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.DisplayItemId != null && obj.DisplayItemId != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.DisplayItemId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4666,15 +4666,15 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.Banners = reader.ReadInt32(); break;
-                case 2: obj.DisplayItemId = reader.ReadString(); break;
-                case 3: obj.Rank = reader.ReadInt32(); break;
-                case 4: ReadRepeated(obj.RuneRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
-                case 5: obj.TitleKey = reader.ReadString(); break;
-                case 6: obj.TrophyGain = reader.ReadInt32(); break;
-                case 7: ReadRepeated(obj.UnitRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
-                case 8: obj.XpGain = reader.ReadInt32(); break;
+                case 2: ReadRepeated(obj.UnitRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 3: ReadRepeated(obj.RuneRarityPreview, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 4: obj.XpGain = reader.ReadInt32(); break;
+                case 5: obj.TrophyGain = reader.ReadInt32(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: obj.Rank = reader.ReadInt32(); break;
+                case 8: obj.TitleKey = reader.ReadString(); break;
                 case 9: obj.DisplayItemType = ReadEnum<Protos.DisplayItemType>(reader); break;
-                case 10: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InventoryDelta = Read(obj.InventoryDelta, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 10: obj.DisplayItemId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4701,8 +4701,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RankChangeRequest obj, ProtoWriter writer) {
-        if(obj.TargetRank != Protos.GuildRank.GR_MEMBER) { WriteEnum(1, obj.TargetRank, writer); }
-        if(obj.PlayerId != null && obj.PlayerId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerId, writer); }
+        if(obj.PlayerId != null && obj.PlayerId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.PlayerId, writer); }
+        if(obj.TargetRank != Protos.GuildRank.GR_MEMBER) { WriteEnum(2, obj.TargetRank, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4711,8 +4711,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.TargetRank = ReadEnum<Protos.GuildRank>(reader); break;
-                case 2: obj.PlayerId = reader.ReadString(); break;
+                case 1: obj.PlayerId = reader.ReadString(); break;
+                case 2: obj.TargetRank = ReadEnum<Protos.GuildRank>(reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4797,18 +4797,33 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RequestEnvelope obj, ProtoWriter writer) {
+        if(obj.Service != null && obj.Service != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Service, writer); }
+        if(obj.Method != null && obj.Method != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Method, writer); }
+        if(obj.Payload != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteBytes(obj.Payload, writer); }
+        if(obj.CorrelationId != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CorrelationId, writer); }
+        if(obj.AcceptEncoding != Protos.AcceptEncoding.IDENTITY) { WriteEnum(5, obj.AcceptEncoding, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RequestEnvelope Read(Protos.RequestEnvelope obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RequestEnvelope();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Service = reader.ReadString(); break;
+                case 2: obj.Method = reader.ReadString(); break;
+                case 3: obj.Payload = ProtoReader.AppendBytes(obj.Payload, reader); break;
+                case 4: obj.CorrelationId = reader.ReadInt32(); break;
+                case 5: obj.AcceptEncoding = ReadEnum<Protos.AcceptEncoding>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ResetMapProgressRequest obj, ProtoWriter writer) {
-        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
-        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.MapId != null && obj.MapId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.MapId, writer); }
+        if(obj.EventId != null && obj.EventId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.EventId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4817,8 +4832,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.EventId = reader.ReadString(); break;
-                case 2: obj.MapId = reader.ReadString(); break;
+                case 1: obj.MapId = reader.ReadString(); break;
+                case 2: obj.EventId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4864,11 +4879,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ResponseEnvelope obj, ProtoWriter writer) {
-        if(obj.Code != Protos.ResponseCode.OK) { WriteEnum(1, obj.Code, writer); }
-        if(obj.ContentEncoding != Protos.ContentEncoding.UNENCODED) { WriteEnum(2, obj.ContentEncoding, writer); }
-        if(obj.CorrelationId != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CorrelationId, writer); }
-        if(obj.Message != null && obj.Message != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Message, writer); }
-        if(obj.Payload != null) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteBytes(obj.Payload, writer); }
+        if(obj.Payload != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteBytes(obj.Payload, writer); }
+        if(obj.CorrelationId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CorrelationId, writer); }
+        if(obj.ContentEncoding != Protos.ContentEncoding.UNENCODED) { WriteEnum(3, obj.ContentEncoding, writer); }
+        if(obj.Code != Protos.ResponseCode.OK) { WriteEnum(4, obj.Code, writer); }
+        if(obj.Message != null && obj.Message != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Message, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4877,11 +4892,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Code = ReadEnum<Protos.ResponseCode>(reader); break;
-                case 2: obj.ContentEncoding = ReadEnum<Protos.ContentEncoding>(reader); break;
-                case 3: obj.CorrelationId = reader.ReadInt32(); break;
-                case 4: obj.Message = reader.ReadString(); break;
-                case 5: obj.Payload = ProtoReader.AppendBytes(obj.Payload, reader); break;
+                case 1: obj.Payload = ProtoReader.AppendBytes(obj.Payload, reader); break;
+                case 2: obj.CorrelationId = reader.ReadInt32(); break;
+                case 3: obj.ContentEncoding = ReadEnum<Protos.ContentEncoding>(reader); break;
+                case 4: obj.Code = ReadEnum<Protos.ResponseCode>(reader); break;
+                case 5: obj.Message = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4917,11 +4932,11 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Rune obj, ProtoWriter writer) {
-        if(obj.ExpireTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ExpireTime, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.InventoryExpireTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.InventoryExpireTime, writer); }
-        if(obj.NewlyOwned != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.NewlyOwned, writer); }
-        if(obj.RuneDefId != null && obj.RuneDefId != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.RuneDefId, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.RuneDefId != null && obj.RuneDefId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.RuneDefId, writer); }
+        if(obj.ExpireTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ExpireTime, writer); }
+        if(obj.InventoryExpireTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.InventoryExpireTime, writer); }
+        if(obj.NewlyOwned != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.NewlyOwned, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4930,11 +4945,11 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ExpireTime = reader.ReadInt64(); break;
-                case 2: obj.Id = reader.ReadString(); break;
-                case 3: obj.InventoryExpireTime = reader.ReadInt64(); break;
-                case 4: obj.NewlyOwned = reader.ReadBoolean(); break;
-                case 5: obj.RuneDefId = reader.ReadString(); break;
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.RuneDefId = reader.ReadString(); break;
+                case 3: obj.ExpireTime = reader.ReadInt64(); break;
+                case 4: obj.InventoryExpireTime = reader.ReadInt64(); break;
+                case 5: obj.NewlyOwned = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -4958,15 +4973,15 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RuneDef obj, ProtoWriter writer) {
-        if(obj.BuffType != null && obj.BuffType != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BuffType, writer); }
-        if(obj.BuffTypeIcon != null && obj.BuffTypeIcon != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.BuffTypeIcon, writer); }
-        if(obj.BuffValue != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BuffValue, writer); }
-        if(obj.Duration != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Duration, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Duration != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Duration, writer); }
+        if(obj.BuffType != null && obj.BuffType != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.BuffType, writer); }
+        if(obj.BuffValue != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BuffValue, writer); }
         if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
-        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
-        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
-        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
-        if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
+        if(obj.BuffTypeIcon != null && obj.BuffTypeIcon != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.BuffTypeIcon, writer); }
+        if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
+        if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
+        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -4975,15 +4990,15 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.BuffType = reader.ReadString(); break;
-                case 2: obj.BuffTypeIcon = reader.ReadString(); break;
-                case 3: obj.BuffValue = reader.ReadInt32(); break;
-                case 4: obj.Duration = reader.ReadInt32(); break;
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Duration = reader.ReadInt32(); break;
+                case 3: obj.BuffType = reader.ReadString(); break;
+                case 4: obj.BuffValue = reader.ReadInt32(); break;
                 case 5: obj.Icon = reader.ReadString(); break;
-                case 6: obj.Id = reader.ReadString(); break;
-                case 7: obj.Prefab = reader.ReadString(); break;
-                case 8: obj.Rarity = reader.ReadInt32(); break;
-                case 9: obj.ThumbImage = reader.ReadString(); break;
+                case 6: obj.BuffTypeIcon = reader.ReadString(); break;
+                case 7: obj.ThumbImage = reader.ReadString(); break;
+                case 8: obj.Prefab = reader.ReadString(); break;
+                case 9: obj.Rarity = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5154,8 +5169,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.SquadCell obj, ProtoWriter writer) {
         if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
-        if(obj.Y != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Y, writer); }
-        if(obj.X != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.X, writer); }
+        if(obj.X != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.X, writer); }
+        if(obj.Y != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Y, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5165,8 +5180,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.UnitId = reader.ReadString(); break;
-                case 2: obj.Y = reader.ReadInt32(); break;
-                case 3: obj.X = reader.ReadInt32(); break;
+                case 2: obj.X = reader.ReadInt32(); break;
+                case 3: obj.Y = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5306,10 +5321,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.StoreReceipt obj, ProtoWriter writer) {
-        if(obj.Receipt != null && obj.Receipt != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Receipt, writer); }
-        if(obj.Signature != null && obj.Signature != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Signature, writer); }
-        if(obj.StoreVersion != null && obj.StoreVersion != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.StoreVersion, writer); }
-        if(obj.TransactionId != null && obj.TransactionId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.TransactionId, writer); }
+        if(obj.TransactionId != null && obj.TransactionId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.TransactionId, writer); }
+        if(obj.Receipt != null && obj.Receipt != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Receipt, writer); }
+        if(obj.Signature != null && obj.Signature != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Signature, writer); }
+        if(obj.StoreVersion != null && obj.StoreVersion != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.StoreVersion, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5318,10 +5333,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Receipt = reader.ReadString(); break;
-                case 2: obj.Signature = reader.ReadString(); break;
-                case 3: obj.StoreVersion = reader.ReadString(); break;
-                case 4: obj.TransactionId = reader.ReadString(); break;
+                case 1: obj.TransactionId = reader.ReadString(); break;
+                case 2: obj.Receipt = reader.ReadString(); break;
+                case 3: obj.Signature = reader.ReadString(); break;
+                case 4: obj.StoreVersion = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5457,10 +5472,10 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.TargetUnitId = reader.ReadString(); break;
-                case 2: obj.HealthDelta = reader.ReadInt32(); break;
-                case 3: obj.PowerDelta = reader.ReadInt32(); break;
-                case 4: obj.InitiativeDelta = reader.ReadInt32(); break;
-                case 5: obj.HealthFactionDelta = reader.ReadInt32(); break;
+                case 2: reader.Hint(WireType.SignedVariant); obj.HealthDelta = reader.ReadInt32(); break;
+                case 3: reader.Hint(WireType.SignedVariant); obj.PowerDelta = reader.ReadInt32(); break;
+                case 4: reader.Hint(WireType.SignedVariant); obj.InitiativeDelta = reader.ReadInt32(); break;
+                case 5: reader.Hint(WireType.SignedVariant); obj.HealthFactionDelta = reader.ReadInt32(); break;
                 case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Rune.Add(Read((Protos.Rune)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -5584,28 +5599,28 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UnitDef obj, ProtoWriter writer) {
-        if(obj.AbilityDescription != null && obj.AbilityDescription != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AbilityDescription, writer); }
-        if(obj.BaseHealth != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BaseHealth, writer); }
-        if(obj.BasePower != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BasePower, writer); }
-        if(obj.BasePrefab != null && obj.BasePrefab != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.BasePrefab, writer); }
-        if(obj.FactionFormationBonus != 0F) { ProtoWriter.WriteFieldHeader(5, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.FactionFormationBonus, writer); }
-        if(obj.FactionPrefab != null && obj.FactionPrefab != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.FactionPrefab, writer); }
-        if(obj.Giant != false) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Giant, writer); }
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
-        if(obj.Initiative != Protos.Initiative.SLOW) { WriteEnum(9, obj.Initiative, writer); }
+        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
+        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
+        if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
+        if(obj.UnitPrefab != null && obj.UnitPrefab != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.UnitPrefab, writer); }
+        if(obj.PromotionLevel != 0) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromotionLevel, writer); }
+        if(obj.MaxPromotionLevel != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPromotionLevel, writer); }
+        if(obj.PromoteTo != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromoteTo, writer); }
+        if(obj.PromoteGroup != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromoteGroup, writer); }
         if(obj.MaxLevel != 0) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxLevel, writer); }
-        if(obj.MaxPromotionLevel != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxPromotionLevel, writer); }
-        if(obj.MaxTrainingLevel != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxTrainingLevel, writer); }
-        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(13, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
-        if(obj.PromoteGroup != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromoteGroup, writer); }
-        if(obj.PromoteTo != 0) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromoteTo, writer); }
-        if(obj.PromotionLevel != 0) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PromotionLevel, writer); }
-        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
-        if(obj.Role != 0) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Role, writer); }
-        if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(19, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
-        if(obj.TrainingXpWorth != 0) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingXpWorth, writer); }
-        if(obj.UnitPrefab != null && obj.UnitPrefab != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.UnitPrefab, writer); }
-        if(obj.Faction != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Faction, writer); }
+        if(obj.BaseHealth != 0) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BaseHealth, writer); }
+        if(obj.BasePower != 0) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BasePower, writer); }
+        if(obj.MaxTrainingLevel != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MaxTrainingLevel, writer); }
+        if(obj.TrainingXpWorth != 0) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrainingXpWorth, writer); }
+        if(obj.AbilityDescription != null && obj.AbilityDescription != "") { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); ProtoWriter.WriteString(obj.AbilityDescription, writer); }
+        if(obj.Giant != false) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Giant, writer); }
+        if(obj.Role != 0) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Role, writer); }
+        if(obj.Initiative != Protos.Initiative.SLOW) { WriteEnum(18, obj.Initiative, writer); }
+        if(obj.Faction != 0) { ProtoWriter.WriteFieldHeader(19, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Faction, writer); }
+        if(obj.FactionFormationBonus != 0F) { ProtoWriter.WriteFieldHeader(20, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.FactionFormationBonus, writer); }
+        if(obj.FactionPrefab != null && obj.FactionPrefab != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.FactionPrefab, writer); }
+        if(obj.BasePrefab != null && obj.BasePrefab != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.BasePrefab, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5614,28 +5629,28 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.AbilityDescription = reader.ReadString(); break;
-                case 2: obj.BaseHealth = reader.ReadInt32(); break;
-                case 3: obj.BasePower = reader.ReadInt32(); break;
-                case 4: obj.BasePrefab = reader.ReadString(); break;
-                case 5: obj.FactionFormationBonus = reader.ReadSingle(); break;
-                case 6: obj.FactionPrefab = reader.ReadString(); break;
-                case 7: obj.Giant = reader.ReadBoolean(); break;
-                case 8: obj.Id = reader.ReadInt32(); break;
-                case 9: obj.Initiative = ReadEnum<Protos.Initiative>(reader); break;
+                case 1: obj.Id = reader.ReadInt32(); break;
+                case 2: obj.Name = reader.ReadString(); break;
+                case 3: obj.Rarity = reader.ReadInt32(); break;
+                case 4: obj.ThumbImage = reader.ReadString(); break;
+                case 5: obj.UnitPrefab = reader.ReadString(); break;
+                case 6: obj.PromotionLevel = reader.ReadInt32(); break;
+                case 7: obj.MaxPromotionLevel = reader.ReadInt32(); break;
+                case 8: obj.PromoteTo = reader.ReadInt32(); break;
+                case 9: obj.PromoteGroup = reader.ReadInt32(); break;
                 case 10: obj.MaxLevel = reader.ReadInt32(); break;
-                case 11: obj.MaxPromotionLevel = reader.ReadInt32(); break;
-                case 12: obj.MaxTrainingLevel = reader.ReadInt32(); break;
-                case 13: obj.Name = reader.ReadString(); break;
-                case 14: obj.PromoteGroup = reader.ReadInt32(); break;
-                case 15: obj.PromoteTo = reader.ReadInt32(); break;
-                case 16: obj.PromotionLevel = reader.ReadInt32(); break;
-                case 17: obj.Rarity = reader.ReadInt32(); break;
-                case 18: obj.Role = reader.ReadInt32(); break;
-                case 19: obj.ThumbImage = reader.ReadString(); break;
-                case 20: obj.TrainingXpWorth = reader.ReadInt32(); break;
-                case 21: obj.UnitPrefab = reader.ReadString(); break;
-                case 22: obj.Faction = reader.ReadInt32(); break;
+                case 11: obj.BaseHealth = reader.ReadInt32(); break;
+                case 12: obj.BasePower = reader.ReadInt32(); break;
+                case 13: obj.MaxTrainingLevel = reader.ReadInt32(); break;
+                case 14: obj.TrainingXpWorth = reader.ReadInt32(); break;
+                case 15: obj.AbilityDescription = reader.ReadString(); break;
+                case 16: obj.Giant = reader.ReadBoolean(); break;
+                case 17: obj.Role = reader.ReadInt32(); break;
+                case 18: obj.Initiative = ReadEnum<Protos.Initiative>(reader); break;
+                case 19: obj.Faction = reader.ReadInt32(); break;
+                case 20: obj.FactionFormationBonus = reader.ReadSingle(); break;
+                case 21: obj.FactionPrefab = reader.ReadString(); break;
+                case 22: obj.BasePrefab = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5643,10 +5658,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UnitEquippedRune obj, ProtoWriter writer) {
-        if(obj.BuffType != null && obj.BuffType != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.BuffType, writer); }
-        if(obj.BuffValue != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BuffValue, writer); }
-        if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
-        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.BuffType != null && obj.BuffType != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.BuffType, writer); }
+        if(obj.BuffValue != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.BuffValue, writer); }
+        if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
         if(obj.BuffTypeIcon != null && obj.BuffTypeIcon != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.BuffTypeIcon, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -5656,10 +5671,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.BuffType = reader.ReadString(); break;
-                case 2: obj.BuffValue = reader.ReadInt32(); break;
-                case 3: obj.Icon = reader.ReadString(); break;
-                case 4: obj.UnitId = reader.ReadString(); break;
+                case 1: obj.UnitId = reader.ReadString(); break;
+                case 2: obj.BuffType = reader.ReadString(); break;
+                case 3: obj.BuffValue = reader.ReadInt32(); break;
+                case 4: obj.Icon = reader.ReadString(); break;
                 case 5: obj.BuffTypeIcon = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -5688,9 +5703,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UnlockNexusEventRequest obj, ProtoWriter writer) {
-        if(obj.InvItemId != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemId, writer); }
-        if(obj.InvItemQty != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemQty, writer); }
-        if(obj.NexusEventId != null && obj.NexusEventId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.NexusEventId, writer); }
+        if(obj.NexusEventId != null && obj.NexusEventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.NexusEventId, writer); }
+        if(obj.InvItemId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemId, writer); }
+        if(obj.InvItemQty != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemQty, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5699,9 +5714,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.InvItemId = reader.ReadInt32(); break;
-                case 2: obj.InvItemQty = reader.ReadInt32(); break;
-                case 3: obj.NexusEventId = reader.ReadString(); break;
+                case 1: obj.NexusEventId = reader.ReadString(); break;
+                case 2: obj.InvItemId = reader.ReadInt32(); break;
+                case 3: obj.InvItemQty = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5709,10 +5724,10 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UnlockNexusEventResponse obj, ProtoWriter writer) {
-        if(obj.TimeUnlockedUnixTime != 0L) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.TimeUnlockedUnixTime, writer); }
-        if(obj.InvItemId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemId, writer); }
-        if(obj.InvItemQty != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemQty, writer); }
-        if(obj.NexusEventId != null && obj.NexusEventId != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.NexusEventId, writer); }
+        if(obj.NexusEventId != null && obj.NexusEventId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.NexusEventId, writer); }
+        if(obj.TimeUnlockedUnixTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.TimeUnlockedUnixTime, writer); }
+        if(obj.InvItemId != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemId, writer); }
+        if(obj.InvItemQty != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InvItemQty, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5721,10 +5736,10 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.TimeUnlockedUnixTime = reader.ReadInt64(); break;
-                case 2: obj.InvItemId = reader.ReadInt32(); break;
-                case 3: obj.InvItemQty = reader.ReadInt32(); break;
-                case 4: obj.NexusEventId = reader.ReadString(); break;
+                case 1: obj.NexusEventId = reader.ReadString(); break;
+                case 2: obj.TimeUnlockedUnixTime = reader.ReadInt64(); break;
+                case 3: obj.InvItemId = reader.ReadInt32(); break;
+                case 4: obj.InvItemQty = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5732,8 +5747,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.UpdateFtueStateRequest obj, ProtoWriter writer) {
-        if(obj.FtueCompleteConsume != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteConsume, writer); }
-        if(obj.FtueCompleteFortify != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteFortify, writer); }
+        if(obj.FtueCompleteFortify != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteFortify, writer); }
+        if(obj.FtueCompleteConsume != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.FtueCompleteConsume, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5742,8 +5757,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.FtueCompleteConsume = reader.ReadBoolean(); break;
-                case 2: obj.FtueCompleteFortify = reader.ReadBoolean(); break;
+                case 1: obj.FtueCompleteFortify = reader.ReadBoolean(); break;
+                case 2: obj.FtueCompleteConsume = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5752,8 +5767,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.UpdateFtueStateResponse obj, ProtoWriter writer) {
         foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.FtueCompleteReward != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FtueCompleteReward, writer); Write(obj.FtueCompleteReward, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FtueCompleteReward != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FtueCompleteReward, writer); Write(obj.FtueCompleteReward, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5763,8 +5778,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FtueCompleteReward = Read(obj.FtueCompleteReward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FtueCompleteReward = Read(obj.FtueCompleteReward, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5846,9 +5861,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AssignGearRequest obj, ProtoWriter writer) {
-        if(obj.GearId != null && obj.GearId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearId, writer); }
-        if(obj.UnitGearSlot != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnitGearSlot, writer); }
-        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.GearId != null && obj.GearId != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.GearId, writer); }
+        if(obj.UnitGearSlot != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.UnitGearSlot, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5857,9 +5872,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.GearId = reader.ReadString(); break;
-                case 2: obj.UnitGearSlot = reader.ReadInt32(); break;
-                case 3: obj.UnitId = reader.ReadString(); break;
+                case 1: obj.UnitId = reader.ReadString(); break;
+                case 2: obj.GearId = reader.ReadString(); break;
+                case 3: obj.UnitGearSlot = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5867,9 +5882,9 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AssignGearResponse obj, ProtoWriter writer) {
-        if(obj.GearUsed != null && obj.GearUsed != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearUsed, writer); }
-        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(2, obj.ResponseCode, writer); }
-        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GearUsed != null && obj.GearUsed != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.GearUsed, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5878,9 +5893,9 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.GearUsed = reader.ReadString(); break;
-                case 2: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.GearUsed = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5933,8 +5948,8 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.BuyPrestigeSlotResponse obj, ProtoWriter writer) {
         if(obj.ResponseCode != Protos.PrestigeSlotCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
-        if(obj.GemCost != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GemCost, writer); }
-        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.GemCost != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.GemCost, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5944,8 +5959,8 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: obj.ResponseCode = ReadEnum<Protos.PrestigeSlotCode>(reader); break;
-                case 2: obj.GemCost = reader.ReadInt32(); break;
-                case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 3: obj.GemCost = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -6022,8 +6037,8 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.EvoUpgradeUnitResponse obj, ProtoWriter writer) {
-        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.GalleryEntry item in obj.GalleryEntry) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Achievement item in obj.Achievement) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -6033,8 +6048,8 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GalleryEntry.Add(Read((Protos.GalleryEntry)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Achievement.Add(Read((Protos.Achievement)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }

@@ -30,20 +30,20 @@ namespace Protos {
 	[ProtoContract(Name=@"AcceptJoinResponse")]
 	[global::System.Serializable]
 	public class AcceptJoinResponse : IExtensible {
-		private GuildData _guildData = null;
-		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public GuildData GuildData {
-			get { return _guildData; }
-			set { _guildData = value; }
-		}
-
 		private GuildResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
 		public GuildResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
 		}
 
 		private IExtension extensionObject;
@@ -54,24 +54,32 @@ namespace Protos {
 	[ProtoContract(Name=@"Achievement")]
 	[global::System.Serializable]
 	public class Achievement : IExtensible {
-		private bool _achieved;
-		[ProtoMember(1, IsRequired=false, Name=@"achieved", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Achieved {
-			get { return _achieved; }
-			set { _achieved = value; }
-		}
-
 		private string _id = "";
-		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
 
+		private InventoryDelta _award = null;
+		[ProtoMember(2, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta Award {
+			get { return _award; }
+			set { _award = value; }
+		}
+
+		private bool _achieved;
+		[ProtoMember(3, IsRequired=false, Name=@"achieved", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Achieved {
+			get { return _achieved; }
+			set { _achieved = value; }
+		}
+
 		private long _progress;
-		[ProtoMember(3, IsRequired=false, Name=@"progress", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"progress", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long Progress {
 			get { return _progress; }
@@ -79,19 +87,11 @@ namespace Protos {
 		}
 
 		private long _progressDelta;
-		[ProtoMember(4, IsRequired=false, Name=@"progress_delta", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(5, IsRequired=false, Name=@"progress_delta", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long ProgressDelta {
 			get { return _progressDelta; }
 			set { _progressDelta = value; }
-		}
-
-		private InventoryDelta _award = null;
-		[ProtoMember(5, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public InventoryDelta Award {
-			get { return _award; }
-			set { _award = value; }
 		}
 
 		private IExtension extensionObject;
@@ -234,18 +234,18 @@ namespace Protos {
 			get { return _rune; }
 		}
 
-		private readonly List<Rune> _runeToDelete = new List<Rune>();
-		[ProtoMember(2, Name=@"rune_to_delete", DataFormat = DataFormat.Default)]
-		public List<Rune> RuneToDelete {
-			get { return _runeToDelete; }
-		}
-
 		private int _squadIndex;
-		[ProtoMember(3, IsRequired=false, Name=@"squad_index", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"squad_index", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int SquadIndex {
 			get { return _squadIndex; }
 			set { _squadIndex = value; }
+		}
+
+		private readonly List<Rune> _runeToDelete = new List<Rune>();
+		[ProtoMember(3, Name=@"rune_to_delete", DataFormat = DataFormat.Default)]
+		public List<Rune> RuneToDelete {
+			get { return _runeToDelete; }
 		}
 
 		private IExtension extensionObject;
@@ -256,16 +256,16 @@ namespace Protos {
 	[ProtoContract(Name=@"ApplyRunesResponse")]
 	[global::System.Serializable]
 	public class ApplyRunesResponse : IExtensible {
-		private readonly List<Achievement> _achievement = new List<Achievement>();
-		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
-		public List<Achievement> Achievement {
-			get { return _achievement; }
-		}
-
 		private readonly List<Rune> _rune = new List<Rune>();
-		[ProtoMember(2, Name=@"rune", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, Name=@"rune", DataFormat = DataFormat.Default)]
 		public List<Rune> Rune {
 			get { return _rune; }
+		}
+
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(2, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
 		}
 
 		private IExtension extensionObject;
@@ -298,20 +298,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ArchetypeSlot")]
 	[global::System.Serializable]
 	public class ArchetypeSlot : IExtensible {
-		private float _value;
-		[ProtoMember(1, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
-		public float Value {
-			get { return _value; }
-			set { _value = value; }
-		}
-
 		private int _targetAttribute;
-		[ProtoMember(2, IsRequired=false, Name=@"target_attribute", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"target_attribute", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int TargetAttribute {
 			get { return _targetAttribute; }
 			set { _targetAttribute = value; }
+		}
+
+		private float _value;
+		[ProtoMember(2, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float Value {
+			get { return _value; }
+			set { _value = value; }
 		}
 
 		private IExtension extensionObject;
@@ -322,8 +322,16 @@ namespace Protos {
 	[ProtoContract(Name=@"AssignGearRequest")]
 	[global::System.Serializable]
 	public class AssignGearRequest : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private string _gearId = "";
-		[ProtoMember(1, IsRequired=false, Name=@"gear_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"gear_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string GearId {
 			get { return _gearId; }
@@ -331,19 +339,11 @@ namespace Protos {
 		}
 
 		private int _unitGearSlot;
-		[ProtoMember(2, IsRequired=false, Name=@"unit_gear_slot", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, IsRequired=false, Name=@"unit_gear_slot", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int UnitGearSlot {
 			get { return _unitGearSlot; }
 			set { _unitGearSlot = value; }
-		}
-
-		private string _unitId = "";
-		[ProtoMember(3, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string UnitId {
-			get { return _unitId; }
-			set { _unitId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -354,16 +354,8 @@ namespace Protos {
 	[ProtoContract(Name=@"AssignGearResponse")]
 	[global::System.Serializable]
 	public class AssignGearResponse : IExtensible {
-		private string _gearUsed = "";
-		[ProtoMember(1, IsRequired=false, Name=@"gear_used", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string GearUsed {
-			get { return _gearUsed; }
-			set { _gearUsed = value; }
-		}
-
 		private GearResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(GearResponseCode.SUCCESS)]
 		public GearResponseCode ResponseCode {
 			get { return _responseCode; }
@@ -371,11 +363,19 @@ namespace Protos {
 		}
 
 		private Unit _unit = null;
-		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Unit Unit {
 			get { return _unit; }
 			set { _unit = value; }
+		}
+
+		private string _gearUsed = "";
+		[ProtoMember(3, IsRequired=false, Name=@"gear_used", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearUsed {
+			get { return _gearUsed; }
+			set { _gearUsed = value; }
 		}
 
 		private IExtension extensionObject;
@@ -386,12 +386,12 @@ namespace Protos {
 	[ProtoContract(Name=@"AttackRange")]
 	[global::System.Serializable]
 	public class AttackRange : IExtensible {
-		private int _absoluteRange;
-		[ProtoMember(1, IsRequired=false, Name=@"absolute_range", DataFormat = DataFormat.TwosComplement)]
+		private int _startInclusive;
+		[ProtoMember(1, IsRequired=false, Name=@"start_inclusive", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int AbsoluteRange {
-			get { return _absoluteRange; }
-			set { _absoluteRange = value; }
+		public int StartInclusive {
+			get { return _startInclusive; }
+			set { _startInclusive = value; }
 		}
 
 		private int _endInclusive;
@@ -402,20 +402,20 @@ namespace Protos {
 			set { _endInclusive = value; }
 		}
 
+		private int _absoluteRange;
+		[ProtoMember(3, IsRequired=false, Name=@"absolute_range", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int AbsoluteRange {
+			get { return _absoluteRange; }
+			set { _absoluteRange = value; }
+		}
+
 		private int _relativeRange;
-		[ProtoMember(3, IsRequired=false, Name=@"relative_range", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"relative_range", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int RelativeRange {
 			get { return _relativeRange; }
 			set { _relativeRange = value; }
-		}
-
-		private int _startInclusive;
-		[ProtoMember(4, IsRequired=false, Name=@"start_inclusive", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int StartInclusive {
-			get { return _startInclusive; }
-			set { _startInclusive = value; }
 		}
 
 		private IExtension extensionObject;
@@ -434,16 +434,8 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthFacebookResponse")]
 	[global::System.Serializable]
 	public class AuthFacebookResponse : IExtensible {
-		private bool _isFirstFacebookLogin;
-		[ProtoMember(1, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool IsFirstFacebookLogin {
-			get { return _isFirstFacebookLogin; }
-			set { _isFirstFacebookLogin = value; }
-		}
-
 		private string _authId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string AuthId {
 			get { return _authId; }
@@ -451,7 +443,7 @@ namespace Protos {
 		}
 
 		private string _authToken = "";
-		[ProtoMember(3, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string AuthToken {
 			get { return _authToken; }
@@ -459,7 +451,7 @@ namespace Protos {
 		}
 
 		private bool _bindChallenge;
-		[ProtoMember(4, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool BindChallenge {
 			get { return _bindChallenge; }
@@ -467,9 +459,17 @@ namespace Protos {
 		}
 
 		private readonly List<PlayerResponse> _conflictingPlayer = new List<PlayerResponse>();
-		[ProtoMember(5, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
 		public List<PlayerResponse> ConflictingPlayer {
 			get { return _conflictingPlayer; }
+		}
+
+		private bool _isFirstFacebookLogin;
+		[ProtoMember(5, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsFirstFacebookLogin {
+			get { return _isFirstFacebookLogin; }
+			set { _isFirstFacebookLogin = value; }
 		}
 
 		private IExtension extensionObject;
@@ -488,32 +488,16 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGameCenterResponse")]
 	[global::System.Serializable]
 	public class AuthGameCenterResponse : IExtensible {
-		private bool _isFirstFacebookLogin;
-		[ProtoMember(1, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool IsFirstFacebookLogin {
-			get { return _isFirstFacebookLogin; }
-			set { _isFirstFacebookLogin = value; }
-		}
-
 		private string _authId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string AuthId {
 			get { return _authId; }
 			set { _authId = value; }
 		}
 
-		private string _authToken = "";
-		[ProtoMember(3, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AuthToken {
-			get { return _authToken; }
-			set { _authToken = value; }
-		}
-
 		private bool _bindChallenge;
-		[ProtoMember(4, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool BindChallenge {
 			get { return _bindChallenge; }
@@ -521,9 +505,25 @@ namespace Protos {
 		}
 
 		private readonly List<PlayerResponse> _conflictingPlayer = new List<PlayerResponse>();
-		[ProtoMember(5, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
 		public List<PlayerResponse> ConflictingPlayer {
 			get { return _conflictingPlayer; }
+		}
+
+		private string _authToken = "";
+		[ProtoMember(4, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AuthToken {
+			get { return _authToken; }
+			set { _authToken = value; }
+		}
+
+		private bool _isFirstFacebookLogin;
+		[ProtoMember(5, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsFirstFacebookLogin {
+			get { return _isFirstFacebookLogin; }
+			set { _isFirstFacebookLogin = value; }
 		}
 
 		private IExtension extensionObject;
@@ -542,16 +542,8 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGoogleResponse")]
 	[global::System.Serializable]
 	public class AuthGoogleResponse : IExtensible {
-		private bool _isFirstFacebookLogin;
-		[ProtoMember(1, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool IsFirstFacebookLogin {
-			get { return _isFirstFacebookLogin; }
-			set { _isFirstFacebookLogin = value; }
-		}
-
 		private string _authId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"auth_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string AuthId {
 			get { return _authId; }
@@ -559,7 +551,7 @@ namespace Protos {
 		}
 
 		private string _authToken = "";
-		[ProtoMember(3, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"auth_token", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string AuthToken {
 			get { return _authToken; }
@@ -567,7 +559,7 @@ namespace Protos {
 		}
 
 		private bool _bindChallenge;
-		[ProtoMember(4, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"bind_challenge", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool BindChallenge {
 			get { return _bindChallenge; }
@@ -575,9 +567,17 @@ namespace Protos {
 		}
 
 		private readonly List<PlayerResponse> _conflictingPlayer = new List<PlayerResponse>();
-		[ProtoMember(5, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, Name=@"conflicting_player", DataFormat = DataFormat.Default)]
 		public List<PlayerResponse> ConflictingPlayer {
 			get { return _conflictingPlayer; }
+		}
+
+		private bool _isFirstFacebookLogin;
+		[ProtoMember(5, IsRequired=false, Name=@"is_first_facebook_login", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsFirstFacebookLogin {
+			get { return _isFirstFacebookLogin; }
+			set { _isFirstFacebookLogin = value; }
 		}
 
 		private IExtension extensionObject;
@@ -636,36 +636,32 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleAction")]
 	[global::System.Serializable]
 	public class BattleAction : IExtensible {
-		private readonly List<StatusAilments> _ailment = new List<StatusAilments>();
-		[ProtoMember(1, Name=@"ailment", DataFormat = DataFormat.TwosComplement)]
-		public List<StatusAilments> Ailment {
-			get { return _ailment; }
-		}
-
-		private readonly List<Target> _target = new List<Target>();
-		[ProtoMember(2, Name=@"target", DataFormat = DataFormat.Default)]
-		public List<Target> Target {
-			get { return _target; }
-		}
-
-		private string _abilityId = "";
-		[ProtoMember(3, IsRequired=false, Name=@"ability_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AbilityId {
-			get { return _abilityId; }
-			set { _abilityId = value; }
-		}
-
 		private string _actionId = "";
-		[ProtoMember(4, IsRequired=false, Name=@"action_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"action_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string ActionId {
 			get { return _actionId; }
 			set { _actionId = value; }
 		}
 
+		private string _abilityId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"ability_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AbilityId {
+			get { return _abilityId; }
+			set { _abilityId = value; }
+		}
+
+		private string _unitId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private bool _crit;
-		[ProtoMember(5, IsRequired=false, Name=@"crit", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"crit", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool Crit {
 			get { return _crit; }
@@ -673,19 +669,23 @@ namespace Protos {
 		}
 
 		private bool _replayAttack;
-		[ProtoMember(6, IsRequired=false, Name=@"replay_attack", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"replay_attack", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool ReplayAttack {
 			get { return _replayAttack; }
 			set { _replayAttack = value; }
 		}
 
-		private string _unitId = "";
-		[ProtoMember(7, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string UnitId {
-			get { return _unitId; }
-			set { _unitId = value; }
+		private readonly List<Target> _target = new List<Target>();
+		[ProtoMember(6, Name=@"target", DataFormat = DataFormat.Default)]
+		public List<Target> Target {
+			get { return _target; }
+		}
+
+		private readonly List<StatusAilments> _ailment = new List<StatusAilments>();
+		[ProtoMember(7, Name=@"ailment", DataFormat = DataFormat.TwosComplement)]
+		public List<StatusAilments> Ailment {
+			get { return _ailment; }
 		}
 
 		private IExtension extensionObject;
@@ -696,16 +696,8 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleEnvironment")]
 	[global::System.Serializable]
 	public class BattleEnvironment : IExtensible {
-		private int _minPveStep;
-		[ProtoMember(1, IsRequired=false, Name=@"min_pve_step", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MinPveStep {
-			get { return _minPveStep; }
-			set { _minPveStep = value; }
-		}
-
 		private string _name = "";
-		[ProtoMember(2, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Name {
 			get { return _name; }
@@ -713,11 +705,19 @@ namespace Protos {
 		}
 
 		private int _weight;
-		[ProtoMember(3, IsRequired=false, Name=@"weight", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"weight", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Weight {
 			get { return _weight; }
 			set { _weight = value; }
+		}
+
+		private int _minPveStep;
+		[ProtoMember(3, IsRequired=false, Name=@"min_pve_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MinPveStep {
+			get { return _minPveStep; }
+			set { _minPveStep = value; }
 		}
 
 		private IExtension extensionObject;
@@ -758,36 +758,36 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleRecord")]
 	[global::System.Serializable]
 	public class BattleRecord : IExtensible {
-		private long _unixTime;
-		[ProtoMember(1, IsRequired=false, Name=@"unix_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long UnixTime {
-			get { return _unixTime; }
-			set { _unixTime = value; }
-		}
-
-		private Outcome _outcome;
-		[ProtoMember(2, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
-		public Outcome Outcome {
-			get { return _outcome; }
-			set { _outcome = value; }
-		}
-
-		private ObservedGuildInfo _targetGuildInfo = null;
-		[ProtoMember(3, IsRequired=false, Name=@"target_guild_info", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public ObservedGuildInfo TargetGuildInfo {
-			get { return _targetGuildInfo; }
-			set { _targetGuildInfo = value; }
-		}
-
 		private string _id = "";
-		[ProtoMember(4, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
 			set { _id = value; }
+		}
+
+		private string _targetPlayerAvatarRef = "";
+		[ProtoMember(2, IsRequired=false, Name=@"target_player_avatar_ref", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetPlayerAvatarRef {
+			get { return _targetPlayerAvatarRef; }
+			set { _targetPlayerAvatarRef = value; }
+		}
+
+		private string _targetPlayerId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"target_player_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetPlayerId {
+			get { return _targetPlayerId; }
+			set { _targetPlayerId = value; }
+		}
+
+		private string _targetPlayerFullName = "";
+		[ProtoMember(4, IsRequired=false, Name=@"target_player_full_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TargetPlayerFullName {
+			get { return _targetPlayerFullName; }
+			set { _targetPlayerFullName = value; }
 		}
 
 		private bool _initiated;
@@ -798,36 +798,36 @@ namespace Protos {
 			set { _initiated = value; }
 		}
 
+		private Outcome _outcome;
+		[ProtoMember(6, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
+		public Outcome Outcome {
+			get { return _outcome; }
+			set { _outcome = value; }
+		}
+
+		private int _totalXp;
+		[ProtoMember(7, IsRequired=false, Name=@"total_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TotalXp {
+			get { return _totalXp; }
+			set { _totalXp = value; }
+		}
+
+		private long _unixTime;
+		[ProtoMember(8, IsRequired=false, Name=@"unix_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long UnixTime {
+			get { return _unixTime; }
+			set { _unixTime = value; }
+		}
+
 		private bool _replayAvailable;
-		[ProtoMember(6, IsRequired=false, Name=@"replay_available", DataFormat = DataFormat.Default)]
+		[ProtoMember(9, IsRequired=false, Name=@"replay_available", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool ReplayAvailable {
 			get { return _replayAvailable; }
 			set { _replayAvailable = value; }
-		}
-
-		private string _targetPlayerAvatarRef = "";
-		[ProtoMember(7, IsRequired=false, Name=@"target_player_avatar_ref", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TargetPlayerAvatarRef {
-			get { return _targetPlayerAvatarRef; }
-			set { _targetPlayerAvatarRef = value; }
-		}
-
-		private string _targetPlayerFullName = "";
-		[ProtoMember(8, IsRequired=false, Name=@"target_player_full_name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TargetPlayerFullName {
-			get { return _targetPlayerFullName; }
-			set { _targetPlayerFullName = value; }
-		}
-
-		private string _targetPlayerId = "";
-		[ProtoMember(9, IsRequired=false, Name=@"target_player_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TargetPlayerId {
-			get { return _targetPlayerId; }
-			set { _targetPlayerId = value; }
 		}
 
 		private long _timeTillNextRevenge;
@@ -838,12 +838,12 @@ namespace Protos {
 			set { _timeTillNextRevenge = value; }
 		}
 
-		private int _totalXp;
-		[ProtoMember(11, IsRequired=false, Name=@"total_xp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int TotalXp {
-			get { return _totalXp; }
-			set { _totalXp = value; }
+		private ObservedGuildInfo _targetGuildInfo = null;
+		[ProtoMember(11, IsRequired=false, Name=@"target_guild_info", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ObservedGuildInfo TargetGuildInfo {
+			get { return _targetGuildInfo; }
+			set { _targetGuildInfo = value; }
 		}
 
 		private IExtension extensionObject;
@@ -854,54 +854,14 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleReplay")]
 	[global::System.Serializable]
 	public class BattleReplay : IExtensible {
-		private Squad _allySquad = null;
-		[ProtoMember(1, IsRequired=false, Name=@"ally_squad", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Squad AllySquad {
-			get { return _allySquad; }
-			set { _allySquad = value; }
-		}
-
-		private readonly List<Unit> _allyUnit = new List<Unit>();
-		[ProtoMember(2, Name=@"ally_unit", DataFormat = DataFormat.Default)]
-		public List<Unit> AllyUnit {
-			get { return _allyUnit; }
-		}
-
-		private Squad _enemySquad = null;
-		[ProtoMember(3, IsRequired=false, Name=@"enemy_squad", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Squad EnemySquad {
-			get { return _enemySquad; }
-			set { _enemySquad = value; }
-		}
-
-		private readonly List<Unit> _enemyUnit = new List<Unit>();
-		[ProtoMember(4, Name=@"enemy_unit", DataFormat = DataFormat.Default)]
-		public List<Unit> EnemyUnit {
-			get { return _enemyUnit; }
-		}
-
 		private readonly List<BattleAction> _action = new List<BattleAction>();
-		[ProtoMember(5, Name=@"action", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, Name=@"action", DataFormat = DataFormat.Default)]
 		public List<BattleAction> Action {
 			get { return _action; }
 		}
 
-		private readonly List<Rune> _enemyRune = new List<Rune>();
-		[ProtoMember(6, Name=@"enemy_rune", DataFormat = DataFormat.Default)]
-		public List<Rune> EnemyRune {
-			get { return _enemyRune; }
-		}
-
-		private readonly List<Rune> _rune = new List<Rune>();
-		[ProtoMember(7, Name=@"rune", DataFormat = DataFormat.Default)]
-		public List<Rune> Rune {
-			get { return _rune; }
-		}
-
 		private Outcome _outcome;
-		[ProtoMember(8, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
 		public Outcome Outcome {
 			get { return _outcome; }
@@ -909,11 +869,51 @@ namespace Protos {
 		}
 
 		private OutcomeReason _outcomeReason;
-		[ProtoMember(9, IsRequired=false, Name=@"outcome_reason", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, IsRequired=false, Name=@"outcome_reason", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(OutcomeReason.NONE)]
 		public OutcomeReason OutcomeReason {
 			get { return _outcomeReason; }
 			set { _outcomeReason = value; }
+		}
+
+		private Squad _allySquad = null;
+		[ProtoMember(4, IsRequired=false, Name=@"ally_squad", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Squad AllySquad {
+			get { return _allySquad; }
+			set { _allySquad = value; }
+		}
+
+		private readonly List<Unit> _allyUnit = new List<Unit>();
+		[ProtoMember(5, Name=@"ally_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> AllyUnit {
+			get { return _allyUnit; }
+		}
+
+		private Squad _enemySquad = null;
+		[ProtoMember(6, IsRequired=false, Name=@"enemy_squad", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Squad EnemySquad {
+			get { return _enemySquad; }
+			set { _enemySquad = value; }
+		}
+
+		private readonly List<Unit> _enemyUnit = new List<Unit>();
+		[ProtoMember(7, Name=@"enemy_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> EnemyUnit {
+			get { return _enemyUnit; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(8, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private readonly List<Rune> _enemyRune = new List<Rune>();
+		[ProtoMember(9, Name=@"enemy_rune", DataFormat = DataFormat.Default)]
+		public List<Rune> EnemyRune {
+			get { return _enemyRune; }
 		}
 
 		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
@@ -962,12 +962,12 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleRequest")]
 	[global::System.Serializable]
 	public class BattleRequest : IExtensible {
-		private string _eventId = "";
-		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		private string _targetId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"target_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventId {
-			get { return _eventId; }
-			set { _eventId = value; }
+		public string TargetId {
+			get { return _targetId; }
+			set { _targetId = value; }
 		}
 
 		private int _pveNodeStep;
@@ -986,12 +986,12 @@ namespace Protos {
 			set { _squadIndex = value; }
 		}
 
-		private string _targetId = "";
-		[ProtoMember(4, IsRequired=false, Name=@"target_id", DataFormat = DataFormat.Default)]
+		private string _eventId = "";
+		[ProtoMember(4, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TargetId {
-			get { return _targetId; }
-			set { _targetId = value; }
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -1018,22 +1018,38 @@ namespace Protos {
 	[ProtoContract(Name=@"BattleResult")]
 	[global::System.Serializable]
 	public class BattleResult : IExtensible {
-		private readonly List<Achievement> _achievement = new List<Achievement>();
-		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
-		public List<Achievement> Achievement {
-			get { return _achievement; }
+		private readonly List<BattleAction> _action = new List<BattleAction>();
+		[ProtoMember(1, Name=@"action", DataFormat = DataFormat.Default)]
+		public List<BattleAction> Action {
+			get { return _action; }
 		}
 
-		private bool _awardDelayedLoot;
-		[ProtoMember(2, IsRequired=false, Name=@"award_delayed_loot", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool AwardDelayedLoot {
-			get { return _awardDelayedLoot; }
-			set { _awardDelayedLoot = value; }
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private Outcome _outcome;
+		[ProtoMember(3, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
+		public Outcome Outcome {
+			get { return _outcome; }
+			set { _outcome = value; }
+		}
+
+		private OutcomeReason _outcomeReason;
+		[ProtoMember(4, IsRequired=false, Name=@"outcome_reason", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(OutcomeReason.NONE)]
+		public OutcomeReason OutcomeReason {
+			get { return _outcomeReason; }
+			set { _outcomeReason = value; }
 		}
 
 		private Squad _enemySquad = null;
-		[ProtoMember(3, IsRequired=false, Name=@"enemy_squad", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"enemy_squad", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Squad EnemySquad {
 			get { return _enemySquad; }
@@ -1041,65 +1057,109 @@ namespace Protos {
 		}
 
 		private readonly List<Unit> _enemyUnit = new List<Unit>();
-		[ProtoMember(4, Name=@"enemy_unit", DataFormat = DataFormat.Default)]
+		[ProtoMember(6, Name=@"enemy_unit", DataFormat = DataFormat.Default)]
 		public List<Unit> EnemyUnit {
 			get { return _enemyUnit; }
 		}
 
+		private bool _rateThisApp;
+		[ProtoMember(7, IsRequired=false, Name=@"rate_this_app", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool RateThisApp {
+			get { return _rateThisApp; }
+			set { _rateThisApp = value; }
+		}
+
+		private bool _canRequestAlly;
+		[ProtoMember(8, IsRequired=false, Name=@"can_request_ally", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool CanRequestAlly {
+			get { return _canRequestAlly; }
+			set { _canRequestAlly = value; }
+		}
+
+		private int _xpRuneBonus;
+		[ProtoMember(9, IsRequired=false, Name=@"xp_rune_bonus", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpRuneBonus {
+			get { return _xpRuneBonus; }
+			set { _xpRuneBonus = value; }
+		}
+
+		private int _xpBannerAwardBonus;
+		[ProtoMember(10, IsRequired=false, Name=@"xp_banner_award_bonus", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpBannerAwardBonus {
+			get { return _xpBannerAwardBonus; }
+			set { _xpBannerAwardBonus = value; }
+		}
+
+		private int _trophyBannerAwardBonus;
+		[ProtoMember(11, IsRequired=false, Name=@"trophy_banner_award_bonus", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophyBannerAwardBonus {
+			get { return _trophyBannerAwardBonus; }
+			set { _trophyBannerAwardBonus = value; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(12, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private readonly List<Rune> _enemyRune = new List<Rune>();
+		[ProtoMember(13, Name=@"enemy_rune", DataFormat = DataFormat.Default)]
+		public List<Rune> EnemyRune {
+			get { return _enemyRune; }
+		}
+
+		private readonly List<UnitEquippedRune> _unitEquippedRune = new List<UnitEquippedRune>();
+		[ProtoMember(14, Name=@"unit_equipped_rune", DataFormat = DataFormat.Default)]
+		public List<UnitEquippedRune> UnitEquippedRune {
+			get { return _unitEquippedRune; }
+		}
+
 		private readonly List<UnitEquippedRune> _enemyUnitEquippedRune = new List<UnitEquippedRune>();
-		[ProtoMember(5, Name=@"enemy_unit_equipped_rune", DataFormat = DataFormat.Default)]
+		[ProtoMember(15, Name=@"enemy_unit_equipped_rune", DataFormat = DataFormat.Default)]
 		public List<UnitEquippedRune> EnemyUnitEquippedRune {
 			get { return _enemyUnitEquippedRune; }
 		}
 
-		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(6, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
-		public List<GalleryEntry> GalleryEntry {
-			get { return _galleryEntry; }
-		}
-
-		private Outcome _outcome;
-		[ProtoMember(7, IsRequired=false, Name=@"outcome", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(Outcome.WIN)]
-		public Outcome Outcome {
-			get { return _outcome; }
-			set { _outcome = value; }
-		}
-
-		private int _playerCurrentLevelXp;
-		[ProtoMember(8, IsRequired=false, Name=@"player_current_level_xp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PlayerCurrentLevelXp {
-			get { return _playerCurrentLevelXp; }
-			set { _playerCurrentLevelXp = value; }
-		}
-
-		private Inventory _playerInventory = null;
-		[ProtoMember(9, IsRequired=false, Name=@"player_inventory", DataFormat = DataFormat.Default)]
+		private LossOffer _lossOffer = null;
+		[ProtoMember(16, IsRequired=false, Name=@"loss_offer", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Inventory PlayerInventory {
-			get { return _playerInventory; }
-			set { _playerInventory = value; }
+		public LossOffer LossOffer {
+			get { return _lossOffer; }
+			set { _lossOffer = value; }
 		}
 
 		private int _playerLevel;
-		[ProtoMember(10, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(17, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PlayerLevel {
 			get { return _playerLevel; }
 			set { _playerLevel = value; }
 		}
 
-		private int _playerMaxBanners;
-		[ProtoMember(11, IsRequired=false, Name=@"player_max_banners", DataFormat = DataFormat.TwosComplement)]
+		private int _playerXp;
+		[ProtoMember(18, IsRequired=false, Name=@"player_xp", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PlayerMaxBanners {
-			get { return _playerMaxBanners; }
-			set { _playerMaxBanners = value; }
+		public int PlayerXp {
+			get { return _playerXp; }
+			set { _playerXp = value; }
+		}
+
+		private int _playerCurrentLevelXp;
+		[ProtoMember(19, IsRequired=false, Name=@"player_current_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerCurrentLevelXp {
+			get { return _playerCurrentLevelXp; }
+			set { _playerCurrentLevelXp = value; }
 		}
 
 		private int _playerNextLevelXp;
-		[ProtoMember(12, IsRequired=false, Name=@"player_next_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(20, IsRequired=false, Name=@"player_next_level_xp", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PlayerNextLevelXp {
 			get { return _playerNextLevelXp; }
@@ -1107,23 +1167,65 @@ namespace Protos {
 		}
 
 		private int _playerTrophies;
-		[ProtoMember(13, IsRequired=false, Name=@"player_trophies", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(21, IsRequired=false, Name=@"player_trophies", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PlayerTrophies {
 			get { return _playerTrophies; }
 			set { _playerTrophies = value; }
 		}
 
-		private int _playerXp;
-		[ProtoMember(14, IsRequired=false, Name=@"player_xp", DataFormat = DataFormat.TwosComplement)]
+		private int _trophiesDelta;
+		[ProtoMember(22, IsRequired=false, Name=@"trophies_delta", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PlayerXp {
-			get { return _playerXp; }
-			set { _playerXp = value; }
+		public int TrophiesDelta {
+			get { return _trophiesDelta; }
+			set { _trophiesDelta = value; }
+		}
+
+		private int _playerMaxBanners;
+		[ProtoMember(23, IsRequired=false, Name=@"player_max_banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerMaxBanners {
+			get { return _playerMaxBanners; }
+			set { _playerMaxBanners = value; }
+		}
+
+		private readonly List<InventoryDelta> _battleAward = new List<InventoryDelta>();
+		[ProtoMember(24, Name=@"battle_award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> BattleAward {
+			get { return _battleAward; }
+		}
+
+		private bool _awardDelayedLoot;
+		[ProtoMember(25, IsRequired=false, Name=@"award_delayed_loot", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AwardDelayedLoot {
+			get { return _awardDelayedLoot; }
+			set { _awardDelayedLoot = value; }
+		}
+
+		private Inventory _playerInventory = null;
+		[ProtoMember(26, IsRequired=false, Name=@"player_inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory PlayerInventory {
+			get { return _playerInventory; }
+			set { _playerInventory = value; }
+		}
+
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(27, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(28, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
 		}
 
 		private int _replayTrophiesGain;
-		[ProtoMember(15, IsRequired=false, Name=@"replay_trophies_gain", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(29, IsRequired=false, Name=@"replay_trophies_gain", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int ReplayTrophiesGain {
 			get { return _replayTrophiesGain; }
@@ -1131,111 +1233,11 @@ namespace Protos {
 		}
 
 		private int _replayTrophiesLoss;
-		[ProtoMember(16, IsRequired=false, Name=@"replay_trophies_loss", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(30, IsRequired=false, Name=@"replay_trophies_loss", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int ReplayTrophiesLoss {
 			get { return _replayTrophiesLoss; }
 			set { _replayTrophiesLoss = value; }
-		}
-
-		private readonly List<Rune> _rune = new List<Rune>();
-		[ProtoMember(17, Name=@"rune", DataFormat = DataFormat.Default)]
-		public List<Rune> Rune {
-			get { return _rune; }
-		}
-
-		private int _trophiesDelta;
-		[ProtoMember(18, IsRequired=false, Name=@"trophies_delta", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int TrophiesDelta {
-			get { return _trophiesDelta; }
-			set { _trophiesDelta = value; }
-		}
-
-		private readonly List<Unit> _unit = new List<Unit>();
-		[ProtoMember(19, Name=@"unit", DataFormat = DataFormat.Default)]
-		public List<Unit> Unit {
-			get { return _unit; }
-		}
-
-		private readonly List<UnitEquippedRune> _unitEquippedRune = new List<UnitEquippedRune>();
-		[ProtoMember(20, Name=@"unit_equipped_rune", DataFormat = DataFormat.Default)]
-		public List<UnitEquippedRune> UnitEquippedRune {
-			get { return _unitEquippedRune; }
-		}
-
-		private readonly List<BattleAction> _action = new List<BattleAction>();
-		[ProtoMember(21, Name=@"action", DataFormat = DataFormat.Default)]
-		public List<BattleAction> Action {
-			get { return _action; }
-		}
-
-		private readonly List<InventoryDelta> _battleAward = new List<InventoryDelta>();
-		[ProtoMember(22, Name=@"battle_award", DataFormat = DataFormat.Default)]
-		public List<InventoryDelta> BattleAward {
-			get { return _battleAward; }
-		}
-
-		private bool _canRequestAlly;
-		[ProtoMember(23, IsRequired=false, Name=@"can_request_ally", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool CanRequestAlly {
-			get { return _canRequestAlly; }
-			set { _canRequestAlly = value; }
-		}
-
-		private long _currentServerTime;
-		[ProtoMember(24, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long CurrentServerTime {
-			get { return _currentServerTime; }
-			set { _currentServerTime = value; }
-		}
-
-		private readonly List<Rune> _enemyRune = new List<Rune>();
-		[ProtoMember(25, Name=@"enemy_rune", DataFormat = DataFormat.Default)]
-		public List<Rune> EnemyRune {
-			get { return _enemyRune; }
-		}
-
-		private long _energyFullTime;
-		[ProtoMember(26, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long EnergyFullTime {
-			get { return _energyFullTime; }
-			set { _energyFullTime = value; }
-		}
-
-		private string _id = "";
-		[ProtoMember(27, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Id {
-			get { return _id; }
-			set { _id = value; }
-		}
-
-		private OutcomeReason _outcomeReason;
-		[ProtoMember(28, IsRequired=false, Name=@"outcome_reason", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(OutcomeReason.NONE)]
-		public OutcomeReason OutcomeReason {
-			get { return _outcomeReason; }
-			set { _outcomeReason = value; }
-		}
-
-		private Rank _playerRank = null;
-		[ProtoMember(29, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Rank PlayerRank {
-			get { return _playerRank; }
-			set { _playerRank = value; }
-		}
-
-		private bool _rateThisApp;
-		[ProtoMember(30, IsRequired=false, Name=@"rate_this_app", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool RateThisApp {
-			get { return _rateThisApp; }
-			set { _rateThisApp = value; }
 		}
 
 		private InventoryDelta _replayAward = null;
@@ -1246,62 +1248,60 @@ namespace Protos {
 			set { _replayAward = value; }
 		}
 
+		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
+		[ProtoMember(32, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
+		public List<UnitBattleData> UnitBattleData {
+			get { return _unitBattleData; }
+		}
+
+		private readonly List<BattleTip> _battleTip = new List<BattleTip>();
+		[ProtoMember(33, Name=@"battle_tip", DataFormat = DataFormat.Default)]
+		public List<BattleTip> BattleTip {
+			get { return _battleTip; }
+		}
+
+		private readonly List<GameChangerEffect> _gameChangerEffect = new List<GameChangerEffect>();
+		[ProtoMember(34, Name=@"game_changer_effect", DataFormat = DataFormat.Default)]
+		public List<GameChangerEffect> GameChangerEffect {
+			get { return _gameChangerEffect; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(35, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
+		}
+
+		private long _currentServerTime;
+		[ProtoMember(36, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
 		private long _staminaFullTime;
-		[ProtoMember(32, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(37, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long StaminaFullTime {
 			get { return _staminaFullTime; }
 			set { _staminaFullTime = value; }
 		}
 
-		private int _trophyBannerAwardBonus;
-		[ProtoMember(33, IsRequired=false, Name=@"trophy_banner_award_bonus", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int TrophyBannerAwardBonus {
-			get { return _trophyBannerAwardBonus; }
-			set { _trophyBannerAwardBonus = value; }
+		private long _energyFullTime;
+		[ProtoMember(38, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
 		}
 
-		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
-		[ProtoMember(34, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
-		public List<UnitBattleData> UnitBattleData {
-			get { return _unitBattleData; }
-		}
-
-		private int _xpBannerAwardBonus;
-		[ProtoMember(35, IsRequired=false, Name=@"xp_banner_award_bonus", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int XpBannerAwardBonus {
-			get { return _xpBannerAwardBonus; }
-			set { _xpBannerAwardBonus = value; }
-		}
-
-		private int _xpRuneBonus;
-		[ProtoMember(36, IsRequired=false, Name=@"xp_rune_bonus", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int XpRuneBonus {
-			get { return _xpRuneBonus; }
-			set { _xpRuneBonus = value; }
-		}
-
-		private readonly List<BattleTip> _battleTip = new List<BattleTip>();
-		[ProtoMember(37, Name=@"battle_tip", DataFormat = DataFormat.Default)]
-		public List<BattleTip> BattleTip {
-			get { return _battleTip; }
-		}
-
-		private readonly List<GameChangerEffect> _gameChangerEffect = new List<GameChangerEffect>();
-		[ProtoMember(38, Name=@"game_changer_effect", DataFormat = DataFormat.Default)]
-		public List<GameChangerEffect> GameChangerEffect {
-			get { return _gameChangerEffect; }
-		}
-
-		private LossOffer _lossOffer = null;
-		[ProtoMember(39, IsRequired=false, Name=@"loss_offer", DataFormat = DataFormat.Default)]
+		private Rank _playerRank = null;
+		[ProtoMember(39, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public LossOffer LossOffer {
-			get { return _lossOffer; }
-			set { _lossOffer = value; }
+		public Rank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
 		}
 
 		private IExtension extensionObject;
@@ -1398,20 +1398,20 @@ namespace Protos {
 			set { _responseCode = value; }
 		}
 
-		private int _gemCost;
-		[ProtoMember(2, IsRequired=false, Name=@"gem_cost", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int GemCost {
-			get { return _gemCost; }
-			set { _gemCost = value; }
-		}
-
 		private Unit _unit = null;
-		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Unit Unit {
 			get { return _unit; }
 			set { _unit = value; }
+		}
+
+		private int _gemCost;
+		[ProtoMember(3, IsRequired=false, Name=@"gem_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GemCost {
+			get { return _gemCost; }
+			set { _gemCost = value; }
 		}
 
 		private IExtension extensionObject;
@@ -1542,20 +1542,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ChangeSettingsResponse")]
 	[global::System.Serializable]
 	public class ChangeSettingsResponse : IExtensible {
-		private GuildData _guildData = null;
-		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public GuildData GuildData {
-			get { return _guildData; }
-			set { _guildData = value; }
-		}
-
 		private GuildResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
 		public GuildResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
 		}
 
 		private IExtension extensionObject;
@@ -1566,8 +1566,16 @@ namespace Protos {
 	[ProtoContract(Name=@"Claim")]
 	[global::System.Serializable]
 	public class Claim : IExtensible {
+		private int _quantity;
+		[ProtoMember(1, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Quantity {
+			get { return _quantity; }
+			set { _quantity = value; }
+		}
+
 		private bool _claimed;
-		[ProtoMember(1, IsRequired=false, Name=@"claimed", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"claimed", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool Claimed {
 			get { return _claimed; }
@@ -1575,19 +1583,11 @@ namespace Protos {
 		}
 
 		private string _param = "";
-		[ProtoMember(2, IsRequired=false, Name=@"param", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"param", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Param {
 			get { return _param; }
 			set { _param = value; }
-		}
-
-		private int _quantity;
-		[ProtoMember(3, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Quantity {
-			get { return _quantity; }
-			set { _quantity = value; }
 		}
 
 		private int _type;
@@ -1638,18 +1638,18 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimAllyCodeIncentiveResponse")]
 	[global::System.Serializable]
 	public class ClaimAllyCodeIncentiveResponse : IExtensible {
-		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
-		public List<GalleryEntry> GalleryEntry {
-			get { return _galleryEntry; }
-		}
-
 		private InventoryDelta _award = null;
-		[ProtoMember(2, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public InventoryDelta Award {
 			get { return _award; }
 			set { _award = value; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
 		}
 
 		private IExtension extensionObject;
@@ -1692,18 +1692,18 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimDelayedPurchaseResponse")]
 	[global::System.Serializable]
 	public class ClaimDelayedPurchaseResponse : IExtensible {
-		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
-		public List<GalleryEntry> GalleryEntry {
-			get { return _galleryEntry; }
-		}
-
 		private InventoryDelta _purchasedResult = null;
-		[ProtoMember(2, IsRequired=false, Name=@"purchased_result", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"purchased_result", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public InventoryDelta PurchasedResult {
 			get { return _purchasedResult; }
 			set { _purchasedResult = value; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
 		}
 
 		private Inventory _inventory = null;
@@ -1746,18 +1746,18 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimFacebookLinkIncentiveResponse")]
 	[global::System.Serializable]
 	public class ClaimFacebookLinkIncentiveResponse : IExtensible {
-		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
-		public List<GalleryEntry> GalleryEntry {
-			get { return _galleryEntry; }
-		}
-
 		private InventoryDelta _award = null;
-		[ProtoMember(2, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"award", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public InventoryDelta Award {
 			get { return _award; }
 			set { _award = value; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
 		}
 
 		private IExtension extensionObject;
@@ -1790,16 +1790,16 @@ namespace Protos {
 			get { return _achievement; }
 		}
 
-		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
-		[ProtoMember(2, Name=@"award", DataFormat = DataFormat.Default)]
-		public List<InventoryDelta> Award {
-			get { return _award; }
-		}
-
 		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(3, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
 		public List<GalleryEntry> GalleryEntry {
 			get { return _galleryEntry; }
+		}
+
+		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
+		[ProtoMember(3, Name=@"award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> Award {
+			get { return _award; }
 		}
 
 		private IExtension extensionObject;
@@ -1832,16 +1832,16 @@ namespace Protos {
 			get { return _achievement; }
 		}
 
-		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
-		[ProtoMember(2, Name=@"award", DataFormat = DataFormat.Default)]
-		public List<InventoryDelta> Award {
-			get { return _award; }
-		}
-
 		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(3, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
 		public List<GalleryEntry> GalleryEntry {
 			get { return _galleryEntry; }
+		}
+
+		private readonly List<InventoryDelta> _award = new List<InventoryDelta>();
+		[ProtoMember(3, Name=@"award", DataFormat = DataFormat.Default)]
+		public List<InventoryDelta> Award {
+			get { return _award; }
 		}
 
 		private IExtension extensionObject;
@@ -1910,16 +1910,32 @@ namespace Protos {
 	[ProtoContract(Name=@"ClaimResponse")]
 	[global::System.Serializable]
 	public class ClaimResponse : IExtensible {
+		private InventoryDelta _inventoryDelta = null;
+		[ProtoMember(1, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta InventoryDelta {
+			get { return _inventoryDelta; }
+			set { _inventoryDelta = value; }
+		}
+
 		private long _currentServerTime;
-		[ProtoMember(1, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long CurrentServerTime {
 			get { return _currentServerTime; }
 			set { _currentServerTime = value; }
 		}
 
+		private long _staminaFullTime;
+		[ProtoMember(3, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
 		private long _energyFullTime;
-		[ProtoMember(2, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long EnergyFullTime {
 			get { return _energyFullTime; }
@@ -1927,27 +1943,11 @@ namespace Protos {
 		}
 
 		private string _id = "";
-		[ProtoMember(3, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
 			set { _id = value; }
-		}
-
-		private long _staminaFullTime;
-		[ProtoMember(4, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long StaminaFullTime {
-			get { return _staminaFullTime; }
-			set { _staminaFullTime = value; }
-		}
-
-		private InventoryDelta _inventoryDelta = null;
-		[ProtoMember(5, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public InventoryDelta InventoryDelta {
-			get { return _inventoryDelta; }
-			set { _inventoryDelta = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2060,18 +2060,18 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeUnitsRequest")]
 	[global::System.Serializable]
 	public class ConsumeUnitsRequest : IExtensible {
-		private readonly List<string> _seedId = new List<string>();
-		[ProtoMember(1, Name=@"seed_id", DataFormat = DataFormat.Default)]
-		public List<string> SeedId {
-			get { return _seedId; }
-		}
-
 		private string _targetId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"target_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"target_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string TargetId {
 			get { return _targetId; }
 			set { _targetId = value; }
+		}
+
+		private readonly List<string> _seedId = new List<string>();
+		[ProtoMember(2, Name=@"seed_id", DataFormat = DataFormat.Default)]
+		public List<string> SeedId {
+			get { return _seedId; }
 		}
 
 		private IExtension extensionObject;
@@ -2082,24 +2082,24 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeUnitsResponse")]
 	[global::System.Serializable]
 	public class ConsumeUnitsResponse : IExtensible {
+		private Unit _unit = null;
+		[ProtoMember(1, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Unit Unit {
+			get { return _unit; }
+			set { _unit = value; }
+		}
+
 		private readonly List<Achievement> _achievement = new List<Achievement>();
-		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, Name=@"achievement", DataFormat = DataFormat.Default)]
 		public List<Achievement> Achievement {
 			get { return _achievement; }
 		}
 
 		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
 		public List<GalleryEntry> GalleryEntry {
 			get { return _galleryEntry; }
-		}
-
-		private Unit _unit = null;
-		[ProtoMember(3, IsRequired=false, Name=@"unit", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Unit Unit {
-			get { return _unit; }
-			set { _unit = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2140,20 +2140,20 @@ namespace Protos {
 	[ProtoContract(Name=@"CraftRunesResponse")]
 	[global::System.Serializable]
 	public class CraftRunesResponse : IExtensible {
-		private int _craftedRuneCount;
-		[ProtoMember(1, IsRequired=false, Name=@"crafted_rune_count", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int CraftedRuneCount {
-			get { return _craftedRuneCount; }
-			set { _craftedRuneCount = value; }
-		}
-
 		private RuneCraftingResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(RuneCraftingResponseCode.SUCCESS)]
 		public RuneCraftingResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
+		}
+
+		private int _craftedRuneCount;
+		[ProtoMember(2, IsRequired=false, Name=@"crafted_rune_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CraftedRuneCount {
+			get { return _craftedRuneCount; }
+			set { _craftedRuneCount = value; }
 		}
 
 		private readonly List<Rune> _runeInventory = new List<Rune>();
@@ -2234,20 +2234,20 @@ namespace Protos {
 	[ProtoContract(Name=@"CreateGuildResponse")]
 	[global::System.Serializable]
 	public class CreateGuildResponse : IExtensible {
-		private GuildData _guildData = null;
-		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public GuildData GuildData {
-			get { return _guildData; }
-			set { _guildData = value; }
-		}
-
 		private GuildResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
 		public GuildResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
 		}
 
 		private int _playerRemainingGold;
@@ -2336,16 +2336,16 @@ namespace Protos {
 	[ProtoContract(Name=@"EvoUpgradeUnitResponse")]
 	[global::System.Serializable]
 	public class EvoUpgradeUnitResponse : IExtensible {
-		private readonly List<Achievement> _achievement = new List<Achievement>();
-		[ProtoMember(1, Name=@"achievement", DataFormat = DataFormat.Default)]
-		public List<Achievement> Achievement {
-			get { return _achievement; }
-		}
-
 		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
 		public List<GalleryEntry> GalleryEntry {
 			get { return _galleryEntry; }
+		}
+
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(2, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
 		}
 
 		private Unit _unit = null;
@@ -2388,24 +2388,48 @@ namespace Protos {
 	[ProtoContract(Name=@"Filter")]
 	[global::System.Serializable]
 	public class Filter : IExtensible {
+		private int _minPlayerLevel;
+		[ProtoMember(1, IsRequired=false, Name=@"min_player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MinPlayerLevel {
+			get { return _minPlayerLevel; }
+			set { _minPlayerLevel = value; }
+		}
+
 		private int _maxPlayerLevel;
-		[ProtoMember(1, IsRequired=false, Name=@"max_player_level", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"max_player_level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int MaxPlayerLevel {
 			get { return _maxPlayerLevel; }
 			set { _maxPlayerLevel = value; }
 		}
 
+		private double _minPlayerSpend;
+		[ProtoMember(3, IsRequired=false, Name=@"min_player_spend", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(double))]
+		public double MinPlayerSpend {
+			get { return _minPlayerSpend; }
+			set { _minPlayerSpend = value; }
+		}
+
 		private double _maxPlayerSpend;
-		[ProtoMember(2, IsRequired=false, Name=@"max_player_spend", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"max_player_spend", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(double))]
 		public double MaxPlayerSpend {
 			get { return _maxPlayerSpend; }
 			set { _maxPlayerSpend = value; }
 		}
 
+		private int _minPveMapNodeUnlocked;
+		[ProtoMember(5, IsRequired=false, Name=@"min_pve_map_node_unlocked", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MinPveMapNodeUnlocked {
+			get { return _minPveMapNodeUnlocked; }
+			set { _minPveMapNodeUnlocked = value; }
+		}
+
 		private int _maxPveMapNodeUnlocked;
-		[ProtoMember(3, IsRequired=false, Name=@"max_pve_map_node_unlocked", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(6, IsRequired=false, Name=@"max_pve_map_node_unlocked", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int MaxPveMapNodeUnlocked {
 			get { return _maxPveMapNodeUnlocked; }
@@ -2413,35 +2437,11 @@ namespace Protos {
 		}
 
 		private string _maxPveMapUnlocked = "";
-		[ProtoMember(4, IsRequired=false, Name=@"max_pve_map_unlocked", DataFormat = DataFormat.Default)]
+		[ProtoMember(7, IsRequired=false, Name=@"max_pve_map_unlocked", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string MaxPveMapUnlocked {
 			get { return _maxPveMapUnlocked; }
 			set { _maxPveMapUnlocked = value; }
-		}
-
-		private int _minPlayerLevel;
-		[ProtoMember(5, IsRequired=false, Name=@"min_player_level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MinPlayerLevel {
-			get { return _minPlayerLevel; }
-			set { _minPlayerLevel = value; }
-		}
-
-		private double _minPlayerSpend;
-		[ProtoMember(6, IsRequired=false, Name=@"min_player_spend", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(double))]
-		public double MinPlayerSpend {
-			get { return _minPlayerSpend; }
-			set { _minPlayerSpend = value; }
-		}
-
-		private int _minPveMapNodeUnlocked;
-		[ProtoMember(7, IsRequired=false, Name=@"min_pve_map_node_unlocked", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MinPveMapNodeUnlocked {
-			get { return _minPveMapNodeUnlocked; }
-			set { _minPveMapNodeUnlocked = value; }
 		}
 
 		private string _minPveMapUnlocked = "";
@@ -2528,20 +2528,20 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifySlot")]
 	[global::System.Serializable]
 	public class FortifySlot : IExtensible {
-		private int _index;
-		[ProtoMember(1, IsRequired=false, Name=@"index", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Index {
-			get { return _index; }
-			set { _index = value; }
-		}
-
 		private string _unitDefId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"unit_def_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"unit_def_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string UnitDefId {
 			get { return _unitDefId; }
 			set { _unitDefId = value; }
+		}
+
+		private int _index;
+		[ProtoMember(2, IsRequired=false, Name=@"index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Index {
+			get { return _index; }
+			set { _index = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2552,20 +2552,20 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifySlotInput")]
 	[global::System.Serializable]
 	public class FortifySlotInput : IExtensible {
-		private int _index;
-		[ProtoMember(1, IsRequired=false, Name=@"index", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Index {
-			get { return _index; }
-			set { _index = value; }
-		}
-
 		private string _unitId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string UnitId {
 			get { return _unitId; }
 			set { _unitId = value; }
+		}
+
+		private int _index;
+		[ProtoMember(2, IsRequired=false, Name=@"index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Index {
+			get { return _index; }
+			set { _index = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2598,18 +2598,18 @@ namespace Protos {
 	[ProtoContract(Name=@"FortifyUnitResponse")]
 	[global::System.Serializable]
 	public class FortifyUnitResponse : IExtensible {
-		private readonly List<FortifySlot> _fortifySlot = new List<FortifySlot>();
-		[ProtoMember(1, Name=@"fortify_slot", DataFormat = DataFormat.Default)]
-		public List<FortifySlot> FortifySlot {
-			get { return _fortifySlot; }
-		}
-
 		private string _parentUnitId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"parent_unit_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"parent_unit_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string ParentUnitId {
 			get { return _parentUnitId; }
 			set { _parentUnitId = value; }
+		}
+
+		private readonly List<FortifySlot> _fortifySlot = new List<FortifySlot>();
+		[ProtoMember(2, Name=@"fortify_slot", DataFormat = DataFormat.Default)]
+		public List<FortifySlot> FortifySlot {
+			get { return _fortifySlot; }
 		}
 
 		private IExtension extensionObject;
@@ -2634,24 +2634,8 @@ namespace Protos {
 	[ProtoContract(Name=@"GalleryEntry")]
 	[global::System.Serializable]
 	public class GalleryEntry : IExtensible {
-		private bool _defeated;
-		[ProtoMember(1, IsRequired=false, Name=@"defeated", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Defeated {
-			get { return _defeated; }
-			set { _defeated = value; }
-		}
-
-		private bool _fought;
-		[ProtoMember(2, IsRequired=false, Name=@"fought", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Fought {
-			get { return _fought; }
-			set { _fought = value; }
-		}
-
 		private string _id = "";
-		[ProtoMember(3, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
@@ -2659,11 +2643,27 @@ namespace Protos {
 		}
 
 		private bool _owned;
-		[ProtoMember(4, IsRequired=false, Name=@"owned", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"owned", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool Owned {
 			get { return _owned; }
 			set { _owned = value; }
+		}
+
+		private bool _fought;
+		[ProtoMember(3, IsRequired=false, Name=@"fought", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Fought {
+			get { return _fought; }
+			set { _fought = value; }
+		}
+
+		private bool _defeated;
+		[ProtoMember(4, IsRequired=false, Name=@"defeated", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Defeated {
+			get { return _defeated; }
+			set { _defeated = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2674,20 +2674,20 @@ namespace Protos {
 	[ProtoContract(Name=@"GameChanger")]
 	[global::System.Serializable]
 	public class GameChanger : IExtensible {
-		private int _type;
-		[ProtoMember(1, IsRequired=false, Name=@"type", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Type {
-			get { return _type; }
-			set { _type = value; }
-		}
-
 		private string _value = "";
-		[ProtoMember(2, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Value {
 			get { return _value; }
 			set { _value = value; }
+		}
+
+		private int _type;
+		[ProtoMember(2, IsRequired=false, Name=@"type", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Type {
+			get { return _type; }
+			set { _type = value; }
 		}
 
 		private IExtension extensionObject;
@@ -2698,8 +2698,16 @@ namespace Protos {
 	[ProtoContract(Name=@"GameChangerEffect")]
 	[global::System.Serializable]
 	public class GameChangerEffect : IExtensible {
+		private string _type = "";
+		[ProtoMember(1, IsRequired=false, Name=@"type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Type {
+			get { return _type; }
+			set { _type = value; }
+		}
+
 		private int _effectValue;
-		[ProtoMember(1, IsRequired=false, Name=@"effect_value", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"effect_value", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int EffectValue {
 			get { return _effectValue; }
@@ -2707,17 +2715,11 @@ namespace Protos {
 		}
 
 		private string _effectValueDescription = "";
-		[ProtoMember(2, IsRequired=false, Name=@"effect_value_description", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"effect_value_description", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string EffectValueDescription {
 			get { return _effectValueDescription; }
 			set { _effectValueDescription = value; }
-		}
-
-		private readonly List<string> _enemyItemTargetId = new List<string>();
-		[ProtoMember(3, Name=@"enemy_item_target_id", DataFormat = DataFormat.Default)]
-		public List<string> EnemyItemTargetId {
-			get { return _enemyItemTargetId; }
 		}
 
 		private readonly List<string> _playerItemTargetId = new List<string>();
@@ -2726,12 +2728,10 @@ namespace Protos {
 			get { return _playerItemTargetId; }
 		}
 
-		private string _type = "";
-		[ProtoMember(5, IsRequired=false, Name=@"type", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Type {
-			get { return _type; }
-			set { _type = value; }
+		private readonly List<string> _enemyItemTargetId = new List<string>();
+		[ProtoMember(5, Name=@"enemy_item_target_id", DataFormat = DataFormat.Default)]
+		public List<string> EnemyItemTargetId {
+			get { return _enemyItemTargetId; }
 		}
 
 		private IExtension extensionObject;
@@ -2750,28 +2750,28 @@ namespace Protos {
 	[ProtoContract(Name=@"GameDataResponse")]
 	[global::System.Serializable]
 	public class GameDataResponse : IExtensible {
+		private readonly List<UnitDef> _units = new List<UnitDef>();
+		[ProtoMember(1, Name=@"units", DataFormat = DataFormat.Default)]
+		public List<UnitDef> Units {
+			get { return _units; }
+		}
+
+		private readonly List<RuneDef> _runes = new List<RuneDef>();
+		[ProtoMember(2, Name=@"runes", DataFormat = DataFormat.Default)]
+		public List<RuneDef> Runes {
+			get { return _runes; }
+		}
+
 		private readonly List<BattleEnvironment> _battleEnvironments = new List<BattleEnvironment>();
-		[ProtoMember(1, Name=@"battle_environments", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, Name=@"battle_environments", DataFormat = DataFormat.Default)]
 		public List<BattleEnvironment> BattleEnvironments {
 			get { return _battleEnvironments; }
 		}
 
 		private readonly List<InterstitialMessage> _interstitialMessages = new List<InterstitialMessage>();
-		[ProtoMember(2, Name=@"interstitial_messages", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, Name=@"interstitial_messages", DataFormat = DataFormat.Default)]
 		public List<InterstitialMessage> InterstitialMessages {
 			get { return _interstitialMessages; }
-		}
-
-		private readonly List<RuneDef> _runes = new List<RuneDef>();
-		[ProtoMember(3, Name=@"runes", DataFormat = DataFormat.Default)]
-		public List<RuneDef> Runes {
-			get { return _runes; }
-		}
-
-		private readonly List<UnitDef> _units = new List<UnitDef>();
-		[ProtoMember(4, Name=@"units", DataFormat = DataFormat.Default)]
-		public List<UnitDef> Units {
-			get { return _units; }
 		}
 
 		private IExtension extensionObject;
@@ -2844,18 +2844,18 @@ namespace Protos {
 	[ProtoContract(Name=@"GetGuildSearchResponse")]
 	[global::System.Serializable]
 	public class GetGuildSearchResponse : IExtensible {
-		private readonly List<GuildData> _guildData = new List<GuildData>();
-		[ProtoMember(1, Name=@"guild_data", DataFormat = DataFormat.Default)]
-		public List<GuildData> GuildData {
-			get { return _guildData; }
-		}
-
 		private GuildResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
 		public GuildResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
+		}
+
+		private readonly List<GuildData> _guildData = new List<GuildData>();
+		[ProtoMember(2, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		public List<GuildData> GuildData {
+			get { return _guildData; }
 		}
 
 		private IExtension extensionObject;
@@ -2922,8 +2922,20 @@ namespace Protos {
 	[ProtoContract(Name=@"GetRosterResponse")]
 	[global::System.Serializable]
 	public class GetRosterResponse : IExtensible {
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(1, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
+		}
+
+		private readonly List<Squad> _squad = new List<Squad>();
+		[ProtoMember(2, Name=@"squad", DataFormat = DataFormat.Default)]
+		public List<Squad> Squad {
+			get { return _squad; }
+		}
+
 		private Gallery _gallery = null;
-		[ProtoMember(1, IsRequired=false, Name=@"gallery", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"gallery", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Gallery Gallery {
 			get { return _gallery; }
@@ -2931,23 +2943,11 @@ namespace Protos {
 		}
 
 		private int _squadSlotsAvailable;
-		[ProtoMember(2, IsRequired=false, Name=@"squad_slots_available", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"squad_slots_available", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int SquadSlotsAvailable {
 			get { return _squadSlotsAvailable; }
 			set { _squadSlotsAvailable = value; }
-		}
-
-		private readonly List<Squad> _squad = new List<Squad>();
-		[ProtoMember(3, Name=@"squad", DataFormat = DataFormat.Default)]
-		public List<Squad> Squad {
-			get { return _squad; }
-		}
-
-		private readonly List<Unit> _unit = new List<Unit>();
-		[ProtoMember(4, Name=@"unit", DataFormat = DataFormat.Default)]
-		public List<Unit> Unit {
-			get { return _unit; }
 		}
 
 		private IExtension extensionObject;
@@ -3004,20 +3004,20 @@ namespace Protos {
 	[ProtoContract(Name=@"GuaranteeMessage")]
 	[global::System.Serializable]
 	public class GuaranteeMessage : IExtensible {
-		private string _iconDescriptionKey = "";
-		[ProtoMember(1, IsRequired=false, Name=@"icon_description_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string IconDescriptionKey {
-			get { return _iconDescriptionKey; }
-			set { _iconDescriptionKey = value; }
-		}
-
 		private string _iconKey = "";
-		[ProtoMember(2, IsRequired=false, Name=@"icon_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"icon_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string IconKey {
 			get { return _iconKey; }
 			set { _iconKey = value; }
+		}
+
+		private string _iconDescriptionKey = "";
+		[ProtoMember(2, IsRequired=false, Name=@"icon_description_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string IconDescriptionKey {
+			get { return _iconDescriptionKey; }
+			set { _iconDescriptionKey = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3028,32 +3028,36 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildData")]
 	[global::System.Serializable]
 	public class GuildData : IExtensible {
+		private string _name = "";
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
 		private string _description = "";
-		[ProtoMember(1, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Description {
 			get { return _description; }
 			set { _description = value; }
 		}
 
-		private string _language = "";
-		[ProtoMember(2, IsRequired=false, Name=@"language", DataFormat = DataFormat.Default)]
+		private int _icon;
+		[ProtoMember(3, IsRequired=false, Name=@"icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _messageOfTheDay = "";
+		[ProtoMember(4, IsRequired=false, Name=@"message_of_the_day", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Language {
-			get { return _language; }
-			set { _language = value; }
-		}
-
-		private readonly List<GuildMember> _members = new List<GuildMember>();
-		[ProtoMember(3, Name=@"members", DataFormat = DataFormat.Default)]
-		public List<GuildMember> Members {
-			get { return _members; }
-		}
-
-		private readonly List<GuildPendingJoinRequest> _pendingRequests = new List<GuildPendingJoinRequest>();
-		[ProtoMember(4, Name=@"pending_requests", DataFormat = DataFormat.Default)]
-		public List<GuildPendingJoinRequest> PendingRequests {
-			get { return _pendingRequests; }
+		public string MessageOfTheDay {
+			get { return _messageOfTheDay; }
+			set { _messageOfTheDay = value; }
 		}
 
 		private GuildStatus _status;
@@ -3072,44 +3076,40 @@ namespace Protos {
 			set { _creationDate = value; }
 		}
 
-		private int _icon;
-		[ProtoMember(7, IsRequired=false, Name=@"icon", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Icon {
-			get { return _icon; }
-			set { _icon = value; }
-		}
-
 		private string _id = "";
-		[ProtoMember(8, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(7, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
 
-		private string _messageOfTheDay = "";
-		[ProtoMember(9, IsRequired=false, Name=@"message_of_the_day", DataFormat = DataFormat.Default)]
+		private string _language = "";
+		[ProtoMember(8, IsRequired=false, Name=@"language", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string MessageOfTheDay {
-			get { return _messageOfTheDay; }
-			set { _messageOfTheDay = value; }
-		}
-
-		private string _name = "";
-		[ProtoMember(10, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Name {
-			get { return _name; }
-			set { _name = value; }
+		public string Language {
+			get { return _language; }
+			set { _language = value; }
 		}
 
 		private int _requiredPlayerLevel;
-		[ProtoMember(11, IsRequired=false, Name=@"required_player_level", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(9, IsRequired=false, Name=@"required_player_level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int RequiredPlayerLevel {
 			get { return _requiredPlayerLevel; }
 			set { _requiredPlayerLevel = value; }
+		}
+
+		private readonly List<GuildMember> _members = new List<GuildMember>();
+		[ProtoMember(10, Name=@"members", DataFormat = DataFormat.Default)]
+		public List<GuildMember> Members {
+			get { return _members; }
+		}
+
+		private readonly List<GuildPendingJoinRequest> _pendingRequests = new List<GuildPendingJoinRequest>();
+		[ProtoMember(11, Name=@"pending_requests", DataFormat = DataFormat.Default)]
+		public List<GuildPendingJoinRequest> PendingRequests {
+			get { return _pendingRequests; }
 		}
 
 		private IExtension extensionObject;
@@ -3120,12 +3120,12 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildEventMessage")]
 	[global::System.Serializable]
 	public class GuildEventMessage : IExtensible {
-		private string _text = "";
-		[ProtoMember(1, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
+		private string _title = "";
+		[ProtoMember(1, IsRequired=false, Name=@"title", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Text {
-			get { return _text; }
-			set { _text = value; }
+		public string Title {
+			get { return _title; }
+			set { _title = value; }
 		}
 
 		private long _time;
@@ -3136,18 +3136,18 @@ namespace Protos {
 			set { _time = value; }
 		}
 
-		private readonly List<GuildEventMessageParam> _params = new List<GuildEventMessageParam>();
-		[ProtoMember(3, Name=@"params", DataFormat = DataFormat.Default)]
-		public List<GuildEventMessageParam> Params {
-			get { return _params; }
+		private string _text = "";
+		[ProtoMember(3, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Text {
+			get { return _text; }
+			set { _text = value; }
 		}
 
-		private string _title = "";
-		[ProtoMember(4, IsRequired=false, Name=@"title", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Title {
-			get { return _title; }
-			set { _title = value; }
+		private readonly List<GuildEventMessageParam> _params = new List<GuildEventMessageParam>();
+		[ProtoMember(4, Name=@"params", DataFormat = DataFormat.Default)]
+		public List<GuildEventMessageParam> Params {
+			get { return _params; }
 		}
 
 		private IExtension extensionObject;
@@ -3198,20 +3198,20 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildInfoResponse")]
 	[global::System.Serializable]
 	public class GuildInfoResponse : IExtensible {
-		private GuildData _guildData = null;
-		[ProtoMember(1, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public GuildData GuildData {
-			get { return _guildData; }
-			set { _guildData = value; }
-		}
-
 		private GuildResponseCode _responseCode;
-		[ProtoMember(2, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
 		public GuildResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3222,12 +3222,12 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildMember")]
 	[global::System.Serializable]
 	public class GuildMember : IExtensible {
-		private GuildRank _rank;
-		[ProtoMember(1, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
-		public GuildRank Rank {
-			get { return _rank; }
-			set { _rank = value; }
+		private string _name = "";
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
 		}
 
 		private string _id = "";
@@ -3254,20 +3254,20 @@ namespace Protos {
 			set { _lastLoginDate = value; }
 		}
 
-		private string _name = "";
-		[ProtoMember(5, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Name {
-			get { return _name; }
-			set { _name = value; }
-		}
-
 		private int _playerLevel;
-		[ProtoMember(6, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(5, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PlayerLevel {
 			get { return _playerLevel; }
 			set { _playerLevel = value; }
+		}
+
+		private GuildRank _rank;
+		[ProtoMember(6, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
+		public GuildRank Rank {
+			get { return _rank; }
+			set { _rank = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3302,24 +3302,24 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildMessagesResponse")]
 	[global::System.Serializable]
 	public class GuildMessagesResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private readonly List<GuildPlayerChat> _chatMessages = new List<GuildPlayerChat>();
-		[ProtoMember(1, Name=@"chat_messages", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, Name=@"chat_messages", DataFormat = DataFormat.Default)]
 		public List<GuildPlayerChat> ChatMessages {
 			get { return _chatMessages; }
 		}
 
 		private readonly List<GuildEventMessage> _eventMessages = new List<GuildEventMessage>();
-		[ProtoMember(2, Name=@"event_messages", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, Name=@"event_messages", DataFormat = DataFormat.Default)]
 		public List<GuildEventMessage> EventMessages {
 			get { return _eventMessages; }
-		}
-
-		private GuildResponseCode _responseCode;
-		[ProtoMember(3, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
-		public GuildResponseCode ResponseCode {
-			get { return _responseCode; }
-			set { _responseCode = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3330,12 +3330,12 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildPendingJoinRequest")]
 	[global::System.Serializable]
 	public class GuildPendingJoinRequest : IExtensible {
-		private string _applicationText = "";
-		[ProtoMember(1, IsRequired=false, Name=@"application_text", DataFormat = DataFormat.Default)]
+		private string _name = "";
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ApplicationText {
-			get { return _applicationText; }
-			set { _applicationText = value; }
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
 		}
 
 		private string _id = "";
@@ -3346,16 +3346,8 @@ namespace Protos {
 			set { _id = value; }
 		}
 
-		private string _name = "";
-		[ProtoMember(3, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Name {
-			get { return _name; }
-			set { _name = value; }
-		}
-
 		private int _playerLevel;
-		[ProtoMember(4, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PlayerLevel {
 			get { return _playerLevel; }
@@ -3363,11 +3355,19 @@ namespace Protos {
 		}
 
 		private long _requestDate;
-		[ProtoMember(5, IsRequired=false, Name=@"request_date", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"request_date", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long RequestDate {
 			get { return _requestDate; }
 			set { _requestDate = value; }
+		}
+
+		private string _applicationText = "";
+		[ProtoMember(5, IsRequired=false, Name=@"application_text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ApplicationText {
+			get { return _applicationText; }
+			set { _applicationText = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3378,12 +3378,12 @@ namespace Protos {
 	[ProtoContract(Name=@"GuildPlayerChat")]
 	[global::System.Serializable]
 	public class GuildPlayerChat : IExtensible {
-		private GuildRank _playerRank;
-		[ProtoMember(1, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
-		public GuildRank PlayerRank {
-			get { return _playerRank; }
-			set { _playerRank = value; }
+		private string _text = "";
+		[ProtoMember(1, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Text {
+			get { return _text; }
+			set { _text = value; }
 		}
 
 		private long _time;
@@ -3394,28 +3394,28 @@ namespace Protos {
 			set { _time = value; }
 		}
 
-		private int _playerLevel;
-		[ProtoMember(3, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PlayerLevel {
-			get { return _playerLevel; }
-			set { _playerLevel = value; }
-		}
-
 		private string _playerName = "";
-		[ProtoMember(4, IsRequired=false, Name=@"player_name", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"player_name", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string PlayerName {
 			get { return _playerName; }
 			set { _playerName = value; }
 		}
 
-		private string _text = "";
-		[ProtoMember(5, IsRequired=false, Name=@"text", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Text {
-			get { return _text; }
-			set { _text = value; }
+		private int _playerLevel;
+		[ProtoMember(4, IsRequired=false, Name=@"player_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerLevel {
+			get { return _playerLevel; }
+			set { _playerLevel = value; }
+		}
+
+		private GuildRank _playerRank;
+		[ProtoMember(5, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
+		public GuildRank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3572,8 +3572,16 @@ namespace Protos {
 	[ProtoContract(Name=@"InterstitialAnnouncementContent")]
 	[global::System.Serializable]
 	public class InterstitialAnnouncementContent : IExtensible {
+		private string _type = "";
+		[ProtoMember(1, IsRequired=false, Name=@"type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Type {
+			get { return _type; }
+			set { _type = value; }
+		}
+
 		private string _data = "";
-		[ProtoMember(1, IsRequired=false, Name=@"data", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"data", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Data {
 			get { return _data; }
@@ -3581,25 +3589,17 @@ namespace Protos {
 		}
 
 		private readonly List<string> _listData = new List<string>();
-		[ProtoMember(2, Name=@"list_data", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, Name=@"list_data", DataFormat = DataFormat.Default)]
 		public List<string> ListData {
 			get { return _listData; }
 		}
 
 		private string _modifier = "";
-		[ProtoMember(3, IsRequired=false, Name=@"modifier", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"modifier", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Modifier {
 			get { return _modifier; }
 			set { _modifier = value; }
-		}
-
-		private string _type = "";
-		[ProtoMember(4, IsRequired=false, Name=@"type", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Type {
-			get { return _type; }
-			set { _type = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3618,138 +3618,146 @@ namespace Protos {
 	[ProtoContract(Name=@"InterstitialMessage")]
 	[global::System.Serializable]
 	public class InterstitialMessage : IExtensible {
-		private string _announcementButtonText = "";
-		[ProtoMember(1, IsRequired=false, Name=@"announcement_button_text", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AnnouncementButtonText {
-			get { return _announcementButtonText; }
-			set { _announcementButtonText = value; }
-		}
-
-		private readonly List<InterstitialAnnouncementContent> _announcementContent = new List<InterstitialAnnouncementContent>();
-		[ProtoMember(2, Name=@"announcement_content", DataFormat = DataFormat.Default)]
-		public List<InterstitialAnnouncementContent> AnnouncementContent {
-			get { return _announcementContent; }
-		}
-
-		private string _announcementFooterText = "";
-		[ProtoMember(3, IsRequired=false, Name=@"announcement_footer_text", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AnnouncementFooterText {
-			get { return _announcementFooterText; }
-			set { _announcementFooterText = value; }
-		}
-
-		private string _bulkPackId = "";
-		[ProtoMember(4, IsRequired=false, Name=@"bulk_pack_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string BulkPackId {
-			get { return _bulkPackId; }
-			set { _bulkPackId = value; }
-		}
-
 		private string _burstlyZoneId = "";
-		[ProtoMember(5, IsRequired=false, Name=@"burstly_zone_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"burstly_zone_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string BurstlyZoneId {
 			get { return _burstlyZoneId; }
 			set { _burstlyZoneId = value; }
 		}
 
-		private readonly List<Claim> _claim = new List<Claim>();
-		[ProtoMember(6, Name=@"claim", DataFormat = DataFormat.Default)]
-		public List<Claim> Claim {
-			get { return _claim; }
-		}
-
-		private readonly List<string> _data = new List<string>();
-		[ProtoMember(7, Name=@"data", DataFormat = DataFormat.Default)]
-		public List<string> Data {
-			get { return _data; }
-		}
-
-		private long _expireTime;
-		[ProtoMember(8, IsRequired=false, Name=@"expire_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long ExpireTime {
-			get { return _expireTime; }
-			set { _expireTime = value; }
-		}
-
-		private bool _featured;
-		[ProtoMember(9, IsRequired=false, Name=@"featured", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Featured {
-			get { return _featured; }
-			set { _featured = value; }
-		}
-
-		private readonly List<GuaranteeMessage> _guaranteeMessage = new List<GuaranteeMessage>();
-		[ProtoMember(10, Name=@"guarantee_message", DataFormat = DataFormat.Default)]
-		public List<GuaranteeMessage> GuaranteeMessage {
-			get { return _guaranteeMessage; }
-		}
-
 		private string _id = "";
-		[ProtoMember(11, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
 
-		private readonly List<int> _interstitialType = new List<int>();
-		[ProtoMember(12, Name=@"interstitial_type", DataFormat = DataFormat.TwosComplement)]
-		public List<int> InterstitialType {
-			get { return _interstitialType; }
-		}
-
-		private string _loadingScreenSubtextKey = "";
-		[ProtoMember(13, IsRequired=false, Name=@"loading_screen_subtext_key", DataFormat = DataFormat.Default)]
+		private string _link = "";
+		[ProtoMember(3, IsRequired=false, Name=@"link", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string LoadingScreenSubtextKey {
-			get { return _loadingScreenSubtextKey; }
-			set { _loadingScreenSubtextKey = value; }
-		}
-
-		private string _loadingScreenTextKey = "";
-		[ProtoMember(14, IsRequired=false, Name=@"loading_screen_text_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string LoadingScreenTextKey {
-			get { return _loadingScreenTextKey; }
-			set { _loadingScreenTextKey = value; }
-		}
-
-		private int _loadingScreenWeight;
-		[ProtoMember(15, IsRequired=false, Name=@"loading_screen_weight", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int LoadingScreenWeight {
-			get { return _loadingScreenWeight; }
-			set { _loadingScreenWeight = value; }
-		}
-
-		private int _maxViewCount;
-		[ProtoMember(16, IsRequired=false, Name=@"max_view_count", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MaxViewCount {
-			get { return _maxViewCount; }
-			set { _maxViewCount = value; }
+		public string Link {
+			get { return _link; }
+			set { _link = value; }
 		}
 
 		private string _messageKey = "";
-		[ProtoMember(17, IsRequired=false, Name=@"message_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"message_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string MessageKey {
 			get { return _messageKey; }
 			set { _messageKey = value; }
 		}
 
-		private string _messageType = "";
-		[ProtoMember(18, IsRequired=false, Name=@"message_type", DataFormat = DataFormat.Default)]
+		private readonly List<string> _textureKey = new List<string>();
+		[ProtoMember(5, Name=@"texture_key", DataFormat = DataFormat.Default)]
+		public List<string> TextureKey {
+			get { return _textureKey; }
+		}
+
+		private string _titleKey = "";
+		[ProtoMember(6, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string MessageType {
-			get { return _messageType; }
-			set { _messageType = value; }
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
+		}
+
+		private ViewRequirement _viewRequirement = null;
+		[ProtoMember(7, IsRequired=false, Name=@"view_requirement", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ViewRequirement ViewRequirement {
+			get { return _viewRequirement; }
+			set { _viewRequirement = value; }
+		}
+
+		private long _hiddenUntil;
+		[ProtoMember(8, IsRequired=false, Name=@"hidden_until", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long HiddenUntil {
+			get { return _hiddenUntil; }
+			set { _hiddenUntil = value; }
+		}
+
+		private long _hiddenAfter;
+		[ProtoMember(9, IsRequired=false, Name=@"hidden_after", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long HiddenAfter {
+			get { return _hiddenAfter; }
+			set { _hiddenAfter = value; }
+		}
+
+		private string _urlLink = "";
+		[ProtoMember(10, IsRequired=false, Name=@"url_link", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UrlLink {
+			get { return _urlLink; }
+			set { _urlLink = value; }
+		}
+
+		private string _subtitleKey = "";
+		[ProtoMember(11, IsRequired=false, Name=@"subtitle_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SubtitleKey {
+			get { return _subtitleKey; }
+			set { _subtitleKey = value; }
+		}
+
+		private int _maxViewCount;
+		[ProtoMember(12, IsRequired=false, Name=@"max_view_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxViewCount {
+			get { return _maxViewCount; }
+			set { _maxViewCount = value; }
+		}
+
+		private long _expireTime;
+		[ProtoMember(13, IsRequired=false, Name=@"expire_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ExpireTime {
+			get { return _expireTime; }
+			set { _expireTime = value; }
+		}
+
+		private string _summaryKey = "";
+		[ProtoMember(14, IsRequired=false, Name=@"summary_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SummaryKey {
+			get { return _summaryKey; }
+			set { _summaryKey = value; }
+		}
+
+		private string _summaryThumb = "";
+		[ProtoMember(15, IsRequired=false, Name=@"summary_thumb", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SummaryThumb {
+			get { return _summaryThumb; }
+			set { _summaryThumb = value; }
+		}
+
+		private string _loadingScreenTextKey = "";
+		[ProtoMember(16, IsRequired=false, Name=@"loading_screen_text_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LoadingScreenTextKey {
+			get { return _loadingScreenTextKey; }
+			set { _loadingScreenTextKey = value; }
+		}
+
+		private string _loadingScreenSubtextKey = "";
+		[ProtoMember(17, IsRequired=false, Name=@"loading_screen_subtext_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LoadingScreenSubtextKey {
+			get { return _loadingScreenSubtextKey; }
+			set { _loadingScreenSubtextKey = value; }
+		}
+
+		private int _loadingScreenWeight;
+		[ProtoMember(18, IsRequired=false, Name=@"loading_screen_weight", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int LoadingScreenWeight {
+			get { return _loadingScreenWeight; }
+			set { _loadingScreenWeight = value; }
 		}
 
 		private string _packId = "";
@@ -3760,10 +3768,12 @@ namespace Protos {
 			set { _packId = value; }
 		}
 
-		private readonly List<InterstitialParam> _param = new List<InterstitialParam>();
-		[ProtoMember(20, Name=@"param", DataFormat = DataFormat.Default)]
-		public List<InterstitialParam> Param {
-			get { return _param; }
+		private string _bulkPackId = "";
+		[ProtoMember(20, IsRequired=false, Name=@"bulk_pack_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BulkPackId {
+			get { return _bulkPackId; }
+			set { _bulkPackId = value; }
 		}
 
 		private long _startTime;
@@ -3774,82 +3784,72 @@ namespace Protos {
 			set { _startTime = value; }
 		}
 
-		private string _subtitleKey = "";
-		[ProtoMember(22, IsRequired=false, Name=@"subtitle_key", DataFormat = DataFormat.Default)]
+		private string _messageType = "";
+		[ProtoMember(22, IsRequired=false, Name=@"message_type", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string SubtitleKey {
-			get { return _subtitleKey; }
-			set { _subtitleKey = value; }
+		public string MessageType {
+			get { return _messageType; }
+			set { _messageType = value; }
 		}
 
-		private string _summaryKey = "";
-		[ProtoMember(23, IsRequired=false, Name=@"summary_key", DataFormat = DataFormat.Default)]
+		private bool _featured;
+		[ProtoMember(23, IsRequired=false, Name=@"featured", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Featured {
+			get { return _featured; }
+			set { _featured = value; }
+		}
+
+		private string _announcementFooterText = "";
+		[ProtoMember(24, IsRequired=false, Name=@"announcement_footer_text", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string SummaryKey {
-			get { return _summaryKey; }
-			set { _summaryKey = value; }
+		public string AnnouncementFooterText {
+			get { return _announcementFooterText; }
+			set { _announcementFooterText = value; }
 		}
 
-		private string _summaryThumb = "";
-		[ProtoMember(24, IsRequired=false, Name=@"summary_thumb", DataFormat = DataFormat.Default)]
+		private string _announcementButtonText = "";
+		[ProtoMember(25, IsRequired=false, Name=@"announcement_button_text", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string SummaryThumb {
-			get { return _summaryThumb; }
-			set { _summaryThumb = value; }
+		public string AnnouncementButtonText {
+			get { return _announcementButtonText; }
+			set { _announcementButtonText = value; }
 		}
 
-		private string _titleKey = "";
-		[ProtoMember(25, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TitleKey {
-			get { return _titleKey; }
-			set { _titleKey = value; }
+		private readonly List<string> _data = new List<string>();
+		[ProtoMember(26, Name=@"data", DataFormat = DataFormat.Default)]
+		public List<string> Data {
+			get { return _data; }
 		}
 
-		private string _urlLink = "";
-		[ProtoMember(26, IsRequired=false, Name=@"url_link", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string UrlLink {
-			get { return _urlLink; }
-			set { _urlLink = value; }
+		private readonly List<GuaranteeMessage> _guaranteeMessage = new List<GuaranteeMessage>();
+		[ProtoMember(27, Name=@"guarantee_message", DataFormat = DataFormat.Default)]
+		public List<GuaranteeMessage> GuaranteeMessage {
+			get { return _guaranteeMessage; }
 		}
 
-		private long _hiddenAfter;
-		[ProtoMember(27, IsRequired=false, Name=@"hidden_after", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long HiddenAfter {
-			get { return _hiddenAfter; }
-			set { _hiddenAfter = value; }
+		private readonly List<Claim> _claim = new List<Claim>();
+		[ProtoMember(28, Name=@"claim", DataFormat = DataFormat.Default)]
+		public List<Claim> Claim {
+			get { return _claim; }
 		}
 
-		private long _hiddenUntil;
-		[ProtoMember(28, IsRequired=false, Name=@"hidden_until", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long HiddenUntil {
-			get { return _hiddenUntil; }
-			set { _hiddenUntil = value; }
+		private readonly List<InterstitialParam> _param = new List<InterstitialParam>();
+		[ProtoMember(29, Name=@"param", DataFormat = DataFormat.Default)]
+		public List<InterstitialParam> Param {
+			get { return _param; }
 		}
 
-		private string _link = "";
-		[ProtoMember(29, IsRequired=false, Name=@"link", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Link {
-			get { return _link; }
-			set { _link = value; }
+		private readonly List<int> _interstitialType = new List<int>();
+		[ProtoMember(30, Name=@"interstitial_type", DataFormat = DataFormat.TwosComplement)]
+		public List<int> InterstitialType {
+			get { return _interstitialType; }
 		}
 
-		private readonly List<string> _textureKey = new List<string>();
-		[ProtoMember(30, Name=@"texture_key", DataFormat = DataFormat.Default)]
-		public List<string> TextureKey {
-			get { return _textureKey; }
-		}
-
-		private ViewRequirement _viewRequirement = null;
-		[ProtoMember(31, IsRequired=false, Name=@"view_requirement", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public ViewRequirement ViewRequirement {
-			get { return _viewRequirement; }
-			set { _viewRequirement = value; }
+		private readonly List<InterstitialAnnouncementContent> _announcementContent = new List<InterstitialAnnouncementContent>();
+		[ProtoMember(31, Name=@"announcement_content", DataFormat = DataFormat.Default)]
+		public List<InterstitialAnnouncementContent> AnnouncementContent {
+			get { return _announcementContent; }
 		}
 
 		private IExtension extensionObject;
@@ -3890,20 +3890,20 @@ namespace Protos {
 	[ProtoContract(Name=@"InterstitialParam")]
 	[global::System.Serializable]
 	public class InterstitialParam : IExtensible {
-		private string _value = "";
-		[ProtoMember(1, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Value {
-			get { return _value; }
-			set { _value = value; }
-		}
-
 		private string _key = "";
-		[ProtoMember(2, IsRequired=false, Name=@"key", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Key {
 			get { return _key; }
 			set { _key = value; }
+		}
+
+		private string _value = "";
+		[ProtoMember(2, IsRequired=false, Name=@"value", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Value {
+			get { return _value; }
+			set { _value = value; }
 		}
 
 		private IExtension extensionObject;
@@ -3922,16 +3922,16 @@ namespace Protos {
 	[ProtoContract(Name=@"InventoryDelta")]
 	[global::System.Serializable]
 	public class InventoryDelta : IExtensible {
-		private readonly List<Gear> _gear = new List<Gear>();
-		[ProtoMember(1, Name=@"gear", DataFormat = DataFormat.Default)]
-		public List<Gear> Gear {
-			get { return _gear; }
-		}
-
 		private readonly List<InventoryItem> _item = new List<InventoryItem>();
-		[ProtoMember(2, Name=@"item", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, Name=@"item", DataFormat = DataFormat.Default)]
 		public List<InventoryItem> Item {
 			get { return _item; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(2, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
 		}
 
 		private readonly List<Rune> _rune = new List<Rune>();
@@ -3940,10 +3940,10 @@ namespace Protos {
 			get { return _rune; }
 		}
 
-		private readonly List<Unit> _unit = new List<Unit>();
-		[ProtoMember(4, Name=@"unit", DataFormat = DataFormat.Default)]
-		public List<Unit> Unit {
-			get { return _unit; }
+		private readonly List<Gear> _gear = new List<Gear>();
+		[ProtoMember(4, Name=@"gear", DataFormat = DataFormat.Default)]
+		public List<Gear> Gear {
+			get { return _gear; }
 		}
 
 		private string _reasonCode = "";
@@ -4018,12 +4018,12 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaderboardPlayer")]
 	[global::System.Serializable]
 	public class LeaderboardPlayer : IExtensible {
-		private string _fullName = "";
-		[ProtoMember(1, IsRequired=false, Name=@"full_name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string FullName {
-			get { return _fullName; }
-			set { _fullName = value; }
+		private int _playerXp;
+		[ProtoMember(1, IsRequired=false, Name=@"player_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PlayerXp {
+			get { return _playerXp; }
+			set { _playerXp = value; }
 		}
 
 		private string _id = "";
@@ -4034,52 +4034,52 @@ namespace Protos {
 			set { _id = value; }
 		}
 
-		private int _losses;
-		[ProtoMember(3, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Losses {
-			get { return _losses; }
-			set { _losses = value; }
-		}
-
-		private int _rank;
-		[ProtoMember(4, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Rank {
-			get { return _rank; }
-			set { _rank = value; }
+		private string _fullName = "";
+		[ProtoMember(3, IsRequired=false, Name=@"full_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string FullName {
+			get { return _fullName; }
+			set { _fullName = value; }
 		}
 
 		private int _squadXp;
-		[ProtoMember(5, IsRequired=false, Name=@"squad_xp", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"squad_xp", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int SquadXp {
 			get { return _squadXp; }
 			set { _squadXp = value; }
 		}
 
+		private int _rank;
+		[ProtoMember(5, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rank {
+			get { return _rank; }
+			set { _rank = value; }
+		}
+
+		private int _guildIcon;
+		[ProtoMember(6, IsRequired=false, Name=@"guild_icon", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildIcon {
+			get { return _guildIcon; }
+			set { _guildIcon = value; }
+		}
+
 		private int _wins;
-		[ProtoMember(6, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(7, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Wins {
 			get { return _wins; }
 			set { _wins = value; }
 		}
 
-		private int _playerXp;
-		[ProtoMember(7, IsRequired=false, Name=@"player_xp", DataFormat = DataFormat.TwosComplement)]
+		private int _losses;
+		[ProtoMember(8, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PlayerXp {
-			get { return _playerXp; }
-			set { _playerXp = value; }
-		}
-
-		private int _guildIcon;
-		[ProtoMember(8, IsRequired=false, Name=@"guild_icon", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int GuildIcon {
-			get { return _guildIcon; }
-			set { _guildIcon = value; }
+		public int Losses {
+			get { return _losses; }
+			set { _losses = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4098,20 +4098,20 @@ namespace Protos {
 			set { _eventId = value; }
 		}
 
-		private int _limit;
-		[ProtoMember(2, IsRequired=false, Name=@"limit", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Limit {
-			get { return _limit; }
-			set { _limit = value; }
-		}
-
 		private int _start;
-		[ProtoMember(3, IsRequired=false, Name=@"start", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"start", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Start {
 			get { return _start; }
 			set { _start = value; }
+		}
+
+		private int _limit;
+		[ProtoMember(3, IsRequired=false, Name=@"limit", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Limit {
+			get { return _limit; }
+			set { _limit = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4122,14 +4122,8 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaderboardResponse")]
 	[global::System.Serializable]
 	public class LeaderboardResponse : IExtensible {
-		private readonly List<LeaderboardPlayer> _player = new List<LeaderboardPlayer>();
-		[ProtoMember(1, Name=@"player", DataFormat = DataFormat.Default)]
-		public List<LeaderboardPlayer> Player {
-			get { return _player; }
-		}
-
 		private int _totalCount;
-		[ProtoMember(2, IsRequired=false, Name=@"total_count", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"total_count", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int TotalCount {
 			get { return _totalCount; }
@@ -4137,9 +4131,15 @@ namespace Protos {
 		}
 
 		private readonly List<LeaderboardPlayer> _guildMembers = new List<LeaderboardPlayer>();
-		[ProtoMember(3, Name=@"guild_members", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, Name=@"guild_members", DataFormat = DataFormat.Default)]
 		public List<LeaderboardPlayer> GuildMembers {
 			get { return _guildMembers; }
+		}
+
+		private readonly List<LeaderboardPlayer> _player = new List<LeaderboardPlayer>();
+		[ProtoMember(3, Name=@"player", DataFormat = DataFormat.Default)]
+		public List<LeaderboardPlayer> Player {
+			get { return _player; }
 		}
 
 		private IExtension extensionObject;
@@ -4230,58 +4230,58 @@ namespace Protos {
 	[ProtoContract(Name=@"MapStatus")]
 	[global::System.Serializable]
 	public class MapStatus : IExtensible {
-		private bool _completed;
-		[ProtoMember(1, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Completed {
-			get { return _completed; }
-			set { _completed = value; }
-		}
-
 		private int _currentStep;
-		[ProtoMember(2, IsRequired=false, Name=@"current_step", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"current_step", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int CurrentStep {
 			get { return _currentStep; }
 			set { _currentStep = value; }
 		}
 
-		private string _id = "";
-		[ProtoMember(3, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Id {
-			get { return _id; }
-			set { _id = value; }
+		private int _totalSteps;
+		[ProtoMember(2, IsRequired=false, Name=@"total_steps", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TotalSteps {
+			get { return _totalSteps; }
+			set { _totalSteps = value; }
 		}
 
-		private readonly List<Node> _node = new List<Node>();
-		[ProtoMember(4, Name=@"node", DataFormat = DataFormat.Default)]
-		public List<Node> Node {
-			get { return _node; }
-		}
-
-		private string _prefab = "";
-		[ProtoMember(5, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Prefab {
-			get { return _prefab; }
-			set { _prefab = value; }
+		private bool _completed;
+		[ProtoMember(3, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Completed {
+			get { return _completed; }
+			set { _completed = value; }
 		}
 
 		private int _step;
-		[ProtoMember(6, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Step {
 			get { return _step; }
 			set { _step = value; }
 		}
 
-		private int _totalSteps;
-		[ProtoMember(7, IsRequired=false, Name=@"total_steps", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int TotalSteps {
-			get { return _totalSteps; }
-			set { _totalSteps = value; }
+		private string _id = "";
+		[ProtoMember(5, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private string _prefab = "";
+		[ProtoMember(6, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Prefab {
+			get { return _prefab; }
+			set { _prefab = value; }
+		}
+
+		private readonly List<Node> _node = new List<Node>();
+		[ProtoMember(7, Name=@"node", DataFormat = DataFormat.Default)]
+		public List<Node> Node {
+			get { return _node; }
 		}
 
 		private IExtension extensionObject;
@@ -4316,12 +4316,10 @@ namespace Protos {
 	[ProtoContract(Name=@"MatchMakingResponse")]
 	[global::System.Serializable]
 	public class MatchMakingResponse : IExtensible {
-		private int _currentGuildEventRank;
-		[ProtoMember(1, IsRequired=false, Name=@"current_guild_event_rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int CurrentGuildEventRank {
-			get { return _currentGuildEventRank; }
-			set { _currentGuildEventRank = value; }
+		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
+		[ProtoMember(1, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
+		public List<UnitBattleData> UnitBattleData {
+			get { return _unitBattleData; }
 		}
 
 		private MatchedPlayer _player = null;
@@ -4340,10 +4338,12 @@ namespace Protos {
 			set { _remainingNexts = value; }
 		}
 
-		private readonly List<UnitBattleData> _unitBattleData = new List<UnitBattleData>();
-		[ProtoMember(4, Name=@"unit_battle_data", DataFormat = DataFormat.Default)]
-		public List<UnitBattleData> UnitBattleData {
-			get { return _unitBattleData; }
+		private int _currentGuildEventRank;
+		[ProtoMember(4, IsRequired=false, Name=@"current_guild_event_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentGuildEventRank {
+			get { return _currentGuildEventRank; }
+			set { _currentGuildEventRank = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4354,12 +4354,12 @@ namespace Protos {
 	[ProtoContract(Name=@"MatchedPlayer")]
 	[global::System.Serializable]
 	public class MatchedPlayer : IExtensible {
-		private string _avatarRef = "";
-		[ProtoMember(1, IsRequired=false, Name=@"avatar_ref", DataFormat = DataFormat.Default)]
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AvatarRef {
-			get { return _avatarRef; }
-			set { _avatarRef = value; }
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
 		}
 
 		private string _fullName = "";
@@ -4370,20 +4370,20 @@ namespace Protos {
 			set { _fullName = value; }
 		}
 
-		private ObservedGuildInfo _guildInfo = null;
-		[ProtoMember(3, IsRequired=false, Name=@"guild_info", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public ObservedGuildInfo GuildInfo {
-			get { return _guildInfo; }
-			set { _guildInfo = value; }
+		private string _avatarRef = "";
+		[ProtoMember(3, IsRequired=false, Name=@"avatar_ref", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AvatarRef {
+			get { return _avatarRef; }
+			set { _avatarRef = value; }
 		}
 
-		private string _id = "";
-		[ProtoMember(4, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Id {
-			get { return _id; }
-			set { _id = value; }
+		private int _xp;
+		[ProtoMember(4, IsRequired=false, Name=@"xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Xp {
+			get { return _xp; }
+			set { _xp = value; }
 		}
 
 		private int _level;
@@ -4394,20 +4394,8 @@ namespace Protos {
 			set { _level = value; }
 		}
 
-		private readonly List<Rune> _rune = new List<Rune>();
-		[ProtoMember(6, Name=@"rune", DataFormat = DataFormat.Default)]
-		public List<Rune> Rune {
-			get { return _rune; }
-		}
-
-		private readonly List<Unit> _squadUnit = new List<Unit>();
-		[ProtoMember(7, Name=@"squad_unit", DataFormat = DataFormat.Default)]
-		public List<Unit> SquadUnit {
-			get { return _squadUnit; }
-		}
-
 		private int _trophiesGain;
-		[ProtoMember(8, IsRequired=false, Name=@"trophies_gain", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(6, IsRequired=false, Name=@"trophies_gain", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int TrophiesGain {
 			get { return _trophiesGain; }
@@ -4415,35 +4403,47 @@ namespace Protos {
 		}
 
 		private int _trophiesLoss;
-		[ProtoMember(9, IsRequired=false, Name=@"trophies_loss", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(7, IsRequired=false, Name=@"trophies_loss", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int TrophiesLoss {
 			get { return _trophiesLoss; }
 			set { _trophiesLoss = value; }
 		}
 
-		private int _xp;
-		[ProtoMember(10, IsRequired=false, Name=@"xp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Xp {
-			get { return _xp; }
-			set { _xp = value; }
+		private ObservedGuildInfo _guildInfo = null;
+		[ProtoMember(8, IsRequired=false, Name=@"guild_info", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ObservedGuildInfo GuildInfo {
+			get { return _guildInfo; }
+			set { _guildInfo = value; }
 		}
 
-		private InventoryDelta _guaranteedAward = null;
-		[ProtoMember(11, IsRequired=false, Name=@"guaranteed_award", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public InventoryDelta GuaranteedAward {
-			get { return _guaranteedAward; }
-			set { _guaranteedAward = value; }
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(9, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
 		}
 
 		private Squad _squad = null;
-		[ProtoMember(12, IsRequired=false, Name=@"squad", DataFormat = DataFormat.Default)]
+		[ProtoMember(10, IsRequired=false, Name=@"squad", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Squad Squad {
 			get { return _squad; }
 			set { _squad = value; }
+		}
+
+		private readonly List<Unit> _squadUnit = new List<Unit>();
+		[ProtoMember(11, Name=@"squad_unit", DataFormat = DataFormat.Default)]
+		public List<Unit> SquadUnit {
+			get { return _squadUnit; }
+		}
+
+		private InventoryDelta _guaranteedAward = null;
+		[ProtoMember(12, IsRequired=false, Name=@"guaranteed_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta GuaranteedAward {
+			get { return _guaranteedAward; }
+			set { _guaranteedAward = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4462,8 +4462,16 @@ namespace Protos {
 	[ProtoContract(Name=@"MetadataResponse")]
 	[global::System.Serializable]
 	public class MetadataResponse : IExtensible {
+		private long _serverTimestamp;
+		[ProtoMember(1, IsRequired=false, Name=@"server_timestamp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ServerTimestamp {
+			get { return _serverTimestamp; }
+			set { _serverTimestamp = value; }
+		}
+
 		private int _assetVersion;
-		[ProtoMember(1, IsRequired=false, Name=@"asset_version", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"asset_version", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int AssetVersion {
 			get { return _assetVersion; }
@@ -4471,7 +4479,7 @@ namespace Protos {
 		}
 
 		private string _latestStoreCatalogVersion = "";
-		[ProtoMember(2, IsRequired=false, Name=@"latest_store_catalog_version", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"latest_store_catalog_version", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string LatestStoreCatalogVersion {
 			get { return _latestStoreCatalogVersion; }
@@ -4479,57 +4487,49 @@ namespace Protos {
 		}
 
 		private string _latestUnitDefinitionVersion = "";
-		[ProtoMember(3, IsRequired=false, Name=@"latest_unit_definition_version", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"latest_unit_definition_version", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string LatestUnitDefinitionVersion {
 			get { return _latestUnitDefinitionVersion; }
 			set { _latestUnitDefinitionVersion = value; }
 		}
 
-		private string _assetSubpath = "";
-		[ProtoMember(4, IsRequired=false, Name=@"asset_subpath", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AssetSubpath {
-			get { return _assetSubpath; }
-			set { _assetSubpath = value; }
-		}
-
-		private readonly List<ConfigEntry> _config = new List<ConfigEntry>();
-		[ProtoMember(5, Name=@"config", DataFormat = DataFormat.Default)]
-		public List<ConfigEntry> Config {
-			get { return _config; }
-		}
-
-		private bool _debugMode;
-		[ProtoMember(6, IsRequired=false, Name=@"debug_mode", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool DebugMode {
-			get { return _debugMode; }
-			set { _debugMode = value; }
-		}
-
 		private int _latestLocalizationBundleVersion;
-		[ProtoMember(7, IsRequired=false, Name=@"latest_localization_bundle_version", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(5, IsRequired=false, Name=@"latest_localization_bundle_version", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int LatestLocalizationBundleVersion {
 			get { return _latestLocalizationBundleVersion; }
 			set { _latestLocalizationBundleVersion = value; }
 		}
 
-		private long _serverTimestamp;
-		[ProtoMember(8, IsRequired=false, Name=@"server_timestamp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long ServerTimestamp {
-			get { return _serverTimestamp; }
-			set { _serverTimestamp = value; }
+		private string _assetSubpath = "";
+		[ProtoMember(6, IsRequired=false, Name=@"asset_subpath", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AssetSubpath {
+			get { return _assetSubpath; }
+			set { _assetSubpath = value; }
 		}
 
 		private string _texFormat = "";
-		[ProtoMember(9, IsRequired=false, Name=@"tex_format", DataFormat = DataFormat.Default)]
+		[ProtoMember(7, IsRequired=false, Name=@"tex_format", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string TexFormat {
 			get { return _texFormat; }
 			set { _texFormat = value; }
+		}
+
+		private readonly List<ConfigEntry> _config = new List<ConfigEntry>();
+		[ProtoMember(8, Name=@"config", DataFormat = DataFormat.Default)]
+		public List<ConfigEntry> Config {
+			get { return _config; }
+		}
+
+		private bool _debugMode;
+		[ProtoMember(9, IsRequired=false, Name=@"debug_mode", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool DebugMode {
+			get { return _debugMode; }
+			set { _debugMode = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4540,16 +4540,40 @@ namespace Protos {
 	[ProtoContract(Name=@"NexusMapEvent")]
 	[global::System.Serializable]
 	public class NexusMapEvent : IExtensible {
-		private string _descriptionImage = "";
-		[ProtoMember(1, IsRequired=false, Name=@"description_image", DataFormat = DataFormat.Default)]
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string DescriptionImage {
-			get { return _descriptionImage; }
-			set { _descriptionImage = value; }
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private int _priority;
+		[ProtoMember(2, IsRequired=false, Name=@"priority", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Priority {
+			get { return _priority; }
+			set { _priority = value; }
+		}
+
+		private string _eventSubtitle = "";
+		[ProtoMember(3, IsRequired=false, Name=@"event_subtitle", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventSubtitle {
+			get { return _eventSubtitle; }
+			set { _eventSubtitle = value; }
+		}
+
+		private HighlightColor _highlightColor = null;
+		[ProtoMember(4, IsRequired=false, Name=@"highlight_color", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public HighlightColor HighlightColor {
+			get { return _highlightColor; }
+			set { _highlightColor = value; }
 		}
 
 		private string _descriptionKey = "";
-		[ProtoMember(2, IsRequired=false, Name=@"description_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"description_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string DescriptionKey {
 			get { return _descriptionKey; }
@@ -4557,101 +4581,47 @@ namespace Protos {
 		}
 
 		private string _descriptionLongKey = "";
-		[ProtoMember(3, IsRequired=false, Name=@"description_long_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(6, IsRequired=false, Name=@"description_long_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string DescriptionLongKey {
 			get { return _descriptionLongKey; }
 			set { _descriptionLongKey = value; }
 		}
 
-		private long _endTime;
-		[ProtoMember(4, IsRequired=false, Name=@"end_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long EndTime {
-			get { return _endTime; }
-			set { _endTime = value; }
-		}
-
-		private string _eventSubtitle = "";
-		[ProtoMember(5, IsRequired=false, Name=@"event_subtitle", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventSubtitle {
-			get { return _eventSubtitle; }
-			set { _eventSubtitle = value; }
-		}
-
-		private string _id = "";
-		[ProtoMember(6, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Id {
-			get { return _id; }
-			set { _id = value; }
-		}
-
-		private long _lastUnlockedUnixTimestamp;
-		[ProtoMember(7, IsRequired=false, Name=@"last_unlocked_unix_timestamp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long LastUnlockedUnixTimestamp {
-			get { return _lastUnlockedUnixTimestamp; }
-			set { _lastUnlockedUnixTimestamp = value; }
-		}
-
-		private int _maximumRuns;
-		[ProtoMember(8, IsRequired=false, Name=@"maximum_runs", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MaximumRuns {
-			get { return _maximumRuns; }
-			set { _maximumRuns = value; }
-		}
-
-		private readonly List<NexusMapStatus> _nexusMapStatus = new List<NexusMapStatus>();
-		[ProtoMember(9, Name=@"nexus_map_status", DataFormat = DataFormat.Default)]
-		public List<NexusMapStatus> NexusMapStatus {
-			get { return _nexusMapStatus; }
-		}
-
-		private int _priority;
-		[ProtoMember(10, IsRequired=false, Name=@"priority", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Priority {
-			get { return _priority; }
-			set { _priority = value; }
-		}
-
-		private int _remainingAvailableRuns;
-		[ProtoMember(11, IsRequired=false, Name=@"remaining_available_runs", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int RemainingAvailableRuns {
-			get { return _remainingAvailableRuns; }
-			set { _remainingAvailableRuns = value; }
-		}
-
-		private long _startTime;
-		[ProtoMember(12, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long StartTime {
-			get { return _startTime; }
-			set { _startTime = value; }
-		}
-
-		private int _timeLimit;
-		[ProtoMember(13, IsRequired=false, Name=@"time_limit", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int TimeLimit {
-			get { return _timeLimit; }
-			set { _timeLimit = value; }
-		}
-
 		private string _titleKey = "";
-		[ProtoMember(14, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(7, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string TitleKey {
 			get { return _titleKey; }
 			set { _titleKey = value; }
 		}
 
+		private string _descriptionImage = "";
+		[ProtoMember(8, IsRequired=false, Name=@"description_image", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DescriptionImage {
+			get { return _descriptionImage; }
+			set { _descriptionImage = value; }
+		}
+
+		private long _startTime;
+		[ProtoMember(9, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
+		}
+
+		private long _endTime;
+		[ProtoMember(10, IsRequired=false, Name=@"end_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EndTime {
+			get { return _endTime; }
+			set { _endTime = value; }
+		}
+
 		private string _tutorialMessageId = "";
-		[ProtoMember(15, IsRequired=false, Name=@"tutorial_message_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(11, IsRequired=false, Name=@"tutorial_message_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string TutorialMessageId {
 			get { return _tutorialMessageId; }
@@ -4659,7 +4629,7 @@ namespace Protos {
 		}
 
 		private int _unlockInvItemId;
-		[ProtoMember(16, IsRequired=false, Name=@"unlock_inv_item_id", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(12, IsRequired=false, Name=@"unlock_inv_item_id", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int UnlockInvItemId {
 			get { return _unlockInvItemId; }
@@ -4667,19 +4637,49 @@ namespace Protos {
 		}
 
 		private int _unlockInvItemQty;
-		[ProtoMember(17, IsRequired=false, Name=@"unlock_inv_item_qty", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(13, IsRequired=false, Name=@"unlock_inv_item_qty", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int UnlockInvItemQty {
 			get { return _unlockInvItemQty; }
 			set { _unlockInvItemQty = value; }
 		}
 
-		private HighlightColor _highlightColor = null;
-		[ProtoMember(18, IsRequired=false, Name=@"highlight_color", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public HighlightColor HighlightColor {
-			get { return _highlightColor; }
-			set { _highlightColor = value; }
+		private int _timeLimit;
+		[ProtoMember(14, IsRequired=false, Name=@"time_limit", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TimeLimit {
+			get { return _timeLimit; }
+			set { _timeLimit = value; }
+		}
+
+		private int _maximumRuns;
+		[ProtoMember(15, IsRequired=false, Name=@"maximum_runs", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaximumRuns {
+			get { return _maximumRuns; }
+			set { _maximumRuns = value; }
+		}
+
+		private long _lastUnlockedUnixTimestamp;
+		[ProtoMember(16, IsRequired=false, Name=@"last_unlocked_unix_timestamp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long LastUnlockedUnixTimestamp {
+			get { return _lastUnlockedUnixTimestamp; }
+			set { _lastUnlockedUnixTimestamp = value; }
+		}
+
+		private int _remainingAvailableRuns;
+		[ProtoMember(17, IsRequired=false, Name=@"remaining_available_runs", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int RemainingAvailableRuns {
+			get { return _remainingAvailableRuns; }
+			set { _remainingAvailableRuns = value; }
+		}
+
+		private readonly List<NexusMapStatus> _nexusMapStatus = new List<NexusMapStatus>();
+		[ProtoMember(18, Name=@"nexus_map_status", DataFormat = DataFormat.Default)]
+		public List<NexusMapStatus> NexusMapStatus {
+			get { return _nexusMapStatus; }
 		}
 
 		private IExtension extensionObject;
@@ -4690,56 +4690,80 @@ namespace Protos {
 	[ProtoContract(Name=@"NexusMapStatus")]
 	[global::System.Serializable]
 	public class NexusMapStatus : IExtensible {
-		private string _chaserUnit = "";
-		[ProtoMember(1, IsRequired=false, Name=@"chaser_unit", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ChaserUnit {
-			get { return _chaserUnit; }
-			set { _chaserUnit = value; }
+		private int _mapStep;
+		[ProtoMember(1, IsRequired=false, Name=@"map_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MapStep {
+			get { return _mapStep; }
+			set { _mapStep = value; }
 		}
 
-		private string _chaserUnitAcquired = "";
-		[ProtoMember(2, IsRequired=false, Name=@"chaser_unit_acquired", DataFormat = DataFormat.Default)]
+		private string _mapId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ChaserUnitAcquired {
-			get { return _chaserUnitAcquired; }
-			set { _chaserUnitAcquired = value; }
+		public string MapId {
+			get { return _mapId; }
+			set { _mapId = value; }
 		}
 
-		private string _chaserUnitNotAcquired = "";
-		[ProtoMember(3, IsRequired=false, Name=@"chaser_unit_not_acquired", DataFormat = DataFormat.Default)]
+		private string _mapDescKey = "";
+		[ProtoMember(3, IsRequired=false, Name=@"map_desc_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ChaserUnitNotAcquired {
-			get { return _chaserUnitNotAcquired; }
-			set { _chaserUnitNotAcquired = value; }
+		public string MapDescKey {
+			get { return _mapDescKey; }
+			set { _mapDescKey = value; }
 		}
 
-		private bool _committed;
-		[ProtoMember(4, IsRequired=false, Name=@"committed", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Committed {
-			get { return _committed; }
-			set { _committed = value; }
+		private string _mapTitleKey = "";
+		[ProtoMember(4, IsRequired=false, Name=@"map_title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string MapTitleKey {
+			get { return _mapTitleKey; }
+			set { _mapTitleKey = value; }
+		}
+
+		private int _sortOrder;
+		[ProtoMember(5, IsRequired=false, Name=@"sort_order", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SortOrder {
+			get { return _sortOrder; }
+			set { _sortOrder = value; }
 		}
 
 		private int _completions;
-		[ProtoMember(5, IsRequired=false, Name=@"completions", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(6, IsRequired=false, Name=@"completions", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Completions {
 			get { return _completions; }
 			set { _completions = value; }
 		}
 
-		private InventoryDelta _delayedRewards = null;
-		[ProtoMember(6, IsRequired=false, Name=@"delayed_rewards", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public InventoryDelta DelayedRewards {
-			get { return _delayedRewards; }
-			set { _delayedRewards = value; }
+		private bool _committed;
+		[ProtoMember(7, IsRequired=false, Name=@"committed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Committed {
+			get { return _committed; }
+			set { _committed = value; }
+		}
+
+		private bool _reset;
+		[ProtoMember(8, IsRequired=false, Name=@"reset", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Reset {
+			get { return _reset; }
+			set { _reset = value; }
+		}
+
+		private string _chaserUnit = "";
+		[ProtoMember(9, IsRequired=false, Name=@"chaser_unit", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ChaserUnit {
+			get { return _chaserUnit; }
+			set { _chaserUnit = value; }
 		}
 
 		private string _gameChangerDescKey = "";
-		[ProtoMember(7, IsRequired=false, Name=@"game_changer_desc_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(10, IsRequired=false, Name=@"game_changer_desc_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string GameChangerDescKey {
 			get { return _gameChangerDescKey; }
@@ -4747,65 +4771,41 @@ namespace Protos {
 		}
 
 		private string _gameChangerTextureKey = "";
-		[ProtoMember(8, IsRequired=false, Name=@"game_changer_texture_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(11, IsRequired=false, Name=@"game_changer_texture_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string GameChangerTextureKey {
 			get { return _gameChangerTextureKey; }
 			set { _gameChangerTextureKey = value; }
 		}
 
-		private string _mapDescKey = "";
-		[ProtoMember(9, IsRequired=false, Name=@"map_desc_key", DataFormat = DataFormat.Default)]
+		private string _chaserUnitNotAcquired = "";
+		[ProtoMember(12, IsRequired=false, Name=@"chaser_unit_not_acquired", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string MapDescKey {
-			get { return _mapDescKey; }
-			set { _mapDescKey = value; }
+		public string ChaserUnitNotAcquired {
+			get { return _chaserUnitNotAcquired; }
+			set { _chaserUnitNotAcquired = value; }
 		}
 
-		private string _mapId = "";
-		[ProtoMember(10, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		private string _chaserUnitAcquired = "";
+		[ProtoMember(13, IsRequired=false, Name=@"chaser_unit_acquired", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string MapId {
-			get { return _mapId; }
-			set { _mapId = value; }
-		}
-
-		private int _mapStep;
-		[ProtoMember(11, IsRequired=false, Name=@"map_step", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MapStep {
-			get { return _mapStep; }
-			set { _mapStep = value; }
-		}
-
-		private string _mapTitleKey = "";
-		[ProtoMember(12, IsRequired=false, Name=@"map_title_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string MapTitleKey {
-			get { return _mapTitleKey; }
-			set { _mapTitleKey = value; }
+		public string ChaserUnitAcquired {
+			get { return _chaserUnitAcquired; }
+			set { _chaserUnitAcquired = value; }
 		}
 
 		private readonly List<NexusNodeStatus> _nexusNodeStatus = new List<NexusNodeStatus>();
-		[ProtoMember(13, Name=@"nexus_node_status", DataFormat = DataFormat.Default)]
+		[ProtoMember(14, Name=@"nexus_node_status", DataFormat = DataFormat.Default)]
 		public List<NexusNodeStatus> NexusNodeStatus {
 			get { return _nexusNodeStatus; }
 		}
 
-		private bool _reset;
-		[ProtoMember(14, IsRequired=false, Name=@"reset", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Reset {
-			get { return _reset; }
-			set { _reset = value; }
-		}
-
-		private int _sortOrder;
-		[ProtoMember(15, IsRequired=false, Name=@"sort_order", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int SortOrder {
-			get { return _sortOrder; }
-			set { _sortOrder = value; }
+		private InventoryDelta _delayedRewards = null;
+		[ProtoMember(15, IsRequired=false, Name=@"delayed_rewards", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta DelayedRewards {
+			get { return _delayedRewards; }
+			set { _delayedRewards = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4816,8 +4816,24 @@ namespace Protos {
 	[ProtoContract(Name=@"NexusNodeStatus")]
 	[global::System.Serializable]
 	public class NexusNodeStatus : IExtensible {
+		private int _nodeStep;
+		[ProtoMember(1, IsRequired=false, Name=@"node_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NodeStep {
+			get { return _nodeStep; }
+			set { _nodeStep = value; }
+		}
+
+		private int _wins;
+		[ProtoMember(2, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Wins {
+			get { return _wins; }
+			set { _wins = value; }
+		}
+
 		private int _losses;
-		[ProtoMember(1, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Losses {
 			get { return _losses; }
@@ -4825,27 +4841,11 @@ namespace Protos {
 		}
 
 		private int _previousWins;
-		[ProtoMember(2, IsRequired=false, Name=@"previous_wins", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"previous_wins", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PreviousWins {
 			get { return _previousWins; }
 			set { _previousWins = value; }
-		}
-
-		private int _wins;
-		[ProtoMember(3, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Wins {
-			get { return _wins; }
-			set { _wins = value; }
-		}
-
-		private int _nodeStep;
-		[ProtoMember(4, IsRequired=false, Name=@"node_step", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int NodeStep {
-			get { return _nodeStep; }
-			set { _nodeStep = value; }
 		}
 
 		private IExtension extensionObject;
@@ -4856,60 +4856,60 @@ namespace Protos {
 	[ProtoContract(Name=@"Node")]
 	[global::System.Serializable]
 	public class Node : IExtensible {
-		private string _battleEnvironment = "";
-		[ProtoMember(1, IsRequired=false, Name=@"battle_environment", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string BattleEnvironment {
-			get { return _battleEnvironment; }
-			set { _battleEnvironment = value; }
-		}
-
 		private bool _boss;
-		[ProtoMember(2, IsRequired=false, Name=@"boss", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"boss", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool Boss {
 			get { return _boss; }
 			set { _boss = value; }
 		}
 
-		private bool _chargeOnRetry;
-		[ProtoMember(3, IsRequired=false, Name=@"charge_on_retry", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool ChargeOnRetry {
-			get { return _chargeOnRetry; }
-			set { _chargeOnRetry = value; }
+		private string _battleEnvironment = "";
+		[ProtoMember(2, IsRequired=false, Name=@"battle_environment", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BattleEnvironment {
+			get { return _battleEnvironment; }
+			set { _battleEnvironment = value; }
 		}
 
-		private int _energyCost;
-		[ProtoMember(4, IsRequired=false, Name=@"energy_cost", DataFormat = DataFormat.TwosComplement)]
+		private int _step;
+		[ProtoMember(3, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int EnergyCost {
-			get { return _energyCost; }
-			set { _energyCost = value; }
+		public int Step {
+			get { return _step; }
+			set { _step = value; }
 		}
 
-		private long _eventEndTime;
-		[ProtoMember(5, IsRequired=false, Name=@"event_end_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long EventEndTime {
-			get { return _eventEndTime; }
-			set { _eventEndTime = value; }
-		}
-
-		private bool _grind;
-		[ProtoMember(6, IsRequired=false, Name=@"grind", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Grind {
-			get { return _grind; }
-			set { _grind = value; }
+		private int _wins;
+		[ProtoMember(4, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Wins {
+			get { return _wins; }
+			set { _wins = value; }
 		}
 
 		private int _losses;
-		[ProtoMember(7, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(5, IsRequired=false, Name=@"losses", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Losses {
 			get { return _losses; }
 			set { _losses = value; }
+		}
+
+		private int _winsToMaster;
+		[ProtoMember(6, IsRequired=false, Name=@"wins_to_master", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int WinsToMaster {
+			get { return _winsToMaster; }
+			set { _winsToMaster = value; }
+		}
+
+		private bool _grind;
+		[ProtoMember(7, IsRequired=false, Name=@"grind", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Grind {
+			get { return _grind; }
+			set { _grind = value; }
 		}
 
 		private bool _onEvent;
@@ -4920,52 +4920,52 @@ namespace Protos {
 			set { _onEvent = value; }
 		}
 
+		private long _eventEndTime;
+		[ProtoMember(9, IsRequired=false, Name=@"event_end_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EventEndTime {
+			get { return _eventEndTime; }
+			set { _eventEndTime = value; }
+		}
+
+		private int _energyCost;
+		[ProtoMember(10, IsRequired=false, Name=@"energy_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyCost {
+			get { return _energyCost; }
+			set { _energyCost = value; }
+		}
+
+		private bool _chargeOnRetry;
+		[ProtoMember(11, IsRequired=false, Name=@"charge_on_retry", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ChargeOnRetry {
+			get { return _chargeOnRetry; }
+			set { _chargeOnRetry = value; }
+		}
+
 		private int _potionCost;
-		[ProtoMember(9, IsRequired=false, Name=@"potion_cost", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(12, IsRequired=false, Name=@"potion_cost", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PotionCost {
 			get { return _potionCost; }
 			set { _potionCost = value; }
 		}
 
+		private NodePosition _position = null;
+		[ProtoMember(13, IsRequired=false, Name=@"position", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public NodePosition Position {
+			get { return _position; }
+			set { _position = value; }
+		}
+
 		private string _prefab = "";
-		[ProtoMember(10, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[ProtoMember(14, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Prefab {
 			get { return _prefab; }
 			set { _prefab = value; }
-		}
-
-		private int _step;
-		[ProtoMember(11, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Step {
-			get { return _step; }
-			set { _step = value; }
-		}
-
-		private int _wins;
-		[ProtoMember(12, IsRequired=false, Name=@"wins", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Wins {
-			get { return _wins; }
-			set { _wins = value; }
-		}
-
-		private int _winsToMaster;
-		[ProtoMember(13, IsRequired=false, Name=@"wins_to_master", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int WinsToMaster {
-			get { return _winsToMaster; }
-			set { _winsToMaster = value; }
-		}
-
-		private PVEAward _challengeAward = null;
-		[ProtoMember(14, IsRequired=false, Name=@"challenge_award", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public PVEAward ChallengeAward {
-			get { return _challengeAward; }
-			set { _challengeAward = value; }
 		}
 
 		private PVEAward _defaultAward = null;
@@ -4976,12 +4976,12 @@ namespace Protos {
 			set { _defaultAward = value; }
 		}
 
-		private PVEAward _firstWinAward = null;
-		[ProtoMember(16, IsRequired=false, Name=@"first_win_award", DataFormat = DataFormat.Default)]
+		private PVEAward _challengeAward = null;
+		[ProtoMember(16, IsRequired=false, Name=@"challenge_award", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public PVEAward FirstWinAward {
-			get { return _firstWinAward; }
-			set { _firstWinAward = value; }
+		public PVEAward ChallengeAward {
+			get { return _challengeAward; }
+			set { _challengeAward = value; }
 		}
 
 		private PVEAward _grindAward = null;
@@ -4992,20 +4992,20 @@ namespace Protos {
 			set { _grindAward = value; }
 		}
 
+		private PVEAward _firstWinAward = null;
+		[ProtoMember(18, IsRequired=false, Name=@"first_win_award", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEAward FirstWinAward {
+			get { return _firstWinAward; }
+			set { _firstWinAward = value; }
+		}
+
 		private PVEAward _nodeMasteryAward = null;
-		[ProtoMember(18, IsRequired=false, Name=@"node_mastery_award", DataFormat = DataFormat.Default)]
+		[ProtoMember(19, IsRequired=false, Name=@"node_mastery_award", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public PVEAward NodeMasteryAward {
 			get { return _nodeMasteryAward; }
 			set { _nodeMasteryAward = value; }
-		}
-
-		private NodePosition _position = null;
-		[ProtoMember(19, IsRequired=false, Name=@"position", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public NodePosition Position {
-			get { return _position; }
-			set { _position = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5048,12 +5048,12 @@ namespace Protos {
 	[ProtoContract(Name=@"ObservedGuildInfo")]
 	[global::System.Serializable]
 	public class ObservedGuildInfo : IExtensible {
-		private int _guildEventRank;
-		[ProtoMember(1, IsRequired=false, Name=@"guild_event_rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int GuildEventRank {
-			get { return _guildEventRank; }
-			set { _guildEventRank = value; }
+		private string _guildName = "";
+		[ProtoMember(1, IsRequired=false, Name=@"guild_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GuildName {
+			get { return _guildName; }
+			set { _guildName = value; }
 		}
 
 		private int _guildIcon;
@@ -5064,12 +5064,12 @@ namespace Protos {
 			set { _guildIcon = value; }
 		}
 
-		private string _guildName = "";
-		[ProtoMember(3, IsRequired=false, Name=@"guild_name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string GuildName {
-			get { return _guildName; }
-			set { _guildName = value; }
+		private int _guildEventRank;
+		[ProtoMember(3, IsRequired=false, Name=@"guild_event_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildEventRank {
+			get { return _guildEventRank; }
+			set { _guildEventRank = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5080,32 +5080,16 @@ namespace Protos {
 	[ProtoContract(Name=@"Offer")]
 	[global::System.Serializable]
 	public class Offer : IExtensible {
-		private string _costKey = "";
-		[ProtoMember(1, IsRequired=false, Name=@"cost_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string CostKey {
-			get { return _costKey; }
-			set { _costKey = value; }
-		}
-
 		private int _currencySubtype;
-		[ProtoMember(2, IsRequired=false, Name=@"currency_subtype", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"currency_subtype", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int CurrencySubtype {
 			get { return _currencySubtype; }
 			set { _currencySubtype = value; }
 		}
 
-		private int _inAppProductId;
-		[ProtoMember(3, IsRequired=false, Name=@"in_app_product_id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int InAppProductId {
-			get { return _inAppProductId; }
-			set { _inAppProductId = value; }
-		}
-
 		private int _paymentCurrency;
-		[ProtoMember(4, IsRequired=false, Name=@"payment_currency", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"payment_currency", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int PaymentCurrency {
 			get { return _paymentCurrency; }
@@ -5113,11 +5097,27 @@ namespace Protos {
 		}
 
 		private int _price;
-		[ProtoMember(5, IsRequired=false, Name=@"price", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, IsRequired=false, Name=@"price", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Price {
 			get { return _price; }
 			set { _price = value; }
+		}
+
+		private int _inAppProductId;
+		[ProtoMember(4, IsRequired=false, Name=@"in_app_product_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InAppProductId {
+			get { return _inAppProductId; }
+			set { _inAppProductId = value; }
+		}
+
+		private string _costKey = "";
+		[ProtoMember(5, IsRequired=false, Name=@"cost_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string CostKey {
+			get { return _costKey; }
+			set { _costKey = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5152,20 +5152,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PVEAward")]
 	[global::System.Serializable]
 	public class PVEAward : IExtensible {
-		private int _xpGain;
-		[ProtoMember(1, IsRequired=false, Name=@"xp_gain", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int XpGain {
-			get { return _xpGain; }
-			set { _xpGain = value; }
-		}
-
 		private InventoryDelta _inventoryDelta = null;
-		[ProtoMember(2, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public InventoryDelta InventoryDelta {
 			get { return _inventoryDelta; }
 			set { _inventoryDelta = value; }
+		}
+
+		private int _xpGain;
+		[ProtoMember(2, IsRequired=false, Name=@"xp_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpGain {
+			get { return _xpGain; }
+			set { _xpGain = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5176,16 +5176,8 @@ namespace Protos {
 	[ProtoContract(Name=@"PVESquadRequest")]
 	[global::System.Serializable]
 	public class PVESquadRequest : IExtensible {
-		private string _eventId = "";
-		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventId {
-			get { return _eventId; }
-			set { _eventId = value; }
-		}
-
 		private string _mapId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string MapId {
 			get { return _mapId; }
@@ -5193,11 +5185,19 @@ namespace Protos {
 		}
 
 		private int _step;
-		[ProtoMember(3, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"step", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Step {
 			get { return _step; }
 			set { _step = value; }
+		}
+
+		private string _eventId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5216,18 +5216,18 @@ namespace Protos {
 	[ProtoContract(Name=@"PVEStatus")]
 	[global::System.Serializable]
 	public class PVEStatus : IExtensible {
+		private readonly List<MapStatus> _mapStatus = new List<MapStatus>();
+		[ProtoMember(1, Name=@"map_status", DataFormat = DataFormat.Default)]
+		public List<MapStatus> MapStatus {
+			get { return _mapStatus; }
+		}
+
 		private int _currentMapStep;
-		[ProtoMember(1, IsRequired=false, Name=@"current_map_step", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"current_map_step", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int CurrentMapStep {
 			get { return _currentMapStep; }
 			set { _currentMapStep = value; }
-		}
-
-		private readonly List<MapStatus> _mapStatus = new List<MapStatus>();
-		[ProtoMember(2, Name=@"map_status", DataFormat = DataFormat.Default)]
-		public List<MapStatus> MapStatus {
-			get { return _mapStatus; }
 		}
 
 		private IExtension extensionObject;
@@ -5246,18 +5246,18 @@ namespace Protos {
 	[ProtoContract(Name=@"PVEStatusResponse")]
 	[global::System.Serializable]
 	public class PVEStatusResponse : IExtensible {
+		private readonly List<MapStatus> _mapStatus = new List<MapStatus>();
+		[ProtoMember(1, Name=@"map_status", DataFormat = DataFormat.Default)]
+		public List<MapStatus> MapStatus {
+			get { return _mapStatus; }
+		}
+
 		private int _currentMapStep;
-		[ProtoMember(1, IsRequired=false, Name=@"current_map_step", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"current_map_step", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int CurrentMapStep {
 			get { return _currentMapStep; }
 			set { _currentMapStep = value; }
-		}
-
-		private readonly List<MapStatus> _mapStatus = new List<MapStatus>();
-		[ProtoMember(2, Name=@"map_status", DataFormat = DataFormat.Default)]
-		public List<MapStatus> MapStatus {
-			get { return _mapStatus; }
 		}
 
 		private IExtension extensionObject;
@@ -5268,50 +5268,50 @@ namespace Protos {
 	[ProtoContract(Name=@"PVPEvent")]
 	[global::System.Serializable]
 	public class PVPEvent : IExtensible {
-		private readonly List<AttackRange> _attackRanges = new List<AttackRange>();
-		[ProtoMember(1, Name=@"attack_ranges", DataFormat = DataFormat.Default)]
-		public List<AttackRange> AttackRanges {
-			get { return _attackRanges; }
+		private readonly List<GameChanger> _gameChanger = new List<GameChanger>();
+		[ProtoMember(1, Name=@"game_changer", DataFormat = DataFormat.Default)]
+		public List<GameChanger> GameChanger {
+			get { return _gameChanger; }
 		}
 
-		private int _banners;
-		[ProtoMember(2, IsRequired=false, Name=@"banners", DataFormat = DataFormat.TwosComplement)]
+		private int _id;
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Banners {
-			get { return _banners; }
-			set { _banners = value; }
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
 		}
 
-		private bool _claimedGuildReward;
-		[ProtoMember(3, IsRequired=false, Name=@"claimed_guild_reward", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool ClaimedGuildReward {
-			get { return _claimedGuildReward; }
-			set { _claimedGuildReward = value; }
-		}
-
-		private bool _claimedReward;
-		[ProtoMember(4, IsRequired=false, Name=@"claimed_reward", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool ClaimedReward {
-			get { return _claimedReward; }
-			set { _claimedReward = value; }
-		}
-
-		private bool _completed;
-		[ProtoMember(5, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Completed {
-			get { return _completed; }
-			set { _completed = value; }
+		private string _titleKey = "";
+		[ProtoMember(3, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
 		}
 
 		private string _descriptionKey = "";
-		[ProtoMember(6, IsRequired=false, Name=@"description_key", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"description_key", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string DescriptionKey {
 			get { return _descriptionKey; }
 			set { _descriptionKey = value; }
+		}
+
+		private string _textureKey = "";
+		[ProtoMember(5, IsRequired=false, Name=@"texture_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TextureKey {
+			get { return _textureKey; }
+			set { _textureKey = value; }
+		}
+
+		private long _startTime;
+		[ProtoMember(6, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
 		}
 
 		private long _endTime;
@@ -5322,124 +5322,124 @@ namespace Protos {
 			set { _endTime = value; }
 		}
 
-		private readonly List<PVPEventAward> _eventAward = new List<PVPEventAward>();
-		[ProtoMember(8, Name=@"event_award", DataFormat = DataFormat.Default)]
-		public List<PVPEventAward> EventAward {
-			get { return _eventAward; }
-		}
-
-		private string _eventInstructionsKey = "";
-		[ProtoMember(9, IsRequired=false, Name=@"event_instructions_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventInstructionsKey {
-			get { return _eventInstructionsKey; }
-			set { _eventInstructionsKey = value; }
-		}
-
-		private readonly List<GameChanger> _gameChanger = new List<GameChanger>();
-		[ProtoMember(10, Name=@"game_changer", DataFormat = DataFormat.Default)]
-		public List<GameChanger> GameChanger {
-			get { return _gameChanger; }
-		}
-
-		private readonly List<PVPEventAward> _guildAward = new List<PVPEventAward>();
-		[ProtoMember(11, Name=@"guild_award", DataFormat = DataFormat.Default)]
-		public List<PVPEventAward> GuildAward {
-			get { return _guildAward; }
-		}
-
-		private bool _guildEvent;
-		[ProtoMember(12, IsRequired=false, Name=@"guild_event", DataFormat = DataFormat.Default)]
+		private bool _completed;
+		[ProtoMember(8, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool GuildEvent {
-			get { return _guildEvent; }
-			set { _guildEvent = value; }
+		public bool Completed {
+			get { return _completed; }
+			set { _completed = value; }
 		}
 
-		private int _guildEventMinimumBanners;
-		[ProtoMember(13, IsRequired=false, Name=@"guild_event_minimum_banners", DataFormat = DataFormat.TwosComplement)]
+		private Rank _playerRank = null;
+		[ProtoMember(9, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Rank PlayerRank {
+			get { return _playerRank; }
+			set { _playerRank = value; }
+		}
+
+		private bool _claimedReward;
+		[ProtoMember(10, IsRequired=false, Name=@"claimed_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ClaimedReward {
+			get { return _claimedReward; }
+			set { _claimedReward = value; }
+		}
+
+		private int _banners;
+		[ProtoMember(11, IsRequired=false, Name=@"banners", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int GuildEventMinimumBanners {
-			get { return _guildEventMinimumBanners; }
-			set { _guildEventMinimumBanners = value; }
+		public int Banners {
+			get { return _banners; }
+			set { _banners = value; }
 		}
 
 		private int _maxBanners;
-		[ProtoMember(14, IsRequired=false, Name=@"max_banners", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(12, IsRequired=false, Name=@"max_banners", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int MaxBanners {
 			get { return _maxBanners; }
 			set { _maxBanners = value; }
 		}
 
-		private readonly List<PVPEventAward> _rankedEventAward = new List<PVPEventAward>();
-		[ProtoMember(15, Name=@"ranked_event_award", DataFormat = DataFormat.Default)]
-		public List<PVPEventAward> RankedEventAward {
-			get { return _rankedEventAward; }
+		private string _eventInstructionsKey = "";
+		[ProtoMember(13, IsRequired=false, Name=@"event_instructions_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventInstructionsKey {
+			get { return _eventInstructionsKey; }
+			set { _eventInstructionsKey = value; }
 		}
 
 		private int _rewardColumnsToDisplay;
-		[ProtoMember(16, IsRequired=false, Name=@"reward_columns_to_display", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(14, IsRequired=false, Name=@"reward_columns_to_display", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int RewardColumnsToDisplay {
 			get { return _rewardColumnsToDisplay; }
 			set { _rewardColumnsToDisplay = value; }
 		}
 
-		private long _startTime;
-		[ProtoMember(17, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long StartTime {
-			get { return _startTime; }
-			set { _startTime = value; }
+		private bool _guildEvent;
+		[ProtoMember(15, IsRequired=false, Name=@"guild_event", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool GuildEvent {
+			get { return _guildEvent; }
+			set { _guildEvent = value; }
 		}
 
-		private string _textureKey = "";
-		[ProtoMember(18, IsRequired=false, Name=@"texture_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TextureKey {
-			get { return _textureKey; }
-			set { _textureKey = value; }
+		private bool _claimedGuildReward;
+		[ProtoMember(16, IsRequired=false, Name=@"claimed_guild_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ClaimedGuildReward {
+			get { return _claimedGuildReward; }
+			set { _claimedGuildReward = value; }
 		}
 
-		private string _titleKey = "";
-		[ProtoMember(19, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TitleKey {
-			get { return _titleKey; }
-			set { _titleKey = value; }
-		}
-
-		private string _eventType = "";
-		[ProtoMember(20, IsRequired=false, Name=@"event_type", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventType {
-			get { return _eventType; }
-			set { _eventType = value; }
+		private int _guildEventMinimumBanners;
+		[ProtoMember(17, IsRequired=false, Name=@"guild_event_minimum_banners", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildEventMinimumBanners {
+			get { return _guildEventMinimumBanners; }
+			set { _guildEventMinimumBanners = value; }
 		}
 
 		private Rank _guildRank = null;
-		[ProtoMember(21, IsRequired=false, Name=@"guild_rank", DataFormat = DataFormat.Default)]
+		[ProtoMember(18, IsRequired=false, Name=@"guild_rank", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Rank GuildRank {
 			get { return _guildRank; }
 			set { _guildRank = value; }
 		}
 
-		private int _id;
-		[ProtoMember(22, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Id {
-			get { return _id; }
-			set { _id = value; }
+		private readonly List<PVPEventAward> _eventAward = new List<PVPEventAward>();
+		[ProtoMember(19, Name=@"event_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> EventAward {
+			get { return _eventAward; }
 		}
 
-		private Rank _playerRank = null;
-		[ProtoMember(23, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Rank PlayerRank {
-			get { return _playerRank; }
-			set { _playerRank = value; }
+		private readonly List<PVPEventAward> _rankedEventAward = new List<PVPEventAward>();
+		[ProtoMember(20, Name=@"ranked_event_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> RankedEventAward {
+			get { return _rankedEventAward; }
+		}
+
+		private readonly List<PVPEventAward> _guildAward = new List<PVPEventAward>();
+		[ProtoMember(21, Name=@"guild_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> GuildAward {
+			get { return _guildAward; }
+		}
+
+		private readonly List<AttackRange> _attackRanges = new List<AttackRange>();
+		[ProtoMember(22, Name=@"attack_ranges", DataFormat = DataFormat.Default)]
+		public List<AttackRange> AttackRanges {
+			get { return _attackRanges; }
+		}
+
+		private string _eventType = "";
+		[ProtoMember(23, IsRequired=false, Name=@"event_type", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventType {
+			get { return _eventType; }
+			set { _eventType = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5458,56 +5458,56 @@ namespace Protos {
 			set { _banners = value; }
 		}
 
-		private string _displayItemId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"display_item_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string DisplayItemId {
-			get { return _displayItemId; }
-			set { _displayItemId = value; }
-		}
-
-		private int _rank;
-		[ProtoMember(3, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Rank {
-			get { return _rank; }
-			set { _rank = value; }
+		private readonly List<int> _unitRarityPreview = new List<int>();
+		[ProtoMember(2, Name=@"unit_rarity_preview", DataFormat = DataFormat.TwosComplement)]
+		public List<int> UnitRarityPreview {
+			get { return _unitRarityPreview; }
 		}
 
 		private readonly List<int> _runeRarityPreview = new List<int>();
-		[ProtoMember(4, Name=@"rune_rarity_preview", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, Name=@"rune_rarity_preview", DataFormat = DataFormat.TwosComplement)]
 		public List<int> RuneRarityPreview {
 			get { return _runeRarityPreview; }
 		}
 
-		private string _titleKey = "";
-		[ProtoMember(5, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TitleKey {
-			get { return _titleKey; }
-			set { _titleKey = value; }
+		private int _xpGain;
+		[ProtoMember(4, IsRequired=false, Name=@"xp_gain", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int XpGain {
+			get { return _xpGain; }
+			set { _xpGain = value; }
 		}
 
 		private int _trophyGain;
-		[ProtoMember(6, IsRequired=false, Name=@"trophy_gain", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(5, IsRequired=false, Name=@"trophy_gain", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int TrophyGain {
 			get { return _trophyGain; }
 			set { _trophyGain = value; }
 		}
 
-		private readonly List<int> _unitRarityPreview = new List<int>();
-		[ProtoMember(7, Name=@"unit_rarity_preview", DataFormat = DataFormat.TwosComplement)]
-		public List<int> UnitRarityPreview {
-			get { return _unitRarityPreview; }
+		private InventoryDelta _inventoryDelta = null;
+		[ProtoMember(6, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public InventoryDelta InventoryDelta {
+			get { return _inventoryDelta; }
+			set { _inventoryDelta = value; }
 		}
 
-		private int _xpGain;
-		[ProtoMember(8, IsRequired=false, Name=@"xp_gain", DataFormat = DataFormat.TwosComplement)]
+		private int _rank;
+		[ProtoMember(7, IsRequired=false, Name=@"rank", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int XpGain {
-			get { return _xpGain; }
-			set { _xpGain = value; }
+		public int Rank {
+			get { return _rank; }
+			set { _rank = value; }
+		}
+
+		private string _titleKey = "";
+		[ProtoMember(8, IsRequired=false, Name=@"title_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TitleKey {
+			get { return _titleKey; }
+			set { _titleKey = value; }
 		}
 
 		private DisplayItemType _displayItemType;
@@ -5518,12 +5518,12 @@ namespace Protos {
 			set { _displayItemType = value; }
 		}
 
-		private InventoryDelta _inventoryDelta = null;
-		[ProtoMember(10, IsRequired=false, Name=@"inventory_delta", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public InventoryDelta InventoryDelta {
-			get { return _inventoryDelta; }
-			set { _inventoryDelta = value; }
+		private string _displayItemId = "";
+		[ProtoMember(10, IsRequired=false, Name=@"display_item_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string DisplayItemId {
+			get { return _displayItemId; }
+			set { _displayItemId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5534,20 +5534,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PayToContinueRequest")]
 	[global::System.Serializable]
 	public class PayToContinueRequest : IExtensible {
-		private string _eventId = "";
-		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventId {
-			get { return _eventId; }
-			set { _eventId = value; }
-		}
-
 		private string _mapId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string MapId {
 			get { return _mapId; }
 			set { _mapId = value; }
+		}
+
+		private string _eventId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -5662,20 +5662,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerRequest")]
 	[global::System.Serializable]
 	public class PlayerRequest : IExtensible {
-		private bool _combined;
-		[ProtoMember(1, IsRequired=false, Name=@"combined", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Combined {
-			get { return _combined; }
-			set { _combined = value; }
-		}
-
 		private bool _hardReset;
-		[ProtoMember(2, IsRequired=false, Name=@"hard_reset", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"hard_reset", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool HardReset {
 			get { return _hardReset; }
 			set { _hardReset = value; }
+		}
+
+		private bool _combined;
+		[ProtoMember(2, IsRequired=false, Name=@"combined", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Combined {
+			get { return _combined; }
+			set { _combined = value; }
 		}
 
 		private StorePlatform _storePlatform;
@@ -5694,302 +5694,308 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerResponse")]
 	[global::System.Serializable]
 	public class PlayerResponse : IExtensible {
-		private long _ageGateDay;
-		[ProtoMember(1, IsRequired=false, Name=@"age_gate_day", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long AgeGateDay {
-			get { return _ageGateDay; }
-			set { _ageGateDay = value; }
-		}
-
-		private long _ageGateMonth;
-		[ProtoMember(2, IsRequired=false, Name=@"age_gate_month", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long AgeGateMonth {
-			get { return _ageGateMonth; }
-			set { _ageGateMonth = value; }
-		}
-
-		private bool _ageGatePassed;
-		[ProtoMember(3, IsRequired=false, Name=@"age_gate_passed", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool AgeGatePassed {
-			get { return _ageGatePassed; }
-			set { _ageGatePassed = value; }
-		}
-
-		private bool _ageGateShown;
-		[ProtoMember(4, IsRequired=false, Name=@"age_gate_shown", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool AgeGateShown {
-			get { return _ageGateShown; }
-			set { _ageGateShown = value; }
-		}
-
-		private long _ageGateYear;
-		[ProtoMember(5, IsRequired=false, Name=@"age_gate_year", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long AgeGateYear {
-			get { return _ageGateYear; }
-			set { _ageGateYear = value; }
-		}
-
-		private bool _allowPushNotifications;
-		[ProtoMember(6, IsRequired=false, Name=@"allow_push_notifications", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool AllowPushNotifications {
-			get { return _allowPushNotifications; }
-			set { _allowPushNotifications = value; }
-		}
-
-		private long _allyCode;
-		[ProtoMember(7, IsRequired=false, Name=@"ally_code", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long AllyCode {
-			get { return _allyCode; }
-			set { _allyCode = value; }
-		}
-
-		private int _amountSpent;
-		[ProtoMember(8, IsRequired=false, Name=@"amount_spent", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int AmountSpent {
-			get { return _amountSpent; }
-			set { _amountSpent = value; }
-		}
-
-		private bool _canSubmitTicket;
-		[ProtoMember(9, IsRequired=false, Name=@"can_submit_ticket", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool CanSubmitTicket {
-			get { return _canSubmitTicket; }
-			set { _canSubmitTicket = value; }
-		}
-
-		private ConnectedPlatforms _connectedPlatforms = null;
-		[ProtoMember(10, IsRequired=false, Name=@"connected_platforms", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public ConnectedPlatforms ConnectedPlatforms {
-			get { return _connectedPlatforms; }
-			set { _connectedPlatforms = value; }
-		}
-
-		private int _consumeFeatureUnlockLevel;
-		[ProtoMember(11, IsRequired=false, Name=@"consume_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int ConsumeFeatureUnlockLevel {
-			get { return _consumeFeatureUnlockLevel; }
-			set { _consumeFeatureUnlockLevel = value; }
-		}
-
-		private float _consumeSameFactionBonusCoefficient;
-		[ProtoMember(12, IsRequired=false, Name=@"consume_same_faction_bonus_coefficient", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
-		public float ConsumeSameFactionBonusCoefficient {
-			get { return _consumeSameFactionBonusCoefficient; }
-			set { _consumeSameFactionBonusCoefficient = value; }
-		}
-
-		private float _consumeSamePromoteGroupBonusCoefficient;
-		[ProtoMember(13, IsRequired=false, Name=@"consume_same_promote_group_bonus_coefficient", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
-		public float ConsumeSamePromoteGroupBonusCoefficient {
-			get { return _consumeSamePromoteGroupBonusCoefficient; }
-			set { _consumeSamePromoteGroupBonusCoefficient = value; }
-		}
-
-		private float _consumeSamePromoteLevelBonusCoefficient;
-		[ProtoMember(14, IsRequired=false, Name=@"consume_same_promote_level_bonus_coefficient", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
-		public float ConsumeSamePromoteLevelBonusCoefficient {
-			get { return _consumeSamePromoteLevelBonusCoefficient; }
-			set { _consumeSamePromoteLevelBonusCoefficient = value; }
-		}
-
-		private int _currentLevelXp;
-		[ProtoMember(15, IsRequired=false, Name=@"current_level_xp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int CurrentLevelXp {
-			get { return _currentLevelXp; }
-			set { _currentLevelXp = value; }
-		}
-
-		private bool _earlyFeatureAccess;
-		[ProtoMember(16, IsRequired=false, Name=@"early_feature_access", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool EarlyFeatureAccess {
-			get { return _earlyFeatureAccess; }
-			set { _earlyFeatureAccess = value; }
-		}
-
-		private int _energyMax;
-		[ProtoMember(17, IsRequired=false, Name=@"energy_max", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int EnergyMax {
-			get { return _energyMax; }
-			set { _energyMax = value; }
-		}
-
-		private int _energyRefreshCost;
-		[ProtoMember(18, IsRequired=false, Name=@"energy_refresh_cost", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int EnergyRefreshCost {
-			get { return _energyRefreshCost; }
-			set { _energyRefreshCost = value; }
-		}
-
-		private int _energyRegenRate;
-		[ProtoMember(19, IsRequired=false, Name=@"energy_regen_rate", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int EnergyRegenRate {
-			get { return _energyRegenRate; }
-			set { _energyRegenRate = value; }
-		}
-
-		private bool _eulaAccepted;
-		[ProtoMember(20, IsRequired=false, Name=@"eula_accepted", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool EulaAccepted {
-			get { return _eulaAccepted; }
-			set { _eulaAccepted = value; }
-		}
-
-		private int _fortifyFeatureUnlockLevel;
-		[ProtoMember(21, IsRequired=false, Name=@"fortify_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int FortifyFeatureUnlockLevel {
-			get { return _fortifyFeatureUnlockLevel; }
-			set { _fortifyFeatureUnlockLevel = value; }
-		}
-
-		private bool _ftueComplete;
-		[ProtoMember(22, IsRequired=false, Name=@"ftue_complete", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool FtueComplete {
-			get { return _ftueComplete; }
-			set { _ftueComplete = value; }
-		}
-
-		private bool _ftueCompleteConsume;
-		[ProtoMember(23, IsRequired=false, Name=@"ftue_complete_consume", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool FtueCompleteConsume {
-			get { return _ftueCompleteConsume; }
-			set { _ftueCompleteConsume = value; }
-		}
-
-		private bool _ftueCompleteFortify;
-		[ProtoMember(24, IsRequired=false, Name=@"ftue_complete_fortify", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool FtueCompleteFortify {
-			get { return _ftueCompleteFortify; }
-			set { _ftueCompleteFortify = value; }
-		}
-
-		private int _ftueState;
-		[ProtoMember(25, IsRequired=false, Name=@"ftue_state", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int FtueState {
-			get { return _ftueState; }
-			set { _ftueState = value; }
-		}
-
-		private int _ftueStep;
-		[ProtoMember(26, IsRequired=false, Name=@"ftue_step", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int FtueStep {
-			get { return _ftueStep; }
-			set { _ftueStep = value; }
-		}
-
-		private readonly List<Gear> _gear = new List<Gear>();
-		[ProtoMember(27, Name=@"gear", DataFormat = DataFormat.Default)]
-		public List<Gear> Gear {
-			get { return _gear; }
-		}
-
-		private GuildData _guildData = null;
-		[ProtoMember(28, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public GuildData GuildData {
-			get { return _guildData; }
-			set { _guildData = value; }
-		}
-
-		private int _guildFeatureUnlockLevel;
-		[ProtoMember(29, IsRequired=false, Name=@"guild_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int GuildFeatureUnlockLevel {
-			get { return _guildFeatureUnlockLevel; }
-			set { _guildFeatureUnlockLevel = value; }
-		}
-
-		private string _id = "";
-		[ProtoMember(30, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Id {
-			get { return _id; }
-			set { _id = value; }
-		}
-
-		private readonly List<InterstitialMessage> _interstitialMessages = new List<InterstitialMessage>();
-		[ProtoMember(31, Name=@"interstitial_messages", DataFormat = DataFormat.Default)]
-		public List<InterstitialMessage> InterstitialMessages {
-			get { return _interstitialMessages; }
-		}
-
-		private bool _isIncentiveForAllyCodeEntryAvailable;
-		[ProtoMember(32, IsRequired=false, Name=@"is_incentive_for_ally_code_entry_available", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool IsIncentiveForAllyCodeEntryAvailable {
-			get { return _isIncentiveForAllyCodeEntryAvailable; }
-			set { _isIncentiveForAllyCodeEntryAvailable = value; }
-		}
-
-		private int _level;
-		[ProtoMember(33, IsRequired=false, Name=@"level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Level {
-			get { return _level; }
-			set { _level = value; }
-		}
-
 		private string _name = "";
-		[ProtoMember(34, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Name {
 			get { return _name; }
 			set { _name = value; }
 		}
 
-		private int _nameChangeCount;
-		[ProtoMember(35, IsRequired=false, Name=@"name_change_count", DataFormat = DataFormat.TwosComplement)]
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private string _synergyId = "";
+		[ProtoMember(3, IsRequired=false, Name=@"synergy_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SynergyId {
+			get { return _synergyId; }
+			set { _synergyId = value; }
+		}
+
+		private int _level;
+		[ProtoMember(4, IsRequired=false, Name=@"level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int NameChangeCount {
-			get { return _nameChangeCount; }
-			set { _nameChangeCount = value; }
+		public int Level {
+			get { return _level; }
+			set { _level = value; }
+		}
+
+		private int _xp;
+		[ProtoMember(5, IsRequired=false, Name=@"xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Xp {
+			get { return _xp; }
+			set { _xp = value; }
 		}
 
 		private int _nextLevelXp;
-		[ProtoMember(36, IsRequired=false, Name=@"next_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(6, IsRequired=false, Name=@"next_level_xp", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int NextLevelXp {
 			get { return _nextLevelXp; }
 			set { _nextLevelXp = value; }
 		}
 
-		private readonly List<NexusMapEvent> _nexusMapEvent = new List<NexusMapEvent>();
-		[ProtoMember(37, Name=@"nexus_map_event", DataFormat = DataFormat.Default)]
-		public List<NexusMapEvent> NexusMapEvent {
-			get { return _nexusMapEvent; }
+		private int _currentLevelXp;
+		[ProtoMember(7, IsRequired=false, Name=@"current_level_xp", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CurrentLevelXp {
+			get { return _currentLevelXp; }
+			set { _currentLevelXp = value; }
 		}
 
-		private int _numberOfAllyIncentiveAwardsAvailable;
-		[ProtoMember(38, IsRequired=false, Name=@"number_of_ally_incentive_awards_available", DataFormat = DataFormat.TwosComplement)]
+		private int _trophies;
+		[ProtoMember(8, IsRequired=false, Name=@"trophies", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int NumberOfAllyIncentiveAwardsAvailable {
-			get { return _numberOfAllyIncentiveAwardsAvailable; }
-			set { _numberOfAllyIncentiveAwardsAvailable = value; }
+		public int Trophies {
+			get { return _trophies; }
+			set { _trophies = value; }
+		}
+
+		private int _ftueState;
+		[ProtoMember(9, IsRequired=false, Name=@"ftue_state", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FtueState {
+			get { return _ftueState; }
+			set { _ftueState = value; }
+		}
+
+		private bool _ftueComplete;
+		[ProtoMember(10, IsRequired=false, Name=@"ftue_complete", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueComplete {
+			get { return _ftueComplete; }
+			set { _ftueComplete = value; }
+		}
+
+		private int _ftueStep;
+		[ProtoMember(11, IsRequired=false, Name=@"ftue_step", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FtueStep {
+			get { return _ftueStep; }
+			set { _ftueStep = value; }
+		}
+
+		private int _amountSpent;
+		[ProtoMember(12, IsRequired=false, Name=@"amount_spent", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int AmountSpent {
+			get { return _amountSpent; }
+			set { _amountSpent = value; }
+		}
+
+		private int _nameChangeCount;
+		[ProtoMember(13, IsRequired=false, Name=@"name_change_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NameChangeCount {
+			get { return _nameChangeCount; }
+			set { _nameChangeCount = value; }
+		}
+
+		private bool _eulaAccepted;
+		[ProtoMember(14, IsRequired=false, Name=@"eula_accepted", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool EulaAccepted {
+			get { return _eulaAccepted; }
+			set { _eulaAccepted = value; }
+		}
+
+		private string _squadSlotsCosts = "";
+		[ProtoMember(15, IsRequired=false, Name=@"squad_slots_costs", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SquadSlotsCosts {
+			get { return _squadSlotsCosts; }
+			set { _squadSlotsCosts = value; }
+		}
+
+		private string _squadSlotsLevels = "";
+		[ProtoMember(16, IsRequired=false, Name=@"squad_slots_levels", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SquadSlotsLevels {
+			get { return _squadSlotsLevels; }
+			set { _squadSlotsLevels = value; }
+		}
+
+		private string _consumeXpBaseWorthsStandard = "";
+		[ProtoMember(17, IsRequired=false, Name=@"consume_xp_base_worths_standard", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeXpBaseWorthsStandard {
+			get { return _consumeXpBaseWorthsStandard; }
+			set { _consumeXpBaseWorthsStandard = value; }
+		}
+
+		private string _consumeXpBaseWorthsGiant = "";
+		[ProtoMember(18, IsRequired=false, Name=@"consume_xp_base_worths_giant", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeXpBaseWorthsGiant {
+			get { return _consumeXpBaseWorthsGiant; }
+			set { _consumeXpBaseWorthsGiant = value; }
+		}
+
+		private string _consumeLevelXpBonusWorthsStandard = "";
+		[ProtoMember(19, IsRequired=false, Name=@"consume_level_xp_bonus_worths_standard", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeLevelXpBonusWorthsStandard {
+			get { return _consumeLevelXpBonusWorthsStandard; }
+			set { _consumeLevelXpBonusWorthsStandard = value; }
+		}
+
+		private string _consumeLevelXpBonusWorthsGiant = "";
+		[ProtoMember(20, IsRequired=false, Name=@"consume_level_xp_bonus_worths_giant", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ConsumeLevelXpBonusWorthsGiant {
+			get { return _consumeLevelXpBonusWorthsGiant; }
+			set { _consumeLevelXpBonusWorthsGiant = value; }
+		}
+
+		private float _consumeSamePromoteGroupBonusCoefficient;
+		[ProtoMember(21, IsRequired=false, Name=@"consume_same_promote_group_bonus_coefficient", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float ConsumeSamePromoteGroupBonusCoefficient {
+			get { return _consumeSamePromoteGroupBonusCoefficient; }
+			set { _consumeSamePromoteGroupBonusCoefficient = value; }
+		}
+
+		private float _consumeSameFactionBonusCoefficient;
+		[ProtoMember(22, IsRequired=false, Name=@"consume_same_faction_bonus_coefficient", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float ConsumeSameFactionBonusCoefficient {
+			get { return _consumeSameFactionBonusCoefficient; }
+			set { _consumeSameFactionBonusCoefficient = value; }
+		}
+
+		private float _consumeSamePromoteLevelBonusCoefficient;
+		[ProtoMember(23, IsRequired=false, Name=@"consume_same_promote_level_bonus_coefficient", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float ConsumeSamePromoteLevelBonusCoefficient {
+			get { return _consumeSamePromoteLevelBonusCoefficient; }
+			set { _consumeSamePromoteLevelBonusCoefficient = value; }
+		}
+
+		private ConnectedPlatforms _connectedPlatforms = null;
+		[ProtoMember(24, IsRequired=false, Name=@"connected_platforms", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ConnectedPlatforms ConnectedPlatforms {
+			get { return _connectedPlatforms; }
+			set { _connectedPlatforms = value; }
+		}
+
+		private int _fortifyFeatureUnlockLevel;
+		[ProtoMember(25, IsRequired=false, Name=@"fortify_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FortifyFeatureUnlockLevel {
+			get { return _fortifyFeatureUnlockLevel; }
+			set { _fortifyFeatureUnlockLevel = value; }
+		}
+
+		private int _consumeFeatureUnlockLevel;
+		[ProtoMember(26, IsRequired=false, Name=@"consume_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int ConsumeFeatureUnlockLevel {
+			get { return _consumeFeatureUnlockLevel; }
+			set { _consumeFeatureUnlockLevel = value; }
+		}
+
+		private bool _ftueCompleteFortify;
+		[ProtoMember(27, IsRequired=false, Name=@"ftue_complete_fortify", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteFortify {
+			get { return _ftueCompleteFortify; }
+			set { _ftueCompleteFortify = value; }
+		}
+
+		private bool _ftueCompleteConsume;
+		[ProtoMember(28, IsRequired=false, Name=@"ftue_complete_consume", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteConsume {
+			get { return _ftueCompleteConsume; }
+			set { _ftueCompleteConsume = value; }
+		}
+
+		private int _staminaRegenRate;
+		[ProtoMember(29, IsRequired=false, Name=@"stamina_regen_rate", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StaminaRegenRate {
+			get { return _staminaRegenRate; }
+			set { _staminaRegenRate = value; }
+		}
+
+		private int _energyRegenRate;
+		[ProtoMember(30, IsRequired=false, Name=@"energy_regen_rate", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyRegenRate {
+			get { return _energyRegenRate; }
+			set { _energyRegenRate = value; }
+		}
+
+		private int _staminaRefreshCost;
+		[ProtoMember(31, IsRequired=false, Name=@"stamina_refresh_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StaminaRefreshCost {
+			get { return _staminaRefreshCost; }
+			set { _staminaRefreshCost = value; }
+		}
+
+		private int _energyRefreshCost;
+		[ProtoMember(32, IsRequired=false, Name=@"energy_refresh_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyRefreshCost {
+			get { return _energyRefreshCost; }
+			set { _energyRefreshCost = value; }
+		}
+
+		private int _staminaMax;
+		[ProtoMember(33, IsRequired=false, Name=@"stamina_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int StaminaMax {
+			get { return _staminaMax; }
+			set { _staminaMax = value; }
+		}
+
+		private int _energyMax;
+		[ProtoMember(34, IsRequired=false, Name=@"energy_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int EnergyMax {
+			get { return _energyMax; }
+			set { _energyMax = value; }
+		}
+
+		private long _currentServerTime;
+		[ProtoMember(35, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
+		private long _staminaFullTime;
+		[ProtoMember(36, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
+		private long _energyFullTime;
+		[ProtoMember(37, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
+		}
+
+		private bool _canSubmitTicket;
+		[ProtoMember(38, IsRequired=false, Name=@"can_submit_ticket", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool CanSubmitTicket {
+			get { return _canSubmitTicket; }
+			set { _canSubmitTicket = value; }
 		}
 
 		private int _playerPvemapsCompleted;
@@ -6000,246 +6006,240 @@ namespace Protos {
 			set { _playerPvemapsCompleted = value; }
 		}
 
-		private int _potionMax;
-		[ProtoMember(40, IsRequired=false, Name=@"potion_max", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PotionMax {
-			get { return _potionMax; }
-			set { _potionMax = value; }
-		}
-
-		private readonly List<ProvingGroundsEvent> _provingGroundsWeek = new List<ProvingGroundsEvent>();
-		[ProtoMember(41, Name=@"proving_grounds_week", DataFormat = DataFormat.Default)]
-		public List<ProvingGroundsEvent> ProvingGroundsWeek {
-			get { return _provingGroundsWeek; }
-		}
-
-		private readonly List<PVPEvent> _pvpEvent = new List<PVPEvent>();
-		[ProtoMember(42, Name=@"pvp_event", DataFormat = DataFormat.Default)]
-		public List<PVPEvent> PvpEvent {
-			get { return _pvpEvent; }
-		}
-
-		private readonly List<Rune> _rune = new List<Rune>();
-		[ProtoMember(43, Name=@"rune", DataFormat = DataFormat.Default)]
-		public List<Rune> Rune {
-			get { return _rune; }
-		}
-
-		private bool _showPendingPaymentIcon;
-		[ProtoMember(44, IsRequired=false, Name=@"show_pending_payment_icon", DataFormat = DataFormat.Default)]
+		private bool _earlyFeatureAccess;
+		[ProtoMember(40, IsRequired=false, Name=@"early_feature_access", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool ShowPendingPaymentIcon {
-			get { return _showPendingPaymentIcon; }
-			set { _showPendingPaymentIcon = value; }
+		public bool EarlyFeatureAccess {
+			get { return _earlyFeatureAccess; }
+			set { _earlyFeatureAccess = value; }
 		}
 
-		private int _staminaMax;
-		[ProtoMember(45, IsRequired=false, Name=@"stamina_max", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int StaminaMax {
-			get { return _staminaMax; }
-			set { _staminaMax = value; }
-		}
-
-		private int _staminaRefreshCost;
-		[ProtoMember(46, IsRequired=false, Name=@"stamina_refresh_cost", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int StaminaRefreshCost {
-			get { return _staminaRefreshCost; }
-			set { _staminaRefreshCost = value; }
-		}
-
-		private int _staminaRegenRate;
-		[ProtoMember(47, IsRequired=false, Name=@"stamina_regen_rate", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int StaminaRegenRate {
-			get { return _staminaRegenRate; }
-			set { _staminaRegenRate = value; }
-		}
-
-		private readonly List<string> _swrveAbVariants = new List<string>();
-		[ProtoMember(48, Name=@"swrve_ab_variants", DataFormat = DataFormat.Default)]
-		public List<string> SwrveAbVariants {
-			get { return _swrveAbVariants; }
-		}
-
-		private string _synergyId = "";
-		[ProtoMember(49, IsRequired=false, Name=@"synergy_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string SynergyId {
-			get { return _synergyId; }
-			set { _synergyId = value; }
-		}
-
-		private int _trophies;
-		[ProtoMember(50, IsRequired=false, Name=@"trophies", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Trophies {
-			get { return _trophies; }
-			set { _trophies = value; }
-		}
-
-		private int _xp;
-		[ProtoMember(51, IsRequired=false, Name=@"xp", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Xp {
-			get { return _xp; }
-			set { _xp = value; }
-		}
-
-		private readonly List<Achievement> _achievement = new List<Achievement>();
-		[ProtoMember(52, Name=@"achievement", DataFormat = DataFormat.Default)]
-		public List<Achievement> Achievement {
-			get { return _achievement; }
-		}
-
-		private string _consumeLevelXpBonusWorthsGiant = "";
-		[ProtoMember(53, IsRequired=false, Name=@"consume_level_xp_bonus_worths_giant", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ConsumeLevelXpBonusWorthsGiant {
-			get { return _consumeLevelXpBonusWorthsGiant; }
-			set { _consumeLevelXpBonusWorthsGiant = value; }
-		}
-
-		private string _consumeLevelXpBonusWorthsStandard = "";
-		[ProtoMember(54, IsRequired=false, Name=@"consume_level_xp_bonus_worths_standard", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ConsumeLevelXpBonusWorthsStandard {
-			get { return _consumeLevelXpBonusWorthsStandard; }
-			set { _consumeLevelXpBonusWorthsStandard = value; }
-		}
-
-		private string _consumeXpBaseWorthsGiant = "";
-		[ProtoMember(55, IsRequired=false, Name=@"consume_xp_base_worths_giant", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ConsumeXpBaseWorthsGiant {
-			get { return _consumeXpBaseWorthsGiant; }
-			set { _consumeXpBaseWorthsGiant = value; }
-		}
-
-		private string _consumeXpBaseWorthsStandard = "";
-		[ProtoMember(56, IsRequired=false, Name=@"consume_xp_base_worths_standard", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ConsumeXpBaseWorthsStandard {
-			get { return _consumeXpBaseWorthsStandard; }
-			set { _consumeXpBaseWorthsStandard = value; }
-		}
-
-		private long _currentServerTime;
-		[ProtoMember(57, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		private long _allyCode;
+		[ProtoMember(41, IsRequired=false, Name=@"ally_code", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long CurrentServerTime {
-			get { return _currentServerTime; }
-			set { _currentServerTime = value; }
+		public long AllyCode {
+			get { return _allyCode; }
+			set { _allyCode = value; }
 		}
 
-		private long _energyFullTime;
-		[ProtoMember(58, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long EnergyFullTime {
-			get { return _energyFullTime; }
-			set { _energyFullTime = value; }
+		private bool _isIncentiveForAllyCodeEntryAvailable;
+		[ProtoMember(42, IsRequired=false, Name=@"is_incentive_for_ally_code_entry_available", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool IsIncentiveForAllyCodeEntryAvailable {
+			get { return _isIncentiveForAllyCodeEntryAvailable; }
+			set { _isIncentiveForAllyCodeEntryAvailable = value; }
 		}
 
-		private Gallery _gallery = null;
-		[ProtoMember(59, IsRequired=false, Name=@"gallery", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public Gallery Gallery {
-			get { return _gallery; }
-			set { _gallery = value; }
-		}
-
-		private int _leaderboardRank;
-		[ProtoMember(60, IsRequired=false, Name=@"leaderboard_rank", DataFormat = DataFormat.TwosComplement)]
+		private int _numberOfAllyIncentiveAwardsAvailable;
+		[ProtoMember(43, IsRequired=false, Name=@"number_of_ally_incentive_awards_available", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int LeaderboardRank {
-			get { return _leaderboardRank; }
-			set { _leaderboardRank = value; }
-		}
-
-		private PlayerStats _playerStats = null;
-		[ProtoMember(61, IsRequired=false, Name=@"player_stats", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public PlayerStats PlayerStats {
-			get { return _playerStats; }
-			set { _playerStats = value; }
-		}
-
-		private PVEStatus _pveStatus = null;
-		[ProtoMember(62, IsRequired=false, Name=@"pve_status", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public PVEStatus PveStatus {
-			get { return _pveStatus; }
-			set { _pveStatus = value; }
+		public int NumberOfAllyIncentiveAwardsAvailable {
+			get { return _numberOfAllyIncentiveAwardsAvailable; }
+			set { _numberOfAllyIncentiveAwardsAvailable = value; }
 		}
 
 		private InventoryDelta _shareIncentive = null;
-		[ProtoMember(63, IsRequired=false, Name=@"share_incentive", DataFormat = DataFormat.Default)]
+		[ProtoMember(44, IsRequired=false, Name=@"share_incentive", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public InventoryDelta ShareIncentive {
 			get { return _shareIncentive; }
 			set { _shareIncentive = value; }
 		}
 
-		private readonly List<Squad> _squad = new List<Squad>();
-		[ProtoMember(64, Name=@"squad", DataFormat = DataFormat.Default)]
-		public List<Squad> Squad {
-			get { return _squad; }
-		}
-
-		private int _squadSlotsAvailable;
-		[ProtoMember(65, IsRequired=false, Name=@"squad_slots_available", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int SquadSlotsAvailable {
-			get { return _squadSlotsAvailable; }
-			set { _squadSlotsAvailable = value; }
-		}
-
-		private string _squadSlotsCosts = "";
-		[ProtoMember(66, IsRequired=false, Name=@"squad_slots_costs", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string SquadSlotsCosts {
-			get { return _squadSlotsCosts; }
-			set { _squadSlotsCosts = value; }
-		}
-
-		private string _squadSlotsLevels = "";
-		[ProtoMember(67, IsRequired=false, Name=@"squad_slots_levels", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string SquadSlotsLevels {
-			get { return _squadSlotsLevels; }
-			set { _squadSlotsLevels = value; }
-		}
-
-		private long _staminaFullTime;
-		[ProtoMember(68, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long StaminaFullTime {
-			get { return _staminaFullTime; }
-			set { _staminaFullTime = value; }
-		}
-
-		private readonly List<Unit> _unit = new List<Unit>();
-		[ProtoMember(69, Name=@"unit", DataFormat = DataFormat.Default)]
-		public List<Unit> Unit {
-			get { return _unit; }
-		}
-
 		private Inventory _inventory = null;
-		[ProtoMember(70, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[ProtoMember(45, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Inventory Inventory {
 			get { return _inventory; }
 			set { _inventory = value; }
 		}
 
+		private readonly List<string> _swrveAbVariants = new List<string>();
+		[ProtoMember(46, Name=@"swrve_ab_variants", DataFormat = DataFormat.Default)]
+		public List<string> SwrveAbVariants {
+			get { return _swrveAbVariants; }
+		}
+
+		private int _leaderboardRank;
+		[ProtoMember(47, IsRequired=false, Name=@"leaderboard_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int LeaderboardRank {
+			get { return _leaderboardRank; }
+			set { _leaderboardRank = value; }
+		}
+
+		private bool _allowPushNotifications;
+		[ProtoMember(48, IsRequired=false, Name=@"allow_push_notifications", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AllowPushNotifications {
+			get { return _allowPushNotifications; }
+			set { _allowPushNotifications = value; }
+		}
+
+		private readonly List<PVPEvent> _pvpEvent = new List<PVPEvent>();
+		[ProtoMember(49, Name=@"pvp_event", DataFormat = DataFormat.Default)]
+		public List<PVPEvent> PvpEvent {
+			get { return _pvpEvent; }
+		}
+
+		private readonly List<ProvingGroundsEvent> _provingGroundsWeek = new List<ProvingGroundsEvent>();
+		[ProtoMember(50, Name=@"proving_grounds_week", DataFormat = DataFormat.Default)]
+		public List<ProvingGroundsEvent> ProvingGroundsWeek {
+			get { return _provingGroundsWeek; }
+		}
+
+		private readonly List<NexusMapEvent> _nexusMapEvent = new List<NexusMapEvent>();
+		[ProtoMember(51, Name=@"nexus_map_event", DataFormat = DataFormat.Default)]
+		public List<NexusMapEvent> NexusMapEvent {
+			get { return _nexusMapEvent; }
+		}
+
+		private readonly List<Rune> _rune = new List<Rune>();
+		[ProtoMember(52, Name=@"rune", DataFormat = DataFormat.Default)]
+		public List<Rune> Rune {
+			get { return _rune; }
+		}
+
+		private readonly List<Gear> _gear = new List<Gear>();
+		[ProtoMember(53, Name=@"gear", DataFormat = DataFormat.Default)]
+		public List<Gear> Gear {
+			get { return _gear; }
+		}
+
+		private readonly List<Unit> _unit = new List<Unit>();
+		[ProtoMember(54, Name=@"unit", DataFormat = DataFormat.Default)]
+		public List<Unit> Unit {
+			get { return _unit; }
+		}
+
+		private readonly List<Squad> _squad = new List<Squad>();
+		[ProtoMember(55, Name=@"squad", DataFormat = DataFormat.Default)]
+		public List<Squad> Squad {
+			get { return _squad; }
+		}
+
+		private Gallery _gallery = null;
+		[ProtoMember(56, IsRequired=false, Name=@"gallery", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Gallery Gallery {
+			get { return _gallery; }
+			set { _gallery = value; }
+		}
+
+		private int _squadSlotsAvailable;
+		[ProtoMember(57, IsRequired=false, Name=@"squad_slots_available", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int SquadSlotsAvailable {
+			get { return _squadSlotsAvailable; }
+			set { _squadSlotsAvailable = value; }
+		}
+
+		private PVEStatus _pveStatus = null;
+		[ProtoMember(58, IsRequired=false, Name=@"pve_status", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEStatus PveStatus {
+			get { return _pveStatus; }
+			set { _pveStatus = value; }
+		}
+
+		private readonly List<Achievement> _achievement = new List<Achievement>();
+		[ProtoMember(59, Name=@"achievement", DataFormat = DataFormat.Default)]
+		public List<Achievement> Achievement {
+			get { return _achievement; }
+		}
+
 		private Store _store = null;
-		[ProtoMember(71, IsRequired=false, Name=@"store", DataFormat = DataFormat.Default)]
+		[ProtoMember(60, IsRequired=false, Name=@"store", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Store Store {
 			get { return _store; }
 			set { _store = value; }
+		}
+
+		private readonly List<InterstitialMessage> _interstitialMessages = new List<InterstitialMessage>();
+		[ProtoMember(61, Name=@"interstitial_messages", DataFormat = DataFormat.Default)]
+		public List<InterstitialMessage> InterstitialMessages {
+			get { return _interstitialMessages; }
+		}
+
+		private bool _showPendingPaymentIcon;
+		[ProtoMember(62, IsRequired=false, Name=@"show_pending_payment_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ShowPendingPaymentIcon {
+			get { return _showPendingPaymentIcon; }
+			set { _showPendingPaymentIcon = value; }
+		}
+
+		private int _potionMax;
+		[ProtoMember(63, IsRequired=false, Name=@"potion_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PotionMax {
+			get { return _potionMax; }
+			set { _potionMax = value; }
+		}
+
+		private bool _ageGateShown;
+		[ProtoMember(64, IsRequired=false, Name=@"age_gate_shown", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AgeGateShown {
+			get { return _ageGateShown; }
+			set { _ageGateShown = value; }
+		}
+
+		private bool _ageGatePassed;
+		[ProtoMember(65, IsRequired=false, Name=@"age_gate_passed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool AgeGatePassed {
+			get { return _ageGatePassed; }
+			set { _ageGatePassed = value; }
+		}
+
+		private long _ageGateDay;
+		[ProtoMember(66, IsRequired=false, Name=@"age_gate_day", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AgeGateDay {
+			get { return _ageGateDay; }
+			set { _ageGateDay = value; }
+		}
+
+		private long _ageGateMonth;
+		[ProtoMember(67, IsRequired=false, Name=@"age_gate_month", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AgeGateMonth {
+			get { return _ageGateMonth; }
+			set { _ageGateMonth = value; }
+		}
+
+		private long _ageGateYear;
+		[ProtoMember(68, IsRequired=false, Name=@"age_gate_year", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AgeGateYear {
+			get { return _ageGateYear; }
+			set { _ageGateYear = value; }
+		}
+
+		private int _guildFeatureUnlockLevel;
+		[ProtoMember(69, IsRequired=false, Name=@"guild_feature_unlock_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int GuildFeatureUnlockLevel {
+			get { return _guildFeatureUnlockLevel; }
+			set { _guildFeatureUnlockLevel = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(70, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
+		private PlayerStats _playerStats = null;
+		[ProtoMember(71, IsRequired=false, Name=@"player_stats", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PlayerStats PlayerStats {
+			get { return _playerStats; }
+			set { _playerStats = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6274,20 +6274,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PlayerUpdateRequest")]
 	[global::System.Serializable]
 	public class PlayerUpdateRequest : IExtensible {
-		private bool _eulaAccepted;
-		[ProtoMember(1, IsRequired=false, Name=@"eula_accepted", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool EulaAccepted {
-			get { return _eulaAccepted; }
-			set { _eulaAccepted = value; }
-		}
-
 		private string _name = "";
-		[ProtoMember(2, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Name {
 			get { return _name; }
 			set { _name = value; }
+		}
+
+		private bool _eulaAccepted;
+		[ProtoMember(2, IsRequired=false, Name=@"eula_accepted", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool EulaAccepted {
+			get { return _eulaAccepted; }
+			set { _eulaAccepted = value; }
 		}
 
 		private string _synergySellId = "";
@@ -6344,20 +6344,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ProvingGroundsEvent")]
 	[global::System.Serializable]
 	public class ProvingGroundsEvent : IExtensible {
-		private bool _claimedReward;
-		[ProtoMember(1, IsRequired=false, Name=@"claimed_reward", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool ClaimedReward {
-			get { return _claimedReward; }
-			set { _claimedReward = value; }
+		private int _id;
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Id {
+			get { return _id; }
+			set { _id = value; }
 		}
 
-		private bool _completed;
-		[ProtoMember(2, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Completed {
-			get { return _completed; }
-			set { _completed = value; }
+		private long _startTime;
+		[ProtoMember(2, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StartTime {
+			get { return _startTime; }
+			set { _startTime = value; }
 		}
 
 		private long _endTime;
@@ -6368,34 +6368,34 @@ namespace Protos {
 			set { _endTime = value; }
 		}
 
-		private readonly List<PVPEventAward> _rankedAward = new List<PVPEventAward>();
-		[ProtoMember(4, Name=@"ranked_award", DataFormat = DataFormat.Default)]
-		public List<PVPEventAward> RankedAward {
-			get { return _rankedAward; }
-		}
-
-		private long _startTime;
-		[ProtoMember(5, IsRequired=false, Name=@"start_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long StartTime {
-			get { return _startTime; }
-			set { _startTime = value; }
-		}
-
-		private int _id;
-		[ProtoMember(6, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Id {
-			get { return _id; }
-			set { _id = value; }
+		private bool _completed;
+		[ProtoMember(4, IsRequired=false, Name=@"completed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Completed {
+			get { return _completed; }
+			set { _completed = value; }
 		}
 
 		private Rank _playerRank = null;
-		[ProtoMember(7, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"player_rank", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public Rank PlayerRank {
 			get { return _playerRank; }
 			set { _playerRank = value; }
+		}
+
+		private bool _claimedReward;
+		[ProtoMember(6, IsRequired=false, Name=@"claimed_reward", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool ClaimedReward {
+			get { return _claimedReward; }
+			set { _claimedReward = value; }
+		}
+
+		private readonly List<PVPEventAward> _rankedAward = new List<PVPEventAward>();
+		[ProtoMember(7, Name=@"ranked_award", DataFormat = DataFormat.Default)]
+		public List<PVPEventAward> RankedAward {
+			get { return _rankedAward; }
 		}
 
 		private IExtension extensionObject;
@@ -6414,20 +6414,20 @@ namespace Protos {
 	[ProtoContract(Name=@"PurchasedItem")]
 	[global::System.Serializable]
 	public class PurchasedItem : IExtensible {
-		private int _quantity;
-		[ProtoMember(1, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Quantity {
-			get { return _quantity; }
-			set { _quantity = value; }
-		}
-
 		private int _id;
-		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Id {
 			get { return _id; }
 			set { _id = value; }
+		}
+
+		private int _quantity;
+		[ProtoMember(2, IsRequired=false, Name=@"quantity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Quantity {
+			get { return _quantity; }
+			set { _quantity = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6462,18 +6462,18 @@ namespace Protos {
 			set { _id = value; }
 		}
 
-		private readonly List<Node> _node = new List<Node>();
-		[ProtoMember(2, Name=@"node", DataFormat = DataFormat.Default)]
-		public List<Node> Node {
-			get { return _node; }
-		}
-
 		private string _prefab = "";
-		[ProtoMember(3, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Prefab {
 			get { return _prefab; }
 			set { _prefab = value; }
+		}
+
+		private readonly List<Node> _node = new List<Node>();
+		[ProtoMember(3, Name=@"node", DataFormat = DataFormat.Default)]
+		public List<Node> Node {
+			get { return _node; }
 		}
 
 		private IExtension extensionObject;
@@ -6508,20 +6508,20 @@ namespace Protos {
 	[ProtoContract(Name=@"RankChangeRequest")]
 	[global::System.Serializable]
 	public class RankChangeRequest : IExtensible {
-		private GuildRank _targetRank;
-		[ProtoMember(1, IsRequired=false, Name=@"target_rank", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
-		public GuildRank TargetRank {
-			get { return _targetRank; }
-			set { _targetRank = value; }
-		}
-
 		private string _playerId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"player_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"player_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string PlayerId {
 			get { return _playerId; }
 			set { _playerId = value; }
+		}
+
+		private GuildRank _targetRank;
+		[ProtoMember(2, IsRequired=false, Name=@"target_rank", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildRank.GR_MEMBER)]
+		public GuildRank TargetRank {
+			get { return _targetRank; }
+			set { _targetRank = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6606,6 +6606,46 @@ namespace Protos {
 	[ProtoContract(Name=@"RequestEnvelope")]
 	[global::System.Serializable]
 	public class RequestEnvelope : IExtensible {
+		private string _service = "";
+		[ProtoMember(1, IsRequired=false, Name=@"service", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Service {
+			get { return _service; }
+			set { _service = value; }
+		}
+
+		private string _method = "";
+		[ProtoMember(2, IsRequired=false, Name=@"method", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Method {
+			get { return _method; }
+			set { _method = value; }
+		}
+
+		private byte[] _payload = null;
+		[ProtoMember(3, IsRequired=false, Name=@"payload", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public byte[] Payload {
+			get { return _payload; }
+			set { _payload = value; }
+		}
+
+		private int _correlationId;
+		[ProtoMember(4, IsRequired=false, Name=@"correlation_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int CorrelationId {
+			get { return _correlationId; }
+			set { _correlationId = value; }
+		}
+
+		private AcceptEncoding _acceptEncoding;
+		[ProtoMember(5, IsRequired=false, Name=@"accept_encoding", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(AcceptEncoding.IDENTITY)]
+		public AcceptEncoding AcceptEncoding {
+			get { return _acceptEncoding; }
+			set { _acceptEncoding = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6614,20 +6654,20 @@ namespace Protos {
 	[ProtoContract(Name=@"ResetMapProgressRequest")]
 	[global::System.Serializable]
 	public class ResetMapProgressRequest : IExtensible {
-		private string _eventId = "";
-		[ProtoMember(1, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string EventId {
-			get { return _eventId; }
-			set { _eventId = value; }
-		}
-
 		private string _mapId = "";
-		[ProtoMember(2, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"map_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string MapId {
 			get { return _mapId; }
 			set { _mapId = value; }
+		}
+
+		private string _eventId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"event_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EventId {
+			get { return _eventId; }
+			set { _eventId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6670,44 +6710,44 @@ namespace Protos {
 	[ProtoContract(Name=@"ResponseEnvelope")]
 	[global::System.Serializable]
 	public class ResponseEnvelope : IExtensible {
-		private ResponseCode _code;
-		[ProtoMember(1, IsRequired=false, Name=@"code", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(ResponseCode.OK)]
-		public ResponseCode Code {
-			get { return _code; }
-			set { _code = value; }
-		}
-
-		private ContentEncoding _contentEncoding;
-		[ProtoMember(2, IsRequired=false, Name=@"content_encoding", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(ContentEncoding.UNENCODED)]
-		public ContentEncoding ContentEncoding {
-			get { return _contentEncoding; }
-			set { _contentEncoding = value; }
+		private byte[] _payload = null;
+		[ProtoMember(1, IsRequired=false, Name=@"payload", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public byte[] Payload {
+			get { return _payload; }
+			set { _payload = value; }
 		}
 
 		private int _correlationId;
-		[ProtoMember(3, IsRequired=false, Name=@"correlation_id", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"correlation_id", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int CorrelationId {
 			get { return _correlationId; }
 			set { _correlationId = value; }
 		}
 
+		private ContentEncoding _contentEncoding;
+		[ProtoMember(3, IsRequired=false, Name=@"content_encoding", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(ContentEncoding.UNENCODED)]
+		public ContentEncoding ContentEncoding {
+			get { return _contentEncoding; }
+			set { _contentEncoding = value; }
+		}
+
+		private ResponseCode _code;
+		[ProtoMember(4, IsRequired=false, Name=@"code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(ResponseCode.OK)]
+		public ResponseCode Code {
+			get { return _code; }
+			set { _code = value; }
+		}
+
 		private string _message = "";
-		[ProtoMember(4, IsRequired=false, Name=@"message", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"message", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Message {
 			get { return _message; }
 			set { _message = value; }
-		}
-
-		private byte[] _payload = null;
-		[ProtoMember(5, IsRequired=false, Name=@"payload", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(null)]
-		public byte[] Payload {
-			get { return _payload; }
-			set { _payload = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6740,24 +6780,32 @@ namespace Protos {
 	[ProtoContract(Name=@"Rune")]
 	[global::System.Serializable]
 	public class Rune : IExtensible {
-		private long _expireTime;
-		[ProtoMember(1, IsRequired=false, Name=@"expire_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long ExpireTime {
-			get { return _expireTime; }
-			set { _expireTime = value; }
-		}
-
 		private string _id = "";
-		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
 
+		private string _runeDefId = "";
+		[ProtoMember(2, IsRequired=false, Name=@"rune_def_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string RuneDefId {
+			get { return _runeDefId; }
+			set { _runeDefId = value; }
+		}
+
+		private long _expireTime;
+		[ProtoMember(3, IsRequired=false, Name=@"expire_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long ExpireTime {
+			get { return _expireTime; }
+			set { _expireTime = value; }
+		}
+
 		private long _inventoryExpireTime;
-		[ProtoMember(3, IsRequired=false, Name=@"inventory_expire_time", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"inventory_expire_time", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
 		public long InventoryExpireTime {
 			get { return _inventoryExpireTime; }
@@ -6765,19 +6813,11 @@ namespace Protos {
 		}
 
 		private bool _newlyOwned;
-		[ProtoMember(4, IsRequired=false, Name=@"newly_owned", DataFormat = DataFormat.Default)]
+		[ProtoMember(5, IsRequired=false, Name=@"newly_owned", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool NewlyOwned {
 			get { return _newlyOwned; }
 			set { _newlyOwned = value; }
-		}
-
-		private string _runeDefId = "";
-		[ProtoMember(5, IsRequired=false, Name=@"rune_def_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string RuneDefId {
-			get { return _runeDefId; }
-			set { _runeDefId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6804,36 +6844,36 @@ namespace Protos {
 	[ProtoContract(Name=@"RuneDef")]
 	[global::System.Serializable]
 	public class RuneDef : IExtensible {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private int _duration;
+		[ProtoMember(2, IsRequired=false, Name=@"duration", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Duration {
+			get { return _duration; }
+			set { _duration = value; }
+		}
+
 		private string _buffType = "";
-		[ProtoMember(1, IsRequired=false, Name=@"buff_type", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"buff_type", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string BuffType {
 			get { return _buffType; }
 			set { _buffType = value; }
 		}
 
-		private string _buffTypeIcon = "";
-		[ProtoMember(2, IsRequired=false, Name=@"buff_type_icon", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string BuffTypeIcon {
-			get { return _buffTypeIcon; }
-			set { _buffTypeIcon = value; }
-		}
-
 		private int _buffValue;
-		[ProtoMember(3, IsRequired=false, Name=@"buff_value", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(4, IsRequired=false, Name=@"buff_value", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int BuffValue {
 			get { return _buffValue; }
 			set { _buffValue = value; }
-		}
-
-		private int _duration;
-		[ProtoMember(4, IsRequired=false, Name=@"duration", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Duration {
-			get { return _duration; }
-			set { _duration = value; }
 		}
 
 		private string _icon = "";
@@ -6844,16 +6884,24 @@ namespace Protos {
 			set { _icon = value; }
 		}
 
-		private string _id = "";
-		[ProtoMember(6, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		private string _buffTypeIcon = "";
+		[ProtoMember(6, IsRequired=false, Name=@"buff_type_icon", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Id {
-			get { return _id; }
-			set { _id = value; }
+		public string BuffTypeIcon {
+			get { return _buffTypeIcon; }
+			set { _buffTypeIcon = value; }
+		}
+
+		private string _thumbImage = "";
+		[ProtoMember(7, IsRequired=false, Name=@"thumb_image", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ThumbImage {
+			get { return _thumbImage; }
+			set { _thumbImage = value; }
 		}
 
 		private string _prefab = "";
-		[ProtoMember(7, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
+		[ProtoMember(8, IsRequired=false, Name=@"prefab", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Prefab {
 			get { return _prefab; }
@@ -6861,19 +6909,11 @@ namespace Protos {
 		}
 
 		private int _rarity;
-		[ProtoMember(8, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(9, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Rarity {
 			get { return _rarity; }
 			set { _rarity = value; }
-		}
-
-		private string _thumbImage = "";
-		[ProtoMember(9, IsRequired=false, Name=@"thumb_image", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ThumbImage {
-			get { return _thumbImage; }
-			set { _thumbImage = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6932,20 +6972,20 @@ namespace Protos {
 			set { _unitId = value; }
 		}
 
-		private int _y;
-		[ProtoMember(2, IsRequired=false, Name=@"y", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Y {
-			get { return _y; }
-			set { _y = value; }
-		}
-
 		private int _x;
-		[ProtoMember(3, IsRequired=false, Name=@"x", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(2, IsRequired=false, Name=@"x", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int X {
 			get { return _x; }
 			set { _x = value; }
+		}
+
+		private int _y;
+		[ProtoMember(3, IsRequired=false, Name=@"y", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Y {
+			get { return _y; }
+			set { _y = value; }
 		}
 
 		private IExtension extensionObject;
@@ -6978,8 +7018,16 @@ namespace Protos {
 	[ProtoContract(Name=@"StoreReceipt")]
 	[global::System.Serializable]
 	public class StoreReceipt : IExtensible {
+		private string _transactionId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"transaction_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string TransactionId {
+			get { return _transactionId; }
+			set { _transactionId = value; }
+		}
+
 		private string _receipt = "";
-		[ProtoMember(1, IsRequired=false, Name=@"receipt", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"receipt", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Receipt {
 			get { return _receipt; }
@@ -6987,7 +7035,7 @@ namespace Protos {
 		}
 
 		private string _signature = "";
-		[ProtoMember(2, IsRequired=false, Name=@"signature", DataFormat = DataFormat.Default)]
+		[ProtoMember(3, IsRequired=false, Name=@"signature", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Signature {
 			get { return _signature; }
@@ -6995,19 +7043,11 @@ namespace Protos {
 		}
 
 		private string _storeVersion = "";
-		[ProtoMember(3, IsRequired=false, Name=@"store_version", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"store_version", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string StoreVersion {
 			get { return _storeVersion; }
 			set { _storeVersion = value; }
-		}
-
-		private string _transactionId = "";
-		[ProtoMember(4, IsRequired=false, Name=@"transaction_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string TransactionId {
-			get { return _transactionId; }
-			set { _transactionId = value; }
 		}
 
 		private IExtension extensionObject;
@@ -7038,76 +7078,76 @@ namespace Protos {
 	[ProtoContract(Name=@"UnitDef")]
 	[global::System.Serializable]
 	public class UnitDef : IExtensible {
-		private string _abilityDescription = "";
-		[ProtoMember(1, IsRequired=false, Name=@"ability_description", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string AbilityDescription {
-			get { return _abilityDescription; }
-			set { _abilityDescription = value; }
-		}
-
-		private int _baseHealth;
-		[ProtoMember(2, IsRequired=false, Name=@"base_health", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int BaseHealth {
-			get { return _baseHealth; }
-			set { _baseHealth = value; }
-		}
-
-		private int _basePower;
-		[ProtoMember(3, IsRequired=false, Name=@"base_power", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int BasePower {
-			get { return _basePower; }
-			set { _basePower = value; }
-		}
-
-		private string _basePrefab = "";
-		[ProtoMember(4, IsRequired=false, Name=@"base_prefab", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string BasePrefab {
-			get { return _basePrefab; }
-			set { _basePrefab = value; }
-		}
-
-		private float _factionFormationBonus;
-		[ProtoMember(5, IsRequired=false, Name=@"faction_formation_bonus", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
-		public float FactionFormationBonus {
-			get { return _factionFormationBonus; }
-			set { _factionFormationBonus = value; }
-		}
-
-		private string _factionPrefab = "";
-		[ProtoMember(6, IsRequired=false, Name=@"faction_prefab", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string FactionPrefab {
-			get { return _factionPrefab; }
-			set { _factionPrefab = value; }
-		}
-
-		private bool _giant;
-		[ProtoMember(7, IsRequired=false, Name=@"giant", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool Giant {
-			get { return _giant; }
-			set { _giant = value; }
-		}
-
 		private int _id;
-		[ProtoMember(8, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Id {
 			get { return _id; }
 			set { _id = value; }
 		}
 
-		private Initiative _initiative;
-		[ProtoMember(9, IsRequired=false, Name=@"initiative", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(Initiative.SLOW)]
-		public Initiative Initiative {
-			get { return _initiative; }
-			set { _initiative = value; }
+		private string _name = "";
+		[ProtoMember(2, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		private int _rarity;
+		[ProtoMember(3, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rarity {
+			get { return _rarity; }
+			set { _rarity = value; }
+		}
+
+		private string _thumbImage = "";
+		[ProtoMember(4, IsRequired=false, Name=@"thumb_image", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ThumbImage {
+			get { return _thumbImage; }
+			set { _thumbImage = value; }
+		}
+
+		private string _unitPrefab = "";
+		[ProtoMember(5, IsRequired=false, Name=@"unit_prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitPrefab {
+			get { return _unitPrefab; }
+			set { _unitPrefab = value; }
+		}
+
+		private int _promotionLevel;
+		[ProtoMember(6, IsRequired=false, Name=@"promotion_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PromotionLevel {
+			get { return _promotionLevel; }
+			set { _promotionLevel = value; }
+		}
+
+		private int _maxPromotionLevel;
+		[ProtoMember(7, IsRequired=false, Name=@"max_promotion_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MaxPromotionLevel {
+			get { return _maxPromotionLevel; }
+			set { _maxPromotionLevel = value; }
+		}
+
+		private int _promoteTo;
+		[ProtoMember(8, IsRequired=false, Name=@"promote_to", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PromoteTo {
+			get { return _promoteTo; }
+			set { _promoteTo = value; }
+		}
+
+		private int _promoteGroup;
+		[ProtoMember(9, IsRequired=false, Name=@"promote_group", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PromoteGroup {
+			get { return _promoteGroup; }
+			set { _promoteGroup = value; }
 		}
 
 		private int _maxLevel;
@@ -7118,100 +7158,100 @@ namespace Protos {
 			set { _maxLevel = value; }
 		}
 
-		private int _maxPromotionLevel;
-		[ProtoMember(11, IsRequired=false, Name=@"max_promotion_level", DataFormat = DataFormat.TwosComplement)]
+		private int _baseHealth;
+		[ProtoMember(11, IsRequired=false, Name=@"base_health", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int MaxPromotionLevel {
-			get { return _maxPromotionLevel; }
-			set { _maxPromotionLevel = value; }
+		public int BaseHealth {
+			get { return _baseHealth; }
+			set { _baseHealth = value; }
+		}
+
+		private int _basePower;
+		[ProtoMember(12, IsRequired=false, Name=@"base_power", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int BasePower {
+			get { return _basePower; }
+			set { _basePower = value; }
 		}
 
 		private int _maxTrainingLevel;
-		[ProtoMember(12, IsRequired=false, Name=@"max_training_level", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(13, IsRequired=false, Name=@"max_training_level", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int MaxTrainingLevel {
 			get { return _maxTrainingLevel; }
 			set { _maxTrainingLevel = value; }
 		}
 
-		private string _name = "";
-		[ProtoMember(13, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string Name {
-			get { return _name; }
-			set { _name = value; }
-		}
-
-		private int _promoteGroup;
-		[ProtoMember(14, IsRequired=false, Name=@"promote_group", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PromoteGroup {
-			get { return _promoteGroup; }
-			set { _promoteGroup = value; }
-		}
-
-		private int _promoteTo;
-		[ProtoMember(15, IsRequired=false, Name=@"promote_to", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PromoteTo {
-			get { return _promoteTo; }
-			set { _promoteTo = value; }
-		}
-
-		private int _promotionLevel;
-		[ProtoMember(16, IsRequired=false, Name=@"promotion_level", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int PromotionLevel {
-			get { return _promotionLevel; }
-			set { _promotionLevel = value; }
-		}
-
-		private int _rarity;
-		[ProtoMember(17, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Rarity {
-			get { return _rarity; }
-			set { _rarity = value; }
-		}
-
-		private int _role;
-		[ProtoMember(18, IsRequired=false, Name=@"role", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Role {
-			get { return _role; }
-			set { _role = value; }
-		}
-
-		private string _thumbImage = "";
-		[ProtoMember(19, IsRequired=false, Name=@"thumb_image", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string ThumbImage {
-			get { return _thumbImage; }
-			set { _thumbImage = value; }
-		}
-
 		private int _trainingXpWorth;
-		[ProtoMember(20, IsRequired=false, Name=@"training_xp_worth", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(14, IsRequired=false, Name=@"training_xp_worth", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int TrainingXpWorth {
 			get { return _trainingXpWorth; }
 			set { _trainingXpWorth = value; }
 		}
 
-		private string _unitPrefab = "";
-		[ProtoMember(21, IsRequired=false, Name=@"unit_prefab", DataFormat = DataFormat.Default)]
+		private string _abilityDescription = "";
+		[ProtoMember(15, IsRequired=false, Name=@"ability_description", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string UnitPrefab {
-			get { return _unitPrefab; }
-			set { _unitPrefab = value; }
+		public string AbilityDescription {
+			get { return _abilityDescription; }
+			set { _abilityDescription = value; }
+		}
+
+		private bool _giant;
+		[ProtoMember(16, IsRequired=false, Name=@"giant", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Giant {
+			get { return _giant; }
+			set { _giant = value; }
+		}
+
+		private int _role;
+		[ProtoMember(17, IsRequired=false, Name=@"role", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Role {
+			get { return _role; }
+			set { _role = value; }
+		}
+
+		private Initiative _initiative;
+		[ProtoMember(18, IsRequired=false, Name=@"initiative", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(Initiative.SLOW)]
+		public Initiative Initiative {
+			get { return _initiative; }
+			set { _initiative = value; }
 		}
 
 		private int _faction;
-		[ProtoMember(22, IsRequired=false, Name=@"faction", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(19, IsRequired=false, Name=@"faction", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int Faction {
 			get { return _faction; }
 			set { _faction = value; }
+		}
+
+		private float _factionFormationBonus;
+		[ProtoMember(20, IsRequired=false, Name=@"faction_formation_bonus", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(float))]
+		public float FactionFormationBonus {
+			get { return _factionFormationBonus; }
+			set { _factionFormationBonus = value; }
+		}
+
+		private string _factionPrefab = "";
+		[ProtoMember(21, IsRequired=false, Name=@"faction_prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string FactionPrefab {
+			get { return _factionPrefab; }
+			set { _factionPrefab = value; }
+		}
+
+		private string _basePrefab = "";
+		[ProtoMember(22, IsRequired=false, Name=@"base_prefab", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string BasePrefab {
+			get { return _basePrefab; }
+			set { _basePrefab = value; }
 		}
 
 		private IExtension extensionObject;
@@ -7222,8 +7262,16 @@ namespace Protos {
 	[ProtoContract(Name=@"UnitEquippedRune")]
 	[global::System.Serializable]
 	public class UnitEquippedRune : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
 		private string _buffType = "";
-		[ProtoMember(1, IsRequired=false, Name=@"buff_type", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"buff_type", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string BuffType {
 			get { return _buffType; }
@@ -7231,7 +7279,7 @@ namespace Protos {
 		}
 
 		private int _buffValue;
-		[ProtoMember(2, IsRequired=false, Name=@"buff_value", DataFormat = DataFormat.TwosComplement)]
+		[ProtoMember(3, IsRequired=false, Name=@"buff_value", DataFormat = DataFormat.TwosComplement)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
 		public int BuffValue {
 			get { return _buffValue; }
@@ -7239,19 +7287,11 @@ namespace Protos {
 		}
 
 		private string _icon = "";
-		[ProtoMember(3, IsRequired=false, Name=@"icon", DataFormat = DataFormat.Default)]
+		[ProtoMember(4, IsRequired=false, Name=@"icon", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string Icon {
 			get { return _icon; }
 			set { _icon = value; }
-		}
-
-		private string _unitId = "";
-		[ProtoMember(4, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute("")]
-		public string UnitId {
-			get { return _unitId; }
-			set { _unitId = value; }
 		}
 
 		private string _buffTypeIcon = "";
@@ -7286,44 +7326,12 @@ namespace Protos {
 	[ProtoContract(Name=@"UnlockNexusEventRequest")]
 	[global::System.Serializable]
 	public class UnlockNexusEventRequest : IExtensible {
-		private int _invItemId;
-		[ProtoMember(1, IsRequired=false, Name=@"inv_item_id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int InvItemId {
-			get { return _invItemId; }
-			set { _invItemId = value; }
-		}
-
-		private int _invItemQty;
-		[ProtoMember(2, IsRequired=false, Name=@"inv_item_qty", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int InvItemQty {
-			get { return _invItemQty; }
-			set { _invItemQty = value; }
-		}
-
 		private string _nexusEventId = "";
-		[ProtoMember(3, IsRequired=false, Name=@"nexus_event_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"nexus_event_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string NexusEventId {
 			get { return _nexusEventId; }
 			set { _nexusEventId = value; }
-		}
-
-		private IExtension extensionObject;
-		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
-			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
-	}
-
-	[ProtoContract(Name=@"UnlockNexusEventResponse")]
-	[global::System.Serializable]
-	public class UnlockNexusEventResponse : IExtensible {
-		private long _timeUnlockedUnixTime;
-		[ProtoMember(1, IsRequired=false, Name=@"time_unlocked_unix_time", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
-		public long TimeUnlockedUnixTime {
-			get { return _timeUnlockedUnixTime; }
-			set { _timeUnlockedUnixTime = value; }
 		}
 
 		private int _invItemId;
@@ -7342,12 +7350,44 @@ namespace Protos {
 			set { _invItemQty = value; }
 		}
 
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"UnlockNexusEventResponse")]
+	[global::System.Serializable]
+	public class UnlockNexusEventResponse : IExtensible {
 		private string _nexusEventId = "";
-		[ProtoMember(4, IsRequired=false, Name=@"nexus_event_id", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"nexus_event_id", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute("")]
 		public string NexusEventId {
 			get { return _nexusEventId; }
 			set { _nexusEventId = value; }
+		}
+
+		private long _timeUnlockedUnixTime;
+		[ProtoMember(2, IsRequired=false, Name=@"time_unlocked_unix_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long TimeUnlockedUnixTime {
+			get { return _timeUnlockedUnixTime; }
+			set { _timeUnlockedUnixTime = value; }
+		}
+
+		private int _invItemId;
+		[ProtoMember(3, IsRequired=false, Name=@"inv_item_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InvItemId {
+			get { return _invItemId; }
+			set { _invItemId = value; }
+		}
+
+		private int _invItemQty;
+		[ProtoMember(4, IsRequired=false, Name=@"inv_item_qty", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InvItemQty {
+			get { return _invItemQty; }
+			set { _invItemQty = value; }
 		}
 
 		private IExtension extensionObject;
@@ -7358,20 +7398,20 @@ namespace Protos {
 	[ProtoContract(Name=@"UpdateFtueStateRequest")]
 	[global::System.Serializable]
 	public class UpdateFtueStateRequest : IExtensible {
-		private bool _ftueCompleteConsume;
-		[ProtoMember(1, IsRequired=false, Name=@"ftue_complete_consume", DataFormat = DataFormat.Default)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
-		public bool FtueCompleteConsume {
-			get { return _ftueCompleteConsume; }
-			set { _ftueCompleteConsume = value; }
-		}
-
 		private bool _ftueCompleteFortify;
-		[ProtoMember(2, IsRequired=false, Name=@"ftue_complete_fortify", DataFormat = DataFormat.Default)]
+		[ProtoMember(1, IsRequired=false, Name=@"ftue_complete_fortify", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
 		public bool FtueCompleteFortify {
 			get { return _ftueCompleteFortify; }
 			set { _ftueCompleteFortify = value; }
+		}
+
+		private bool _ftueCompleteConsume;
+		[ProtoMember(2, IsRequired=false, Name=@"ftue_complete_consume", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool FtueCompleteConsume {
+			get { return _ftueCompleteConsume; }
+			set { _ftueCompleteConsume = value; }
 		}
 
 		private IExtension extensionObject;
@@ -7388,18 +7428,18 @@ namespace Protos {
 			get { return _achievement; }
 		}
 
-		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
-		[ProtoMember(2, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
-		public List<GalleryEntry> GalleryEntry {
-			get { return _galleryEntry; }
-		}
-
 		private InventoryDelta _ftueCompleteReward = null;
-		[ProtoMember(3, IsRequired=false, Name=@"ftue_complete_reward", DataFormat = DataFormat.Default)]
+		[ProtoMember(2, IsRequired=false, Name=@"ftue_complete_reward", DataFormat = DataFormat.Default)]
 		[global::System.ComponentModel.DefaultValueAttribute(null)]
 		public InventoryDelta FtueCompleteReward {
 			get { return _ftueCompleteReward; }
 			set { _ftueCompleteReward = value; }
+		}
+
+		private readonly List<GalleryEntry> _galleryEntry = new List<GalleryEntry>();
+		[ProtoMember(3, Name=@"gallery_entry", DataFormat = DataFormat.Default)]
+		public List<GalleryEntry> GalleryEntry {
+			get { return _galleryEntry; }
 		}
 
 		private IExtension extensionObject;
