@@ -339,9 +339,9 @@ public class PackOpeningScreenGS : GameState
         // The key is built from the enum's name, e.g. "INITIATIVE_DESCRIPTION_" followed by the
         // Initiative value's ToString().
         _view.Elements.InitiativeLabel.label.text = LocalizationManager.Instance.LocalizeString("INITIATIVE_DESCRIPTION_" + currentUnit.UnitDef.Initiative);
-        _view.Elements.InitiativeIconFast.setEnabled(currentUnit.UnitDef.Initiative == Initiative.INITIATIVE_FAST);
-        _view.Elements.InitiativeIconNormal.setEnabled(currentUnit.UnitDef.Initiative == Initiative.INITIATIVE_NORMAL);
-        _view.Elements.InitiativeIconSlow.setEnabled(currentUnit.UnitDef.Initiative == Initiative.INITIATIVE_SLOW);
+        _view.Elements.InitiativeIconFast.setEnabled(currentUnit.UnitDef.Initiative == Initiative.FAST);
+        _view.Elements.InitiativeIconNormal.setEnabled(currentUnit.UnitDef.Initiative == Initiative.MEDIUM);
+        _view.Elements.InitiativeIconSlow.setEnabled(currentUnit.UnitDef.Initiative == Initiative.SLOW);
 
         string factionIcon = UnitFactionUtil.GetUnitFactionIconAsset(currentUnit.UnitDef);
         if (factionIcon != string.Empty)

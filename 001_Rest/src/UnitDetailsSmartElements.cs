@@ -636,7 +636,7 @@ public class UnitDetailsSmartElements : Elements
         // The key uses the enum name, e.g. "UNIT_DETAIL_INITIATIVE_FAST".
         InitiativeLabel.label.text = _lm.Localize("UNIT_DETAIL_INITIATIVE_" + unitDefinition.Initiative);
         InitiativeIconFast.setEnabled(unitDefinition.Initiative == Initiative.FAST);
-        InitiativeIconNormal.setEnabled(unitDefinition.Initiative == Initiative.NORMAL);
+        InitiativeIconNormal.setEnabled(unitDefinition.Initiative == Initiative.MEDIUM);
         InitiativeIconSlow.setEnabled(unitDefinition.Initiative == Initiative.SLOW);
         // The old image is cleared first so the previous unit's faction icon never lingers while
         // the new one loads.
