@@ -4389,7 +4389,7 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ProvingGroundsEvent obj, ProtoWriter writer) {
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         if(obj.StartTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StartTime, writer); }
         if(obj.EndTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EndTime, writer); }
         if(obj.Completed != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Completed, writer); }
@@ -4404,7 +4404,7 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Id = reader.ReadInt32(); break;
+                case 1: obj.Id = reader.ReadString(); break;
                 case 2: obj.StartTime = reader.ReadInt64(); break;
                 case 3: obj.EndTime = reader.ReadInt64(); break;
                 case 4: obj.Completed = reader.ReadBoolean(); break;
@@ -4418,7 +4418,7 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PurchasedItem obj, ProtoWriter writer) {
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         if(obj.Quantity != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Quantity, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
@@ -4428,7 +4428,7 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.Id = reader.ReadInt32(); break;
+                case 1: obj.Id = reader.ReadString(); break;
                 case 2: obj.Quantity = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
@@ -4587,7 +4587,7 @@ public sealed partial class GameSerializer {
 
     static void Write(Protos.PVPEvent obj, ProtoWriter writer) {
         foreach(Protos.GameChanger item in obj.GameChanger) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
-        if(obj.Id != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Id, writer); }
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
         if(obj.TitleKey != null && obj.TitleKey != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.TitleKey, writer); }
         if(obj.DescriptionKey != null && obj.DescriptionKey != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.DescriptionKey, writer); }
         if(obj.TextureKey != null && obj.TextureKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.TextureKey, writer); }
@@ -4618,7 +4618,7 @@ public sealed partial class GameSerializer {
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
                 case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GameChanger.Add(Read((Protos.GameChanger)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
-                case 2: obj.Id = reader.ReadInt32(); break;
+                case 2: obj.Id = reader.ReadString(); break;
                 case 3: obj.TitleKey = reader.ReadString(); break;
                 case 4: obj.DescriptionKey = reader.ReadString(); break;
                 case 5: obj.TextureKey = reader.ReadString(); break;

@@ -5274,10 +5274,10 @@ namespace Protos {
 			get { return _gameChanger; }
 		}
 
-		private int _id;
-		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Id {
+		private string _id = "";
+		[ProtoMember(2, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
@@ -6344,10 +6344,10 @@ namespace Protos {
 	[ProtoContract(Name=@"ProvingGroundsEvent")]
 	[global::System.Serializable]
 	public class ProvingGroundsEvent : IExtensible {
-		private int _id;
-		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Id {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
@@ -6414,10 +6414,10 @@ namespace Protos {
 	[ProtoContract(Name=@"PurchasedItem")]
 	[global::System.Serializable]
 	public class PurchasedItem : IExtensible {
-		private int _id;
-		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
-		public int Id {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
 			get { return _id; }
 			set { _id = value; }
 		}
