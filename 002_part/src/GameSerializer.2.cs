@@ -799,12 +799,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Ally obj, ProtoWriter writer) {
+        if(obj.AllyId != null && obj.AllyId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.AllyId, writer); }
+        if(obj.AllyName != null && obj.AllyName != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AllyName, writer); }
+        if(obj.AllyStatus != Protos.AllyStatus.ALLIED) { WriteEnum(3, obj.AllyStatus, writer); }
+        if(obj.TrophyCount != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyCount, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Ally Read(Protos.Ally obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Ally();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.AllyId = reader.ReadString(); break;
+                case 2: obj.AllyName = reader.ReadString(); break;
+                case 3: obj.AllyStatus = ReadEnum<Protos.AllyStatus>(reader); break;
+                case 4: obj.TrophyCount = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1998,12 +2011,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ConnectedPlatforms obj, ProtoWriter writer) {
+        if(obj.Facebook != false) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Facebook, writer); }
+        if(obj.GooglePlay != false) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.GooglePlay, writer); }
+        if(obj.GameCenter != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.GameCenter, writer); }
+        if(obj.Guest != false) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Guest, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ConnectedPlatforms Read(Protos.ConnectedPlatforms obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ConnectedPlatforms();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Facebook = reader.ReadBoolean(); break;
+                case 2: obj.GooglePlay = reader.ReadBoolean(); break;
+                case 3: obj.GameCenter = reader.ReadBoolean(); break;
+                case 4: obj.Guest = reader.ReadBoolean(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 

@@ -130,6 +130,38 @@ namespace Protos {
 	[ProtoContract(Name=@"Ally")]
 	[global::System.Serializable]
 	public class Ally : IExtensible {
+		private string _allyId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"ally_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AllyId {
+			get { return _allyId; }
+			set { _allyId = value; }
+		}
+
+		private string _allyName = "";
+		[ProtoMember(2, IsRequired=false, Name=@"ally_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string AllyName {
+			get { return _allyName; }
+			set { _allyName = value; }
+		}
+
+		private AllyStatus _allyStatus;
+		[ProtoMember(3, IsRequired=false, Name=@"ally_status", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(AllyStatus.ALLIED)]
+		public AllyStatus AllyStatus {
+			get { return _allyStatus; }
+			set { _allyStatus = value; }
+		}
+
+		private int _trophyCount;
+		[ProtoMember(4, IsRequired=false, Name=@"trophy_count", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int TrophyCount {
+			get { return _trophyCount; }
+			set { _trophyCount = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2028,6 +2060,38 @@ namespace Protos {
 	[ProtoContract(Name=@"ConnectedPlatforms")]
 	[global::System.Serializable]
 	public class ConnectedPlatforms : IExtensible {
+		private bool _facebook;
+		[ProtoMember(1, IsRequired=false, Name=@"facebook", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Facebook {
+			get { return _facebook; }
+			set { _facebook = value; }
+		}
+
+		private bool _googlePlay;
+		[ProtoMember(2, IsRequired=false, Name=@"google_play", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool GooglePlay {
+			get { return _googlePlay; }
+			set { _googlePlay = value; }
+		}
+
+		private bool _gameCenter;
+		[ProtoMember(3, IsRequired=false, Name=@"game_center", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool GameCenter {
+			get { return _gameCenter; }
+			set { _gameCenter = value; }
+		}
+
+		private bool _guest;
+		[ProtoMember(4, IsRequired=false, Name=@"guest", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Guest {
+			get { return _guest; }
+			set { _guest = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
