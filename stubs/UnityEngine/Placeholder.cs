@@ -1,4 +1,0 @@
-// Stand-in for the engine's UnityEngine assembly (see README.md).
-namespace UnityEngine
-{
-}

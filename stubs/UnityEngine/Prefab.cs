@@ -1,0 +1,237 @@
+// Not in the engine: reads the stand-in's prefab text files and makes copies of game objects
+// (Instantiate), as the engine does with its serialized prefabs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	internal static class Prefab
+	{
+		const int MaxBlankDepth = 3;
+
+		// A prefab file: one component type name a line; "  field: value" under a component sets a field.
+		internal static GameObject Load(string file, string name)
+		{
+			GameObject root;
+			GameObject.s_creatingAsset = true;
+			try
+			{
+				root = new GameObject(name);
+				Component current = null;
+				foreach (string raw in File.ReadAllLines(file))
+				{
+					if (raw.Trim().Length == 0 || raw.TrimStart().StartsWith("#")) continue;
+					if (char.IsWhiteSpace(raw[0]))
+					{
+						int colon = raw.IndexOf(':');
+						if (current == null || colon < 0) { Debug.LogError(file + ": cannot read line '" + raw + "'"); continue; }
+						SetField(current, raw.Substring(0, colon).Trim(), raw.Substring(colon + 1).Trim(), file);
+						continue;
+					}
+					Type type = TypeFinder.Find(raw.Trim());
+					if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError(file + ": no component type '" + raw.Trim() + "'"); current = null; continue; }
+					current = root.GetComponent(type);
+					if (current == null || current.GetType() != type) current = root.AddComponent(type);
+				}
+				foreach (Component c in root.m_components.ToArray())
+					if (!(c is Transform)) FillBlanks(c, 1, new HashSet<Type> { c.GetType() });
+			}
+			finally { GameObject.s_creatingAsset = false; }
+			return root;
+		}
+
+		static void SetField(Component c, string fieldName, string value, string file)
+		{
+			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
+			if (f == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no field '" + fieldName + "'"); return; }
+			Type t = f.FieldType;
+			object v;
+			if (t == typeof(string)) v = value;
+			else if (t == typeof(bool)) v = bool.Parse(value);
+			else if (t.IsEnum) v = Enum.Parse(t, value, true);
+			else v = Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
+			f.SetValue(c, v);
+		}
+
+		// Gives every unset serialized engine-object field a blank element named after the field.
+		static void FillBlanks(Component c, int depth, HashSet<Type> path)
+		{
+			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			{
+				Type t = f.FieldType;
+				object value = f.GetValue(c);
+				if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+				{
+					if (value == null) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+					continue;
+				}
+				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;
+				if (t == typeof(GameObject))
+				{
+					GameObject child = new GameObject(f.Name);
+					child.transform.SetParent(c.transform, false);
+					f.SetValue(c, child);
+				}
+				else if (typeof(Component).IsAssignableFrom(t))
+				{
+					if (t.IsAbstract || path.Contains(t)) continue;
+					GameObject child = new GameObject(f.Name);
+					child.transform.SetParent(c.transform, false);
+					Component blank = t == typeof(Transform) ? child.transform : child.AddComponent(t);
+					if (blank == null) continue;
+					f.SetValue(c, blank);
+					if (depth < MaxBlankDepth && !(blank is Transform))
+						FillBlanks(blank, depth + 1, new HashSet<Type>(path) { t });
+				}
+				else if (!t.IsAbstract && t != typeof(Object))
+				{
+					try { f.SetValue(c, Resources.Placeholder(f.Name, t)); }
+					catch (MissingMethodException) { }
+				}
+			}
+		}
+
+		// Fields the engine serializes: public or [SerializeField], not static, readonly or [NonSerialized],
+		// declared on the script's own classes (not on the engine's).
+		internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(CompilerGeneratedAttribute), false)) continue;
+					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!Serializable(f.FieldType)) continue;
+					yield return f;
+				}
+		}
+
+		static bool Serializable(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
+			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsPointer) return false;
+			if (t.Assembly == typeof(Object).Assembly) return true;
+			return t.IsSerializable;
+		}
+
+		// --- Instantiate ---
+
+		internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject go = original as GameObject;
+			Component comp = original as Component;
+			if (go == null && comp == null)
+			{
+				Material mat = original as Material;
+				Object copy = mat != null ? new Material(mat) : original.ShallowCopy();
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			GameObject source = go ?? comp.gameObject;
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+			GameObject root;
+			GameObject.s_creatingAsset = true;
+			try { root = CopyTree(source, map); }
+			finally { GameObject.s_creatingAsset = false; }
+			foreach (KeyValuePair<Object, Object> pair in map.ToList())
+				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map, 0);
+			root.name = source.name + "(Clone)";
+			root.SetAsset(false);
+			if (parent != null) root.transform.SetParent(parent, worldPositionStays);
+			else root.RefreshHierarchy();
+			return go != null ? (Object)root : (Object)map[comp];
+		}
+
+		internal static Transform TransformOf(Object o)
+		{
+			GameObject go = o as GameObject;
+			if (go != null) return go.transform;
+			Component c = o as Component;
+			return c != null ? c.transform : null;
+		}
+
+		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
+		{
+			GameObject dst = new GameObject(src.name);
+			dst.tag = src.tag;
+			dst.layer = src.layer;
+			dst.m_activeSelf = src.m_activeSelf;
+			map[src] = dst;
+			map[src.transform] = dst.transform;
+			dst.transform.localPosition = src.transform.localPosition;
+			dst.transform.localRotation = src.transform.localRotation;
+			dst.transform.localScale = src.transform.localScale;
+			foreach (Component c in src.m_components)
+			{
+				if (c is Transform) continue;
+				Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+				copy.m_gameObject = dst;
+				Behaviour b = c as Behaviour;
+				if (b != null) ((Behaviour)copy).SetEnabledQuietly(b.enabled);
+				dst.m_components.Add(copy);
+				map[c] = copy;
+			}
+			foreach (Transform child in src.transform.m_children)
+			{
+				GameObject childCopy = CopyTree(child.gameObject, map);
+				childCopy.transform.m_parent = dst.transform;
+				dst.transform.m_children.Add(childCopy.transform);
+			}
+			return dst;
+		}
+
+		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
+		{
+			foreach (FieldInfo f in SerializedFields(src.GetType()))
+				f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
+		}
+
+		// Engine objects inside the copied tree point at their copies; arrays, lists and plain
+		// serializable classes are copied; everything else is shared.
+		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
+		{
+			if (value == null) return null;
+			Object o = value as Object;
+			if (!ReferenceEquals(o, null))
+			{
+				Object mapped;
+				return map.TryGetValue(o, out mapped) ? mapped : o;
+			}
+			Type t = value.GetType();
+			if (t.IsPrimitive || t.IsEnum || value is string || depth > 8) return value;
+			Array array = value as Array;
+			if (array != null)
+			{
+				Array copy = Array.CreateInstance(t.GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
+				return copy;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList list = (IList)Activator.CreateInstance(t);
+				foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
+				return list;
+			}
+			if (t.IsValueType || !t.IsSerializable || t.Assembly == typeof(Object).Assembly) return value;
+			object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+			CopyFields(value, clone, map, depth + 1);
+			return clone;
+		}
+
+		sealed class ReferenceComparer : IEqualityComparer<Object>
+		{
+			public static readonly ReferenceComparer Instance = new ReferenceComparer();
+			public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
+			public int GetHashCode(Object o) { return RuntimeHelpers.GetHashCode(o); }
+		}
+	}
+}
