@@ -4,7 +4,6 @@ using SimpleJson;
 using Loggers;
 using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-using Product = UnityEngine.Purchasing.Product;
 using PlayerAction = System.Action<NexusPlayer.Player>;
 using AllianceSideAction = System.Action<NexusPlayer.AllianceSide>;
 using UnitAction = System.Action<NexusPlayer.Unit>;
