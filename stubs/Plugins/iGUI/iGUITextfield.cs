@@ -1,0 +1,64 @@
+// Stand-in for the iGUI library's text inputs iGUITextfield and iGUITextarea: they keep the typed
+// text in value. Typing (the player stand-in's "type") sets value and triggers "ValueChange".
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace iGUI
+{
+	public class iGUITextfield : iGUIElement
+	{
+		public string value=string.Empty;
+		public string placeholder=string.Empty;
+		public int maxLength;
+		public bool isPassword;
+		public GUIStyle style=new GUIStyle();
+		public iGUIAction[] onValueChange=new iGUIAction[0];
+		public iGUIAction[] onFocus=new iGUIAction[0];
+		public iGUIAction[] onBlur=new iGUIAction[0];
+		[NonSerialized, HideInInspector]
+		public iGUIEventCallback valueChangeCallback;
+		[NonSerialized, HideInInspector]
+		public iGUIEventCallback focusCallback;
+		[NonSerialized, HideInInspector]
+		public iGUIEventCallback blurCallback;
+
+		public override List<string> getEventNames()
+		{
+			base.getEventNames();
+			eventNames.Add("ValueChange");
+			eventNames.Add("Focus");
+			eventNames.Add("Blur");
+			return eventNames;
+		}
+
+		protected override void afterInit()
+		{
+			initActions(onValueChange);
+			initActions(onFocus);
+			initActions(onBlur);
+		}
+
+		/// <summary>Sets the text as typing does: cut to maxLength, then ValueChange when it differs.</summary>
+		public void setValue(string newValue)
+		{
+			if(newValue==null)
+			{
+				newValue=string.Empty;
+			}
+			if(maxLength>0 && newValue.Length>maxLength)
+			{
+				newValue=newValue.Substring(0,maxLength);
+			}
+			if(newValue!=value)
+			{
+				value=newValue;
+				triggerEvent("ValueChange");
+			}
+		}
+	}
+
+	public class iGUITextarea : iGUITextfield
+	{
+	}
+}
