@@ -441,8 +441,8 @@ public class SynergyEmulation : PrototypeSynergyService
             //Skip telemetry if the dev store is enabled
             if( !Client.Instance.GetDevStoreEnabled() )
             {
-                SendRequiredTelemetryEvent( (int)LogEvent.FRONTEND_STORE_PURCHASE_FINISH, SynergyTrackingEventKey.DOLLAR_PRICE, productId, SynergyTrackingEventKey.STORE_PROVIDER, "StoreTabsPopup", SynergyTrackingEventKey.UNDEFINED, string.Empty );
-                SendGameTelemetryEvent( (int)LogEvent.GSF_PREMIUM_PURCHASE_SUCCESS, SynergyTrackingEventKey.DOLLAR_PRICE, Injector.Instance.Get<Domain>().Store.GetDollarValueInCents(productId).ToString(), SynergyTrackingEventKey.STORE_PROVIDER, Client.Instance.GetStorePlatform().ToString(), SynergyTrackingEventKey.DOLLAR_PRICE, productId );
+                SendRequiredTelemetryEvent( (int)SynergyLogEventType.FRONTEND_STORE_PURCHASE_FINISH, SynergyTrackingEventKey.DOLLAR_PRICE, productId, SynergyTrackingEventKey.STORE_PROVIDER, "StoreTabsPopup", SynergyTrackingEventKey.UNDEFINED, string.Empty );
+                SendGameTelemetryEvent( (int)SynergyLogEventType.GSF_PREMIUM_PURCHASE_SUCCESS, SynergyTrackingEventKey.DOLLAR_PRICE, Injector.Instance.Get<Domain>().Store.GetDollarValueInCents(productId).ToString(), SynergyTrackingEventKey.STORE_PROVIDER, Client.Instance.GetStorePlatform().ToString(), SynergyTrackingEventKey.DOLLAR_PRICE, productId );
 
                 // Report an in-app purchase event to Nanigans
                 _nanigansTelemetry.PostPurchaseEvent(productId, _facebookPurchase.requestID);
@@ -506,7 +506,7 @@ public class SynergyEmulation : PrototypeSynergyService
         {
             // Sent through the required channel, since optional telemetry has just been turned
             // off.
-            SendRequiredTelemetryEvent( (int)LogEvent.CORE_SELECT_NO_TELEMETRY_NAMED );
+            SendRequiredTelemetryEvent( (int)SynergyLogEventType.CORE_SELECT_NO_TELEMETRY_NAMED );
         }
     }
 

@@ -198,4 +198,15 @@ public enum SynergyTrackingEventType
 	/// </summary>
 	EVT_GAME_ERROR_CONNECTIVITY = 90000,
 	EVT_GAME_ERROR_GAMEPLAY = 90001,
+	/// <summary>
+	/// The names the RIVER telemetry module (Rest.RiverModule) uses for the app and session events
+	/// above. CUSTOM is the session-time event, which it sends with the duration key 7.
+	/// </summary>
+	APP_START = EVT_APPSTART_NORMALLY,
+	APP_INSTALL = EVT_APPSTART_AFTERINSTALL,
+	APP_UPGRADE = EVT_APPSTART_AFTERUPGRADE,
+	SESSION_BEGIN = EVT_APP_SESSION_START,
+	SESSION_END = EVT_APP_SESSION_END,
+	GAME_END = EVT_APPEND_NORMALLY,
+	CUSTOM = EVT_APP_SESSION_TIME,
 }

@@ -13,5 +13,9 @@ namespace Rest
 	    public static readonly string SCHEMA_VER = "2";
 	    public static readonly string PROTOCOL = "https";
 	    public static readonly string PLATFORM_WEB_FACEBOOK = "Facebook: Web";
+	    /// <summary>
+	    /// The "no user" uid, the value a SynergyRequest's uid starts with.
+	    /// </summary>
+	    public static readonly int UID_NONE = -1;
     }
 }

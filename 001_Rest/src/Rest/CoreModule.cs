@@ -9,9 +9,11 @@ namespace Rest
     /// </summary>
     public class CoreModule : ILoggable
     {
-        private static readonly string HOST_DIRECTOR_INT = "https://director-int.backend.example";
-        private static readonly string HOST_DIRECTOR_STAGE = "https://director-stage.backend.example";
-        private static readonly string HOST_DIRECTOR_LIVE = "https://director.backend.example";
+        // Every environment's director host is the setting Rest.Settings.DirectorHost, which
+        // points at the local telemetry collector.
+        private static string HOST_DIRECTOR_INT { get { return Rest.Settings.DirectorHost; } }
+        private static string HOST_DIRECTOR_STAGE { get { return Rest.Settings.DirectorHost; } }
+        private static string HOST_DIRECTOR_LIVE { get { return Rest.Settings.DirectorHost; } }
 
         private static readonly string SERVER_ENVIRONMENT_LIVE = "live";
         private static readonly string SERVER_ENVIRONMENT_STAGE = "stage";

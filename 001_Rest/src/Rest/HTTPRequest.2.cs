@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace REST
+namespace Rest
 {
     /**
         Response for HTTP request.

@@ -23,6 +23,26 @@ namespace Rest
             Injector.Instance.Get<CoroutineCreator>().StartCoroutine(SendHTTPRequest(requestUrl, requestMethod, requestProperties, requestBody));
         }
 
+        /// <summary>
+        /// The same request with its headers in a Hashtable, as SynergyIntegrator.httpRequest
+        /// builds them.
+        /// </summary>
+        public HTTPRequest(string requestUrl, string requestMethod, Hashtable requestProperties,
+                string requestBody, HTTPRequestCallback callback = null)
+            : this(requestUrl, requestMethod, ToDictionary(requestProperties), requestBody, callback)
+        {
+        }
+
+        private static Dictionary<string, string> ToDictionary(Hashtable table)
+        {
+            Dictionary<string, string> dictionary = new Dictionary<string, string>();
+            foreach (DictionaryEntry entry in table)
+            {
+                dictionary.Add(entry.Key.ToString(), entry.Value.ToString());
+            }
+            return dictionary;
+        }
+
         IEnumerator SendHTTPRequest(string requestUrl, 
                                     string requestMethod, 
 								    Dictionary<string, string> requestProperties,

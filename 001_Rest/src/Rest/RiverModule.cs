@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Rest.Definitions;
-
 using SimpleJSON;
 
 namespace Rest

@@ -2,21 +2,15 @@ using SimpleJSON;
 using System.Collections;
 using UnityEngine;
 
-namespace REST
+namespace Rest
 {
     public delegate void SynergyIntegratorCallback(bool success, JSONObject json);
 
     /// <summary>
     /// Each instance holds one callback, so a new instance is created per request.
     /// </summary>
-    public class SynergyIntegrator : ILoggable
+    public partial class SynergyIntegrator : ILoggable
     {
-        private SynergyIntegratorCallback _callback;
-        private int _debugRequestID;
-        /// <summary>
-        /// A static counter that numbers requests only to pair request and response logs.
-        /// </summary>
-        private static int _debugRequestIDCounter = 1;
         public void httpRequest(SynergyRequest request, SynergyIntegratorCallback callback)
         {
             _callback = callback;

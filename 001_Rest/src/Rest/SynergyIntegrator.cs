@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Rest.Definitions;
-
 using SimpleJSON;
 
 namespace Rest
@@ -11,7 +9,7 @@ namespace Rest
     /// <summary>
     /// One instance serves one request, since the callback and request id live on the instance.
     /// </summary>
-    public class SynergyIntegrator : ILoggable
+    public partial class SynergyIntegrator : ILoggable
     {
         private SynergyIntegratorCallback _callback;
 

@@ -2,18 +2,13 @@ using SimpleJSON;
 using System.Text;
 using System.Collections.Generic;
 
-namespace REST
+namespace Rest
 {
-    public class SynergyRequest
+    public partial class SynergyRequest
     {
-        private string _path;
-        private string _host;
         private string _method = "GET";
-        private string _protocol = Constants.PROTOCOL;
         private int    _sellId = -1;
         private int	   _uid = -1;
-        private Dictionary<string, string> _params;
-        private JSONObject _requestBody = null;
 
         public void setMethod(string method)
         {
@@ -92,16 +87,6 @@ namespace REST
                 delim = "&";
             }
             return url.ToString();
-        }
-
-        /// <summary>
-        /// UTF-8 bytes are read back as ASCII, so every non-ASCII character becomes '?'. For
-        /// example, "é" becomes "??". Nothing is percent-encoded.
-        /// </summary>
-        private string convertUnicodeToUTF8(string unicodeString)
-        {
-            byte[] stringBytes = Encoding.UTF8.GetBytes(unicodeString);
-            return Encoding.ASCII.GetString(stringBytes);
         }
     }
 }

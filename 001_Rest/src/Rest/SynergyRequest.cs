@@ -6,7 +6,7 @@ using SimpleJSON;
 
 namespace Rest
 {
-    public class SynergyRequest
+    public partial class SynergyRequest
     {
         private string _path;
         private string _host;
