@@ -1,0 +1,7 @@
+/// <summary>
+/// The platform leaderboards the game posts to.
+/// </summary>
+public enum LeaderboardType
+{
+	Trophies
+}
