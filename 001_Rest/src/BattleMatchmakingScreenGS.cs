@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EASP;
+using static EASP;
 
 public class BattleMatchmakingScreenGS : GameState
 {

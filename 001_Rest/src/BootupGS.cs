@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using EASP.Tracking;
+using static EASP.Tracking;
 
 /// <summary>
 /// <para>App entry-point game state</para>

@@ -60,10 +60,10 @@ public class DebugOptionsScreenGS : GameState {
 		view.Elements.DevStoreSwitch.value = Client.Instance.GetDevStoreEnabled();
 		
 		view.Elements.DevSuspendPurchaseProcessingSwitch.valueChangeCallback += DevSuspendPurchaseProcessingChanged;
-		view.Elements.DevSuspendPurchaseProcessingSwitch.value = LANTENEXProxy.devSuspendPurchaseProcessing;
+		view.Elements.DevSuspendPurchaseProcessingSwitch.value = EASPProxy.devSuspendPurchaseProcessing;
 		
 		view.Elements.DevTreatReceiptsAsLooseSwitch.valueChangeCallback += DevTreatReceiptsAsLooseChanged;
-		view.Elements.DevTreatReceiptsAsLooseSwitch.value = LANTENEXProxy.devSimulateLooseReceipts;
+		view.Elements.DevTreatReceiptsAsLooseSwitch.value = EASPProxy.devSimulateLooseReceipts;
 		
 		// This runs after the store switch has its value, so the two purchase switches start with
 		// the right passive state.
@@ -89,8 +89,8 @@ public class DebugOptionsScreenGS : GameState {
 				view.Elements.LanguageDropDownList.selectedIndex = ilang;
 			}
 		}
-		view.Elements.SynergyIDLabel.label.text= "SynergyID: " + LANTENEXClientLocator.GetLANTENEXClient().GetSynergyID();
-		view.Elements.SellIDLabel.label.text= "SellID: " + LANTENEXClientLocator.GetLANTENEXClient().GetSellID();
+		view.Elements.SynergyIDLabel.label.text= "SynergyID: " + EASPClientLocator.GetEASPClient().GetSynergyID();
+		view.Elements.SellIDLabel.label.text= "SellID: " + EASPClientLocator.GetEASPClient().GetSellID();
 		view.Elements.LanguageDropDownList.passive = true;
 		
 		LoadWaiter.Called(ViewReady);
@@ -177,12 +177,12 @@ public class DebugOptionsScreenGS : GameState {
 	private void DevSuspendPurchaseProcessingChanged(iGUIElement element = null) {
 		iGUISwitch switchElement = element as iGUISwitch;
 		
-		LANTENEXProxy.devSuspendPurchaseProcessing = switchElement.value;
+		EASPProxy.devSuspendPurchaseProcessing = switchElement.value;
 	}
 	private void DevTreatReceiptsAsLooseChanged(iGUIElement element = null) {
 		iGUISwitch switchElement = element as iGUISwitch;
 		
-		LANTENEXProxy.devSimulateLooseReceipts = switchElement.value;
+		EASPProxy.devSimulateLooseReceipts = switchElement.value;
 	}
 	private void LanguageChanged(iGUIElement element = null) {
 		MessageManager.Instance.ShowMessage("Language Changed","You must restart the app for language changes to take effect", null);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
-using LANTENEX.Tracking;
-using EventType = LANTENEX.Tracking.EventType;
+using static EASP.Tracking;
+using EventType = EASP.Tracking.EventType;
 
 /// <summary>
 /// Starts the ad, marketing and analytics SDKs and sends launch, install, upgrade and session
@@ -39,7 +39,7 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
         }
         // The rest of the launch telemetry waits in OnSynergyUserIDReady until the SDK has a user
         // id.
-        LANTENEXProxy.Setup(OnSynergyUserIDReady);
+        EASPProxy.Setup(OnSynergyUserIDReady);
 
         // The completion callback runs without waiting for the Synergy callback.
         if(completeCallback != null)
@@ -52,10 +52,10 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
     public void OnSynergyUserIDReady()
     {
         Debug.Log("Synergy User ID Ready");
-        string synergyID = LANTENEXProxy.Instance().GetEADeviceID();
+        string synergyID = EASPProxy.Instance().GetEADeviceID();
         string buildNumber = "" + Client.Instance.GetBuildNumber();
 
-        int notificationBadgeCount = LANTENEXProxy.GetLaunchNotificationBadgeCount();
+        int notificationBadgeCount = EASPProxy.GetLaunchNotificationBadgeCount();
         
         UpdatePlayerService.UpdateSynergyInfoOnGameServerIfNeeded();
 
@@ -68,10 +68,10 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
 
 
 
-        if (LANTENEXProxy.WasLaunchedByNotification() == true)
+        if (EASPProxy.WasLaunchedByNotification() == true)
         {
             Debug.Log("SendRequiredTelemetryEvent EVT_APPSTART_FROMPUSH");
-            LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_FROMPUSH, EventKeyType.EVT_KEYTYPE_ENUMERATION, LANTENEXProxy.GetLaunchNotificationMessage(), EventKeyType.EVT_KEYTYPE_ENUMERATION,notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+            EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_FROMPUSH, EventKeyType.EVT_KEYTYPE_ENUMERATION, EASPProxy.GetLaunchNotificationMessage(), EventKeyType.EVT_KEYTYPE_ENUMERATION,notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
         }
 
         // First launch is detected by the key being absent. It is set after the install event, so
@@ -79,7 +79,7 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
         if (!LocalPrefs.HasSharedKey(FIRST_TIME_PLAYED_KEY)) // it's the first time to play
         {
             Debug.Log("SendRequiredTelemetryEvent EVT_APPSTART_AFTERINSTALL");
-            LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_AFTERINSTALL, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+            EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_AFTERINSTALL, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
             if (Config.Instance.GetClientNanigansEnabled())
                 Nanigans.TrackEvent(synergyID, "install", "main");
             LocalPrefs.SetSharedInt(FIRST_TIME_PLAYED_KEY, 1);
@@ -108,20 +108,20 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
             if (newlyInstalled)
             {
                 Debug.Log("SendRequiredTelemetryEvent EVT_APPSTART_NORMALLY");
-                LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_NORMALLY, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+                EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_NORMALLY, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
             }
             else
             {
                 Debug.Log("SendRequiredTelemetryEvent EVT_APPSTART_AFTERUPGRADE");
                 // The upgrade event carries the new build number.
-                LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_AFTERUPGRADE, EventKeyType.EVT_KEYTYPE_ENUMERATION, buildNumber, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+                EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_AFTERUPGRADE, EventKeyType.EVT_KEYTYPE_ENUMERATION, buildNumber, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
             }
             if (Config.Instance.GetClientNanigansEnabled()) {
                 Nanigans.TrackEvent(synergyID, "visit", "dau");
             }
         }
 
-        LocalizationManager.Instance.LoadLanguageFromCodes(LANTENEXProxy.Instance().GetOSLanguageCode(), LANTENEXProxy.Instance().GetOSCountryCode());
+        LocalizationManager.Instance.LoadLanguageFromCodes(EASPProxy.Instance().GetOSLanguageCode(), EASPProxy.Instance().GetOSCountryCode());
     }
 
     // Update is called once per frame
@@ -141,17 +141,17 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
             Debug.Log("SendRequiredTelemetryEvent EVT_APP_SESSION_TIME");
             // Seconds since the last start or resume, truncated to whole seconds; 90.7 seconds is
             // sent as "90".
-            LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APP_SESSION_TIME, EventKeyType.EVT_KEYTYPE_DURATION, ((int)totalSecondsUsed.TotalSeconds).ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+            EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APP_SESSION_TIME, EventKeyType.EVT_KEYTYPE_DURATION, ((int)totalSecondsUsed.TotalSeconds).ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
             Debug.Log("SendRequiredTelemetryEvent EVT_APP_SESSION_END");
-            LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APP_SESSION_END, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+            EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APP_SESSION_END, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
         }
         else
         {
             _curSessionStartTime = DateTime.UtcNow;
-            string notificationMessage = LANTENEXProxy.GetLaunchNotificationMessage();
-            int notificationBadgeCount = LANTENEXProxy.GetLaunchNotificationBadgeCount();
+            string notificationMessage = EASPProxy.GetLaunchNotificationMessage();
+            int notificationBadgeCount = EASPProxy.GetLaunchNotificationBadgeCount();
             Debug.Log("SendRequiredTelemetryEvent EVT_APP_SESSION_START");
-            LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APP_SESSION_START, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationMessage, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+            EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APP_SESSION_START, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationMessage, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
         }
 
     }
@@ -163,6 +163,6 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
     void OnApplicationQuit()
     {
         Debug.Log("SendRequiredTelemetryEvent EVT_APPEND_NORMALLY");
-        LANTENEXProxy.SendRequiredTelemetryEvent(EventType.EVT_APPEND_NORMALLY, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
+        EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APPEND_NORMALLY, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
     }
 }

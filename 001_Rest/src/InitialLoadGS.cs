@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Engine.Utility;
-using EASP.Tracking;
 
 /// <summary>
 /// <para>Initial game state</para>

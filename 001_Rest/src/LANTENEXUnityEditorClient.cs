@@ -1,23 +1,22 @@
 using System;
 using UnityEngine;
-using LANTENEX;
 
-public class LANTENEXUnityEditorClient: LANTENEXClient
+public class LANTENEXUnityEditorClient: EASPClient
 {
     private const string EDITOR_SYNERGY_ID_PREFS_KEY = "LANTENEXUnityEditorClient_FakeSynergyID"; // synergy id to use when running in the Unity Editor
     private const string EDITOR_DEVICE_ID_PREFS_KEY = "LANTENEXUnityEditorClient_FakeDeviceID"; // device id to use when running in the Unity Editor
 
-    string LANTENEXClient.GetSynergyID ()
+    string EASPClient.GetSynergyID ()
     {
         return GetOrSetGUID(EDITOR_SYNERGY_ID_PREFS_KEY);
     }
     
-    string LANTENEXClient.GetEADeviceID() 
+    string EASPClient.GetEADeviceID() 
     {
         return GetOrSetGUID(EDITOR_DEVICE_ID_PREFS_KEY);
     }
     
-    string LANTENEXClient.GetSellID ()
+    string EASPClient.GetSellID ()
     {
         return string.Empty;
     }

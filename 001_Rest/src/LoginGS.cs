@@ -695,12 +695,12 @@ public class LoginGS : GameState
             Hashtable fbResultHash = result as Hashtable;
             if (fbResultHash != null && fbResultHash.Contains("id"))
             {
-                LANTENEXProxy.SendGameTelemetryEvent(LANTENEX.Tracking.EventType.EVT_FIRST_FB_SIGNON,
-                                                    LANTENEX.Tracking.EventKeyType.EVT_KEYTYPE_ENUMERATION,
+                EASPProxy.SendGameTelemetryEvent(EASP.Tracking.EventType.EVT_FIRST_FB_SIGNON,
+                                                    EASP.Tracking.EventKeyType.EVT_KEYTYPE_ENUMERATION,
                                                     HashUtil.GetMd5Sum(fbResultHash["id"].ToString()),
-                                                    LANTENEX.Tracking.EventKeyType.EVT_KEYTYPE_NONE,
+                                                    EASP.Tracking.EventKeyType.EVT_KEYTYPE_NONE,
                                                     string.Empty,
-                                                    LANTENEX.Tracking.EventKeyType.EVT_KEYTYPE_NONE,
+                                                    EASP.Tracking.EventKeyType.EVT_KEYTYPE_NONE,
                                                     string.Empty);
             }
         }

@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EA.Eac;
-using LANTENEX;
-using LANTENEX.Tracking;
+using static EASP.Tracking;
 using UnityEngine;
 
 /// <summary>
@@ -228,7 +227,7 @@ public class MainScreenGS : GameState
 			Debug.Log("SendRequiredTelemetryEvent EVT_IGE_GAME_START_CASH_DETAIL Gems("+ Domain.Player.CurrencyOnHand( 1) + ") Gold(" + Domain.Player.CurrencyOnHand( 4) + ")");
 			// Gems and coins are sent as score values. The log line above passes the literal ids 1
 			// and 4 rather than the named constants.
-			LANTENEXProxy.SendRequiredTelemetryEvent(LANTENEX.Tracking.EventType.EVT_IGE_GAME_START_CASH_DETAIL,
+			EASPProxy.SendRequiredTelemetryEvent(EASP.Tracking.EventType.EVT_IGE_GAME_START_CASH_DETAIL,
 				EventKeyType.EVT_KEYTYPE_SCORE, Domain.Player.CurrencyOnHand(DataEnums.CURRENCY_TYPE_GEMS).ToString(),
 				EventKeyType.EVT_KEYTYPE_SCORE, Domain.Player.CurrencyOnHand(DataEnums.CURRENCY_TYPE_COINS).ToString(),
 				EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
@@ -302,7 +301,7 @@ public class MainScreenGS : GameState
 		
 		Transition.FadeIn<MainScreenGS>(this, mView.FadeIn, FadeInFinished, Fade.ScreenAndTopUi);
 		
-		LANTENEXProxy.Instance().SetReceiptMonitoringEnabled(true);
+		EASPProxy.Instance().SetReceiptMonitoringEnabled(true);
 
 		// Instance flag, so these profiles end once for each MainScreenGS object rather than once
 		// per process.
@@ -350,7 +349,7 @@ public class MainScreenGS : GameState
 
 	public override void OnExit()
 	{
-		LANTENEXProxy.Instance().SetReceiptMonitoringEnabled(false);
+		EASPProxy.Instance().SetReceiptMonitoringEnabled(false);
 
 		// Releases the unit prefabs before the fade-out starts.
 		CleanupScene();

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using iGUI;
 using Protos;
 using Parse;
-using EASP;
-using EASP.Tracking;
+using static EASP.Tracking;
 
 #region Variable Objects
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using EASP.Tracking;
 
 //dump unity exceptions to the server when not running in the editor
 public class LogToServer : MonoBehaviour {

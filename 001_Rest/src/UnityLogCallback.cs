@@ -1,5 +1,5 @@
 using UnityEngine;
-using EASP.Tracking;
+using static EASP.Tracking;
 
 //used to redirect unity logs to hook console and tidbit
 public class UnityLogCallback : MonoBehaviour, ILoggable
