@@ -680,7 +680,8 @@ public class EASP {
       EVT_VIDEO_OFFER_WALL_CLICK,
       ASSET_FIRST_LOAD = 2424,
       ASSET_DELIVERY_COMPLETE,
-      EVT_MTX_PURCHASE = 2431
+      EVT_MTX_PURCHASE = 2431,
+      EVT_TYPE_UNITY_ERROR
     };
 
 #endregion
