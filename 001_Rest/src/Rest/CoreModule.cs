@@ -101,7 +101,7 @@ namespace Rest
             req.Parameters = parameters;
             
             SynergyIntegrator synergyIntegrator = new SynergyIntegrator();
-            synergyIntegrator.SendHttpRequest(req, callback);
+            synergyIntegrator.SendHttpRequest(req, callback, false);
         }
         
         public void GetDeviceId(string userHost, int hwid, SynergyIntegratorCallback callback)
@@ -122,7 +122,7 @@ namespace Rest
             req.Parameters = parameters;
             
             SynergyIntegrator synergyIntegrator = new SynergyIntegrator();
-            synergyIntegrator.SendHttpRequest(req, callback);
+            synergyIntegrator.SendHttpRequest(req, callback, false);
         }
     }
 }
