@@ -325,6 +325,10 @@ public sealed partial class GameSerializer {
         typeof(Protos.PromoteUnitRequest),
         typeof(Protos.PromoteUnitResponse),
         typeof(Protos.Rarity),
+        typeof(Protos.RemoveFortifyRequest),
+        typeof(Protos.RemoveFortifyResponse),
+        typeof(Protos.SellGearRequest),
+        typeof(Protos.SellGearResponse),
         typeof(Protos.TelemetryBatch),
         typeof(Protos.TelemetryEvent),
         typeof(Protos.TelemetryEventType),
@@ -648,12 +652,16 @@ public sealed partial class GameSerializer {
             case 306: return Read((Protos.PromoteUnitRequest)value, source);
             case 307: return Read((Protos.PromoteUnitResponse)value, source);
             case 308: return Read(value == null ? default(Protos.Rarity) : (Protos.Rarity)value, source);
-            case 309: return Read((Protos.TelemetryBatch)value, source);
-            case 310: return Read((Protos.TelemetryEvent)value, source);
-            case 311: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
-            case 312: return Read((Protos.TrainUnitRequest)value, source);
-            case 313: return Read((Protos.TrainUnitResponse)value, source);
-            case 314: return Read((Protos.ViewRequirement)value, source);
+            case 309: return Read((Protos.RemoveFortifyRequest)value, source);
+            case 310: return Read((Protos.RemoveFortifyResponse)value, source);
+            case 311: return Read((Protos.SellGearRequest)value, source);
+            case 312: return Read((Protos.SellGearResponse)value, source);
+            case 313: return Read((Protos.TelemetryBatch)value, source);
+            case 314: return Read((Protos.TelemetryEvent)value, source);
+            case 315: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
+            case 316: return Read((Protos.TrainUnitRequest)value, source);
+            case 317: return Read((Protos.TrainUnitResponse)value, source);
+            case 318: return Read((Protos.ViewRequirement)value, source);
         }
         return null;
     }
@@ -691,12 +699,16 @@ public sealed partial class GameSerializer {
             case 306: Write((Protos.PromoteUnitRequest)value, writer); break;
             case 307: Write((Protos.PromoteUnitResponse)value, writer); break;
             case 308: Write((Protos.Rarity)value, writer); break;
-            case 309: Write((Protos.TelemetryBatch)value, writer); break;
-            case 310: Write((Protos.TelemetryEvent)value, writer); break;
-            case 311: Write((Protos.TelemetryEventType)value, writer); break;
-            case 312: Write((Protos.TrainUnitRequest)value, writer); break;
-            case 313: Write((Protos.TrainUnitResponse)value, writer); break;
-            case 314: Write((Protos.ViewRequirement)value, writer); break;
+            case 309: Write((Protos.RemoveFortifyRequest)value, writer); break;
+            case 310: Write((Protos.RemoveFortifyResponse)value, writer); break;
+            case 311: Write((Protos.SellGearRequest)value, writer); break;
+            case 312: Write((Protos.SellGearResponse)value, writer); break;
+            case 313: Write((Protos.TelemetryBatch)value, writer); break;
+            case 314: Write((Protos.TelemetryEvent)value, writer); break;
+            case 315: Write((Protos.TelemetryEventType)value, writer); break;
+            case 316: Write((Protos.TrainUnitRequest)value, writer); break;
+            case 317: Write((Protos.TrainUnitResponse)value, writer); break;
+            case 318: Write((Protos.ViewRequirement)value, writer); break;
         }
     }
 
@@ -6376,6 +6388,78 @@ public sealed partial class GameSerializer {
 
     static Protos.Rarity Read(Protos.Rarity value, ProtoReader reader) {
         return ReadEnum<Protos.Rarity>(reader);
+    }
+
+    static void Write(Protos.RemoveFortifyRequest obj, ProtoWriter writer) {
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.FortifyIndex != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortifyIndex, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RemoveFortifyRequest Read(Protos.RemoveFortifyRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RemoveFortifyRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnitId = reader.ReadString(); break;
+                case 2: obj.FortifyIndex = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.RemoveFortifyResponse obj, ProtoWriter writer) {
+        if(obj.ParentUnitId != null && obj.ParentUnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ParentUnitId, writer); }
+        foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RemoveFortifyResponse Read(Protos.RemoveFortifyResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RemoveFortifyResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ParentUnitId = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SellGearRequest obj, ProtoWriter writer) {
+        if(obj.GearId != null && obj.GearId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearId, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SellGearRequest Read(Protos.SellGearRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SellGearRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GearId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SellGearResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SellGearResponse Read(Protos.SellGearResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SellGearResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
     }
 
     static void Write(Protos.TelemetryBatch obj, ProtoWriter writer) {

@@ -7682,4 +7682,82 @@ namespace Protos {
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
+
+	[ProtoContract(Name=@"SellGearRequest")]
+	[global::System.Serializable]
+	public class SellGearRequest : IExtensible {
+		private string _gearId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"gear_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearId {
+			get { return _gearId; }
+			set { _gearId = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"SellGearResponse")]
+	[global::System.Serializable]
+	public class SellGearResponse : IExtensible {
+		private GearResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GearResponseCode.SUCCESS)]
+		public GearResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"RemoveFortifyRequest")]
+	[global::System.Serializable]
+	public class RemoveFortifyRequest : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
+		private int _fortifyIndex;
+		[ProtoMember(2, IsRequired=false, Name=@"fortify_index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FortifyIndex {
+			get { return _fortifyIndex; }
+			set { _fortifyIndex = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"RemoveFortifyResponse")]
+	[global::System.Serializable]
+	public class RemoveFortifyResponse : IExtensible {
+		private string _parentUnitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"parent_unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ParentUnitId {
+			get { return _parentUnitId; }
+			set { _parentUnitId = value; }
+		}
+
+		private readonly List<FortifySlot> _fortifySlot = new List<FortifySlot>();
+		[ProtoMember(2, Name=@"fortify_slot", DataFormat = DataFormat.Default)]
+		public List<FortifySlot> FortifySlot {
+			get { return _fortifySlot; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
 }
