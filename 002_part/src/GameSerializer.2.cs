@@ -10,12 +10,19 @@ using ProtoBuf;
 /// </summary>
 public sealed partial class GameSerializer {
 
-    protected override int GetKeyImpl(System.Type key) {
+    /// <summary>
+    /// The key of a Protos type: its place in Keys below, or -1 for a type this model does not know.
+    /// </summary>
+    protected override int GetKeyImpl(Type key) {
         int index;
         return Keys.TryGetValue(key, out index) ? index : -1;
     }
 
-    static readonly System.Collections.Generic.Dictionary<System.Type, int> Keys = MakeKeys(new System.Type[] {
+    /// <summary>
+    /// Keys 0 to 280 in the order of the switch in GameSerializer.cs; the types added later follow
+    /// from 281 on, in name order.
+    /// </summary>
+    static readonly Dictionary<Type, int> Keys = MakeKeys(new Type[] {
         typeof(Protos.AcceptEncoding),
         typeof(Protos.AcceptJoinRequest),
         typeof(Protos.AcceptJoinResponse),
