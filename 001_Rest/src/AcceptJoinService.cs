@@ -33,7 +33,7 @@ public class AcceptJoinService : Service
         // Recorded for every reply, including non-OK codes, so callers can read why a join was
         // refused.
         _domain.LastGuildResponseCode = GuildHelper.GuildResponseProtoToEnum(response.ResponseCode);
-        if (response.ResponseCode == Protos.GuildResponseCode.OK) 
+        if (response.ResponseCode == Protos.GuildResponseCode.SUCCESS) 
         {
             _domain.Player.Guild = GuildHelper.GuildDataToGuildDO(response.GuildData);
             // Stamped only after the guild is replaced, so the cache time matches the stored data.

@@ -416,7 +416,7 @@ public class GuildFindPopupView : PopupView
 	{
 		// A successful call can still carry a guild error code, so the last response code is
 		// checked before treating the cancel as done.
-		if(_domain.LastGuildResponseCode == Protos.GuildResponseCode.GUILDRESPONSE_SUCCESS)
+		if(_domain.LastGuildResponseCode == GuildResponseCode.SUCCESS)
 		{
 			ChangeDisplayState(DISPLAY_STATE.RECOMMENDED_GUILDS);
 			PopulateGuildList();
@@ -518,7 +518,7 @@ public class GuildFindPopupView : PopupView
 	{
 		// RecommendedGuildsSuccess applies the same response-code check as cancelling: only
 		// GUILDRESPONSE_SUCCESS refreshes the list.
-		if(_domain.LastGuildResponseCode == Protos.GuildResponseCode.GUILDRESPONSE_SUCCESS)
+		if(_domain.LastGuildResponseCode == GuildResponseCode.SUCCESS)
 		{
 			PopulateGuildList();
 		}

@@ -3501,16 +3501,10 @@ namespace Protos {
 	public enum GuildResponseCode {
 		[ProtoEnum(Value=0, Name=@"SUCCESS")]
 		SUCCESS = 0,
-		[ProtoEnum(Value=0, Name=@"OK")]
-		OK = 0,
-		[ProtoEnum(Value=0, Name=@"GUILDRESPONSE_SUCCESS")]
-		GUILDRESPONSE_SUCCESS = 0,
-		[ProtoEnum(Value=0, Name=@"G_SUCCESS")]
-		G_SUCCESS = 0,
-		[ProtoEnum(Value=1, Name=@"GUILD_NOT_FOUND")]
-		GUILD_NOT_FOUND = 1,
-		[ProtoEnum(Value=2, Name=@"NOT_IN_GUILD")]
-		NOT_IN_GUILD = 2,
+		[ProtoEnum(Value=1, Name=@"NOT_IN_GUILD")]
+		NOT_IN_GUILD = 1,
+		[ProtoEnum(Value=2, Name=@"GUILD_NOT_FOUND")]
+		GUILD_NOT_FOUND = 2,
 		[ProtoEnum(Value=3, Name=@"GUILD_FULL")]
 		GUILD_FULL = 3,
 		[ProtoEnum(Value=4, Name=@"GUILD_APPLICATIONS_FULL")]
