@@ -321,7 +321,7 @@ public sealed partial class GameSerializer {
         typeof(Protos.GameEventAward),
         typeof(Protos.GameEventType),
         typeof(Protos.Gear),
-        typeof(Protos.GearResponseCode),
+        typeof(global::GearResponseCode),
         typeof(Protos.InterstitialLink),
         typeof(Protos.InterstitialMessageEntry),
         typeof(Protos.PackCounter),
@@ -648,7 +648,7 @@ public sealed partial class GameSerializer {
             case 295: return Read((Protos.GameEventAward)value, source);
             case 296: return Read(value == null ? default(Protos.GameEventType) : (Protos.GameEventType)value, source);
             case 297: return Read((Protos.Gear)value, source);
-            case 298: return Read(value == null ? default(Protos.GearResponseCode) : (Protos.GearResponseCode)value, source);
+            case 298: return Read(value == null ? default(global::GearResponseCode) : (global::GearResponseCode)value, source);
             case 299: return Read(value == null ? default(Protos.InterstitialLink) : (Protos.InterstitialLink)value, source);
             case 300: return Read((Protos.InterstitialMessageEntry)value, source);
             case 301: return Read((Protos.PackCounter)value, source);
@@ -695,7 +695,7 @@ public sealed partial class GameSerializer {
             case 295: Write((Protos.GameEventAward)value, writer); break;
             case 296: Write((Protos.GameEventType)value, writer); break;
             case 297: Write((Protos.Gear)value, writer); break;
-            case 298: Write((Protos.GearResponseCode)value, writer); break;
+            case 298: Write((global::GearResponseCode)value, writer); break;
             case 299: Write((Protos.InterstitialLink)value, writer); break;
             case 300: Write((Protos.InterstitialMessageEntry)value, writer); break;
             case 301: Write((Protos.PackCounter)value, writer); break;
@@ -5927,7 +5927,7 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AssignGearResponse obj, ProtoWriter writer) {
-        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != global::GearResponseCode.RESPONSE_SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
         if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.GearUsed != null && obj.GearUsed != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.GearUsed, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
@@ -5938,7 +5938,7 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<global::GearResponseCode>(reader); break;
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: obj.GearUsed = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
@@ -6217,12 +6217,12 @@ public sealed partial class GameSerializer {
         return obj;
     }
 
-    static void Write(Protos.GearResponseCode value, ProtoWriter writer) {
+    static void Write(global::GearResponseCode value, ProtoWriter writer) {
         WriteEnum(1, value, writer);
     }
 
-    static Protos.GearResponseCode Read(Protos.GearResponseCode value, ProtoReader reader) {
-        return ReadEnum<Protos.GearResponseCode>(reader);
+    static global::GearResponseCode Read(global::GearResponseCode value, ProtoReader reader) {
+        return ReadEnum<global::GearResponseCode>(reader);
     }
 
     static void Write(Protos.InterstitialLink value, ProtoWriter writer) {
@@ -6453,7 +6453,7 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.SellGearResponse obj, ProtoWriter writer) {
-        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != global::GearResponseCode.RESPONSE_SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -6462,7 +6462,7 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<global::GearResponseCode>(reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

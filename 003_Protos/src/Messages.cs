@@ -386,10 +386,10 @@ namespace Protos {
 	[ProtoContract(Name=@"AssignGearResponse")]
 	[global::System.Serializable]
 	public class AssignGearResponse : IExtensible {
-		private GearResponseCode _responseCode;
+		private global::GearResponseCode _responseCode;
 		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GearResponseCode.SUCCESS)]
-		public GearResponseCode ResponseCode {
+		[global::System.ComponentModel.DefaultValueAttribute(global::GearResponseCode.RESPONSE_SUCCESS)]
+		public global::GearResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
 		}
@@ -7557,22 +7557,6 @@ namespace Protos {
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 
-	[ProtoContract(Name=@"GearResponseCode")]
-	public enum GearResponseCode {
-		[ProtoEnum(Value=0, Name=@"SUCCESS")]
-		SUCCESS = 0,
-		[ProtoEnum(Value=0, Name=@"RESPONSE_SUCCESS")]
-		RESPONSE_SUCCESS = 0,
-		[ProtoEnum(Value=1, Name=@"RESPONSE_CATEGORY_EXCLUSION")]
-		RESPONSE_CATEGORY_EXCLUSION = 1,
-		[ProtoEnum(Value=2, Name=@"RESPONSE_DUPLICATE_GEAR")]
-		RESPONSE_DUPLICATE_GEAR = 2,
-		[ProtoEnum(Value=3, Name=@"RESPONSE_AURAS_CANNOT_STACK")]
-		RESPONSE_AURAS_CANNOT_STACK = 3,
-		[ProtoEnum(Value=4, Name=@"RESPONSE_INVALID_PRESTIGE_GEAR")]
-		RESPONSE_INVALID_PRESTIGE_GEAR = 4,
-	}
-
 	[ProtoContract(Name=@"PlayerStats")]
 	[global::System.Serializable]
 	public class PlayerStats : IExtensible {
@@ -7696,10 +7680,10 @@ namespace Protos {
 	[ProtoContract(Name=@"SellGearResponse")]
 	[global::System.Serializable]
 	public class SellGearResponse : IExtensible {
-		private GearResponseCode _responseCode;
+		private global::GearResponseCode _responseCode;
 		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GearResponseCode.SUCCESS)]
-		public GearResponseCode ResponseCode {
+		[global::System.ComponentModel.DefaultValueAttribute(global::GearResponseCode.RESPONSE_SUCCESS)]
+		public global::GearResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
 		}
