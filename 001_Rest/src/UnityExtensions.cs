@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Profiling;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -4,6 +4,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2, CustomAxis = 3 }
+
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public struct Ray
@@ -51,6 +53,7 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get; set; }
 		public bool useOcclusionCulling { get; set; } = true;
 		public bool hdr { get; set; }
+		public TransparencySortMode transparencySortMode { get; set; }
 		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }
 		public Matrix4x4 projectionMatrix
 		{

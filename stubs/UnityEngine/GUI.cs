@@ -126,13 +126,16 @@ namespace UnityEngine
 		public GUIStyle horizontalSliderThumb = new GUIStyle { name = "horizontalsliderthumb" }, verticalSlider = new GUIStyle { name = "verticalslider" };
 		public GUIStyle verticalSliderThumb = new GUIStyle { name = "verticalsliderthumb" }, horizontalScrollbar = new GUIStyle { name = "horizontalscrollbar" };
 		public GUIStyle verticalScrollbar = new GUIStyle { name = "verticalscrollbar" }, scrollView = new GUIStyle { name = "scrollview" };
+		public GUIStyle horizontalScrollbarThumb = new GUIStyle { name = "horizontalscrollbarthumb" }, verticalScrollbarThumb = new GUIStyle { name = "verticalscrollbarthumb" };
+		public GUIStyle horizontalScrollbarLeftButton = new GUIStyle(), horizontalScrollbarRightButton = new GUIStyle();
+		public GUIStyle verticalScrollbarUpButton = new GUIStyle(), verticalScrollbarDownButton = new GUIStyle();
 		public GUIStyle[] customStyles = new GUIStyle[0];
 		public GUISettings settings = new GUISettings();
 
 		IEnumerable<GUIStyle> All()
 		{
 			foreach (GUIStyle s in new[] { box, label, textField, textArea, button, toggle, window, horizontalSlider, horizontalSliderThumb,
-				verticalSlider, verticalSliderThumb, horizontalScrollbar, verticalScrollbar, scrollView }) yield return s;
+				verticalSlider, verticalSliderThumb, horizontalScrollbar, verticalScrollbar, scrollView, horizontalScrollbarThumb, verticalScrollbarThumb }) yield return s;
 			if (customStyles != null) foreach (GUIStyle s in customStyles) yield return s;
 		}
 

@@ -6,6 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+	public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
 	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
 
 	public class Renderer : Component
@@ -85,6 +86,7 @@ namespace UnityEngine
 		public float spotAngle { get; set; } = 30f;
 		public int cullingMask { get; set; } = -1;
 		public LightShadows shadows { get; set; }
+		public LightRenderMode renderMode { get; set; }
 	}
 
 	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
