@@ -77,7 +77,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static event Action<bool> focusChanged;
 		public static event Action quitting;
 
 		// Set by the player: what Quit does (the stand-in does not end the process by itself).

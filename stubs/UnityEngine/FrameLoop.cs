@@ -126,7 +126,7 @@ namespace UnityEngine
 			co.m_stack.Push(routine);
 			s_coroutines.Add(co);
 			Advance(co);
-			if (co.m_done) s_coroutines.Remove(co);
+			if (co.m_done) Finished(co);
 			return co;
 		}
 
@@ -153,6 +153,7 @@ namespace UnityEngine
 			s_coroutines.Remove(co);
 		}
 
+
 		static void RunCoroutines(bool endOfFrame)
 		{
 			foreach (Coroutine co in s_coroutines.ToArray())
@@ -161,7 +162,19 @@ namespace UnityEngine
 				if (co.m_owner.m_destroyed) { Stop(co); continue; }
 				if (!Due(co)) continue;
 				Advance(co);
-				if (co.m_done) s_coroutines.Remove(co);
+				if (co.m_done) Finished(co);
+			}
+		}
+
+		// A coroutine that waits for one that has just ended goes on in the same frame.
+		static void Finished(Coroutine co)
+		{
+			s_coroutines.Remove(co);
+			foreach (Coroutine waiting in s_coroutines.ToArray())
+			{
+				if (waiting.m_waitCoroutine != co || waiting.m_done) continue;
+				Advance(waiting);
+				if (waiting.m_done) Finished(waiting);
 			}
 		}
 
