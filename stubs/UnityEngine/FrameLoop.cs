@@ -19,6 +19,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<float, Action>> s_scheduled = new List<KeyValuePair<float, Action>>();
+		static readonly List<Object> s_toDestroy = new List<Object>();
 		const float Epsilon = 1e-4f;
 
 		class Invocation
@@ -35,6 +36,7 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			DestroyPending();
 			Time.Advance(Step);
 			MonoBehaviour[] scripts = s_behaviours.ToArray();
 			foreach (MonoBehaviour mb in scripts)
@@ -51,6 +53,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in scripts)
 				if (mb.m_started && Runs(mb)) ScriptMethods.Call(mb, "LateUpdate");
 			RunCoroutines(true);
+			DestroyPending();
 			s_behaviours.RemoveAll(mb => { bool gone = mb.m_destroyed; if (gone) s_registered.Remove(mb); return gone; });
 		}
 
@@ -66,6 +69,7 @@ namespace UnityEngine
 			s_coroutines.Clear();
 			s_invokes.Clear();
 			s_scheduled.Clear();
+			s_toDestroy.Clear();
 			Time.ResetTime();
 		}
 
@@ -74,6 +78,21 @@ namespace UnityEngine
 		internal static void Register(MonoBehaviour mb)
 		{
 			if (s_registered.Add(mb)) s_behaviours.Add(mb);
+		}
+
+		internal static void QueueDestroy(Object obj)
+		{
+			if (!s_toDestroy.Contains(obj)) s_toDestroy.Add(obj);
+		}
+
+		static void DestroyPending()
+		{
+			while (s_toDestroy.Count > 0)
+			{
+				Object[] batch = s_toDestroy.ToArray();
+				s_toDestroy.Clear();
+				foreach (Object o in batch) Object.DestroyImmediate(o);
+			}
 		}
 
 		internal static void Schedule(float at, Action action) { s_scheduled.Add(new KeyValuePair<float, Action>(at, action)); }

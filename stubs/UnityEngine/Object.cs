@@ -58,13 +58,14 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !Compare(a, b); }
 		public static implicit operator bool(Object o) { return IsAlive(o); }
 
-		// Destruction happens at once (the engine waits for the end of the frame).
+		// As in the engine, the object goes at the end of the frame (called between frames: at the
+		// start of the next one); DestroyImmediate destroys at once.
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
 		{
 			if (!IsAlive(obj)) return;
-			if (t > 0f) { FrameLoop.Schedule(Time.time + t, () => DestroyImmediate(obj)); return; }
-			DestroyImmediate(obj);
+			if (t > 0f) FrameLoop.Schedule(Time.time + t, () => FrameLoop.QueueDestroy(obj));
+			else FrameLoop.QueueDestroy(obj);
 		}
 		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
