@@ -163,7 +163,7 @@ namespace UnityEngine
 				found = types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 				if (found != null) break;
 			}
-			s_cache[name] = found;
+			if (found != null) s_cache[name] = found;
 			return found;
 		}
 	}

@@ -192,6 +192,10 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(src.GetType()))
 				f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
+			// The stand-in's own components (camera, audio source, ...) keep their settings in plain fields.
+			for (Type t = src.GetType(); t != null && t.Assembly == typeof(Object).Assembly && t != typeof(Component) && t != typeof(Behaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly) f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
 		}
 
 		// Engine objects inside the copied tree point at their copies; arrays, lists and plain
