@@ -25,6 +25,8 @@ namespace UnityEngine
 
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
+		public float SqrMagnitude() { return x * x + y * y; }
+		public static float SqrMagnitude(Vector2 a) { return a.x * a.x + a.y * a.y; }
 		public Vector2 normalized { get { Vector2 v = this; v.Normalize(); return v; } }
 		public void Normalize()
 		{
