@@ -104,8 +104,8 @@ namespace UnityEngine
 		static Object LoadFile(string path)
 		{
 			Object asset;
-			if (s_loaded.TryGetValue(path, out asset) && asset != null) return asset;
 			string full = Path.Combine(Root, path);
+			if (s_loaded.TryGetValue(full, out asset) && asset != null) return asset;
 			string dir = Path.GetDirectoryName(full);
 			if (!Directory.Exists(dir)) return null;
 			string prefab = full + ".prefab";
@@ -116,7 +116,7 @@ namespace UnityEngine
 				if (file == null) return null;
 				asset = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 			}
-			s_loaded[path] = asset;
+			s_loaded[full] = asset;
 			return asset;
 		}
 	}
