@@ -1,7 +1,8 @@
-// Not in the engine: the stand-in's frame loop, which the player and the tests drive. One frame
-// runs Start (before a script's first Update), Update on every active, enabled script, then the
-// Invokes and coroutines that are due, then LateUpdate, then the coroutines waiting for the end
-// of the frame. Time advances by Step each frame.
+// Part of the engine stand-in (the engine has no such class): the frame loop, which the player
+// and the tests drive. One frame runs Start (before a script's first Update), Update on every
+// active, enabled script, then the Invokes and coroutines that are due, then LateUpdate, then the
+// coroutines waiting for the end of the frame, then the Destroys of the frame. Time advances by
+// Step each frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
-// Not in the engine: reads the stand-in's prefab text files and makes copies of game objects
-// (Instantiate), as the engine does with its serialized prefabs.
+// Part of the engine stand-in (the engine has no such class): reads the stand-in's prefab text
+// files and makes copies of game objects (Instantiate), as the engine does with its serialized
+// prefabs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
