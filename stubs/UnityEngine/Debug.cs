@@ -8,7 +8,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		// The stand-in plays as a release player.
+		public static bool isDebugBuild { get { return false; } }
 		public static bool developerConsoleVisible { get; set; }
 
 		static void Write(LogType type, string text)
