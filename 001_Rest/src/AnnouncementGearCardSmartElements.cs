@@ -1,6 +1,5 @@
 using UnityEngine;
 using iGUI;
-using iGUI.iTweenMethod;
 
 public class AnnouncementGearCardSmartElements : Elements, ILoggable
 {

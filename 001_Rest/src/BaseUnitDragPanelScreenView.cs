@@ -3,10 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using iGUI;
-using iGUISample;
-using Brinevik.CMS;
-using Brinevik.Analytics;
-using FacebookEnum;
 using Facebook.MiniJSON;
 
 public abstract class BaseUnitDragPanelScreenView : ScreenView, ILoggable, IDragUnitCollectionContext

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using iTweenTools;
 using Protos;
 using UnityEngine;
+using iGUI;
 using System.Collections;
 
 /// Provides the childmost view of the pve battle map state.

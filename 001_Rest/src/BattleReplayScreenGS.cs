@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UI;
-using Com.Zenneria;
 
 //core state to instantiate battle scenes for recorded playback
 public class BattleReplayScreenGS : BattleScreenGS

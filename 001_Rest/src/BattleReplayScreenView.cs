@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Game;
 using UnityEngine;
 
 public class BattleReplayScreenView : BattleScreenView

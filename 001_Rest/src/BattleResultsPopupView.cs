@@ -1,5 +1,3 @@
-using Digit.Foundation.Core.Models;
-using Digit.Foundation.Core.Models.Abilities;
 using iGUI;
 using System;
 using System.Collections;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using iGUI;
 using UnityEngine;
 using Protos;
-using UI;
 
 // core state for a battle scene
 public class BattleScreenGS : GameState

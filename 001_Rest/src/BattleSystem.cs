@@ -1,4 +1,3 @@
-using Session;
 using System;
 using System.Collections;
 using System.Collections.Generic;

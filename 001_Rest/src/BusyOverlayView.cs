@@ -1,7 +1,7 @@
-using Loki;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Global modal overlay drawn above all other UI. It darkens the screen or shows loading tips,

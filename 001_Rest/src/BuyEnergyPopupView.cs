@@ -1,7 +1,7 @@
-using Loki;
 using System;
 using System.Collections;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Popup offering a gem-paid energy refill, with a once-per-second countdown to the next energy

@@ -1,6 +1,5 @@
-using FullSerializer;
-using Loki;
 using UnityEngine;
+using iGUI;
 using Protos;
 using System.Collections;
 

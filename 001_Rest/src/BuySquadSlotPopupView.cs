@@ -1,5 +1,6 @@
 using Protos;
 using System.Collections;
+using iGUI;
 
 public class BuySquadSlotPopupView : PopupView
 {

@@ -1,4 +1,3 @@
-using Jam.Game.Utility;
 using UnityEngine;
 
 public class DirectBuyInterstitialPopupElements : Elements

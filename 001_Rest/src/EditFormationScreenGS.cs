@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Com.Scheduler;
-using MaskedMmrpg;
 using UnityEngine;
 
 public class EditFormationScreenGS : BaseUnitDragPanelScreen

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Environment;
 
 /// <summary>
 /// Pooled cache for environment GameObjects; releasing one also clears its lightmap entries and

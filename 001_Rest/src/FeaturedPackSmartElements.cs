@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using iGUI;
-using SharedResourcesLib.Client;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Protos;
 using UnityEngine;
-using StateMachine;
 using iGUI;
 
 public class FortifyScreenView : ScreenView, IDragUnitCollectionContext, IFortifySlotSmartElementCollectionContext

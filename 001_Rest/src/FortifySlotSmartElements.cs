@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using iGUI;
-using StaticData;
-using UI;
-using ProtoCom;
 
 /// <summary>
 /// One fortify slot on screen: shows the slotted unit or a pending candidate, and the stat gain it

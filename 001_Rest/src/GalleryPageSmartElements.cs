@@ -5,7 +5,6 @@ using UnityEngine;
 
 using iGUI;
 
-using StaticData;
 
 /// <summary>
 /// A gallery page made of a fixed 3x3 grid of nine portrait elements, built once and reused across

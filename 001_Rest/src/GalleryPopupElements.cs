@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using iGUI;
 using UnityEngine;
-using Wellezo.Core.Util;
 
 public class GalleryPopupElements : Elements
 {

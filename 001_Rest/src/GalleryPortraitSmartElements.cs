@@ -6,7 +6,6 @@ using UnityEngine;
 
 using iGUI;
 
-using StaticData;
 
 /// <summary>
 /// One gallery cell showing a promotion group: one image for the group plus badges for what is new,

@@ -4,7 +4,6 @@ using iGUI;
 
 using UnityEngine;
 
-using Wellezo.Core.Util;
 
 using Object = UnityEngine.Object;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using P31RestKit;
 using System;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JALVEDORData;
-using Injection;
 using iGUI;
 using UnityEngine;
 

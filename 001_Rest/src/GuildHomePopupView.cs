@@ -1,13 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Com.Scheduler;
-using Engine.Utility;
-using Injection;
-using pxpComponent;
 using UnityEngine;
-using iGUICommon;
-using FacebookService;
 using System.Linq;
 
 public class GuildHomePopupView : GuildCommonFooter

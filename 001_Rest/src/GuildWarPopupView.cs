@@ -1,19 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cytera.Valrevex.Common.DataModel;
-using Cytera.Valrevex.Common.Environment;
-using Cytera.Valrevex.Common.SEDcriteria.specifications;
-using Cytera.Valrevex.Common.SEDTO;
 using iGUI;
-using Cytera.Valrevex.Common;
 using ProtoBuf;
 using Protos;
 using UnityEngine;
-using UnityEngineExtensions;
-using Cytera.MobileNetwork;
-using Cytera.LaunchPadFramework;
-using Cytera.Mobile.MiniGameMatch.SupportedDOs;
 
 public class GuildWarPopupView : GuildCommonFooter
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Engine.Utility;
 using EASP.Tracking;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using ProtoDomain = Protos.InterstitialMessageEntry;
 using Protos;
 using System.Collections.Generic;
 using JsonFx.Json;

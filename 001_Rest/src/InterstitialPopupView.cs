@@ -1,9 +1,7 @@
-using GameMessages;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UI;
 using iGUI;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Galaxy.Marvel.Services;
 using UnityEngine;
 using System.Collections;
 using System;

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using iGUI;
-using Loggable;
-using Services;
 using UnityEngine;
-using Quanolix;
 
 public class ItemEquipPopupView : PopupView, IItemEquipPopupController
 {

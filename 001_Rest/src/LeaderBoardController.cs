@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using iGUI;
-using Thrive.Models.Contexts;
 public class LeaderBoardController : SmartScrollableListController<LeaderboardItemSmartElements>
 {
     public enum LeaderboardRowPlacement

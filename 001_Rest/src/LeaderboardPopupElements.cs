@@ -1,7 +1,5 @@
-using SimpleDialogs.Components;
 using iGUI;
 using UnityEngine;
-using Wellezo.Core.Util;
 
 /// <summary>
 /// Provides a reference to all the iGUI elements for the Leaderboard Popup

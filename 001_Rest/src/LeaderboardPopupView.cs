@@ -1,10 +1,8 @@
-using Game.Services.Client;
 using UnityEngine;
+using iGUI;
 using System.Collections;
 using System.Collections.Generic;
-using Game.MiniLogger;
 using System.Globalization;
-using Game.Encounter;
 using Protos;
 
 public class LeaderboardPopupView : PopupView

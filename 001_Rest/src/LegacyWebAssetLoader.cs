@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ObjUtility;
 using UnityEngine;
 
 public class LegacyWebAssetLoader:AssetLoaderBase, IAssetLoader, ILifecycleAware, ILoggable

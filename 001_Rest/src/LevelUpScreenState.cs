@@ -1,9 +1,5 @@
 using UnityEngine;
 using iGUI;
-using Hive;
-using Hive.Logging;
-using CommonLogger;
-using ClientFacingResourceProtos;
 using Protos;
 
 public class LevelUpScreenState : ScreenState<LevelUpScreenView>

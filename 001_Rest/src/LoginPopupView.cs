@@ -11,7 +11,6 @@ using Random = UnityEngine.Random;
 using Action = System.Action;
 using Action_String = System.Action<string>;
 using Protos;
-using Game;
 
 public class LoginPopupView : PopupView {
 	#region Constants

@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EA.Eac;
 using LANTENEX;
 using LANTENEX.Tracking;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Home screen game state. Loading runs in two gated phases: the view, the ally list and OnEnter

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using iGUI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class MainScreenView : ScreenView
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Shows a map's gathered loot in a fixed pool of slots from _lootModelList, filled in order:

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Shows a selected quest node's title, description, call-to-action text and mastery progress, laid

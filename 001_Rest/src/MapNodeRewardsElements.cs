@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Shows a node's reward preview: fixed gold, XP and gem amounts, plus an item slot that fades

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using iTween = iTweeniGUI;
 
 using UnityEngine;
+using iGUI;
 
 
 public class MissionLineSmartElements : Elements, ILoggable

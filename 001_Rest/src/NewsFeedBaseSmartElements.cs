@@ -4,6 +4,7 @@ using System.Linq;
 using iTween = iTweeniGUI;
 
 using UnityEngine;
+using iGUI;
 
 public abstract class NewsFeedBaseSmartElements : Elements, ILoggable
 {

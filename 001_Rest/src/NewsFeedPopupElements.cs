@@ -1,7 +1,5 @@
 using UnityEngine;
 using iGUI;
-using Wellezo.Zdk;
-using Wellezo.Zdk.Services.Clube;
 
 /// <summary>
 /// Provides a reference to all the iGUI elements for the News Feed Popup

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Popup listing news and offer messages: a horizontal strip of featured items above a vertical

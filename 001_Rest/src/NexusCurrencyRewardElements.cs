@@ -3,8 +3,6 @@ using System.Collections;
 using UnityEngine;
 using iGUI;
 using System.Collections.Generic;
-using Thrive.Models.Contexts;
-using Talnefen;
 
 [Serializable]
 public class NexusCurrencyRewardElements : MonoBehaviour

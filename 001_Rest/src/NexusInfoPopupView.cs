@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Popup showing details of the map passed in through transition info. Scrim, back and close all

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Com.Cymetec.ClientCore;
 using System.Collections;
 
 /// <summary>

@@ -1,24 +1,10 @@
-using Com.Cymetec.ClientFramework.Log;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using iGUI;
-using Com.Cymetec.ClientFramework;
-using Com.Cymetec.ClientFramework.Services.Resources;
-using Com.Cymetec.ClientFramework.Services.State;
-using Com.Cymetec.ClientFramework.Services.StaticData.Domain;
-using Com.Cymetec.ClientFramework.Services.StaticData.Combat.Battle.Model;
-using Com.Cymetec.ClientFramework.Services.UI;
-using Com.Cymetec.ClientFramework.Services.UI.State;
-using Com.Cymetec.ClientFramework.Services.UI.Popup;
-using Com.Cymetec.ClientFramework.Services.UI.Controller;
-using Com.Cymetec.ClientFramework.Services.UI.Controller.DataInterfaces;
-using Com.Cymetec.ClientFramework.Services.TimeInfo;
-using Com.Cymetec.ClientFramework.Services.Audio;
 
-using RedisMatchMakingUtil;
 
 public class PVPEventInfoPopupView : PopupView 
 {

@@ -1,12 +1,6 @@
 using iGUI;
-using Code.UI.Cache;
-using Game.Util;
-using Pixelplacement;
-using Game.Debug;
 using System.Collections.Generic;
 using System;
-using Services;
-using Game.Services.Impl;
 using UnityEngine;
 using Protos;
 

@@ -1,7 +1,4 @@
 using iGUI;
-using Code.UI.Cache;
-using Code.UI;
-using Game.Util;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

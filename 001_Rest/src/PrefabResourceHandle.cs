@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using ActionScript;
 using Object = UnityEngine.Object;
 
 /// <summary>

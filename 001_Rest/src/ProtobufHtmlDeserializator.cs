@@ -1,4 +1,3 @@
-using Galaxy.Marvel.Services;
 using System;
 /// <summary>
 /// Pulls a ResponseEnvelope out of an HTML page where each field is a span whose text comes after a

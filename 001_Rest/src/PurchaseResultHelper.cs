@@ -1,6 +1,4 @@
 using System;
-using Blaze;
-using Services;
 
 public class PurchaseResultHelper : ILifecycleAware, ILoggable
 {

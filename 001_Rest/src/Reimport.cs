@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using ProtoOutput;
 
 /// <summary>
 /// Holds no members, fields or methods.

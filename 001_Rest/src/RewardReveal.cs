@@ -1,5 +1,4 @@
 using System;
-using Jam.Game.Logging;
 
 /// <summary>
 /// One revealed reward that wraps exactly one unit, rune or gear definition.

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using iGUI;
-using Zenmetor.Localization;
-using ZenmetorMobile;
-using Loggable = ZenmetorMobile.Loggable;
 
 public class RuneRevealPopupView : PopupView
 {

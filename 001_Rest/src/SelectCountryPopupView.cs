@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using iGUI;
-using Zenmetor.Localization;
 using UnityEngine;
-using ZenmetorMobile;
 
 public class SelectCountryPopupView : PopupView
 {

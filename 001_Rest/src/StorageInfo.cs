@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wellezo.ScienceData.Schema;
 
 public class StorageInfo : ILoggable
 {

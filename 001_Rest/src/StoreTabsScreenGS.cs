@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using iGUI;
 using Protos;
-using Parse;
 using EASP;
 using EASP.Tracking;
 

@@ -1,6 +1,4 @@
 using System.Collections;
-using Synergy.DataLayer;
-using telroRen;
 using UnityEngine;
 
 public class TransactionRecoveryHelper: MonoBehaviour, ILoggable

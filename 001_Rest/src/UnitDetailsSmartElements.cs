@@ -5,8 +5,6 @@ using System.Text;
 using iGUI;
 using Protos;
 using UnityEngine;
-using CielaSpike;
-using UnitResource;
 
 public class UnitDetailsSmartElements : Elements
 {

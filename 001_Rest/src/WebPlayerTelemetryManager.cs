@@ -1,4 +1,3 @@
-using Rest;
 
 /// <summary>
 /// Creates and initializes the RiverModule lazily on the first event.

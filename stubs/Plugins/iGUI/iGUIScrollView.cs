@@ -180,10 +180,6 @@ namespace iGUI
 		}
 	}
 
-	public class iGUIScrollViewExposedBeforeDraw : iGUIScrollView
-	{
-	}
-
 	/// <summary>Lays its enabled children out one after another in its direction, with itemsMargin around each.</summary>
 	public class iGUIListBox : iGUIScrollView
 	{
@@ -228,10 +224,6 @@ namespace iGUI
 		{
 			return true;
 		}
-	}
-
-	public class iGUIListBoxExposedBeforeDraw : iGUIListBox
-	{
 	}
 
 	/// <summary>
