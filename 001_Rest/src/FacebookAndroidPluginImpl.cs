@@ -101,22 +101,22 @@ public class FacebookAndroidPluginImpl : IFacebookPlugin
 
 	public void GraphRequest(string path, Action<string, object> completionHandler)
 	{
-		Facebook.instance.graphRequest(path, completionHandler);
+		Prime31.Facebook.instance.graphRequest(path, completionHandler);
 	}
 
 	public void GraphRequest(string path, HTTPVerb verb, Action<string, object> completionHandler)
 	{
-		Facebook.instance.graphRequest(path, verb, completionHandler);
+		Prime31.Facebook.instance.graphRequest(path, verb, completionHandler);
 	}
 
 	public void GraphRequest(string path, HTTPVerb verb, Dictionary<string, object> parameters, Action<string, object> completionHandler)
 	{
-		Facebook.instance.graphRequest(path, verb, parameters, completionHandler);
+		Prime31.Facebook.instance.graphRequest(path, verb, parameters, completionHandler);
 	}
 
 	public void PostMessage(string message, Action<string, object> completionHandler)
 	{
-		Facebook.instance.postMessage(message, completionHandler);
+		Prime31.Facebook.instance.postMessage(message, completionHandler);
 	}
 	
 	/// <summary>

@@ -10,6 +10,7 @@ namespace iGUI
 	{
 		public RectOffset padding=new RectOffset();
 		public GUIStyle style=new GUIStyle();
+		public RectOffset itemsMargin=new RectOffset();
 
 		/// <summary>The area children are laid out in: the rect less the padding.</summary>
 		protected virtual Rect getChildArea()

@@ -82,6 +82,8 @@ namespace iGUI
 		public float min;
 		public float max=1f;
 		public float value;
+		[NonSerialized]
+		public bool isDragging;
 		public iGUIAction[] onValueChange=new iGUIAction[0];
 		[NonSerialized, HideInInspector]
 		public iGUIEventCallback valueChangeCallback;

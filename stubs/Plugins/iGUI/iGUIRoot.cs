@@ -62,6 +62,7 @@ namespace iGUI
 		}
 
 		public string codeTypeName;
+		public GUISkin guiSkin;
 		public string codeFilePath=string.Empty;
 		[NonSerialized]
 		public Type codeTypeRuntime;
@@ -137,6 +138,10 @@ namespace iGUI
 				codeComponentRuntime=this;
 			}
 			codeTypeRuntime=codeComponentRuntime.GetType();
+			if(guiSkin==null)
+			{
+				guiSkin=skin!=null?skin:ScriptableObject.CreateInstance<GUISkin>();
+			}
 			codeType=codeTypeRuntime;
 			instance=this;
 			root=this;

@@ -20,6 +20,8 @@ namespace iGUI
 		/// <summary>Content size; as for positionAndSize, values in (-2, 2) are fractions of the view.</summary>
 		public float areaWidth=1f;
 		public float areaHeight=1f;
+		private bool areaWidthRelative=true;
+		private bool areaHeightRelative=true;
 		public iGUILayout layout=iGUILayout.none;
 		[NonSerialized, HideInInspector]
 		public iGUIEventCallback scrollCompletedCallback;
@@ -32,8 +34,13 @@ namespace iGUI
 		protected override Rect getChildArea()
 		{
 			Rect view=base.getChildArea();
-			contentArea=new Rect(view.x,view.y,inputValueToRectValue(view.width,areaWidth),inputValueToRectValue(view.height,areaHeight));
+			contentArea=new Rect(view.x,view.y,areaValue(view.width,areaWidth,areaWidthRelative),areaValue(view.height,areaHeight,areaHeightRelative));
 			return contentArea;
+		}
+
+		private static float areaValue(float viewValue,float value,bool relative)
+		{
+			return relative?inputValueToRectValue(viewValue,value):value;
 		}
 
 		/// <summary>Children move with the scroll position.</summary>
@@ -103,22 +110,19 @@ namespace iGUI
 			setScrollPosition(new Vector2(x,scrollPosition.y));
 		}
 
-		public void setAreaHeight(bool refresh,float areaHeight)
+		/// <summary>Sets the content height, as a fraction of the view (relative) or in pixels.</summary>
+		public void setAreaHeight(bool relative,float areaHeight)
 		{
 			this.areaHeight=areaHeight;
-			if(refresh)
-			{
-				refreshRect();
-			}
+			areaHeightRelative=relative;
+			refreshRect();
 		}
 
-		public void setAreaWidth(bool refresh,float areaWidth)
+		public void setAreaWidth(bool relative,float areaWidth)
 		{
 			this.areaWidth=areaWidth;
-			if(refresh)
-			{
-				refreshRect();
-			}
+			areaWidthRelative=relative;
+			refreshRect();
 		}
 
 		public void scrollTo(Vector2 position)
@@ -184,7 +188,9 @@ namespace iGUI
 	public class iGUIListBox : iGUIScrollView
 	{
 		public iGUIListDirection direction=iGUIListDirection.TopToBottom;
-		public RectOffset itemsMargin=new RectOffset();
+		public bool reverseOrder;
+		/// <summary>When set, items sit in a grid of cells of this size instead of one line.</summary>
+		public Vector2 cellItemDims=Vector2.zero;
 
 		protected override void layoutItems()
 		{
@@ -192,7 +198,17 @@ namespace iGUI
 			Rect view=new Rect(rect.x+padding.left,rect.y+padding.top,rect.width-padding.left-padding.right,rect.height-padding.top-padding.bottom);
 			float offset=0f;
 			float across=0f;
-			foreach(iGUIElement item in items)
+			List<iGUIElement> ordered=new List<iGUIElement>(items);
+			if(reverseOrder)
+			{
+				ordered.Reverse();
+			}
+			if(cellItemDims.x>0f && cellItemDims.y>0f)
+			{
+				layoutGrid(ordered,view,horizontal);
+				return;
+			}
+			foreach(iGUIElement item in ordered)
 			{
 				if(item==null || !item.enabled)
 				{
@@ -218,6 +234,30 @@ namespace iGUI
 				item.updateRect(itemRect);
 			}
 			contentArea=horizontal?new Rect(view.x,view.y,offset,Mathf.Max(across,view.height)):new Rect(view.x,view.y,Mathf.Max(across,view.width),offset);
+		}
+
+		/// <summary>Cells fill a row (or a column when horizontal) before the next one starts.</summary>
+		private void layoutGrid(List<iGUIElement> ordered,Rect view,bool horizontal)
+		{
+			float cellWidth=cellItemDims.x+itemsMargin.left+itemsMargin.right;
+			float cellHeight=cellItemDims.y+itemsMargin.top+itemsMargin.bottom;
+			int perLine=Mathf.Max(1,Mathf.FloorToInt(horizontal?view.height/cellHeight:view.width/cellWidth));
+			int index=0;
+			foreach(iGUIElement item in ordered)
+			{
+				if(item==null || !item.enabled)
+				{
+					continue;
+				}
+				int line=index/perLine;
+				int place=index%perLine;
+				float x=horizontal?line*cellWidth:place*cellWidth;
+				float y=horizontal?place*cellHeight:line*cellHeight;
+				item.updateRect(new Rect(view.x+x+itemsMargin.left,view.y+y+itemsMargin.top,cellItemDims.x,cellItemDims.y));
+				index++;
+			}
+			int lines=(index+perLine-1)/perLine;
+			contentArea=horizontal?new Rect(view.x,view.y,lines*cellWidth,view.height):new Rect(view.x,view.y,view.width,lines*cellHeight);
 		}
 
 		protected override bool needsRefresh()

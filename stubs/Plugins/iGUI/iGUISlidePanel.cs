@@ -9,6 +9,9 @@ namespace iGUI
 	public class iGUISlidePanel : iGUIContainer
 	{
 		public GUIStyle seperatorStyle=new GUIStyle();
+		public GUIStyle selectedStyle=new GUIStyle();
+		public GUIStyle nonSelectedStyle=new GUIStyle();
+		public bool enableHorizontalScrollingByWheel;
 		public iGUIAction[] onPanelChange=new iGUIAction[0];
 		[NonSerialized, HideInInspector]
 		public iGUIEventCallback panelChangeCallback;
@@ -69,6 +72,12 @@ namespace iGUI
 			{
 				m_activePanel=Mathf.Max(0,itemCount-1);
 			}
+		}
+
+		/// <summary>Moves a page in without laying the panel out; addPanelBulkDone follows the batch.</summary>
+		public void addPanelBulk(iGUIElement panel)
+		{
+			panel.transform.parent=transform;
 		}
 
 		/// <summary>Lays the pages out once after a batch of pages was moved in.</summary>

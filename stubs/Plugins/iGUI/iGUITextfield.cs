@@ -12,6 +12,9 @@ namespace iGUI
 		public string placeholder=string.Empty;
 		public int maxLength;
 		public bool isPassword;
+		public TouchScreenKeyboardType keyboardType=TouchScreenKeyboardType.Default;
+		[NonSerialized]
+		public bool isFocused;
 		public GUIStyle style=new GUIStyle();
 		public iGUIAction[] onValueChange=new iGUIAction[0];
 		public iGUIAction[] onFocus=new iGUIAction[0];
@@ -37,6 +40,25 @@ namespace iGUI
 			initActions(onValueChange);
 			initActions(onFocus);
 			initActions(onBlur);
+		}
+
+		/// <summary>Gives the field the keyboard focus.</summary>
+		public void focus()
+		{
+			if(!isFocused)
+			{
+				isFocused=true;
+				triggerEvent("Focus");
+			}
+		}
+
+		public void blur()
+		{
+			if(isFocused)
+			{
+				isFocused=false;
+				triggerEvent("Blur");
+			}
 		}
 
 		/// <summary>Sets the text as typing does: cut to maxLength, then ValueChange when it differs.</summary>
