@@ -3,8 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using iGUI;
 using Protos;
-using EASP;
-using EASP.Tracking;
+using static EASP.Tracking;
 
 #region Variable Objects
 
