@@ -1,10 +1,5 @@
 using System;
 using UnityEngine;
-<<<<<<< HEAD
-using EASP.Tracking;
-=======
-using Engine.Utility;
->>>>>>> main
 
 /// <summary>
 /// <para>Initial game state</para>

@@ -2,13 +2,6 @@ using System;
 using UnityEngine;
 using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-<<<<<<< HEAD
-=======
-using PlayerAction = System.Action<NexusPlayer.Player>;
-using AllianceSideAction = System.Action<NexusPlayer.AllianceSide>;
-using UnitAction = System.Action<NexusPlayer.Unit>;
-using JetBrains.Annotations;
->>>>>>> main
 
 /// <summary>
 /// Starts a revenge match and passes the match-making reply to the find-player service to fill in

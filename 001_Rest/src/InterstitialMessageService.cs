@@ -3,13 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-<<<<<<< HEAD
-=======
-using PlayerAction = System.Action<NexusPlayer.Player>;
-using AllianceSideAction = System.Action<NexusPlayer.AllianceSide>;
-using UnitAction = System.Action<NexusPlayer.Unit>;
-using JetBrains.Annotations;
->>>>>>> main
 
 /// <summary>
 /// Fetches interstitial and news feed messages, filters and normalizes them into the domain, and

@@ -1,13 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-<<<<<<< HEAD
-using LANTENEX;
-using LANTENEX.Tracking;
-=======
-using EA.Eac;
 using static EASP.Tracking;
->>>>>>> main
 using UnityEngine;
 using iGUI;
 
