@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Dependency Injection
-using strange.extensions.injector.api;
 
 namespace REST
 {

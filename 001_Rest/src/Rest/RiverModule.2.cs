@@ -6,7 +6,6 @@ using System.Text;
 using UnityEngine;
 
 // Dependency Injection
-using strange.extensions.injector.api;
 
 namespace REST
 {

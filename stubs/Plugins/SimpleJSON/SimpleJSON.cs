@@ -1,5 +1,6 @@
 // Stand-in for the SimpleJSON library (namespace SimpleJSON): a JSON tree of nodes that parses and
 // writes JSON for real; parsing hands on to System.Text.Json. Only the members the project uses.
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -8,12 +9,28 @@ using System.Text.Json;
 
 namespace SimpleJSON
 {
-	public abstract class JSONNode
+	public abstract class JSONNode : IEnumerable
 	{
 		public virtual JSONNode this[string key]
 		{
 			get { return new JSONMissing(); }
 			set { }
+		}
+
+		public virtual JSONNode this[int index]
+		{
+			get { return new JSONMissing(); }
+			set { }
+		}
+
+		public virtual int Count
+		{
+			get { return 0; }
+		}
+
+		public virtual IEnumerator GetEnumerator()
+		{
+			yield break;
 		}
 
 		public virtual string Value
@@ -42,6 +59,22 @@ namespace SimpleJSON
 		public virtual bool Contains(string key)
 		{
 			return false;
+		}
+
+		/// <summary>A node equals a string with the same value (so "105" finds the number text).</summary>
+		public override bool Equals(object obj)
+		{
+			string text=obj as string;
+			if(text!=null)
+			{
+				return Value==text;
+			}
+			return ReferenceEquals(this,obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
 		}
 
 		public override string ToString()
@@ -151,6 +184,28 @@ namespace SimpleJSON
 	{
 		private readonly List<JSONNode> list=new List<JSONNode>();
 
+		public override JSONNode this[int index]
+		{
+			get
+			{
+				return index>=0 && index<list.Count?list[index]:new JSONMissing();
+			}
+			set
+			{
+				list[index]=value??new JSONNull();
+			}
+		}
+
+		public override int Count
+		{
+			get { return list.Count; }
+		}
+
+		public override IEnumerator GetEnumerator()
+		{
+			return list.GetEnumerator();
+		}
+
 		public override void Add(string key,JSONNode item)
 		{
 			list.Add(item??new JSONNull());
@@ -245,9 +300,14 @@ namespace SimpleJSON
 		}
 	}
 
-	/// <summary>What a lookup of a missing key gives: an empty value.</summary>
+	/// <summary>What a lookup of a missing key gives: an empty value, or an empty array.</summary>
 	internal class JSONMissing : JSONNode
 	{
+		public override JSONArray AsArray
+		{
+			get { return new JSONArray(); }
+		}
+
 		internal override void Write(Utf8JsonWriter writer)
 		{
 			writer.WriteNullValue();
