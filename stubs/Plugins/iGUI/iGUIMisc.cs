@@ -15,6 +15,31 @@ namespace iGUI
 		public Type codeType;
 		[NonSerialized]
 		public MonoBehaviour codeComponent;
+
+		/// <summary>
+		/// A smart object left blank (no code type named) belongs to the code component of the
+		/// element tree it sits in: the nearest behaviour up the parents that is not part of iGUI.
+		/// </summary>
+		void Awake()
+		{
+			if(!string.IsNullOrEmpty(codeTypeName))
+			{
+				return;
+			}
+			for(Transform t=transform.parent;t!=null && codeComponent==null;t=t.parent)
+			{
+				foreach(MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+				{
+					if(!(behaviour is iGUIElement) && !(behaviour is iGUIAction) && !(behaviour is iGUISmartObject))
+					{
+						codeComponent=behaviour;
+						break;
+					}
+				}
+			}
+			codeType=codeComponent!=null?codeComponent.GetType():GetType();
+			codeTypeName=codeType.FullName;
+		}
 	}
 
 	/// <summary>A frame animation of an element's texture.</summary>
