@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Engine.Utility;
 
 /// <summary>
 /// <para>Initial game state</para>

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EA.Eac;
 using static EASP.Tracking;
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Home screen game state. Loading runs in two gated phases: the view, the ally list and OnEnter
