@@ -127,9 +127,9 @@ public class BootupGS : GameState
 	{
 		// The new version is stored before the event is sent, so each version change is reported
 		// at most once.
-		if (LocalPrefs.GetSharedString(LAST_GAME_VERSION, string.Empty) != Client.Instance.GetInternalVersion())
+		if (LocalPrefs.Instance.GetSharedString(LAST_GAME_VERSION, string.Empty) != Client.Instance.GetInternalVersion())
 		{
-			LocalPrefs.SetSharedString(LAST_GAME_VERSION, Client.Instance.GetInternalVersion());
+			LocalPrefs.Instance.SetSharedString(LAST_GAME_VERSION, Client.Instance.GetInternalVersion());
 
 			// The value is "external:internal", for example "1.2:345".
 			EASPProxy.SendRequiredTelemetryEvent(EASP.Tracking.EventType.EVT_APPSTART_AFTERUPGRADE,

@@ -103,27 +103,27 @@ public class LoginGS : GameState
     public override void OnEnter()
     {
         _view.Startup("LoginScreenV", ViewReady, false);
-        if (LocalPrefs.HasSharedKey(HAS_LOGGED_IN_VIA_FACEBOOK_KEY))
+        if (LocalPrefs.Instance.HasSharedKey(HAS_LOGGED_IN_VIA_FACEBOOK_KEY))
         {
-            _hasPreviouslyLoggedInViaFacebook = (LocalPrefs.GetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 0) == 1) ? true : false;
+            _hasPreviouslyLoggedInViaFacebook = (LocalPrefs.Instance.GetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 0) == 1) ? true : false;
         }
         else
         {
             _hasPreviouslyLoggedInViaFacebook = false;
         }
 
-        if (LocalPrefs.HasSharedKey(HAS_ACCEPTED_EULA_KEY))
+        if (LocalPrefs.Instance.HasSharedKey(HAS_ACCEPTED_EULA_KEY))
         {
-            _hasAcceptedEula = (LocalPrefs.GetSharedInt(HAS_ACCEPTED_EULA_KEY, 0) == 1) ? true : false;
+            _hasAcceptedEula = (LocalPrefs.Instance.GetSharedInt(HAS_ACCEPTED_EULA_KEY, 0) == 1) ? true : false;
         }
         else
         {
             _hasAcceptedEula = false;
         }
 
-        if (LocalPrefs.HasSharedKey(GUEST_USER_NAME_KEY))
+        if (LocalPrefs.Instance.HasSharedKey(GUEST_USER_NAME_KEY))
         {
-            _guestUserName = LocalPrefs.GetSharedString(GUEST_USER_NAME_KEY, string.Empty);
+            _guestUserName = LocalPrefs.Instance.GetSharedString(GUEST_USER_NAME_KEY, string.Empty);
         }
         else
         {
@@ -132,7 +132,7 @@ public class LoginGS : GameState
 
         // A stored launch flag marks an earlier successful guest login. Both login buttons clear
         // this flag.
-        _needsToSeeGuestUpgradeChallenge = LocalPrefs.HasSharedKey(HAS_LAUNCHED_GAME_KEY);
+        _needsToSeeGuestUpgradeChallenge = LocalPrefs.Instance.HasSharedKey(HAS_LAUNCHED_GAME_KEY);
     }
 
     /// <summary>
@@ -253,7 +253,7 @@ public class LoginGS : GameState
 
     private void SwitchToEulaOrPlayerNameState()
     {
-        bool hasSelecteName = LocalPrefs.GetSharedBool(HAS_SELECTED_NAME_KEY, false);
+        bool hasSelecteName = LocalPrefs.Instance.GetSharedBool(HAS_SELECTED_NAME_KEY, false);
 
         if (!hasSelecteName)
         {
@@ -314,9 +314,9 @@ public class LoginGS : GameState
     public void ResetPlayer()
     {
         // Only the launch and Facebook flags are cleared here. The EULA and name flags are kept.
-        LocalPrefs.DeleteSharedKey(HAS_LAUNCHED_GAME_KEY, saveToDisk: true);
-		LocalPrefs.DeleteSharedKey(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, saveToDisk: true);
-		LocalPrefs.Save();
+        LocalPrefs.Instance.DeleteSharedKey(HAS_LAUNCHED_GAME_KEY, saveToDisk: true);
+		LocalPrefs.Instance.DeleteSharedKey(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, saveToDisk: true);
+		LocalPrefs.Instance.Save();
 
         Services.ResetPlayer.Invoke(new ServiceActions() { Failed = a => Debug.LogError("Failed to reset player") });
     }
@@ -326,8 +326,8 @@ public class LoginGS : GameState
         AudioPoolSystem.Instance.PlayUIButtonClick();
 
         // The EULA flag is stored as 1. OnEnter treats only the value 1 as accepted.
-        LocalPrefs.SetSharedInt(HAS_ACCEPTED_EULA_KEY, 1, true);
-        LocalPrefs.Save();
+        LocalPrefs.Instance.SetSharedInt(HAS_ACCEPTED_EULA_KEY, 1, true);
+        LocalPrefs.Instance.Save();
         LeaveLogin();
     }
 
@@ -492,9 +492,9 @@ public class LoginGS : GameState
 
         Domain.Player.Name = _guestUserName;
 
-        LocalPrefs.SetSharedBool(HAS_SELECTED_NAME_KEY, true, true);
-        LocalPrefs.SetSharedString(GUEST_USER_NAME_KEY, _guestUserName, true);
-        LocalPrefs.Save();
+        LocalPrefs.Instance.SetSharedBool(HAS_SELECTED_NAME_KEY, true, true);
+        LocalPrefs.Instance.SetSharedString(GUEST_USER_NAME_KEY, _guestUserName, true);
+        LocalPrefs.Instance.Save();
     }
 
     private void OnUpdateNameFailed(string error)
@@ -521,7 +521,7 @@ public class LoginGS : GameState
             if (string.IsNullOrEmpty(_guestUserName))
             {
                 _guestUserName = GetRandomDACharName();
-                LocalPrefs.SetSharedString(GUEST_USER_NAME_KEY, _guestUserName, true);
+                LocalPrefs.Instance.SetSharedString(GUEST_USER_NAME_KEY, _guestUserName, true);
             }
 
             Debug.Log("Doing guest auth call...");
@@ -619,7 +619,7 @@ public class LoginGS : GameState
         if (_guestAuthRetryCount < MAX_GUEST_AUTH_RETRIES)
         {
             _guestUserName = GetRandomDACharName();
-            LocalPrefs.SetSharedString(GUEST_USER_NAME_KEY, _guestUserName, true);
+            LocalPrefs.Instance.SetSharedString(GUEST_USER_NAME_KEY, _guestUserName, true);
             GuestAuthenticate();
         }
         else
@@ -637,8 +637,8 @@ public class LoginGS : GameState
     private void GuestAuthSucceeded()
     {
         Debug.Log("First launch, proceeding to game as guest...");
-        LocalPrefs.SetSharedInt(HAS_LAUNCHED_GAME_KEY, 1, true);
-        LocalPrefs.Save();
+        LocalPrefs.Instance.SetSharedInt(HAS_LAUNCHED_GAME_KEY, 1, true);
+        LocalPrefs.Instance.Save();
         DoPlayerRPCs();
     }
 
@@ -651,7 +651,7 @@ public class LoginGS : GameState
         // which then takes one of the other branches.
         if (Domain.Authentication.BindChallenge)
         {
-            LocalPrefs.SetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 1, true);
+            LocalPrefs.Instance.SetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 1, true);
 
             MessageManager.Instance.ShowConfirmMessage(
                 LocalizationManager.Instance.LocalizeString(LOGIN_CONFIRM_BIND_TITLE_STRING),
@@ -683,7 +683,7 @@ public class LoginGS : GameState
         }
         else
         {
-            LocalPrefs.SetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 1, true);
+            LocalPrefs.Instance.SetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 1, true);
             DoPlayerRPCs();
         }
     }
@@ -731,7 +731,7 @@ public class LoginGS : GameState
     private void SwitchYes()
     {
         Debug.Log("Switch confirmed");
-        LocalPrefs.SetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 1, true);
+        LocalPrefs.Instance.SetSharedInt(HAS_LOGGED_IN_VIA_FACEBOOK_KEY, 1, true);
         // The authentication is kept aside, Domain is reset, and then the authentication is
         // restored. This clears the previous account's player data while the new Facebook session
         // stays in place.

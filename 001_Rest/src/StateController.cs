@@ -1,0 +1,133 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs the game's states. Game states (<see cref="GameState"/>) sit on a stack: Go replaces the
+/// whole stack with the new state, and only the topmost state gets OnUpdate each frame (a modal
+/// state decides itself whether the states under it update). View states (<see cref="State"/>)
+/// are entered one at a time through EnterState, which exits the current one first and can hold a
+/// busy overlay up until the new one reports that it has entered.
+/// </summary>
+public class StateController : MonoBehaviour, ILoggable
+{
+    [Inject]
+    private IInjector _injector;
+
+    private static StateController _instance;
+
+    private readonly List<GameState> _stateStack = new List<GameState>();
+    private readonly Stack<State> _meStates = new Stack<State>();
+    private State _currentState;
+    private BusyOverlay _transitionBO;
+
+    public static StateController Instance
+    {
+        get { return _instance ?? (_instance = Injector.Instance.Get<StateController>()); }
+    }
+
+    /// <summary>
+    /// The topmost game state, or null before the first Go.
+    /// </summary>
+    public GameState ActiveState
+    {
+        get { return _stateStack.Count > 0 ? _stateStack[_stateStack.Count - 1] : null; }
+    }
+
+    public State CurrentState
+    {
+        get { return _currentState; }
+    }
+
+    public TGameState Go<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
+    {
+        return (TGameState)Go(typeof(TGameState), transitionInfo);
+    }
+
+    /// <summary>
+    /// Exits every state on the stack, topmost first, then enters a new instance of the given type.
+    /// </summary>
+    public GameState Go(Type stateType, Hashtable transitionInfo = null)
+    {
+        while (_stateStack.Count > 0)
+        {
+            GameState leaving = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leaving.OnExit();
+        }
+
+        GameState gameState;
+        try
+        {
+            gameState = (GameState)Activator.CreateInstance(stateType);
+        }
+        catch (Exception e)
+        {
+            this.LogError("Could not create state " + stateType.Name + ": " + (e.InnerException ?? e));
+            return null;
+        }
+        gameState.TransitionInfo = transitionInfo;
+        _stateStack.Add(gameState);
+        this.Log("Entering " + stateType.Name);
+        gameState.OnEnter();
+        return gameState;
+    }
+
+    void Update()
+    {
+        GameState active = ActiveState;
+        if (active != null)
+        {
+            active.OnUpdate();
+        }
+    }
+
+    public TState EnterState<TState>(Hashtable transitionInfo = null, BusyOverlay.BusyOverlayMode busyMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = BusyOverlay.DEFAULT_TIP_MESSAGE_KEY) where TState : State, new()
+    {
+        if (busyMode != BusyOverlay.BusyOverlayMode.disabled && busyMode != BusyOverlay.BusyOverlayMode.existing)
+        {
+            HideTransitionBO();
+            _transitionBO = new BusyOverlay();
+            _injector.Inject(_transitionBO);
+            _transitionBO.Show(busyMode, busyOverlayDelay, tipsMessageKey);
+        }
+
+        if (_currentState != null)
+        {
+            State leaving = _currentState;
+            _currentState = null;
+            leaving.SC_Exit(true, null);
+        }
+
+        TState state = new TState();
+        _injector.Inject(state);
+        state.TransitionInfo = transitionInfo;
+        _currentState = state;
+        this.Log("Entering " + typeof(TState).Name);
+        state.SC_Enter(entered => HideTransitionBO());
+        return state;
+    }
+
+    public bool IsStateActive(Type stateType)
+    {
+        return _currentState != null && _currentState.GetType() == stateType;
+    }
+
+    /// <summary>
+    /// Keeps the current view state while a popup is opened over it from the main screen.
+    /// </summary>
+    public void PushMEState()
+    {
+        _meStates.Push(_currentState);
+    }
+
+    public void HideTransitionBO()
+    {
+        if (_transitionBO != null)
+        {
+            _transitionBO.Hide();
+            _transitionBO = null;
+        }
+    }
+}

@@ -1,0 +1,347 @@
+using System;
+using iGUI;
+using UnityEngine;
+
+/// <summary>
+/// A view drawn by an iGUI prefab: the prefab named with SetPrefab is loaded through the
+/// ResourceCache ("ui." + name) or, with SetUseBuiltInResources, straight from Resources. Its root
+/// must carry an iGUIRoot and the view's Elements. Each UIC_ step reports to its callback on the
+/// next frame, after the step has returned.
+/// </summary>
+public class UIView : View
+{
+    protected Elements _elements;
+    protected GameObject _mainPrefab;
+    private ResourceHandle _mainPrefabHandle;
+    private int _depth;
+    private bool _depthSet;
+    private bool _inputEnabled;
+
+    protected iGUIRoot Root { get; private set; }
+
+    public Elements BaseElements
+    {
+        get { return _elements; }
+    }
+
+    protected void Complete(UIC_Callback callback, bool result = true)
+    {
+        if (callback == null)
+        {
+            return;
+        }
+        CoroutineCreator coroutineCreator = _coroutineCreator ?? CoroutineCreator.Instance;
+        coroutineCreator.DelayActionOneFrame(() => callback(this, result));
+    }
+
+    #region Load Methods
+    public override bool UIC_Initialize(UIC_Callback callback = null)
+    {
+        Initialized = true;
+        Complete(callback);
+        return true;
+    }
+
+    public override bool UIC_LoadState(UIC_Callback callback = null)
+    {
+        StateLoaded = true;
+        Complete(callback);
+        return true;
+    }
+
+    public override bool UIC_LoadMainPrefab(UIC_Callback callback = null)
+    {
+        if (string.IsNullOrEmpty(_prefabName))
+        {
+            this.LogError(Name + " has no prefab set");
+            return false;
+        }
+        if (_useBuiltInResources)
+        {
+            UnityEngine.Object prefab = Resources.Load(_prefabName);
+            OnMainPrefabLoaded(prefab != null ? (GameObject)UnityEngine.Object.Instantiate(prefab) : null, callback);
+        }
+        else
+        {
+            ResourceCache resourceCache = _resourceCache ?? ResourceCache.Instance;
+            resourceCache.GetResource(UI_PREFAB_PREFIX + _prefabName,
+                (handle, payload) =>
+                {
+                    _mainPrefabHandle = handle;
+                    OnMainPrefabLoaded((GameObject)handle.Get(), callback);
+                }, null,
+                (error, payload) =>
+                {
+                    this.LogError("Unable to load the prefab of " + Name + ": " + error);
+                    Complete(callback, false);
+                });
+        }
+        return true;
+    }
+
+    private void OnMainPrefabLoaded(GameObject mainPrefab, UIC_Callback callback)
+    {
+        if (mainPrefab == null)
+        {
+            this.LogError("Prefab " + _prefabName + " of " + Name + " does not exist");
+            Complete(callback, false);
+            return;
+        }
+        _mainPrefab = mainPrefab;
+        Root = mainPrefab.GetComponent<iGUIRoot>();
+        _elements = mainPrefab.GetComponent<Elements>();
+        if (Root == null || _elements == null)
+        {
+            this.LogError("Prefab " + _prefabName + " of " + Name + " needs an iGUIRoot and an Elements on its root");
+            Complete(callback, false);
+            return;
+        }
+        mainPrefab.SetActive(true);
+        Root.opacity = 0f;
+        Root.setEnabled(false);
+        Root.depth = Depth;
+        Root.passive = !_inputEnabled;
+        Complete(callback);
+    }
+
+    public override bool UIC_LoadUIResources(UIC_Callback callback = null)
+    {
+        UIResourcesLoaded = true;
+        Complete(callback);
+        return true;
+    }
+
+    public override bool UIC_Show(UIC_Callback callback = null)
+    {
+        if (Root == null)
+        {
+            return false;
+        }
+        Root.setEnabled(true);
+        TickPresentationChg();
+        Complete(callback);
+        return true;
+    }
+
+    public override bool UIC_Hide(UIC_Callback callback = null)
+    {
+        if (Root == null || !Root.enabled)
+        {
+            Complete(callback);
+            return true;
+        }
+        FadeOut(view => Complete(callback));
+        return true;
+    }
+
+    public override bool UIC_Destroy(UIC_Callback callback = null)
+    {
+        FinishPendingFade();
+        if (_elements != null)
+        {
+            _elements.Shutdown();
+        }
+        if (_mainPrefabHandle != null)
+        {
+            _mainPrefabHandle.Release();
+            _mainPrefabHandle = null;
+        }
+        else if (_mainPrefab != null)
+        {
+            UnityEngine.Object.Destroy(_mainPrefab);
+        }
+        _mainPrefab = null;
+        _elements = null;
+        Root = null;
+        ReadyToShow = false;
+        Complete(callback);
+        return true;
+    }
+    #endregion
+
+    #region View Properties
+    public override bool Visible
+    {
+        get { return Root != null && Root.enabled && Root.gameObject.activeInHierarchy; }
+    }
+
+    public override bool Enabled
+    {
+        get { return Root != null && Root.enabled; }
+        set { base.Enabled = value; }
+    }
+
+    public override bool UIC_Enabled
+    {
+        set
+        {
+            if (Root != null)
+            {
+                Root.setEnabled(value);
+            }
+            base.UIC_Enabled = value;
+        }
+    }
+
+    public override float Opacity
+    {
+        get { return Root != null ? Root.opacity : 0f; }
+        set
+        {
+            if (Root != null)
+            {
+                Root.opacity = value;
+            }
+            base.Opacity = value;
+        }
+    }
+
+    public override int Depth
+    {
+        get
+        {
+            if (!_depthSet)
+            {
+                _depth = InitialDepth;
+                _depthSet = true;
+            }
+            return _depth;
+        }
+        set { base.Depth = value; }
+    }
+
+    public override int UIC_Depth
+    {
+        set
+        {
+            _depth = value;
+            _depthSet = true;
+            if (Root != null)
+            {
+                Root.depth = value;
+            }
+            base.UIC_Depth = value;
+        }
+    }
+
+    public override bool InputEnabled
+    {
+        get { return _inputEnabled; }
+        set
+        {
+            _inputEnabled = value;
+            if (Root != null)
+            {
+                Root.passive = !value;
+            }
+            base.InputEnabled = value;
+        }
+    }
+
+    public override float DefaultFadeInDuration()
+    {
+        return DEFAULT_POPUP_FADE_DURATION;
+    }
+
+    public override float DefaultFadeOutDuration()
+    {
+        return DEFAULT_POPUP_FADE_DURATION;
+    }
+
+    public virtual bool IsTooltipShouldBeShown()
+    {
+        return true;
+    }
+    #endregion
+}
+
+/// <summary>
+/// A full screen. Only one screen shows at a time: a new one fades the previous one out.
+/// </summary>
+public class ScreenView : UIView
+{
+    public override ViewType ViewType { get { return ViewType.Screen; } }
+    public override int InitialDepth { get { return 300; } }
+}
+
+/// <summary>
+/// A popup over the current screen, with a scrim behind it that takes the clicks around it.
+/// </summary>
+public class PopupView : UIView
+{
+    public override ViewType ViewType { get { return ViewType.Popup; } }
+    public override int InitialDepth { get { return 200; } }
+    public override bool UseScrim { get { return true; } }
+}
+
+/// <summary>
+/// A message box above screens and popups.
+/// </summary>
+public class MessageView : UIView
+{
+    public enum ConsumeMultipleType
+    {
+        NONE,
+        IDENTICAL,
+        RARITY,
+        FACTION
+    }
+
+    public override ViewType ViewType { get { return ViewType.Message; } }
+    public override int InitialDepth { get { return 150; } }
+    public override bool Modal { get { return true; } }
+    public override bool UseScrim { get { return true; } }
+}
+
+/// <summary>
+/// A view that stays over everything else (the busy overlay).
+/// </summary>
+public class GlobalView : UIView
+{
+    public override ViewType ViewType { get { return ViewType.Global; } }
+    public override int InitialDepth { get { return 100; } }
+}
+
+/// <summary>
+/// The dimmed backdrop the UI controller puts right behind the frontmost view that uses a scrim;
+/// a click on it goes to that view (UIC_OnScrimClicked).
+/// </summary>
+public class ScrimView : GlobalView
+{
+    private float _prefabOpacity = -1f;
+
+    private ScrimElements Elements
+    {
+        get { return (ScrimElements)BaseElements; }
+    }
+
+    public override bool UIC_Initialize(UIC_Callback callback = null)
+    {
+        SetPrefab("Prefabs/ScrimV");
+        SetUseBuiltInResources(true);
+        return base.UIC_Initialize(callback);
+    }
+
+    public override void UIC_OnReadyToShow()
+    {
+        base.UIC_OnReadyToShow();
+        Elements.BackgroundImage.clickCallback = element => UIC.OnScrimClicked();
+        _prefabOpacity = Elements.BackgroundImage.opacity;
+    }
+
+    public void setOpacity(float opacity)
+    {
+        if (Elements != null)
+        {
+            Elements.BackgroundImage.opacity = opacity;
+        }
+    }
+
+    public void resetOpacity()
+    {
+        if (Elements != null && _prefabOpacity >= 0f)
+        {
+            Elements.BackgroundImage.opacity = _prefabOpacity;
+        }
+    }
+}
