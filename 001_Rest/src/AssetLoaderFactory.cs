@@ -24,7 +24,7 @@ public class AssetLoaderFactory
         }
         else if (assetMode == AssetMode.LOCAL_ASSETS)
         {
-			assetLoader = assetLoaderGO.AddComponent<LocalBinaryAssetLoader>();
+			assetLoader = assetLoaderGO.AddComponent<LocalAssetLoader>();
         }
         else if (assetMode == AssetMode.EDITOR_ASSETS)
         {

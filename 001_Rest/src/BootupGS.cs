@@ -39,53 +39,53 @@ public class BootupGS : GameState
 
 #region Initialize resource caches
         // register the "unit" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("unit")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("unit")))
         {
             // Each registration is guarded, so a type that already has a cache keeps it and this
             // block can run more than once.
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("unit"), new UnitInternalResourceCache(ResourceCache.Instance, new ResourceName("unit")));
+            ResourceCache.Instance.RegisterInternalCache("unit", typeof(UnitInternalResourceCache));
         }
 
         // register the "vfx" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("vfx")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("vfx")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("vfx"), new VFXInternalResourceCache(ResourceCache.Instance, new ResourceName("vfx")));
+            ResourceCache.Instance.RegisterInternalCache("vfx", typeof(VFXInternalResourceCache));
         }
         
         // register the "prefab" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("prefab")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("prefab")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("prefab"), new PrefabInternalResourceCache(ResourceCache.Instance, new ResourceName("prefab")));
+            ResourceCache.Instance.RegisterInternalCache("prefab", typeof(PrefabInternalResourceCache));
         }
 
         // register the "audio" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("audio")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("audio")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("audio"), new AudioInternalResourceCache(ResourceCache.Instance, new ResourceName("audio")));
+            ResourceCache.Instance.RegisterInternalCache("audio", typeof(AudioInternalResourceCache));
         }
 
         // register the "tex" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("tex")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("tex")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("tex"), new TextureInternalResourceCache(ResourceCache.Instance, new ResourceName("tex")));
+            ResourceCache.Instance.RegisterInternalCache("tex", typeof(TextureInternalResourceCache));
         }
 
         // register the "env" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("env")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("env")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("env"), new EnvironmentInternalResourceCache(ResourceCache.Instance, new ResourceName("env")));
+            ResourceCache.Instance.RegisterInternalCache("env", typeof(EnvironmentInternalResourceCache));
         }
 
         // register the "ui" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("ui")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("ui")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("ui"), new UIInternalResourceCache(ResourceCache.Instance, new ResourceName("ui")));
+            ResourceCache.Instance.RegisterInternalCache("ui", typeof(UIInternalResourceCache));
         }
 
         // register the "map" type resource cache
-        if (!ResourceCache.Instance.DoesResourceTypeHaveInternalCache(new ResourceName("map")))
+        if (!ResourceCache.Instance.IsCacheRegisteredForResourceType(new ResourceName("map")))
         {
-            ResourceCache.Instance.RegisterInternalCache(new ResourceName("map"), new MapInternalResourceCache(ResourceCache.Instance, new ResourceName("map")));
+            ResourceCache.Instance.RegisterInternalCache("map", typeof(MapInternalResourceCache));
         }
 #endregion
 

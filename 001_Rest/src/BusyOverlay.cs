@@ -101,9 +101,9 @@ public class BusyOverlay
 			}
 		}
 
-		public void Initialize(InstanceInitializedCallback initializedCallback = null)
+		public void Initialize(System.Action initializedCallback = null)
 		{
-			initializedCallback?.Invoke(this);
+			initializedCallback?.Invoke();
 		}
 
 		public bool IsAnyShowing()

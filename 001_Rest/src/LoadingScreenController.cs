@@ -142,14 +142,14 @@ public class LoadingScreenController : MonoBehaviour
 
   void UpdateLoadingUI(float displayProgress, string itemText)
   {
-    view.Elements.LoadingBar.value = displayProgress;
-    view.Elements.LoadingLabel.label.text = ((int)displayProgress).ToString() + " %";
-    view.Elements.LoadingItemLabel.label.text = itemText;
+    view.Elements.LoadingScreen_LoadingBar.value = displayProgress;
+    view.Elements.LoadingScreen_ProgressLabel.label.text = ((int)displayProgress).ToString() + " %";
+    view.Elements.LoadingScreen_ProgressDetailLabel.label.text = itemText;
   }
 
   void ShowAppropriateLoader(bool showLoadingBar)
   {
 	// The parameter is inverted: true hides the bar container.
-	view.Elements.LoadingBarContainer.enabled = !showLoadingBar;
+	view.Elements.LoadingScreen_LoadingBarContainer.enabled = !showLoadingBar;
   }
 }

@@ -57,4 +57,36 @@ public class LoadingScreenElements : Elements
 
     [HideInInspector]
     public iGUIImage FBProfile_PicImage;
+
+    private string[] _loadingMessageKeys;
+    private Coroutine _loadingMessages;
+
+    /// <summary>
+    /// Shows a random one of the given loading messages, and another every period seconds.
+    /// </summary>
+    public void StartUpdatingLoadingMessages(string[] messageKeys, float period)
+    {
+        StopUpdatingLoadingMessages();
+        _loadingMessageKeys = messageKeys;
+        _loadingMessages = StartCoroutine(UpdateLoadingMessages(period));
+    }
+
+    public void StopUpdatingLoadingMessages()
+    {
+        if (_loadingMessages != null)
+        {
+            StopCoroutine(_loadingMessages);
+            _loadingMessages = null;
+        }
+    }
+
+    private System.Collections.IEnumerator UpdateLoadingMessages(float period)
+    {
+        while (true)
+        {
+            string key = _loadingMessageKeys[Random.Range(0, _loadingMessageKeys.Length)];
+            LoadingScreen_LoadingMessageLabel.label.text = LocalizationManager.Instance.Localize(key);
+            yield return new WaitForSeconds(period);
+        }
+    }
 }
