@@ -1,44 +1,26 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Marks a class that logs through the extension methods of <see cref="Loggable"/>; each line is
-/// prefixed with the class's name.
+/// Marks a class that logs through the extension methods of LogExtensions (this.Log(...),
+/// this.LogError(...)), each line prefixed with the class's name.
 /// </summary>
 public interface ILoggable
 {
 }
 
+/// <summary>
+/// The informational levels of the ILoggable extensions, logged as plain log lines.
+/// </summary>
 public static class Loggable
 {
-    static string Prefix(ILoggable source)
+    public static void LogInfo(this ILoggable caller, object message)
     {
-        return "[" + source.GetType().Name + "] ";
+        caller.Log(message);
     }
 
-    public static void Log(this ILoggable source, object message)
+    public static void LogOutput(this ILoggable caller, object message)
     {
-        Debug.Log(Prefix(source) + message);
-    }
-
-    public static void LogInfo(this ILoggable source, object message)
-    {
-        Debug.Log(Prefix(source) + message);
-    }
-
-    public static void LogOutput(this ILoggable source, object message)
-    {
-        Debug.Log(Prefix(source) + message);
-    }
-
-    public static void LogWarning(this ILoggable source, object message)
-    {
-        Debug.LogWarning(Prefix(source) + message);
-    }
-
-    public static void LogError(this ILoggable source, object message)
-    {
-        Debug.LogError(Prefix(source) + message);
+        caller.Log(message);
     }
 }
 

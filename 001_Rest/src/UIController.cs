@@ -519,7 +519,7 @@ public class UIController : MonoBehaviour, ILifecycleAware, ILoggable
 				underView.UIC_OnOccluded(fadedView);
 			}
 		}
-		if (FTUEManager.IsInitialized && FTUEManager.Instance.FtueState != FTUEState.Off && !_lifecycleController.ResetInProgress && !FTUEManager.Instance.Suspended)
+		if (FTUEManager.IsInitialized && FTUEManager.Instance.FtueState != FTUEManager.FTUEState.Off && !_lifecycleController.ResetInProgress && !FTUEManager.Instance.Suspended)
 		{
 			FTUEManager.Instance.OnFTUESignal(fadedView.Name);
 		}

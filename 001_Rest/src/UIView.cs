@@ -275,7 +275,9 @@ public class PopupView : UIView
 }
 
 /// <summary>
-/// A message box above screens and popups.
+/// One message box of the MessageManager, above screens and popups (prefab
+/// Prefabs/MessageManagerV). Every dialog of the prefab starts hidden; Setup shows and fills the
+/// one this message uses.
 /// </summary>
 public class MessageView : UIView
 {
@@ -287,10 +289,67 @@ public class MessageView : UIView
         FACTION
     }
 
+    public Action<MessageManagerElements, MessageView> Setup;
+    public Action<MessageView> OnClosed;
+    public Action BackAction;
+
+    private MessageManagerElements Elements
+    {
+        get { return (MessageManagerElements)BaseElements; }
+    }
+
     public override ViewType ViewType { get { return ViewType.Message; } }
     public override int InitialDepth { get { return 150; } }
     public override bool Modal { get { return true; } }
     public override bool UseScrim { get { return true; } }
+
+    public override bool UIC_Initialize(UIC_Callback callback = null)
+    {
+        SetPrefab("Prefabs/MessageManagerV");
+        SetUseBuiltInResources(true);
+        return base.UIC_Initialize(callback);
+    }
+
+    public override void UIC_OnReadyToShow()
+    {
+        base.UIC_OnReadyToShow();
+        MessageManagerElements e = Elements;
+        foreach (iGUIElement dialog in new iGUIElement[] { e.MainMessageContainer, e.LongMessageContainer, e.ConfirmContainer, e.ConfirmCheckboxContainer,
+            e.FSConfirmationDialog, e.FBLikePopup, e.FanfareMessageContainer, e.PurchaseMessageContainer, e.AscensionMessageContainer, e.SellMessageContainer,
+            e.UnfortifyMessageContainer, e.UnfortifyAllMessageContainer, e.ConsumeMultipleTypeContainer, e.ConsumeMultipleConfirmContainer, e.ConfirmGemSpendContainer })
+        {
+            dialog.setEnabled(false);
+        }
+        if (Setup != null)
+        {
+            Setup(e, this);
+        }
+    }
+
+    /// <summary>
+    /// Takes the message down.
+    /// </summary>
+    public void Close()
+    {
+        Action<MessageView> onClosed = OnClosed;
+        OnClosed = null;
+        if (onClosed != null)
+        {
+            onClosed(this);
+        }
+        Destroy();
+    }
+
+    public override bool OnBackPressed()
+    {
+        Action back = BackAction;
+        Close();
+        if (back != null)
+        {
+            back();
+        }
+        return true;
+    }
 }
 
 /// <summary>
