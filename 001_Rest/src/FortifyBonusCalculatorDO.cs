@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Protos;
-using lib.condi;
 using UnityEngine;
 
 /// <summary>

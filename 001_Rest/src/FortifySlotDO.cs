@@ -4,7 +4,6 @@
 /// </summary>
 using System;
 using Protos;
-using lib.condi;
 using UnityEngine;
 
 /// <summary>

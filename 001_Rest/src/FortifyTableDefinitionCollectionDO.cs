@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Protos;
-using lib.condi;
 
 /// <summary>
 /// Table definitions keyed by archetype ID. Populate replaces them all.

@@ -1,5 +1,4 @@
 using System;
-using lib.condi;
 using Protos;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using Protos;
 using System.Collections.Generic;
 using UnityEngine;
-using strange.extensions.context.api;
 
 /// <summary>
 /// Turns PVP and proving grounds event replies into GameEventDOs and replaces the domain's event

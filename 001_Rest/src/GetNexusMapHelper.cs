@@ -1,6 +1,5 @@
 using Protos;
 using System.Collections.Generic;
-using strange.extensions.context.api;
 
 public class GetNexusMapHelper
 {

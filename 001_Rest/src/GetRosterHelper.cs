@@ -1,7 +1,6 @@
 using Protos;
 using System.Collections.Generic;
 using UnityEngine;
-using strange.extensions.context.api;
 
 public class GetRosterHelper
 {

@@ -2,7 +2,6 @@ using System;
 using Protos;
 using System.Collections.Generic;
 using UnityEngine;
-using strange.extensions.context.api;
 
 public class GetRunesHelper : ILoggable
 {

@@ -1,7 +1,6 @@
 using ProtoDomain = Protos.InterstitialMessageEntry;
 using Protos;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Protos;
 using System;
-using Vexe.Runtime.Types;
 using JsonFx.Json;
 using System.Linq;
 

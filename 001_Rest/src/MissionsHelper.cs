@@ -2,7 +2,6 @@ using System;
 using Protos;
 using System.Collections.Generic;
 using UnityEngine;
-using strange.extensions.context.api;
 
 /// <summary>
 /// Applies mission progress and rewards to the domain and mirrors completed missions to platform

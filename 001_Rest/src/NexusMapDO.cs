@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Protos;
 using UnityEngine;
-using JsonFx.Json;
 
 /// <summary>
 /// One map of a special event, built from the server status proto plus its local map definition.

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 
-using ModelProps;
-using Item;
-using Utils;
-using Translation;
 using UnityEngine;
 
 /// <summary>

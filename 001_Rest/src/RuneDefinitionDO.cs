@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using ModelProps;
-using Prop;
-using Translation;
 
 public class RuneDefinitionDO : DomainObject
 {

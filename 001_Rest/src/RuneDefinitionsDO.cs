@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using ModelProps;
-using Prop;
 
 
 public class RuneDefinitionsDO : DomainObject

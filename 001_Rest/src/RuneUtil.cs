@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Blaze;
-using Com.Callarel.Topdown.Pathing;
 using Protos;
-using Com.Callarel.Topdown.Gameplay.Bosses;
 
 public class RuneUtil
 {

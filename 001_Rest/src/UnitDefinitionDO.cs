@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Foundation;
 using System.Linq;
-using Foundation.Tasks;
 
 /// <summary>
 /// Definition data for one unit type, plus per-player gallery state (owned, fought, defeated and
