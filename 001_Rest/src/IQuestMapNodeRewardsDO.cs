@@ -10,6 +10,5 @@ public interface IQuestMapNodeRewardsDO
     int NumberOfUnitRarityPreviews { get; }
     IEnumerable<string> RuneRarityPreviews { get; }
     int NumberOfRuneRarityPreviews { get; }
-    IEnumerable<CurrencyRewardDO> CurrencyRewards { get; }
     int FindCurrencyRewardsOfType(CurrencyEnum type);
 }
