@@ -9,14 +9,14 @@ public class AllyListDO : DomainObject
     /// <summary>
     /// How long a fetched list is used before the main screen asks the server again.
     /// </summary>
-    const long CACHE_TIME_SECONDS = 300;
+    const long CACHE_TIME_MS = 300000L;
 
     List<AllyDO> _allies = new List<AllyDO>();
     CacheTimestamp _cacheTimestamp = new CacheTimestamp();
 
     public AllyListDO()
     {
-        _cacheTimestamp.Setup(true, CACHE_TIME_SECONDS);
+        _cacheTimestamp.Setup(true, CACHE_TIME_MS);
     }
 
     public List<AllyDO> Allies

@@ -2,23 +2,24 @@ using System;
 
 /// <summary>
 /// Remembers when a piece of server data was last fetched. It is stale when caching is off, when
-/// it was never cached or invalidated, or when the cache time (seconds) has passed since Cache.
+/// it was never cached or invalidated, or when the cache time (milliseconds, as the config gives
+/// it) has passed since Cache.
 /// </summary>
 public class CacheTimestamp
 {
     bool _cachingEnabled;
-    long _cacheTimeSeconds;
+    long _cacheTimeMS;
     long _cachedAt = -1;
 
-    public void Setup(bool cachingEnabled, long cacheTimeSeconds)
+    public void Setup(bool cachingEnabled, long cacheTimeMS)
     {
         _cachingEnabled = cachingEnabled;
-        _cacheTimeSeconds = cacheTimeSeconds;
+        _cacheTimeMS = cacheTimeMS;
     }
 
     public void Cache()
     {
-        _cachedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        _cachedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 
     public void InvalidateCache()
@@ -28,6 +29,6 @@ public class CacheTimestamp
 
     public bool IsCacheStale()
     {
-        return !_cachingEnabled || _cachedAt < 0 || DateTimeOffset.UtcNow.ToUnixTimeSeconds() - _cachedAt >= _cacheTimeSeconds;
+        return !_cachingEnabled || _cachedAt < 0 || DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - _cachedAt >= _cacheTimeMS;
     }
 }
