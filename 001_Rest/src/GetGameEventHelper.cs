@@ -37,7 +37,7 @@ public class GetGameEventHelper : ILoggable
 			}
 			
 			GameEventDO gameEventDO = new GameEventDO {
-				Id = (int)gameEvent.Id,
+				Id = gameEvent.Id,
 				GameEventType = eventType,
 				TitleKey = gameEvent.TitleKey,
 				DescriptionKey = gameEvent.DescriptionKey,
@@ -318,7 +318,7 @@ public class GetGameEventHelper : ILoggable
 		foreach(ProvingGroundsEvent provingGroundsEvent in provingGroundsEvents)
 		{
 			GameEventDO gameEventDO = new GameEventDO {
-				Id = (int)provingGroundsEvent.Id,
+				Id = provingGroundsEvent.Id,
 				GameEventType = GameEventDO.GameType.PROVING_GROUNDS,
 				StartTime = provingGroundsEvent.StartTime,
 				EndTime = provingGroundsEvent.EndTime,

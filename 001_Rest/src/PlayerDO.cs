@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Protos;
+using Rune = Protos.Rune;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Text;
-using PBSerializer;
 
 /// <summary>
 /// Holds uncollected rewards: currency-like items by id, plus runes, units and gear, with

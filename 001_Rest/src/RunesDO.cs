@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Protos;
 
 public class RunesDO : DomainObject
 {
