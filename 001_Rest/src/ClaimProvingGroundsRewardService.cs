@@ -1,16 +1,6 @@
-using Services;
 using System;
 using System.Text;
-using Services.Requests;
-using Services.Responses;
-using StaRpc;
-using Services.Tasks;
-using Services.Serializers;
 using UnityEngine;
-using TMPro;
-using Services.Scripts;
-using Services.Helpers;
-using Services.Interfaces;
 
 /// <summary>
 /// Sends one proving-grounds reward claim, retries through the shared error handler, and applies

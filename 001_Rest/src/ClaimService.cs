@@ -1,17 +1,7 @@
-using Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Services.Requests;
-using Services.Responses;
-using StaRpc;
-using Services.Tasks;
-using Services.Serializers;
 using UnityEngine;
-using TMPro;
-using Services.Scripts;
-using Services.Helpers;
-using Services.Interfaces;
 
 /// <summary>
 /// Sends a claim for an interstitial message reward, applies the inventory delta, and marks that

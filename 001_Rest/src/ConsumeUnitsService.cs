@@ -1,16 +1,6 @@
-using Services;
 using System;
 using System.Text;
-using Services.Requests;
-using Services.Responses;
-using StaRpc;
-using Services.Tasks;
-using Services.Serializers;
 using UnityEngine;
-using TMPro;
-using Services.Scripts;
-using Services.Helpers;
-using Services.Interfaces;
 
 /// <summary>
 /// Merges the seed units into a target unit. The server returns the upgraded target, which replaces

@@ -1,15 +1,5 @@
-using Services;
 using System;
-using Services.Requests;
-using Services.Responses;
-using StaRpc;
-using Services.Tasks;
-using Services.Serializers;
 using UnityEngine;
-using TMPro;
-using Services.Scripts;
-using Services.Helpers;
-using Services.Interfaces;
 
 /// <summary>
 /// Sends a rune crafting request. It records the result code and the crafted count, and reloads the

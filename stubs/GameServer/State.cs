@@ -1,0 +1,74 @@
+// Stand-in for the game server: the one player's state and the server's data, read from the seed
+// file (JSON shaped like the protobuf messages; property names as in namespace Protos).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Protos;
+
+namespace GameServer
+{
+    public sealed class State
+    {
+        /// <summary>The player as GetPlayer returns it: profile, wallet, units, squads, runes, guild, PvE status.</summary>
+        public PlayerResponse Player { get; set; }
+        public MetadataResponse Metadata { get; set; }
+        public GameDataResponse GameData { get; set; }
+        public LocalizationBundleResponse Localization { get; set; }
+        public StoreResponse Store { get; set; }
+        /// <summary>Opponents for PvP and the enemy squads of PvE nodes (matched in turn).</summary>
+        public List<MatchedPlayer> Opponents { get; set; }
+        /// <summary>Guilds other than the player's, to be found and joined.</summary>
+        public List<GuildData> Guilds { get; set; }
+        public List<Ally> Allies { get; set; }
+        public LeaderboardResponse Leaderboard { get; set; }
+        /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
+        public int GuildCreationCost { get; set; }
+        public int GuildMaxMembers { get; set; } = 50;
+        /// <summary>The player's guild chat, oldest first.</summary>
+        [JsonIgnore]
+        public List<GuildPlayerChat> GuildChat { get; } = new List<GuildPlayerChat>();
+
+        /// <summary>The seed text, kept so the player can be reset to it.</summary>
+        [JsonIgnore]
+        public string SeedText { get; private set; }
+
+        public static readonly JsonSerializerOptions Json = new JsonSerializerOptions
+        {
+            PropertyNameCaseInsensitive = true,
+            PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate,
+            ReadCommentHandling = JsonCommentHandling.Skip,
+            AllowTrailingCommas = true,
+            Converters = { new JsonStringEnumConverter() }
+        };
+
+        public static State Load(string seedPath)
+        {
+            string text = File.ReadAllText(seedPath);
+            State state = JsonSerializer.Deserialize<State>(text, Json);
+            state.SeedText = text;
+            state.Player = state.Player ?? new PlayerResponse();
+            state.Metadata = state.Metadata ?? new MetadataResponse();
+            state.GameData = state.GameData ?? new GameDataResponse();
+            state.Localization = state.Localization ?? new LocalizationBundleResponse();
+            state.Store = state.Store ?? new StoreResponse();
+            state.Opponents = state.Opponents ?? new List<MatchedPlayer>();
+            state.Guilds = state.Guilds ?? new List<GuildData>();
+            state.Allies = state.Allies ?? new List<Ally>();
+            state.Leaderboard = state.Leaderboard ?? new LeaderboardResponse();
+            return state;
+        }
+
+        /// <summary>The player as the seed has it (for a reset).</summary>
+        public PlayerResponse SeedPlayer()
+        {
+            return JsonSerializer.Deserialize<State>(SeedText, Json).Player ?? new PlayerResponse();
+        }
+
+        public static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
+    }
+}
