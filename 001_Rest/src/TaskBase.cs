@@ -62,7 +62,7 @@ public abstract class TaskBase : ILoggable
 
         string url = ServerSettings.RpcUrl(_serviceName, _methodName);
         Stopwatch clock = Stopwatch.StartNew();
-        WWW www = new WWW(url, _serializedPayload);
+        WWW www = new WWW(url, _serializedPayload, new Dictionary<string, string> { { "Content-Type", "application/x-protobuf" } });
         while (!www.isDone && clock.Elapsed.TotalSeconds < TimeoutSeconds)
         {
             yield return null;

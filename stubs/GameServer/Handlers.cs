@@ -88,14 +88,6 @@ namespace GameServer
 
             // Store: catalogue from the seed; real money is never taken here.
             On<StoreRequest, StoreResponse>("StoreRpc", "GetStore", r => State.Store);
-            On<StoreTransactionRequest, StoreTransactionResponse>("StoreRpc", "BuyItem", r =>
-            {
-                if (!string.IsNullOrEmpty(r.Receipt))
-                {
-                    throw new RpcException(402, "INVALIDRECEIPT the purchase is not paid");
-                }
-                throw new RpcException(400, "INVALID_DATA no store item " + r.ItemId);
-            });
 
             // Matchmaking: opponents are taken from the seed in turn.
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "findPlayer", r => Match(r));
@@ -107,6 +99,10 @@ namespace GameServer
             On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r => State.Leaderboard);
 
             GuildHandlers();
+            UnitHandlers();
+            StoreHandlers();
+            BattleHandlers();
+            OtherHandlers();
         }
 
         private PlayerResponse Stamp(PlayerResponse player)

@@ -26,6 +26,8 @@ namespace GameServer
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
+        public int PrestigeSlotGemCost { get; set; } = 50;
+        public int AllyMaxSize { get; set; } = 30;
         /// <summary>The player's guild chat, oldest first.</summary>
         [JsonIgnore]
         public List<GuildPlayerChat> GuildChat { get; } = new List<GuildPlayerChat>();

@@ -1,0 +1,190 @@
+// Stand-in for the game server: battles. The opponent (PvP) or the node's enemy squad (PvE) comes
+// from the seed's opponents; the battle is fought out here in turns (each living unit hits the
+// first living enemy for its power) and sent as the timeline of actions with its outcome.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Protos;
+
+namespace GameServer
+{
+    public sealed partial class Rpcs
+    {
+        private const int MAX_ACTIONS = 200;
+        private readonly List<BattleRecord> _history = new List<BattleRecord>();
+        private readonly Dictionary<string, BattleReplay> _replays = new Dictionary<string, BattleReplay>();
+
+        private void BattleHandlers()
+        {
+            On<BattleRequest, BattleResponse>("BattleRpc", "DoBattle", r => Battle(r, false));
+            On<BattleRequest, BattleResponse>("BattleRpc", "DoPVPEvent", r => Battle(r, false));
+            On<BattleRequest, BattleResponse>("BattleRpc", "DoPVE", r => Battle(r, true));
+            On<BattleHistoryRequest, BattleHistoryResponse>("BattleRpc", "GetHistory", r =>
+            {
+                var reply = new BattleHistoryResponse();
+                reply.Battle.AddRange(_history);
+                return reply;
+            });
+            On<BattleReplayRequest, BattleReplayResponse>("BattleRpc", "GetReplay", r =>
+            {
+                BattleReplay replay;
+                if (!_replays.TryGetValue(r.BattleId ?? string.Empty, out replay))
+                {
+                    throw new RpcException(404, "INVALID_DATA no replay " + r.BattleId);
+                }
+                return new BattleReplayResponse { BattleReplay = replay };
+            });
+            On<ResetMapProgressRequest, ResetMapProgressResponse>("BattleRpc", "ResetMapProgress", r =>
+            {
+                MapStatus map = Map(r.MapId);
+                map.CurrentStep = 1;
+                map.Completed = false;
+                return new ResetMapProgressResponse();
+            });
+            On<PayToContinueRequest, PayToContinueResponse>("BattleRpc", "PayToContinue", r =>
+            {
+                Map(r.MapId);
+                Pay(POTIONS, 1);
+                return new PayToContinueResponse();
+            });
+        }
+
+        private MapStatus Map(string id)
+        {
+            MapStatus map = Player.PveStatus.MapStatus.FirstOrDefault(m => m.Id == id);
+            if (map == null)
+            {
+                throw new RpcException(400, "INVALID_DATA no map " + id);
+            }
+            return map;
+        }
+
+        private BattleResponse Battle(BattleRequest request, bool pve)
+        {
+            Squad squad = Player.Squad.FirstOrDefault(s => s.SquadIndex == request.SquadIndex) ?? Player.Squad.FirstOrDefault();
+            if (squad == null || squad.Cell.Count == 0)
+            {
+                throw new RpcException(400, "INVALID_DATA empty squad " + request.SquadIndex);
+            }
+            if (State.Opponents.Count == 0)
+            {
+                throw new RpcException(404, "INVALID_DATA no opponent");
+            }
+            MatchedPlayer opponent = pve
+                ? State.Opponents[Math.Max(0, request.PveNodeStep - 1) % State.Opponents.Count]
+                : State.Opponents.FirstOrDefault(o => o.Id == request.TargetId) ?? State.Opponents[0];
+
+            List<Unit> mine = squad.Cell.Select(c => Player.Unit.FirstOrDefault(u => u.Id == c.UnitId)).Where(u => u != null).ToList();
+            List<Unit> theirs = opponent.SquadUnit.ToList();
+            var result = new BattleResult { Id = NewId("battle"), EnemySquad = opponent.Squad ?? new Squad(), CurrentServerTime = NowSeconds() };
+            result.Unit.AddRange(mine);
+            result.EnemyUnit.AddRange(theirs);
+            bool won = Fight(mine, theirs, result);
+            result.Outcome = won ? Outcome.WIN : Outcome.LOSE;
+
+            if (won)
+            {
+                int xp = 10;
+                if (pve)
+                {
+                    Node node = Player.PveStatus.MapStatus.SelectMany(m => m.Node).FirstOrDefault(n => n.Step == request.PveNodeStep);
+                    PVEAward award = node == null ? null : (node.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward);
+                    if (node != null)
+                    {
+                        node.Wins++;
+                    }
+                    if (award != null)
+                    {
+                        xp = award.XpGain;
+                        if (award.InventoryDelta != null)
+                        {
+                            foreach (InventoryItem item in award.InventoryDelta.Item)
+                            {
+                                SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
+                            }
+                            result.BattleAward.Add(award.InventoryDelta);
+                        }
+                    }
+                    foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Node.Any(n => n.Step == request.PveNodeStep)))
+                    {
+                        if (map.CurrentStep == request.PveNodeStep)
+                        {
+                            map.CurrentStep = Math.Min(map.CurrentStep + 1, map.TotalSteps);
+                            map.Completed |= request.PveNodeStep >= map.TotalSteps;
+                        }
+                    }
+                }
+                else
+                {
+                    result.TrophiesDelta = opponent.TrophiesGain;
+                }
+                GainXp(xp);
+            }
+            else if (!pve)
+            {
+                result.TrophiesDelta = -Math.Min(opponent.TrophiesLoss, Player.Trophies);
+            }
+            Player.Trophies += result.TrophiesDelta;
+
+            result.PlayerLevel = Player.Level;
+            result.PlayerXp = Player.Xp;
+            result.PlayerCurrentLevelXp = Player.CurrentLevelXp;
+            result.PlayerNextLevelXp = Player.NextLevelXp;
+            result.PlayerTrophies = Player.Trophies;
+            result.PlayerInventory = Player.Inventory;
+            result.EnergyFullTime = Player.EnergyFullTime;
+            result.StaminaFullTime = Player.StaminaFullTime;
+
+            if (!pve)
+            {
+                _history.Insert(0, new BattleRecord { Id = result.Id, UnixTime = NowSeconds(), Outcome = result.Outcome, Initiated = true, ReplayAvailable = true, TargetPlayerId = opponent.Id, TargetPlayerFullName = opponent.FullName, TargetPlayerAvatarRef = opponent.AvatarRef });
+                var replay = new BattleReplay { AllySquad = squad, EnemySquad = result.EnemySquad, Outcome = result.Outcome };
+                replay.AllyUnit.AddRange(mine);
+                replay.EnemyUnit.AddRange(theirs);
+                replay.Action.AddRange(result.Action);
+                _replays[result.Id] = replay;
+            }
+            return new BattleResponse { Result = result };
+        }
+
+        /// <summary>Fights in turns and records every hit as an action; true when the player's side wins.</summary>
+        private static bool Fight(List<Unit> mine, List<Unit> theirs, BattleResult result)
+        {
+            var health = mine.Concat(theirs).ToDictionary(u => u.Id, u => Math.Max(1, u.Health));
+            foreach (Unit unit in mine.Concat(theirs))
+            {
+                result.UnitBattleData.Add(new UnitBattleData { Id = unit.Id, Enemy = theirs.Contains(unit), Power = unit.Power, Health = health[unit.Id], MaxHealth = health[unit.Id] });
+            }
+            Func<List<Unit>, Unit> firstAlive = side => side.FirstOrDefault(u => health[u.Id] > 0);
+            while (result.Action.Count < MAX_ACTIONS && firstAlive(mine) != null && firstAlive(theirs) != null)
+            {
+                foreach (Unit attacker in mine.Concat(theirs).ToList())
+                {
+                    List<Unit> enemies = mine.Contains(attacker) ? theirs : mine;
+                    Unit target = firstAlive(enemies);
+                    if (health[attacker.Id] <= 0 || target == null)
+                    {
+                        continue;
+                    }
+                    int damage = Math.Max(1, attacker.Power);
+                    health[target.Id] -= damage;
+                    var action = new BattleAction { ActionId = "attack", UnitId = attacker.Id };
+                    action.Target.Add(new Target { TargetUnitId = target.Id, HealthDelta = -damage });
+                    result.Action.Add(action);
+                }
+            }
+            return firstAlive(theirs) == null;
+        }
+
+        private void GainXp(int xp)
+        {
+            Player.Xp += xp;
+            while (Player.NextLevelXp > 0 && Player.Xp >= Player.NextLevelXp)
+            {
+                Player.Level++;
+                Player.CurrentLevelXp = Player.NextLevelXp;
+                Player.NextLevelXp *= 2;
+            }
+        }
+    }
+}

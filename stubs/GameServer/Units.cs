@@ -1,0 +1,256 @@
+// Stand-in for the game server: units, squads, runes, gear and the store. Costs are taken from
+// the wallet (wallet item ids: 1 gems, 4 gold, 6 potions); an unknown id or too little money is
+// refused with 400.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Protos;
+
+namespace GameServer
+{
+    public sealed partial class Rpcs
+    {
+        private const int GEMS = 1;
+        private const int POTIONS = 6;
+        private const int SEED_XP = 10;
+
+        private void UnitHandlers()
+        {
+            On<TrainUnitRequest, TrainUnitResponse>("UnitRpc", "TrainUnit", r =>
+            {
+                Unit target = MyUnit(r.TargetId);
+                Feed(target, r.SeedId);
+                return new TrainUnitResponse { Unit = target };
+            });
+            On<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits", r =>
+            {
+                Unit target = MyUnit(r.TargetId);
+                target.ConsumeXp += SEED_XP * r.SeedId.Count;
+                Feed(target, r.SeedId);
+                return new ConsumeUnitsResponse { Unit = target };
+            });
+            On<PromoteUnitRequest, PromoteUnitResponse>("UnitRpc", "PromoteUnit", r =>
+            {
+                Unit target = MyUnit(r.TargetId);
+                UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == target.DefinitionId);
+                if (def == null || def.PromoteTo == 0)
+                {
+                    throw new RpcException(400, "INVALID_DATA unit " + r.TargetId + " cannot be promoted");
+                }
+                MyUnit(r.SeedId);
+                Player.Unit.RemoveAll(u => u.Id == r.SeedId);
+                target.DefinitionId = def.PromoteTo;
+                return new PromoteUnitResponse { Unit = target };
+            });
+            On<EvoUpgradeUnitRequest, EvoUpgradeUnitResponse>("UnitRpc", "EvoUpgradeUnit", r =>
+            {
+                Unit unit = MyUnit(r.UnitId);
+                unit.Level++;
+                return new EvoUpgradeUnitResponse { Unit = unit };
+            });
+            On<AssignGearRequest, AssignGearResponse>("UnitRpc", "AssignGear", r =>
+            {
+                Unit unit = MyUnit(r.UnitId);
+                if (Player.Gear.RemoveAll(g => g.GearId == r.GearId) == 0)
+                {
+                    throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
+                }
+                return new AssignGearResponse { ResponseCode = GearResponseCode.SUCCESS, GearUsed = r.GearId, Unit = unit };
+            });
+            On<FortifyUnitRequest, FortifyUnitResponse>("UnitRpc", "Fortify", r =>
+            {
+                MyUnit(r.ParentUnitId);
+                var reply = new FortifyUnitResponse { ParentUnitId = r.ParentUnitId };
+                foreach (FortifySlotInput slot in r.Slot.Where(s => s.UnitId != null))
+                {
+                    reply.FortifySlot.Add(new FortifySlot { Index = slot.Index, UnitDefId = MyUnit(slot.UnitId).DefinitionId.ToString() });
+                    Player.Unit.RemoveAll(u => u.Id == slot.UnitId);
+                }
+                return reply;
+            });
+            On<IncreaseSquadLevelRequest, GetRosterResponse>("UnitRpc", "IncreaseSquadLevel", r =>
+            {
+                foreach (Unit unit in Player.Unit)
+                {
+                    unit.Level++;
+                }
+                return Roster();
+            });
+            On<GetRosterRequest, GetRosterResponse>("UnitRpc", "GrantAllUnits", r =>
+            {
+                List<int> ids = string.IsNullOrEmpty(r.UnitDefList)
+                    ? State.GameData.Units.Select(d => d.Id).ToList()
+                    : r.UnitDefList.Split(',').Select(s => int.Parse(s.Trim())).Where(id => State.GameData.Units.Any(d => d.Id == id)).ToList();
+                foreach (int id in ids)
+                {
+                    UnitDef def = State.GameData.Units.First(d => d.Id == id);
+                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() });
+                }
+                return Roster();
+            });
+            On<GetRunesRequest, GetRunesResponse>("UnitRpc", "GrantAllRunes", r =>
+            {
+                foreach (RuneDef def in State.GameData.Runes)
+                {
+                    Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = def.Id, NewlyOwned = true });
+                }
+                var reply = new GetRunesResponse();
+                reply.Rune.AddRange(Player.Rune);
+                return reply;
+            });
+            On<ApplyRunesRequest, ApplyRunesResponse>("UnitRpc", "ApplyRunes", r =>
+            {
+                Squad squad = Player.Squad.FirstOrDefault(s => s.SquadIndex == r.SquadIndex);
+                if (squad == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no squad " + r.SquadIndex);
+                }
+                foreach (Rune rune in r.RuneToDelete)
+                {
+                    Player.Rune.RemoveAll(x => x.Id == rune.Id);
+                    squad.RuneId.Remove(rune.Id);
+                }
+                foreach (Rune rune in r.Rune.Where(x => !squad.RuneId.Contains(x.Id)))
+                {
+                    squad.RuneId.Add(rune.Id);
+                }
+                var reply = new ApplyRunesResponse();
+                reply.Rune.AddRange(Player.Rune);
+                return reply;
+            });
+            On<CraftRunesRequest, CraftRunesResponse>("UnitRpc", "CraftRunes", r =>
+            {
+                foreach (Rune rune in r.InputRunes)
+                {
+                    if (Player.Rune.RemoveAll(x => x.Id == rune.Id) == 0)
+                    {
+                        throw new RpcException(400, "INVALID_DATA no rune " + rune.Id);
+                    }
+                }
+                RuneDef def = State.GameData.Runes.FirstOrDefault();
+                var reply = new CraftRunesResponse { ResponseCode = RuneCraftingResponseCode.SUCCESS };
+                if (def != null)
+                {
+                    Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = def.Id, NewlyOwned = true });
+                    reply.CraftedRuneCount = 1;
+                }
+                reply.RuneInventory.AddRange(Player.Rune);
+                return reply;
+            });
+        }
+
+        private void StoreHandlers()
+        {
+            On<StoreTransactionRequest, StoreTransactionResponse>("StoreRpc", "BuyItem", r =>
+            {
+                if (!string.IsNullOrEmpty(r.Receipt))
+                {
+                    throw new RpcException(402, "INVALIDRECEIPT the purchase is not paid");
+                }
+                StoreItem item = State.Store.StoreItem.FirstOrDefault(i => i.Id == r.ItemId);
+                Offer offer = item == null ? null : item.Offer.FirstOrDefault(o => o.PaymentCurrency == r.PaymentCurrency) ?? item.Offer.FirstOrDefault();
+                if (offer == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no store item " + r.ItemId);
+                }
+                if (offer.InAppProductId != 0)
+                {
+                    throw new RpcException(402, "INVALIDRECEIPT the purchase is not paid");
+                }
+                Pay(offer.PaymentCurrency, offer.Price);
+                // The item's ItemType names the wallet item it adds to.
+                SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
+                var reply = new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+                reply.PurchasedResult.Item.Add(new InventoryItem { Id = item.ItemType, Quantity = item.Quantity });
+                return reply;
+            });
+            On<RefreshTransactionRequest, RefreshTransactionResponse>("StoreRpc", "RefreshEnergy", r =>
+            {
+                Pay(GEMS, Player.EnergyRefreshCost);
+                Player.EnergyFullTime = NowSeconds();
+                return new RefreshTransactionResponse();
+            });
+            On<RefreshTransactionRequest, RefreshTransactionResponse>("StoreRpc", "RefreshStamina", r =>
+            {
+                Pay(GEMS, Player.StaminaRefreshCost);
+                Player.StaminaFullTime = NowSeconds();
+                return new RefreshTransactionResponse();
+            });
+            On<BuySquadSlotRequest, BuySquadSlotResponse>("StoreRpc", "BuySquadSlot", r =>
+            {
+                int[] costs = (Player.SquadSlotsCosts ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                if (Player.SquadSlotsAvailable >= costs.Length)
+                {
+                    throw new RpcException(400, "INVALID_DATA every squad slot is open");
+                }
+                Pay(GOLD, costs[Player.SquadSlotsAvailable]);
+                Player.SquadSlotsAvailable++;
+                return new BuySquadSlotResponse { Inventory = Player.Inventory };
+            });
+            On<StoreRequest, StoreTransactionResponse>("StoreRpc", "MakeMeRich", r =>
+            {
+                SetWallet(GEMS, Wallet(GEMS) + 100000);
+                SetWallet(GOLD, Wallet(GOLD) + 1000000);
+                return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+            });
+            On<ClaimDelayedPurchaseRequest, ClaimDelayedPurchaseResponse>("StoreRpc", "ClaimDelayedPurchase", r =>
+                new ClaimDelayedPurchaseResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store() });
+            On<BuyPrestigeSlotRequest, BuyPrestigeSlotResponse>("StoreRpc", "BuyPrestigeSlot", r =>
+            {
+                Unit unit = MyUnit(r.UnitId);
+                if (Wallet(GEMS) < State.PrestigeSlotGemCost)
+                {
+                    return new BuyPrestigeSlotResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_NOT_ENOUGH_FUNDS, Unit = unit };
+                }
+                Pay(GEMS, State.PrestigeSlotGemCost);
+                return new BuyPrestigeSlotResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost, Unit = unit };
+            });
+            On<BuySquadPrestigeRuneRequest, BuySquadPrestigeRuneResponse>("StoreRpc", "BuySquadPrestigeRune", r =>
+            {
+                if (Wallet(GEMS) < State.PrestigeSlotGemCost)
+                {
+                    return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_NOT_ENOUGH_FUNDS };
+                }
+                Pay(GEMS, State.PrestigeSlotGemCost);
+                return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost };
+            });
+        }
+
+        private Unit MyUnit(string id)
+        {
+            Unit unit = Player.Unit.FirstOrDefault(u => u.Id == id);
+            if (unit == null)
+            {
+                throw new RpcException(400, "INVALID_DATA no unit " + id);
+            }
+            return unit;
+        }
+
+        /// <summary>The seed units leave the roster and their xp goes to the target, levelling it up.</summary>
+        private void Feed(Unit target, IEnumerable<string> seedIds)
+        {
+            foreach (string id in seedIds.ToList())
+            {
+                MyUnit(id);
+                Player.Unit.RemoveAll(u => u.Id == id);
+                target.Xp += SEED_XP;
+                target.TrainingXp += SEED_XP;
+            }
+            while (target.NextLevelXp > 0 && target.Xp >= target.NextLevelXp)
+            {
+                target.Level++;
+                target.CurrentLevelXp = target.NextLevelXp;
+                target.NextLevelXp *= 2;
+            }
+        }
+
+        private void Pay(int walletId, int price)
+        {
+            if (Wallet(walletId) < price)
+            {
+                throw new RpcException(400, "INVALID_DATA not enough of wallet item " + walletId);
+            }
+            SetWallet(walletId, Wallet(walletId) - price);
+        }
+    }
+}
