@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Blueprints.Inventory;
 
 /// <summary>
 /// Wraps the apply-runes RPC and rebuilds the local rune list from the reply.

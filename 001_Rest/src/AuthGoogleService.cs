@@ -1,6 +1,4 @@
 using System;
-using Com.Cymetec.ClientFramework;
-using Com.Cymetec.ProtoOutput;
 
 /// <summary>
 /// Sends a Google sign-in request, stores the returned credentials and reports through the caller's

@@ -1,6 +1,4 @@
 using System;
-using Com.Cymetec.ClientFramework;
-using Com.Cymetec.ProtoOutput;
 
 /// <summary>
 /// Sends a guest sign-in request and stores only the id and token it returns; only one request can

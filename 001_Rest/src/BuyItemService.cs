@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Com.Cymetec.ClientFramework;
-using Com.Cymetec.ProtoOutput;
 
 /// <summary>
 /// Applies a store purchase result to the player's wallet, pack contents, roster, runes, gear,

@@ -1,6 +1,4 @@
 using System;
-using Com.Cymetec.ClientFramework;
-using Com.Cymetec.ProtoOutput;
 
 /// <summary>
 /// Buys the prestige rune slot for a squad and deducts the gem cost locally when the server reports

@@ -1,6 +1,4 @@
 using System;
-using Com.Cymetec.ClientFramework;
-using Com.Cymetec.ProtoOutput;
 
 /// <summary>
 /// Buys a prestige slot for a unit, replaces the unit with the server's copy and deducts the gem

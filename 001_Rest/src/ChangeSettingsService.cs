@@ -1,7 +1,5 @@
 using System;
-using SimpleJson;
 using System.Security.Cryptography;
-using Com.Cymetec.ClientFramework;
 using Protos;
 
 public class ChangeSettingsService : Service

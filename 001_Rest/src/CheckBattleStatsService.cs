@@ -1,9 +1,7 @@
 using System;
-using SimpleJson;
 using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
-using Com.Cymetec.ClientFramework;
 using Protos;
 
 public class CheckBattleStatsService : Service

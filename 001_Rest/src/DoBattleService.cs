@@ -1,11 +1,4 @@
 using System;
-using Cambrian;
-using Capabilities.Social.Garden.Client;
-using Modules.BossModule.Client;
-using Modules.DungeonModule.Client;
-using Modules.UI;
-using Modules.VersusModule.Client;
-using SS.UI.UIKit;
 
 /// <summary>
 /// Handles calling DoBattleRpc and managing the service.

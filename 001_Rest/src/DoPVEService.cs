@@ -1,10 +1,4 @@
 using System;
-using Cambrian;
-using Capabilities.Social.Garden.Client;
-using Modules.DungeonModule.Client;
-using Modules.UI;
-using Modules.VersusModule.Client;
-using SS.UI.UIKit;
 
 public class DoPVEService : Service
 {

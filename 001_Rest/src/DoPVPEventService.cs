@@ -1,13 +1,5 @@
 using System;
 using System.Linq;
-using Game.Data.Event;
-using Cambrian;
-using Capabilities.Social.Garden.Client;
-using Modules.DungeonModule.Client;
-using Modules.UI;
-using UIControllers.EventBattle;
-using Modules.VersusModule.Client;
-using SS.UI.UIKit;
 
 public class DoPVPEventService : Service
 {

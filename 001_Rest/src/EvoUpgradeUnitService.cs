@@ -1,6 +1,4 @@
 using System;
-using Capabilities.Social.Garden.Client;
-using SS.UI.UIKit;
 
 public class EvoUpgradeUnitService : Service
 {

@@ -1,7 +1,4 @@
-using Cambrian;
-using SS.UI.UIKit;
 using System;
-using UIControllers.Gallery;
 
 public class FinalizeFacebookAlliancesService : Service
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Synergy;
-using Com.PlayerPrefs;
 
 /// <summary>
 /// Fetches the player record from the server and copies it into the local domain, device prefs and

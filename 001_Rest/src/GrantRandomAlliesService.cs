@@ -1,13 +1,7 @@
 using System;
 using UnityEngine;
-using SimpleJson;
-using Loggers;
 using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-using PlayerAction = System.Action<NexusPlayer.Player>;
-using AllianceSideAction = System.Action<NexusPlayer.AllianceSide>;
-using UnitAction = System.Action<NexusPlayer.Unit>;
-using JetBrains.Annotations;
 
 /// <summary>
 /// Sends one grant request at a time, replaces the local ally list with the reply, and reports to

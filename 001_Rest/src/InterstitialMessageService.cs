@@ -1,14 +1,8 @@
 using System;
 using UnityEngine;
-using SimpleJson;
 using System.Collections.Generic;
-using Loggers;
 using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-using PlayerAction = System.Action<NexusPlayer.Player>;
-using AllianceSideAction = System.Action<NexusPlayer.AllianceSide>;
-using UnitAction = System.Action<NexusPlayer.Unit>;
-using JetBrains.Annotations;
 
 /// <summary>
 /// Fetches interstitial and news feed messages, filters and normalizes them into the domain, and
