@@ -1,6 +1,8 @@
 // Stand-in for the game server: the HTTP side. A call is POST <base>rpc/<service>/<method> with
-// the protobuf request as body; the reply is 200 with the protobuf reply as body, or an error
-// status with a text body (404 unknown method, 4xx refused, 500 server fault).
+// the protobuf request as body (an empty request comes as a GET without body); the reply is 200
+// with the protobuf reply as body, or an error status with a text body (404 unknown method, 4xx
+// refused, 500 server fault). <base>version answers the reachability check, <base>debug takes
+// the game's debug log, <base>telemetry/... is the telemetry collector.
 using System;
 using System.IO;
 using System.Net;
@@ -75,6 +77,10 @@ namespace GameServer
 
         private void Handle(HttpListenerContext context)
         {
+            if (TelemetryCollector.TryHandle(context))
+            {
+                return;
+            }
             byte[] body;
             using (var buffer = new MemoryStream())
             {
@@ -106,6 +112,11 @@ namespace GameServer
                     status = 500;
                     reply = Encoding.UTF8.GetBytes("SERVER_ERROR " + e.GetType().Name + ": " + e.Message);
                 }
+            }
+            else if (parts.Length == 1 && parts[0] == "version")
+            {
+                // The game's reachability check (NetworkUtil): any reply will do.
+                reply = Encoding.UTF8.GetBytes("1");
             }
             else if (parts.Length == 1 && parts[0] == "debug")
             {
