@@ -693,30 +693,19 @@ public class EASP {
 #endregion
     private IntPtr _tracking;
 
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPTrackingCreate")]
-    private static extern IntPtr EASPTrackingCreate(IntPtr handler);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPTrackingDestroy")]
-    private static extern void EASPTrackingDestroy(IntPtr p);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPTrackingLogEAServer2")]
-    private static extern bool EASPTrackingLogEAServer2(IntPtr p, int eventType, int eventKeyType01, [MarshalAs (UnmanagedType.LPStr)] string eventValue01, int eventKeyType02, [MarshalAs (UnmanagedType.LPStr)] string eventValue02, long timestamp);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPTrackingLogEAServer3")]
-    private static extern bool EASPTrackingLogEAServer3(IntPtr p, int eventType, int eventKeyType01, [MarshalAs (UnmanagedType.LPStr)] string eventValue01, int eventKeyType02, [MarshalAs (UnmanagedType.LPStr)] string eventValue02, int eventKeyType03, [MarshalAs (UnmanagedType.LPStr)] string eventValue03, long timestamp);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPSetLoggingConfig")]
-    private static extern void EASPSetLoggingConfig(IntPtr p, uint postPeriodSeconds, uint memoryCacheSize);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPSetLoggingDisable")]
-    private static extern void EASPSetLoggingDisable(IntPtr p, bool disable);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPIsLoggingDisabled")]
-    private static extern bool EASPIsLoggingDisabled(IntPtr p);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPForcePostEvents")]
-    private static extern void EASPForcePostEvents(IntPtr p, uint count);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPDidInstallApp")]
-    private static extern int EASPDidInstallApp(IntPtr p, int sellID);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPSetChannelID")]
-    private static extern void EASPSetChannelID(IntPtr p, int channelID);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPTrackingSetLanguageCode")]
-    private static extern void EASPTrackingSetLanguageCode(IntPtr p, [MarshalAs (UnmanagedType.LPStr)] string langCode);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPSetUserLevel")]
-    private static extern void EASPSetUserLevel(IntPtr p, int userLevel);
+    // The native plug-in's entry points are answered by its stand-in EASPUnityPlugin (stubs/Plugins/EASP).
+    private static IntPtr EASPTrackingCreate(IntPtr handler) { return EASPUnityPlugin.EASPTrackingCreate(handler); }
+    private static void EASPTrackingDestroy(IntPtr p) { EASPUnityPlugin.EASPTrackingDestroy(p); }
+    private static bool EASPTrackingLogEAServer2(IntPtr p, int eventType, int eventKeyType01, [MarshalAs (UnmanagedType.LPStr)] string eventValue01, int eventKeyType02, [MarshalAs (UnmanagedType.LPStr)] string eventValue02, long timestamp) { return EASPUnityPlugin.EASPTrackingLogEAServer2(p, eventType, eventKeyType01, eventValue01, eventKeyType02, eventValue02, timestamp); }
+    private static bool EASPTrackingLogEAServer3(IntPtr p, int eventType, int eventKeyType01, [MarshalAs (UnmanagedType.LPStr)] string eventValue01, int eventKeyType02, [MarshalAs (UnmanagedType.LPStr)] string eventValue02, int eventKeyType03, [MarshalAs (UnmanagedType.LPStr)] string eventValue03, long timestamp) { return EASPUnityPlugin.EASPTrackingLogEAServer3(p, eventType, eventKeyType01, eventValue01, eventKeyType02, eventValue02, eventKeyType03, eventValue03, timestamp); }
+    private static void EASPSetLoggingConfig(IntPtr p, uint postPeriodSeconds, uint memoryCacheSize) { EASPUnityPlugin.EASPSetLoggingConfig(p, postPeriodSeconds, memoryCacheSize); }
+    private static void EASPSetLoggingDisable(IntPtr p, bool disable) { EASPUnityPlugin.EASPSetLoggingDisable(p, disable); }
+    private static bool EASPIsLoggingDisabled(IntPtr p) { return EASPUnityPlugin.EASPIsLoggingDisabled(p); }
+    private static void EASPForcePostEvents(IntPtr p, uint count) { EASPUnityPlugin.EASPForcePostEvents(p, count); }
+    private static int EASPDidInstallApp(IntPtr p, int sellID) { return EASPUnityPlugin.EASPDidInstallApp(p, sellID); }
+    private static void EASPSetChannelID(IntPtr p, int channelID) { EASPUnityPlugin.EASPSetChannelID(p, channelID); }
+    private static void EASPTrackingSetLanguageCode(IntPtr p, [MarshalAs (UnmanagedType.LPStr)] string langCode) { EASPUnityPlugin.EASPTrackingSetLanguageCode(p, langCode); }
+    private static void EASPSetUserLevel(IntPtr p, int userLevel) { EASPUnityPlugin.EASPSetUserLevel(p, userLevel); }
     
 
     public Tracking(IntPtr handler) {
@@ -1185,22 +1174,15 @@ public class EASP {
 #endregion
 
 #region SWIG wrapped values
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryGetEAMobileUId")]
-  private static extern int EASPServiceRepositoryGetEAMobileUId(IntPtr handler);
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositorySetEAMobileUId")]
-  private static extern int EASPServiceRepositorySetEAMobileUId(int eaMobileUId);
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryGetAnonEAMobileUId")]
-  private static extern int EASPServiceRepositoryGetAnonEAMobileUId(bool updatePriority, IntPtr handlerProxy);
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryGetAppSellID")]
-  private static extern int EASPServiceRepositoryGetAppSellID(IntPtr handler);
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryOnLifeCycleFocusLost")]
-  private static extern void EASPServiceRepositoryOnLifeCycleFocusLost();
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryOnLifeCyclePause")]
-  private static extern void EASPServiceRepositoryOnLifeCyclePause();
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryOnLifeCycleResume")]
-  private static extern void EASPServiceRepositoryOnLifeCycleResume();
-  [DllImport("EASPUnityPlugin", EntryPoint="EASPServiceRepositoryOnLifeCycleFocusGained")]
-  private static extern void EASPServiceRepositoryOnLifeCycleFocusGained();
+  // The native plug-in's entry points are answered by its stand-in EASPUnityPlugin (stubs/Plugins/EASP).
+  private static int EASPServiceRepositoryGetEAMobileUId(IntPtr handler) { return EASPUnityPlugin.EASPServiceRepositoryGetEAMobileUId(handler); }
+  private static int EASPServiceRepositorySetEAMobileUId(int eaMobileUId) { return EASPUnityPlugin.EASPServiceRepositorySetEAMobileUId(eaMobileUId); }
+  private static int EASPServiceRepositoryGetAnonEAMobileUId(bool updatePriority, IntPtr handlerProxy) { return EASPUnityPlugin.EASPServiceRepositoryGetAnonEAMobileUId(updatePriority, handlerProxy); }
+  private static int EASPServiceRepositoryGetAppSellID(IntPtr handler) { return EASPUnityPlugin.EASPServiceRepositoryGetAppSellID(handler); }
+  private static void EASPServiceRepositoryOnLifeCycleFocusLost() { EASPUnityPlugin.EASPServiceRepositoryOnLifeCycleFocusLost(); }
+  private static void EASPServiceRepositoryOnLifeCyclePause() { EASPUnityPlugin.EASPServiceRepositoryOnLifeCyclePause(); }
+  private static void EASPServiceRepositoryOnLifeCycleResume() { EASPUnityPlugin.EASPServiceRepositoryOnLifeCycleResume(); }
+  private static void EASPServiceRepositoryOnLifeCycleFocusGained() { EASPUnityPlugin.EASPServiceRepositoryOnLifeCycleFocusGained(); }
 
   public static RequestID GetEAMobileUId(IntPtr handler)
   {
@@ -1246,24 +1228,16 @@ public class EASP {
 
   public class Client : MonoBehaviour
   {
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPHandlerProxyCreate")]
-    private static extern IntPtr EASPHandlerProxyCreate();
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPInit")]
-    private static extern void EASPInit(string appId, string appVersion, string appEnvironment, string dataPath, bool inEditor);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPHandlerProxyDestroy")]
-    private static extern void EASPHandlerProxyDestroy(IntPtr handler);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPShutdown")]
-    private static extern void EASPShutdown();
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPHandlerUpdate")]
-    private static extern void EASPHandlerUpdate(IntPtr handler);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPUpdate")]
-    private static extern void EASPUpdate();
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPGetOSLanguageCode")]
-    private static extern IntPtr EASPGetOSLanguageCode();
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPGetOSCountryCode")]
-    private static extern IntPtr EASPGetOSCountryCode();
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPGetEADeviceID")]
-    private static extern IntPtr EASPGetEADeviceID();
+    // The native plug-in's entry points are answered by its stand-in EASPUnityPlugin (stubs/Plugins/EASP).
+    private static IntPtr EASPHandlerProxyCreate() { return EASPUnityPlugin.EASPHandlerProxyCreate(); }
+    private static void EASPInit(string appId, string appVersion, string appEnvironment, string dataPath, bool inEditor) { EASPUnityPlugin.EASPInit(appId, appVersion, appEnvironment, dataPath, inEditor); }
+    private static void EASPHandlerProxyDestroy(IntPtr handler) { EASPUnityPlugin.EASPHandlerProxyDestroy(handler); }
+    private static void EASPShutdown() { EASPUnityPlugin.EASPShutdown(); }
+    private static void EASPHandlerUpdate(IntPtr handler) { EASPUnityPlugin.EASPHandlerUpdate(handler); }
+    private static void EASPUpdate() { EASPUnityPlugin.EASPUpdate(); }
+    private static IntPtr EASPGetOSLanguageCode() { return EASPUnityPlugin.EASPGetOSLanguageCode(); }
+    private static IntPtr EASPGetOSCountryCode() { return EASPUnityPlugin.EASPGetOSCountryCode(); }
+    private static IntPtr EASPGetEADeviceID() { return EASPUnityPlugin.EASPGetEADeviceID(); }
 
     /// <summary>
     /// Each new Client becomes the single static target for native events, so the most recently
