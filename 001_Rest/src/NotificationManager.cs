@@ -77,6 +77,12 @@ public class NotificationManager : MonoBehaviour, IInitializable, ILifecycleAwar
 	[Inject]
 	private LocalPrefs _localPrefs;
 
+	private static NotificationManager _instance;
+
+	public static NotificationManager Instance {
+		get { return _instance ?? (_instance = Injector.Instance.Get<NotificationManager>()); }
+	}
+
 	// private
 	private bool _sendDebugNotification;
 	private int _enqueueThresholdTime;
