@@ -21,7 +21,7 @@ public class ProtosTests {
         BattleResponse response = new BattleResponse { Result = new BattleResult { Outcome = Outcome.LOSE, Id = "b1", CurrentServerTime = 1700000000000L } };
         BattleAction action = new BattleAction { ActionId = "a1", Crit = true };
         action.Target.Add(new Target { TargetUnitId = "u2", HealthDelta = -35 });
-        action.Ailment.Add(StatusAilments.POISONED);
+        action.Ailment.Add(Protos.StatusAilments.POISONED);
         response.Result.Action.Add(action);
         response.Result.Action.Add(new BattleAction { ActionId = "a2" });
 
@@ -32,6 +32,6 @@ public class ProtosTests {
         Assert.Equal(new[] { "a1", "a2" }, back.Action.ConvertAll(a => a.ActionId));
         Assert.True(back.Action[0].Crit);
         Assert.Equal(-35, back.Action[0].Target[0].HealthDelta);
-        Assert.Equal(StatusAilments.POISONED, back.Action[0].Ailment[0]);
+        Assert.Equal(Protos.StatusAilments.POISONED, back.Action[0].Ailment[0]);
     }
 }
