@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoOutput;
 
 /// <summary>
 /// Holds no members, fields or methods.
