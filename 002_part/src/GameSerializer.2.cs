@@ -1030,12 +1030,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthFacebookRequest obj, ProtoWriter writer) {
+        if(obj.BindOption != Protos.BindOption.BIND_ACCEPT) { WriteEnum(1, obj.BindOption, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthFacebookRequest Read(Protos.AuthFacebookRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthFacebookRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BindOption = ReadEnum<Protos.BindOption>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1065,12 +1072,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGameCenterRequest obj, ProtoWriter writer) {
+        if(obj.BindOption != Protos.BindOption.BIND_ACCEPT) { WriteEnum(1, obj.BindOption, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGameCenterRequest Read(Protos.AuthGameCenterRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGameCenterRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BindOption = ReadEnum<Protos.BindOption>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1100,12 +1114,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGoogleRequest obj, ProtoWriter writer) {
+        if(obj.BindOption != Protos.BindOption.BIND_ACCEPT) { WriteEnum(1, obj.BindOption, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGoogleRequest Read(Protos.AuthGoogleRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGoogleRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BindOption = ReadEnum<Protos.BindOption>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1135,12 +1156,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGuestRequest obj, ProtoWriter writer) {
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGuestRequest Read(Protos.AuthGuestRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGuestRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Name = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3534,12 +3562,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LeaveGuildResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LeaveGuildResponse Read(Protos.LeaveGuildResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LeaveGuildResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4045,12 +4080,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PayToContinueResponse obj, ProtoWriter writer) {
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PayToContinueResponse Read(Protos.PayToContinueResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PayToContinueResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4573,12 +4615,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVESquadResponse obj, ProtoWriter writer) {
+        if(obj.MatchMaking != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.MatchMaking, writer); Write(obj.MatchMaking, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVESquadResponse Read(Protos.PVESquadResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVESquadResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MatchMaking = Read(obj.MatchMaking, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4765,12 +4814,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RankChangeResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RankChangeResponse Read(Protos.RankChangeResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RankChangeResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4805,12 +4863,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RefreshTransactionResponse obj, ProtoWriter writer) {
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RefreshTransactionResponse Read(Protos.RefreshTransactionResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RefreshTransactionResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 3: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 4: obj.StaminaFullTime = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4832,12 +4903,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RemovePlayerResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RemovePlayerResponse Read(Protos.RemovePlayerResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RemovePlayerResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4886,12 +4966,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ResetMapProgressResponse obj, ProtoWriter writer) {
+        if(obj.PveStatus != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PveStatus, writer); Write(obj.PveStatus, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ResetMapProgressResponse Read(Protos.ResetMapProgressResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ResetMapProgressResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PveStatus = Read(obj.PveStatus, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 

@@ -458,6 +458,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthFacebookRequest")]
 	[global::System.Serializable]
 	public class AuthFacebookRequest : IExtensible {
+		private BindOption _bindOption;
+		[ProtoMember(1, IsRequired=false, Name=@"bind_option", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(BindOption.BIND_ACCEPT)]
+		public BindOption BindOption {
+			get { return _bindOption; }
+			set { _bindOption = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -512,6 +520,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGameCenterRequest")]
 	[global::System.Serializable]
 	public class AuthGameCenterRequest : IExtensible {
+		private BindOption _bindOption;
+		[ProtoMember(1, IsRequired=false, Name=@"bind_option", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(BindOption.BIND_ACCEPT)]
+		public BindOption BindOption {
+			get { return _bindOption; }
+			set { _bindOption = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -566,6 +582,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGoogleRequest")]
 	[global::System.Serializable]
 	public class AuthGoogleRequest : IExtensible {
+		private BindOption _bindOption;
+		[ProtoMember(1, IsRequired=false, Name=@"bind_option", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(BindOption.BIND_ACCEPT)]
+		public BindOption BindOption {
+			get { return _bindOption; }
+			set { _bindOption = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -620,6 +644,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGuestRequest")]
 	[global::System.Serializable]
 	public class AuthGuestRequest : IExtensible {
+		private string _name = "";
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -4216,6 +4248,14 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaveGuildResponse")]
 	[global::System.Serializable]
 	public class LeaveGuildResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -5266,6 +5306,14 @@ namespace Protos {
 	[ProtoContract(Name=@"PVESquadResponse")]
 	[global::System.Serializable]
 	public class PVESquadResponse : IExtensible {
+		private MatchMakingResponse _matchMaking = null;
+		[ProtoMember(1, IsRequired=false, Name=@"match_making", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public MatchMakingResponse MatchMaking {
+			get { return _matchMaking; }
+			set { _matchMaking = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -5616,6 +5664,14 @@ namespace Protos {
 	[ProtoContract(Name=@"PayToContinueResponse")]
 	[global::System.Serializable]
 	public class PayToContinueResponse : IExtensible {
+		private Inventory _inventory = null;
+		[ProtoMember(1, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6590,6 +6646,22 @@ namespace Protos {
 	[ProtoContract(Name=@"RankChangeResponse")]
 	[global::System.Serializable]
 	public class RankChangeResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6632,6 +6704,38 @@ namespace Protos {
 	[ProtoContract(Name=@"RefreshTransactionResponse")]
 	[global::System.Serializable]
 	public class RefreshTransactionResponse : IExtensible {
+		private Inventory _inventory = null;
+		[ProtoMember(1, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
+		private long _currentServerTime;
+		[ProtoMember(2, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
+		private long _energyFullTime;
+		[ProtoMember(3, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
+		}
+
+		private long _staminaFullTime;
+		[ProtoMember(4, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6656,6 +6760,22 @@ namespace Protos {
 	[ProtoContract(Name=@"RemovePlayerResponse")]
 	[global::System.Serializable]
 	public class RemovePlayerResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6736,6 +6856,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ResetMapProgressResponse")]
 	[global::System.Serializable]
 	public class ResetMapProgressResponse : IExtensible {
+		private PVEStatus _pveStatus = null;
+		[ProtoMember(1, IsRequired=false, Name=@"pve_status", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEStatus PveStatus {
+			get { return _pveStatus; }
+			set { _pveStatus = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
