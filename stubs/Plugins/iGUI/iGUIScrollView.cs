@@ -31,10 +31,11 @@ namespace iGUI
 		protected Rect contentArea;
 		private Coroutine scrollRoutine;
 
+		/// <summary>Children are laid out in the content's own space, whose origin is the view's top left.</summary>
 		protected override Rect getChildArea()
 		{
 			Rect view=base.getChildArea();
-			contentArea=new Rect(view.x,view.y,areaValue(view.width,areaWidth,areaWidthRelative),areaValue(view.height,areaHeight,areaHeightRelative));
+			contentArea=new Rect(0f,0f,areaValue(view.width,areaWidth,areaWidthRelative),areaValue(view.height,areaHeight,areaHeightRelative));
 			return contentArea;
 		}
 
@@ -43,10 +44,10 @@ namespace iGUI
 			return relative?inputValueToRectValue(viewValue,value):value;
 		}
 
-		/// <summary>Children move with the scroll position.</summary>
+		/// <summary>Content space to screen: the view's position less the scroll position.</summary>
 		public override Vector2 getXYDiff(bool self)
 		{
-			return base.getXYDiff(false)-scrollPosition;
+			return base.getXYDiff(false)+new Vector2(rect.x,rect.y)-scrollPosition;
 		}
 
 		protected override bool childrenStatic()
@@ -195,7 +196,7 @@ namespace iGUI
 		protected override void layoutItems()
 		{
 			bool horizontal=direction==iGUIListDirection.LeftToRight || direction==iGUIListDirection.RightToLeft;
-			Rect view=new Rect(rect.x+padding.left,rect.y+padding.top,rect.width-padding.left-padding.right,rect.height-padding.top-padding.bottom);
+			Rect view=new Rect(padding.left,padding.top,rect.width-padding.left-padding.right,rect.height-padding.top-padding.bottom);
 			float offset=0f;
 			float across=0f;
 			List<iGUIElement> ordered=new List<iGUIElement>(items);
