@@ -126,8 +126,11 @@ namespace iGUI
 	{
 	}
 
-	/// <summary>Base of containers whose drawing the game supplies itself.</summary>
+	/// <summary>Base of containers that adjust themselves before their children draw; nothing draws here.</summary>
 	public class iGUICustomContainer : iGUIContainer
 	{
+		protected virtual void beforeDrawItems()
+		{
+		}
 	}
 }

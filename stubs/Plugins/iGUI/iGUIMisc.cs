@@ -108,7 +108,11 @@ namespace iGUI
 		public GUIStyle knobIndicator=new GUIStyle();
 	}
 
+	/// <summary>Base of elements that draw themselves; customDraw runs only when drawing, so never here.</summary>
 	public class iGUICustomElement : iGUIElement
 	{
+		protected virtual void customDraw()
+		{
+		}
 	}
 }
