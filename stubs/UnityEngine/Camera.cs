@@ -4,6 +4,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2, CustomAxis = 3 }
+
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public struct Ray
@@ -18,11 +20,17 @@ namespace UnityEngine
 
 	public sealed class Camera : Behaviour
 	{
-		// The first enabled camera tagged "MainCamera".
+		// The first enabled camera tagged "MainCamera". There is no scene file: the scene's own
+		// "Main Camera" is made the first time it is asked for (and again after FrameLoop.Reset).
 		public static Camera main
 		{
 			get
 			{
+				if (!GameObject.s_all.Any(go => go.tag == "MainCamera" && go.GetComponent<Camera>() != null))
+				{
+					GameObject go = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
+					go.transform.position = new Vector3(0f, 1f, -10f);
+				}
 				return GameObject.s_all.Where(go => go.activeInHierarchy && go.tag == "MainCamera")
 					.Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 			}
@@ -51,6 +59,7 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get; set; }
 		public bool useOcclusionCulling { get; set; } = true;
 		public bool hdr { get; set; }
+		public TransparencySortMode transparencySortMode { get; set; }
 		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }
 		public Matrix4x4 projectionMatrix
 		{

@@ -1,7 +1,8 @@
-// Not in the engine: the stand-in's frame loop, which the player and the tests drive. One frame
-// runs Start (before a script's first Update), Update on every active, enabled script, then the
-// Invokes and coroutines that are due, then LateUpdate, then the coroutines waiting for the end
-// of the frame. Time advances by Step each frame.
+// Part of the engine stand-in (the engine has no such class): the frame loop, which the player
+// and the tests drive. One frame runs Start (before a script's first Update), Update on every
+// active, enabled script, then the Invokes and coroutines that are due, then LateUpdate, then the
+// coroutines waiting for the end of the frame, then the Destroys of the frame. Time advances by
+// Step each frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<float, Action>> s_scheduled = new List<KeyValuePair<float, Action>>();
+		static readonly List<Object> s_toDestroy = new List<Object>();
 		const float Epsilon = 1e-4f;
 
 		class Invocation
@@ -35,6 +37,7 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			DestroyPending();
 			Time.Advance(Step);
 			MonoBehaviour[] scripts = s_behaviours.ToArray();
 			foreach (MonoBehaviour mb in scripts)
@@ -51,6 +54,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in scripts)
 				if (mb.m_started && Runs(mb)) ScriptMethods.Call(mb, "LateUpdate");
 			RunCoroutines(true);
+			DestroyPending();
 			s_behaviours.RemoveAll(mb => { bool gone = mb.m_destroyed; if (gone) s_registered.Remove(mb); return gone; });
 		}
 
@@ -66,6 +70,7 @@ namespace UnityEngine
 			s_coroutines.Clear();
 			s_invokes.Clear();
 			s_scheduled.Clear();
+			s_toDestroy.Clear();
 			Time.ResetTime();
 		}
 
@@ -74,6 +79,21 @@ namespace UnityEngine
 		internal static void Register(MonoBehaviour mb)
 		{
 			if (s_registered.Add(mb)) s_behaviours.Add(mb);
+		}
+
+		internal static void QueueDestroy(Object obj)
+		{
+			if (!s_toDestroy.Contains(obj)) s_toDestroy.Add(obj);
+		}
+
+		static void DestroyPending()
+		{
+			while (s_toDestroy.Count > 0)
+			{
+				Object[] batch = s_toDestroy.ToArray();
+				s_toDestroy.Clear();
+				foreach (Object o in batch) Object.DestroyImmediate(o);
+			}
 		}
 
 		internal static void Schedule(float at, Action action) { s_scheduled.Add(new KeyValuePair<float, Action>(at, action)); }
@@ -126,7 +146,7 @@ namespace UnityEngine
 			co.m_stack.Push(routine);
 			s_coroutines.Add(co);
 			Advance(co);
-			if (co.m_done) s_coroutines.Remove(co);
+			if (co.m_done) Finished(co);
 			return co;
 		}
 
@@ -153,6 +173,7 @@ namespace UnityEngine
 			s_coroutines.Remove(co);
 		}
 
+
 		static void RunCoroutines(bool endOfFrame)
 		{
 			foreach (Coroutine co in s_coroutines.ToArray())
@@ -161,7 +182,19 @@ namespace UnityEngine
 				if (co.m_owner.m_destroyed) { Stop(co); continue; }
 				if (!Due(co)) continue;
 				Advance(co);
-				if (co.m_done) s_coroutines.Remove(co);
+				if (co.m_done) Finished(co);
+			}
+		}
+
+		// A coroutine that waits for one that has just ended goes on in the same frame.
+		static void Finished(Coroutine co)
+		{
+			s_coroutines.Remove(co);
+			foreach (Coroutine waiting in s_coroutines.ToArray())
+			{
+				if (waiting.m_waitCoroutine != co || waiting.m_done) continue;
+				Advance(waiting);
+				if (waiting.m_done) Finished(waiting);
 			}
 		}
 
