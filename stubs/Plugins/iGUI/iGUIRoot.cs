@@ -61,7 +61,6 @@ namespace iGUI
 			get{ return Screen.height; }
 		}
 
-		public string codeTypeName;
 		public GUISkin guiSkin;
 		public string codeFilePath=string.Empty;
 		[NonSerialized]
@@ -127,7 +126,7 @@ namespace iGUI
 			}
 			foreach(MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
 			{
-				if(!(behaviour is iGUIElement) && !(behaviour is iGUIAction))
+				if(!(behaviour is iGUIElement) && !(behaviour is iGUIAction) && !(behaviour is iGUISmartObject))
 				{
 					codeComponentRuntime=behaviour;
 					break;
