@@ -45,11 +45,6 @@ namespace iGUI
 		{
 		}
 
-		public T addElement<T>() where T:iGUIElement
-		{
-			return addElement<T>(new Rect(0f,0f,1f,1f));
-		}
-
 		/// <summary>Creates a new child element of type T on a new child GameObject.</summary>
 		public T addElement<T>(Rect positionAndSize) where T:iGUIElement
 		{

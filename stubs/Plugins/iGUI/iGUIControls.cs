@@ -1,5 +1,5 @@
 // Stand-in for the iGUI library's value controls: iGUISwitch, iGUIDropDownList and
-// iGUIFloatHorizontalSlider. They keep their value; a change triggers "ValueChange".
+// iGUIFloatHorizontalSlider. They keep their value and options; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,15 +23,6 @@ namespace iGUI
 		protected override void afterInit()
 		{
 			initActions(onValueChange);
-		}
-
-		public void setValue(bool newValue)
-		{
-			if(newValue!=value)
-			{
-				value=newValue;
-				triggerEvent("ValueChange");
-			}
 		}
 	}
 
@@ -66,15 +57,6 @@ namespace iGUI
 			options.Clear();
 			selectedIndex=-1;
 		}
-
-		public void setSelectedIndex(int index)
-		{
-			if(index!=selectedIndex)
-			{
-				selectedIndex=index;
-				triggerEvent("ValueChange");
-			}
-		}
 	}
 
 	public class iGUIFloatHorizontalSlider : iGUIElement
@@ -88,14 +70,11 @@ namespace iGUI
 		[NonSerialized, HideInInspector]
 		public iGUIEventCallback valueChangeCallback;
 		[NonSerialized, HideInInspector]
-		public iGUIEventCallback dragStartCallback;
-		[NonSerialized, HideInInspector]
 		public iGUIEventCallback dragEndCallback;
 
 		public override List<string> getEventNames()
 		{
 			base.getEventNames();
-			eventNames.Add("DragStart");
 			eventNames.Add("DragEnd");
 			eventNames.Add("ValueChange");
 			return eventNames;
@@ -104,16 +83,6 @@ namespace iGUI
 		protected override void afterInit()
 		{
 			initActions(onValueChange);
-		}
-
-		public void setValue(float newValue)
-		{
-			newValue=Mathf.Clamp(newValue,min,max);
-			if(!Mathf.Approximately(newValue,value))
-			{
-				value=newValue;
-				triggerEvent("ValueChange");
-			}
 		}
 	}
 }

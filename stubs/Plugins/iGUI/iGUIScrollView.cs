@@ -16,7 +16,6 @@ namespace iGUI
 		public bool isLocked;
 		public bool hideScrollBars;
 		public bool enableVerticalSliderbar=true;
-		public bool enableHorizontalSliderbar=true;
 		/// <summary>Content size; as for positionAndSize, values in (-2, 2) are fractions of the view.</summary>
 		public float areaWidth=1f;
 		public float areaHeight=1f;

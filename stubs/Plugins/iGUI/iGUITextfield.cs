@@ -9,9 +9,7 @@ namespace iGUI
 	public class iGUITextfield : iGUIElement
 	{
 		public string value=string.Empty;
-		public string placeholder=string.Empty;
 		public int maxLength;
-		public bool isPassword;
 		public TouchScreenKeyboardType keyboardType=TouchScreenKeyboardType.Default;
 		[NonSerialized]
 		public bool isFocused;
@@ -49,15 +47,6 @@ namespace iGUI
 			{
 				isFocused=true;
 				triggerEvent("Focus");
-			}
-		}
-
-		public void blur()
-		{
-			if(isFocused)
-			{
-				isFocused=false;
-				triggerEvent("Blur");
 			}
 		}
 

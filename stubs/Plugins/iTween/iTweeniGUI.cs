@@ -56,7 +56,6 @@ public class iTweeniGUI : MonoBehaviour
 		Shake
 	}
 
-	public string tweenName;
 	private Kind kind;
 	private Hashtable args;
 	private float duration;
@@ -111,11 +110,6 @@ public class iTweeniGUI : MonoBehaviour
 		launch(target,Hash("amount",amount,"time",time),Kind.Shake);
 	}
 
-	public static void ShakePosition(GameObject target,Hashtable args)
-	{
-		launch(target,args,Kind.Shake);
-	}
-
 	/// <summary>Stops and removes every tween on the object.</summary>
 	public static void Stop(GameObject target)
 	{
@@ -141,21 +135,6 @@ public class iTweeniGUI : MonoBehaviour
 		}
 	}
 
-	public static void StopByName(GameObject target,string name)
-	{
-		if(target==null)
-		{
-			return;
-		}
-		foreach(iTweeniGUI tween in target.GetComponents<iTweeniGUI>())
-		{
-			if(tween.tweenName==name)
-			{
-				tween.dispose();
-			}
-		}
-	}
-
 	private static void launch(GameObject target,Hashtable args,Kind kind)
 	{
 		if(target==null || args==null)
@@ -175,7 +154,6 @@ public class iTweeniGUI : MonoBehaviour
 	{
 		this.args=args;
 		this.kind=kind;
-		tweenName=args.Contains("name")?args["name"].ToString():null;
 		duration=args.Contains("time")?Convert.ToSingle(args["time"]):1f;
 		delay=args.Contains("delay")?Convert.ToSingle(args["delay"]):0f;
 		isLocal=args.Contains("islocal") && Convert.ToBoolean(args["islocal"]);
