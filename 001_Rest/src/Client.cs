@@ -81,17 +81,11 @@ public class Client : ILoggable
     public void SetDevSuspendPurchasesEnabled(bool enabled) { _devSuspendPurchasesEnabled = enabled; }
 
     /// <summary>
-    /// The game server's version address, from the server setting (GAME_SERVER_URL, default
-    /// http://127.0.0.1:8090/).
+    /// The game server's version address, under the server setting (ServerSettings).
     /// </summary>
     public string GetVersionEndpoint()
     {
-        string server = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-        if (string.IsNullOrEmpty(server))
-        {
-            server = "http://127.0.0.1:8090/";
-        }
-        return server.TrimEnd('/') + "/version";
+        return ServerSettings.BaseUrl + "version";
     }
 
     public Protos.ClientSpecs GetClientSpecs()
