@@ -1,7 +1,5 @@
-using ProtoDomain = Protos.InterstitialMessageEntry;
 using Protos;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 
 /// <summary>

@@ -1,5 +1,6 @@
-// Not in the engine: reads the stand-in's prefab text files and makes copies of game objects
-// (Instantiate), as the engine does with its serialized prefabs.
+// Part of the engine stand-in (the engine has no such class): reads the stand-in's prefab text
+// files and makes copies of game objects (Instantiate), as the engine does with its serialized
+// prefabs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -192,6 +193,10 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(src.GetType()))
 				f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
+			// The stand-in's own components (camera, audio source, ...) keep their settings in plain fields.
+			for (Type t = src.GetType(); t != null && t.Assembly == typeof(Object).Assembly && t != typeof(Component) && t != typeof(Behaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly) f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
 		}
 
 		// Engine objects inside the copied tree point at their copies; arrays, lists and plain
