@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class ClickCatcher
 {
+  // The game state code reads the domain as Domain.X; this is the injector's one.
+  private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
   const int NUMBER_OF_TIPS = 10;
   private class FTUELoadingValues
   {

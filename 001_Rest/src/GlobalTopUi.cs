@@ -7,6 +7,9 @@ using System;
 /// </summary>
 public class GlobalTopUi : ILoggable
 {
+  // The game state code reads the domain as Domain.X; this is the injector's one.
+  private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
   public readonly View<GlobalTopUiElements> view = new View<GlobalTopUiElements>();
 
   bool _updateUI = true;

@@ -8,6 +8,9 @@ using UnityEngine;
 /// </summary>
 public class InitialLoadGS : GameState, ILoggable
 {
+    // The game state code reads the domain as Domain.X; this is the injector's one.
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
 
     /// <summary>
     /// <para>Default loader state constructor</para>

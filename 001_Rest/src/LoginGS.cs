@@ -8,6 +8,9 @@ using UnityEngine;
 /// </summary>
 public class LoginGS : GameState 
 {
+    // The game state code reads the domain as Domain.X; this is the injector's one.
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     /// <summary>
     /// The name must start with an ASCII letter or digit, and later characters may also be spaces.
     /// "|" inside the brackets is a literal character, so names containing "|" also match. A name

@@ -6,6 +6,9 @@ using Object = UnityEngine.Object;
 
 public class MainInitGS : GameState
 {
+  // The game state code reads the domain as Domain.X; this is the injector's one.
+  private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
   private const int MAX_ALLOCATION_PER_ROUTINE = 2;
 
   public MainInitGS()

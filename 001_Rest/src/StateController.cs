@@ -20,6 +20,7 @@ public class StateController : MonoBehaviour, ILoggable
     private readonly List<GameState> _stateStack = new List<GameState>();
     private readonly Stack<State> _meStates = new Stack<State>();
     private State _currentState;
+    private int _goCount;
     private BusyOverlay _transitionBO;
 
     public static StateController Instance
@@ -47,9 +48,12 @@ public class StateController : MonoBehaviour, ILoggable
 
     /// <summary>
     /// Exits every state on the stack, topmost first, then enters a new instance of the given type.
+    /// A state whose constructor already went on to another state (BootupGS does all its work
+    /// there) is not entered: the later state stands.
     /// </summary>
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
     {
+        int ticket = ++_goCount;
         while (_stateStack.Count > 0)
         {
             GameState leaving = _stateStack[_stateStack.Count - 1];
@@ -68,6 +72,10 @@ public class StateController : MonoBehaviour, ILoggable
             return null;
         }
         gameState.TransitionInfo = transitionInfo;
+        if (ticket != _goCount)
+        {
+            return gameState;
+        }
         _stateStack.Add(gameState);
         this.Log("Entering " + stateType.Name);
         gameState.OnEnter();

@@ -7,6 +7,9 @@ using System.Text;
 
 //dump unity exceptions to the server when not running in the editor
 public class LogToServer : MonoBehaviour {
+    // The game state code reads the domain as Domain.X; this is the injector's one.
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     /// <summary>
     /// Reports are capped at 5 per window of 60 time units. Both limits are compared with
     /// differences of TimeUtil.CurrentTimestamp values, so they must share that function's unit.

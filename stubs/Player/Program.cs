@@ -1,9 +1,184 @@
-// Stand-in for the engine's player: see README.md.
+// Stand-in for the engine's player: makes the first scene's object (the game's start behaviour,
+// GameStart) and runs frames. Lines on standard input stand in for the touch screen and the
+// display:
+//   tap NAME         clicks the shown iGUI element with that name (GameObject name or variableName)
+//   type NAME TEXT   sets the text of a shown text field and raises its value change
+//   wait N           runs N frames
+//   screen           prints every shown element: name, type, text
+//   quit             ends the program
+// Typed at a terminal, frames run in real time (30 a second) between commands. With input from a
+// pipe or file they run as fast as they can; at the end of the input (or with no input at all)
+// the player runs RUN_OUT_FRAMES more frames and ends, so it never waits for ever.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using iGUI;
+using UnityEngine;
+
 public static class Program
 {
+    const int RUN_OUT_FRAMES = 300;
+
     public static int Main(string[] args)
     {
-        System.Console.WriteLine("player: the game's start behaviour is not built yet");
-        return 0;
+        bool interactive = !System.Console.IsInputRedirected;
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        Thread reader = new Thread(() =>
+        {
+            string line;
+            while ((line = System.Console.ReadLine()) != null)
+            {
+                lines.Add(line);
+            }
+            lines.CompleteAdding();
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
+        // The start behaviour is looked up by name, as the engine finds a scene's scripts.
+        Type start = Type.GetType("GameStart, Assembly-CSharp");
+        if (start == null)
+        {
+            System.Console.WriteLine("player: the game's start behaviour GameStart is not built");
+            return 1;
+        }
+        new GameObject("GameStart").AddComponent(start);
+
+        int waitFrames = 0;
+        while (true)
+        {
+            if (waitFrames == 0)
+            {
+                string line;
+                while (lines.TryTake(out line))
+                {
+                    int wait;
+                    if (!Run(line.Trim(), out wait))
+                    {
+                        return 0;
+                    }
+                    if (wait > 0)
+                    {
+                        waitFrames = wait;
+                        break;
+                    }
+                }
+                if (waitFrames == 0 && lines.IsCompleted)
+                {
+                    FrameLoop.RunFrames(RUN_OUT_FRAMES);
+                    return 0;
+                }
+            }
+            FrameLoop.RunFrame();
+            if (waitFrames > 0)
+            {
+                waitFrames--;
+            }
+            if (interactive)
+            {
+                Thread.Sleep((int)(FrameLoop.Step * 1000));
+            }
+        }
+    }
+
+    // Runs one command; false for quit. wait is the number of frames to run before the next one.
+    static bool Run(string line, out int wait)
+    {
+        wait = 0;
+        if (line.Length == 0)
+        {
+            return true;
+        }
+        string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        switch (parts[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                if (parts.Length < 2 || !int.TryParse(parts[1], out wait) || wait < 0)
+                {
+                    System.Console.WriteLine("usage: wait N");
+                    wait = 0;
+                }
+                return true;
+            case "screen":
+                foreach (iGUIElement element in ShownElements())
+                {
+                    System.Console.WriteLine(element.gameObject.name + "\t" + element.GetType().Name + "\t" + Text(element));
+                }
+                System.Console.WriteLine("--");
+                return true;
+            case "tap":
+                {
+                    iGUIElement element = parts.Length < 2 ? null : Find(parts[1]);
+                    if (element != null)
+                    {
+                        element.triggerEvent("click");
+                    }
+                    return true;
+                }
+            case "type":
+                {
+                    iGUITextfield field = parts.Length < 2 ? null : Find(parts[1]) as iGUITextfield;
+                    if (field == null)
+                    {
+                        System.Console.WriteLine("no text field " + (parts.Length < 2 ? string.Empty : parts[1]));
+                        return true;
+                    }
+                    field.value = parts.Length < 3 ? string.Empty : parts[2];
+                    field.triggerEvent("ValueChange");
+                    return true;
+                }
+            default:
+                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, wait N, screen, quit");
+                return true;
+        }
+    }
+
+    static iGUIElement Find(string name)
+    {
+        iGUIElement found = ShownElements().FirstOrDefault(e => e.gameObject.name == name || e.variableName == name);
+        if (found == null)
+        {
+            System.Console.WriteLine("no shown element " + name);
+        }
+        return found;
+    }
+
+    // The elements the player can see: active, enabled, and under enabled elements only.
+    static IEnumerable<iGUIElement> ShownElements()
+    {
+        foreach (iGUIElement element in UnityEngine.Object.FindObjectsOfType<iGUIElement>())
+        {
+            if (element.gameObject.activeInHierarchy && element.enabled && ParentsEnabled(element))
+            {
+                yield return element;
+            }
+        }
+    }
+
+    static bool ParentsEnabled(iGUIElement element)
+    {
+        for (Transform parent = element.transform.parent; parent != null; parent = parent.parent)
+        {
+            iGUIElement container = parent.GetComponent<iGUIElement>();
+            if (container != null && !container.enabled)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    static string Text(iGUIElement element)
+    {
+        iGUITextfield field = element as iGUITextfield;
+        if (field != null)
+        {
+            return field.value;
+        }
+        return element.label != null ? element.label.text : string.Empty;
     }
 }

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// The start behaviour of the first scene: binds the injector's interfaces to the classes that
+/// serve them on this platform (the editor's plug-ins), and goes to the app entry-point state,
+/// BootupGS.
+/// </summary>
+public class GameStart : MonoBehaviour
+{
+    void Awake()
+    {
+        Injector injector = Injector.Instance;
+        injector.Bind<IGameContext, GameContext>();
+        injector.Bind<IPlatformSupportPlugin, EditorPlatformSupportPlugin>();
+        injector.Bind<IGameServicePlugin, EditorGameServicePlugin>();
+        injector.Bind<IEmailAndSmsPlugin, EmailAndSmsEditorPlugin>();
+        injector.Bind<ILocalNotificationPlugin>(LocalNotificationPluginFactory.GetPlugin() as ILocalNotificationPlugin);
+        ResourceCache.Instance.Initialize();
+    }
+
+    void Start()
+    {
+        StateController.Instance.Go<BootupGS>();
+    }
+}
