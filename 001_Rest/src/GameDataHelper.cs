@@ -10,6 +10,9 @@ public class GameDataHelper
 
     public static string GAME_DATA_CURRENT_VERSION_KEY = "unit-def-current-version";
 
+    // The helper is static, so it reaches the domain through the injector.
+    static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     /// <summary>
     /// The key changes with Domain.Version.UnitsVersion, so data cached for one units version is
     /// not found under another.
@@ -101,9 +104,9 @@ public class GameDataHelper
                 interstitialMessageDO = new InterstitialMessageDO
                 {
                     Id = interstitialMessage.Id,
-                    InterstitialLink = interstitialMessage.Link,
+                    Link = EnumUtil.Parse(interstitialMessage.Link, InterstitialLink.MAIN_SCREEN),
                     MessageKey = interstitialMessage.MessageKey,
-                    TextureKey = interstitialMessage.TextureKey,
+                    TextureKeys = interstitialMessage.TextureKey,
                     TitleKey = interstitialMessage.TitleKey,
                     PlayerLevelRequirement = interstitialMessage.ViewRequirement != null ? interstitialMessage.ViewRequirement.PlayerLevel : 0
                 };

@@ -484,6 +484,46 @@ public class InterstitialMessageDO : DomainObject, ILoggable
         }
     }		
 	
+	/// <summary>
+	/// An ad-network interstitial is shown through its zone id instead of the message's own texts.
+	/// </summary>
+	public string BurstlyZoneId
+	{
+		get
+		{
+			return _BurstlyZoneId;
+		}
+		set
+		{
+			_BurstlyZoneId = value;
+			Change();
+		}
+	}
+
+	public bool IsBurstlyMessage
+	{
+		get
+		{
+			return !string.IsNullOrEmpty(_BurstlyZoneId);
+		}
+	}
+
+	/// <summary>
+	/// The player level from which the message is shown; 0 for every level.
+	/// </summary>
+	public int PlayerLevelRequirement
+	{
+		get
+		{
+			return _PlayerLevelRequirement;
+		}
+		set
+		{
+			_PlayerLevelRequirement = value;
+			Change();
+		}
+	}
+
 	public long HiddenUntil
 	{
 		get
@@ -557,6 +597,8 @@ public class InterstitialMessageDO : DomainObject, ILoggable
     /// </summary>
     private string _MessageType = "DEFAULT";
 	private bool _Featured;
+	private string _BurstlyZoneId;
+	private int _PlayerLevelRequirement;
 	private int _LoadingScreenWeight;
 	private Dictionary<InterstitialParamKey, string> _Params = new Dictionary<InterstitialParamKey, string>();
 	

@@ -10,6 +10,7 @@ public class RuneDefinitionDO : DomainObject
     private string _Icon;
     private string _BuffTypeIcon;
     private string _Prefab;
+    private string _ThumbImage;
     private int _Rarity;
     private string _CraftTo;
     private bool _NewlyOwned;
@@ -105,6 +106,19 @@ public class RuneDefinitionDO : DomainObject
         set
         {
             _BuffTypeIcon = value;
+            Change();
+        }
+    }
+
+    public string ThumbImage
+    {
+        get
+        {
+            return _ThumbImage;
+        }
+        set
+        {
+            _ThumbImage = value;
             Change();
         }
     }
