@@ -1,3 +1,4 @@
+using Rest;
 
 /// <summary>
 /// Creates and initializes the RiverModule lazily on the first event.
