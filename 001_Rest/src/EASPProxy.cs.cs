@@ -688,13 +688,13 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 			gameSerializer.Serialize(memoirzation, _receiptQueue);
 			byte[] asBinaryFormat = memoirzation.ToArray();
 			memoirzation.Close();
-			LocalPrefs.Instance.SetSharedString(UNSUBMITTED_RECEIPTS_KEY, Convert.ToBase64String(asBinaryFormat));
-			LocalPrefs.Instance.Save();
+			LocalPrefs.SetSharedString(UNSUBMITTED_RECEIPTS_KEY, Convert.ToBase64String(asBinaryFormat));
+			LocalPrefs.Save();
 		}
-		else if (LocalPrefs.Instance.HasSharedKey(UNSUBMITTED_RECEIPTS_KEY))
+		else if (LocalPrefs.HasSharedKey(UNSUBMITTED_RECEIPTS_KEY))
 		{
-			LocalPrefs.Instance.DeleteSharedKey(UNSUBMITTED_RECEIPTS_KEY);
-			LocalPrefs.Instance.Save();
+			LocalPrefs.DeleteSharedKey(UNSUBMITTED_RECEIPTS_KEY);
+			LocalPrefs.Save();
 		}
 	}
 
@@ -703,9 +703,9 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 		// The in-memory queue is discarded first. If nothing is persisted, it stays empty.
 		_receiptQueue.Receipts.Clear();
 
-		if (LocalPrefs.Instance.HasSharedKey(UNSUBMITTED_RECEIPTS_KEY))
+		if (LocalPrefs.HasSharedKey(UNSUBMITTED_RECEIPTS_KEY))
 		{
-			string asBinaryFormatAs64BaseString = LocalPrefs.Instance.GetSharedString(UNSUBMITTED_RECEIPTS_KEY);
+			string asBinaryFormatAs64BaseString = LocalPrefs.GetSharedString(UNSUBMITTED_RECEIPTS_KEY);
 			if (asBinaryFormatAs64BaseString != null && asBinaryFormatAs64BaseString.Length > 0)
 			{
 				byte[] asBinaryFormat = Convert.FromBase64String(asBinaryFormatAs64BaseString);
@@ -920,7 +920,7 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 	public static void Setup_Telemetry()
 	{
 		// If the key is absent, the current value is kept, which is true by default.
-		EASPProxy._optionalTelemetryEnabled = LocalPrefs.Instance.GetSharedBool(TELEMETRY_ENABLED_KEY, EASPProxy._optionalTelemetryEnabled);
+		EASPProxy._optionalTelemetryEnabled = LocalPrefs.GetSharedBool(TELEMETRY_ENABLED_KEY, EASPProxy._optionalTelemetryEnabled);
 	}
 
 	public bool IsOptionalTelemetryEnabled()
@@ -935,7 +935,7 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 		EASPProxy._optionalTelemetryEnabled = enabled;
 
 		// The opt-out choice is persisted so Setup_Telemetry restores it on the next launch.
-		LocalPrefs.Instance.SetSharedBool(TELEMETRY_ENABLED_KEY, EASPProxy._optionalTelemetryEnabled, true);
+		LocalPrefs.SetSharedBool(TELEMETRY_ENABLED_KEY, EASPProxy._optionalTelemetryEnabled, true);
 
 		if (!enabled)
 		{
@@ -996,6 +996,8 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 
 	// PRIVATE/PROTECTED MEMBERS (FIELDS AND CLASSES) ****************************************
 
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+	private static LocalPrefs LocalPrefs { get { return Injector.Instance.Get<LocalPrefs>(); } }
 	private string _pendingPurchaseSellID;
 	private EaspPurchaseReceiptMonitoringCallback _receiptMonitoringCallback;
 	private EaspPurchaseItemCallback _purchaseItemCallback;

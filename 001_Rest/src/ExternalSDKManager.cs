@@ -10,6 +10,8 @@ using EventType = EASP.Tracking.EventType;
 public class ExternalSDKManager : MonoBehaviour,IInitializable {
     const string FIRST_TIME_PLAYED_KEY = "FirstTimeToPlayApp";
     const string BUILD_INFO_VERSION_KEY = "BuildInfoVersion";
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+    private static LocalPrefs LocalPrefs { get { return Injector.Instance.Get<LocalPrefs>(); } }
 
     private DateTime _curSessionStartTime = new DateTime();
     private static ExternalSDKManager instance;
@@ -76,13 +78,13 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
 
         // First launch is detected by the key being absent. It is set after the install event, so
         // a crash before this point repeats the install event on the next launch.
-        if (!LocalPrefs.Instance.HasSharedKey(FIRST_TIME_PLAYED_KEY)) // it's the first time to play
+        if (!LocalPrefs.HasSharedKey(FIRST_TIME_PLAYED_KEY)) // it's the first time to play
         {
             Debug.Log("SendRequiredTelemetryEvent EVT_APPSTART_AFTERINSTALL");
             EASPProxy.SendRequiredTelemetryEvent(EventType.EVT_APPSTART_AFTERINSTALL, EventKeyType.EVT_KEYTYPE_NONE, string.Empty, EventKeyType.EVT_KEYTYPE_ENUMERATION, notificationBadgeCount.ToString(), EventKeyType.EVT_KEYTYPE_NONE, string.Empty);
             if (Config.Instance.GetClientNanigansEnabled())
                 Nanigans.TrackEvent(synergyID, "install", "main");
-            LocalPrefs.Instance.SetSharedInt(FIRST_TIME_PLAYED_KEY, 1);
+            LocalPrefs.SetSharedInt(FIRST_TIME_PLAYED_KEY, 1);
         }
         else
         {
@@ -91,17 +93,17 @@ public class ExternalSDKManager : MonoBehaviour,IInitializable {
             bool newlyInstalled = true;
             // The first non-first launch only records the build number, so it counts as a normal
             // launch rather than an upgrade.
-            if (!LocalPrefs.Instance.HasSharedKey(BUILD_INFO_VERSION_KEY))
+            if (!LocalPrefs.HasSharedKey(BUILD_INFO_VERSION_KEY))
             {
-                LocalPrefs.Instance.SetSharedString(BUILD_INFO_VERSION_KEY, buildNumber);
+                LocalPrefs.SetSharedString(BUILD_INFO_VERSION_KEY, buildNumber);
             }
             else
             {
-                string localPrefsBuildVersion = LocalPrefs.Instance.GetSharedString(BUILD_INFO_VERSION_KEY);
+                string localPrefsBuildVersion = LocalPrefs.GetSharedString(BUILD_INFO_VERSION_KEY);
                 if (localPrefsBuildVersion != buildNumber)
                 {
                     newlyInstalled = false;
-                    LocalPrefs.Instance.SetSharedString(BUILD_INFO_VERSION_KEY, buildNumber);
+                    LocalPrefs.SetSharedString(BUILD_INFO_VERSION_KEY, buildNumber);
                 }
             }
 
