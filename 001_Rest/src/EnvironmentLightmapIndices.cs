@@ -2,12 +2,23 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// On an environment prefab: the lightmaps it was baked with. The ResourceCache keeps them
-/// referenced while the environment is shown; they are unloaded when it is released.
+/// On an environment prefab: the lightmaps it was baked with, by name under Resources. They are
+/// loaded when the environment is made (PopulateRelevantLightmaps), kept referenced by the
+/// ResourceCache while it is shown, and unloaded when it is released.
 /// </summary>
 public class EnvironmentLightmapIndices : MonoBehaviour
 {
+    public string[] LightmapNames = new string[0];
     public Texture2D[] Lightmaps = new Texture2D[0];
+
+    public void PopulateRelevantLightmaps()
+    {
+        Lightmaps = new Texture2D[LightmapNames.Length];
+        for (int i = 0; i < LightmapNames.Length; i++)
+        {
+            Lightmaps[i] = Resources.Load(LightmapNames[i], typeof(Texture2D)) as Texture2D;
+        }
+    }
 
     public List<Texture2D> GetLightMapsInUse()
     {
@@ -28,5 +39,6 @@ public class EnvironmentLightmapIndices : MonoBehaviour
         {
             Resources.UnloadAsset(lightmap);
         }
+        Lightmaps = new Texture2D[0];
     }
 }

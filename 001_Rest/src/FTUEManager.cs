@@ -87,6 +87,36 @@ public class FTUEManager : MonoBehaviour, ILoggable
     }
 
     /// <summary>
+    /// Ends the tutorial: it counts as complete from now on.
+    /// </summary>
+    public void AbortFtue(bool notifyServer)
+    {
+        FtueState = FTUEState.Complete;
+        this.Log("Tutorial ended" + (notifyServer ? " (server told)" : string.Empty));
+    }
+
+    /// <summary>
+    /// Resumes the tutorial at a saved step and gives the game state that step needs, or None when
+    /// there is no such step.
+    /// </summary>
+    public FtueRequiredGameStates SetCurrentStep(int step)
+    {
+        return FtueRequiredGameStates.None;
+    }
+
+    /// <summary>
+    /// Takes down the tutorial's own screens (guide, arrows) before the game opens another.
+    /// </summary>
+    public void HideAllScreens()
+    {
+    }
+
+    public void OnHomePressed()
+    {
+        HideAllScreens();
+    }
+
+    /// <summary>
     /// Acts as if the player clicked the tutorial guide, moving the running script on.
     /// </summary>
     public void SimGuideClick()

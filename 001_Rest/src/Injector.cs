@@ -28,13 +28,14 @@ public interface IInjector
 
 /// <summary>
 /// The game's dependency injector. Every type is bound as a single instance, made on its first Get:
-/// an interface goes to the class bound to it, a MonoBehaviour is added to the "_Systems" object
-/// (or taken from its prefab when a prefab name is given), and any other class is constructed. Each
+/// an interface goes to the class bound to it, a MonoBehaviour gets an object of its own named
+/// "_" + its type (or is taken from its prefab when a prefab name is given), and any other class is
+/// constructed. Each
 /// new instance has its [Inject] fields filled and its [PostConstruct] methods called.
 /// </summary>
 public class Injector : IInjector, ILoggable
 {
-    private const string SYSTEMS_GAME_OBJECT_NAME = "_Systems";
+    private const string GAME_OBJECT_NAME_PREFIX = "_";
     private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
     private static Injector _instance;
@@ -129,7 +130,6 @@ public class Injector : IInjector, ILoggable
 
     private Component CreateBehaviour(Type type, string prefabName)
     {
-        GameObject systems = GameObject.Find(SYSTEMS_GAME_OBJECT_NAME) ?? new GameObject(SYSTEMS_GAME_OBJECT_NAME);
         if (!string.IsNullOrEmpty(prefabName))
         {
             // A prefab already brought in (the systems prefab loader parents them under itself)
@@ -144,7 +144,6 @@ public class Injector : IInjector, ILoggable
             {
                 GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
                 go.name = prefabName;
-                go.transform.parent = systems.transform;
                 Component fromPrefab = go.GetComponent(type);
                 if (fromPrefab != null)
                 {
@@ -153,7 +152,7 @@ public class Injector : IInjector, ILoggable
             }
             this.LogError("Prefab " + prefabName + " has no " + type.Name + "; adding a blank one");
         }
-        return systems.GetComponent(type) ?? systems.AddComponent(type);
+        return new GameObject(GAME_OBJECT_NAME_PREFIX + type.Name).AddComponent(type);
     }
 
     public void Inject(object target)

@@ -741,7 +741,7 @@ public class LoginGS : GameState
         AuthenticationDO authToKeep = Domain.Authentication;
         Domain.Reset();
         GlobalUi.Instance.Shutdown();
-        Domain.Authentication = authToKeep;
+        Domain.SetAuthenticationDO(authToKeep);
         DoPlayerRPCs();
     }
 

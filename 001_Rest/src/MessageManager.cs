@@ -129,8 +129,8 @@ public class MessageManager : MonoBehaviour, ILoggable
             e.ConfirmCheckboxLabel.label.text = checkboxText ?? string.Empty;
             e.ConfirmCheckboxButtonYes.label.text = Localize(YES_BUTTON);
             e.ConfirmCheckboxButtonNo.label.text = Localize(NO_BUTTON);
-            e.ConfirmCheckboxButtonYes.clickUpCallback = Close(view, () => { if (onConfirm != null) onConfirm(e.ConfirmCheckboxButton.value); });
-            e.ConfirmCheckboxButtonNo.clickUpCallback = Close(view, () => { if (onCancel != null) onCancel(e.ConfirmCheckboxButton.value); });
+            e.ConfirmCheckboxButtonYes.clickUpCallback = Close(view, () => { if (onConfirm != null) onConfirm(e.ConfirmCheckboxButton.Active); });
+            e.ConfirmCheckboxButtonNo.clickUpCallback = Close(view, () => { if (onCancel != null) onCancel(e.ConfirmCheckboxButton.Active); });
         });
     }
 

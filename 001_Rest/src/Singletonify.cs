@@ -16,7 +16,7 @@ public class Singletonify
     /// <param name="hide">Should the game object have the hide feature set [not show in inspector]?</param>
     /// <typeparam name="T">This should be the type specified in the instance variable</typeparam>
     /// <returns>The filled in instance</returns>
-    public static T Instance<T>(T instance, string gameObjectName, bool hide = false) where T : MonoBehaviour
+    public static T Instance<T>(T instance, string gameObjectName, bool hide = false, bool dontDestroy = false) where T : MonoBehaviour
     {
         // Unity's overloaded != applies here through the MonoBehaviour constraint, so a destroyed
         // instance counts as missing and is rebuilt.
@@ -34,6 +34,12 @@ public class Singletonify
             // The hide flag is applied only when the object is created. An object found by name
             // keeps its own flags.
             gameObject = hide ? new GameObject(gameObjectName) { hideFlags = HideFlags.HideInHierarchy } : new GameObject(gameObjectName);
+        }
+
+        // A systems object is kept when scenes change, unless the caller asks otherwise.
+        if (dontDestroy)
+        {
+            Object.DontDestroyOnLoad(gameObject);
         }
 
         T component = gameObject.GetComponent<T>();
@@ -71,10 +77,10 @@ public class Singletonify
     /// <param name="hide">Should the game object have the hide feature set [not show in inspector]?</param>
     /// <typeparam name="T">This should be the type specified in the instance variable</typeparam>
     /// <returns>The filled in instance</returns>
-    public static T Systems<T>(T instance, bool hide = false) where T : MonoBehaviour
+    public static T Systems<T>(T instance, bool hide = false, bool dontDestroy = true) where T : MonoBehaviour
     {
         // All Systems singletons share one "_Systems" object, with at most one component of each
         // type.
-        return Instance(instance, SYSTEMS_GAME_OBJECT_NAME, hide);
+        return Instance(instance, SYSTEMS_GAME_OBJECT_NAME, hide, dontDestroy);
     }
 }

@@ -36,9 +36,12 @@ public class StateController : MonoBehaviour, ILoggable
         get { return _stateStack.Count > 0 ? _stateStack[_stateStack.Count - 1] : null; }
     }
 
-    public State CurrentState
+    /// <summary>
+    /// How many states are pushed over the bottom one (the popups showing).
+    /// </summary>
+    public int PushedStateCount
     {
-        get { return _currentState; }
+        get { return _stateStack.Count > 1 ? _stateStack.Count - 1 : 0; }
     }
 
     public TGameState Go<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
@@ -80,6 +83,39 @@ public class StateController : MonoBehaviour, ILoggable
         this.Log("Entering " + stateType.Name);
         gameState.OnEnter();
         return gameState;
+    }
+
+    /// <summary>
+    /// Puts a state over the current one (a popup); the states under it stay entered.
+    /// </summary>
+    public GameState Push(Type stateType, Hashtable transitionInfo = null)
+    {
+        GameState gameState = (GameState)Activator.CreateInstance(stateType);
+        gameState.TransitionInfo = transitionInfo;
+        _stateStack.Add(gameState);
+        this.Log("Showing " + stateType.Name);
+        gameState.OnEnter();
+        return gameState;
+    }
+
+    /// <summary>
+    /// Exits the topmost state, if it was pushed over another; the one under it is told it is
+    /// revealed when reveal is set.
+    /// </summary>
+    public GameState Pop(bool reveal)
+    {
+        if (_stateStack.Count < 2)
+        {
+            return null;
+        }
+        GameState leaving = _stateStack[_stateStack.Count - 1];
+        _stateStack.RemoveAt(_stateStack.Count - 1);
+        leaving.OnExit();
+        if (reveal)
+        {
+            ActiveState.OnReveal(leaving);
+        }
+        return leaving;
     }
 
     void Update()

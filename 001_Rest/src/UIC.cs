@@ -24,7 +24,7 @@ public static class UIC
     /// tipsMessageKey is not passed through, so views shown through here always use the default
     /// wait message key.
     /// </summary>
-    public static TView ShowView<TView>(Hashtable transitionInfo = null, bool showWhenReady = true, UIC_Callback onReadyToShow = null, BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f) where TView : IView, new() { return Instance.ShowView<TView>(transitionInfo, showWhenReady, onReadyToShow, busyOverlayMode, busyOverlayDelay); }
+    public static TView ShowView<TView>(Hashtable transitionInfo = null, bool showWhenReady = true, UIC_Callback onReadyToShowCallback = null, BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f) where TView : IView, new() { return Instance.ShowView<TView>(transitionInfo, showWhenReady, onReadyToShowCallback, busyOverlayMode, busyOverlayDelay); }
 	public static bool HideView<TView>() where TView : IView { return Instance.HideView<TView>(); }
 	public static bool DestroyView<TView>() where TView : IView { return Instance.DestroyView<TView>(); }
 

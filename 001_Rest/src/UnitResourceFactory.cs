@@ -24,12 +24,11 @@ public class UnitResourceFactory : ResourceFactory
                         // endlessly.
                         if (resourceLoader.Handle.Name != placeholder)
                         {
-                            _resourceCache.GetResource(placeholder,
+                            _resourceCache.PreloadResource(placeholder,
                                 resourceLoader.FinalCallback,
                                 resourceLoader.ProgressCallback,
                                 resourceLoader.ErrorCallback,
-                                resourceLoader.ExtraPayload,
-                                preload: true);
+                                resourceLoader.ExtraPayload);
                         }
                     },
                   (loadedObject, assetName) => objectLoaded(loadedObject));
