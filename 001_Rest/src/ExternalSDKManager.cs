@@ -10,6 +10,8 @@ using EventType = EASP.Tracking.EventType;
 public class ExternalSDKManager : MonoBehaviour,IInitializable {
     const string FIRST_TIME_PLAYED_KEY = "FirstTimeToPlayApp";
     const string BUILD_INFO_VERSION_KEY = "BuildInfoVersion";
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+    private static LocalPrefs LocalPrefs { get { return Injector.Instance.Get<LocalPrefs>(); } }
 
     private DateTime _curSessionStartTime = new DateTime();
     private static ExternalSDKManager instance;

@@ -386,10 +386,10 @@ namespace Protos {
 	[ProtoContract(Name=@"AssignGearResponse")]
 	[global::System.Serializable]
 	public class AssignGearResponse : IExtensible {
-		private GearResponseCode _responseCode;
+		private global::GearResponseCode _responseCode;
 		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
-		[global::System.ComponentModel.DefaultValueAttribute(GearResponseCode.SUCCESS)]
-		public GearResponseCode ResponseCode {
+		[global::System.ComponentModel.DefaultValueAttribute(global::GearResponseCode.RESPONSE_SUCCESS)]
+		public global::GearResponseCode ResponseCode {
 			get { return _responseCode; }
 			set { _responseCode = value; }
 		}
@@ -458,6 +458,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthFacebookRequest")]
 	[global::System.Serializable]
 	public class AuthFacebookRequest : IExtensible {
+		private BindOption _bindOption;
+		[ProtoMember(1, IsRequired=false, Name=@"bind_option", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(BindOption.BIND_ACCEPT)]
+		public BindOption BindOption {
+			get { return _bindOption; }
+			set { _bindOption = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -512,6 +520,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGameCenterRequest")]
 	[global::System.Serializable]
 	public class AuthGameCenterRequest : IExtensible {
+		private BindOption _bindOption;
+		[ProtoMember(1, IsRequired=false, Name=@"bind_option", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(BindOption.BIND_ACCEPT)]
+		public BindOption BindOption {
+			get { return _bindOption; }
+			set { _bindOption = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -566,6 +582,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGoogleRequest")]
 	[global::System.Serializable]
 	public class AuthGoogleRequest : IExtensible {
+		private BindOption _bindOption;
+		[ProtoMember(1, IsRequired=false, Name=@"bind_option", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(BindOption.BIND_ACCEPT)]
+		public BindOption BindOption {
+			get { return _bindOption; }
+			set { _bindOption = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -620,6 +644,14 @@ namespace Protos {
 	[ProtoContract(Name=@"AuthGuestRequest")]
 	[global::System.Serializable]
 	public class AuthGuestRequest : IExtensible {
+		private string _name = "";
+		[ProtoMember(1, IsRequired=false, Name=@"name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Name {
+			get { return _name; }
+			set { _name = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -3501,16 +3533,10 @@ namespace Protos {
 	public enum GuildResponseCode {
 		[ProtoEnum(Value=0, Name=@"SUCCESS")]
 		SUCCESS = 0,
-		[ProtoEnum(Value=0, Name=@"OK")]
-		OK = 0,
-		[ProtoEnum(Value=0, Name=@"GUILDRESPONSE_SUCCESS")]
-		GUILDRESPONSE_SUCCESS = 0,
-		[ProtoEnum(Value=0, Name=@"G_SUCCESS")]
-		G_SUCCESS = 0,
-		[ProtoEnum(Value=1, Name=@"GUILD_NOT_FOUND")]
-		GUILD_NOT_FOUND = 1,
-		[ProtoEnum(Value=2, Name=@"NOT_IN_GUILD")]
-		NOT_IN_GUILD = 2,
+		[ProtoEnum(Value=1, Name=@"NOT_IN_GUILD")]
+		NOT_IN_GUILD = 1,
+		[ProtoEnum(Value=2, Name=@"GUILD_NOT_FOUND")]
+		GUILD_NOT_FOUND = 2,
 		[ProtoEnum(Value=3, Name=@"GUILD_FULL")]
 		GUILD_FULL = 3,
 		[ProtoEnum(Value=4, Name=@"GUILD_APPLICATIONS_FULL")]
@@ -4222,6 +4248,14 @@ namespace Protos {
 	[ProtoContract(Name=@"LeaveGuildResponse")]
 	[global::System.Serializable]
 	public class LeaveGuildResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -5272,6 +5306,14 @@ namespace Protos {
 	[ProtoContract(Name=@"PVESquadResponse")]
 	[global::System.Serializable]
 	public class PVESquadResponse : IExtensible {
+		private MatchMakingResponse _matchMaking = null;
+		[ProtoMember(1, IsRequired=false, Name=@"match_making", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public MatchMakingResponse MatchMaking {
+			get { return _matchMaking; }
+			set { _matchMaking = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -5622,6 +5664,14 @@ namespace Protos {
 	[ProtoContract(Name=@"PayToContinueResponse")]
 	[global::System.Serializable]
 	public class PayToContinueResponse : IExtensible {
+		private Inventory _inventory = null;
+		[ProtoMember(1, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6596,6 +6646,22 @@ namespace Protos {
 	[ProtoContract(Name=@"RankChangeResponse")]
 	[global::System.Serializable]
 	public class RankChangeResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6638,6 +6704,38 @@ namespace Protos {
 	[ProtoContract(Name=@"RefreshTransactionResponse")]
 	[global::System.Serializable]
 	public class RefreshTransactionResponse : IExtensible {
+		private Inventory _inventory = null;
+		[ProtoMember(1, IsRequired=false, Name=@"inventory", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public Inventory Inventory {
+			get { return _inventory; }
+			set { _inventory = value; }
+		}
+
+		private long _currentServerTime;
+		[ProtoMember(2, IsRequired=false, Name=@"current_server_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CurrentServerTime {
+			get { return _currentServerTime; }
+			set { _currentServerTime = value; }
+		}
+
+		private long _energyFullTime;
+		[ProtoMember(3, IsRequired=false, Name=@"energy_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long EnergyFullTime {
+			get { return _energyFullTime; }
+			set { _energyFullTime = value; }
+		}
+
+		private long _staminaFullTime;
+		[ProtoMember(4, IsRequired=false, Name=@"stamina_full_time", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long StaminaFullTime {
+			get { return _staminaFullTime; }
+			set { _staminaFullTime = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6662,6 +6760,22 @@ namespace Protos {
 	[ProtoContract(Name=@"RemovePlayerResponse")]
 	[global::System.Serializable]
 	public class RemovePlayerResponse : IExtensible {
+		private GuildResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(GuildResponseCode.SUCCESS)]
+		public GuildResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private GuildData _guildData = null;
+		[ProtoMember(2, IsRequired=false, Name=@"guild_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public GuildData GuildData {
+			get { return _guildData; }
+			set { _guildData = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -6742,6 +6856,14 @@ namespace Protos {
 	[ProtoContract(Name=@"ResetMapProgressResponse")]
 	[global::System.Serializable]
 	public class ResetMapProgressResponse : IExtensible {
+		private PVEStatus _pveStatus = null;
+		[ProtoMember(1, IsRequired=false, Name=@"pve_status", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public PVEStatus PveStatus {
+			get { return _pveStatus; }
+			set { _pveStatus = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -7563,22 +7685,6 @@ namespace Protos {
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 
-	[ProtoContract(Name=@"GearResponseCode")]
-	public enum GearResponseCode {
-		[ProtoEnum(Value=0, Name=@"SUCCESS")]
-		SUCCESS = 0,
-		[ProtoEnum(Value=0, Name=@"RESPONSE_SUCCESS")]
-		RESPONSE_SUCCESS = 0,
-		[ProtoEnum(Value=1, Name=@"RESPONSE_CATEGORY_EXCLUSION")]
-		RESPONSE_CATEGORY_EXCLUSION = 1,
-		[ProtoEnum(Value=2, Name=@"RESPONSE_DUPLICATE_GEAR")]
-		RESPONSE_DUPLICATE_GEAR = 2,
-		[ProtoEnum(Value=3, Name=@"RESPONSE_AURAS_CANNOT_STACK")]
-		RESPONSE_AURAS_CANNOT_STACK = 3,
-		[ProtoEnum(Value=4, Name=@"RESPONSE_INVALID_PRESTIGE_GEAR")]
-		RESPONSE_INVALID_PRESTIGE_GEAR = 4,
-	}
-
 	[ProtoContract(Name=@"PlayerStats")]
 	[global::System.Serializable]
 	public class PlayerStats : IExtensible {
@@ -7676,6 +7782,84 @@ namespace Protos {
 		public int Value {
 			get { return _value; }
 			set { _value = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"SellGearRequest")]
+	[global::System.Serializable]
+	public class SellGearRequest : IExtensible {
+		private string _gearId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"gear_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string GearId {
+			get { return _gearId; }
+			set { _gearId = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"SellGearResponse")]
+	[global::System.Serializable]
+	public class SellGearResponse : IExtensible {
+		private global::GearResponseCode _responseCode;
+		[ProtoMember(1, IsRequired=false, Name=@"response_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(global::GearResponseCode.RESPONSE_SUCCESS)]
+		public global::GearResponseCode ResponseCode {
+			get { return _responseCode; }
+			set { _responseCode = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"RemoveFortifyRequest")]
+	[global::System.Serializable]
+	public class RemoveFortifyRequest : IExtensible {
+		private string _unitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string UnitId {
+			get { return _unitId; }
+			set { _unitId = value; }
+		}
+
+		private int _fortifyIndex;
+		[ProtoMember(2, IsRequired=false, Name=@"fortify_index", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FortifyIndex {
+			get { return _fortifyIndex; }
+			set { _fortifyIndex = value; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	[ProtoContract(Name=@"RemoveFortifyResponse")]
+	[global::System.Serializable]
+	public class RemoveFortifyResponse : IExtensible {
+		private string _parentUnitId = "";
+		[ProtoMember(1, IsRequired=false, Name=@"parent_unit_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string ParentUnitId {
+			get { return _parentUnitId; }
+			set { _parentUnitId = value; }
+		}
+
+		private readonly List<FortifySlot> _fortifySlot = new List<FortifySlot>();
+		[ProtoMember(2, Name=@"fortify_slot", DataFormat = DataFormat.Default)]
+		public List<FortifySlot> FortifySlot {
+			get { return _fortifySlot; }
 		}
 
 		private IExtension extensionObject;

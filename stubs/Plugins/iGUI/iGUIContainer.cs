@@ -45,11 +45,6 @@ namespace iGUI
 		{
 		}
 
-		public T addElement<T>() where T:iGUIElement
-		{
-			return addElement<T>(new Rect(0f,0f,1f,1f));
-		}
-
 		/// <summary>Creates a new child element of type T on a new child GameObject.</summary>
 		public T addElement<T>(Rect positionAndSize) where T:iGUIElement
 		{
@@ -126,8 +121,11 @@ namespace iGUI
 	{
 	}
 
-	/// <summary>Base of containers whose drawing the game supplies itself.</summary>
+	/// <summary>Base of containers that adjust themselves before their children draw; nothing draws here.</summary>
 	public class iGUICustomContainer : iGUIContainer
 	{
+		protected virtual void beforeDrawItems()
+		{
+		}
 	}
 }
