@@ -115,7 +115,7 @@ public class ClickCatcher
     switch (targetState)
     {
       case ClickCatcherState.ftueTip:
-        GlobalUi.Instance.Top.view.Enabled = false;
+        GlobalUi.Instance.Top.Enabled = false;
 
         _view.Elements.ClickCatcherWindow.enabled = true;
         _view.Elements.DarkenedScreenContainer.enabled = false;
@@ -129,7 +129,7 @@ public class ClickCatcher
         // unless this is the first call.
         if (_currentState != ClickCatcherState.rotatingTips || forceVisible)
         {
-          GlobalUi.Instance.Top.view.Enabled = false;
+          GlobalUi.Instance.Top.Enabled = false;
 
           _view.Elements.ClickCatcherWindow.enabled = true;
           _view.Elements.DarkenedScreenContainer.enabled = false;
@@ -224,7 +224,7 @@ public class ClickCatcher
       // re-enabled here.
       if (_currentState == ClickCatcherState.rotatingTips)
       {
-        GlobalUi.Instance.Top.view.Enabled = true;
+        GlobalUi.Instance.Top.Enabled = true;
       }
       _view.Elements.ClickCatcherWindow.enabled = false;
     }

@@ -88,11 +88,12 @@ public class Config : ILoggable
     public float GetNexusEventParticipationWarningCutoff() { return 0f; }
     public int GetNexusEventWarningThreshold() { return 0; }
     public int GetNumberOfUnitsPerRosterPage() { return 12; }
-    public int GetPlayerEnergyMax() { return 0; }
-    public int GetPlayerEnergyRefreshCost() { return 0; }
-    public int GetPlayerMaxRosterSize() { return 0; }
-    public int GetPlayerStaminaMax() { return 0; }
-    public int GetPlayerStaminaRefreshCost() { return 0; }
+    public int GetPlayerEnergyMax() { return 30; }
+    public int GetPlayerEnergyRefreshCost() { return 10; }
+    public int GetPlayerMaxRosterSize() { return 200; }
+    public int GetPlayerMaxGearSize() { return 200; }
+    public int GetPlayerStaminaMax() { return 10; }
+    public int GetPlayerStaminaRefreshCost() { return 10; }
     public string GetRateThisAppGoogleNaUrl() { return ""; }
     public string GetRateThisAppGoogleRowUrl() { return ""; }
     public string GetRateThisAppIosNaUrl() { return ""; }

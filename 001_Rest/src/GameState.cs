@@ -57,7 +57,7 @@ public static class Transition
 
             if (globalUiSettings == Fade.ScreenAndTopUi || globalUiSettings == Fade.All)
             {
-                GlobalUi.Instance.Top.FadeIn(duration, null);
+                GlobalUi.Instance.Top.FadeIn(null, duration);
             }
         }
         /// <summary>
@@ -69,11 +69,11 @@ public static class Transition
             float duration = FadeOutDuration(gameState.GetType());
             fadeFunction(duration, fadeFinishedCallback);
 
-            if (GlobalUi.Instance.Top.IsVisible)
+            if (GlobalUi.Instance.Top.Visible)
             {
                 if (globalUiSettings == Fade.ScreenAndTopUi || globalUiSettings == Fade.All)
                 {
-                    GlobalUi.Instance.Top.FadeOut(duration, null);
+                    GlobalUi.Instance.Top.FadeOut(null, duration);
                 }
             }
         }

@@ -2,7 +2,7 @@ using iGUI;
 using UnityEngine;
 
 /// <summary>
-/// Elements of the top bar (GlobalTopUiV): home button, level and XP, energy and stamina bars, currencies and trophies.
+/// Elements of the top bar (GlobalTopUiV): home and options buttons, level and XP, energy and stamina, currencies, trophies, banners and leaderboard position, and the heroes navigation bar.
 /// </summary>
 public class GlobalTopUiElements : Elements
 {
@@ -19,10 +19,22 @@ public class GlobalTopUiElements : Elements
     public iGUILabel HomeButtonLabel;
 
     [HideInInspector]
+    public iGUIButton OptionsButton;
+
+    [HideInInspector]
+    public iGUIImage ProgressBarFrame;
+
+    [HideInInspector]
     public iGUILabel LevelLabel;
 
     [HideInInspector]
     public iGUIProgressBar XpBarElement;
+
+    [HideInInspector]
+    public iGUILabel XPAmountLabel;
+
+    [HideInInspector]
+    public iGUIButton XPStatCardButton;
 
     [HideInInspector]
     public iGUIButton EnergyButton;
@@ -34,10 +46,10 @@ public class GlobalTopUiElements : Elements
     public iGUIImage EnergySelected;
 
     [HideInInspector]
-    public iGUIProgressBar EnergyBarElement;
+    public iGUIImage EnergyFtueGlow;
 
     [HideInInspector]
-    public iGUIProgressBar EnergyBarFXElement;
+    public iGUIProgressBar EnergyBarElement;
 
     [HideInInspector]
     public iGUIButton StaminaButton;
@@ -49,10 +61,10 @@ public class GlobalTopUiElements : Elements
     public iGUIImage StaminaSelected;
 
     [HideInInspector]
-    public iGUIProgressBar StaminaBarElement;
+    public iGUIImage StaminaFtueGlow;
 
     [HideInInspector]
-    public iGUIProgressBar StaminaBarFXElement;
+    public iGUIProgressBar StaminaBarElement;
 
     [HideInInspector]
     public iGUIContainer PremiumCurrencyContainer;
@@ -105,6 +117,47 @@ public class GlobalTopUiElements : Elements
     [HideInInspector]
     public iGUIImage TrophiesBadgeImageDown;
 
+    [HideInInspector]
+    public iGUIButton BannersButtonTopUI;
+
+    [HideInInspector]
+    public iGUIImage BannersIcon;
+
+    [HideInInspector]
+    public iGUIImage BannersIconSelected;
+
+    [HideInInspector]
+    public iGUILabel BannerQuantityLabel;
+
+    [HideInInspector]
+    public iGUILabel BannerRankLabel;
+
+    [HideInInspector]
+    public iGUIContainer LeaderboardPositionContainer;
+
+    [HideInInspector]
+    public iGUIImage LeaderboardPositionIcon;
+
+    [HideInInspector]
+    public iGUILabel LeaderboardPositionLabel;
+
+    [HideInInspector]
+    public iGUIContainer HeroesNavButtonContainer;
+
+    [HideInInspector]
+    public HeroesScreensNavSmartElements HeroesNavBar;
+
+    /// <summary>
+    /// The longest a currency count-up may take, in seconds.
+    /// </summary>
+    public float MaxDurationForCurrencyAnimation = 1f;
+
+    /// <summary>
+    /// While set, changes show at once instead of counting up.
+    /// </summary>
+    [System.NonSerialized]
+    public bool BypassAnimation;
+
     private bool _homeActive = true;
 
     /// <summary>
@@ -120,24 +173,34 @@ public class GlobalTopUiElements : Elements
         }
     }
 
-    public void OnEnergyChange(float energy)
+    public void UpdateEnergyAndStamina(int energy, int stamina)
     {
         EnergyBarElement.value = energy;
-        EnergyBarFXElement.value = energy;
-    }
-
-    public void OnStaminaChange(float stamina)
-    {
         StaminaBarElement.value = stamina;
-        StaminaBarFXElement.value = stamina;
     }
 
     /// <summary>
-    /// Shows the new premium currency amount; showGain marks a gain (the bar's effect).
+    /// Shows a new premium (or soft) currency amount. The count-up from spawnSource is drawn
+    /// animation; the amount shown is the new one either way.
     /// </summary>
-    public void OnPremiumCurrencyChange(int premiumCurrency, bool showGain)
+    public void OnCurrencyChange(int amount, bool animate, iGUIElement spawnSource, bool premium)
     {
-        PremiumQuantityLabel.label.text = premiumCurrency.ToString();
+        (premium ? PremiumQuantityLabel : SoftQuantityLabel).label.text = amount.ToString();
+    }
+
+    /// <summary>
+    /// The sparkle over the XP bar when the player gains XP (drawn effect only).
+    /// </summary>
+    public void PlayXPCelebrationSparkle()
+    {
+    }
+
+    /// <summary>
+    /// Dims the bar while the tutorial points at something else (fade), or shows it fully again.
+    /// </summary>
+    public void FadeForFtue(bool fade, float duration, float toOpacity)
+    {
+        GetComponent<iGUIRoot>().opacity = fade ? toOpacity : 1f;
     }
 
 }

@@ -1,29 +1,83 @@
 using System;
+using UnityEngine;
 
 /// <summary>
-/// The UI that stays up across screens: the top bar (currencies, home button).
+/// The UI that stays up across screens: the top bar (currencies, home button) and the particle
+/// effects that fly to it.
 /// </summary>
 public class GlobalUi : ILoggable
 {
-    private readonly GlobalTopUi _top = new GlobalTopUi();
+    [Inject]
+    private IInjector _injector;
+
+    private GlobalTopUiView _top;
+    private readonly ParticleManager _particleManager = new ParticleManager();
 
     public static GlobalUi Instance
     {
         get { return Injector.Instance.Get<GlobalUi>(); }
     }
 
-    public GlobalTopUi Top
+    /// <summary>
+    /// The top bar. Before Startup it is a bar not loaded yet, whose settings apply once shown.
+    /// </summary>
+    public GlobalTopUiView Top
     {
-        get { return _top; }
+        get
+        {
+            if (_top == null)
+            {
+                _top = new GlobalTopUiView();
+                _injector.Inject(_top);
+            }
+            return _top;
+        }
     }
 
+    public ParticleManager ParticleManager
+    {
+        get { return _particleManager; }
+    }
+
+    /// <summary>
+    /// Loads and shows the top bar; ready runs once it is shown.
+    /// </summary>
     public void Startup(Action ready)
     {
-        _top.Startup(ready);
+        _top = UIC.ShowView<GlobalTopUiView>(null, true, (view, result) =>
+        {
+            if (ready != null)
+            {
+                ready();
+            }
+        });
     }
 
     public void Shutdown()
     {
-        _top.Shutdown();
+        if (_top != null)
+        {
+            _top.Destroy();
+            _top = null;
+        }
+    }
+}
+
+/// <summary>
+/// The coins, gems and rewards that fly across the screen to the top bar when the player gets them.
+/// They are drawn effects only; the amounts change through the domain.
+/// </summary>
+public class ParticleManager
+{
+    public void PlayCoinAnim(string effectName, Vector2 from, Vector2 to)
+    {
+    }
+
+    public void PlayGemsAnim(string effectName, Vector2 from, Vector2 to)
+    {
+    }
+
+    public void PlayRewardsBundle(Vector2 from, Vector2 to, RewardsBundle rewards)
+    {
     }
 }

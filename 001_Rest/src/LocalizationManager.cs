@@ -24,6 +24,11 @@ public class LocalizationManager : IInitializable, ILoggable
     public const string DEFAULT_LANGUAGE = "ENG_US";
     public static readonly string[] ALL_LANGUAGE_CODES = { "ENG_US", "FRE_FR", "GER_DE", "ITA_IT", "SPA_ES", "POR_BR", "RUS_RU", "JPN_JP", "KOR_KR", "CHI_CN", "CHI_TW" };
 
+    public static string[] AllLanguageCodes
+    {
+        get { return ALL_LANGUAGE_CODES; }
+    }
+
     private const string LOCALIZATION_FOLDER = "Localization/";
     private const string OVERRIDE_LANGUAGE_KEY = "OverrideLanguage";
     private const string COUNTRY_KEY_PREFIX = "COUNTRY_NAME_";
@@ -44,6 +49,23 @@ public class LocalizationManager : IInitializable, ILoggable
     public string Language
     {
         get { return _language; }
+    }
+
+    /// <summary>
+    /// Gives a newly made element the font of the current language. Every language shipped here
+    /// reads in the elements' own font, so nothing changes.
+    /// </summary>
+    public static void UpdateFontsInElement(iGUI.iGUIElement element)
+    {
+    }
+
+    /// <summary>
+    /// The font for languages the default font cannot draw; null when the default serves, as it
+    /// does for every language shipped here.
+    /// </summary>
+    public static Font LoadAlternativeFontToInquisition()
+    {
+        return null;
     }
 
     public void Initialize(Action initializedCallback = null)

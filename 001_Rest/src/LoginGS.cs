@@ -544,7 +544,7 @@ public class LoginGS : GameState
     {
         // The top global UI bar is hidden at once with a zero-length fade while the login screen
         // is showing.
-        GlobalUi.Instance.Top.FadeOut(0.0f, null);
+        GlobalUi.Instance.Top.FadeOut(null, 0.0f);
         AsyncTaskSucceeded("GlobalUiLoaded");
     }
 

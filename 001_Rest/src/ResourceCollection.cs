@@ -82,6 +82,23 @@ public class ResourceCollection : Dictionary<string, List<ResourceHandle>>, ILog
         return TryGetValue(name, out handles) && handles.Count > 0 ? handles[0] : null;
     }
 
+    /// <summary>
+    /// The handles received for the name, or null.
+    /// </summary>
+    public List<ResourceHandle> Get(string name)
+    {
+        List<ResourceHandle> handles;
+        return TryGetValue(name, out handles) ? handles : null;
+    }
+
+    /// <summary>
+    /// Whether every name of the batch has arrived.
+    /// </summary>
+    public bool IsComplete()
+    {
+        return _finished;
+    }
+
     public void ReleaseAll()
     {
         foreach (List<ResourceHandle> handles in Values)

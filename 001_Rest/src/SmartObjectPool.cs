@@ -3,60 +3,58 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A pool of copies of one smart object prefab (a "ui." list item). One pool per prefab is made on
-/// first request; GetElement hands out a copy (reusing a cleaned one when there is one) and
-/// CleanElement takes it back.
+/// A pool of copies of one smart object prefab (a "ui." list item), kept under the pool's own
+/// object. GetOrCreateSmartObjectPool shares one pool per prefab; a screen can also make its own
+/// and Initialize it. GetElement hands out a copy (reusing a cleaned one when there is one),
+/// CleanElement takes one back and Reset takes back all that were handed out.
 /// </summary>
-public class SmartObjectPool : ILoggable
+public class SmartObjectPool : MonoBehaviour, ILoggable
 {
     private const string UI_PREFIX = "ui.";
+    private const string POOL_NAME_PREFIX = "_SmartObjectPool_";
 
     private static readonly Dictionary<string, SmartObjectPool> _pools = new Dictionary<string, SmartObjectPool>();
 
-    private readonly string _resourceName;
+    private string _resourceName;
     private readonly Stack<GameObject> _free = new Stack<GameObject>();
+    private readonly List<GameObject> _inUse = new List<GameObject>();
     private ResourceHandle _archetype;
-    private GameObject _poolRoot;
-    private List<Action<SmartObjectPool>> _waiting = new List<Action<SmartObjectPool>>();
+    private List<Action<SmartObjectPool>> _waiting;
 
-    private SmartObjectPool(string resourceName)
+    private static string ResourceName(string name)
     {
-        _resourceName = resourceName;
+        return name.IndexOf('.') < 0 ? UI_PREFIX + name : name;
     }
 
     public static void GetOrCreateSmartObjectPool(string name, Action<SmartObjectPool> onReady)
     {
-        string resourceName = name.IndexOf('.') < 0 ? UI_PREFIX + name : name;
+        string resourceName = ResourceName(name);
         SmartObjectPool pool;
-        if (!_pools.TryGetValue(resourceName, out pool))
+        if (!_pools.TryGetValue(resourceName, out pool) || pool == null)
         {
-            pool = new SmartObjectPool(resourceName);
-            _pools.Add(resourceName, pool);
-            pool._waiting.Add(onReady);
-            pool.Load();
+            pool = new GameObject(POOL_NAME_PREFIX + resourceName).AddComponent<SmartObjectPool>();
+            _pools[resourceName] = pool;
+            pool.Initialize(name, onReady);
             return;
         }
-        if (pool._waiting != null)
-        {
-            pool._waiting.Add(onReady);
-        }
-        else if (onReady != null)
-        {
-            onReady(pool);
-        }
+        pool.WhenReady(onReady);
     }
 
-    private void Load()
+    /// <summary>
+    /// Loads the prefab; onReady runs once it is loaded (also when it could not be).
+    /// </summary>
+    public void Initialize(string name, Action<SmartObjectPool> onReady)
     {
+        _resourceName = ResourceName(name);
+        _waiting = new List<Action<SmartObjectPool>> { onReady };
         ResourceCache.Instance.GetResource(_resourceName, (handle, payload) =>
             {
                 _archetype = handle;
                 GameObject archetype = (GameObject)handle.Get();
-                _poolRoot = new GameObject("_SmartObjectPool_" + _resourceName);
                 if (archetype != null)
                 {
                     archetype.SetActive(false);
-                    archetype.transform.parent = _poolRoot.transform;
+                    archetype.transform.parent = transform;
                 }
                 Ready();
             }, null,
@@ -65,6 +63,18 @@ public class SmartObjectPool : ILoggable
                 this.LogError("Could not load smart object " + _resourceName + ": " + error);
                 Ready();
             });
+    }
+
+    private void WhenReady(Action<SmartObjectPool> onReady)
+    {
+        if (_waiting != null)
+        {
+            _waiting.Add(onReady);
+        }
+        else if (onReady != null)
+        {
+            onReady(this);
+        }
     }
 
     private void Ready()
@@ -112,12 +122,14 @@ public class SmartObjectPool : ILoggable
         {
             element.transform.parent = null;
             element.SetActive(true);
+            _inUse.Add(element);
         }
         return element;
     }
 
     /// <summary>
-    /// Takes a copy back: its Elements are shut down and it waits, inactive, under the pool.
+    /// Takes a copy back: its Elements are shut down (unless shutdown is false) and it waits,
+    /// inactive, under the pool.
     /// </summary>
     public void CleanElement(GameObject element, bool shutdown = true)
     {
@@ -133,9 +145,21 @@ public class SmartObjectPool : ILoggable
                 elements.Shutdown();
             }
         }
+        _inUse.Remove(element);
         element.SetActive(false);
-        element.transform.parent = _poolRoot != null ? _poolRoot.transform : null;
+        element.transform.parent = transform;
         _free.Push(element);
+    }
+
+    /// <summary>
+    /// Takes back every copy handed out.
+    /// </summary>
+    public void Reset()
+    {
+        foreach (GameObject element in _inUse.ToArray())
+        {
+            CleanElement(element);
+        }
     }
 
     private GameObject NewElement()
@@ -146,7 +170,7 @@ public class SmartObjectPool : ILoggable
             this.LogError("No prefab for smart object " + _resourceName);
             return null;
         }
-        GameObject element = (GameObject)UnityEngine.Object.Instantiate(archetype);
+        GameObject element = (GameObject)Instantiate(archetype);
         element.name = archetype.name;
         return element;
     }

@@ -33,7 +33,7 @@ public static class UIC
 	public static void HideAllPopups() { Instance.HideAllPopups(); }
 	public static void DestroyAllPopups() { Instance.DestroyAllPopups(); }
 	
-	public static TView GetView<TView>(bool visibleOnly, bool isOldestInStack = false) where TView : IView { return Instance.GetView<TView>(visibleOnly, isOldestInStack); }
+	public static TView GetView<TView>(bool visibleOnly = false, bool isOldestInStack = false) where TView : IView { return Instance.GetView<TView>(visibleOnly, isOldestInStack); }
 	public static IView GetView(Type viewType, bool visibleOnly, bool isOldestInStack = false) { return Instance.GetView(viewType, visibleOnly, isOldestInStack); }
 	public static List<IView> Views(ViewType filterTypes = ViewType.Any, bool visibleOnly = false) { return Instance.Views(filterTypes, visibleOnly); }
 	public static IView FocusView() { return Instance.FocusView(); }

@@ -26,6 +26,14 @@ public class Waiter
         return this;
     }
 
+    /// <summary>
+    /// Whether calls are still awaited.
+    /// </summary>
+    public bool IsWaiting()
+    {
+        return _pending.Count > 0 && !_finished;
+    }
+
     public void Called(Action call)
     {
         _pending.Remove(call);
