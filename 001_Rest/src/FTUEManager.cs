@@ -12,6 +12,34 @@ public enum DragArrowStartItemTypes
 }
 
 /// <summary>
+/// The game events a tutorial script step can wait for.
+/// </summary>
+public enum FtueScriptEvents
+{
+    None,
+    BattleMapNodePanFinished,
+    EncyclopediaClosed,
+    FortifyChildAdded,
+    FortifyParentAdded,
+    GiantUnitAddedToSquad,
+    RuneActivationCompleted,
+    RuneActivationStarted,
+    RuneDetailsClosed,
+    RuneDetailsShowing,
+    RuneDroppedInWorld,
+    SeedUnitAdded,
+    TargetUnitAdded,
+    TrainingComplete,
+    UnitAddedToSquad,
+    UnitDetailsClosed,
+    UnitDetailsShowing,
+    UnitPurchaseFinished,
+    UnitPurchaseNextButtonAppeared,
+    UnitPurchaseSucceeded,
+    VictoryOrDefeatEvent
+}
+
+/// <summary>
 /// One step of a tutorial script.
 /// </summary>
 public class FtueScriptStep
@@ -53,7 +81,32 @@ public class FTUEManager : MonoBehaviour, ILoggable
         get { return _instance != null; }
     }
 
+    /// <summary>
+    /// How far the player's tutorial got.
+    /// </summary>
+    public enum FtueProgressionStates
+    {
+        NOT_STARTED,
+        IN_PROGRESS,
+        COMPLETE
+    }
+
     public FTUEState FtueState { get; private set; }
+
+    public FtueProgressionStates ftueState
+    {
+        get { return FtueState == FTUEState.Complete ? FtueProgressionStates.COMPLETE : FtueState == FTUEState.Off ? FtueProgressionStates.NOT_STARTED : FtueProgressionStates.IN_PROGRESS; }
+    }
+
+    /// <summary>
+    /// The last game event the tutorial was told about.
+    /// </summary>
+    public FtueScriptEvents LastEventReceived { get; private set; }
+
+    /// <summary>
+    /// Whether tutorial steps are reported to telemetry as a funnel.
+    /// </summary>
+    public bool EnableFtueFunnel { get; set; }
 
     /// <summary>
     /// While suspended the tutorial ignores signals.
@@ -68,6 +121,53 @@ public class FTUEManager : MonoBehaviour, ILoggable
     public bool IsFtueOverridingInput()
     {
         return IsFtueScriptInPlay() && !Suspended;
+    }
+
+    /// <summary>
+    /// A game state reports an event a tutorial step may wait for.
+    /// </summary>
+    public void HandleGameStateEventForFtue(FtueScriptEvents scriptEvent)
+    {
+        HandleStateEventForFtue(scriptEvent);
+    }
+
+    /// <summary>
+    /// A view reports an event a tutorial step may wait for, with the text the step may show.
+    /// </summary>
+    public void HandleStateEventForFtue(FtueScriptEvents scriptEvent, string text = null)
+    {
+        if (!Suspended)
+        {
+            LastEventReceived = scriptEvent;
+        }
+    }
+
+    public bool IsConsumeFtueRunning()
+    {
+        return false;
+    }
+
+    public bool ScriptWantsBattleToWait()
+    {
+        return false;
+    }
+
+    public bool IsLastFTUEStepFinished()
+    {
+        return FtueState != FTUEState.CURRENTLY_RUNNING_FTUE;
+    }
+
+    public bool IsAboutTabOnScreen()
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// Whether the running script forbids dragging this unit.
+    /// </summary>
+    public bool IsUnitInvalidForDragging(UnitDO unit)
+    {
+        return false;
     }
 
     public void EnteredGameState(GameState gameState)

@@ -180,10 +180,10 @@ public class GlobalTopUiElements : Elements
     }
 
     /// <summary>
-    /// Shows a new premium (or soft) currency amount. The count-up from spawnSource is drawn
+    /// Shows a new premium (or soft) currency amount. The count-up from the spawn point is drawn
     /// animation; the amount shown is the new one either way.
     /// </summary>
-    public void OnCurrencyChange(int amount, bool animate, iGUIElement spawnSource, bool premium)
+    public void OnCurrencyChange(int amount, bool animate, Vector2 spawnSource, bool premium)
     {
         (premium ? PremiumQuantityLabel : SoftQuantityLabel).label.text = amount.ToString();
     }

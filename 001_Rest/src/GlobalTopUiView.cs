@@ -75,6 +75,11 @@ public class GlobalTopUiView : GlobalView
 		get { return _elements as GlobalTopUiElements; }
 	}
 
+	public bool ViewHasElements
+	{
+		get { return Elements != null; }
+	}
+
 	public override bool UIC_Initialize(UIC_Callback callback)
 	{
 		SetPrefab("GlobalTopUiV");

@@ -18,10 +18,19 @@ public enum ViewType
     Message = 4,
     Global = 8,
     Custom = 16,
+    Custom1 = 32,
     PopupOrScreen = Popup | Screen,
     PopupOrMsg = Popup | Message,
     PopupMsgOrScreen = Popup | Message | Screen,
-    Any = Screen | Popup | Message | Global | Custom
+    Any = Screen | Popup | Message | Global | Custom | Custom1
+}
+
+/// <summary>
+/// A popup view, which callers can ask whether it has finished initializing.
+/// </summary>
+public interface IPopupView : IView
+{
+    bool Initialized { get; }
 }
 
 /// <summary>
@@ -80,4 +89,7 @@ public interface IView : ITransitionInfo
     void Hide();
     void Destroy();
     bool OnBackPressed();
+    bool GU_TopUIHomeButtonEnabled();
+    bool GU_TopUIEnabled();
+    bool GU_TopUIVisible();
 }

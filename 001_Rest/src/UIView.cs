@@ -252,6 +252,16 @@ public class UIView : View
     {
         return true;
     }
+
+    /// <summary>
+    /// Wraps an element's click handler so input stays blocked while it runs, as BlockAction
+    /// does for plain actions.
+    /// </summary>
+    protected iGUIEventCallback BlockInput(iGUIEventCallback handler,
+        BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT")
+    {
+        return caller => BlockAction(() => handler(caller), busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
+    }
     #endregion
 }
 
@@ -267,7 +277,7 @@ public class ScreenView : UIView
 /// <summary>
 /// A popup over the current screen, with a scrim behind it that takes the clicks around it.
 /// </summary>
-public class PopupView : UIView
+public class PopupView : UIView, IPopupView
 {
     public override ViewType ViewType { get { return ViewType.Popup; } }
     public override int InitialDepth { get { return 200; } }
