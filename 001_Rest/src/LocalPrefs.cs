@@ -107,9 +107,10 @@ public class LocalPrefs : ILoggable
         return PlayerPrefs.GetString(PlayerKey(key), defaultValue);
     }
 
-    public void SetString(string key, string value, bool reportToSynergy = false)
+    public void SetString(string key, string value, bool flush = false)
     {
         PlayerPrefs.SetString(PlayerKey(key), value);
+        SaveIf(flush);
     }
 
     public int GetInt(string key, int defaultValue = 0)
@@ -140,7 +141,7 @@ public class LocalPrefs : ILoggable
 
     public void SetLong(string key, long value, bool reportToSynergy = false)
     {
-        SetString(key, value.ToString(), reportToSynergy);
+        SetString(key, value.ToString());
     }
 
     public T GetEnum<T>(string key, T defaultValue) where T : struct
@@ -151,7 +152,7 @@ public class LocalPrefs : ILoggable
 
     public void SetEnum<T>(string key, T value, bool reportToSynergy = false) where T : struct
     {
-        SetString(key, value.ToString(), reportToSynergy);
+        SetString(key, value.ToString());
     }
     #endregion
 }

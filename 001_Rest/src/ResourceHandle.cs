@@ -27,6 +27,11 @@ public abstract class ResourceHandle : ILoggable
     public bool Critical { get; set; }
 
     public abstract UnityEngine.Object Get();
+
+    public T Get<T>() where T : UnityEngine.Object
+    {
+        return Get() as T;
+    }
     public abstract void _destroy();
     public abstract void Clean();
     public abstract void Disable();

@@ -262,6 +262,16 @@ public class UIView : View
     {
         return caller => BlockAction(() => handler(caller), busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
     }
+
+    /// <summary>
+    /// Wraps a click handler (or nothing) so input stays blocked until the handler's work calls
+    /// UnblockInput, as AsyncBlockAction does for plain actions.
+    /// </summary>
+    protected iGUIEventCallback AsyncBlockInput(iGUIEventCallback handler,
+        BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT")
+    {
+        return caller => AsyncBlockAction(() => { if (handler != null) handler(caller); }, busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
+    }
     #endregion
 }
 

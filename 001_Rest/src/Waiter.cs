@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Waits for a set of calls: each action passed to Wait (count times) must report through Called,
+/// Waits for a set of calls: each action passed to Wait (neededCallbacks times) must report through Called,
 /// and once all have, the OnFinished actions run (once).
 /// </summary>
 public class Waiter
@@ -11,9 +11,9 @@ public class Waiter
     private Action _onFinished;
     private bool _finished;
 
-    public Waiter Wait(Action call, int count = 1)
+    public Waiter Wait(Action call, int neededCallbacks = 1)
     {
-        for (int i = 0; i < count; i++)
+        for (int i = 0; i < neededCallbacks; i++)
         {
             _pending.Add(call);
         }
