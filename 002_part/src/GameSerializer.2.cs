@@ -10,12 +10,19 @@ using ProtoBuf;
 /// </summary>
 public sealed partial class GameSerializer {
 
-    protected override int GetKeyImpl(System.Type key) {
+    /// <summary>
+    /// The key of a Protos type: its place in Keys below, or -1 for a type this model does not know.
+    /// </summary>
+    protected override int GetKeyImpl(Type key) {
         int index;
         return Keys.TryGetValue(key, out index) ? index : -1;
     }
 
-    static readonly System.Collections.Generic.Dictionary<System.Type, int> Keys = MakeKeys(new System.Type[] {
+    /// <summary>
+    /// Keys 0 to 280 in the order of the switch in GameSerializer.cs; the types added later follow
+    /// from 281 on, in name order.
+    /// </summary>
+    static readonly Dictionary<Type, int> Keys = MakeKeys(new Type[] {
         typeof(Protos.AcceptEncoding),
         typeof(Protos.AcceptJoinRequest),
         typeof(Protos.AcceptJoinResponse),
@@ -314,7 +321,7 @@ public sealed partial class GameSerializer {
         typeof(Protos.GameEventAward),
         typeof(Protos.GameEventType),
         typeof(Protos.Gear),
-        typeof(Protos.GearResponseCode),
+        typeof(global::GearResponseCode),
         typeof(Protos.InterstitialLink),
         typeof(Protos.InterstitialMessageEntry),
         typeof(Protos.PackCounter),
@@ -325,6 +332,10 @@ public sealed partial class GameSerializer {
         typeof(Protos.PromoteUnitRequest),
         typeof(Protos.PromoteUnitResponse),
         typeof(Protos.Rarity),
+        typeof(Protos.RemoveFortifyRequest),
+        typeof(Protos.RemoveFortifyResponse),
+        typeof(Protos.SellGearRequest),
+        typeof(Protos.SellGearResponse),
         typeof(Protos.TelemetryBatch),
         typeof(Protos.TelemetryEvent),
         typeof(Protos.TelemetryEventType),
@@ -637,7 +648,7 @@ public sealed partial class GameSerializer {
             case 295: return Read((Protos.GameEventAward)value, source);
             case 296: return Read(value == null ? default(Protos.GameEventType) : (Protos.GameEventType)value, source);
             case 297: return Read((Protos.Gear)value, source);
-            case 298: return Read(value == null ? default(Protos.GearResponseCode) : (Protos.GearResponseCode)value, source);
+            case 298: return Read(value == null ? default(global::GearResponseCode) : (global::GearResponseCode)value, source);
             case 299: return Read(value == null ? default(Protos.InterstitialLink) : (Protos.InterstitialLink)value, source);
             case 300: return Read((Protos.InterstitialMessageEntry)value, source);
             case 301: return Read((Protos.PackCounter)value, source);
@@ -648,12 +659,16 @@ public sealed partial class GameSerializer {
             case 306: return Read((Protos.PromoteUnitRequest)value, source);
             case 307: return Read((Protos.PromoteUnitResponse)value, source);
             case 308: return Read(value == null ? default(Protos.Rarity) : (Protos.Rarity)value, source);
-            case 309: return Read((Protos.TelemetryBatch)value, source);
-            case 310: return Read((Protos.TelemetryEvent)value, source);
-            case 311: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
-            case 312: return Read((Protos.TrainUnitRequest)value, source);
-            case 313: return Read((Protos.TrainUnitResponse)value, source);
-            case 314: return Read((Protos.ViewRequirement)value, source);
+            case 309: return Read((Protos.RemoveFortifyRequest)value, source);
+            case 310: return Read((Protos.RemoveFortifyResponse)value, source);
+            case 311: return Read((Protos.SellGearRequest)value, source);
+            case 312: return Read((Protos.SellGearResponse)value, source);
+            case 313: return Read((Protos.TelemetryBatch)value, source);
+            case 314: return Read((Protos.TelemetryEvent)value, source);
+            case 315: return Read(value == null ? default(Protos.TelemetryEventType) : (Protos.TelemetryEventType)value, source);
+            case 316: return Read((Protos.TrainUnitRequest)value, source);
+            case 317: return Read((Protos.TrainUnitResponse)value, source);
+            case 318: return Read((Protos.ViewRequirement)value, source);
         }
         return null;
     }
@@ -680,7 +695,7 @@ public sealed partial class GameSerializer {
             case 295: Write((Protos.GameEventAward)value, writer); break;
             case 296: Write((Protos.GameEventType)value, writer); break;
             case 297: Write((Protos.Gear)value, writer); break;
-            case 298: Write((Protos.GearResponseCode)value, writer); break;
+            case 298: Write((global::GearResponseCode)value, writer); break;
             case 299: Write((Protos.InterstitialLink)value, writer); break;
             case 300: Write((Protos.InterstitialMessageEntry)value, writer); break;
             case 301: Write((Protos.PackCounter)value, writer); break;
@@ -691,12 +706,16 @@ public sealed partial class GameSerializer {
             case 306: Write((Protos.PromoteUnitRequest)value, writer); break;
             case 307: Write((Protos.PromoteUnitResponse)value, writer); break;
             case 308: Write((Protos.Rarity)value, writer); break;
-            case 309: Write((Protos.TelemetryBatch)value, writer); break;
-            case 310: Write((Protos.TelemetryEvent)value, writer); break;
-            case 311: Write((Protos.TelemetryEventType)value, writer); break;
-            case 312: Write((Protos.TrainUnitRequest)value, writer); break;
-            case 313: Write((Protos.TrainUnitResponse)value, writer); break;
-            case 314: Write((Protos.ViewRequirement)value, writer); break;
+            case 309: Write((Protos.RemoveFortifyRequest)value, writer); break;
+            case 310: Write((Protos.RemoveFortifyResponse)value, writer); break;
+            case 311: Write((Protos.SellGearRequest)value, writer); break;
+            case 312: Write((Protos.SellGearResponse)value, writer); break;
+            case 313: Write((Protos.TelemetryBatch)value, writer); break;
+            case 314: Write((Protos.TelemetryEvent)value, writer); break;
+            case 315: Write((Protos.TelemetryEventType)value, writer); break;
+            case 316: Write((Protos.TrainUnitRequest)value, writer); break;
+            case 317: Write((Protos.TrainUnitResponse)value, writer); break;
+            case 318: Write((Protos.ViewRequirement)value, writer); break;
         }
     }
 
@@ -1011,12 +1030,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthFacebookRequest obj, ProtoWriter writer) {
+        if(obj.BindOption != Protos.BindOption.BIND_ACCEPT) { WriteEnum(1, obj.BindOption, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthFacebookRequest Read(Protos.AuthFacebookRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthFacebookRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BindOption = ReadEnum<Protos.BindOption>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1046,12 +1072,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGameCenterRequest obj, ProtoWriter writer) {
+        if(obj.BindOption != Protos.BindOption.BIND_ACCEPT) { WriteEnum(1, obj.BindOption, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGameCenterRequest Read(Protos.AuthGameCenterRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGameCenterRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BindOption = ReadEnum<Protos.BindOption>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1081,12 +1114,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGoogleRequest obj, ProtoWriter writer) {
+        if(obj.BindOption != Protos.BindOption.BIND_ACCEPT) { WriteEnum(1, obj.BindOption, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGoogleRequest Read(Protos.AuthGoogleRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGoogleRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.BindOption = ReadEnum<Protos.BindOption>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -1116,12 +1156,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AuthGuestRequest obj, ProtoWriter writer) {
+        if(obj.Name != null && obj.Name != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Name, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.AuthGuestRequest Read(Protos.AuthGuestRequest obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.AuthGuestRequest();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Name = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -3515,12 +3562,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.LeaveGuildResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.LeaveGuildResponse Read(Protos.LeaveGuildResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.LeaveGuildResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4026,12 +4080,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PayToContinueResponse obj, ProtoWriter writer) {
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PayToContinueResponse Read(Protos.PayToContinueResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PayToContinueResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4554,12 +4615,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.PVESquadResponse obj, ProtoWriter writer) {
+        if(obj.MatchMaking != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.MatchMaking, writer); Write(obj.MatchMaking, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.PVESquadResponse Read(Protos.PVESquadResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.PVESquadResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.MatchMaking = Read(obj.MatchMaking, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4746,12 +4814,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RankChangeResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RankChangeResponse Read(Protos.RankChangeResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RankChangeResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4786,12 +4863,25 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RefreshTransactionResponse obj, ProtoWriter writer) {
+        if(obj.Inventory != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Inventory, writer); Write(obj.Inventory, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.CurrentServerTime != 0L) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CurrentServerTime, writer); }
+        if(obj.EnergyFullTime != 0L) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.EnergyFullTime, writer); }
+        if(obj.StaminaFullTime != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.StaminaFullTime, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RefreshTransactionResponse Read(Protos.RefreshTransactionResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RefreshTransactionResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Inventory = Read(obj.Inventory, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 2: obj.CurrentServerTime = reader.ReadInt64(); break;
+                case 3: obj.EnergyFullTime = reader.ReadInt64(); break;
+                case 4: obj.StaminaFullTime = reader.ReadInt64(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4813,12 +4903,21 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.RemovePlayerResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != Protos.GuildResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.GuildData != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.GuildData, writer); Write(obj.GuildData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.RemovePlayerResponse Read(Protos.RemovePlayerResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.RemovePlayerResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<Protos.GuildResponseCode>(reader); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GuildData = Read(obj.GuildData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -4867,12 +4966,19 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ResetMapProgressResponse obj, ProtoWriter writer) {
+        if(obj.PveStatus != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.PveStatus, writer); Write(obj.PveStatus, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ResetMapProgressResponse Read(Protos.ResetMapProgressResponse obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ResetMapProgressResponse();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.PveStatus = Read(obj.PveStatus, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -5908,7 +6014,7 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.AssignGearResponse obj, ProtoWriter writer) {
-        if(obj.ResponseCode != Protos.GearResponseCode.SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        if(obj.ResponseCode != global::GearResponseCode.RESPONSE_SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
         if(obj.Unit != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unit, writer); Write(obj.Unit, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.GearUsed != null && obj.GearUsed != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.GearUsed, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
@@ -5919,7 +6025,7 @@ public sealed partial class GameSerializer {
         int field;
         while((field = reader.ReadFieldHeader()) > 0) {
             switch(field) {
-                case 1: obj.ResponseCode = ReadEnum<Protos.GearResponseCode>(reader); break;
+                case 1: obj.ResponseCode = ReadEnum<global::GearResponseCode>(reader); break;
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unit = Read(obj.Unit, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: obj.GearUsed = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
@@ -6198,12 +6304,12 @@ public sealed partial class GameSerializer {
         return obj;
     }
 
-    static void Write(Protos.GearResponseCode value, ProtoWriter writer) {
+    static void Write(global::GearResponseCode value, ProtoWriter writer) {
         WriteEnum(1, value, writer);
     }
 
-    static Protos.GearResponseCode Read(Protos.GearResponseCode value, ProtoReader reader) {
-        return ReadEnum<Protos.GearResponseCode>(reader);
+    static global::GearResponseCode Read(global::GearResponseCode value, ProtoReader reader) {
+        return ReadEnum<global::GearResponseCode>(reader);
     }
 
     static void Write(Protos.InterstitialLink value, ProtoWriter writer) {
@@ -6376,6 +6482,78 @@ public sealed partial class GameSerializer {
 
     static Protos.Rarity Read(Protos.Rarity value, ProtoReader reader) {
         return ReadEnum<Protos.Rarity>(reader);
+    }
+
+    static void Write(Protos.RemoveFortifyRequest obj, ProtoWriter writer) {
+        if(obj.UnitId != null && obj.UnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.UnitId, writer); }
+        if(obj.FortifyIndex != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortifyIndex, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RemoveFortifyRequest Read(Protos.RemoveFortifyRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RemoveFortifyRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.UnitId = reader.ReadString(); break;
+                case 2: obj.FortifyIndex = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.RemoveFortifyResponse obj, ProtoWriter writer) {
+        if(obj.ParentUnitId != null && obj.ParentUnitId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.ParentUnitId, writer); }
+        foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.RemoveFortifyResponse Read(Protos.RemoveFortifyResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.RemoveFortifyResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ParentUnitId = reader.ReadString(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SellGearRequest obj, ProtoWriter writer) {
+        if(obj.GearId != null && obj.GearId != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.GearId, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SellGearRequest Read(Protos.SellGearRequest obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SellGearRequest();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.GearId = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
+    }
+
+    static void Write(Protos.SellGearResponse obj, ProtoWriter writer) {
+        if(obj.ResponseCode != global::GearResponseCode.RESPONSE_SUCCESS) { WriteEnum(1, obj.ResponseCode, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.SellGearResponse Read(Protos.SellGearResponse obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.SellGearResponse();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ResponseCode = ReadEnum<global::GearResponseCode>(reader); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
     }
 
     static void Write(Protos.TelemetryBatch obj, ProtoWriter writer) {
