@@ -12,6 +12,9 @@ using UnityEngine;
 /// </summary>
 public class PlayerDO : DomainObject
 {
+	// The tome of ascension, the wallet item an evolution upgrade uses up.
+	public const int ASCENSION_ITEM_CURRENCY_TYPE = (int)CurrencyEnum.Tome;
+
 	public PlayerDO()
 	{
 	}

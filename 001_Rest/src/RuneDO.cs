@@ -10,6 +10,9 @@ public class RuneDO
     : DomainObject,
     IRuneDO
 {
+    // Rarity number of mythic runes; prestige runes are one above.
+    public const int MYTHIC_RARITY = (int)RarityEnum.Mythic;
+
     #region member data fields
 
     private string _UUID;

@@ -12,6 +12,9 @@ public class SquadDO : DomainObject
 
 	public const int MAX_NUM_UNITS = 5;
 
+	// The formation screen names the unit cap MAXIMUM_SQUAD_SIZE.
+	public const int MAXIMUM_SQUAD_SIZE = MAX_NUM_UNITS;
+
 	public const int UNITS_WIDTH = 2;
 
 	public const int UNITS_HEIGHT = 2;
