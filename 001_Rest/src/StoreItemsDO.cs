@@ -46,7 +46,7 @@ public class StoreItemsDO : DomainObject, ILoggable
 		get { return _newlyUnlocked; }
 	}
 	
-	public void RefreshStoreItems(Action succeeded, Action<string> failed)
+	public void RefreshStoreItems(Action succeeded, Action<string> failed = null)
 	{
 		if(IsCacheStale())
 		{
