@@ -6,11 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 public class GearListDO : DomainObject
 {
-    /// <summary>
-    /// The most gear the player may own (the config has no setting for it).
-    /// </summary>
-    const int MAX_GEAR_SIZE = 500;
-
     List<GearDO> _gearList = new List<GearDO>();
     GearFilterSorter _filterSorter;
 
@@ -80,6 +75,6 @@ public class GearListDO : DomainObject
     /// </summary>
     public bool PutsOverMaxGearSizeLimit(int gearToAdd)
     {
-        return _gearList.Count + gearToAdd > MAX_GEAR_SIZE;
+        return _gearList.Count + gearToAdd > Config.Instance.GetPlayerMaxGearSize();
     }
 }
