@@ -3,7 +3,9 @@ using System;
 /// <summary>
 /// Signs the player in with the server through the service of the chosen kind (guest, Facebook,
 /// Game Center, Google). A bind challenge from the server (the platform account is already tied
-/// to another player) is answered by signing in again with the player's BindOption.
+/// to another player) is answered by storing the player's BindOption and signing in again. The
+/// sign-in requests carry no fields yet (Protos), so neither the guest name nor the option is
+/// sent.
 /// </summary>
 public class AuthenticationService : Service
 {
@@ -31,28 +33,16 @@ public class AuthenticationService : Service
         switch (authType)
         {
             case AuthType.Facebook:
-                (_authFacebookService ?? Injector.Instance.Get<AuthFacebookService>()).Call(serviceActions, new Protos.AuthFacebookRequest
-                {
-                    BindOption = _domain.Authentication.UserBindOption
-                });
+                (_authFacebookService ?? Injector.Instance.Get<AuthFacebookService>()).Call(serviceActions, new Protos.AuthFacebookRequest());
                 break;
             case AuthType.GameCenter:
-                (_authGameCenterService ?? Injector.Instance.Get<AuthGameCenterService>()).Call(serviceActions, new Protos.AuthGameCenterRequest
-                {
-                    BindOption = _domain.Authentication.UserBindOption
-                });
+                (_authGameCenterService ?? Injector.Instance.Get<AuthGameCenterService>()).Call(serviceActions, new Protos.AuthGameCenterRequest());
                 break;
             case AuthType.Google:
-                (_authGoogleService ?? Injector.Instance.Get<AuthGoogleService>()).Call(serviceActions, new Protos.AuthGoogleRequest
-                {
-                    BindOption = _domain.Authentication.UserBindOption
-                });
+                (_authGoogleService ?? Injector.Instance.Get<AuthGoogleService>()).Call(serviceActions, new Protos.AuthGoogleRequest());
                 break;
             default:
-                (_authGuestService ?? Injector.Instance.Get<AuthGuestService>()).Call(serviceActions, new Protos.AuthGuestRequest
-                {
-                    Name = userName
-                });
+                (_authGuestService ?? Injector.Instance.Get<AuthGuestService>()).Call(serviceActions, new Protos.AuthGuestRequest());
                 break;
         }
     }

@@ -1,13 +1,12 @@
 using System;
 
 /// <summary>
-/// Loads the enemy squad of a PvE map node into the matchmaking domain, as FindPlayerService does for a PvP opponent.
+/// Asks for the enemy squad of a PvE map node (the PvE counterpart of FindPlayerService).
 /// </summary>
 public class GetSquadForNodeService : Service
 {
     public delegate Boolean ReturnsBoolDelegate ();
 
-    [Inject] FindPlayerService _findPlayerService;
     private ServiceActions actions;
     private Protos.PVESquadRequest originalRequest;
     private BattleRpc.PVESquadResponseTask requestTask;
@@ -22,7 +21,8 @@ public class GetSquadForNodeService : Service
 
     private void UpdateDomain(Protos.PVESquadRequest request, Protos.PVESquadResponse response, byte[] resultBytes)
     {
-        (_findPlayerService ?? Injector.Instance.Get<FindPlayerService>()).PopulateOpponent(new Protos.MatchMakingRequest(), response.MatchMaking);
+        // The reply carries no squad yet (Protos.PVESquadResponse has no members), so the matchmaking
+        // domain keeps what it holds.
     }
 
     ~GetSquadForNodeService() 

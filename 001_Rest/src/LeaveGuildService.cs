@@ -21,11 +21,9 @@ public class LeaveGuildService : Service
 
     private void UpdateDomain(Protos.LeaveGuildRequest request, Protos.LeaveGuildResponse response, byte[] resultBytes)
     {
-        _domain.LastGuildResponseCode = GuildHelper.GuildResponseProtoToEnum(response.ResponseCode);
-        if (_domain.LastGuildResponseCode == GuildResponseCode.SUCCESS)
-        {
-            _domain.Player.Guild = null;
-        }
+        // The reply carries nothing: a refusal comes back as a failure, so a reply means the player left.
+        _domain.LastGuildResponseCode = GuildResponseCode.SUCCESS;
+        _domain.Player.Guild = null;
     }
 
     ~LeaveGuildService() 

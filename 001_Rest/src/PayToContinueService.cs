@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Wraps the pay-to-continue RPC: a potion revives the squad on the current map; the reply's wallet is stored.
+/// Wraps the pay-to-continue RPC: a potion revives the squad on the current map.
 /// </summary>
 public class PayToContinueService : Service
 {
@@ -21,11 +21,8 @@ public class PayToContinueService : Service
 
     private void UpdateDomain(Protos.PayToContinueRequest request, Protos.PayToContinueResponse response, byte[] resultBytes)
     {
-        foreach (Protos.InventoryItem item in response.Inventory.Item)
-        {
-            _domain.Player.Wallet[item.Id] = item.Quantity;
-        }
-        _domain.Player.WalletChanged();
+        // The reply carries nothing; the caller marks the map as continued, and the potion spent comes
+        // with the next player load.
     }
 
     ~PayToContinueService() 

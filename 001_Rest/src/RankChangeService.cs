@@ -21,11 +21,13 @@ public class RankChangeService : Service
 
     private void UpdateDomain(Protos.RankChangeRequest request, Protos.RankChangeResponse response, byte[] resultBytes)
     {
-        _domain.LastGuildResponseCode = GuildHelper.GuildResponseProtoToEnum(response.ResponseCode);
-        if (_domain.LastGuildResponseCode == GuildResponseCode.SUCCESS && response.GuildData != null)
+        // The reply carries nothing: a refusal comes back as a failure, so a reply means the rank changed.
+        _domain.LastGuildResponseCode = GuildResponseCode.SUCCESS;
+        GuildDO guild = _domain.Player.Guild;
+        GuildMemberDO member = guild == null ? null : guild.Members.Find(m => m.Id == request.PlayerId);
+        if (member != null)
         {
-            _domain.Player.Guild = GuildHelper.GuildDataToGuildDO(response.GuildData);
-            _domain.Player.GuildCacheTimestamp.Cache();
+            member.Rank = GuildHelper.GuildRankProtoToGuildRank(request.TargetRank);
         }
     }
 

@@ -1,13 +1,12 @@
 using System;
 
 /// <summary>
-/// Wraps the refresh-energy purchase: gems refill the energy; the reply's wallet and energy timer are stored.
+/// Wraps the refresh-energy purchase: gems refill the energy.
 /// </summary>
 public class RefreshEnergyService : Service
 {
     public delegate Boolean ReturnsBoolDelegate ();
 
-    [Inject] EnergyUpdater _energyUpdater;
     private ServiceActions actions;
     private Protos.RefreshTransactionRequest originalRequest;
     private StoreRpc.RefreshTransactionResponseTask requestTask;
@@ -22,12 +21,7 @@ public class RefreshEnergyService : Service
 
     private void UpdateDomain(Protos.RefreshTransactionRequest request, Protos.RefreshTransactionResponse response, byte[] resultBytes)
     {
-        foreach (Protos.InventoryItem item in response.Inventory.Item)
-        {
-            _domain.Player.Wallet[item.Id] = item.Quantity;
-        }
-        _domain.Player.WalletChanged();
-        (_energyUpdater ?? Injector.Instance.Get<EnergyUpdater>()).ServerUpdatedValue(response.CurrentServerTime, response.EnergyFullTime);
+        // The reply carries nothing; the refilled energy and the wallet come with the next player load.
     }
 
     ~RefreshEnergyService() 

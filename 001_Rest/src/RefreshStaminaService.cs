@@ -1,13 +1,12 @@
 using System;
 
 /// <summary>
-/// Wraps the refresh-stamina purchase: gems refill the stamina; the reply's wallet and stamina timer are stored.
+/// Wraps the refresh-stamina purchase: gems refill the stamina.
 /// </summary>
 public class RefreshStaminaService : Service
 {
     public delegate Boolean ReturnsBoolDelegate ();
 
-    [Inject] StaminaUpdater _staminaUpdater;
     private ServiceActions actions;
     private Protos.RefreshTransactionRequest originalRequest;
     private StoreRpc.RefreshTransactionResponseTask requestTask;
@@ -22,12 +21,7 @@ public class RefreshStaminaService : Service
 
     private void UpdateDomain(Protos.RefreshTransactionRequest request, Protos.RefreshTransactionResponse response, byte[] resultBytes)
     {
-        foreach (Protos.InventoryItem item in response.Inventory.Item)
-        {
-            _domain.Player.Wallet[item.Id] = item.Quantity;
-        }
-        _domain.Player.WalletChanged();
-        (_staminaUpdater ?? Injector.Instance.Get<StaminaUpdater>()).ServerUpdatedValue(response.CurrentServerTime, response.StaminaFullTime);
+        // The reply carries nothing; the refilled stamina and the wallet come with the next player load.
     }
 
     ~RefreshStaminaService() 

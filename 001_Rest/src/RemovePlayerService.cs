@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 /// <summary>
 /// Wraps the remove-player RPC (kick a member or deny an application); the guild reply replaces the player's guild when it succeeded.
@@ -21,11 +22,14 @@ public class RemovePlayerService : Service
 
     private void UpdateDomain(Protos.RemovePlayerRequest request, Protos.RemovePlayerResponse response, byte[] resultBytes)
     {
-        _domain.LastGuildResponseCode = GuildHelper.GuildResponseProtoToEnum(response.ResponseCode);
-        if (_domain.LastGuildResponseCode == GuildResponseCode.SUCCESS && response.GuildData != null)
+        // The reply carries nothing: a refusal comes back as a failure, so a reply means the player is
+        // out of the guild (or the application is denied).
+        _domain.LastGuildResponseCode = GuildResponseCode.SUCCESS;
+        GuildDO guild = _domain.Player.Guild;
+        if (guild != null)
         {
-            _domain.Player.Guild = GuildHelper.GuildDataToGuildDO(response.GuildData);
-            _domain.Player.GuildCacheTimestamp.Cache();
+            guild.Members = guild.Members.Where(m => m.Id != request.PlayerId).ToList();
+            guild.PendingRequests = guild.PendingRequests.Where(p => p.Id != request.PlayerId).ToList();
         }
     }
 

@@ -7,7 +7,6 @@ public class ResetMapProgressService : Service
 {
     public delegate Boolean ReturnsBoolDelegate ();
 
-    [Inject] GetPVEStatusHelper _getPVEStatusHelper;
     private ServiceActions actions;
     private Protos.ResetMapProgressRequest originalRequest;
     private BattleRpc.ResetMapProgressResponseTask requestTask;
@@ -22,7 +21,7 @@ public class ResetMapProgressService : Service
 
     private void UpdateDomain(Protos.ResetMapProgressRequest request, Protos.ResetMapProgressResponse response, byte[] resultBytes)
     {
-        (_getPVEStatusHelper ?? Injector.Instance.Get<GetPVEStatusHelper>()).UpdateDomain(response.PveStatus.MapStatus, response.PveStatus.CurrentMapStep);
+        // The reply carries nothing; the caller resets the map's progress (NexusMapDO.ResetProgressNexus).
     }
 
     ~ResetMapProgressService() 
