@@ -30,7 +30,7 @@ public class AssignGearService : Service
     
     private void UpdateDomain(Protos.AssignGearRequest request, Protos.AssignGearResponse response, byte[] resultBytes)
     {
-        m_lastResponseCode = response.ResponseCode;
+        m_lastResponseCode = (GearResponseCode)response.ResponseCode;
         // On any code other than SUCCESS the roster and gear list stay unchanged, though Succeeded
         // still fires.
         if (m_lastResponseCode != GearResponseCode.SUCCESS)

@@ -21,7 +21,7 @@ public class ChangeSettingsService : Service
 		_domain.LastGuildResponseCode = GuildHelper.GuildResponseProtoToEnum(response.ResponseCode);
 		// The guild is replaced only on success; on any other code the local guild keeps its
 		// previous settings.
-		if(response.ResponseCode == GuildResponseCode.G_SUCCESS)
+		if(response.ResponseCode == Protos.GuildResponseCode.G_SUCCESS)
 		{
 			_domain.Player.Guild = GuildHelper.GuildDataToGuildDO(response.GuildData);
 		}

@@ -51,7 +51,7 @@ public class ClaimProvingGroundsRewardService : Service
             // Gallery ids come as strings and must parse to an int key that is already in
             // UnitDefinitions; otherwise Parse or the lookup throws partway through the update.
             UnitDefinitionDO unitDef = _domain.UnitDefinitions.UnitDefinitions[Int32.Parse(entry.Id)];
-            unitDef.ProcessGalleryEntry(entry);
+            unitDef.ProcessGalleryEntry(entry, false);
         }
         // The wallet and roster are updated before any telemetry, so an exception in the telemetry
         // loops cannot leave the award unapplied.

@@ -85,7 +85,7 @@ public class ConsumeUnitsService : Service
         foreach (Protos.GalleryEntry entry in response.GalleryEntry)
         {
             UnitDefinitionDO unitDef = _domain.UnitDefinitions.UnitDefinitions[Int32.Parse(entry.Id)];
-            unitDef.ProcessGalleryEntry(entry);
+            unitDef.ProcessGalleryEntry(entry, false);
         }
     }
 

@@ -2,7 +2,7 @@
 /// Base of the game's services: the objects every service reads or reports through, set by the
 /// injector.
 /// </summary>
-public class Service
+public class Service : ILoggable
 {
     [Inject]
     protected Domain _domain;

@@ -79,7 +79,7 @@ public class TrackBurstlyEventService
     {
         // ServiceErrorHandler updates retryCount by reference and chooses between retrying and
         // giving up.
-        ServiceErrorHandler.HandleServiceError(ref retryCount, response, RetrySucceeded, RetryFailed);
+        Injector.Instance.Get<ServiceErrorHandler>().HandleServiceError(ref retryCount, response, RetrySucceeded, RetryFailed);
     }
 
     private void RetrySucceeded()

@@ -43,7 +43,7 @@ public class UpdateGuildMessagesService : Service
 		// Success.
 		_domain.LastGuildResponseCode = GuildHelper.GuildResponseProtoToEnum(response.ResponseCode);
 		int unreadCount = 0;
-		if (response.ResponseCode == GuildResponseCode.Success)
+		if (response.ResponseCode == Protos.GuildResponseCode.SUCCESS)
 		{
 			long latestTimestamp = 0L;
 			foreach (GuildPlayerChat chatMessage in response.ChatMessages)
