@@ -4,7 +4,8 @@ using Protos;
 /// <summary>
 /// Static entry points for the server calls that callers make without holding the service:
 /// Services.GetPlayer(actions, request) (or .Invoke) runs the call on the injector's instance of
-/// the service. A request left out is sent empty.
+/// the service. A request left out is sent empty. The entries that callers keep as an
+/// Action&lt;ServiceActions, TRequest&gt; are of that type.
 /// </summary>
 public static class Services
 {
@@ -31,7 +32,7 @@ public static class Services
     public static ServiceCall<InterstitialMessageRequest> InterstitialMessage = (a, r) => Get<InterstitialMessageService>().Call(a, r ?? new InterstitialMessageRequest());
     public static ServiceCall GetGameEvent = a => Get<GetGameEventService>().Call(a);
     public static ServiceCall<ClaimGameEventRewardRequest> ClaimGameEventReward = (a, r) => Get<ClaimGameEventRewardService>().Call(a, r ?? new ClaimGameEventRewardRequest());
-    public static ServiceCall<ClaimAchievementRequest> ClaimAchievement = (a, r) => Get<ClaimAchievementService>().Call(a, r ?? new ClaimAchievementRequest());
+    public static Action<ServiceActions, ClaimAchievementRequest> ClaimAchievement = (a, r) => Get<ClaimAchievementService>().Call(a, r);
 
     // Units, squads, runes
     public static ServiceCall GetRoster = a => Get<GetRosterService>().Call(a);
@@ -52,7 +53,7 @@ public static class Services
     public static ServiceCall<BattleRequest> DoBattle = (a, r) => Get<DoBattleService>().Call(a, r ?? new BattleRequest());
     public static ServiceCall<BattleHistoryRequest> GetHistory = (a, r) => Get<GetHistoryService>().Call(a, r ?? new BattleHistoryRequest());
     public static ServiceCall<MatchMakingRequest> FindPlayer = (a, r) => Get<FindPlayerService>().Call(a, r ?? new MatchMakingRequest());
-    public static ServiceCall<MatchMakingRequest> GetEnemyPlayer = (a, r) => Get<GetEnemyPlayerService>().Call(a, r ?? new MatchMakingRequest());
+    public static Action<ServiceActions, MatchMakingRequest> GetEnemyPlayer = (a, r) => Get<GetEnemyPlayerService>().Call(a, r);
     public static ServiceCall<MatchMakingRequest> InitiateRevenge = (a, r) => Get<InitiateRevengeService>().Call(a, r ?? new MatchMakingRequest());
     public static ServiceCall<LeaderboardRequest> GetLeaderboard = (a, r) => Get<GetLeaderboardService>().Call(a, r ?? new LeaderboardRequest());
 
