@@ -996,6 +996,8 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 
 	// PRIVATE/PROTECTED MEMBERS (FIELDS AND CLASSES) ****************************************
 
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+	private static LocalPrefs LocalPrefs { get { return Injector.Instance.Get<LocalPrefs>(); } }
 	private string _pendingPurchaseSellID;
 	private EaspPurchaseReceiptMonitoringCallback _receiptMonitoringCallback;
 	private EaspPurchaseItemCallback _purchaseItemCallback;
