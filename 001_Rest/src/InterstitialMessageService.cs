@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using Protos;
 using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
