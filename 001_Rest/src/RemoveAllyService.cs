@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Wraps the remove-ally RPC (also rejects a request); the ally in the reply is stored with its new state.
+/// Wraps the remove-ally RPC (also rejects a request); the ally leaves the list.
 /// </summary>
 public class RemoveAllyService : Service
 {
@@ -21,7 +21,8 @@ public class RemoveAllyService : Service
 
     private void UpdateDomain(Protos.AllyChangeRequest request, Protos.AllyChangeResponse response, byte[] resultBytes)
     {
-        _domain.AllyList.updateAlly(AllyUtil.CreateAllyDO(response.Ally));
+        // The ally (or the request) is gone from the list.
+        _domain.AllyList.Allies.RemoveAll(ally => ally.AllyId == request.AllyId);
     }
 
     ~RemoveAllyService() 

@@ -40,7 +40,66 @@ namespace GameServer
 
             // Allies: the list is kept in the state.
             On<AllyListRequest, AllyListResponse>("AllyListRpc", "GetAllyList", r => AllyList());
-            On<AllyListRequest, AllyListResponse>("AllyListRpc", "GrantRandomAllies", r => AllyList());
+            On<AllyListRequest, AllyListResponse>("AllyListRpc", "GrantRandomAllies", r =>
+            {
+                // Debug: every seed opponent not yet on the list sends the player a request.
+                foreach (MatchedPlayer opponent in State.Opponents.Where(o => !State.Allies.Any(a => a.AllyId == o.Id)))
+                {
+                    State.Allies.Add(new Ally { AllyId = opponent.Id, AllyName = opponent.FullName, AllyStatus = AllyStatus.REQUEST_RECEIVED });
+                }
+                return AllyList();
+            });
+            On<AllyChangeRequest, AllyChangeResponse>("AllyListRpc", "RequestAlly", r => new AllyChangeResponse { Ally = RequestAlly(r.AllyId) });
+            On<AllyChangeRequest, AllyChangeResponse>("AllyListRpc", "RequestAllyByAllyCode", r =>
+            {
+                string playerId;
+                if (!State.AllyCodes.TryGetValue(r.AllyId ?? string.Empty, out playerId))
+                {
+                    throw new RpcException(400, "INVALID_DATA no player with ally code " + r.AllyId);
+                }
+                return new AllyChangeResponse { Ally = RequestAlly(playerId) };
+            });
+            On<AllyChangeRequest, AllyChangeResponse>("AllyListRpc", "ApproveAlly", r =>
+            {
+                Ally ally = State.Allies.FirstOrDefault(a => a.AllyId == r.AllyId && a.AllyStatus == AllyStatus.REQUEST_RECEIVED);
+                if (ally == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no ally request from " + r.AllyId);
+                }
+                if (State.Allies.Count(a => a.AllyStatus == AllyStatus.ALLIED) >= State.AllyMaxSize)
+                {
+                    throw new RpcException(400, "INVALID_DATA the ally list is full");
+                }
+                ally.AllyStatus = AllyStatus.ALLIED;
+                return new AllyChangeResponse { Ally = ally };
+            });
+            On<AllyChangeRequest, AllyChangeResponse>("AllyListRpc", "RemoveAlly", r =>
+            {
+                Ally ally = State.Allies.FirstOrDefault(a => a.AllyId == r.AllyId);
+                if (ally == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no ally " + r.AllyId);
+                }
+                State.Allies.Remove(ally);
+                return new AllyChangeResponse { Ally = ally };
+            });
+        }
+
+        /// <summary>A request to a known player (a seed opponent) is sent; it stays pending.</summary>
+        private Ally RequestAlly(string playerId)
+        {
+            MatchedPlayer player = State.Opponents.FirstOrDefault(o => o.Id == playerId);
+            if (player == null || playerId == Player.Id)
+            {
+                throw new RpcException(400, "INVALID_DATA no player " + playerId);
+            }
+            Ally ally = State.Allies.FirstOrDefault(a => a.AllyId == playerId);
+            if (ally == null)
+            {
+                ally = new Ally { AllyId = player.Id, AllyName = player.FullName, AllyStatus = AllyStatus.REQUEST_SENT };
+                State.Allies.Add(ally);
+            }
+            return ally;
         }
 
         private AllyListResponse AllyList()
