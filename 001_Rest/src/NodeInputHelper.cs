@@ -4,7 +4,7 @@ public interface INodeInputHelperContext
 {
     //****** CALLBACKS *******
     void OnUpdateHorizontalScroller(float position);
-    void OnHandleNodeReleased(MapNodeDO node);
+    void OnHandleNodeReleased(IQuestMapNodeDO node);
 
 
     //****** MAP CHANGING *******
@@ -16,6 +16,7 @@ public interface INodeInputHelperContext
 
 
     //****** DATA *******
+    IQuestMapDO CurrentMap { get; }
     MapNodes CurrentMapNodes { get; }
 }
 
