@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Small helpers over collections used by the battle code.
+/// </summary>
+public static class EnumerableExtensions
+{
+    /// <summary>
+    /// Runs the action on every item with its index.
+    /// </summary>
+    public static void Each<T>(this IEnumerable<T> items, Action<T, int> action)
+    {
+        int index = 0;
+        foreach (T item in items)
+        {
+            action(item, index++);
+        }
+    }
+
+    /// <summary>
+    /// Adds every item the set does not hold yet.
+    /// </summary>
+    public static void AddRange<T>(this HashSet<T> set, IEnumerable<T> items)
+    {
+        foreach (T item in items)
+        {
+            set.Add(item);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Walks the unit to the battle stage; once it has arrived (within the mover's threshold) the
+/// UCS_StageProjectileAOEAbility takes over and keeps easing it onto the centre.
+/// </summary>
+public class UCS_MoveToStageProjectileAOE : UCState<UnitActionsController> {
+	public UCS_MoveToStageProjectileAOE () { }
+
+	public override void Enter() {
+		FSM.UnitAnimator.SetFloat("Speed", FSM.moveSpeed);
+		FSM.sfxController.PlayMoveToCenterSound();
+	}
+
+	public override void Update() {
+		if (UnitMover.GetInstance().MoveToLocation(this.gameObject, FSM.StageGO.transform.position, FSM.moveSpeed, FSM.StartingPosition)) {
+			FSM.UnitAtStage();
+			FSM.Transition(new UCS_StageProjectileAOEAbility());
+		}
+	}
+}
