@@ -7,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public class BattleResultsUnitSmartElements : Elements
 {	
+	[Inject]
+	private Domain _domain;
 	[HideInInspector]
 	public iGUI.iGUIContainer RosterUnitContainer;
 	[HideInInspector]

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The controller on a map prefab: its node markers in step order, the camera placement it is seen
-/// from, and the markers the transition art hangs on. One node at a time can be selected.
+/// from, the markers the transition art hangs on and the art of the map's about page. One node at a time can be selected.
 /// </summary>
 public class MapNodes : MonoBehaviour
 {
@@ -12,6 +12,8 @@ public class MapNodes : MonoBehaviour
     public Camera MapCamera;
     public List<GameObject> Nodes = new List<GameObject>();
     public GameObject[] MapTransitionObjectLocationMarkers;
+    public Texture2D MapDetailsQuoteTexture;
+    public Texture2D MapDetailsThumbnailTexture;
 
     private GameObject _selectedNode;
 

@@ -15,6 +15,9 @@ public class PVPEventRankHistorySmartElements : Elements
 	public PVPEventRankRewardSmartElements[] RewardSmartElements;
 
 	[Inject]
+	private Domain _domain;
+
+	[Inject]
 	private ClaimGuildEventRewardService _claimGuildEventRewardService;
 
 	[Inject]
