@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class BattleResultsUnitSmartElements : Elements
 {	
-	[Inject]
-	private Domain _domain;
 	[HideInInspector]
 	public iGUI.iGUIContainer RosterUnitContainer;
 	[HideInInspector]

@@ -15,9 +15,6 @@ public class PVPEventRankHistorySmartElements : Elements
 	public PVPEventRankRewardSmartElements[] RewardSmartElements;
 
 	[Inject]
-	private Domain _domain;
-
-	[Inject]
 	private ClaimGuildEventRewardService _claimGuildEventRewardService;
 
 	[Inject]
