@@ -1358,7 +1358,7 @@ public class BattleResultsPopupView : PopupView
 					{
 						// CurrentMapStep is used directly as the index of the next map in
 						// MapStatuses.
-						QuestMapDO nextMap = _domain.PVEStatus.MapStatuses[_domain.PVEStatus.CurrentMapStep];
+						MapStatusDO nextMap = _domain.PVEStatus.MapStatuses[_domain.PVEStatus.CurrentMapStep];
 						transitionInfo.Add(BattleMapScreenView.START_AT_MAP_ID_INFO_KEY, nextMap.Id);
 						transitionInfo.Add(BattleMapScreenView.START_AT_NODE_STEP_INFO_KEY, 1);
 					}

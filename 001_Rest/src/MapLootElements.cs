@@ -461,7 +461,7 @@ public class MapLootElements : MonoBehaviour
         {
             // Rounds eased values to whole numbers so the label never shows fractions while it
             // counts.
-            UIUtils.TextEasingDelegate easeMethod = (v) => (float)Mathf.RoundToInt(v);
+            UIUtils.TextEasingDelegate easeMethod = (v) => Mathf.RoundToInt(v);
             yield return StartCoroutine(UIUtils.AnimateText(label, oldValue.Value, newValue, -1, TEXT_HOLD_TIME_BEFORE_CYCLING, easeMethod));
         }
         else

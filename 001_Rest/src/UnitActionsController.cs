@@ -22,7 +22,8 @@ public class UnitActionsController : UnitControllerFSM {
 		StageTargetedAOE,
 		StageProjectileAOE,
 		ConeAOE,
-		StageTargetedGround
+		StageTargetedGround,
+		RandomSingle
 	};
 
 	public enum UnitStatus {
