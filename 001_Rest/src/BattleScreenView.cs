@@ -222,7 +222,7 @@ public class BattleScreenView : ScreenView
         return base.UIC_LoadState(callback);
     }
     
-    public override bool UIC_LoadUIResources(UIC_Callback callback)
+    public override bool UIC_LoadUIResources(UIC_Callback callback = null)
     {
         if (!base.UIC_LoadUIResources(null))
         {

@@ -198,7 +198,7 @@ public class GlobalLeaderboardBasedPVPEventSmartElements : PVPEventSmartElements
             };
         }
 
-        ResourceCacheUtil.LoadTextureIntoIGUIImage(element.IconName, PVPEventInfoPopup_RewardIcon, _textureHandles, overrideCallback: override_Callback);
+        ResourceCacheUtil.LoadTextureIntoIGUIImage(element.IconName, PVPEventInfoPopup_RewardIcon, _textureHandles, successCallback: override_Callback);
     }
 
     private void GenerateRewardsList()

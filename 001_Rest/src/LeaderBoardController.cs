@@ -170,7 +170,7 @@ public class LeaderBoardController : SmartScrollableListController<LeaderboardIt
         }
     }
 
-    public void ToggleLeaderboardPlayerClaimButton(LeaderboardPlayerDO player, bool toggle, iGUIEventCallback activeButtonClicked)
+    public void ToggleLeaderboardPlayerClaimButton(LeaderboardPlayerDO player, bool toggle, iGUIEventCallback activeButtonClicked = null)
     {
         LeaderboardItemSmartElements ctx = GetPlayerLeaderboardItemSmartElements(player);
         if (ctx != null)
