@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Small helpers over collections used by the battle code.
+/// Small helpers over collections.
 /// </summary>
 public static class EnumerableExtensions
 {
@@ -27,5 +27,13 @@ public static class EnumerableExtensions
         {
             set.Add(item);
         }
+    }
+
+    /// <summary>
+    /// True for a null or empty collection.
+    /// </summary>
+    public static bool IsNullOrEmpty<T>(this ICollection<T> items)
+    {
+        return items == null || items.Count == 0;
     }
 }
