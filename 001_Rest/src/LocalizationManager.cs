@@ -145,6 +145,11 @@ public class LocalizationManager : IInitializable, ILoggable
         LoadTable(languageCode);
     }
 
+    public void LoadLanguage(LanguageType language, bool saveAsOverride)
+    {
+        LoadLanguage(language.ToString(), saveAsOverride);
+    }
+
     /// <summary>
     /// Picks the language from the device's language and country codes ("fr", "CA" gives
     /// FRE_FR), unless the player chose one, and sets the legal region from the country.

@@ -264,6 +264,32 @@ public class UIView : View
     }
 
     /// <summary>
+    /// As BlockInput, but the handler also runs while the tutorial holds input.
+    /// </summary>
+    protected iGUIEventCallback BlockInput_FTUEInputAllowed(iGUIEventCallback handler,
+        BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT")
+    {
+        return caller => AsyncBlockAction_FTUEInputAllowed(() => { handler(caller); UnblockInput(); }, busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
+    }
+
+    /// <summary>
+    /// Blocks the view's input until UnblockInput.
+    /// </summary>
+    protected void BlockInput()
+    {
+        InputBlocked = true;
+        InputEnabled = false;
+    }
+
+    /// <summary>
+    /// Destroys an object the view made (the view itself is not an engine object).
+    /// </summary>
+    protected static void Destroy(UnityEngine.Object obj)
+    {
+        UnityEngine.Object.Destroy(obj);
+    }
+
+    /// <summary>
     /// Wraps a click handler (or nothing) so input stays blocked until the handler's work calls
     /// UnblockInput, as AsyncBlockAction does for plain actions.
     /// </summary>

@@ -194,7 +194,7 @@ public class View : TransitionInfoImpl, IView, ILoggable, ITransitionInfo, IGest
     public virtual void SetPassiveInputMode(bool passive) {}
 
     BusyOverlay _asyncBlockInputBO;
-    public void ShowAsyncBlockInputBO(BusyOverlay.BusyOverlayMode busyOverlayMode, float busyOverlayDelay, string tipsMessageKey = "CLICKCATCHER_WAIT",
+    public void ShowAsyncBlockInputBO(BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.darkenedScreen, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT",
         UIC_Callback onShownCallback = null)
     {
         // Replaces any earlier overlay reference without hiding it, so HideAsyncBlockInputBO only
