@@ -75,6 +75,15 @@ public class GlobalTopUiView : GlobalView
 		get { return _elements as GlobalTopUiElements; }
 	}
 
+	/// <summary>
+	/// The game states reach the bar's elements as GlobalUi.Instance.Top.view.Elements; the bar is
+	/// its own view.
+	/// </summary>
+	public GlobalTopUiView view
+	{
+		get { return this; }
+	}
+
 	public bool ViewHasElements
 	{
 		get { return Elements != null; }

@@ -12,6 +12,10 @@ using iGUI;
 /// </summary>
 public class MainScreenGS : GameState
 {
+	// The game state code reads the domain and the prefs as Domain.X and LocalPrefs.X; these are
+	// the injector's ones.
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+	private static LocalPrefs LocalPrefs { get { return Injector.Instance.Get<LocalPrefs>(); } }
 
 	/// <summary>
 	/// Orders squad cells by x, then by y, so cells are taken in a fixed grid order and map in
