@@ -527,7 +527,7 @@ public class BattleMapGS : GameState
 
         AudioPoolSystem.Instance.PlayPVEMapSound();
 
-		GlobalTopUi screenUi = GlobalUi.Instance.Top;
+		GlobalTopUiView screenUi = GlobalUi.Instance.Top;
 		screenUi.HomeButtonActive = true;
         screenUi.Home = screenUi.DefaultHomeAction;
 

@@ -421,7 +421,7 @@ public class BattleResultsPopupGS : GameState
 			.Wait(OnShow)
 			.OnFinished(FadeIn);
 		
-		GlobalTopUi globalTop = GlobalUi.Instance.Top;
+		GlobalTopUiView globalTop = GlobalUi.Instance.Top;
 		globalTop.view.Enabled 	= true;
 		globalTop.HomeButtonActive 		= true;
 		globalTop.Home 					= globalTop.DefaultHomeAction;

@@ -4,6 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 public class DebugOptionsScreenGS : GameState {
+	// The game state code reads the prefs as LocalPrefs.X; this is the injector's one.
+	private static LocalPrefs LocalPrefs { get { return Injector.Instance.Get<LocalPrefs>(); } }
 	private readonly View<DebugOptionsScreenElements> view = new View<DebugOptionsScreenElements>();
 	private readonly Waiter LoadWaiter = new Waiter();
 	

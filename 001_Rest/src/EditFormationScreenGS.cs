@@ -310,7 +310,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
         // fade-in does not register immediately.
         base.tapTime = TAP_THRESHOLD;
 
-        GlobalTopUi topUi = GlobalUi.Instance.Top;
+        GlobalTopUiView topUi = GlobalUi.Instance.Top;
         topUi.HomeButtonActive = true;
         topUi.Home = OnHome;
 

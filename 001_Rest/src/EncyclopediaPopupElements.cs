@@ -10,6 +10,9 @@ public class EncyclopediaPopupElements : Elements
 	public iGUIRoot EncyclopediaPopupV;
 	
 	[UnityEngine.HideInInspector]
+	public iGUIImage ClickCatcherImage;
+
+	[UnityEngine.HideInInspector]
 	public iGUIButton HelpCloseButton;
 	
 	[UnityEngine.HideInInspector]
@@ -141,6 +144,9 @@ public class EncyclopediaPopupElements : Elements
 	
 	[UnityEngine.HideInInspector]
 	public iGUIImage Panel4Image7;
+
+	[UnityEngine.HideInInspector]
+	public iGUIImage Panel5Image5;
 	
 	/// <summary>
 	/// The left and right scroll buttons sit beside the slide panels. Panels hold five to seven

@@ -104,7 +104,7 @@ public class GameDataHelper
                 interstitialMessageDO = new InterstitialMessageDO
                 {
                     Id = interstitialMessage.Id,
-                    Link = EnumUtil.Parse(interstitialMessage.Link, InterstitialLink.MAINSCREEN),
+                    Link = EnumUtil.Parse(interstitialMessage.Link, InterstitialLink.MAIN_SCREEN),
                     MessageKey = interstitialMessage.MessageKey,
                     TextureKeys = interstitialMessage.TextureKey,
                     TitleKey = interstitialMessage.TitleKey,

@@ -4,6 +4,8 @@ using System;
 
 public class GameOptionsScreenGS : GameState
 {    
+	// The game state code reads the domain as Domain.X; this is the injector's one.
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     private string LEAVING_GAME_STRING = LocalizationManager.Instance.LocalizeString("OPTIONS_LEAVING_GAME");
     private string MINIMIZE_GAME_STRING = LocalizationManager.Instance.LocalizeString("OPTIONS_MINIMIZE_GAME");
     private string FAQ_STRING = LocalizationManager.Instance.LocalizeString("OPTIONS_HELP_FAQ");

@@ -8,6 +8,11 @@ public class InterstitialManager : ILoggable
     [Inject]
     private Domain _domain;
 
+    public static InterstitialManager Instance
+    {
+        get { return Injector.Instance.Get<InterstitialManager>(); }
+    }
+
     [Inject]
     private LocalPrefs _localPrefs;
 
@@ -28,10 +33,10 @@ public class InterstitialManager : ILoggable
     }
 
     /// <summary>
-    /// Shows the interstitial popup of the message with this id; an id the messages do not hold
-    /// shows nothing.
+    /// Shows the interstitial popup of the message with this id, with the opener's settings
+    /// (setup) added; an id the messages do not hold shows nothing.
     /// </summary>
-    public void ShowInterstitial(string interstitialId)
+    public void ShowInterstitial(string interstitialId, Hashtable setup = null)
     {
         InterstitialMessageDO message = _domain.InterstitialMessages.GetInterstitialMessage(interstitialId);
         if (message == null)
@@ -39,7 +44,7 @@ public class InterstitialManager : ILoggable
             this.LogWarning("No interstitial message " + interstitialId);
             return;
         }
-        Hashtable transitionInfo = new Hashtable();
+        Hashtable transitionInfo = setup != null ? new Hashtable(setup) : new Hashtable();
         transitionInfo.Add(InterstitialMessageDO.CURRENT_INTERSTITIAL_KEY, message);
         UIC.ShowView<InterstitialPopupView>(transitionInfo);
     }

@@ -583,7 +583,7 @@ public class InterstitialMessageDO : DomainObject, ILoggable
 	/// <summary>
 	/// Messages that never set a link fall back to the main screen.
 	/// </summary>
-	private InterstitialLink _Link = InterstitialLink.MAINSCREEN;
+	private InterstitialLink _Link = InterstitialLink.MAIN_SCREEN;
     private string _URLLink;
     private List<string> _Data = new List<string>();
     private List<GuaranteeDO> _Guarantees = new List<GuaranteeDO>();

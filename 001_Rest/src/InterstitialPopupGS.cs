@@ -43,7 +43,7 @@ public class InterstitialPopupGS : GameState
         // params is shown as is.
         if (CurrentInterstitial.Params.Count > 0)
         {
-            messageLoc = string.Format(messageLoc, CurrentInterstitial.Params.ToArray());
+            messageLoc = string.Format(messageLoc, new List<string>(CurrentInterstitial.Params.Values).ToArray());
         }
 
         View.Elements.InterstitialMessage.label.text = messageLoc;
@@ -119,7 +119,7 @@ public class InterstitialPopupGS : GameState
             // throws on a duplicate key.
             TransitionInfo = new Hashtable();
 
-            switch (CurrentInterstitial.InterstitialLink)
+            switch ((Protos.InterstitialLink)CurrentInterstitial.Link)
             {
                 case Protos.InterstitialLink.GEMS:
                     TransitionInfo.Add("GemsStoreKey", true);

@@ -9,6 +9,8 @@ using iGUI;
 /// </summary>
 public class LevelUpTutorialMessagePopupView : PopupView
 {
+	// The view code reads the domain as Domain.X; this is the injector's one.
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 	private const float GUIDE_SLIDE_IN_DURATION = 0.25f;
 	
 	/// <summary>

@@ -9,6 +9,8 @@ using UnityEngine;
 /// </summary>
 public class PlayerLevelUpScreenGS : GameState
 {
+	// The game state code reads the domain as Domain.X; this is the injector's one.
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     /// <summary>
     /// Only a level-up bonus in this currency type fills the gold reward line.
     /// </summary>

@@ -428,7 +428,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
 
         _navBar.LocalizeStrings();
         ClickCatcher.Instance.ClearWaitMessage();
-        GlobalTopUi top = GlobalUi.Instance.Top;
+        GlobalTopUiView top = GlobalUi.Instance.Top;
 
         // Make sure home button is active
         top.HomeButtonActive = true;

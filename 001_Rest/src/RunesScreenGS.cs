@@ -537,7 +537,7 @@ public class RunesScreenGS : GameState
 		_view.Elements.RunesScreen_ApplyCancelButtonContainer.enabled = false;
 		_view.Elements.RunesScreen_ApplyButton.setScale(Vector2.one);
 
-		GlobalTopUi top = GlobalUi.Instance.Top;
+		GlobalTopUiView top = GlobalUi.Instance.Top;
 		top.HomeButtonActive = true;
 		top.Home = OnHome;
 		_navBar.ShowCombineBadge(Domain.Roster.GetNumberOfPromotionsToShowOnBadgeString());

@@ -713,7 +713,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
         /* NOTE(*): This is how TrainingScreenGS can set the top nav back to HOME button (after coming
          * from squad or somewhere else where it could have changed, also coming NORMALLY from edit
          * formation screen when consuming a unit, because consuming pops those screens lower in the heap) */
-        GlobalTopUi topUi = GlobalUi.Instance.Top;
+        GlobalTopUiView topUi = GlobalUi.Instance.Top;
         topUi.HomeButtonActive = true;
         topUi.Home = OnHome;
 
@@ -985,7 +985,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
         view.Elements.TrainingScreen_CallToActionContainer.enabled = true;
 
         view.Elements.TrainingScreen_TrainSuccessContainer.enabled = false;
-        GlobalTopUi topUi = GlobalUi.Instance.Top;
+        GlobalTopUiView topUi = GlobalUi.Instance.Top;
         topUi.HomeButtonActive = true;
         topUi.Home = OnHome;
         isShowingResults = false;
