@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Waits for a set of calls: each action passed to Wait (neededCallbacks times) must report through Called,
-/// and once all have, the OnFinished actions run (once).
+/// Waits for a set of calls: each action passed to Wait (neededCallbacks times) must report through
+/// Called, and once all have, the OnFinished actions run once. The waiter is then empty and can be
+/// armed again with Wait and OnFinished.
 /// </summary>
 public class Waiter
 {
     private readonly List<Action> _pending = new List<Action>();
     private Action _onFinished;
-    private bool _finished;
 
     public Waiter Wait(Action call, int neededCallbacks = 1)
     {
@@ -31,19 +31,23 @@ public class Waiter
     /// </summary>
     public bool IsWaiting()
     {
-        return _pending.Count > 0 && !_finished;
+        return _pending.Count > 0;
     }
 
+    /// <summary>
+    /// Reports one awaited call; a call not awaited is ignored.
+    /// </summary>
     public void Called(Action call)
     {
-        _pending.Remove(call);
-        if (_pending.Count == 0 && !_finished)
+        if (!_pending.Remove(call) || _pending.Count > 0)
         {
-            _finished = true;
-            if (_onFinished != null)
-            {
-                _onFinished();
-            }
+            return;
+        }
+        Action onFinished = _onFinished;
+        _onFinished = null;
+        if (onFinished != null)
+        {
+            onFinished();
         }
     }
 }
