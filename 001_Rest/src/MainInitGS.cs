@@ -69,15 +69,15 @@ public class MainInitGS : GameState
     string unitThumb;
 
     List<string> preconfiguredUnits = new List<string>();
-    for (int i = 0; i < Domain.Squad.Cells.Count; i++)
+    for (int i = 0; i < Domain.Squads.CurrentSquad.Cells.Count; i++)
     {
-      preconfiguredUnits.Add(Domain.Squad.Cells[i].UUID);
+      preconfiguredUnits.Add(Domain.Squads.CurrentSquad.Cells[i].UUID);
     }
 
     // The giant slot is optional. An empty id means no giant unit is added.
-    if (!Domain.Squad.GiantUnitId.Equals(string.Empty))
+    if (!Domain.Squads.CurrentSquad.GiantUnitId.Equals(string.Empty))
     {
-      preconfiguredUnits.Add(Domain.Squad.GiantUnitId);
+      preconfiguredUnits.Add(Domain.Squads.CurrentSquad.GiantUnitId);
     }
 
     // Precache units from initial squad
@@ -104,9 +104,9 @@ public class MainInitGS : GameState
     }
 
     // Precache thumbnails for all units
-    for (int i = 0; i < Domain.Roster.Units.Count; i++)
+    for (int i = 0; i < Domain.Roster.NumberOfUnits; i++)
     {
-      unitThumb = Domain.Roster.Units[i].UnitDef.ThumbImage;
+      unitThumb = Domain.Roster.FindUnitAtIndex(i).UnitDef.ThumbImage;
       if (!ElementsToPrecache.Contains(unitThumb))
       {
         ElementsToPrecache.Add(unitThumb);
@@ -125,7 +125,7 @@ public class MainInitGS : GameState
     SmartObjectPool.GetOrCreateSmartObjectPool("UnitSmart",
       delegate(SmartObjectPool pool)
       {
-        pool.Preallocate(Domain.Roster.Units.Count);
+        pool.Preallocate(Domain.Roster.NumberOfUnits);
         CheckAllocationState();
       });
   }
