@@ -40,10 +40,32 @@ public enum FtueScriptEvents
 }
 
 /// <summary>
-/// One step of a tutorial script.
+/// The screens a tutorial step can wait to be shown.
+/// </summary>
+public enum FtueSignals
+{
+    None,
+    BattleMapScreenState,
+    PVENodeCompletionScreenState,
+    RunesScreenState
+}
+
+/// <summary>
+/// How the tutorial ended, for the tutorial funnel.
+/// </summary>
+public enum FtueFunnelEnd
+{
+    None,
+    Regular
+}
+
+/// <summary>
+/// One step of a tutorial script: the game event and the screen it waits for.
 /// </summary>
 public class FtueScriptStep
 {
+    public FtueScriptEvents ScriptStepEvent;
+    public FtueSignals RequiredSignal;
 }
 
 /// <summary>
@@ -189,7 +211,7 @@ public class FTUEManager : MonoBehaviour, ILoggable
     /// <summary>
     /// Ends the tutorial: it counts as complete from now on.
     /// </summary>
-    public void AbortFtue(bool notifyServer)
+    public void AbortFtue(bool notifyServer, FtueFunnelEnd funnelEnd = FtueFunnelEnd.None)
     {
         FtueState = FTUEState.Complete;
         this.Log("Tutorial ended" + (notifyServer ? " (server told)" : string.Empty));

@@ -25,6 +25,33 @@ public static class Loggable
 }
 
 /// <summary>
+/// A logger for a caller that is not ILoggable itself: each line is prefixed with the caller's
+/// type, as the ILoggable extensions do.
+/// </summary>
+public class CommonLogger
+{
+    private static string Prefix(object caller)
+    {
+        return (caller == null ? "Null" : caller.GetType().ToString()) + ": ";
+    }
+
+    public void Log(object caller, object message)
+    {
+        Debug.Log(Prefix(caller) + message);
+    }
+
+    public void LogWarning(object caller, object message)
+    {
+        Debug.LogWarning(Prefix(caller) + message);
+    }
+
+    public void LogError(object caller, object message)
+    {
+        Debug.LogError(Prefix(caller) + message);
+    }
+}
+
+/// <summary>
 /// The last log lines, kept for sending to the server with a report.
 /// </summary>
 public class LogHistory

@@ -26,6 +26,26 @@ public class TransitionInfoImpl : ITransitionInfo
         _transitionInfo = transitionInfo;
     }
 
+    /// <summary>
+    /// Sets one value, making the table when there is none.
+    /// </summary>
+    public void AddTransitionInfoItem(string key, object value)
+    {
+        if (_transitionInfo == null)
+        {
+            _transitionInfo = new Hashtable();
+        }
+        _transitionInfo[key] = value;
+    }
+
+    public void RemoveTransitionInfoItem(string key)
+    {
+        if (_transitionInfo != null)
+        {
+            _transitionInfo.Remove(key);
+        }
+    }
+
     public bool HasTransitionInfoItem(string key)
     {
         return _transitionInfo != null && _transitionInfo.ContainsKey(key);

@@ -10,6 +10,7 @@ using UnityEngine;
 /// </summary>
 public class UIView : View
 {
+    protected readonly CommonLogger _logger = new CommonLogger();
     protected Elements _elements;
     protected GameObject _mainPrefab;
     private ResourceHandle _mainPrefabHandle;
@@ -279,6 +280,11 @@ public class UIView : View
     {
         InputBlocked = true;
         InputEnabled = false;
+    }
+
+    protected void LogWarning(object message)
+    {
+        LogExtensions.LogWarning(this, message);
     }
 
     /// <summary>
