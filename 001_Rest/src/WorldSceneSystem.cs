@@ -21,6 +21,14 @@ public class WorldSceneSystem : MonoBehaviour, IInitializable, ILoggable
 
     public GameObject CurrentScene { get; private set; }
 
+    /// <summary>
+    /// The squad grid of the current scene (where the squad's units stand), or null.
+    /// </summary>
+    public CombatGridComponent RosterGrid
+    {
+        get { return CurrentScene != null ? CurrentScene.GetComponentInChildren<CombatGridComponent>() : null; }
+    }
+
     public void Initialize(Action initializedCallback = null)
     {
         if (initializedCallback != null)
@@ -88,6 +96,14 @@ public class WorldSceneSystem : MonoBehaviour, IInitializable, ILoggable
                 effect.SetActive(active);
             }
         }
+    }
+
+    /// <summary>
+    /// The burst shown over a unit that levels up, by rarity. It is a drawn effect: nothing of it
+    /// is placed in this build, which ships no effect art.
+    /// </summary>
+    public void PlayLevelUpEffect(Vector3 position, int rarity)
+    {
     }
 
     public void ClearEffects()
