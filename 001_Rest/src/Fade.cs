@@ -19,9 +19,9 @@ public enum FadeDirection
 }
 
 /// <summary>
-/// One opacity fade driven frame by frame. The element is enabled (and made to ignore input) while
-/// it fades; a fade that ends at 0 leaves it disabled, one that ends above 0 leaves it enabled and
-/// taking input again.
+/// One opacity fade driven frame by frame. A fade-in enables the element when it starts; while it
+/// fades the element ignores input. A fade that ends at 0 leaves it disabled, one that ends above
+/// 0 leaves it enabled and taking input again.
 /// </summary>
 public class FadeOp
 {
@@ -48,7 +48,11 @@ public class FadeOp
         _ignoreClicksSetter = ignoreClicksSetter;
         Finished = false;
 
-        _enabledSetter(true);
+        // A fade-in shows the element from its start; a fade-out leaves it as it is until it ends.
+        if (_to > _from)
+        {
+            _enabledSetter(true);
+        }
         if (_ignoreClicksSetter != null)
         {
             _ignoreClicksSetter(true);
