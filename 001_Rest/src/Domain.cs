@@ -57,6 +57,7 @@ public class Domain : ILifecycleAware, ILoggable
     RunesDO _runesDO;
     GearListDO _gearListDO;
     SquadCollectionDO _squadCollectionDO;
+    CurrentUnitDetailDO _currentUnitDetailDO;
     PackContentsDO _packContentsDO;
     MatchmakingDO _matchmakingDO;
     LevelingDO _levelingDO;
@@ -221,6 +222,22 @@ public class Domain : ILifecycleAware, ILoggable
         get { return _squadCollectionDO; }
     }
 
+    /// <summary>
+    /// The older game states name the current squad Squad.
+    /// </summary>
+    public SquadDO Squad
+    {
+        get { return _squadCollectionDO.CurrentSquad; }
+    }
+
+    /// <summary>
+    /// The unit the unit details popup shows.
+    /// </summary>
+    public CurrentUnitDetailDO CurrentUnitDetail
+    {
+        get { return _currentUnitDetailDO; }
+    }
+
     public PackContentsDO PackContents
     {
         get { return _packContentsDO; }
@@ -239,6 +256,11 @@ public class Domain : ILifecycleAware, ILoggable
         get{ return _versionDO;}
     }
     public LeaderboardDO Leaderboard
+    {
+        get{ return _leaderboardDO;}
+    }
+    // The leaderboard screen state names the leaderboard LeaderboardDO.
+    public LeaderboardDO LeaderboardDO
     {
         get{ return _leaderboardDO;}
     }
@@ -433,6 +455,7 @@ public class Domain : ILifecycleAware, ILoggable
         _runesDO = new RunesDO ();
         _gearListDO = new GearListDO ();
         _squadCollectionDO = new SquadCollectionDO(_playerDO);
+        _currentUnitDetailDO = new CurrentUnitDetailDO();
         _packContentsDO = new PackContentsDO();
         _matchmakingDO = new MatchmakingDO ();
         _levelingDO = new LevelingDO ();

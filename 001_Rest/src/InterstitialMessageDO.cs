@@ -289,6 +289,12 @@ public class InterstitialMessageDO : DomainObject, ILoggable
         }
     }
 
+    // The interstitial popup state names the link InterstitialLink.
+    public InterstitialLink InterstitialLink
+    {
+        get { return _Link; }
+    }
+
     public string URLLink
     {
         get

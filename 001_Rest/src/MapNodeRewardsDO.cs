@@ -44,6 +44,11 @@ public class MapNodeRewardsDO : QuestMapNodeRewardsDO, IQuestMapNodeRewardsDO
         }
     }
 
+    public IEnumerable<CurrencyRewardDO> FirstWinRewards
+    {
+        get { return _firstWinRewards; }
+    }
+
     public int FirstTimeGemReward
     {
         get

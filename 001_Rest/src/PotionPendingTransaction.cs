@@ -90,6 +90,18 @@ public class MapNodeDO : DomainObject, IQuestMapNodeDO
 		}
 	}
 
+	/// <summary>
+	/// What the first win of a (non-grind) node gives; nothing for a grind node.
+	/// </summary>
+	public IEnumerable<CurrencyRewardDO> FirstWinRewards
+	{
+		get
+		{
+			MapNodeRewardsDO rewards = _rewards as MapNodeRewardsDO;
+			return rewards != null ? rewards.FirstWinRewards : new List<CurrencyRewardDO>();
+		}
+	}
+
 	public IQuestMapNodeRewardsDO Rewards
 	{
 		get
@@ -327,6 +339,25 @@ public class MapStatusDO : DomainObject, IQuestMapDO
 		get
 		{
 			return _mapDefinitionDO;
+		}
+	}
+
+	/// <summary>
+	/// The map's nodes as the map screen state reads them (a new list on each read).
+	/// </summary>
+	public List<MapNodeDO> Nodes
+	{
+		get
+		{
+			return _nodes.ConvertAll(node => (MapNodeDO)node);
+		}
+	}
+
+	public string Prefab
+	{
+		get
+		{
+			return _mapDefinitionDO.Prefab;
 		}
 	}
 

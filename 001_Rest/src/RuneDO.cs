@@ -29,6 +29,12 @@ public class RuneDO
     #endregion
     #region public member properties
 
+    // The rune screen state names the UUID Id.
+    public string Id
+    {
+        get { return _UUID; }
+    }
+
     public string UUID
     {
         get

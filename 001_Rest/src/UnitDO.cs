@@ -141,6 +141,59 @@ public class UnitDO : DomainObject, ILoggable
 		set { _CritChance = value; Change(); }
 	}
 	
+	#region training
+	// Training levels start at 1.
+	public const int MIN_TRAINING_LEVEL = 1;
+
+	int _TrainingLevel;
+	public int TrainingLevel
+	{
+		get { return _TrainingLevel; }
+		set { _TrainingLevel = value; Change(); }
+	}
+
+	int _TrainingXp;
+	public int TrainingXp
+	{
+		get { return _TrainingXp; }
+		set { _TrainingXp = value; Change(); }
+	}
+
+	/// <summary>
+	/// The training xp at which the current training level starts and the next one starts.
+	/// </summary>
+	int _TrainingXpStart;
+	public int TrainingXpStart
+	{
+		get { return _TrainingXpStart; }
+		set { _TrainingXpStart = value; Change(); }
+	}
+
+	int _TrainingXpEnd;
+	public int TrainingXpEnd
+	{
+		get { return _TrainingXpEnd; }
+		set { _TrainingXpEnd = value; Change(); }
+	}
+
+	/// <summary>
+	/// Level and xp before the last bonus (a promotion) was applied.
+	/// </summary>
+	int _PreBonusLevel;
+	public int PreBonusLevel
+	{
+		get { return _PreBonusLevel; }
+		set { _PreBonusLevel = value; Change(); }
+	}
+
+	int _PreBonusXp;
+	public int PreBonusXp
+	{
+		get { return _PreBonusXp; }
+		set { _PreBonusXp = value; Change(); }
+	}
+	#endregion
+
 	bool _LocallyCreated = false;
 	public bool LocallyCreated
 	{

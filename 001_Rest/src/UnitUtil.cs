@@ -24,7 +24,13 @@ public class UnitUtil
             CreatedTimeUtc = unit.CreatedTimeUtc,
             ConsumeXP = unit.ConsumeXp,
             ConsumeLevel = unit.ConsumeLevel,
-            CritChance = unit.CritChance
+            CritChance = unit.CritChance,
+            TrainingLevel = unit.TrainingLevel,
+            TrainingXp = unit.TrainingXp,
+            TrainingXpStart = unit.TrainingCurrentLevelXp,
+            TrainingXpEnd = unit.TrainingNextLevelXp,
+            PreBonusLevel = unit.PreBonusLevel,
+            PreBonusXp = unit.PreBonusXp
         };
 
         if (unitDO.UnitDef != null && unitDO.UnitDef.FortifyDefinitionTable != null)
