@@ -6,7 +6,8 @@ using UnityEngine;
 /// Decides what a service does after its task failed. A call that got no reply and asked to be
 /// resent (RetryOperationOnTimeout or ResubmitOnTimeout) is resent through retry, a little later
 /// and after the task has completed, up to MAX_RESENDS times; any other failure is reported
-/// through failed with the task's error, after a message to the player if the call asked for one.
+/// through failed with the task's error, after a message to the player if the call asked for one
+/// (ShowNoInternetMessage when no reply came, ShowMessageToUserOnError otherwise).
 /// </summary>
 public class ServiceErrorHandler : ILoggable
 {
@@ -36,9 +37,13 @@ public class ServiceErrorHandler : ILoggable
         if (actions != null)
         {
             actions.Resends = 0;
-            if (actions.ShowMessageToUserOnError)
+            if (task.TimedOut && actions.ShowNoInternetMessage)
             {
-                (_messageManager ?? Injector.Instance.Get<MessageManager>()).ShowServiceFailedMessage(delegate { });
+                (_messageManager ?? Injector.Instance.Get<MessageManager>()).ShowConnectionErrorMessage();
+            }
+            else if (actions.ShowMessageToUserOnError)
+            {
+                (_messageManager ?? Injector.Instance.Get<MessageManager>()).ShowServiceFailedMessage();
             }
         }
         failed(message);
