@@ -63,6 +63,9 @@ public class FPS : MonoBehaviour, ILifecycleAware, ILoggable, IInitializable {
         _frameRateThreshold = newFrameRateThreshold;
     }
 
+	// IInitializable's form of Initialize, for whoever starts this system through that interface.
+	void IInitializable.Initialize(System.Action initializedCallback) { Initialize(delegate { if (initializedCallback != null) initializedCallback(); }); }
+
 	public void Initialize(InstanceInitializedCallback initializedCallback = null)
     {
         this.Log("Initialize()");

@@ -22,6 +22,9 @@ public class LowMemorySimulator : MonoBehaviour, IInitializable, ILifecycleAware
     /// Memory polling runs only inside the editor. The callback is still invoked on every platform,
     /// so initialization always completes.
     /// </summary>
+    // IInitializable's form of Initialize, for whoever starts this system through that interface.
+    void IInitializable.Initialize(System.Action initializedCallback) { Initialize(delegate { if (initializedCallback != null) initializedCallback(); }); }
+
     public void Initialize(InstanceInitializedCallback initializedCallback)
     {
         if (Application.isEditor)

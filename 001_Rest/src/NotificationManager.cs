@@ -91,6 +91,9 @@ public class NotificationManager : MonoBehaviour, IInitializable, ILifecycleAwar
 	private bool _initialized;
 	private int _runeOffsetTime;
 
+	// IInitializable's form of Initialize, for whoever starts this system through that interface.
+	void IInitializable.Initialize(System.Action initializedCallback) { Initialize(delegate { if (initializedCallback != null) initializedCallback(); }); }
+
 	public void Initialize(InstanceInitializedCallback initializedCallback = null) {
 		this.Log("Initialize()");
 
