@@ -198,7 +198,7 @@ public class FortifyScreenElements : Elements
     public void RefreshUI()
     {
         _tapForInfoLabel.label.text = _lm.Localize(TAP_PORTRAIT_FOR_INFO_LOC_KEY);
-        FortifyScreen_FortifyModeButton.label.text = _lm.Localize(FortifySlotSmartElements.Mode == FortifySlotSmartElements.ModeEnum.Fortify ? "UI_REMOVE_FORTIFICATIONS" : "UI_EXIT_REMOVE_FORTIFICATIONS");
+        FortifyScreen_FortifyModeButton.label.text = _lm.Localize(FortifySlotSmartElements.Mode == FortifySlotSmartElements.FortifyMode.Fortify ? "UI_REMOVE_FORTIFICATIONS" : "UI_EXIT_REMOVE_FORTIFICATIONS");
     }
 
     public UnitDetailsSmartElements SetupUnitDetails(Object prefab)

@@ -1317,7 +1317,7 @@ public class FortifyScreenView : ScreenView, IDragUnitCollectionContext, IFortif
 		slotElements.SetPositionOffset( slotParent == Elements.FortifyScreen_TopSlotContainer ? Vector2.zero : new Vector2(0, -.05f * slotElements.Container.getAbsoluteRect().height ) );
 
 		slotElements.ClickedDown = FortifySlotClickedDown;
-		slotElements.ToggleBonusDeltaMode( (slotParent == Elements.FortifyScreen_TopSlotContainer) ? FortifySlotSmartElements.BonusDeltaMode.INCREASED  : FortifySlotSmartElements.BonusDeltaMode.DECREASED );
+		slotElements.ToggleBonusDeltaMode( (slotParent == Elements.FortifyScreen_TopSlotContainer) ? FortifySlotSmartElements.BonusDeltaMode.Top  : FortifySlotSmartElements.BonusDeltaMode.Bottom );
 		slotElements.RemoveButton.clickUpCallback = OnRemoveClicked;
 		// The slot's index is its position at creation time, used later to know which slot's
 		// remove button was pressed.

@@ -21,7 +21,7 @@ public class UnitCategoryButtonFilter : MonoBehaviour
 		{
 			button.label.text = LocalizationManager.Instance.Localize("ROSTER_FILTER_" + this.unitFilterType.ToString());
 		}
-		if(button != null && this.unitFilterType == UnitCategories.All)
+		if(button != null && this.unitFilterType == UnitCategories.ALL)
 		{
 			button.label.tooltip = LocalizationManager.Instance.Localize("HOVER_ROSTER_FILTER_1");
 		}

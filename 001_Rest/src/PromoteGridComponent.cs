@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// The promotion pad of a scene: the two markers of the units that are promoted together, and
+/// the arrows under each that light up when a unit stands there.
+/// </summary>
+public class PromoteGridComponent : GridComponent
+{
+    public GameObject seedPosition1;
+    public GameObject seedPosition2;
+    public GameObject ArrowOffGO1;
+    public GameObject ArrowOffGO2;
+    public GameObject ArrowOnGO1;
+    public GameObject ArrowOnGO2;
+
+    public void ToggleArrowObject(GameObject arrow, bool on)
+    {
+        if (arrow != null)
+        {
+            arrow.SetActive(on);
+        }
+    }
+}
