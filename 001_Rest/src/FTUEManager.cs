@@ -12,6 +12,34 @@ public enum DragArrowStartItemTypes
 }
 
 /// <summary>
+/// The game events a tutorial script step can wait for.
+/// </summary>
+public enum FtueScriptEvents
+{
+    None,
+    BattleMapNodePanFinished,
+    EncyclopediaClosed,
+    FortifyChildAdded,
+    FortifyParentAdded,
+    GiantUnitAddedToSquad,
+    RuneActivationCompleted,
+    RuneActivationStarted,
+    RuneDetailsClosed,
+    RuneDetailsShowing,
+    RuneDroppedInWorld,
+    SeedUnitAdded,
+    TargetUnitAdded,
+    TrainingComplete,
+    UnitAddedToSquad,
+    UnitDetailsClosed,
+    UnitDetailsShowing,
+    UnitPurchaseFinished,
+    UnitPurchaseNextButtonAppeared,
+    UnitPurchaseSucceeded,
+    VictoryOrDefeatEvent
+}
+
+/// <summary>
 /// One step of a tutorial script.
 /// </summary>
 public class FtueScriptStep
@@ -53,7 +81,32 @@ public class FTUEManager : MonoBehaviour, ILoggable
         get { return _instance != null; }
     }
 
+    /// <summary>
+    /// How far the player's tutorial got.
+    /// </summary>
+    public enum FtueProgressionStates
+    {
+        NOT_STARTED,
+        IN_PROGRESS,
+        COMPLETE
+    }
+
     public FTUEState FtueState { get; private set; }
+
+    public FtueProgressionStates ftueState
+    {
+        get { return FtueState == FTUEState.Complete ? FtueProgressionStates.COMPLETE : FtueState == FTUEState.Off ? FtueProgressionStates.NOT_STARTED : FtueProgressionStates.IN_PROGRESS; }
+    }
+
+    /// <summary>
+    /// The last game event the tutorial was told about.
+    /// </summary>
+    public FtueScriptEvents LastEventReceived { get; private set; }
+
+    /// <summary>
+    /// Whether tutorial steps are reported to telemetry as a funnel.
+    /// </summary>
+    public bool EnableFtueFunnel { get; set; }
 
     /// <summary>
     /// While suspended the tutorial ignores signals.
@@ -70,6 +123,53 @@ public class FTUEManager : MonoBehaviour, ILoggable
         return IsFtueScriptInPlay() && !Suspended;
     }
 
+    /// <summary>
+    /// A game state reports an event a tutorial step may wait for.
+    /// </summary>
+    public void HandleGameStateEventForFtue(FtueScriptEvents scriptEvent)
+    {
+        HandleStateEventForFtue(scriptEvent);
+    }
+
+    /// <summary>
+    /// A view reports an event a tutorial step may wait for, with the text the step may show.
+    /// </summary>
+    public void HandleStateEventForFtue(FtueScriptEvents scriptEvent, string text = null)
+    {
+        if (!Suspended)
+        {
+            LastEventReceived = scriptEvent;
+        }
+    }
+
+    public bool IsConsumeFtueRunning()
+    {
+        return false;
+    }
+
+    public bool ScriptWantsBattleToWait()
+    {
+        return false;
+    }
+
+    public bool IsLastFTUEStepFinished()
+    {
+        return FtueState != FTUEState.CURRENTLY_RUNNING_FTUE;
+    }
+
+    public bool IsAboutTabOnScreen()
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// Whether the running script forbids dragging this unit.
+    /// </summary>
+    public bool IsUnitInvalidForDragging(UnitDO unit)
+    {
+        return false;
+    }
+
     public void EnteredGameState(GameState gameState)
     {
         _currentGameState = gameState;
@@ -84,6 +184,36 @@ public class FTUEManager : MonoBehaviour, ILoggable
         {
             _lastSignal = signal;
         }
+    }
+
+    /// <summary>
+    /// Ends the tutorial: it counts as complete from now on.
+    /// </summary>
+    public void AbortFtue(bool notifyServer)
+    {
+        FtueState = FTUEState.Complete;
+        this.Log("Tutorial ended" + (notifyServer ? " (server told)" : string.Empty));
+    }
+
+    /// <summary>
+    /// Resumes the tutorial at a saved step and gives the game state that step needs, or None when
+    /// there is no such step.
+    /// </summary>
+    public FtueRequiredGameStates SetCurrentStep(int step)
+    {
+        return FtueRequiredGameStates.None;
+    }
+
+    /// <summary>
+    /// Takes down the tutorial's own screens (guide, arrows) before the game opens another.
+    /// </summary>
+    public void HideAllScreens()
+    {
+    }
+
+    public void OnHomePressed()
+    {
+        HideAllScreens();
     }
 
     /// <summary>

@@ -252,6 +252,52 @@ public class UIView : View
     {
         return true;
     }
+
+    /// <summary>
+    /// Wraps an element's click handler so input stays blocked while it runs, as BlockAction
+    /// does for plain actions.
+    /// </summary>
+    protected iGUIEventCallback BlockInput(iGUIEventCallback handler,
+        BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT")
+    {
+        return caller => BlockAction(() => handler(caller), busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
+    }
+
+    /// <summary>
+    /// As BlockInput, but the handler also runs while the tutorial holds input.
+    /// </summary>
+    protected iGUIEventCallback BlockInput_FTUEInputAllowed(iGUIEventCallback handler,
+        BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT")
+    {
+        return caller => AsyncBlockAction_FTUEInputAllowed(() => { handler(caller); UnblockInput(); }, busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
+    }
+
+    /// <summary>
+    /// Blocks the view's input until UnblockInput.
+    /// </summary>
+    protected void BlockInput()
+    {
+        InputBlocked = true;
+        InputEnabled = false;
+    }
+
+    /// <summary>
+    /// Destroys an object the view made (the view itself is not an engine object).
+    /// </summary>
+    protected static void Destroy(UnityEngine.Object obj)
+    {
+        UnityEngine.Object.Destroy(obj);
+    }
+
+    /// <summary>
+    /// Wraps a click handler (or nothing) so input stays blocked until the handler's work calls
+    /// UnblockInput, as AsyncBlockAction does for plain actions.
+    /// </summary>
+    protected iGUIEventCallback AsyncBlockInput(iGUIEventCallback handler,
+        BusyOverlay.BusyOverlayMode busyOverlayMode = BusyOverlay.BusyOverlayMode.disabled, float busyOverlayDelay = 0f, string tipsMessageKey = "CLICKCATCHER_WAIT")
+    {
+        return caller => AsyncBlockAction(() => { if (handler != null) handler(caller); }, busyOverlayMode, busyOverlayDelay, tipsMessageKey)();
+    }
     #endregion
 }
 
@@ -267,7 +313,7 @@ public class ScreenView : UIView
 /// <summary>
 /// A popup over the current screen, with a scrim behind it that takes the clicks around it.
 /// </summary>
-public class PopupView : UIView
+public class PopupView : UIView, IPopupView
 {
     public override ViewType ViewType { get { return ViewType.Popup; } }
     public override int InitialDepth { get { return 200; } }
