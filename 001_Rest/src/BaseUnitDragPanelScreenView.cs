@@ -977,7 +977,7 @@ public abstract class BaseUnitDragPanelScreenView : ScreenView, ILoggable, IDrag
 		}
 	}
 
-	protected void ShowRosterPanel(bool value)
+	protected void ShowRosterPanel(bool value = true)
 	{
 		rosterContainer.enabled = value;
 	}

@@ -797,12 +797,12 @@ public class EditFormationScreenView : BaseUnitDragPanelScreenView
 	private void OnSlotClicked(int slotIndex)
 	{
 		// This sentinel slot index stands for the tome slot instead of a gear slot.
-		if (slotIndex == _unitDetails.TOME_SLOT_HACK_VALUE)
+		if (slotIndex == UnitDetailsSmartElements.TOME_GEAR_SLOT)
 		{
 			OnTomeClicked();
 			return;
 		}
-		else if (_unitDetails.IsPrestigeGearSlot(slotIndex) && _unitDetails.PrestigeSlotState == PrestigeGearSlotSmartElements.State.PRESTIGE_STATE_LOCKED)
+		else if (_unitDetails.IsPrestigeGearSlot(slotIndex) && _unitDetails.PrestigeSlotState == GearSlotSmartElements.State.PRESTIGE_STATE_LOCKED)
 		{
 			OnPrestigeSlotClicked();
 			return;
@@ -847,7 +847,7 @@ public class EditFormationScreenView : BaseUnitDragPanelScreenView
 			}
 			break;
 		case TomeSlotSmartElements.State.TOME_STATE_ASCENDED:
-			_currentSlotIndex = _unitDetails.TOME_SLOT_HACK_VALUE;
+			_currentSlotIndex = UnitDetailsSmartElements.TOME_GEAR_SLOT;
 			ShowRosterPanel(false);
 			ShowGearPanel(true);
 			break;

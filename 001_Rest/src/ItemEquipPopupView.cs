@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using iGUI;
+using Protos;
 using UnityEngine;
 
 public class ItemEquipPopupView : PopupView, IItemEquipPopupController

@@ -325,7 +325,7 @@ public class RunesScreenView : ScreenView, IItemEquipPopupParentController
 
 		//hide loading screen
 		UIC.DestroyView<LoadingScreenView>();
-		_navBar.ShowRuneBadge();
+		_navBar.ShowRuneBadge(_domain.Runes.GetNumberOfRunesToShowOnBadgeString());
 		_navBar.ShowGalleryBadge(_domain.UnitDefinitions.GetNumberOfNewUnitsToShowOnBadgeString());
 		_navBar.ShowHeroScreenNavBar(true);
 

@@ -233,8 +233,8 @@ public class UnitDetailsSmartElements : Elements
 
         List<string> prefabsToLoad = new List<string>()
         {
-            GearSlotSmartElements.GEAR_SLOT_PREFAB,
-            TomeSlotSmartElements.TOME_SLOT_PREFAB,
+            GearSlotSmartElements.GEAR_SLOT_SMART_PREFAB,
+            TomeSlotSmartElements.TOME_SLOT_SMART_PREFAB,
             GearDetailsSmartElements.GEAR_DETAILS_SMART_PREFAB
         };
 
@@ -1013,8 +1013,8 @@ public class UnitDetailsSmartElements : Elements
     {
         m_staticPrefabs = resourceCollection;
 
-        GameObject gearSlotPrefab = (GameObject)m_staticPrefabs.GetFirst(GearSlotSmartElements.GEAR_SLOT_PREFAB).Get();
-        GameObject tomeSlotPrefab = (GameObject)m_staticPrefabs.GetFirst(TomeSlotSmartElements.TOME_SLOT_PREFAB).Get();
+        GameObject gearSlotPrefab = (GameObject)m_staticPrefabs.GetFirst(GearSlotSmartElements.GEAR_SLOT_SMART_PREFAB).Get();
+        GameObject tomeSlotPrefab = (GameObject)m_staticPrefabs.GetFirst(TomeSlotSmartElements.TOME_SLOT_SMART_PREFAB).Get();
         GameObject gearDetailsPrefab = (GameObject)m_staticPrefabs.GetFirst(GearDetailsSmartElements.GEAR_DETAILS_SMART_PREFAB).Get();
 
         // Array order must match slot indices: index 3 is TomeSlotContainer to match
