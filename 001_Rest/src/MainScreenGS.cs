@@ -601,7 +601,7 @@ public class MainScreenGS : GameState
 	{
 		WorldSceneSystem.Instance.LoadScene(Config.Instance.GetClientMainScreenScene(), delegate
 		{
-			if (WorldSceneSystem.CurrentScene == null)
+			if (WorldSceneSystem.Instance.CurrentScene == null)
 			{
 				Debug.LogError("Current scene is missing! Cannot proceed.");
 				return;
