@@ -93,7 +93,7 @@ public class MainScreenTests
         // 650 s until full: three points are missing, the next one comes in 50 s.
         updater.ServerUpdatedValue(1000, 1650);
         Assert.Equal(27, domain.Player.Energy);
-        Assert.Equal(50f, updater.SecondsUntilNextRefill(), 1);
+        Assert.Equal(50.0, (double)updater.SecondsUntilNextRefill(), 1);
 
         float step = FrameLoop.Step;
         try
@@ -103,7 +103,7 @@ public class MainScreenTests
             Assert.Equal(28, domain.Player.Energy);
             FrameLoop.RunFrames(70);
             Assert.Equal(30, domain.Player.Energy);
-            Assert.Equal(0f, updater.SecondsUntilFull());
+            Assert.Equal(0.0, (double)updater.SecondsUntilFull());
         }
         finally
         {
@@ -122,7 +122,7 @@ public class MainScreenTests
         StaminaUpdater.Instance.ServerUpdatedValue(5000, 0);
 
         Assert.Equal(10, domain.Player.Stamina);
-        Assert.Equal(0f, StaminaUpdater.Instance.SecondsUntilNextRefill());
+        Assert.Equal(0.0, (double)StaminaUpdater.Instance.SecondsUntilNextRefill());
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class MainScreenTests
         Assert.Equal(LevelUpTransitionScreen.LUTS_FortifyScreen, message.GameStateToGoTo);
 
         manager.ShowLevelUpMessage(null);
-        Assert.False(manager.ShouldWeShowLevelUpMessage());
+        Assert.Null(manager.ShouldWeShowLevelUpMessage());
     }
 
     [Fact]
