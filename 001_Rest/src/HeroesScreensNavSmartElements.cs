@@ -34,7 +34,8 @@ public class HeroesScreensNavSmartElements : Elements
         Runes,
         Squad,
         Fortify,
-        Gallery
+        Gallery,
+        Combine
     }
 
     public iGUI.iGUIContainer NavBarContainer = null;
@@ -45,6 +46,7 @@ public class HeroesScreensNavSmartElements : Elements
     public iGUI.iGUIButton SquadButton = null;
     public iGUI.iGUIButton FortifyButton = null;
     public iGUI.iGUIButton GalleryButton = null;
+    public iGUI.iGUIButton CombineButton = null;
 
     public iGUI.iGUILabel ConsumeLabel = null;
     public iGUI.iGUILabel RunesLabel = null;
@@ -56,6 +58,8 @@ public class HeroesScreensNavSmartElements : Elements
     public iGUI.iGUILabel RuneBadgeLabel = null;
     public iGUI.iGUIContainer GalleryBadgeContainer = null;
     public iGUI.iGUILabel GalleryBadgeLabel = null;
+    public iGUI.iGUIContainer CombineBadgeContainer = null;
+    public iGUI.iGUILabel CombineBadgeLabel = null;
 
     public Texture2D ConsumeButtonNormalTexture = null;
     public Texture2D RunesButtonNormalTexture = null;
@@ -87,6 +91,7 @@ public class HeroesScreensNavSmartElements : Elements
     public Action SquadButtonClickedCallback = null;
     public Action FortifyButtonClickedCallback = null;
     public Action GalleryButtonClickedCallback = null;
+    public Action CombineButtonClickedCallback = null;
 
     private ActiveButtonState currentState;
 
@@ -108,6 +113,7 @@ public class HeroesScreensNavSmartElements : Elements
         SquadButton.clickUpCallback = SquadButtonClicked;
         FortifyButton.clickUpCallback = FortifyButtonClicked;
         GalleryButton.clickUpCallback = GalleryButtonClicked;
+        CombineButton.clickUpCallback = CombineButtonClicked;
 	}
 
     public void LocalizeStrings()
@@ -145,6 +151,21 @@ public class HeroesScreensNavSmartElements : Elements
     public void SetGalleryScreenActive()
     {
         UpdateCurrentButtonState(ActiveButtonState.Gallery);
+    }
+    /// <summary>
+    /// The promote (combine) screen of the hero screens has no texture of its own on the bar.
+    /// </summary>
+    public void SetCombineScreenActive()
+    {
+        UpdateCurrentButtonState(ActiveButtonState.Combine);
+    }
+
+    /// <summary>
+    /// The hero screens' older name for InteractionEnabled.
+    /// </summary>
+    public void SetButtonsEnabled(bool enabled)
+    {
+        InteractionEnabled = enabled;
     }
 
     /// <summary>
@@ -222,6 +243,27 @@ public class HeroesScreensNavSmartElements : Elements
         else
         {
             GalleryBadgeContainer.enabled = false;
+        }
+    }
+
+    public void ShowCombineBadge(string numberString)
+    {
+        if(!string.IsNullOrEmpty(numberString))
+        {
+            CombineBadgeContainer.enabled = true;
+            CombineBadgeLabel.label.text = numberString;
+        }
+        else
+        {
+            CombineBadgeContainer.enabled = false;
+        }
+    }
+
+    private void CombineButtonClicked(iGUI.iGUIElement caller)
+    {
+        if (currentState != ActiveButtonState.Combine && InteractionEnabled && CombineButtonClickedCallback != null)
+        {
+            CombineButtonClickedCallback();
         }
     }
 

@@ -68,6 +68,8 @@ public class MainScreenView : ScreenView
 	private bool GameStartToMainScreenTriggered;
 
 	public const string MAIN_SCREEN_POPUP_KEY = "initMainScreenPopup";
+	// The name the squad screen reads the same key by.
+	public const string INIT_MAIN_SCREEN_POPUP_KEY = MAIN_SCREEN_POPUP_KEY;
 	public const string GO_TO_MISSIONS_INFO_KEY = "GO_TO_MISSIONS";
 	public const string STORE_TABS_POPUP_KEY = "StoreTabsPopupView";
 	public const string GAME_SETTINGS_IF_GPGS_LOGIN_IS_FAILED_POPUP_KEY = "GameSettingsNoGPGsPopupView";
