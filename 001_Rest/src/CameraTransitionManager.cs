@@ -34,7 +34,7 @@ public class CameraTransitionManager : MonoBehaviour, ILoggable
 
     public static CameraTransitionManager Instance
     {
-        get { return _instance ?? (_instance = Injector.Instance.Get<CameraTransitionManager>()); }
+        get { return _instance != null ? _instance : (_instance = Injector.Instance.Get<CameraTransitionManager>()); }
     }
 
     public bool ContainsTransitionData(string name)

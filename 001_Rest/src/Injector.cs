@@ -169,10 +169,6 @@ public class Injector : IInjector, ILoggable
                 {
                     continue;
                 }
-                if (field.IsStatic && field.GetValue(null) != null)
-                {
-                    continue;
-                }
                 field.SetValue(field.IsStatic ? null : target, Get(field.FieldType));
             }
         }

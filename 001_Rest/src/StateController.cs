@@ -25,7 +25,7 @@ public class StateController : MonoBehaviour, ILoggable
 
     public static StateController Instance
     {
-        get { return _instance ?? (_instance = Injector.Instance.Get<StateController>()); }
+        get { return _instance != null ? _instance : (_instance = Injector.Instance.Get<StateController>()); }
     }
 
     /// <summary>

@@ -8,9 +8,21 @@ using iGUI;
 using UnityEngine;
 using Xunit;
 
+public class InnerTestGS : GameState { }
+public class OuterTestGS : GameState { public OuterTestGS() { StateController.Instance.Go<InnerTestGS>(); } }
+public class BaseTestGS : GameState { public GameState Revealed; public override void OnReveal(GameState popup) { Revealed = popup; } }
+public class PopupTestGS : GameState { }
+
 [Collection("Engine")]
 public class StartTests
 {
+    static void Fresh()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid()));
+        FrameLoop.Reset();
+        Injector.Reset();
+    }
+
     static int FreePort()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -29,13 +41,11 @@ public class StartTests
     [Fact]
     public void StartGoesThroughBootAndLoadingToTheLoginScreen()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid()));
+        Fresh();
         using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
         {
             server.Start();
             ServerSettings.BaseUrl = server.BaseUrl;
-            FrameLoop.Reset();
-            Injector.Reset();
 
             new GameObject("GameStart").AddComponent<GameStart>();
             for (int frame = 0; frame < 3000 && !(StateController.Instance.ActiveState is LoginGS && LoginScreenShown()); frame++)
@@ -47,5 +57,46 @@ public class StartTests
             Assert.IsType<LoginGS>(StateController.Instance.ActiveState);
             Assert.True(LoginScreenShown());
         }
+    }
+
+    [Fact]
+    public void AStateWhoseConstructorGoesOnIsNotEntered()
+    {
+        Fresh();
+
+        StateController.Instance.Go<OuterTestGS>();
+
+        Assert.IsType<InnerTestGS>(StateController.Instance.ActiveState);
+        Assert.Equal(0, StateController.Instance.PushedStateCount);
+    }
+
+    [Fact]
+    public void HidingAPopupRevealsTheStateUnderIt()
+    {
+        Fresh();
+        BaseTestGS baseState = StateController.Instance.Go<BaseTestGS>();
+        GameState popup = PopupManager.Instance.Show<PopupTestGS>();
+
+        PopupManager.Instance.Hide();
+
+        Assert.Same(baseState, StateController.Instance.ActiveState);
+        Assert.Same(popup, baseState.Revealed);
+        Assert.False(PopupManager.Instance.IsActive);
+    }
+
+    [Fact]
+    public void AMessageButtonClosesTheMessageAndRunsItsAction()
+    {
+        Fresh();
+        bool ran = false;
+        MessageManager.Instance.ShowMessage("Title", "Body", () => ran = true);
+        FrameLoop.RunFrames(20);
+        MessageManagerElements message = UnityEngine.Object.FindObjectsOfType<MessageManagerElements>().Single(e => e.gameObject.activeInHierarchy);
+
+        message.MainMessageButton.triggerEvent("click");
+        FrameLoop.RunFrames(20);
+
+        Assert.True(ran);
+        Assert.False(MessageManager.Instance.IsMessageShowing());
     }
 }
