@@ -5,8 +5,8 @@
 public enum GuildResponseCode
 {
     SUCCESS = 0,
-    GUILD_NOT_FOUND = 1,
-    NOT_IN_GUILD = 2,
+    NOT_IN_GUILD = 1,
+    GUILD_NOT_FOUND = 2,
     GUILD_FULL = 3,
     GUILD_APPLICATIONS_FULL = 4,
     GUILD_NAME_NOT_UNIQUE = 5,
