@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// time. While a purchase is in a state other than NONE, TickInProgressTransaction runs once a
 /// frame.
 /// </summary>
-public abstract class PrototypeSynergyService : ILoggable
+public abstract class PrototypeSynergyService : ILoggable, IInitializable
 {
 	public enum PurchaseState
 	{
@@ -57,6 +57,9 @@ public abstract class PrototypeSynergyService : ILoggable
 	public bool BlockMTXReceiptCrediting { get; set; }
 
 	public abstract void Initialize(InstanceInitializedCallback initializedCallback = null);
+
+	// IInitializable's form of Initialize, for whoever starts the service through that interface.
+	void IInitializable.Initialize(Action initializedCallback) { Initialize(delegate { if (initializedCallback != null) initializedCallback(); }); }
 	public abstract void Reset();
 
 	public abstract string GetSellID();
