@@ -165,7 +165,7 @@ public class BattleScreenView : ScreenView
 		///////// Determine if replay and then Destroy Battle Stuff
 		if (_currentBattleMode == BattleMode.REPLAY)
 		{
-            Log("DESTROY BATTLE SYSTEM !_!_!_!_!_!_!_!_!__");
+            this.Log("DESTROY BATTLE SYSTEM !_!_!_!_!_!_!_!_!__");
 			// Only replays destroy the battle system here; in other modes it stays alive for the
 			// screens that follow.
 			DestroyBattleSystem();
@@ -261,7 +261,7 @@ public class BattleScreenView : ScreenView
             null,
             (resError, payload) =>
             {
-                LogError("Could not load battle tip icons! Quit!");
+                this.LogError("Could not load battle tip icons! Quit!");
             });
     }
 
@@ -638,7 +638,7 @@ public class BattleScreenView : ScreenView
 
     private void OnSkipBattle(iGUI.iGUIElement element)
     {
-        Log("OnSkipBattle Entered");
+        this.Log("OnSkipBattle Entered");
 
         // Stopping the battle ends the replay, which then runs the normal ReplayFinished path.
         _battleSystem.StopBattle();
@@ -1048,17 +1048,17 @@ public class BattleScreenView : ScreenView
                     }
                     else
                     {
-                        LogWarning("Not able to find an instance of TextMesh on " + VFX_NEW_MAP_MESSAGE_CHILD_NAME);
+                        this.LogWarning("Not able to find an instance of TextMesh on " + VFX_NEW_MAP_MESSAGE_CHILD_NAME);
                     }
                 }
                 else
                 {
-                    LogWarning("Not able to find the child named " + VFX_NEW_MAP_MESSAGE_CHILD_NAME + " on " + newMapTransform);
+                    this.LogWarning("Not able to find the child named " + VFX_NEW_MAP_MESSAGE_CHILD_NAME + " on " + newMapTransform);
                 }
             }
             else
             {
-                LogWarning("Not able to find the child named " + VFX_NEW_MAP_CHILD_NAME + " on " + instantiatedObject);
+                this.LogWarning("Not able to find the child named " + VFX_NEW_MAP_CHILD_NAME + " on " + instantiatedObject);
             }
         }
         

@@ -9,6 +9,7 @@ public class BattleSystem : ILoggable
     private const int NUM_VFX_TO_PRECACHE = 10;
     private const int MAX_ALLOCATIONS_PER_ROUTINE = 10;
     private const string RUNE_SMART = "ui.RuneSmart";
+    private static readonly CommonLogger Log = new CommonLogger();
 
     [Inject]
     private Domain _domain;

@@ -134,7 +134,7 @@ public class RateReminderSmartElements : Elements
     /// <summary>
     /// Later records no version, so the prompt can come back in a later session.
     /// </summary>
-    public void RateReminderButtonLaterClicked(iGUIElement element)
+    public void RateReminderButtonLaterClicked(iGUIElement element = null)
     {
         AudioPoolSystem.Instance.PlayUIButtonClick();
         _rateReminderAlreadyShown = true;

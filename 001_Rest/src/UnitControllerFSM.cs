@@ -4,7 +4,7 @@ using UnityEngine;
 /// The unit's combat state machine: holds the current state, updates it every frame and moves
 /// between states (the current one exits before the new one enters).
 /// </summary>
-public class UnitControllerFSM : MonoBehaviour
+public class UnitControllerFSM : MonoBehaviour, ILoggable
 {
     /// <summary>
     /// The state being updated; null stops the per-frame updates until the next Transition.
