@@ -253,7 +253,7 @@ public class EditFormationScreenView : BaseUnitDragPanelScreenView
 			_smartObjects = resCollection;
 			SmartObjectPrefabsObtained(_smartObjects.GetFirst("ui.UnitDetailsSmart").Get());
 			
-		}, delegate(ResourceError resError, List<object> payload){
+		}, null, delegate(ResourceError resError, List<object> payload){
 			
 			this.LogError("Could not load smart objects for " + GetType().Name + "!");
 		});
