@@ -43,8 +43,9 @@ public class UnitsTests
     }
 
     /// <summary>
-    /// From the start: boot, guest sign-in, main screen, then the squad screen with its roster and
-    /// one slot button a squad slot; tapping the second squad's button selects it when it is unlocked.
+    /// From the start: boot, guest sign-in, main screen, then the squad screen with one slot button
+    /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
+    /// gems, and buying it unlocks it.
     /// </summary>
     [Fact]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
@@ -72,11 +73,18 @@ public class UnitsTests
             Assert.NotNull(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(domain.Squads.MaxSquadSlots - 1));
             Assert.Null(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(domain.Squads.MaxSquadSlots));
 
-            if (domain.Squads.NumberOfUnlockedSquads > 1)
+            int unlocked = domain.Squads.NumberOfUnlockedSquads;
+            elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked - 1).triggerEvent("click");
+            RunUntil(() => domain.Squads.CurrentSquadIndex == unlocked - 1, 30);
+            Assert.Equal(unlocked - 1, domain.Squads.CurrentSquadIndex);
+
+            if (domain.Squads.CanUnlockMoreSlots && domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) >= domain.Squads.CostOfNextSquadSlot)
             {
-                elements.SquadCollectionView.GetSquadSlotButtonAtIndex(1).triggerEvent("click");
-                RunUntil(() => domain.Squads.CurrentSquadIndex == 1, 30);
-                Assert.Equal(1, domain.Squads.CurrentSquadIndex);
+                elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked).triggerEvent("click");
+                RunUntil(() => Shown<BuySquadSlotPopupElements>(), 300);
+                UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton.triggerEvent("click");
+                RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
+                Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
             }
         }
     }
