@@ -6,7 +6,8 @@ using iGUI;
 /// Asks before a fortify: shows the health and power the parent unit gains from the slotted units
 /// (each split into its rarity, faction and tier parts). Confirm sends the fortify and goes back to
 /// the fortify screen with the parent selected, over it the celebration; cancel goes back with the
-/// slotted units still in place.
+/// slotted units still in place. The slots that change are drawn with the fortify screen's slot
+/// pool, which it hands on.
 /// </summary>
 public class FortifyConfirmPopupView : PopupView, ILoggable
 {
@@ -15,7 +16,11 @@ public class FortifyConfirmPopupView : PopupView, ILoggable
 	[Inject]
 	private FortifyService _fortifyService;
 
+	public const string FORTIFY_SLOT_SMART_OBJECT_POOL = "FORTIFY_SLOT_SMART_OBJECT_POOL";
+
 	private FortifyUnitRequest _request;
+	private SmartObjectPool _slotPool;
+	private readonly System.Collections.Generic.List<FortifySlotSmartElements> _slots = new System.Collections.Generic.List<FortifySlotSmartElements>();
 	private UnitDO _parentUnit;
 	private int _bonusHealth;
 	private int _bonusPower;
@@ -30,6 +35,7 @@ public class FortifyConfirmPopupView : PopupView, ILoggable
 	{
 		_request = GetTransitionInfoItem(FortifyScreenView.FORTIFY_REQUEST) as FortifyUnitRequest;
 		_parentUnit = _domain.Roster.GetUnitByUuid(_request.ParentUnitId);
+		_slotPool = GetTransitionInfoItem(FORTIFY_SLOT_SMART_OBJECT_POOL) as SmartObjectPool;
 		return base.UIC_LoadState(callback);
 	}
 
@@ -48,6 +54,37 @@ public class FortifyConfirmPopupView : PopupView, ILoggable
 		Elements.FortifyConfirmPopup_CancelButton.clickUpCallback = OnCancel;
 
 		ShowBonuses();
+		ShowSlots();
+	}
+
+	public override bool UIC_Destroy(UIC_Callback callback = null)
+	{
+		foreach (FortifySlotSmartElements slot in _slots)
+		{
+			_slotPool.CleanElement(slot.gameObject, false);
+		}
+		_slots.Clear();
+		return base.UIC_Destroy(callback);
+	}
+
+	/// <summary>
+	/// One slot element a slotted unit, showing the unit in its slot.
+	/// </summary>
+	private void ShowSlots()
+	{
+		if (_slotPool == null)
+		{
+			return;
+		}
+		foreach (FortifySlotInput input in _request.Slot)
+		{
+			FortifySlotSmartElements slot = SmartObjectUtil.PushListItemWithAllocatedElement<FortifySlotSmartElements>(Elements.FortifyConfirmPopup_SlotScrollView, _slotPool.GetElement());
+			slot.SetSlotData(_parentUnit.FortifyTable.FindSlotAtIndex(input.Index));
+			slot.SetChildUnit(_domain.Roster.GetUnitByUuid(input.UnitId));
+			slot.AllowHighlight(false);
+			_slots.Add(slot);
+		}
+		Elements.GridLayout.UpdateLayout(true);
 	}
 
 	public override void UIC_OnScrimClicked()
