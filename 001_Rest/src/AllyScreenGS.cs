@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 public class AllyScreenGS : GameState 
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
 	public static readonly string ALLY_REQUEST_LIST_SMART = "ui.AllyRequestListSmart";
  	public static readonly string ALLY_LIST_SMART = "ui.AllyListSmart";
 

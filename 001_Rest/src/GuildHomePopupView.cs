@@ -800,7 +800,7 @@ public class GuildHomePopupView : GuildCommonFooter
 
         var initParams = new Hashtable();
 
-        initParams.Add("display-state", (int)GuildApplicationPopupView.DISPLAY_STATE.USER_APPLICATION);
+        initParams.Add("display-state", (int)GuildApplicationPopupView.DISPLAY_STATE.REVIEWER);
         initParams.Add("player-name", pendingJoinRequest.Name);
         initParams.Add("application-text", pendingJoinRequest.ApplicationText);
 
@@ -897,7 +897,7 @@ public class GuildHomePopupView : GuildCommonFooter
         {
             var initParams = new Hashtable();
 
-            initParams.Add("display-state", (int)GuildApplicationPopupView.DISPLAY_STATE.APPLICATION);
+            initParams.Add("display-state", (int)GuildApplicationPopupView.DISPLAY_STATE.APPLICANT);
 
             GuildApplicationPopupView guildApplicationPopupView = UIC.ShowView<GuildApplicationPopupView>(initParams,
                                                                                                           true,

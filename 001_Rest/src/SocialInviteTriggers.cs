@@ -208,7 +208,7 @@ public class SocialInviteTriggers : ILifecycleAware, ILoggable, IInitializable
 		_config = null;
 	}
 
-	public void Initialize(InstanceInitializedCallback initializedCallback = null)
+	public void Initialize(Action initializedCallback = null)
 	{
 		SocialPlatform platform = GetCurrentPlatform();
 
@@ -228,6 +228,6 @@ public class SocialInviteTriggers : ILifecycleAware, ILoggable, IInitializable
 		}
 			
 		if (initializedCallback != null)
-			initializedCallback(this);
+			initializedCallback();
 	}
 }
