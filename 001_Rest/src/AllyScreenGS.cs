@@ -49,7 +49,7 @@ public class AllyScreenGS : GameState
 
 	IFacebookPlugin _facebookPlugin;
 
-	EmailAndSmsPlugin _emailAndSmsPlugin;
+	IEmailAndSmsPlugin _emailAndSmsPlugin;
 
 	public AllyScreenGS ()
 	{

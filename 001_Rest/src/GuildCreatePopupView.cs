@@ -484,7 +484,7 @@ public class GuildCreatePopupView : PopupView
     private void OnConfirmCreateGuild()
     {
         // Input stays blocked until one of the service callbacks calls UnblockInput.
-        AsyncBlockInput()(null);
+        AsyncBlockInput(null)(null);
 
         var serviceActions = new ServiceActions { Succeeded = CreateGuildSuccess, Failed = CreateGuildFailed };
         _createGuildService.Call(serviceActions, GuildHelper.Build_CreateGuildRequest(Elements.GuildNameTextfield.value, 
@@ -509,7 +509,7 @@ public class GuildCreatePopupView : PopupView
             return;
         }
 
-        AsyncBlockInput()(null);
+        AsyncBlockInput(null)(null);
 
         var serviceActions = new ServiceActions { Succeeded = ChangeSettingsSuccess, Failed = ChangeSettingsFailed };
         // Only changed fields are sent. An unchanged field is sent as an empty string or 0, so a

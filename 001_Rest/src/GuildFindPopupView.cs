@@ -408,7 +408,7 @@ public class GuildFindPopupView : PopupView
 	{
 		// Input stays blocked until the service completes; Completed runs whether or not the call
 		// succeeded, so input is always unblocked.
-		AsyncBlockInput()(null);
+		AsyncBlockInput(null)(null);
 		_leaveGuildService.Call(new ServiceActions { Succeeded = LeaveSuccess, Completed = () => UnblockInput() });
 	}
 
@@ -504,7 +504,7 @@ public class GuildFindPopupView : PopupView
 		if(_domain.GuildListDO.CacheTimestamp.IsCacheStale())
 		{
 			CleanGuildListItems();
-			AsyncBlockInput()(null);
+			AsyncBlockInput(null)(null);
 			_getRecommendedGuildsService.Call(new ServiceActions { Succeeded = RecommendedGuildsSuccess, Completed = () => UnblockInput() });
 		}
 		else
@@ -531,7 +531,7 @@ public class GuildFindPopupView : PopupView
 
 	private void FindGuild(string guildName)
 	{
-		AsyncBlockInput()(null);
+		AsyncBlockInput(null)(null);
 		_getGuildByNameService.Call(new ServiceActions { Succeeded = FindGuildSuccess, Completed = () => UnblockInput() }, new Protos.GetGuildByNameRequest
 		                            { GuildName = guildName });
 	}
