@@ -159,4 +159,14 @@ public class MainScreenTests
         Assert.True(manager.ShouldAutoShowNewsFeed());
         Assert.False(manager.ShouldAutoShowNewsFeed());
     }
+
+    [Fact]
+    public void EveryLanguageGoesToItsServerCodeAndBackAndAnUnknownCodeIsEnglish()
+    {
+        foreach (LanguageType language in Enum.GetValues(typeof(LanguageType)))
+        {
+            Assert.Equal(language, LanguageUtil.ConvertLanguageStringToEnum(LanguageUtil.ConvertLanguageTypeToString(language)));
+        }
+        Assert.Equal(LanguageType.ENG_US, LanguageUtil.ConvertLanguageStringToEnum("xx"));
+    }
 }
