@@ -45,7 +45,7 @@ public class MainScreenTests
     }
 
     [Fact]
-    public void GuestSignInReachesTheMainScreenWithTheTopBarAndItsButtonsOpenOptionsAndGoHome()
+    public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
         Fresh();
         using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
@@ -74,6 +74,12 @@ public class MainScreenTests
             Assert.Equal(domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold).ToString(), Shown<iGUILabel>("SoftQuantityLabel").label.text);
             Assert.Equal(domain.Player.Level.ToString(), Shown<iGUILabel>("LevelLabel").label.text);
             Assert.NotNull(Shown<iGUIButton>("BuiPveButtonElement"));
+
+            Tap("XPStatCardButton");
+            FrameLoop.RunFrames(60);
+            Assert.Contains(domain.Player.Name, Shown<iGUILabel>("AccountNameLabel").label.text);
+            Tap("CloseButton");
+            FrameLoop.RunFrames(60);
 
             Tap("optionsButton");
             FrameLoop.RunFrames(60);
