@@ -18,6 +18,7 @@ public class ServicesTests : IDisposable
 
     public ServicesTests()
     {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "services-tests-" + Guid.NewGuid()));
         FrameLoop.Reset();
         Injector.Reset();
         Injector injector = Injector.Instance;
@@ -28,12 +29,14 @@ public class ServicesTests : IDisposable
         _server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
         _server.Start();
         ServerSettings.BaseUrl = _server.BaseUrl;
+        Environment.SetEnvironmentVariable("TELEMETRY_URL", _server.BaseUrl + "telemetry");
     }
 
     public void Dispose()
     {
         _server.Dispose();
         ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        Environment.SetEnvironmentVariable("TELEMETRY_URL", null);
         FrameLoop.Reset();
         Injector.Reset();
     }
