@@ -289,6 +289,12 @@ public class InterstitialMessageDO : DomainObject, ILoggable
         }
     }
 
+    // The interstitial popup state names the link InterstitialLink.
+    public InterstitialLink InterstitialLink
+    {
+        get { return _Link; }
+    }
+
     public string URLLink
     {
         get
@@ -583,7 +589,7 @@ public class InterstitialMessageDO : DomainObject, ILoggable
 	/// <summary>
 	/// Messages that never set a link fall back to the main screen.
 	/// </summary>
-	private InterstitialLink _Link = InterstitialLink.MAINSCREEN;
+	private InterstitialLink _Link = InterstitialLink.MAIN_SCREEN;
     private string _URLLink;
     private List<string> _Data = new List<string>();
     private List<GuaranteeDO> _Guarantees = new List<GuaranteeDO>();
