@@ -275,8 +275,7 @@ public class GuildCommonFooter : PopupView
         AudioPoolSystem.Instance.PlayUIButtonClick();
 
         var initParams = new Hashtable();
-        initParams.Add(ReportAbusePopupView.DISPLAY_STATE_KEY, (int)ReportAbusePopupView.DISPLAY_STATE.GUILD);
-        initParams.Add(ReportAbusePopupView.GUILD_NAME_KEY, _guildData.Name);
+        initParams.Add("display-state", (int)ReportAbusePopupView.DISPLAY_STATE.GUILD_SEARCH);
 
         ReportAbusePopupView reportAbusePopupView = UIC.ShowView<ReportAbusePopupView>(initParams,
                                                                                        true,

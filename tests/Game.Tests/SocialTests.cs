@@ -19,14 +19,23 @@ public class SocialTests
         return port;
     }
 
-    static GameServer.Server StartServer()
+    static void ResetGame()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid()));
+        FrameLoop.Reset();
+        Injector.Reset();
+        Injector.Instance.Bind<PrototypeSynergyService, SynergyEmulation>();
+        Injector.Instance.Bind<IPlatformSupportPlugin, EditorPlatformSupportPlugin>();
+        Injector.Instance.Bind<IGameServicePlugin, EditorGameServicePlugin>();
+        Injector.Instance.Bind<IEmailAndSmsPlugin, EmailAndSmsEditorPlugin>();
+    }
+
+    static GameServer.Server StartServer()
+    {
+        ResetGame();
         GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
         server.Start();
         ServerSettings.BaseUrl = server.BaseUrl;
-        FrameLoop.Reset();
-        Injector.Reset();
         return server;
     }
 
@@ -105,9 +114,7 @@ public class SocialTests
     [Fact]
     public void RankChangesSinceTheLastVisitAreReportedAsGuildEvents()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid()));
-        FrameLoop.Reset();
-        Injector.Reset();
+        ResetGame();
         Domain domain = Injector.Instance.Get<Domain>();
         GuildHelper guildHelper = Injector.Instance.Get<GuildHelper>();
         domain.Player.Id = "me";
