@@ -128,6 +128,8 @@ public class SquadCollectionView : MonoBehaviour
 		int index = (int)caller.userData;
 		if (_squads != null && index >= _squads.NumberOfUnlockedSquads)
 		{
+			// A locked slot does not stay selected.
+			Refresh();
 			if (SquadButtonLockedClicked != null)
 			{
 				SquadButtonLockedClicked();
