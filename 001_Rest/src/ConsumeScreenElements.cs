@@ -45,7 +45,7 @@ public class ConsumeScreenElements : Elements, IBaseUnitDragPanelElements
 	[HideInInspector] public iGUIContainer ConsumeScreen_CombineBonus_Container;
 	[HideInInspector] public iGUIContainer ConsumeScreen_FactionBonusContainer;
 	[HideInInspector] public iGUIImage ConsumeScreen_FactionBonusIconImage;
-	[HideInInspector] public GridLayout ConsumeScreen_Grid;
+	[System.NonSerialized] public GridLayout ConsumeScreen_Grid;
 	[HideInInspector] public iGUIButton ConsumeScreen_InfoButton;
 	[HideInInspector] public iGUILabel ConsumeScreen_LevelLabel;
 	[HideInInspector] public iGUIContainer ConsumeScreen_MainTrainingContainer;
@@ -92,8 +92,25 @@ public class ConsumeScreenElements : Elements, IBaseUnitDragPanelElements
 	[HideInInspector] public iGUIContainer ConsumeScreen_xpDataContainer;
 	[HideInInspector] public iGUILabel ConsumeScreen_xpMaxedOutLabel;
 	[HideInInspector] public PaginatedGridLayout PaginatedGrid;
-	[HideInInspector] public iGUIScrollView RosterScrollView;
 	[HideInInspector] public UnitFilterElements UnitCategoryFilter;
+
+	/// <summary>
+	/// In the screen's prefab a list is one object: its scroll view carries the grid that lays its
+	/// items out.
+	/// </summary>
+	private void Awake()
+	{
+		ConsumeScreen_Grid = ConsumeScreen_TrainingRosterGridView.GetComponent<GridLayout>();
+		if (ConsumeScreen_Grid == null)
+		{
+			ConsumeScreen_Grid = ConsumeScreen_TrainingRosterGridView.gameObject.AddComponent<GridLayout>();
+		}
+	}
+
+	public iGUIScrollView RosterScrollView
+	{
+		get { return ConsumeScreen_TrainingRosterGridView; }
+	}
 
 	UnitFilterElements IBaseUnitDragPanelElements.UnitCategoryFilter { get { return UnitCategoryFilter; } }
 	PaginatedGridLayout IBaseUnitDragPanelElements.PaginatedGrid { get { return PaginatedGrid; } }

@@ -16,7 +16,7 @@ public class EditFormationScreenElements : Elements, IBaseUnitDragPanelElements
 	[HideInInspector] public iGUILabel EditFormation_GearDetailTitle;
 	[HideInInspector] public iGUIButton EditFormation_GearDetailsClose;
 	[HideInInspector] public iGUIContainer EditFormation_GearDetailsPanel;
-	[HideInInspector] public GridLayout EditFormation_GearGrid;
+	[System.NonSerialized] public GridLayout EditFormation_GearGrid;
 	[HideInInspector] public iGUIScrollView EditFormation_GearGridView;
 	[HideInInspector] public iGUILabel EditFormation_GearGroupText;
 	[HideInInspector] public iGUIButton EditFormation_GearHeroButton;
@@ -41,12 +41,11 @@ public class EditFormationScreenElements : Elements, IBaseUnitDragPanelElements
 	[HideInInspector] public iGUILabel FactionIncrementalBonusLabel;
 	[HideInInspector] public float GearList_DetailsPanelHeight;
 	[HideInInspector] public float GearList_DetailsPanelTop;
-	[HideInInspector] public GridLayout Grid;
+	[System.NonSerialized] public GridLayout Grid;
 	[HideInInspector] public iGUIButton InfoButton;
 	[HideInInspector] public iGUIContainer InstructionsContainer;
 	[HideInInspector] public iGUILabel InstructionsLabel;
 	[HideInInspector] public PaginatedGridLayout PaginatedGrid;
-	[HideInInspector] public iGUIScrollView RosterScrollView;
 	[HideInInspector] public iGUIContainer RosterSide;
 	[HideInInspector] public iGUILabel RowBonusAmountLabel;
 	[HideInInspector] public iGUIImage RowBonusBgImage;
@@ -55,7 +54,34 @@ public class EditFormationScreenElements : Elements, IBaseUnitDragPanelElements
 	[HideInInspector] public SquadCollectionHighlightView SquadCollectionHighlightView;
 	[HideInInspector] public SquadCollectionView SquadCollectionView;
 	[HideInInspector] public iGUILabel TitleLabel;
-	[HideInInspector] public UnitFilterElements UnitCategoryFilter;
+
+	/// <summary>
+	/// In the screen's prefab a list is one object: its scroll view carries the grid that lays its
+	/// items out, and the roster's filter is the screen's unit filter.
+	/// </summary>
+	private void Awake()
+	{
+		Grid = EditFormationRosterGridView.GetComponent<GridLayout>();
+		if (Grid == null)
+		{
+			Grid = EditFormationRosterGridView.gameObject.AddComponent<GridLayout>();
+		}
+		EditFormation_GearGrid = EditFormation_GearGridView.GetComponent<GridLayout>();
+		if (EditFormation_GearGrid == null)
+		{
+			EditFormation_GearGrid = EditFormation_GearGridView.gameObject.AddComponent<GridLayout>();
+		}
+	}
+
+	public iGUIScrollView RosterScrollView
+	{
+		get { return EditFormationRosterGridView; }
+	}
+
+	public UnitFilterElements UnitCategoryFilter
+	{
+		get { return EditFormation_UnitCategoryFilter; }
+	}
 
 	UnitFilterElements IBaseUnitDragPanelElements.UnitCategoryFilter { get { return UnitCategoryFilter; } }
 	PaginatedGridLayout IBaseUnitDragPanelElements.PaginatedGrid { get { return PaginatedGrid; } }
