@@ -84,7 +84,7 @@ public class FortifyConfirmPopupView : PopupView, ILoggable
 			slot.AllowHighlight(false);
 			_slots.Add(slot);
 		}
-		Elements.GridLayout.UpdateLayout(true);
+		Elements.FortifyConfirmPopup_SlotScrollView.refreshRect();
 	}
 
 	public override void UIC_OnScrimClicked()
