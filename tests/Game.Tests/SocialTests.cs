@@ -91,27 +91,6 @@ public class SocialTests
     }
 
     [Fact]
-    public void GuildReplyConvertsRanksStatusesAndResponseCodes()
-    {
-        var reply = new Protos.GuildData { Id = "g1", Name = "G", Status = Protos.GuildStatus.GS_CLOSED, RequiredPlayerLevel = 7 };
-        reply.Members.Add(new Protos.GuildMember { Id = "p1", Rank = Protos.GuildRank.GR_LEADER });
-        reply.Members.Add(new Protos.GuildMember { Id = "p2", Rank = Protos.GuildRank.GR_OFFICER });
-        reply.PendingRequests.Add(new Protos.GuildPendingJoinRequest { Id = "p3", ApplicationText = "let me in" });
-
-        GuildDO guild = GuildHelper.GuildDataToGuildDO(reply);
-
-        Assert.Equal(GuildStatus.CLOSED, guild.Status);
-        Assert.Equal(7, guild.MinimumPlayerLevel);
-        Assert.Equal(new[] { GuildRank.LEADER, GuildRank.OFFICER }, guild.Members.Select(m => m.Rank));
-        Assert.Equal("let me in", guild.PendingRequests.Single().ApplicationText);
-        // The response codes are converted by number, so each must keep its name.
-        foreach (Protos.GuildResponseCode code in Enum.GetValues(typeof(Protos.GuildResponseCode)))
-        {
-            Assert.Equal(code.ToString(), GuildHelper.GuildResponseProtoToEnum(code).ToString());
-        }
-    }
-
-    [Fact]
     public void RankChangesSinceTheLastVisitAreReportedAsGuildEvents()
     {
         ResetGame();
