@@ -36,6 +36,7 @@ public class SocialTests
         GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
         server.Start();
         ServerSettings.BaseUrl = server.BaseUrl;
+        Environment.SetEnvironmentVariable("TELEMETRY_URL", server.BaseUrl + "telemetry");
         return server;
     }
 
