@@ -233,6 +233,14 @@ public class FTUEManager : MonoBehaviour, ILoggable
     {
     }
 
+    /// <summary>
+    /// Adds the store items a running tutorial script offers beside the catalogue (none while no
+    /// script is in play).
+    /// </summary>
+    public void AddAdditionalStoreItems()
+    {
+    }
+
     public void OnHomePressed()
     {
         HideAllScreens();

@@ -55,6 +55,7 @@ public class FeaturedPackSmartElements : Elements, ILoggable
     [HideInInspector]public iGUIPanel FeaturedPack_Panel5;
     [HideInInspector]public iGUIPanel FeaturedPack_Panel6;
 
+    private Domain _domain;
     private bool _showingGuarantees;
     private Hashtable _transitionInfo;
     private readonly List<ResourceHandle> _textureHandles = new List<ResourceHandle>();

@@ -230,7 +230,7 @@ public class PackOpeningScreenView : ScreenView
         if (itemId != null && _domain.Store.StoreItems.ContainsKey(itemId))
         {
             var itemType = _domain.Store.StoreItems[itemId].ItemType;
-            if (itemType == (int)StoreItemTypeEnum.CurrencyPack)
+            if (itemType == (int)StoreItemType.Currency)
             {
                 cachedPurchasingItem = _domain.PurchasingItem.copy();
             }
@@ -575,7 +575,7 @@ public class PackOpeningScreenView : ScreenView
         StoreItemDO storeItem = GetCachedStoreItem();
         // Gem-priced offers always count as purchasable here; other currencies need at least the
         // offer price on hand.
-        return storeItem.Offer.CurrencyType == (int)CurrencyTypeEnum.Gems
+        return storeItem.Offer.CurrencyType == (int)CurrencyEnum.Gems
             || storeItem.Offer.Price <= _domain.Player.CurrencyOnHand(storeItem.Offer.CurrencyType);
     }
 

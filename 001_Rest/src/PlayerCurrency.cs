@@ -4,4 +4,5 @@
 public static class PlayerCurrency
 {
 	public const int GEMS = (int)CurrencyEnum.Gems;
+	public const int REVIVE = (int)CurrencyEnum.Revive_Potion;
 }

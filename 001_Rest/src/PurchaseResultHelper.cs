@@ -84,7 +84,7 @@ public class PurchaseResultHelper : ILifecycleAware, ILoggable
 							}
 						}
 
-						if (itemTypeForMessage != (int)IAP_Type.SPECIAL_OFFER)	// iOS requirements: We can't tell users to go to the store to buy special offers.
+						if (itemTypeForMessage != (int)StoreItemType.SpecialOffer)	// iOS requirements: We can't tell users to go to the store to buy special offers.
 						{
 							_messageManager.ShowMessage(_localizationManager.Localize(STORE_PURCHASE_SUCCESSFUL_TITLE), _localizationManager.Localize(STORE_PURCHASE_SUCCESSFUL_MESSAGE), null);
 						}
@@ -137,7 +137,7 @@ public class PurchaseResultHelper : ILifecycleAware, ILoggable
 					{
 						_domain.Player.Purchases.Add(_domain.PurchasingItem.ItemId, 1);
 					}
-                    Log.Info("PurchaseResultHelper: ItemId = " + _domain.PurchasingItem.ItemId + ". Count = " + _domain.Player.Purchases[_domain.PurchasingItem.ItemId]);
+                    Log.Debug("PurchaseResultHelper: ItemId = " + _domain.PurchasingItem.ItemId + ". Count = " + _domain.Player.Purchases[_domain.PurchasingItem.ItemId]);
 
 					int itemTypeToRefresh = 0;
 					foreach (var v in _domain.Store.StoreItems)
@@ -150,7 +150,7 @@ public class PurchaseResultHelper : ILifecycleAware, ILoggable
 					}
 					// Special offers get their store items rebuilt so that the pending offer is
 					// reflected, and the view switches to the units page.
-					if (itemTypeToRefresh == (int)IAP_Type.SPECIAL_OFFER)
+					if (itemTypeToRefresh == (int)StoreItemType.SpecialOffer)
 					{
 						StoreTabsPopupView storeView = UIC.GetView<StoreTabsPopupView>(true);
 						if (storeView != null)

@@ -716,7 +716,7 @@ public class StoreTabsPopupView : PopupView
 
         // The tutorial is signalled after every page change so it can advance on the page the
         // player is now seeing. It is skipped while a reset is in progress.
-        if (_ftueManager.FtueState != FTUEState.Off &&
+        if (_ftueManager.FtueState != FTUEManager.FTUEState.Off &&
             !_lifecycleController.ResetInProgress)
         {
             _ftueManager.OnFTUESignal(Name);

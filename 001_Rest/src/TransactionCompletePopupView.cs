@@ -192,7 +192,7 @@ public class TransactionCompletePopupView : PopupView
       Succeeded = new Action(this.OnClaimRpcCallSucceeded),
       Failed = new Action<string>(this.OnClaimRpcCallFailed)
     };
-    this.Services.ClaimDelayedPurchase(actions, new Protos.ClaimDelayedPurchaseRequest()
+    Services.ClaimDelayedPurchase(actions, new Protos.ClaimDelayedPurchaseRequest()
     {
       MessageId = this._messageListEnumerator.Current.Id
     });
@@ -211,7 +211,7 @@ public class TransactionCompletePopupView : PopupView
     if (WebPlayerSettings.IsWebPlayerMode)
     {
       NanigansTelemetry instance = Injector.Instance.Get<NanigansTelemetry>((string) null, (string) null);
-      instance.PostPurchaseEvent(this._currentItemId, (string[]) null);
+      instance.PostPurchaseEvent(this._currentItemId, (string) null);
     }
     // A pack with contents hands off to the pack opening screen and closes this popup, so any
     // remaining messages are not shown here.

@@ -60,8 +60,7 @@ public class TransactionRecoveryHelper: MonoBehaviour, ILoggable
 			_messageManager.ShowErrorMessage (
                 _localizationManager.Localize(PENDING_TRANSACTION_MESSAGE_TITLE_KEY),
 				_localizationManager.Localize(PENDING_TRANSACTION_MESSAGE_KEY),
-				_synergyProxy.RestorePurchases,
-				true, false);
+				_synergyProxy.RestorePurchases);
 		}
 		else
 		{
@@ -140,7 +139,7 @@ public class TransactionRecoveryHelper: MonoBehaviour, ILoggable
 
 			// Currency items name the amount plus the gems tab label, for example "500" followed
 			// by the localized tab name; other items name the pack instead.
-			if (storeItem.ItemType == (int)ItemType.CURRENCY)
+			if (storeItem.ItemType == (int)StoreItemType.Currency)
 			{
 				genericMessage = _localizationManager.LocalizeAndFormat(TRANSACTION_RECOVERY_GENERIC_MESSAGE_PLURAL_KEY,
 					storeItem.Quantity.ToString() + " " + _localizationManager.Localize(BUTTON_STORE_GEMS_TAB_KEY));
@@ -171,9 +170,7 @@ public class TransactionRecoveryHelper: MonoBehaviour, ILoggable
 			{
 				// Trap responsibility for incoming transactions, and begin processing immediately
 				_purchaseResultHelper.SetPurchaseCallbacksAndUnblockReceiptProcessing(completeCallback);
-			},
-			true,
-			false);
+			});
 	}
 
 	/// <summary>
@@ -200,7 +197,7 @@ public class TransactionRecoveryHelper: MonoBehaviour, ILoggable
 				// The pack view opens only for a known pack that actually has units; otherwise the
 				// next queued transaction is checked.
 				if (knownItem &&
-					_domain.CurrentPremiumCurrencyTransaction.ItemType == (int)ItemType.PACKS &&
+					_domain.CurrentPremiumCurrencyTransaction.ItemType == (int)StoreItemType.Pack &&
 					_domain.PackContents.Units.Count > 0)
 				{
 					Hashtable paramTable = new Hashtable();
