@@ -6,6 +6,8 @@ using UnityEngine;
 public class BuyEnergyPopupElements : Elements
 {
 	[HideInInspector]
+	public iGUI.iGUIButton ClickCatcherElement;
+	[HideInInspector]
 	public iGUI.iGUIButton CloseButton;
 	[HideInInspector]
 	public iGUI.iGUIContainer BuyContentContainerElement;

@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public class BuyEnergyPopupGS : GameState
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     private bool _timerUpdating;
 
     private readonly View<BuyEnergyPopupElements> _view = new View<BuyEnergyPopupElements>();
@@ -69,7 +71,7 @@ public class BuyEnergyPopupGS : GameState
             .Wait(OnEnter)
             .OnFinished(ReadyToShow);
 
-        var gems = Domain.Player.CurrencyOnHand((int)Currency.Gem);
+        var gems = Domain.Player.CurrencyOnHand((int)CurrencyEnum.Gems);
         var cost = Config.Instance.GetPlayerEnergyRefreshCost();
         // Decided once per show; if the gem count changes while the popup is open, the button
         // keeps its old action.

@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public class BuyStaminaPopupGS : GameState
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     private bool _timerUpdating;
 
     private readonly View<BuyStaminaPopupElements> _view = new View<BuyStaminaPopupElements>();
@@ -66,7 +68,7 @@ public class BuyStaminaPopupGS : GameState
             .Wait(OnEnter)
             .OnFinished(ReadyToShow);
 
-        var gems = Domain.Player.CurrencyOnHand((int)Currency.Gem);
+        var gems = Domain.Player.CurrencyOnHand((int)CurrencyEnum.Gems);
         var cost = Config.Instance.GetPlayerStaminaRefreshCost();
         // Evaluated once per show; a change in gems while the popup is open does not update the
         // button.

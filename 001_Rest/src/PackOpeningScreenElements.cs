@@ -48,6 +48,31 @@ public class PackOpeningScreenElements : Elements {
 	[HideInInspector] public iGUIContainer UnitDetailsContainer;
 	[HideInInspector] public iGUIContainer SquadButtonsContainer;
 	[HideInInspector] public iGUIContainer NextButtonsContainer;
+
+	// The unit details of the game-state pack opening screen (PackOpeningScreenGS).
+	[HideInInspector] public iGUIProgressBar XPBar;
+	[HideInInspector] public iGUILabel UnitTitleLabel;
+	[HideInInspector] public iGUILabel UnitRarityLabel;
+	[HideInInspector] public iGUILabel CurrentLevel;
+	[HideInInspector] public iGUILabel MaxLevel;
+	[HideInInspector] public iGUILabel XPTitleLabel;
+	[HideInInspector] public iGUILabel PowerTitleLabel;
+	[HideInInspector] public iGUILabel PowerLabel;
+	[HideInInspector] public iGUILabel HealthTitleLabel;
+	[HideInInspector] public iGUILabel HPLabel;
+	[HideInInspector] public iGUILabel CritTitleLabel;
+	[HideInInspector] public iGUILabel CritLabel;
+	[HideInInspector] public iGUILabel InitiativeLabel;
+	[HideInInspector] public iGUILabel PromoteTitleLabel;
+	[HideInInspector] public iGUILabel AbilityTitle;
+	[HideInInspector] public iGUILabel AbilityDesc;
+	[HideInInspector] public iGUIImage FactionImage;
+	[HideInInspector] public iGUIImage PromoteIcon;
+	[HideInInspector] public iGUIImage CommonHeader;
+	[HideInInspector] public iGUIImage UncommonHeader;
+	[HideInInspector] public iGUIImage RareHeader;
+	[HideInInspector] public iGUIImage EpicHeader;
+	[HideInInspector] public iGUIImage LegendaryHeader;
     
     private ResourceHandle _unitDetailsResourceHandle;
 

@@ -11,6 +11,8 @@ using Protos;
 /// </summary>
 public class PackOpeningScreenGS : GameState
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     private void ViewReady()
     {
         _view.Root.opacity = 0;
@@ -141,7 +143,7 @@ public class PackOpeningScreenGS : GameState
         // Home and top-bar buttons stay off until ReadyForCleanup turns them back on.
         // OnBackPressed uses the inactive home button to mean the reveal is still running.
         GlobalUi.Instance.Top.HomeButtonActive = false;
-        GlobalUi.Instance.Top.EnableTopUiButtons(false, false);
+        GlobalUi.Instance.Top.EnableTopUiButtons(false);
     }
 
     private void AsyncPrefabLoadComplete(ResourceHandle resHandle, List<object> extraPayload)
@@ -223,7 +225,7 @@ public class PackOpeningScreenGS : GameState
         
         GlobalUi.Instance.Top.Home = GlobalUi.Instance.Top.DefaultHomeAction;
         GlobalUi.Instance.Top.HomeButtonActive = true;
-        GlobalUi.Instance.Top.EnableTopUiButtons(true, false);
+        GlobalUi.Instance.Top.EnableTopUiButtons(true);
     }
 
     //------------------------------------------------------------------------------------
@@ -396,7 +398,7 @@ public class PackOpeningScreenGS : GameState
         
         // A full roster is rejected here before any sound or effect clearing. DoPurchase checks
         // again.
-        if(Domain.Roster.ReachedMaxRosterSize())
+        if(Domain.Roster.MaxRosterSizeOverflowed())
         {
             MessageManager.Instance.ShowMessage(LocalizationManager.Instance.LocalizeString("MESSAGE_TOO_MANY_HEADER"),LocalizationManager.Instance.LocalizeString("MESSAGE_TOO_MANY_BODY"));
         }
@@ -481,7 +483,7 @@ public class PackOpeningScreenGS : GameState
     private void DoPurchase()
     {
         // Block the purchase if the roster is already full
-        if(Domain.Roster.ReachedMaxRosterSize())
+        if(Domain.Roster.MaxRosterSizeOverflowed())
         {
             AudioPoolSystem.Instance.PlayUIErrorSound();
             MessageManager.Instance.ShowMessage(LocalizationManager.Instance.LocalizeString("MESSAGE_TOO_MANY_HEADER"),LocalizationManager.Instance.LocalizeString("MESSAGE_TOO_MANY_BODY"));
@@ -499,7 +501,7 @@ public class PackOpeningScreenGS : GameState
         AudioPoolSystem.Instance.PlayCoinSound();
 
         GlobalUi.Instance.Top.HomeButtonActive = false;
-        GlobalUi.Instance.Top.EnableTopUiButtons(false, false);
+        GlobalUi.Instance.Top.EnableTopUiButtons(false);
         // The darkened screen blocks input until OnPurchaseCompleted clears it, on success or
         // failure.
         ClickCatcher.Instance.ShowWaitMessage(ClickCatcher.ClickCatcherState.darkenedScreen);

@@ -9,6 +9,8 @@ using static EASP.Tracking;
 
 public class StoreTabsScreenGS : GameState
 {
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
 	private const string	STORE_FAILED_TITLE_LOC_STRING					= "ERROR_PURCHASE_TITLE";
 	private const string	STORE_FAILED_MESSAGE_LOC_STRING					= "ERROR_PURCHASE_FAILED";
 	private const string	CONNECTION_FAILED_MESSAGE_LOC_STRING				= "CONNECTION_ERROR_MESSAGE";
@@ -182,14 +184,8 @@ public class StoreTabsScreenGS : GameState
 		// Get the View Ready
 		view.Startup("StoreTabsScreenV", ViewReady, false);
 
-		// Cache references
-		StorePlatform platform = Client.Instance.GetStorePlatform();
-
-		// Get our store if stale
-		if (Domain.Store.IsStoreStale())
-			Services.GetStore(new ServiceActions{ Succeeded = GetStoreSucceeded, Failed = GetStoreFailed }, new StoreRequest{ StorePlatform = platform });
-		else
-			AllDataInitialized();
+		// Get our store if stale (the store's cache asks the server only when it is stale)
+		Domain.Store.RefreshStoreItems(GetStoreSucceeded, GetStoreFailed);
 	}
 
 	/// <summary>
@@ -599,7 +595,7 @@ public class StoreTabsScreenGS : GameState
 	/// <param name="priceLabel">the price label (that shows 99 cents, etc...)</param>
 	private void SetupRealMoneyPurchaseButton(StoreItemDO storeItem, iGUIButton purchaseButton, iGUILabel priceLabel)
 	{
-		PremiumButtonData data = new PremiumButtonData();
+		StoreItemButtonData data = new StoreItemButtonData();
 		data.itemID = storeItem.Id;
 		data.paymentCurrency = storeItem.Offer.CurrencyType;
 		data.itemType = storeItem.ItemType;
@@ -715,12 +711,12 @@ public class StoreTabsScreenGS : GameState
 			return;
 		}
 
-		PremiumButtonData data = caller.userData as PremiumButtonData;
+		StoreItemButtonData data = caller.userData as StoreItemButtonData;
 
 		// If any of the roster slots are locked, prompt the player with a message instead of 
 		// making the in-app purchase.
-		if (data.itemType == (int)StoreItemDO.ItemTypeEnum.ROSTER_SIZE_EXPANSION && 
-			Domain.Roster.ReachedMaxRosterSize())
+		if (data.itemType == (int)StoreItemType.RosterSizeExpansion && 
+			Domain.Roster.MaxRosterSizeOverflowed())
 		{
 			AudioPoolSystem.Instance.PlayUIErrorSound();
 
@@ -741,7 +737,7 @@ public class StoreTabsScreenGS : GameState
 		Domain.PurchasingItem.Quantity = 1;
 
 		//setup the current premium currency transaction info  
-		Domain.CurrentPremiumCurrencyTransaction = new CurrentPremiumCurrencyTransactionDO();
+		Domain.SetCurrentPremiumCurrencyTransactionDO(new CurrentPremiumCurrencyTransactionDO());
 		Domain.CurrentPremiumCurrencyTransaction.PaymentCurrency = data.paymentCurrency;
 		Domain.CurrentPremiumCurrencyTransaction.ItemType = data.itemType;
 		Domain.CurrentPremiumCurrencyTransaction.ProductId = data.productID;
@@ -970,7 +966,7 @@ public class StoreTabsScreenGS : GameState
 		int itemType = Domain.CurrentPremiumCurrencyTransaction.ItemType;
 		// Only a roster expansion whose pack contents hold at least one unit moves on to pack
 		// opening. Other premium items stay on this screen.
-		if (itemType == (int)StoreItemDO.ItemTypeEnum.ROSTER_SIZE_EXPANSION && Domain.PackContents.Units.Count > 0)
+		if (itemType == (int)StoreItemType.RosterSizeExpansion && Domain.PackContents.Units.Count > 0)
 		{
 			getInstance().ContinueToPackOpeningScreen();
 		}
@@ -1018,7 +1014,7 @@ public class StoreTabsScreenGS : GameState
 		string storeItemId = caller.userData.ToString();
 
 		// Check to see if the list is full
-		if (Domain.Roster.ReachedMaxRosterSize())
+		if (Domain.Roster.MaxRosterSizeOverflowed())
 		{
 			AudioPoolSystem.Instance.PlayUIErrorSound();
 
