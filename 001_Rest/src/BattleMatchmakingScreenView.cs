@@ -707,7 +707,7 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 				this._globalUi.Top.CurrentGameEvent = _currentGameEvent;
 			}
 			// Event PvP shows banners unless the event hides them, and regular PvP shows trophies.
-			this._globalUi.Top.PVPProgressMode = (this._currentBattleMode == BattleMode.PVP_EVENT) ? ((CurrentPvPEventHidesBanners) ? GlobalTopUiView.PVPProgressDisplayMode.NO_BANNER : GlobalTopUiView.PVPProgressDisplayMode.BANNERS) : GlobalTopUiView.PVPProgressDisplayMode.TROPHIES;
+			this._globalUi.Top.PVPProgressMode = (this._currentBattleMode == BattleMode.PVP_EVENT) ? ((CurrentPvPEventHidesBanners) ? GlobalTopUiView.PVPProgressDisplayMode.LeaderboardRank : GlobalTopUiView.PVPProgressDisplayMode.Banners) : GlobalTopUiView.PVPProgressDisplayMode.Trophies;
 			
 			this.Elements.SetFightCost(1);
 			ResourceCacheUtil.LoadTextureIntoIGUIImage(POTION_MAGENTA, this.Elements.FightPotionImage, this._textureHandles);
