@@ -865,7 +865,7 @@ public class MainScreenView : ScreenView
 				popupTransInfo.Add(LeaderboardKingOfTheHillScreenView.FINISHED_EVENT_KEY, finishedEvent);
 
 				// Per QA request, this should be a modal blocking behind popup.
-				UIC.ShowView<LeaderboardKingOfTheHillScreenView>(popupTransInfo, busyMode: BusyOverlay.BusyOverlayMode.disabled);
+				UIC.ShowView<LeaderboardKingOfTheHillScreenView>(popupTransInfo, busyOverlayMode: BusyOverlay.BusyOverlayMode.disabled);
 			}
 			else
 			{
@@ -1171,14 +1171,14 @@ public class MainScreenView : ScreenView
 		else
 		{
 			_stateController.PushMEState();
-			UIC.ShowView<AllyPopupView>(transInfo, busyMode: BusyOverlay.BusyOverlayMode.darkenedScreen);
+			UIC.ShowView<AllyPopupView>(transInfo, busyOverlayMode: BusyOverlay.BusyOverlayMode.darkenedScreen);
 		}
 	}
 	
 	private void ShowNewsFeedPopup(Hashtable transInfo = null)
 	{
 		Hashtable popupTransInfo = new Hashtable { { "ANIMATE_ON_SHOW", true } };
-		UIC.ShowView<NewsFeedPopupView>(popupTransInfo, busyMode: BusyOverlay.BusyOverlayMode.darkenedScreen);
+		UIC.ShowView<NewsFeedPopupView>(popupTransInfo, busyOverlayMode: BusyOverlay.BusyOverlayMode.darkenedScreen);
 	}
 
 	private void ShowGuildPopup(Hashtable transInfo = null)
@@ -1502,13 +1502,13 @@ public class MainScreenView : ScreenView
 
 		if (delayedTransactions.Count > 0)
 		{
-			UIC.ShowView<TransactionCompletePopupView>(callback:(IView view, bool result) =>
+			UIC.ShowView<TransactionCompletePopupView>(onReadyToShowCallback:(IView view, bool result) =>
 			                   {
 			                      if (result)
 			                      {
 			                         ((TransactionCompletePopupView)view).InitPopup(delayedTransactions);
 			                      }
-			                   }, busyMode: BusyOverlay.BusyOverlayMode.disabled);
+			                   }, busyOverlayMode: BusyOverlay.BusyOverlayMode.disabled);
 			return true;
 		}
 
@@ -1680,7 +1680,7 @@ public class MainScreenView : ScreenView
 
 	private void ShowWaitingInboxAwardsPrompt(List<string> ids, int allyCodeAwardCount, int fbLinkAwardCount)
 	{
-		IncentiveRecievedPopupView ircpV = UIC.ShowView<IncentiveRecievedPopupView>(busyMode: BusyOverlay.BusyOverlayMode.disabled);
+		IncentiveRecievedPopupView ircpV = UIC.ShowView<IncentiveRecievedPopupView>(busyOverlayMode: BusyOverlay.BusyOverlayMode.disabled);
 		if (ircpV != null)
 		{
 			ircpV.SetDismissCallback(ids, x => ClaimFirstInterstitialFromInbox(x));
