@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using iGUI;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The store: a purchase with game currency and a real-money purchase from the program's start
+/// against the server stand-in, then the rules they rest on (purchase result handling, refusal
+/// when the balance is short).
+/// </summary>
+[Collection("Engine")]
+public class StoreTests
+{
+    static void Fresh()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "store-tests-" + Guid.NewGuid()));
+        FrameLoop.Reset();
+        Injector.Reset();
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static T Shown<T>(string name) where T : iGUIElement
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
+            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
+    }
+
+    static void Tap(string name)
+    {
+        iGUIButton button = Shown<iGUIButton>(name);
+        if (button != null)
+        {
+            button.triggerEvent("click");
+        }
+    }
+
+    static void RunUntil(Func<bool> done, int frames = 3000)
+    {
+        for (int frame = 0; frame < frames && !done(); frame++)
+        {
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+    }
+
+    // Guest sign-in from the start up to the main screen, then the store opened from the top bar.
+    static Domain StartAndOpenTheStore()
+    {
+        new GameObject("GameStart").AddComponent<GameStart>();
+        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
+        {
+            Tap("EulaAcceptButton");
+            Tap("GuestButton");
+            iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
+            if (nameField != null && string.IsNullOrEmpty(nameField.value))
+            {
+                nameField.value = "Tester";
+                nameField.triggerEvent("ValueChange");
+                Tap("SetNameButton");
+            }
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+        Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+
+        Tap("PremiumCurrencyButton");
+        RunUntil(() => UIC.IsVisible<StoreTabsPopupView>());
+        Assert.True(UIC.IsVisible<StoreTabsPopupView>());
+        return Injector.Instance.Get<Domain>();
+    }
+
+    [Fact]
+    public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            Domain domain = StartAndOpenTheStore();
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
+            StoreItemDO item = domain.Store.StoreItems["gold-1000"];
+
+            StoreManager.GetStoreInstance().Purchase(item.Id, PurchaseLocationEnum.StoreTabsPopupView);
+            RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
+            Tap("ConfirmGemSpendConfirmButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+
+            Assert.Equal(gems - item.Offer.Price, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.Equal(gold + item.Quantity, domain.Player.CurrencyOnHand(CurrencyType.GOLD));
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            Domain domain = StartAndOpenTheStore();
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            StoreItemDO item = domain.Store.StoreItems["gems-100"];
+
+            // No store platform is signed in: the purchase is not paid and credits nothing.
+            StoreManager.GetStoreInstance().Purchase(item.Id, PurchaseLocationEnum.StoreTabsPopupView);
+            FrameLoop.RunFrames(30);
+            Assert.Equal(gems, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+
+            // A receipt sent to the game server for crediting is refused as unpaid.
+            string failure = null;
+            Services.BuyItem(new ServiceActions { Succeeded = () => failure = "credited", Failed = e => failure = e },
+                new Protos.StoreTransactionRequest { ItemId = item.Id, PaymentCurrency = item.Offer.CurrencyType, Receipt = item.Offer.ProductId.ToString() });
+            RunUntil(() => failure != null);
+
+            Assert.NotEqual("credited", failure);
+            Assert.Equal(gems, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    static Injector BindPlatform()
+    {
+        Injector injector = Injector.Instance;
+        injector.Bind<PrototypeSynergyService, SynergyEmulation>();
+        injector.Bind<IPlatformSupportPlugin, EditorPlatformSupportPlugin>();
+        injector.Bind<IGameServicePlugin, EditorGameServicePlugin>();
+        return injector;
+    }
+
+    [Fact]
+    public void AFailedPremiumPurchaseRunsItsCallbackOnceBlocksCreditingAndShowsTheError()
+    {
+        Fresh();
+        Injector injector = BindPlatform();
+        PurchaseResultHelper helper = injector.Get<PurchaseResultHelper>();
+        PrototypeSynergyService synergy = injector.Get<PrototypeSynergyService>();
+        int calls = 0;
+        PrototypeSynergyService.PurchaseResult seen = PrototypeSynergyService.PurchaseResult.UNDEFINED;
+        helper.SetPurchaseCallbacksAndUnblockReceiptProcessing(r => { calls++; seen = r; });
+        Assert.False(synergy.BlockMTXReceiptCrediting);
+
+        helper.PurchaseCompleted(PrototypeSynergyService.PurchaseResult.FAILURE_UNKNOWN);
+        helper.PurchaseCompleted(PrototypeSynergyService.PurchaseResult.FAILURE_UNKNOWN);
+        FrameLoop.RunFrames(5);
+
+        Assert.Equal(1, calls);
+        Assert.Equal(PrototypeSynergyService.PurchaseResult.FAILURE_UNKNOWN, seen);
+        Assert.True(synergy.BlockMTXReceiptCrediting);
+        LocalizationManager localization = injector.Get<LocalizationManager>();
+        Assert.Equal(localization.Localize("ERROR_PURCHASE_FAILED"), Shown<iGUILabel>("MainMessageBody").label.text);
+    }
+
+    [Fact]
+    public void AnItemDearerThanTheBalanceIsRefusedWithoutAPurchase()
+    {
+        Fresh();
+        Injector injector = BindPlatform();
+        Domain domain = injector.Get<Domain>();
+        domain.Player.Wallet[CurrencyType.GEMS] = 10;
+        StoreItemDO item = new StoreItemDO { Id = "pack-dear", ItemType = (int)StoreItemType.Currency };
+        item.Offers.Add(new OfferDO { CurrencyType = CurrencyType.GEMS, Price = 50 });
+        domain.Store.StoreItems.Add(item.Id, item);
+
+        injector.Get<StorePurchaseHelper>().Purchase(item.Id, PurchaseLocationEnum.None);
+        FrameLoop.RunFrames(5);
+
+        Assert.Null(Shown<iGUIButton>("ConfirmGemSpendConfirmButton"));
+        Assert.Null(domain.PurchasingItem.ItemId);
+        Assert.Equal(10, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+        Assert.Equal(injector.Get<LocalizationManager>().Localize("MESSAGE_CANT_AFFORD_HEADER"), Shown<iGUILabel>("MainMessageTitle").label.text);
+    }
+}
