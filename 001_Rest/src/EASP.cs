@@ -916,56 +916,32 @@ public class EASP {
 
     IntPtr _mtx;
 
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXCreate")]
-    private static extern IntPtr EASPMTXCreate(IntPtr handler);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXDestroy")]
-    private static extern void EASPMTXDestroy(IntPtr p);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXSetLanguageCode")]
-    private static extern void EASPMTXSetLanguageCode(IntPtr mtx, string langcode);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXIsStoreAvailable")]
-    private static extern int EASPMTXIsStoreAvailable(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXDownloadItem")]
-    private static extern int EASPMTXDownloadItem(IntPtr mtx, int itemSellId);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXUnlockFreeItem")]
-    private static extern int EASPMTXUnlockFreeItem(IntPtr mtx, int itemSellId);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetPercentDownloaded")]
-    private static extern uint EASPMTXGetPercentDownloaded(IntPtr mtx, int itemSellId);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetAllItems")]
-    private static extern int EASPMTXGetAllItems(IntPtr mtx, bool loadDescPacks);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetItemsByCategoryID")]
-    private static extern int EASPMTXGetItemsByCategoryID(IntPtr mtx, int categoryID, bool loadDescPacks);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetSearchedItems")]
-    private static extern int EASPMTXGetSearchedItems(IntPtr mtx, string searchString, bool loadDescPacks);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetMyPurchasedItems")]
-    private static extern int EASPMTXGetMyPurchasedItems(IntPtr mtx, bool loadDescPacks);
-    [DllImport("EASPUnityPlugin", EntryPoint="EAPSMTXGetNewItems")]
-    private static extern int EAPSMTXGetNewItems(IntPtr mtx, bool loadDescPacks);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetCategories")]
-    private static extern int EASPMTXGetCategories(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetStoreBadgesCount")]
-    private static extern int EASPMTXGetStoreBadgesCount(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXIsItemAllowed")]
-    private static extern bool EASPMTXIsItemAllowed(IntPtr mtx, int itemSellId);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXPurchaseItem")]
-    private static extern int EASPMTXPurchaseItem(IntPtr mtx, int itemSellId);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXRestoreItems")]
-    private static extern int EASPMTXRestoreItems(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXNotifyAboutInstallationOfConsumableItem")]
-    private static extern void EASPMTXNotifyAboutInstallationOfConsumableItem(IntPtr mtx, int itemSellId, uint count);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXInterruptCurrentPurchaseProcess")]
-    private static extern void EASPMTXInterruptCurrentPurchaseProcess(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetUnspentConsumableItemCount")]
-    private static extern uint EASPMTXGetUnspentConsumableItemCount(IntPtr mtx, int itemSellId);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXClearAllData")]
-    private static extern void EASPMTXClearAllData(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXDownloadPackFromURL")]
-    private static extern int EASPMTXDownloadPackFromURL(IntPtr mtx, string fileURL);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXSetStoreType")]
-    private static extern void EASPMTXSetStoreType(IntPtr mtx, int storeType);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetStoreType")]
-    private static extern int EASPMTXGetStoreType(IntPtr mtx);
-    [DllImport("EASPUnityPlugin", EntryPoint="EASPMTXGetPurchaseReceipt")]
-    private static extern IntPtr EASPMTXGetPurchaseReceipt();
+    // The store SDK's native entry points are answered by its stand-in EASPMTXPlugin (stubs/Plugins/EASPMTX).
+    private static IntPtr EASPMTXCreate(IntPtr handler) { return EASPMTXPlugin.EASPMTXCreate(handler); }
+    private static void EASPMTXDestroy(IntPtr p) { EASPMTXPlugin.EASPMTXDestroy(p); }
+    private static void EASPMTXSetLanguageCode(IntPtr mtx, string langcode) { EASPMTXPlugin.EASPMTXSetLanguageCode(mtx, langcode); }
+    private static int EASPMTXIsStoreAvailable(IntPtr mtx) { return EASPMTXPlugin.EASPMTXIsStoreAvailable(mtx); }
+    private static int EASPMTXDownloadItem(IntPtr mtx, int itemSellId) { return EASPMTXPlugin.EASPMTXDownloadItem(mtx, itemSellId); }
+    private static int EASPMTXUnlockFreeItem(IntPtr mtx, int itemSellId) { return EASPMTXPlugin.EASPMTXUnlockFreeItem(mtx, itemSellId); }
+    private static uint EASPMTXGetPercentDownloaded(IntPtr mtx, int itemSellId) { return EASPMTXPlugin.EASPMTXGetPercentDownloaded(mtx, itemSellId); }
+    private static int EASPMTXGetAllItems(IntPtr mtx, bool loadDescPacks) { return EASPMTXPlugin.EASPMTXGetAllItems(mtx, loadDescPacks); }
+    private static int EASPMTXGetItemsByCategoryID(IntPtr mtx, int categoryID, bool loadDescPacks) { return EASPMTXPlugin.EASPMTXGetItemsByCategoryID(mtx, categoryID, loadDescPacks); }
+    private static int EASPMTXGetSearchedItems(IntPtr mtx, string searchString, bool loadDescPacks) { return EASPMTXPlugin.EASPMTXGetSearchedItems(mtx, searchString, loadDescPacks); }
+    private static int EASPMTXGetMyPurchasedItems(IntPtr mtx, bool loadDescPacks) { return EASPMTXPlugin.EASPMTXGetMyPurchasedItems(mtx, loadDescPacks); }
+    private static int EAPSMTXGetNewItems(IntPtr mtx, bool loadDescPacks) { return EASPMTXPlugin.EAPSMTXGetNewItems(mtx, loadDescPacks); }
+    private static int EASPMTXGetCategories(IntPtr mtx) { return EASPMTXPlugin.EASPMTXGetCategories(mtx); }
+    private static int EASPMTXGetStoreBadgesCount(IntPtr mtx) { return EASPMTXPlugin.EASPMTXGetStoreBadgesCount(mtx); }
+    private static bool EASPMTXIsItemAllowed(IntPtr mtx, int itemSellId) { return EASPMTXPlugin.EASPMTXIsItemAllowed(mtx, itemSellId); }
+    private static int EASPMTXPurchaseItem(IntPtr mtx, int itemSellId) { return EASPMTXPlugin.EASPMTXPurchaseItem(mtx, itemSellId); }
+    private static int EASPMTXRestoreItems(IntPtr mtx) { return EASPMTXPlugin.EASPMTXRestoreItems(mtx); }
+    private static void EASPMTXNotifyAboutInstallationOfConsumableItem(IntPtr mtx, int itemSellId, uint count) { EASPMTXPlugin.EASPMTXNotifyAboutInstallationOfConsumableItem(mtx, itemSellId, count); }
+    private static void EASPMTXInterruptCurrentPurchaseProcess(IntPtr mtx) { EASPMTXPlugin.EASPMTXInterruptCurrentPurchaseProcess(mtx); }
+    private static uint EASPMTXGetUnspentConsumableItemCount(IntPtr mtx, int itemSellId) { return EASPMTXPlugin.EASPMTXGetUnspentConsumableItemCount(mtx, itemSellId); }
+    private static void EASPMTXClearAllData(IntPtr mtx) { EASPMTXPlugin.EASPMTXClearAllData(mtx); }
+    private static int EASPMTXDownloadPackFromURL(IntPtr mtx, string fileURL) { return EASPMTXPlugin.EASPMTXDownloadPackFromURL(mtx, fileURL); }
+    private static void EASPMTXSetStoreType(IntPtr mtx, int storeType) { EASPMTXPlugin.EASPMTXSetStoreType(mtx, storeType); }
+    private static int EASPMTXGetStoreType(IntPtr mtx) { return EASPMTXPlugin.EASPMTXGetStoreType(mtx); }
+    private static IntPtr EASPMTXGetPurchaseReceipt() { return EASPMTXPlugin.EASPMTXGetPurchaseReceipt(); }
     
 
     public MTX(IntPtr handler)
