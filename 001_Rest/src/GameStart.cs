@@ -14,6 +14,7 @@ public class GameStart : MonoBehaviour
         injector.Bind<IPlatformSupportPlugin, EditorPlatformSupportPlugin>();
         injector.Bind<IGameServicePlugin, EditorGameServicePlugin>();
         injector.Bind<IEmailAndSmsPlugin, EmailAndSmsEditorPlugin>();
+        injector.Bind<PrototypeSynergyService, SynergyEmulation>();
         injector.Bind<ILocalNotificationPlugin>(LocalNotificationPluginFactory.GetPlugin() as ILocalNotificationPlugin);
         ResourceCache.Instance.Initialize();
     }

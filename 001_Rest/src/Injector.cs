@@ -189,3 +189,14 @@ public class Injector : IInjector, ILoggable
         }
     }
 }
+
+public static class InjectorExtensions
+{
+    /// <summary>
+    /// Fills the object's [Inject] fields from the game's injector (for objects it did not make).
+    /// </summary>
+    public static void Inject(this object target)
+    {
+        Injector.Instance.Inject(target);
+    }
+}

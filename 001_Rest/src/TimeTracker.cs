@@ -19,6 +19,8 @@ public class TimeTracker : IInitializable, ILifecycleAware, ILoggable
         if (initializedCallback != null)
             initializedCallback(this);
     }
+	// IInitializable's form of Initialize, for whoever starts this system through that interface.
+	void IInitializable.Initialize(System.Action initializedCallback) { Initialize(delegate { if (initializedCallback != null) initializedCallback(); }); }
     /// <summary>
     /// Keeps running time for one key; Ticks grows with each stop.
     /// </summary>

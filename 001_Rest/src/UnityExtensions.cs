@@ -260,6 +260,17 @@ public static class Log
 
     }
 
+    [System.Diagnostics.Conditional("COMPILE_WITH_UNSUPPORTED_CODE")]
+    public static void Info(object message, UnityEngine.Object context)
+    {
+
+    }
+    [System.Diagnostics.Conditional("COMPILE_WITH_UNSUPPORTED_CODE")]
+    public static void Info(object message)
+    {
+
+    }
+
     /// <summary>
     /// This is method logs non-critical warning data [i.e. null dictionary key]
     /// </summary>
