@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class BehaviourExtensions
+public static class InstantiatorExtensions
 {
     /// <summary>
     /// Destroys the behaviour's game object with everything under it (the objects it made).
