@@ -66,6 +66,9 @@ public class Config : ILoggable
     public bool GetConsumeXpMultiplierEnabled() { return false; }
     public bool GetDebugModeEnabled() { return _debugMode; }
     public bool GetFacebookLikePopupEnabled() { return false; }
+    public int GetFacebookInviteYourFriendsInterstitialHoursBetweenPopups() { return 24; }
+    public int GetFacebookInviteYourFriendsInterstitialMaxLifetimeNags() { return 0; }
+    public bool FacebookInviteYourFriendsInterstitialEnabled() { return false; }
     public int GetFortifyFtueChildUnitId() { return 0; }
     public int GetFortifyFtueParentUnitId() { return 0; }
     public int GetFortifyFtueTargetSlotIndex() { return 0; }

@@ -87,6 +87,7 @@ public class FTUEManager : MonoBehaviour, ILoggable
 
     private GameState _currentGameState;
     private string _lastSignal;
+    private string _pveAboutHeader;
 
     public static FTUEManager Instance
     {
@@ -244,6 +245,35 @@ public class FTUEManager : MonoBehaviour, ILoggable
     public void OnHomePressed()
     {
         HideAllScreens();
+    }
+
+    /// <summary>
+    /// The map's "about" text and pictures, shown by ShowPveAbout.
+    /// </summary>
+    public void SetPVEAboutContent(string header, string quote, string description, string linkLabel, Texture quoteTexture, Texture thumbnailTexture, int hardLevelUnlockReward, bool progress)
+    {
+        _pveAboutHeader = header;
+    }
+
+    /// <summary>
+    /// Opens the guide dialog on the current map's about content; this build has no guide screen,
+    /// so no about tab comes on screen.
+    /// </summary>
+    public void ShowPveAbout()
+    {
+        this.Log("PVE about: " + _pveAboutHeader);
+    }
+
+    /// <summary>
+    /// Shows the guide's explanation of a screen the first time it opens, then calls back. No
+    /// explanation is on screen in this build, so the callback runs at once.
+    /// </summary>
+    public void ShowReactiveTraining(System.Action onClosed = null)
+    {
+        if (onClosed != null)
+        {
+            onClosed();
+        }
     }
 
     /// <summary>
