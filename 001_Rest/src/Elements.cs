@@ -8,6 +8,10 @@ using UnityEngine;
 /// </summary>
 public class Elements : MonoBehaviour, IInitializable
 {
+    // Set when the elements are injected (this.Inject()); null until then.
+    [Inject]
+    protected Domain _domain;
+
     public virtual void Initialize(Action initializedCallback = null)
     {
         if (initializedCallback != null)
