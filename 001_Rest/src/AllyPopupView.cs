@@ -372,8 +372,8 @@ public class AllyPopupView : PopupView
                  _stateController.EnterState<MainScreenState>(null, BusyOverlay.BusyOverlayMode.darkenedScreen, 0.0f, "CLICKCATCHER_WAIT");
              },
              null,
-             loadAssetBundle: false,
-             pinResources: true
+             false,
+             true
              );
     }
 

@@ -2081,7 +2081,7 @@ public class ConsumeScreenView : BaseUnitDragPanelScreenView
         {
             _domain.PackOpenTransitionInfo.TransitionInfo.Add("PackOpeningScreenView.ReturnToConsumeScreen", true);
         }
-        UIC.ShowView<StoreTabsPopupView>(callback: (view, result) => UnblockInput(), blockInputMode : BusyOverlay.BusyOverlayMode.darkenedScreen);
+        UIC.ShowView<StoreTabsPopupView>(onReadyToShowCallback: (view, result) => UnblockInput(), busyOverlayMode : BusyOverlay.BusyOverlayMode.darkenedScreen);
     }
 
     /// <summary>
@@ -2165,7 +2165,7 @@ public class ConsumeScreenView : BaseUnitDragPanelScreenView
     {
         AudioPoolSystem.Instance.PlayUIBigButtonClick();
 
-        UIC.ShowView<GalleryPopupView>(callback: OnGalleryPopupViewReady, blockInputMode : BusyOverlay.BusyOverlayMode.darkenedScreen);
+        UIC.ShowView<GalleryPopupView>(onReadyToShowCallback: OnGalleryPopupViewReady, busyOverlayMode : BusyOverlay.BusyOverlayMode.darkenedScreen);
     }
 
     private void OnGalleryPopupViewReady(IView view, bool result)

@@ -429,7 +429,7 @@ public class PVPEventRewardsPopupView : PopupView
 		  	null,
 			(ResourceError resError, List<object> payload) => this.LogError("Could not load smart objects for FortifyScreenView!"),
 			null,
-			deferLoad:false,logRejectionAsError:true);
+			false, true);
 		return true;
 	}
 
