@@ -2096,7 +2096,7 @@ public class EditFormationScreenView : BaseUnitDragPanelScreenView
 		StoreTabsPopupView storeView;
 
 		Hashtable openTab = new Hashtable();
-		openTab.Add(StorePopupView.OPENT_TAB_KEY, StoreTabsPopupView.ITEMS_TAB);
+		openTab.Add(StoreTabsPopupView.OPEN_TAB_KEY, StoreTabsPopupView.STORE_CATEGORY_ITEMS);
 		storeView = UIC.ShowView<StoreTabsPopupView>(openTab);
 		
 		storeView.OnViewHidden += OnStoreHidden;
