@@ -16,6 +16,7 @@ public interface IQuestMapNodeDO
     int PreviousWins { get; set; }
     int Losses { get; set; }
     int WinsToMaster { get; }
+    int WinsToComplete { get; }
     bool IsGrindNode { get; }
     bool IsBossNode { get; }
     bool IsOnEvent { get; }

@@ -49,6 +49,11 @@ public class MapNodeRewardsDO : QuestMapNodeRewardsDO, IQuestMapNodeRewardsDO
         get { return _firstWinRewards; }
     }
 
+    public List<CurrencyRewardDO> NodeMasteryRewards
+    {
+        get { return _nodeMasteryRewards; }
+    }
+
     public int FirstTimeGemReward
     {
         get

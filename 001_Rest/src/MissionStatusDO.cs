@@ -57,7 +57,7 @@ public class MissionStatusDO : DomainObject, ILoggable
 	}
 
     // ------------------------------------------------------------------------
-    public IEnumerable<MissionDO> GetMissionsByIds(List<string> missonsIds)
+    public List<MissionDO> GetMissionsByIds(List<string> missonsIds)
     {
         List<MissionDO> result = new List<MissionDO>();
 

@@ -527,7 +527,7 @@ public class NexusQuitMapPopupView : PopupView
 
         foreach (StoreItemDO item in _domain.Store.StoreItems.Values)
         {
-            if (item.ItemType == ItemType.POTION
+            if (item.ItemType == (int)StoreItemType.Potion
                 && item.Offer.CurrencyType == CurrencyType.CASH)
             {
                 if (item.Quantity == 1)

@@ -201,6 +201,29 @@ public class MapNodeDO : DomainObject, IQuestMapNodeDO
 		}
 	}
 
+	/// <summary>
+	/// WinsToMaster under the name the node completion and battle results game states read.
+	/// </summary>
+	public int WinsToComplete
+	{
+		get
+		{
+			return _WinsToMaster;
+		}
+	}
+
+	/// <summary>
+	/// What mastering the node gives (none for a node without MapNodeRewardsDO).
+	/// </summary>
+	public List<CurrencyRewardDO> NodeCompletionRewards
+	{
+		get
+		{
+			MapNodeRewardsDO rewards = _rewards as MapNodeRewardsDO;
+			return rewards != null ? rewards.NodeMasteryRewards : new List<CurrencyRewardDO>();
+		}
+	}
+
 	public bool IsGrindNode
 	{
 		get
