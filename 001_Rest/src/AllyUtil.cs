@@ -18,7 +18,8 @@ public class AllyUtil
             AllyId = ally.AllyId,
             AllyName = ally.AllyName,
             AllyStatus = (AllyStatus)(int)ally.AllyStatus,
-            TrophyCount = ally.TrophyCount
+            TrophyCount = ally.TrophyCount,
+            AllyCode = ally.AllyCode
         };
     }
 

@@ -22,7 +22,11 @@ public class GetAchievementsHelper
 			{
 				Id = achievement.Id,
 				ProgressQuantity = achievement.Progress,
-				Completed = achievement.Achieved
+				Completed = achievement.Achieved,
+				CompletionQuantity = achievement.CompletionQuantity,
+				MissionOrder = achievement.MissionOrder,
+				Order = achievement.Order,
+				Claimed = achievement.Claimed
 			};
 			if (achievement.Award != null)
 			{

@@ -30,7 +30,9 @@ public class UnitUtil
             TrainingXpStart = unit.TrainingCurrentLevelXp,
             TrainingXpEnd = unit.TrainingNextLevelXp,
             PreBonusLevel = unit.PreBonusLevel,
-            PreBonusXp = unit.PreBonusXp
+            PreBonusXp = unit.PreBonusXp,
+            GearSlots = GearUtil.CreateGearDO(unit.GearSlot),
+            PrestigeGearUnlocked = unit.PrestigeGearUnlocked
         };
 
         if (unitDO.UnitDef != null && unitDO.UnitDef.FortifyDefinitionTable != null)

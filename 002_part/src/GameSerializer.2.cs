@@ -769,6 +769,10 @@ public sealed partial class GameSerializer {
         if(obj.Achieved != false) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Achieved, writer); }
         if(obj.Progress != 0L) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.Progress, writer); }
         if(obj.ProgressDelta != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.ProgressDelta, writer); }
+        if(obj.CompletionQuantity != 0L) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.CompletionQuantity, writer); }
+        if(obj.MissionOrder != 0) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.MissionOrder, writer); }
+        if(obj.Order != 0) { ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Order, writer); }
+        if(obj.Claimed != false) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.Claimed, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -782,6 +786,10 @@ public sealed partial class GameSerializer {
                 case 3: obj.Achieved = reader.ReadBoolean(); break;
                 case 4: obj.Progress = reader.ReadInt64(); break;
                 case 5: obj.ProgressDelta = reader.ReadInt64(); break;
+                case 6: obj.CompletionQuantity = reader.ReadInt64(); break;
+                case 7: obj.MissionOrder = reader.ReadInt32(); break;
+                case 8: obj.Order = reader.ReadInt32(); break;
+                case 9: obj.Claimed = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -822,6 +830,7 @@ public sealed partial class GameSerializer {
         if(obj.AllyName != null && obj.AllyName != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.AllyName, writer); }
         if(obj.AllyStatus != Protos.AllyStatus.ALLIED) { WriteEnum(3, obj.AllyStatus, writer); }
         if(obj.TrophyCount != 0) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.TrophyCount, writer); }
+        if(obj.AllyCode != 0L) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt64(obj.AllyCode, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -834,6 +843,7 @@ public sealed partial class GameSerializer {
                 case 2: obj.AllyName = reader.ReadString(); break;
                 case 3: obj.AllyStatus = ReadEnum<Protos.AllyStatus>(reader); break;
                 case 4: obj.TrophyCount = reader.ReadInt32(); break;
+                case 5: obj.AllyCode = reader.ReadInt64(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5665,6 +5675,8 @@ public sealed partial class GameSerializer {
         if(obj.CritChance != 0) { ProtoWriter.WriteFieldHeader(22, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.CritChance, writer); }
         if(obj.FortificationSlotsUnlocked != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortificationSlotsUnlocked, writer); }
         foreach(Protos.FortifySlot item in obj.FortifySlot) { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Gear item in obj.GearSlot) { ProtoWriter.WriteFieldHeader(25, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.PrestigeGearUnlocked != false) { ProtoWriter.WriteFieldHeader(26, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.PrestigeGearUnlocked, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5697,6 +5709,8 @@ public sealed partial class GameSerializer {
                 case 22: obj.CritChance = reader.ReadInt32(); break;
                 case 23: obj.FortificationSlotsUnlocked = reader.ReadInt32(); break;
                 case 24: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifySlot.Add(Read((Protos.FortifySlot)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 25: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GearSlot.Add(Read((Protos.Gear)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 26: obj.PrestigeGearUnlocked = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

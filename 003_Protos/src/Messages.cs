@@ -94,6 +94,38 @@ namespace Protos {
 			set { _progressDelta = value; }
 		}
 
+		private long _completionQuantity;
+		[ProtoMember(6, IsRequired=false, Name=@"completion_quantity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long CompletionQuantity {
+			get { return _completionQuantity; }
+			set { _completionQuantity = value; }
+		}
+
+		private int _missionOrder;
+		[ProtoMember(7, IsRequired=false, Name=@"mission_order", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int MissionOrder {
+			get { return _missionOrder; }
+			set { _missionOrder = value; }
+		}
+
+		private int _order;
+		[ProtoMember(8, IsRequired=false, Name=@"order", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Order {
+			get { return _order; }
+			set { _order = value; }
+		}
+
+		private bool _claimed;
+		[ProtoMember(9, IsRequired=false, Name=@"claimed", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool Claimed {
+			get { return _claimed; }
+			set { _claimed = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -160,6 +192,14 @@ namespace Protos {
 		public int TrophyCount {
 			get { return _trophyCount; }
 			set { _trophyCount = value; }
+		}
+
+		private long _allyCode;
+		[ProtoMember(5, IsRequired=false, Name=@"ally_code", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(long))]
+		public long AllyCode {
+			get { return _allyCode; }
+			set { _allyCode = value; }
 		}
 
 		private IExtension extensionObject;

@@ -286,6 +286,24 @@ namespace Protos
         [global::ProtoBuf.ProtoMember(24, Name=@"fortifySlot")]
         public global::System.Collections.Generic.List<FortifySlot> FortifySlot => _fortifySlot;
 
+        private readonly global::System.Collections.Generic.List<Gear> _gearSlot = new global::System.Collections.Generic.List<Gear>();
+
+        /// <summary>
+        /// One entry per gear slot in slot order; an entry with no gear_def_id is an empty slot.
+        /// </summary>
+        [global::ProtoBuf.ProtoMember(25, Name=@"gear_slot")]
+        public global::System.Collections.Generic.List<Gear> GearSlot => _gearSlot;
+
+        private bool _prestigeGearUnlocked;
+
+        [global::ProtoBuf.ProtoMember(26, IsRequired = false, Name=@"prestige_gear_unlocked")]
+        [global::System.ComponentModel.DefaultValue(default(bool))]
+        public bool PrestigeGearUnlocked
+        {
+            get => _prestigeGearUnlocked;
+            set => _prestigeGearUnlocked = value;
+        }
+
         /// <summary>
         /// Keeps undeclared fields so they survive a read and rewrite.
         /// </summary>
