@@ -8,9 +8,10 @@ public class UpdatePlayerService : Service, ILoggable
 	public delegate bool ReturnsBoolDelegate();
 
 	/// <summary>
-	/// A shared instance used only as the logging target for the static-style helper below.
+	/// The injector's instance, through which the static helper below reads the domain and the
+	/// platform SDK and logs.
 	/// </summary>
-	private static readonly UpdatePlayerService _instance = new UpdatePlayerService();
+	private static UpdatePlayerService _instance { get { return Injector.Instance.Get<UpdatePlayerService>(); } }
 
 	private ServiceActions actions;
 
@@ -46,16 +47,16 @@ public class UpdatePlayerService : Service, ILoggable
 	/// Sends the sell id to the game server when a player exists, both ids are available, and the
 	/// stored synergy id differs from the current one.
 	/// </summary>
-	public void UpdateSynergyInfoOnGameServerIfNeeded()
+	public static void UpdateSynergyInfoOnGameServerIfNeeded()
 	{
 		// Nothing is sent before a player with an id has loaded.
-		if (_domain.Player == null || string.IsNullOrEmpty(_domain.Player.Id))
+		if (_instance._domain.Player == null || string.IsNullOrEmpty(_instance._domain.Player.Id))
 		{
 			_instance.Log("UpdateSynergyInfoOnGameServerIfNeeded: No user at the moment");
 			return;
 		}
-		string synergyID = _synergyProxy.GetSynergyID();
-		string sellID = _synergyProxy.GetSellID();
+		string synergyID = _instance._synergyProxy.GetSynergyID();
+		string sellID = _instance._synergyProxy.GetSellID();
 		if (string.IsNullOrEmpty(synergyID) || string.IsNullOrEmpty(sellID))
 		{
 			_instance.Log("UpdateSynergyInfoOnGameServerIfNeeded: No Synergy UID yet");
@@ -64,7 +65,7 @@ public class UpdatePlayerService : Service, ILoggable
 		{
 			// The check compares synergy ids, yet only the sell id is sent, so it repeats until
 			// the player's stored synergy id matches.
-			if (_domain.Player.SynergyId == synergyID)
+			if (_instance._domain.Player.SynergyId == synergyID)
 			{
 				return;
 			}
