@@ -34,6 +34,19 @@ public sealed class UnitRpc
 	}
 
 	/// <summary>
+	/// Sells a piece of gear.
+	/// </summary>
+	public static UnitRpc.SellGearResponseTask SellGear(SellGearRequest request, ServiceActions serviceActions)
+	{
+		MemoryStream memoryStream = new MemoryStream();
+		ProtoBuf.Meta.TypeModel runtimeTypeModel = new GameSerializer();
+		runtimeTypeModel.Serialize(memoryStream, request);
+		byte[] serializedPayload = memoryStream.ToArray();
+		memoryStream.Close();
+		return new UnitRpc.SellGearResponseTask("UnitRpc", "SellGear", serializedPayload, serviceActions);
+	}
+
+	/// <summary>
 	/// Feeds units to a target unit.
 	/// </summary>
 	public static UnitRpc.ConsumeUnitsResponseTask ConsumeUnits(ConsumeUnitsRequest request, ServiceActions serviceActions)
@@ -83,6 +96,19 @@ public sealed class UnitRpc
 		byte[] serializedPayload = memoryStream.ToArray();
 		memoryStream.Close();
 		return new UnitRpc.FortifyUnitResponseTask("UnitRpc", "Fortify", serializedPayload, serviceActions);
+	}
+
+	/// <summary>
+	/// Removes a fortification (index -1: all of them).
+	/// </summary>
+	public static UnitRpc.RemoveFortifyResponseTask RemoveFortify(RemoveFortifyRequest request, ServiceActions serviceActions)
+	{
+		MemoryStream memoryStream = new MemoryStream();
+		ProtoBuf.Meta.TypeModel runtimeTypeModel = new GameSerializer();
+		runtimeTypeModel.Serialize(memoryStream, request);
+		byte[] serializedPayload = memoryStream.ToArray();
+		memoryStream.Close();
+		return new UnitRpc.RemoveFortifyResponseTask("UnitRpc", "RemoveFortify", serializedPayload, serviceActions);
 	}
 
 	/// <summary>
@@ -281,6 +307,126 @@ public sealed class UnitRpc
 		public event Action<UnitRpc.AssignGearResponseTask> Completed;
 
 		public AssignGearResponseTask(string serviceName, string methodName, byte[] serializedPayload, ServiceActions serviceActions) : base(serviceName, methodName, serializedPayload, serviceActions)
+		{
+		}
+
+		protected override void Success()
+		{
+			if (this.Succeeded != null)
+			{
+				this.Succeeded(this);
+			}
+		}
+
+		protected override void Failure()
+		{
+			if (this.Failed != null)
+			{
+				this.Failed(this);
+			}
+		}
+
+		protected override void Completion()
+		{
+			if (this.Completed != null)
+			{
+				this.Completed(this);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Task for a SellGearResponse reply. It decodes lazily and caches the result.
+	/// </summary>
+	public sealed class SellGearResponseTask : TaskBase
+	{
+		private Protos.SellGearResponse result;
+		private bool cached = false;
+
+		public Protos.SellGearResponse Result
+		{
+			get
+			{
+				if (this.cached)
+				{
+					return this.result;
+				}
+				this.cached = true;
+				MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
+				ProtoBuf.Meta.TypeModel runtimeTypeModel = new GameSerializer();
+				this.result = (Protos.SellGearResponse)runtimeTypeModel.Deserialize(memoryStream, null, typeof(Protos.SellGearResponse));
+				memoryStream.Close();
+				return this.result;
+			}
+		}
+
+		public event Action<UnitRpc.SellGearResponseTask> Succeeded;
+
+		public event Action<UnitRpc.SellGearResponseTask> Failed;
+
+		public event Action<UnitRpc.SellGearResponseTask> Completed;
+
+		public SellGearResponseTask(string serviceName, string methodName, byte[] serializedPayload, ServiceActions serviceActions) : base(serviceName, methodName, serializedPayload, serviceActions)
+		{
+		}
+
+		protected override void Success()
+		{
+			if (this.Succeeded != null)
+			{
+				this.Succeeded(this);
+			}
+		}
+
+		protected override void Failure()
+		{
+			if (this.Failed != null)
+			{
+				this.Failed(this);
+			}
+		}
+
+		protected override void Completion()
+		{
+			if (this.Completed != null)
+			{
+				this.Completed(this);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Task for a RemoveFortifyResponse reply. It decodes lazily and caches the result.
+	/// </summary>
+	public sealed class RemoveFortifyResponseTask : TaskBase
+	{
+		private Protos.RemoveFortifyResponse result;
+		private bool cached = false;
+
+		public Protos.RemoveFortifyResponse Result
+		{
+			get
+			{
+				if (this.cached)
+				{
+					return this.result;
+				}
+				this.cached = true;
+				MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
+				ProtoBuf.Meta.TypeModel runtimeTypeModel = new GameSerializer();
+				this.result = (Protos.RemoveFortifyResponse)runtimeTypeModel.Deserialize(memoryStream, null, typeof(Protos.RemoveFortifyResponse));
+				memoryStream.Close();
+				return this.result;
+			}
+		}
+
+		public event Action<UnitRpc.RemoveFortifyResponseTask> Succeeded;
+
+		public event Action<UnitRpc.RemoveFortifyResponseTask> Failed;
+
+		public event Action<UnitRpc.RemoveFortifyResponseTask> Completed;
+
+		public RemoveFortifyResponseTask(string serviceName, string methodName, byte[] serializedPayload, ServiceActions serviceActions) : base(serviceName, methodName, serializedPayload, serviceActions)
 		{
 		}
 

@@ -165,10 +165,12 @@ namespace GameServer
             M<BuySquadPrestigeRuneRequest, BuySquadPrestigeRuneResponse>("StoreRpc", "BuySquadPrestigeRune");
             M<ApplyRunesRequest, ApplyRunesResponse>("UnitRpc", "ApplyRunes");
             M<AssignGearRequest, AssignGearResponse>("UnitRpc", "AssignGear");
+            M<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear");
             M<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits");
             M<CraftRunesRequest, CraftRunesResponse>("UnitRpc", "CraftRunes");
             M<EvoUpgradeUnitRequest, EvoUpgradeUnitResponse>("UnitRpc", "EvoUpgradeUnit");
             M<FortifyUnitRequest, FortifyUnitResponse>("UnitRpc", "Fortify");
+            M<RemoveFortifyRequest, RemoveFortifyResponse>("UnitRpc", "RemoveFortify");
             M<TrainUnitRequest, TrainUnitResponse>("UnitRpc", "TrainUnit");
             M<PromoteUnitRequest, PromoteUnitResponse>("UnitRpc", "PromoteUnit");
             M<UpdateSquadRequest, UpdateSquadResponse>("UnitRpc", "UpdateSquad");

@@ -57,6 +57,29 @@ namespace GameServer
                 }
                 return new AssignGearResponse { ResponseCode = GearResponseCode.SUCCESS, GearUsed = r.GearId, Unit = unit };
             });
+            On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
+            {
+                if (Player.Gear.RemoveAll(g => g.GearId == r.GearId) == 0)
+                {
+                    throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
+                }
+                return new SellGearResponse { ResponseCode = global::GearResponseCode.RESPONSE_SUCCESS };
+            });
+            On<RemoveFortifyRequest, RemoveFortifyResponse>("UnitRpc", "RemoveFortify", r =>
+            {
+                Unit unit = MyUnit(r.UnitId);
+                var reply = new RemoveFortifyResponse { ParentUnitId = r.UnitId };
+                // Index -1 empties every unlocked slot.
+                if (r.FortifyIndex >= 0)
+                {
+                    reply.FortifySlot.Add(new FortifySlot { Index = r.FortifyIndex });
+                }
+                for (int index = 0; r.FortifyIndex < 0 && index < unit.FortificationSlotsUnlocked; index++)
+                {
+                    reply.FortifySlot.Add(new FortifySlot { Index = index });
+                }
+                return reply;
+            });
             On<FortifyUnitRequest, FortifyUnitResponse>("UnitRpc", "Fortify", r =>
             {
                 MyUnit(r.ParentUnitId);
