@@ -88,6 +88,7 @@ public class FTUEManager : MonoBehaviour, ILoggable
     private GameState _currentGameState;
     private string _lastSignal;
     private string _pveAboutHeader;
+    private bool _useFortifyFtueFilter;
 
     public static FTUEManager Instance
     {
@@ -268,6 +269,71 @@ public class FTUEManager : MonoBehaviour, ILoggable
     /// Shows the guide's explanation of a screen the first time it opens, then calls back. No
     /// explanation is on screen in this build, so the callback runs at once.
     /// </summary>
+    /// <summary>
+    /// Whether the fortify screen opens on the tutorial's unit filter (once, while the script
+    /// that set it runs).
+    /// </summary>
+    public bool UseFortifyFtueFilter()
+    {
+        return _useFortifyFtueFilter;
+    }
+
+    public void SetFortifyFtueFilter(bool use)
+    {
+        _useFortifyFtueFilter = use;
+    }
+
+    /// <summary>
+    /// The units the fortify tutorial has the player drag, from the roster by the configured ids
+    /// (null when the roster has no such unit).
+    /// </summary>
+    public UnitDO GetFortifyFtueParentUnit()
+    {
+        return FindRosterUnit(Config.Instance.GetFortifyFtueParentUnitId());
+    }
+
+    public UnitDO GetFortifyFtueChildUnit()
+    {
+        return FindRosterUnit(Config.Instance.GetFortifyFtueChildUnitId());
+    }
+
+    private static UnitDO FindRosterUnit(int unitDefinitionId)
+    {
+        foreach (UnitDO unit in Injector.Instance.Get<Domain>().Roster.Units)
+        {
+            if (unit.UnitDefinitionId == unitDefinitionId)
+            {
+                return unit;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Whether the player has seen the tutorial message with this id. This build shows no tutorial
+    /// messages, so every message counts as seen.
+    /// </summary>
+    public bool TutorialMessageHasBeenViewed(string messageId)
+    {
+        return true;
+    }
+
+    /// <summary>
+    /// Runs once the reactive tutorial message closes; no message is on screen in this build, so
+    /// it runs at once and nothing is left to clear.
+    /// </summary>
+    public void SetReactiveCallback(System.Action callback)
+    {
+        if (callback != null)
+        {
+            callback();
+        }
+    }
+
+    public void ClearReactiveCallback()
+    {
+    }
+
     public void ShowReactiveTraining(System.Action onClosed = null)
     {
         if (onClosed != null)

@@ -119,16 +119,18 @@ public class MessageManager : MonoBehaviour, ILoggable
         });
     }
 
-    public MessageView ShowConfirmCheckboxMessage(string title, string message, string checkboxText, Action<bool> onConfirm, Action<bool> onCancel = null)
+    public MessageView ShowConfirmCheckboxMessage(string title, string message, string checkboxText, Action<bool> onConfirm, Action<bool> onCancel = null,
+        string confirmButton = YES_BUTTON, string cancelButton = NO_BUTTON, bool isChecked = false)
     {
         return Show((e, view) =>
         {
             e.ConfirmCheckboxContainer.setEnabled(true);
+            e.ConfirmCheckboxButton.Active = isChecked;
             e.ConfirmCheckboxMessageTitle.label.text = title ?? string.Empty;
             e.ConfirmCheckboxMessageBody.label.text = message ?? string.Empty;
             e.ConfirmCheckboxLabel.label.text = checkboxText ?? string.Empty;
-            e.ConfirmCheckboxButtonYes.label.text = Localize(YES_BUTTON);
-            e.ConfirmCheckboxButtonNo.label.text = Localize(NO_BUTTON);
+            e.ConfirmCheckboxButtonYes.label.text = Localize(confirmButton);
+            e.ConfirmCheckboxButtonNo.label.text = Localize(cancelButton);
             e.ConfirmCheckboxButtonYes.clickUpCallback = Close(view, () => { if (onConfirm != null) onConfirm(e.ConfirmCheckboxButton.Active); });
             e.ConfirmCheckboxButtonNo.clickUpCallback = Close(view, () => { if (onCancel != null) onCancel(e.ConfirmCheckboxButton.Active); });
         });

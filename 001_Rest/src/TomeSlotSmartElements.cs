@@ -173,7 +173,7 @@ public class TomeSlotSmartElements
                 if (gearDef == null)
                     return;
 
-                ResourceCacheUtil.LoadTextureIntoIGUICompositeLayer(RarityUtils.GetGearRarityFrame(gearDef.Rarity), GearIcon);
+                ResourceCacheUtil.LoadTextureIntoIGUICompositeLayer(RarityUtils.GetGearRarityFrame(gearDef.Rarity), GearIcon, 0);
                 ResourceCacheUtil.LoadTextureIntoIGUIImage(gearDef.Icon + "_Portrait", GearIcon);
             }
             else

@@ -8,6 +8,7 @@ public class View : TransitionInfoImpl, IView, ILoggable, ITransitionInfo, IGest
 
     // default fade duration for popup
     public const float DEFAULT_POPUP_FADE_DURATION = 0.2f;
+    public const float DEFAULT_POPUP_POP_DURATION = 0.2f;
 
     #region DI Injected Objects
     [Inject]
