@@ -82,7 +82,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
         this._view.Startup("EditFormationScreenV", ViewReady);
 
         // grab reference components
-        this._combatGrid = WorldSceneSystem.RosterGrid;
+        this._combatGrid = WorldSceneSystem.Instance.RosterGrid;
         this.gridPositionComponent = this._combatGrid;
 
         //Load Squad Units

@@ -334,6 +334,32 @@ public class FTUEManager : MonoBehaviour, ILoggable
     {
     }
 
+    /// <summary>
+    /// The reactive combat tutorial's panel: a script step shows it, so it starts hidden (no
+    /// script runs in this build).
+    /// </summary>
+    public iGUI.iGUIContainer ReactiveCombat;
+
+    void Start()
+    {
+        if (ReactiveCombat != null)
+        {
+            ReactiveCombat.enabled = false;
+        }
+    }
+
+    /// <summary>
+    /// The guide's explanations of the promote screen and of the last "about" screen; no guide
+    /// screen is in this build.
+    /// </summary>
+    public void ShowReactivePromote()
+    {
+    }
+
+    public void ShowMostRecentAboutScreen()
+    {
+    }
+
     public void ShowReactiveTraining(System.Action onClosed = null)
     {
         if (onClosed != null)

@@ -132,7 +132,7 @@ public class RunesScreenGS : GameState
 
 		LoadRuneDetailImages();
 
-		_squadGrid = WorldSceneSystem.RosterGrid;
+		_squadGrid = WorldSceneSystem.Instance.RosterGrid;
 	}
 
 	/// <summary>
