@@ -109,6 +109,9 @@ public abstract class GameState
 {
     public Hashtable TransitionInfo;
 
+    // The game states read the domain as Domain.X; this is the injector's one.
+    protected static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
+
     /// <summary>
     /// Returns null when there is no info table or no such key; otherwise returns the stored
     /// value's ToString.
