@@ -385,7 +385,7 @@ public class BattleMapScreenView : ScreenView, INodeInputHelperContext
 		// raises the FTUE pan-finished event.
 		if (_swipeInputLocked)
 		{
-			if (!_ftueManager.Suspended && _ftueManager.View.Elements.AboutTabsContainer.enabled)
+			if (!_ftueManager.Suspended && _ftueManager.IsAboutTabOnScreen())
 			{
 				// No input while "About" tabs are on the screen.
 			}
