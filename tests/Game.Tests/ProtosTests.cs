@@ -34,4 +34,16 @@ public class ProtosTests {
         Assert.Equal(-35, back.Action[0].Target[0].HealthDelta);
         Assert.Equal(Protos.StatusAilments.POISONED, back.Action[0].Ailment[0]);
     }
+
+    [Fact]
+    public void UnitKeepsItsEmptyGearSlotsInPlace() {
+        Unit unit = new Unit { Id = "u1", PrestigeGearUnlocked = true };
+        unit.GearSlot.Add(new Gear());
+        unit.GearSlot.Add(new Gear { GearDefId = "helm", GearId = "g1" });
+
+        Unit back = RoundTrip(unit);
+
+        Assert.Equal(new[] { "", "helm" }, back.GearSlot.ConvertAll(g => g.GearDefId));
+        Assert.True(back.PrestigeGearUnlocked);
+    }
 }
