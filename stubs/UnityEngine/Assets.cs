@@ -221,6 +221,7 @@ namespace UnityEngine
 		public int vertexCount { get { return vertices.Length; } }
 		public int subMeshCount { get; set; } = 1;
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void Clear(bool keepVertexLayout) { Clear(); }
 		public void RecalculateBounds()
 		{
 			if (vertices.Length == 0) { bounds = new Bounds(); return; }

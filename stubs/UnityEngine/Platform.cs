@@ -1,5 +1,5 @@
 // Stands in for the engine's device and platform services: TouchScreenKeyboard (never shown),
-// AndroidJavaObject/AndroidJavaClass/AndroidJNI (not available on this platform), Handheld,
+// AndroidJavaObject/AndroidJavaClass/AndroidJavaRunnable/AndroidJNI (not available on this platform), Handheld,
 // SystemInfo, QualitySettings, Caching and the Profiler.
 using System;
 
@@ -58,6 +58,8 @@ namespace UnityEngine
 	{
 		public AndroidJavaClass(string className) { }
 	}
+
+	public delegate void AndroidJavaRunnable();
 
 	public class AndroidJavaProxy
 	{

@@ -21,6 +21,11 @@ namespace iGUI
 		public float areaHeight=1f;
 		private bool areaWidthRelative=true;
 		private bool areaHeightRelative=true;
+		public bool isAreaWidthRelative
+		{
+			get { return areaWidthRelative; }
+			set { areaWidthRelative=value; }
+		}
 		public iGUILayout layout=iGUILayout.none;
 		[NonSerialized, HideInInspector]
 		public iGUIEventCallback scrollCompletedCallback;
