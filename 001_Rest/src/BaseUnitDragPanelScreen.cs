@@ -217,7 +217,7 @@ public class BaseUnitDragPanelScreen : GameState, ILoggable
 
         this.draggingRosterUnitIcon = null;
 
-        Destroy(this.draggingRoot.gameObject);
+        UnityEngine.Object.Destroy(this.draggingRoot.gameObject);
     }
 
     /// <summary>

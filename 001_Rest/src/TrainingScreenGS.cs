@@ -414,7 +414,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
             .Wait(NavBarReady)
             .OnFinished(ReadyToShow);
 
-        trainingGrid = (TrainingGridComponent)FindObjectOfType(typeof(TrainingGridComponent));
+        trainingGrid = (TrainingGridComponent)UnityEngine.Object.FindObjectOfType(typeof(TrainingGridComponent));
         gridPositionComponent = trainingGrid;
         UpdateScreenReadyForTraining();
         showWaiter.Called(ReadyToShow);
