@@ -99,7 +99,7 @@ public class MessageManager : MonoBehaviour, ILoggable
     }
 
     public MessageView ShowConfirmMessage(string title, string message, Action onConfirm, Action onCancel = null, string confirmButton = YES_BUTTON, string cancelButton = NO_BUTTON,
-        bool showBackButton = false, bool showCloseButton = false, Action onBack = null, bool showCancelButton = true, bool backCancels = false, bool closeCancels = false)
+        bool showBackButton = false, bool showCloseButton = false, UIC_Callback onClosed = null, bool showCancelButton = true, bool backCancels = false, bool closeCancels = false)
     {
         return Show((e, view) =>
         {
@@ -112,10 +112,12 @@ public class MessageManager : MonoBehaviour, ILoggable
             e.ConfirmButtonNo.setEnabled(showCancelButton);
             e.ConfirmMessage_BackButton.setEnabled(showBackButton);
             e.ConfirmMessage_CloseButton.setEnabled(showCloseButton);
-            e.ConfirmButtonYes.clickUpCallback = Close(view, onConfirm);
-            e.ConfirmButtonNo.clickUpCallback = Close(view, onCancel);
-            e.ConfirmMessage_BackButton.clickUpCallback = Close(view, backCancels ? onCancel : onBack);
-            e.ConfirmMessage_CloseButton.clickUpCallback = Close(view, closeCancels ? onCancel : onBack);
+            // onClosed is told once the dialog closes, whichever button closed it.
+            Func<Action, Action> andClosed = action => () => { if (action != null) action(); if (onClosed != null) onClosed(view, true); };
+            e.ConfirmButtonYes.clickUpCallback = Close(view, andClosed(onConfirm));
+            e.ConfirmButtonNo.clickUpCallback = Close(view, andClosed(onCancel));
+            e.ConfirmMessage_BackButton.clickUpCallback = Close(view, andClosed(backCancels ? onCancel : null));
+            e.ConfirmMessage_CloseButton.clickUpCallback = Close(view, andClosed(closeCancels ? onCancel : null));
         });
     }
 
