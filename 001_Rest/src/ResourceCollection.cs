@@ -83,6 +83,17 @@ public class ResourceCollection : Dictionary<string, List<ResourceHandle>>, ILog
     }
 
     /// <summary>
+    /// The first handle of each name, in the names' order (null for a name with none).
+    /// </summary>
+    public IEnumerable<ResourceHandle> GetFirst(IEnumerable<string> names)
+    {
+        foreach (string name in names)
+        {
+            yield return GetFirst(name);
+        }
+    }
+
+    /// <summary>
     /// The handles received for the name, or null.
     /// </summary>
     public List<ResourceHandle> Get(string name)
