@@ -9,6 +9,7 @@ using UnityEngine;
 /// </summary>
 public class BaseUnitDragPanelScreen : GameState, ILoggable
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     public const string UNIT_RESOURCE_HANDLES_INFO_KEY = "UNIT_RESOURCE_HANDLES";
 
     public const string ERROR_FAILED_UNIT_LOAD_TITLE_LOC_STRING = "ERROR_FAILED_UNIT_LOAD_TITLE";

@@ -53,6 +53,8 @@ public class EditFormationScreenElements : Elements, IBaseUnitDragPanelElements
 	[HideInInspector] public iGUILabel RowBonusDescLabel;
 	[HideInInspector] public SquadCollectionHighlightView SquadCollectionHighlightView;
 	[HideInInspector] public SquadCollectionView SquadCollectionView;
+	[HideInInspector] public iGUIButton StoreButton;
+	[HideInInspector] public iGUILabel TapForInfoLabel;
 	[HideInInspector] public iGUILabel TitleLabel;
 
 	/// <summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class EditFormationScreenGS : BaseUnitDragPanelScreen
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     private const int MIN_SQUAD_SIZE = 1;
     private const int MAX_SQUAD_SIZE = 5;
     private const int SQUAD_X_COUNT = 2;
@@ -82,7 +83,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
         this._view.Startup("EditFormationScreenV", ViewReady);
 
         // grab reference components
-        this._combatGrid = WorldSceneSystem.RosterGrid;
+        this._combatGrid = WorldSceneSystem.Instance.RosterGrid;
         this.gridPositionComponent = this._combatGrid;
 
         //Load Squad Units

@@ -7,6 +7,7 @@ using UnityEngine;
 /// </summary>
 public class LevelUpScreenGS : GameState, ILoggable
 {
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 	public const string LEVEL_UP_KEY = "LevelUpUnit";
 	
 	private readonly View<LevelUpScreenElements> view = new View<LevelUpScreenElements>();
@@ -273,7 +274,7 @@ public class LevelUpScreenGS : GameState, ILoggable
 			// to the old level's cap, then once (guarded by hasLeveled) from the new level's start
 			// to the final XP.
 			var value = xpEasing.Ease(Time.deltaTime);
-			view.Elements.LevelXPBar.value = value;
+			view.Elements.LevelXPBar.Value = value;
 
 			// if xp bar is filled
 			if (xpEasing.Finished())
@@ -284,15 +285,15 @@ public class LevelUpScreenGS : GameState, ILoggable
 					// and has leveled to maximum and xp bar is filled
 					if (unitLevelDO.post.current_level_xp == unitLevelDO.post.next_level_xp)
 					{
-						view.Elements.LevelXPBar.min = 0;
-						view.Elements.LevelXPBar.value = view.Elements.LevelXPBar.max = unitLevelDO.post.next_level_xp;
+						view.Elements.LevelXPBar.Min = 0;
+						view.Elements.LevelXPBar.Value = view.Elements.LevelXPBar.Max = unitLevelDO.post.next_level_xp;
 						xpEasing = null;
 						unitLevelDO = null;
 					}
 					else
 					{
-						view.Elements.LevelXPBar.value = view.Elements.LevelXPBar.min = unitLevelDO.post.current_level_xp;
-						view.Elements.LevelXPBar.max = unitLevelDO.post.next_level_xp;
+						view.Elements.LevelXPBar.Value = view.Elements.LevelXPBar.Min = unitLevelDO.post.current_level_xp;
+						view.Elements.LevelXPBar.Max = unitLevelDO.post.next_level_xp;
 						// For example, with a level starting at 100 and final XP of 130, the bar
 						// eases over 2 from 100 to 130.
 						xpEasing = new Easing(2, unitLevelDO.post.current_level_xp, unitLevelDO.post.xp);
@@ -323,12 +324,12 @@ public class LevelUpScreenGS : GameState, ILoggable
 		view.Elements.LevelUpXPLabel.label.text = unit.post.xp + " (+" + (unit.post.xp - unit.pre.xp) + ")";
 		view.Elements.LevelUpPowerLabel.label.text = unit.post.power + " (+" + (unit.post.power - unit.pre.power) + ")";
 		view.Elements.LevelUpHealthLabel.label.text = unit.post.health + " (+" + (unit.post.health - unit.pre.health) + ")";
-		view.Elements.LevelLabel.label.text = unit.post.level.ToString();
+		view.Elements.LevelUpScreen_LevelLabel.label.text = unit.post.level.ToString();
 
-		view.Elements.LevelXPBar.min = unit.pre.current_level_xp;
-		view.Elements.LevelXPBar.max = unit.pre.next_level_xp;
+		view.Elements.LevelXPBar.Min = unit.pre.current_level_xp;
+		view.Elements.LevelXPBar.Max = unit.pre.next_level_xp;
 		
-		view.Elements.LevelXPBar.value = unit.pre.xp;
+		view.Elements.LevelXPBar.Value = unit.pre.xp;
 		
 		unitLevelDO = unit;
 		hasLeveled = false;
@@ -336,11 +337,11 @@ public class LevelUpScreenGS : GameState, ILoggable
 		{
 			// A level-up first fills the bar to the old cap; XpBarEasingUpdate then continues
 			// inside the new level.
-			xpEasing = new Easing(2, view.Elements.LevelXPBar.value, view.Elements.LevelXPBar.max);
+			xpEasing = new Easing(2, view.Elements.LevelXPBar.Value, view.Elements.LevelXPBar.Max);
 		}
 		else
 		{
-			xpEasing = new Easing(2, view.Elements.LevelXPBar.value, unit.post.xp);
+			xpEasing = new Easing(2, view.Elements.LevelXPBar.Value, unit.post.xp);
 		}
 
 		//level of unit might have changed, so update the banner

@@ -11,6 +11,7 @@ using UnityEngine;
 /// entered again.
 /// </summary>
 public class PromoteScreenGS : BaseUnitDragPanelScreen {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     private const string BONUS_XP_POPUP = "COMBINE_XP_BONUS_POPUP";
     private const string PERCENT_FORMAT_STRING = "+{0:N0}%";
     private const float COMBINE_BONUS_AMOUNT = 10.0f;

@@ -13,6 +13,7 @@ using UnityEngine;
 /// </summary>
 public class RunesScreenGS : GameState
 {
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 	private const string RECORD_NOT_FOUND_ERROR = "RECORDNOTFOUND";
 	private const string TITLE_FORMAT_LOC_STRING = "RUNES_TITLE_TEXT";
 	private const string CALL_TO_ACTION_LOC_STRING = "RUNES_CTA_TEXT";
@@ -132,7 +133,7 @@ public class RunesScreenGS : GameState
 
 		LoadRuneDetailImages();
 
-		_squadGrid = WorldSceneSystem.RosterGrid;
+		_squadGrid = WorldSceneSystem.Instance.RosterGrid;
 	}
 
 	/// <summary>

@@ -11,6 +11,7 @@ using iGUI;
 /// animates the result.
 /// </summary>
 public class TrainingScreenGS : BaseUnitDragPanelScreen {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 
     public const string SHOW_STORE_SCREEN_INFO_KEY = "showStoreScreen";
 

@@ -8,6 +8,7 @@ using iGUI;
 public class UnitDetailsPopupGS : GameState
 {
    
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 	public override bool IsModal { get { return false; } }
 
     public const string XP_ANIMATION_DATA = "XP_ANIMATION_DATA";

@@ -22,11 +22,14 @@ public class UnitSmartElements : Elements
 	public iGUILabel UnitLevelLabel;
 	public iGUIContainer ProgressBarContainer;
 	public iGUICGProgressBar ProgressBar;
+	public iGUIProgressBar UnitProgressBar;
 	public Texture2D BlueProgressBarTexture;
 	public Texture2D GrayProgressBarTexture;
 
 	[NonSerialized]
 	public string UnitId;
+	[NonSerialized]
+	public iGUIRoot RelevantRoot;
 	/// <summary>
 	/// False once the unit no longer fits the screen's current filter.
 	/// </summary>
