@@ -218,7 +218,7 @@ public class BaseUnitDragPanelScreen : GameState, ILoggable
 
         this.draggingRosterUnitIcon = null;
 
-        Destroy(this.draggingRoot.gameObject);
+        Object.Destroy(this.draggingRoot.gameObject);
     }
 
     /// <summary>

@@ -497,7 +497,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
         var squad = Domain.Squad.GetSquadProto();
         return new Protos.UpdateSquadRequest
         {
-            Squad = squad
+            Squad = { squad }
         };
     }
 

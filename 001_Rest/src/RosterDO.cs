@@ -205,4 +205,10 @@ public class RosterDO : DomainObject
         // True once the roster sits at the limit, not only above it.
         return NumberOfUnits >= maxPlayerRosterSize;
     }
+
+    // Added for the unit screens' navigation bar: the combine badge shows the possible promotions.
+    public string GetNumberOfPromotionsToShowOnBadgeString()
+    {
+        return UIUtils.BuildBadgeDisplayString(GetNumberOfPromotions());
+    }
 }

@@ -542,7 +542,7 @@ public class RunesScreenGS : GameState
 		top.HomeButtonActive = true;
 		top.Home = OnHome;
 		_navBar.ShowCombineBadge(Domain.Roster.GetNumberOfPromotionsToShowOnBadgeString());
-		Domain.Runes.UpdateNumberOfRunesSeen(Domain.Runes.Runes.Count);
+		Domain.Runes.UpdateNumberOfRunesSeen();
 		_navBar.ShowRuneBadge(String.Empty);
 
 		Transition.FadeIn(this, _view.FadeIn, FadeInFinished, Fade.ScreenAndTopUi);

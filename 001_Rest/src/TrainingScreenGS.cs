@@ -415,7 +415,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
             .Wait(NavBarReady)
             .OnFinished(ReadyToShow);
 
-        trainingGrid = (TrainingGridComponent)FindObjectOfType(typeof(TrainingGridComponent));
+        trainingGrid = (TrainingGridComponent)UnityEngine.Object.FindObjectOfType(typeof(TrainingGridComponent));
         gridPositionComponent = trainingGrid;
         UpdateScreenReadyForTraining();
         showWaiter.Called(ReadyToShow);
@@ -661,7 +661,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
     }
     
     private void PrepRosterData() {
-        List<UnitDO> roster = Domain.Roster.Units;
+        List<UnitDO> roster = new List<UnitDO>(Domain.Roster.Units);
         roster.Sort(UnitUtil.UnitSortHelper);
         foreach(UnitDO unit in roster) {
             UnitDragObject dragObject = CreateUnit(unit);
@@ -809,7 +809,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
     }
 
     private Protos.UpdateSquadRequest GetUpdateSquadRequest() {
-        return new UpdateSquadRequest() { Squad = Domain.Squad.GetSquadProto() };
+        return new UpdateSquadRequest() { Squad = { Domain.Squad.GetSquadProto() } };
     }
     
     private void SaveSquadAndTrain() {
