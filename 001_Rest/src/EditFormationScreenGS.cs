@@ -722,7 +722,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
     /// </summary>
     private void SetSquad()
     {
-        List<UnitDO> unitDOs = Domain.Roster.Units;
+        List<UnitDO> unitDOs = new List<UnitDO>(Domain.Roster.Units);
         List<SquadCellDO> cells = Domain.Squad.Cells;
 
         foreach (SquadCellDO cell in cells)
@@ -746,9 +746,8 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
 
     private void PrepRosterData()
     {
-		List<UnitDO> unitDOs = Domain.Roster.Units;
-        // Sorts the domain roster list in place, which also reorders Domain.Roster.Units for other
-        // readers.
+		List<UnitDO> unitDOs = new List<UnitDO>(Domain.Roster.Units);
+        // Sorts a copy of the roster's units; Domain.Roster keeps its own order.
         unitDOs.Sort(UnitUtil.UnitSortHelper);
 		
 		foreach (UnitDO unitDO in unitDOs)

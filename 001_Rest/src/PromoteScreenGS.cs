@@ -328,7 +328,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
     /// shares its promote group. A unit with no partner never appears.
     /// </summary>
     private void PrepRosterData() {
-        List<UnitDO> sortedUnitsForPromote = Domain.Roster.Units;
+        List<UnitDO> sortedUnitsForPromote = new List<UnitDO>(Domain.Roster.Units);
         sortedUnitsForPromote = UnitUtil.GroupSortHelper(sortedUnitsForPromote);
 
         // Build list of compatible pairs for promotion

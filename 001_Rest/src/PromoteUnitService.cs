@@ -23,6 +23,7 @@ public class PromoteUnitService : Service
     {
         _domain.Roster.EvoUpgradeUnit(request.TargetId, UnitUtil.CreateUnitDO(response.Unit));
         _domain.Roster.DeleteUnitByUuid(request.SeedId);
+        _domain.Roster.lastPromotionResponse = response;
     }
 
     ~PromoteUnitService() 

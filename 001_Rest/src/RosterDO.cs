@@ -206,9 +206,24 @@ public class RosterDO : DomainObject
         return NumberOfUnits >= maxPlayerRosterSize;
     }
 
-    // Added for the unit screens' navigation bar: the combine badge shows the possible promotions.
+    // Added for the unit screens: the combine badge shows the possible promotions not yet seen
+    // (as the runes badge does), and the promote screen reads the last promotion's reply.
+    private const string NUMBER_OF_PROMOTIONS_SEEN_KEY = "NumberOfPromotionsSeen";
+
+    public Protos.PromoteUnitResponse lastPromotionResponse;
+
     public string GetNumberOfPromotionsToShowOnBadgeString()
     {
-        return UIUtils.BuildBadgeDisplayString(GetNumberOfPromotions());
+        int num = GetNumberOfPromotions();
+        if (Injector.Instance.Get<LocalPrefs>(null, null).HasKey(NUMBER_OF_PROMOTIONS_SEEN_KEY))
+        {
+            num -= Injector.Instance.Get<LocalPrefs>(null, null).GetInt(NUMBER_OF_PROMOTIONS_SEEN_KEY, 0);
+        }
+        return UIUtils.BuildBadgeDisplayString(num);
+    }
+
+    public void UpdateNumberOfPromotionsSeen(int numberOfPromotions)
+    {
+        Injector.Instance.Get<LocalPrefs>(null, null).SetInt(NUMBER_OF_PROMOTIONS_SEEN_KEY, numberOfPromotions, true);
     }
 }

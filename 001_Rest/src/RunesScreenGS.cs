@@ -837,7 +837,7 @@ public class RunesScreenGS : GameState
 			}
 		}
 		RuneRosterSmartElements runeElem = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(_view.Elements.RunesScreen_RunesRosterGridView, _runeIconSmartObjectPool.GetElement(), insertIdx);
-		runeElem.SetData(rune.Domain, RuneIconClickedDown);
+		runeElem.SetData(rune.Domain, RuneIconClickedDown, null, null);
 		runeElem.SetTrayVisibility();
 		rune.Elements = runeElem;
 
@@ -880,7 +880,7 @@ public class RunesScreenGS : GameState
 		TidyTrayItemSortingSeqNumbers();
 
 		RuneRosterSmartElements runeElem = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(toLocation, _runeIconSmartObjectPool.GetElement(), insertIdx);
-		runeElem.SetData(rune.Domain, RuneIconClickedDown);
+		runeElem.SetData(rune.Domain, RuneIconClickedDown, null, null);
 		runeElem.SetSlotVisibility();
 		toLocation.userData = rune;
 		rune.Elements = runeElem;
@@ -918,7 +918,7 @@ public class RunesScreenGS : GameState
 
 		PopulateRuneSlot(activeRune, toLocation);
 		RuneRosterSmartElements runeElem = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(_view.Elements.RunesScreen_RunesRosterGridView, _runeIconSmartObjectPool.GetElement());
-		runeElem.SetData(activeRune.Domain, RuneIconClickedDown);
+		runeElem.SetData(activeRune.Domain, RuneIconClickedDown, null, null);
 		runeElem.SetSlotVisibility();
 		toLocation.userData = activeRune;
 		activeRune.Elements = runeElem;
@@ -1322,7 +1322,7 @@ public class RunesScreenGS : GameState
 			_runeIconSmartObjectPool.CleanElement(child.gameObject);
 		}
 		_draggingRuneElements = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(_draggingRoot, _runeIconSmartObjectPool.GetElement());
-		_draggingRuneElements.SetData(clickedRune.Domain, RuneIconClickedDown);
+		_draggingRuneElements.SetData(clickedRune.Domain, RuneIconClickedDown, null, null);
 		_draggingRuneElements.SetSlotVisibility();
 		// Kept hidden until the drag passes the threshold in OnUpdate.
 		_draggingRuneElements.RuneRosterSmartContainer.setEnabled(false);
@@ -1645,7 +1645,7 @@ public class RunesScreenGS : GameState
 				}
 				continue;
 			}
-			runeElem.SetData(runeDragObject.Domain, RuneIconClickedDown);
+			runeElem.SetData(runeDragObject.Domain, RuneIconClickedDown, null, null);
 			runeDragObject.Elements = runeElem;
 		}
 
