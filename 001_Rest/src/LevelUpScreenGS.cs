@@ -7,6 +7,7 @@ using UnityEngine;
 /// </summary>
 public class LevelUpScreenGS : GameState, ILoggable
 {
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 	public const string LEVEL_UP_KEY = "LevelUpUnit";
 	
 	private readonly View<LevelUpScreenElements> view = new View<LevelUpScreenElements>();
@@ -323,7 +324,7 @@ public class LevelUpScreenGS : GameState, ILoggable
 		view.Elements.LevelUpXPLabel.label.text = unit.post.xp + " (+" + (unit.post.xp - unit.pre.xp) + ")";
 		view.Elements.LevelUpPowerLabel.label.text = unit.post.power + " (+" + (unit.post.power - unit.pre.power) + ")";
 		view.Elements.LevelUpHealthLabel.label.text = unit.post.health + " (+" + (unit.post.health - unit.pre.health) + ")";
-		view.Elements.LevelLabel.label.text = unit.post.level.ToString();
+		view.Elements.LevelUpScreen_LevelLabel.label.text = unit.post.level.ToString();
 
 		view.Elements.LevelXPBar.Min = unit.pre.current_level_xp;
 		view.Elements.LevelXPBar.Max = unit.pre.next_level_xp;

@@ -13,6 +13,7 @@ using UnityEngine;
 /// </summary>
 public class RunesScreenGS : GameState
 {
+	private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 	private const string RECORD_NOT_FOUND_ERROR = "RECORDNOTFOUND";
 	private const string TITLE_FORMAT_LOC_STRING = "RUNES_TITLE_TEXT";
 	private const string CALL_TO_ACTION_LOC_STRING = "RUNES_CTA_TEXT";
@@ -541,7 +542,7 @@ public class RunesScreenGS : GameState
 		top.HomeButtonActive = true;
 		top.Home = OnHome;
 		_navBar.ShowCombineBadge(Domain.Roster.GetNumberOfPromotionsToShowOnBadgeString());
-		Domain.Runes.UpdateNumberOfRunesSeen(Domain.Runes.Runes.Count);
+		Domain.Runes.UpdateNumberOfRunesSeen();
 		_navBar.ShowRuneBadge(String.Empty);
 
 		Transition.FadeIn(this, _view.FadeIn, FadeInFinished, Fade.ScreenAndTopUi);
@@ -836,7 +837,7 @@ public class RunesScreenGS : GameState
 			}
 		}
 		RuneRosterSmartElements runeElem = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(_view.Elements.RunesScreen_RunesRosterGridView, _runeIconSmartObjectPool.GetElement(), insertIdx);
-		runeElem.SetData(rune.Domain, RuneIconClickedDown);
+		runeElem.SetData(rune.Domain, RuneIconClickedDown, null, null);
 		runeElem.SetTrayVisibility();
 		rune.Elements = runeElem;
 
@@ -879,7 +880,7 @@ public class RunesScreenGS : GameState
 		TidyTrayItemSortingSeqNumbers();
 
 		RuneRosterSmartElements runeElem = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(toLocation, _runeIconSmartObjectPool.GetElement(), insertIdx);
-		runeElem.SetData(rune.Domain, RuneIconClickedDown);
+		runeElem.SetData(rune.Domain, RuneIconClickedDown, null, null);
 		runeElem.SetSlotVisibility();
 		toLocation.userData = rune;
 		rune.Elements = runeElem;
@@ -917,7 +918,7 @@ public class RunesScreenGS : GameState
 
 		PopulateRuneSlot(activeRune, toLocation);
 		RuneRosterSmartElements runeElem = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(_view.Elements.RunesScreen_RunesRosterGridView, _runeIconSmartObjectPool.GetElement());
-		runeElem.SetData(activeRune.Domain, RuneIconClickedDown);
+		runeElem.SetData(activeRune.Domain, RuneIconClickedDown, null, null);
 		runeElem.SetSlotVisibility();
 		toLocation.userData = activeRune;
 		activeRune.Elements = runeElem;
@@ -1321,7 +1322,7 @@ public class RunesScreenGS : GameState
 			_runeIconSmartObjectPool.CleanElement(child.gameObject);
 		}
 		_draggingRuneElements = SmartObjectUtil.PushListItemWithAllocatedElement<RuneRosterSmartElements>(_draggingRoot, _runeIconSmartObjectPool.GetElement());
-		_draggingRuneElements.SetData(clickedRune.Domain, RuneIconClickedDown);
+		_draggingRuneElements.SetData(clickedRune.Domain, RuneIconClickedDown, null, null);
 		_draggingRuneElements.SetSlotVisibility();
 		// Kept hidden until the drag passes the threshold in OnUpdate.
 		_draggingRuneElements.RuneRosterSmartContainer.setEnabled(false);
@@ -1644,7 +1645,7 @@ public class RunesScreenGS : GameState
 				}
 				continue;
 			}
-			runeElem.SetData(runeDragObject.Domain, RuneIconClickedDown);
+			runeElem.SetData(runeDragObject.Domain, RuneIconClickedDown, null, null);
 			runeDragObject.Elements = runeElem;
 		}
 

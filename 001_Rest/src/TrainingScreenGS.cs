@@ -11,6 +11,7 @@ using iGUI;
 /// animates the result.
 /// </summary>
 public class TrainingScreenGS : BaseUnitDragPanelScreen {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
 
     public const string SHOW_STORE_SCREEN_INFO_KEY = "showStoreScreen";
 
@@ -660,7 +661,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
     }
     
     private void PrepRosterData() {
-        List<UnitDO> roster = Domain.Roster.Units;
+        List<UnitDO> roster = new List<UnitDO>(Domain.Roster.Units);
         roster.Sort(UnitUtil.UnitSortHelper);
         foreach(UnitDO unit in roster) {
             UnitDragObject dragObject = CreateUnit(unit);
@@ -808,7 +809,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
     }
 
     private Protos.UpdateSquadRequest GetUpdateSquadRequest() {
-        return new UpdateSquadRequest() { Squad = Domain.Squad.GetSquadProto() };
+        return new UpdateSquadRequest() { Squad = { Domain.Squad.GetSquadProto() } };
     }
     
     private void SaveSquadAndTrain() {
