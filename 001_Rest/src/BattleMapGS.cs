@@ -294,18 +294,18 @@ public class BattleMapGS : GameState
 			// that direction; map steps are 1-based.
 			if(newCameraPos.z < (_swipeMinZ + EDGE_OF_MAP_VISIBLE_AREA))
 		   {
-				_view.Elements.PreviousMapIndicatorFadeDirection = Domain.PVEStatus.CurrentMapStep > 1 ? BattleMapScreenElements.FadeDirection.UP : BattleMapScreenElements.FadeDirection.DOWN;
-				_view.Elements.NextMapIndicatorFadeDirection = BattleMapScreenElements.FadeDirection.DOWN;
+				_view.Elements.PreviousMapIndicatorFadeDirection = Domain.PVEStatus.CurrentMapStep > 1 ? FadeDirection.UP : FadeDirection.DOWN;
+				_view.Elements.NextMapIndicatorFadeDirection = FadeDirection.DOWN;
 			}
 			else if(newCameraPos.z > (_swipeMaxZ - EDGE_OF_MAP_VISIBLE_AREA))
 			{
-				_view.Elements.PreviousMapIndicatorFadeDirection = BattleMapScreenElements.FadeDirection.DOWN;
-				_view.Elements.NextMapIndicatorFadeDirection = Domain.PVEStatus.CurrentMapStep < Domain.PVEStatus.MapStatuses.Count ? BattleMapScreenElements.FadeDirection.UP : BattleMapScreenElements.FadeDirection.DOWN;
+				_view.Elements.PreviousMapIndicatorFadeDirection = FadeDirection.DOWN;
+				_view.Elements.NextMapIndicatorFadeDirection = Domain.PVEStatus.CurrentMapStep < Domain.PVEStatus.MapStatuses.Count ? FadeDirection.UP : FadeDirection.DOWN;
 			}
 			else
 			{
-				_view.Elements.PreviousMapIndicatorFadeDirection = BattleMapScreenElements.FadeDirection.DOWN;
-				_view.Elements.NextMapIndicatorFadeDirection = BattleMapScreenElements.FadeDirection.DOWN;
+				_view.Elements.PreviousMapIndicatorFadeDirection = FadeDirection.DOWN;
+				_view.Elements.NextMapIndicatorFadeDirection = FadeDirection.DOWN;
 			}
 
 			Camera.main.transform.position = newCameraPos;
@@ -427,8 +427,8 @@ public class BattleMapGS : GameState
 				bool canGoForward = CanChangeMaps(panningDirection) && panningDirection == PanningDirection.LEFT;
 
 				// Attempted to change maps, but wasn't able to
-				_view.Elements.PreviousMapIndicatorFadeDirection = canGoBack ? BattleMapScreenElements.FadeDirection.UP : BattleMapScreenElements.FadeDirection.DOWN;
-				_view.Elements.NextMapIndicatorFadeDirection = canGoForward ? BattleMapScreenElements.FadeDirection.UP : BattleMapScreenElements.FadeDirection.DOWN;
+				_view.Elements.PreviousMapIndicatorFadeDirection = canGoBack ? FadeDirection.UP : FadeDirection.DOWN;
+				_view.Elements.NextMapIndicatorFadeDirection = canGoForward ? FadeDirection.UP : FadeDirection.DOWN;
 
 				iTweeniGUI.MoveTo(Camera.main.gameObject, _cameraSwipeRestPos, END_OF_SWIPING_BUFFER_ZONE);
 				return true;
@@ -761,7 +761,7 @@ public class BattleMapGS : GameState
 		_mapNodeDOs = Domain.PVEStatus.CurrentMap.Nodes;
 
 		// Find the current selected node.
-		MapNodeDO startingNode = Domain.PVEStatus.CurrentMap.SelectedNode;
+		MapNodeDO startingNode = (MapNodeDO)Domain.PVEStatus.CurrentMap.SelectedNode;
 		
 		// Just in case we can't get a selected node...
 		if (startingNode == null)
@@ -769,7 +769,7 @@ public class BattleMapGS : GameState
 			// Falls back to the furthest unlocked node, or the first node when there is no
 			// progress (step 0).
 			Domain.PVEStatus.CurrentMap.SelectedStep = Mathf.Max(Domain.PVEStatus.CurrentMap.CurrentNodeStep, 1);
-			startingNode = Domain.PVEStatus.CurrentMap.SelectedNode;
+			startingNode = (MapNodeDO)Domain.PVEStatus.CurrentMap.SelectedNode;
 		}
 
 		LoadResourcesForCurrentMap();
@@ -935,8 +935,8 @@ public class BattleMapGS : GameState
 		// Reset the map indicators
 		_view.Elements.PreviousMapIndicatorContainer.setOpacity( 0 );
 		_view.Elements.NextMapIndicatorContainer.setOpacity( 0 );
-		_view.Elements.PreviousMapIndicatorFadeDirection = BattleMapScreenElements.FadeDirection.NONE;
-		_view.Elements.NextMapIndicatorFadeDirection = BattleMapScreenElements.FadeDirection.NONE;
+		_view.Elements.PreviousMapIndicatorFadeDirection = FadeDirection.NONE;
+		_view.Elements.NextMapIndicatorFadeDirection = FadeDirection.NONE;
 		
 
 		// We change the CurrentMapStep whenever we put up a new map.
@@ -989,7 +989,7 @@ public class BattleMapGS : GameState
 	private void UpdateSwipeBounds(MapNodes mapNodes)
 	{
 		GameObject node1 = mapNodes.Nodes[0];
-		GameObject node2 = mapNodes.Nodes[(mapNodes.Nodes.Length - 1)];
+		GameObject node2 = mapNodes.Nodes[(mapNodes.Nodes.Count - 1)];
 
 		// Set swipe bounds to these two markers
 		_swipeMinZ = node1.transform.position.z - END_OF_SWIPING_BUFFER_ZONE;
@@ -1087,7 +1087,7 @@ public class BattleMapGS : GameState
 		cameraPosition.z = nodeMarkerPosition.z;
 
 		mapNodes.SelectNode(nodeMarker);
-		PopulateSelectedNodeDetails(mapStatus.SelectedNode);
+		PopulateSelectedNodeDetails((MapNodeDO)mapStatus.SelectedNode);
 
 		
 		_cameraSwipeRestPos = cameraPosition;
@@ -1095,8 +1095,8 @@ public class BattleMapGS : GameState
 		// Update the indicator directions
 		bool isGoingBack = mapStatus.Step > 1 && mapStatus.SelectedStep == 1;
 		bool isGoingForward = mapStatus.Step < Domain.PVEStatus.MapStatuses.Count && mapStatus.SelectedStep == mapStatus.Nodes.Count;
-		_view.Elements.PreviousMapIndicatorFadeDirection = isGoingBack ? BattleMapScreenElements.FadeDirection.UP : BattleMapScreenElements.FadeDirection.DOWN;
-		_view.Elements.NextMapIndicatorFadeDirection = isGoingForward ? BattleMapScreenElements.FadeDirection.UP : BattleMapScreenElements.FadeDirection.DOWN;
+		_view.Elements.PreviousMapIndicatorFadeDirection = isGoingBack ? FadeDirection.UP : FadeDirection.DOWN;
+		_view.Elements.NextMapIndicatorFadeDirection = isGoingForward ? FadeDirection.UP : FadeDirection.DOWN;
 		
 		iTweeniGUI.Stop(Camera.main.gameObject);
 
@@ -1147,7 +1147,7 @@ public class BattleMapGS : GameState
 
 	private void HandleNodePressed(NodeInputHandler node)
 	{
-		_tappedNode = node.Domain;
+		_tappedNode = (MapNodeDO)node.Domain;
 	}
 
 	public void SetActiveNode(string mapID, int nodeIndex)
@@ -1223,7 +1223,7 @@ public class BattleMapGS : GameState
 			// The mapNodes corresponds to the i'th MapNodeDO
 			for (int i = 0; i < Domain.PVEStatus.CurrentMap.Nodes.Count; i++)
 			{
-				_currentMapController.Nodes[i].GetComponentInChildren<PVENodeController>().SetState(Domain.PVEStatus, Domain.PVEStatus.CurrentMap, Domain.PVEStatus.CurrentMap.Nodes[i]);
+				_currentMapController.Nodes[i].GetComponentInChildren<PVENodeController>().SetState(Domain.PVEStatus.CurrentMap.Nodes[i], false, false);
 				_currentMapController.Nodes[i].GetComponent<NodeInputHandler>().Domain = Domain.PVEStatus.CurrentMap.Nodes[i];
 			}
         }

@@ -317,7 +317,7 @@ public class BattleMatchmakingScreenGS : GameState
 
 		_battleSystem = new BattleSystem();
 
-		_battleSystem.PrecacheCommonVFX((bs) => {
+		_battleSystem.PrecacheCommonVFX(_currentBattleMode, null, (bs) => {
                 ShowWaiter.Called(ViewReady);
             }
 		);
@@ -490,7 +490,7 @@ public class BattleMatchmakingScreenGS : GameState
 
 		_battleSystem = null;
 
-        View.Elements.RuneContainer.removeAll();
+        View.Elements.PlayerRuneContainer.removeAll();
 
         _numberOfBasesRequested = 0;
 
@@ -878,9 +878,9 @@ public class BattleMatchmakingScreenGS : GameState
 		_needCleanupOnExit = false;
 		
 		// Loads the environment casing again and will make the assoc units movable for combat.
-		_battleSystem.SetBattleData( data, unitHandleList,
+		_battleSystem.SetBattleData( data, unitHandleList, null,
 		                             _battleEnvironmentHandle, _battleTextureCollection,
-		                             disableGridScan: false );
+		                             _currentBattleMode );
 
 		_battleSystem.LoadBattleData(BattleSystemDataLoaded);
 	}
@@ -909,9 +909,9 @@ public class BattleMatchmakingScreenGS : GameState
 		};
 
 		// Loads the environment casing again and will make the assoc units movable for combat.
-		_battleSystem.SetBattleData( data, unitHandleList,
+		_battleSystem.SetBattleData( data, unitHandleList, null,
 		                             _battleEnvironmentHandle, _battleTextureCollection,
-		                             disableGridScan: true );
+		                             _currentBattleMode );
 
 		_battleSystem.LoadBattleData(BattleSystemDataLoaded);
 	}
@@ -1147,7 +1147,7 @@ public class BattleMatchmakingScreenGS : GameState
 		// Each unit gets a pooled overlay. It is tracked by side so that refreshing the opponent
 		// returns only the opponent overlays.
 		UnitOverlaySmartElements overlay = View.Elements.overlayContainer.PushListItemWithAllocatedElement<UnitOverlaySmartElements>(_playerInfoSmartObjectPool.GetElement());
-		overlay.SetData(unitDO, newUnit, View.Elements.overlayMasterContainer); // Defined the placement and info of small icon
+		overlay.SetData(unitDO, null, newUnit, View.Elements.overlayMasterContainer, null); // Defined the placement and info of small icon
 		
 		// The two handle lists are compared by reference to tell which side the unit belongs to.
 		if(relevantList == OpponentUnitHandleList)
@@ -1314,7 +1314,7 @@ public class BattleMatchmakingScreenGS : GameState
         View.Elements.refreshContainer.setEnabled(false);
         View.Elements.timerContainer.setEnabled(false);
         View.Elements.opponentDataContainer.setEnabled(false);
-		MapNodeDO nodeDO = Domain.PVEStatus.CurrentMap.SelectedNode;
+		MapNodeDO nodeDO = (MapNodeDO)Domain.PVEStatus.CurrentMap.SelectedNode;
 		
 		// Easing happens only when the transition info holds a string that parses as true. A value
 		// that does not parse makes bool.Parse throw.
@@ -1396,7 +1396,7 @@ public class BattleMatchmakingScreenGS : GameState
         List<RuneDO> activeRunes = Domain.Runes.GetActiveRunes();
 		foreach(RuneDO runeDo in activeRunes)
 		{
-			playerRune = View.Elements.RuneContainer.PushListItemWithAllocatedElement<RuneSmartElements>(_runeSmartObjectPool.GetElement());
+			playerRune = View.Elements.PlayerRuneContainer.PushListItemWithAllocatedElement<RuneSmartElements>(_runeSmartObjectPool.GetElement());
 			ResourceCacheUtil.LoadTextureIntoIGUIImage(runeDo.RuneDef.Icon, playerRune.RuneImage, _textureHandles);
 		}
 
@@ -1407,12 +1407,12 @@ public class BattleMatchmakingScreenGS : GameState
 		
 		for(int i = 0; i < missingRunes; i++)
 		{
-			playerRune = View.Elements.RuneContainer.PushListItemWithAllocatedElement<RuneSmartElements>(_runeSmartObjectPool.GetElement());
+			playerRune = View.Elements.PlayerRuneContainer.PushListItemWithAllocatedElement<RuneSmartElements>(_runeSmartObjectPool.GetElement());
 			ResourceCacheUtil.LoadTextureIntoIGUIImage("tex.add_rune_slot", playerRune.RuneImage, _textureHandles);
 			playerRune.RuneImage.clickCallback += OnPlayerRuneClick;
 		}
 		
-		View.Elements.RuneContainer.RefreshRectAfterOneFrame();
+		View.Elements.PlayerRuneContainer.RefreshRectAfterOneFrame();
 	}
 	
 	private void OnPlayerRuneClick(iGUI.iGUIElement element)

@@ -218,8 +218,8 @@ public class BattleResultsPopupGS : GameState
 			
 			if (pvpTrophyReward != 0)
 			{
-				BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.rewardsContainer, GetRewardPrefab(rewardIndex++));
-				smartReward.SetData(pvpTrophyReward, "tex.trophy");
+				BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.BattleResultsPopup_rewardsContainer, GetRewardPrefab(rewardIndex++));
+				smartReward.SetData("tex.trophy", pvpTrophyReward);
 				smartReward.Show();
 			}
 		}
@@ -248,7 +248,7 @@ public class BattleResultsPopupGS : GameState
 			// shows 50 plus 10.
 			int postRunesXpAmount = Domain.Leveling.PlayerXpPost - Domain.Leveling.PlayerXpPre - Domain.BattleResult.XpRuneBonus;
 			int runesXpAmount = Domain.BattleResult.XpRuneBonus;
-			BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.rewardsContainer, GetRewardPrefab(rewardIndex++));
+			BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.BattleResultsPopup_rewardsContainer, GetRewardPrefab(rewardIndex++));
 			smartReward.gameObject.name =  "2-" + smartReward.gameObject.name;
 			smartReward.SetDataAndAnimate(postRunesXpAmount, XP_ICON,runesXpAmount);
 			smartReward.Show();
@@ -269,9 +269,9 @@ public class BattleResultsPopupGS : GameState
 			}
 			else
 			{
-				BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.rewardsContainer, GetRewardPrefab(rewardIndex++));
+				BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.BattleResultsPopup_rewardsContainer, GetRewardPrefab(rewardIndex++));
 				smartReward.gameObject.name =  "3-" + smartReward.gameObject.name;
-				smartReward.SetData(reward.Quantity, CurrencyEnumHelper.GetIconFromEnum((CurrencyEnum) reward.CurrencyType));
+				smartReward.SetData(CurrencyEnumHelper.GetIconFromEnum((CurrencyEnum) reward.CurrencyType), reward.Quantity);
 				smartReward.Show();
 			}
 		}
@@ -279,7 +279,7 @@ public class BattleResultsPopupGS : GameState
 		// No gold row is shown when there is no gold battle award, even if a rune bonus exists.
 		if (gold > 0)
 		{
-			BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.rewardsContainer, GetRewardPrefab(rewardIndex++));
+			BattleResultsRewardSmartElements smartReward = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsRewardSmartElements>(view.Elements.BattleResultsPopup_rewardsContainer, GetRewardPrefab(rewardIndex++));
 			smartReward.gameObject.name =  "1-" + smartReward.gameObject.name;
 			smartReward.SetDataAndAnimate(gold, CurrencyEnumHelper.GetIconFromEnum(CurrencyEnum.Gold), runesBonus);
 			smartReward.Show();
@@ -368,20 +368,20 @@ public class BattleResultsPopupGS : GameState
 				continue;
 			}
 
-			BattleResultsUnitSmartElements smart = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsUnitSmartElements>(view.Elements.rosterContainer, GetUnitPrefab(i));
+			BattleResultsUnitSmartElements smart = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsUnitSmartElements>(view.Elements.BattleResultsPopup_rosterContainer, GetUnitPrefab(i));
 			unitSmartObjects.Add(smart);
 			smart.SetData(leveling);
 		}
 
 		if (giantLeveling != null)
 		{
-			BattleResultsUnitSmartElements smart = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsUnitSmartElements>(view.Elements.rosterContainer, GetUnitPrefab(giantLevelingPosition));
+			BattleResultsUnitSmartElements smart = SmartObjectUtil.PushListItemWithAllocatedElement<BattleResultsUnitSmartElements>(view.Elements.BattleResultsPopup_rosterContainer, GetUnitPrefab(giantLevelingPosition));
 			unitSmartObjects.Add(smart);
 			smart.SetData(giantLeveling);
 		}
 		
 		// set the width of the container
-		view.Elements.rosterContainer.setWidth(unitCount * view.Elements.rosterContainer.rect.height);
+		view.Elements.BattleResultsPopup_rosterContainer.setWidth(unitCount * view.Elements.BattleResultsPopup_rosterContainer.rect.height);
 		
 		SmartObjectUtil.RefreshRectAfterOneFrame ( view.Elements.BattleResultsContainer );
 	}

@@ -113,6 +113,15 @@ public class BattleResultsRewardSmartElements : Elements
 	}
 	
 	/// <summary>
+	/// Shows the icon and counts up to the base amount, then the bonus on top.
+	/// </summary>
+	public void SetDataAndAnimate(int baseAmount, string iconName, int bonusAmount)
+	{
+		SetData(iconName, baseAmount);
+		AnimateData(baseAmount, bonusAmount);
+	}
+
+	/// <summary>
 	/// Builds the count-up steps. It always starts at 0, then counts to the base amount if it is
 	/// non-zero, then to base plus bonus in green if the bonus is positive. Example: base 100 and
 	/// bonus 50 give 0, then 100, then 150 in green.

@@ -131,7 +131,7 @@ public class BattleScreenGS : GameState
         AudioPoolSystem.Instance.StartCombatMusic();
         // Unit controllers are found only at this moment; units spawned later are not reoriented
         // during camera transitions.
-        _unitControllerList = (UnitActionsController[])FindObjectsOfType(typeof(UnitActionsController));
+        _unitControllerList = (UnitActionsController[])UnityEngine.Object.FindObjectsOfType(typeof(UnitActionsController));
     }
 
     protected void SetupIcons()

@@ -20,7 +20,12 @@ public class BattleSystem : ILoggable
     [Inject]
     private MissionsHelper _missionsHelper;
 
-    public BattleScreenView view;
+    public ScreenElements view = new ScreenElements();
+
+    /// <summary>
+    /// The battle screen's elements the battle writes to, from the screen view or the game state's view.
+    /// </summary>
+    public class ScreenElements { public BattleScreenElements Elements; }
     public ResourceCollection BattleMessageTextureCollection;
     public CombatGridComponent CombatGrid;
     private BattleSystemData _battleData;
@@ -352,13 +357,23 @@ public class BattleSystem : ILoggable
     /// If playback throws, the error is logged and completedCallback is still invoked so that the
     /// caller is not left waiting.
     /// </summary>
-    public void ReplayBattle(BattleScreenView battleScreenView, Action<float> battleTimeScaleFactor,  Action completedCallback)
+    public void ReplayBattle(View<BattleScreenElements> battleScreenView, Action<float> battleTimeScaleFactor, Action completedCallback)
+    {
+        ReplayBattle(battleScreenView.Elements, battleTimeScaleFactor, completedCallback);
+    }
+
+    public void ReplayBattle(BattleScreenView battleScreenView, Action<float> battleTimeScaleFactor, Action completedCallback)
+    {
+        ReplayBattle(battleScreenView.Elements, battleTimeScaleFactor, completedCallback);
+    }
+
+    private void ReplayBattle(BattleScreenElements battleScreenView, Action<float> battleTimeScaleFactor,  Action completedCallback)
     {
         try
         {
             _replayComplete = completedCallback;
             _setBattleTimeScaleFactor = battleTimeScaleFactor;
-            view = battleScreenView;
+            view.Elements = battleScreenView.Elements;
 
             ReplayCore.SetBattleSystem(this);
             ReplayCore.PlayBattle(_battleData, _battleUnits, _replayComplete);

@@ -27,7 +27,7 @@ public class PVENodeCompletionScreenGS : GameState
 		view.Root.opacity = 0.0f;
 
 		// Clickcatcher
-		view.Elements.ClickCatcherImage.clickCallback = OnClickCatcher;
+		view.Elements.WholeScreenButton.clickCallback = OnClickCatcher;
 
 		loadWaiter.Called(ViewReady);
 	}

@@ -96,6 +96,11 @@ public class PVEStatusDO : DomainObject
 		}
 	}
 
+	/// <summary>
+	/// A node progression the battle map still has to animate; the map clears it once played.
+	/// </summary>
+	public bool PendingProgressAnimation { get; set; }
+
 	public int LastCompletedStep
 	{
 		set

@@ -103,6 +103,11 @@ public class PVPMatchmakingScreenElements : Elements, ILoggable {
 
 
 	[HideInInspector]				public iGUIButton 			MatchmakingInfoButton;
+	[HideInInspector]				public iGUIButton			returnButton;
+	[HideInInspector]				public iGUIButton			overlayButton;
+	[HideInInspector]				public iGUIContainer		timerContainer;
+	[HideInInspector]				public iGUILabel			timerLabel;
+	[HideInInspector]				public iGUIContainer		LevelContainer;
 
 	// Runes
 	[HideInInspector]				public iGUIImage			PlayerRune1;														

@@ -16,4 +16,9 @@ public static class SmartObjectListExtensions
     {
         return SmartObjectUtil.PushListItemSilent<TElements>(containerElement, listItemPrefab, instancedObject, insertIdx);
     }
+
+    public static void RefreshRectAfterOneFrame(this iGUIElement containerElement)
+    {
+        SmartObjectUtil.RefreshRectAfterOneFrame(containerElement);
+    }
 }
