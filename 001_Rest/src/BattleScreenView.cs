@@ -376,7 +376,7 @@ public class BattleScreenView : ScreenView
 
                 // Until the FTUE is complete, a generic localized label replaces the player's
                 // name.
-                string playerName = _ftueManager.FtueState != FTUE_STATE.COMPLETE ? _localizationManager.Localize("BATTLE_SUMMARY_PLAYER") : _domain.Player.Name;
+                string playerName = _ftueManager.FtueState != FTUEManager.FTUEState.Complete ? _localizationManager.Localize("BATTLE_SUMMARY_PLAYER") : _domain.Player.Name;
                 string opponentName = string.Empty;
 
                 if (_currentBattleMode == BattleMode.PVE)

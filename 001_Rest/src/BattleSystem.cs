@@ -367,13 +367,13 @@ public class BattleSystem : ILoggable
         ReplayBattle(battleScreenView.Elements, battleTimeScaleFactor, completedCallback);
     }
 
-    private void ReplayBattle(BattleScreenElements battleScreenView, Action<float> battleTimeScaleFactor,  Action completedCallback)
+    private void ReplayBattle(BattleScreenElements battleScreenElements, Action<float> battleTimeScaleFactor,  Action completedCallback)
     {
         try
         {
             _replayComplete = completedCallback;
             _setBattleTimeScaleFactor = battleTimeScaleFactor;
-            view.Elements = battleScreenView.Elements;
+            view.Elements = battleScreenElements;
 
             ReplayCore.SetBattleSystem(this);
             ReplayCore.PlayBattle(_battleData, _battleUnits, _replayComplete);
