@@ -97,7 +97,8 @@ public class PVEStatusDO : DomainObject
 	}
 
 	/// <summary>
-	/// A node progression the battle map still has to animate; the map clears it once played.
+	/// A node progression the battle map still has to animate: the node completion screen sets it,
+	/// the map clears it once played.
 	/// </summary>
 	public bool PendingProgressAnimation { get; set; }
 
