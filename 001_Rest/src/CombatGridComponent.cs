@@ -10,6 +10,20 @@ public class CombatGridComponent : GridComponent
     public CombatPositionComponent[] OpponentPositions;
     public CombatPositionComponent PlayerGiantPosition;
     public CombatPositionComponent OpponentGiantPosition;
+    /// <summary>
+    /// The plugs that close the player's cells; the formation screen shows them when the squad is full.
+    /// </summary>
+    public GameObject[] Plugs;
+
+    public void ShowAllPlugs()
+    {
+        foreach (GameObject plug in Plugs) plug.SetActive(true);
+    }
+
+    public void HideAllPlugs()
+    {
+        foreach (GameObject plug in Plugs) plug.SetActive(false);
+    }
 
     /// <summary>
     /// The player's marker for the cell, or null when the grid has none there.
