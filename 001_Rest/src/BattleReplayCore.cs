@@ -1794,7 +1794,7 @@ public class BattleReplayCore
 
 	    // Handles that are not found are skipped, so a rune with a missing top icon still shows
 	    // its message.
-	    foreach (ResourceHandle handle in rune.TopIcons.Select(_runeIcons.GetFirst))
+	    foreach (ResourceHandle handle in _runeIcons.GetFirst(rune.TopIcons))
         {
             if (handle != null)
             {

@@ -67,7 +67,7 @@ public class PVENodeCompletionScreenView : ScreenView
 		// 0 gold.
 		foreach (CurrencyRewardDO currencyReward in _domain.BattleResult.Opponent.CurrencyRewards)
 		{
-			if (currencyReward.RewardReason == CurrencyRewardDO.RewardReasonCode.BATTLE_AWARD && currencyReward.CurrencyType == Currency.GOLD)
+			if (currencyReward.RewardReason == CurrencyRewardDO.RewardReasonCode.BATTLE_AWARD && currencyReward.CurrencyType == DataEnums.CURRENCY_TYPE_COINS)
 			{
 				num = currencyReward.Quantity;
 			}
