@@ -218,11 +218,7 @@ public class BaseUnitDragPanelScreen : GameState, ILoggable
 
         this.draggingRosterUnitIcon = null;
 
-<<<<<<< HEAD
         UnityEngine.Object.Destroy(this.draggingRoot.gameObject);
-=======
-        Object.Destroy(this.draggingRoot.gameObject);
->>>>>>> h-legacy
     }
 
     /// <summary>
