@@ -73,7 +73,7 @@ public class DebugOptionsScreenGS : GameState {
 		UpdatePurchaseOptions();
 
 		view.Elements.LogErrorPopupSwitch.valueChangeCallback += DebugLogErrorChanged;
-		view.Elements.LogErrorPopupSwitch.value = MessageManager.Instance.GetDebugLorErrorAsPopup();
+		view.Elements.LogErrorPopupSwitch.value = MessageManager.Instance.GetDebugLogErrorAsPopup();
 		
 		view.Elements.LanguageDropDownList.removeAll();
 		// Index 0 is the "NONE" entry, so language codes sit at index 1 and up. LanguageChanged
@@ -165,7 +165,7 @@ public class DebugOptionsScreenGS : GameState {
 
 	private void DebugLogErrorChanged(iGUIElement element = null) {
 		iGUISwitch switchElement = element as iGUISwitch;
-		MessageManager.Instance.SetDebugLorErrorAsPopup(switchElement.value);
+		MessageManager.Instance.SetDebugLogErrorAsPopup(switchElement.value);
 	}
 	private void DevStoreSwitchChanged(iGUIElement element = null) {
 		iGUISwitch switchElement = element as iGUISwitch;

@@ -265,6 +265,15 @@ public class FTUEManager : MonoBehaviour, ILoggable
     }
 
     /// <summary>
+    /// Shows the guide's last about screen again (the encyclopedia's about tab); this build has
+    /// no guide screen, so nothing comes on screen.
+    /// </summary>
+    public void ShowMostRecentAboutScreen()
+    {
+        this.Log("About screen: " + _pveAboutHeader);
+    }
+
+    /// <summary>
     /// Shows the guide's explanation of a screen the first time it opens, then calls back. No
     /// explanation is on screen in this build, so the callback runs at once.
     /// </summary>
