@@ -738,7 +738,7 @@ public class MainScreenView : ScreenView
 	{
 		// Check for unclaimed mission status and game events, if we have any, show that instead of
 		// the trophy badge delta.
-		List<MissionStatusDO> unclaimedMissionsList = _domain.MissionStatus.GetUnclaimedMissions();
+		List<MissionDO> unclaimedMissionsList = _domain.MissionStatus.GetUnclaimedMissions();
 		List<GameEventDO> unclaimedEventsList = _domain.GameEvents.GetUnclaimedEvents();
 
 		int unclaimedMissionCount = unclaimedMissionsList.Count;
