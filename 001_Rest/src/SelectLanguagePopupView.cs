@@ -127,7 +127,7 @@ public class SelectLanguagePopupView : PopupView {
         this.Elements.MainListBox.setScrollPosition(Vector2.zero);
         
         foreach(KeyValuePair<int, string> pair in _AllLanguages) {
-            LanguageListSmartElements smartItem = SmartObjectUtil.PushListItemSilent<LanguageListSmartElements>(this.Elements.MainListBox, _languageListSmartItemPrefab);
+            LanguageListSmartElements smartItem = this.Elements.MainListBox.PushListItemSilent<LanguageListSmartElements>(_languageListSmartItemPrefab);
 
             smartItem.SelectButton.clickUpCallback = OnLanguageSelect;
             // OnOK casts this back to LanguageType, so it must stay the enum's int value.
