@@ -97,13 +97,13 @@ public class GuildCreatePopupElements : Elements
     public iGUIButton SaveButton;
 
     [HideInInspector]
-    public iGUIButton StatusApplicationOnlyButton;
+    public iGUIToggleButton StatusApplicationOnlyButton;
 
     [HideInInspector]
-    public iGUIButton StatusClosedButton;
+    public iGUIToggleButton StatusClosedButton;
 
     [HideInInspector]
-    public iGUIButton StatusOpenButton;
+    public iGUIToggleButton StatusOpenButton;
 
     [HideInInspector]
     public iGUILabel TitleLabel;
