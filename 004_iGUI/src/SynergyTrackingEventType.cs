@@ -209,4 +209,42 @@ public enum SynergyTrackingEventType
 	SESSION_END = EVT_APP_SESSION_END,
 	GAME_END = EVT_APPEND_NORMALLY,
 	CUSTOM = EVT_APP_SESSION_TIME,
+	/// <summary>
+	/// Names the RIVER session (Rest.RiverModule) logs its mandatory events under, joined to the
+	/// app start, session and app end codes above.
+	/// </summary>
+	EVENT_APPSTARTED = EVT_APPSTART_NORMALLY,
+	EVENT_APPUPDATED = EVT_APPSTART_AFTERUPGRADE,
+	EVENT_APPSTARTED_AFTERINSTALL = EVT_APPSTART_AFTERINSTALL,
+	EVENT_RESUMED = EVT_APP_SESSION_START,
+	EVENT_ACTIVE_TIME_SECONDS = EVT_APP_SESSION_TIME,
+	EVENT_EXITED_TO_LOBBY = EVT_APPEND_NORMALLY,
+	EVENT_CLOSED = EVT_APP_SESSION_END,
+	/// <summary>
+	/// The game's own events, named by their code (T40011 is 40011) where the name gives one.
+	/// Missions pay gold as free and gems as paid credits (40011, 40012).
+	/// </summary>
+	T_undefined = EVT_UNDEFINED,
+	T40011_GoldEarnedMissions = EVT_IGE_FREE_CREDITS_EARNED,
+	T40012_GemsEarnedMissions = EVT_IGE_PAID_CREDITS_EARNED,
+	T40018_BuySquadSlot = 40018,
+	T2492_AchievementClaimed = 2492,
+	/// <summary>
+	/// Hero levelling events take the codes of the game block that EASP.Tracking.EventType names
+	/// (2397 EVT_HERO_XP, 2398 EVT_HERO_LVL_UP). No code is shown for the others: their numbers
+	/// are made up, above 2492 and clear of every code the game names.
+	/// </summary>
+	Synergy_LevelingHero_Iterate = 2397,
+	Synergy_LevelingHero_LevelUp = 2398,
+	Synergy_LevelingHero_Completion = 2493,
+	Synergy_Level_Completion = 2494,
+	Synergy_Event_BannerEarned = 2495,
+	Synergy_Nexus_NodeEnd = 2496,
+	Synergy_Nexus_NodeDrop = 2497,
+	Synergy_Nexus_Key_Earned = 2498,
+	Synergy_AddSquadSlot = 2499,
+	Synergy_Economy_Earn_Stamina = 2500,
+	Synergy_Economy_Earn_Energy = 2501,
+	Synergy_RuneDrop = 2502,
+	BattleResultSquads = 2503,
 }
