@@ -1,6 +1,6 @@
 /// <summary>
 /// The keys the store sends its telemetry values under (as SynergyTrackingEventKey), and the codes
-/// of the screen-visit events the event popups send.
+/// of the screen-visit events the event popups send (made-up numbers, like TelemetryEvent's).
 /// </summary>
 public static class TelemetryEventKey
 {
@@ -11,6 +11,6 @@ public static class TelemetryEventKey
 	public const SynergyTrackingEventKey PlayerLevel = SynergyTrackingEventKey.Level;
 	public const SynergyTrackingEventKey Quantity = SynergyTrackingEventKey.Quantity;
 
-	public const int LEADERBOARD_VISITED = 2395;
-	public const int BATTLE_HISTORY_VISITED = 2396;
+	public const int LEADERBOARD_VISITED = 2519;
+	public const int BATTLE_HISTORY_VISITED = 2520;
 }
