@@ -210,8 +210,9 @@ public enum SynergyTrackingEventType
 	GAME_END = EVT_APPEND_NORMALLY,
 	CUSTOM = EVT_APP_SESSION_TIME,
 	/// <summary>
-	/// Names the RIVER session (Rest.RiverModule) logs its mandatory events under, joined to the
-	/// app start, session and app end codes above.
+	/// Names the other copy of the RIVER session (REST.RiverModule, RiverModule.2.cs) logs its
+	/// mandatory events under: the same codes as APP_START, APP_UPGRADE, APP_INSTALL,
+	/// SESSION_BEGIN, CUSTOM, GAME_END and SESSION_END above.
 	/// </summary>
 	EVENT_APPSTARTED = EVT_APPSTART_NORMALLY,
 	EVENT_APPUPDATED = EVT_APPSTART_AFTERUPGRADE,
