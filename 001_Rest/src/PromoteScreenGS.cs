@@ -653,7 +653,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
         _unitJustPromoted = false;
         ClearBoard(true);
 
-        GlobalUi.Instance.Top.FadeIn(0.1f);
+        GlobalUi.Instance.Top.FadeIn(null, 0.1f);
     }
 
     /// <summary>
@@ -666,7 +666,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
             _view.Elements.PromoteScreen_CancelButton.enabled = false;
             
             if (_seedUnit1 != null && _seedUnit2 != null) {
-                GlobalUi.Instance.Top.FadeOut(0.1f);
+                GlobalUi.Instance.Top.FadeOut(null, 0.1f);
 
                 AudioPoolSystem.Instance.PlayUIButtonClick();
 
@@ -1032,7 +1032,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
         UnitDetailsPopupGS detailsPopup;
         detailsPopup = PopupManager.Instance.Show<UnitDetailsPopupGS>(data) as UnitDetailsPopupGS;
         detailsPopup.PositionForDragPanelScreen = false;
-        GlobalUi.Instance.Top.FadeIn(0.1f);
+        GlobalUi.Instance.Top.FadeIn(null, 0.1f);
     }
 
     /// <summary>
