@@ -39,9 +39,9 @@ public class Config : ILoggable
     public bool GetClientFtueEnabled() { return true; }
     public string GetClientGcmSenderId() { return ""; }
     public bool GetClientLocalPushNotesEnabled() { return false; }
-    public long GetClientLocalPushNotesEnqueueThresholdTime() { return 0L; }
-    public int GetClientLocalPushNotesLapsedPlayerThresholdDays() { return 7; }
-    public long GetClientLocalPushNotesRuneOffsetTime() { return 0L; }
+    public int GetClientLocalPushNotesEnqueueThresholdTime() { return 0; }
+    public string GetClientLocalPushNotesLapsedPlayerThresholdDays() { return "7"; }
+    public int GetClientLocalPushNotesRuneOffsetTime() { return 0; }
     public bool GetClientLocalPushNotesUnclaimedEventsAnyEnabled() { return false; }
     public bool GetClientLocalPushNotesUnclaimedEventsEndEnabled() { return false; }
     public long GetClientLocalPushNotesUnclaimedEventsTimeSecs() { return 0L; }
@@ -88,7 +88,7 @@ public class Config : ILoggable
     public int GetMaxNumberOfInterstitialsShown() { return 1; }
     public int GetNewsFeedClientRefreshIntervalSeconds() { return 300; }
     public int GetNewsFeedServerRefreshIntervalSeconds() { return 3600; }
-    public float GetNexusEventParticipationWarningCutoff() { return 0f; }
+    public int GetNexusEventParticipationWarningCutoff() { return 0; }
     public int GetNexusEventWarningThreshold() { return 0; }
     public int GetNumberOfUnitsPerRosterPage() { return 12; }
     public int GetPlayerEnergyMax() { return 30; }

@@ -14,7 +14,7 @@ public static class CurrencyEnumHelper
     /// <summary>
     /// A key or voucher gives its large or small icon; an id that is none of these gives null.
     /// </summary>
-    public static string GetIconFromInventoryId(int inventoryId, bool large)
+    public static string GetIconFromInventoryId(int inventoryId, bool large = false)
     {
         if (System.Enum.IsDefined(typeof(CurrencyEnum), inventoryId))
         {

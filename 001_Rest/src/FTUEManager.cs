@@ -358,14 +358,10 @@ public class FTUEManager : MonoBehaviour, ILoggable
     }
 
     /// <summary>
-    /// The guide's explanations of the promote screen and of the last "about" screen; no guide
+    /// The guide's explanation of the promote screen; no guide
     /// screen is in this build.
     /// </summary>
     public void ShowReactivePromote()
-    {
-    }
-
-    public void ShowMostRecentAboutScreen()
     {
     }
 

@@ -50,6 +50,12 @@ public class SmartObjectUtil
 		return PushListItemSilent<TElements>(containerElement, null, instancedObject, insertIdx);
 	}
 
+	// The form that names how the container aligns the new element; the element goes at the tail.
+	public static TElements PushListItemWithAllocatedElement<TElements>(iGUIElement containerElement, GameObject instancedObject, iGUIPushElementMode pushMode) where TElements : Elements
+	{
+		return PushListItemWithAllocatedElement<TElements>(containerElement, instancedObject);
+	}
+
 	/// <summary>
 	/// Returns null and destroys the new object when it lacks a TElements component.
 	/// </summary>

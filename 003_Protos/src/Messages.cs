@@ -7065,6 +7065,16 @@ namespace Protos {
 	public enum RuneCraftingResponseCode {
 		[ProtoEnum(Value=0, Name=@"SUCCESS")]
 		SUCCESS = 0,
+		[ProtoEnum(Value=1, Name=@"EXPIRED")]
+		EXPIRED = 1,
+		[ProtoEnum(Value=2, Name=@"NO_UPGRADE")]
+		NO_UPGRADE = 2,
+		[ProtoEnum(Value=3, Name=@"RUNES_NOT_FOUND")]
+		RUNES_NOT_FOUND = 3,
+		[ProtoEnum(Value=4, Name=@"RUNE_ALREADY_ASSIGNED")]
+		RUNE_ALREADY_ASSIGNED = 4,
+		[ProtoEnum(Value=5, Name=@"RUNE_MISMATCH")]
+		RUNE_MISMATCH = 5,
 	}
 
 	[ProtoContract(Name=@"RuneDef")]

@@ -1,7 +1,3 @@
-// Waits on the domain (Domain and the classes it holds), which the telemetry classes under test
-// need to build: delete this #if and its #endif once Rest/RiverModule.cs, SynergyEmulation.cs and
-// NotificationManager.cs leave Game.csproj's lists.
-#if TELEMETRY_TESTS_WAIT_ON_DOMAIN_BUILD_REMOVE_THIS_LINE
 using System;
 using System.IO;
 using System.Linq;
@@ -150,4 +146,3 @@ public class TelemetryTests : IDisposable
         Assert.Contains(plugin.Scheduled, n => n.Reason == "REASON_INACTIVE_INVITE" && n.FireDate > DateTime.Now);
     }
 }
-#endif
