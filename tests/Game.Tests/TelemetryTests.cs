@@ -43,12 +43,16 @@ public class TelemetryTests : IDisposable
         while (true)
         {
             HttpListenerContext ctx;
-            try { ctx = _listener.GetContext(); } catch (Exception) { return; }
-            if (!TelemetryCollector.TryHandle(ctx))
+            try
             {
-                ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
+                ctx = _listener.GetContext();
+                if (!TelemetryCollector.TryHandle(ctx))
+                {
+                    ctx.Response.StatusCode = 404;
+                    ctx.Response.Close();
+                }
             }
+            catch (Exception) { return; }
         }
     }
 
