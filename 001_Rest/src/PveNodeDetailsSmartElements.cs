@@ -43,7 +43,7 @@ public class PveNodeDetailsSmartElements : Elements
 			{
 				MatchmakingRewardPrefabPool.CleanElement(item.gameObject);
 			}
-			foreach (CurrencyRewardDO reward in ((MapNodeRewardsDO)node.Rewards).NodeMasteryRewards)
+			foreach (CurrencyRewardDO reward in node.NodeCompletionRewards)
 			{
 				MatchmakingRewardSmartElements item = SmartObjectUtil.PushListItemWithAllocatedElement<MatchmakingRewardSmartElements>(RewardsContainer, MatchmakingRewardPrefabPool.GetElement());
 				item.SetData(reward.Quantity, CurrencyEnumHelper.GetIconFromEnum((CurrencyEnum)reward.CurrencyType));
