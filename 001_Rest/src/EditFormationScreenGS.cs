@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class EditFormationScreenGS : BaseUnitDragPanelScreen
 {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     private const int MIN_SQUAD_SIZE = 1;
     private const int MAX_SQUAD_SIZE = 5;
     private const int SQUAD_X_COUNT = 2;
@@ -496,7 +497,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
         var squad = Domain.Squad.GetSquadProto();
         return new Protos.UpdateSquadRequest
         {
-            Squad = squad
+            Squad = { squad }
         };
     }
 
@@ -721,7 +722,7 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
     /// </summary>
     private void SetSquad()
     {
-        List<UnitDO> unitDOs = Domain.Roster.Units;
+        List<UnitDO> unitDOs = new List<UnitDO>(Domain.Roster.Units);
         List<SquadCellDO> cells = Domain.Squad.Cells;
 
         foreach (SquadCellDO cell in cells)
@@ -745,9 +746,8 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
 
     private void PrepRosterData()
     {
-		List<UnitDO> unitDOs = Domain.Roster.Units;
-        // Sorts the domain roster list in place, which also reorders Domain.Roster.Units for other
-        // readers.
+		List<UnitDO> unitDOs = new List<UnitDO>(Domain.Roster.Units);
+        // Sorts a copy of the roster's units; Domain.Roster keeps its own order.
         unitDOs.Sort(UnitUtil.UnitSortHelper);
 		
 		foreach (UnitDO unitDO in unitDOs)

@@ -11,6 +11,7 @@ using UnityEngine;
 /// entered again.
 /// </summary>
 public class PromoteScreenGS : BaseUnitDragPanelScreen {
+    private static Domain Domain { get { return Injector.Instance.Get<Domain>(); } }
     private const string BONUS_XP_POPUP = "COMBINE_XP_BONUS_POPUP";
     private const string PERCENT_FORMAT_STRING = "+{0:N0}%";
     private const float COMBINE_BONUS_AMOUNT = 10.0f;
@@ -327,7 +328,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
     /// shares its promote group. A unit with no partner never appears.
     /// </summary>
     private void PrepRosterData() {
-        List<UnitDO> sortedUnitsForPromote = Domain.Roster.Units;
+        List<UnitDO> sortedUnitsForPromote = new List<UnitDO>(Domain.Roster.Units);
         sortedUnitsForPromote = UnitUtil.GroupSortHelper(sortedUnitsForPromote);
 
         // Build list of compatible pairs for promotion
@@ -652,7 +653,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
         _unitJustPromoted = false;
         ClearBoard(true);
 
-        GlobalUi.Instance.Top.FadeIn(0.1f);
+        GlobalUi.Instance.Top.FadeIn(null, 0.1f);
     }
 
     /// <summary>
@@ -665,7 +666,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
             _view.Elements.PromoteScreen_CancelButton.enabled = false;
             
             if (_seedUnit1 != null && _seedUnit2 != null) {
-                GlobalUi.Instance.Top.FadeOut(0.1f);
+                GlobalUi.Instance.Top.FadeOut(null, 0.1f);
 
                 AudioPoolSystem.Instance.PlayUIButtonClick();
 
@@ -1031,7 +1032,7 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
         UnitDetailsPopupGS detailsPopup;
         detailsPopup = PopupManager.Instance.Show<UnitDetailsPopupGS>(data) as UnitDetailsPopupGS;
         detailsPopup.PositionForDragPanelScreen = false;
-        GlobalUi.Instance.Top.FadeIn(0.1f);
+        GlobalUi.Instance.Top.FadeIn(null, 0.1f);
     }
 
     /// <summary>

@@ -205,4 +205,25 @@ public class RosterDO : DomainObject
         // True once the roster sits at the limit, not only above it.
         return NumberOfUnits >= maxPlayerRosterSize;
     }
+
+    // Added for the unit screens: the combine badge shows the possible promotions not yet seen
+    // (as the runes badge does), and the promote screen reads the last promotion's reply.
+    private const string NUMBER_OF_PROMOTIONS_SEEN_KEY = "NumberOfPromotionsSeen";
+
+    public Protos.PromoteUnitResponse lastPromotionResponse;
+
+    public string GetNumberOfPromotionsToShowOnBadgeString()
+    {
+        int num = GetNumberOfPromotions();
+        if (Injector.Instance.Get<LocalPrefs>(null, null).HasKey(NUMBER_OF_PROMOTIONS_SEEN_KEY))
+        {
+            num -= Injector.Instance.Get<LocalPrefs>(null, null).GetInt(NUMBER_OF_PROMOTIONS_SEEN_KEY, 0);
+        }
+        return UIUtils.BuildBadgeDisplayString(num);
+    }
+
+    public void UpdateNumberOfPromotionsSeen(int numberOfPromotions)
+    {
+        Injector.Instance.Get<LocalPrefs>(null, null).SetInt(NUMBER_OF_PROMOTIONS_SEEN_KEY, numberOfPromotions, true);
+    }
 }
