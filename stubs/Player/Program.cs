@@ -54,10 +54,19 @@ public static class Program
                 string line;
                 while (lines.TryTake(out line))
                 {
-                    int wait;
-                    if (!Run(line.Trim(), out wait))
+                    int wait = 0;
+                    try
                     {
-                        return 0;
+                        if (!Run(line.Trim(), out wait))
+                        {
+                            return 0;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        // As the engine does with a script's exception in an input event: logged, and
+                        // the player goes on.
+                        Debug.LogException(e);
                     }
                     if (wait > 0)
                     {
