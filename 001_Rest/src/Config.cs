@@ -38,7 +38,7 @@ public class Config : ILoggable
     public string GetClientFtueBattleScene() { return "env.ftue_battle_pre"; }
     public bool GetClientFtueEnabled() { return true; }
     public string GetClientGcmSenderId() { return ""; }
-    public bool GetClientLocalPushNotesEnabled() { return false; }
+    public bool GetClientLocalPushNotesEnabled() { return true; }
     public int GetClientLocalPushNotesEnqueueThresholdTime() { return 0; }
     public string GetClientLocalPushNotesLapsedPlayerThresholdDays() { return "7"; }
     public int GetClientLocalPushNotesRuneOffsetTime() { return 0; }

@@ -54,7 +54,9 @@ public class GameDataHelper
                 Faction         = new UnitFactionDO(unitDef.Faction),
                 FactionFormationBonus = unitDef.FactionFormationBonus,
                 FactionPrefab   = unitDef.FactionPrefab,
-                BasePrefab      = unitDef.BasePrefab
+                BasePrefab      = unitDef.BasePrefab,
+                // The game data carries no consume progression, so each unit gets an empty table.
+                ConsumeProgressionTable = new ConsumeProgressionTableDO()
             };
             // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
             // leaves later collections untouched.

@@ -83,6 +83,7 @@ public class InitialLoadGS : GameState, ILoggable
                                               SystemsPrefabLoader.Instance,
                                               LocalizationManager.Instance,
                                               ExternalSDKManager.Instance,
+                                              NotificationManager.Instance,
                                               GameDataLoader.Instance},
                         () => { EndProfileAndSendTelemetry(); Transition.ToState<LoginGS>(); },
                         null, false);

@@ -41,10 +41,14 @@ public class ServicesTests : IDisposable
         Injector.Reset();
     }
 
-    [Fact(Skip = "Open: the guest sign-in does not finish against the server stand-in yet")]
+    [Fact]
     public void GuestSignInThenGetPlayerFillTheDomain()
     {
         Domain domain = Injector.Instance.Get<Domain>();
+        // The game loads its definitions (InitialLoadGS) before the login.
+        bool dataLoaded = false;
+        GameDataLoader.Instance.Initialize(() => dataLoaded = true);
+        RunUntil(() => dataLoaded);
         string failure = null;
         bool signedIn = false;
         Services.AuthenticateUser(new ServiceActions { Succeeded = () => signedIn = true, Failed = e => failure = e }, AuthenticationService.AuthType.Guest, "Guest");

@@ -137,7 +137,7 @@ public class TelemetryTests : IDisposable
         Assert.Equal("kept", restored.value1);
     }
 
-    [Fact(Skip = "Open: the game schedules no reminder while the config leaves local push notes off")]
+    [Fact]
     public void NotificationsQueuedOnPauseAreHeldByThePlugin()
     {
         LocalNotificationAndroidPlugin plugin = (LocalNotificationAndroidPlugin)LocalNotificationPluginFactory.GetPlugin();
