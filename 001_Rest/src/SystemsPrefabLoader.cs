@@ -39,7 +39,7 @@ public class SystemsPrefabLoader : MonoBehaviour, IInitializable, ILoggable
 		ResourceCache.Instance.GetResources(new List<string>(SYSTEM_PREFABS_TO_LOAD), SystemsPrefabsLoaded, null, (ResourceError resError, List<object> payload) => {
 			this.LogError("Could not load systems prefabs!: " + resError);
 			if (_initializedCallback != null) _initializedCallback();}
-		);
+		, null, true);
 	}
 
 	private void SystemsPrefabsLoaded(ResourceCollection resCollection, List<object> payload)

@@ -44,7 +44,7 @@ public class MainScreenTests
         }
     }
 
-    [Fact(Skip = "Open: the audio pool is first created by a button click, before its Start fills its sources")]
+    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
     public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
         Fresh();

@@ -82,7 +82,7 @@ public class StoreTests
         return Injector.Instance.Get<Domain>();
     }
 
-    [Fact(Skip = "Open: the audio pool is first created by a button click, before its Start fills its sources")]
+    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
         Fresh();
@@ -106,7 +106,7 @@ public class StoreTests
         }
     }
 
-    [Fact(Skip = "Open: the audio pool is first created by a button click, before its Start fills its sources")]
+    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
     public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
     {
         Fresh();
@@ -167,7 +167,7 @@ public class StoreTests
         Assert.Equal(localization.Localize("ERROR_PURCHASE_FAILED"), Shown<iGUILabel>("MainMessageBody").label.text);
     }
 
-    [Fact(Skip = "Open: the audio pool is first created by a button click, before its Start fills its sources")]
+    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
     public void AnItemDearerThanTheBalanceIsRefusedWithoutAPurchase()
     {
         Fresh();

@@ -47,7 +47,7 @@ public class UnitsTests
     /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
     /// gems, and buying it unlocks it.
     /// </summary>
-    [Fact(Skip = "Open: the audio pool is first created by a button click, before its Start fills its sources")]
+    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
