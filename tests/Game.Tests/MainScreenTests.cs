@@ -44,7 +44,7 @@ public class MainScreenTests
         }
     }
 
-    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
+    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
     public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
         Fresh();
@@ -56,10 +56,10 @@ public class MainScreenTests
 
             for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
             {
-                Tap("EulaAcceptButton");
-                Tap("GuestButton");
+                if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
+                if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
                 iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
-                if (nameField != null && string.IsNullOrEmpty(nameField.value))
+                if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
                 {
                     nameField.value = "Tester";
                     nameField.triggerEvent("ValueChange");

@@ -62,10 +62,10 @@ public class StoreTests
         new GameObject("GameStart").AddComponent<GameStart>();
         for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
         {
-            Tap("EulaAcceptButton");
-            Tap("GuestButton");
+            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
+            if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
             iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
-            if (nameField != null && string.IsNullOrEmpty(nameField.value))
+            if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
             {
                 nameField.value = "Tester";
                 nameField.triggerEvent("ValueChange");
@@ -82,7 +82,7 @@ public class StoreTests
         return Injector.Instance.Get<Domain>();
     }
 
-    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
+    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
         Fresh();
@@ -106,7 +106,7 @@ public class StoreTests
         }
     }
 
-    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
+    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
     public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
     {
         Fresh();
@@ -167,7 +167,7 @@ public class StoreTests
         Assert.Equal(localization.Localize("ERROR_PURCHASE_FAILED"), Shown<iGUILabel>("MainMessageBody").label.text);
     }
 
-    [Fact(Skip = "Open: after sign-in the roster update throws (GetRosterHelper.UpdateDomain: the unit definition has no ConsumeProgressionTable), so MainInitGS.PrecacheAssets finds no current squad")]
+    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
     public void AnItemDearerThanTheBalanceIsRefusedWithoutAPurchase()
     {
         Fresh();
