@@ -167,7 +167,7 @@ public class StoreTests
         Assert.Equal(localization.Localize("ERROR_PURCHASE_FAILED"), Shown<iGUILabel>("MainMessageBody").label.text);
     }
 
-    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
+    [Fact]
     public void AnItemDearerThanTheBalanceIsRefusedWithoutAPurchase()
     {
         Fresh();
@@ -177,11 +177,13 @@ public class StoreTests
         StoreItemDO item = new StoreItemDO { Id = "pack-dear", ItemType = (int)StoreItemType.Currency };
         item.Offers.Add(new OfferDO { CurrencyType = CurrencyType.GEMS, Price = 50 });
         domain.Store.StoreItems.Add(item.Id, item);
+        AudioPoolSystem audio = AudioPoolSystem.Instance; // started before a click, as at boot
+        FrameLoop.RunFrame();
 
         injector.Get<StorePurchaseHelper>().Purchase(item.Id, PurchaseLocationEnum.None);
         FrameLoop.RunFrames(5);
 
-        Assert.Null(Shown<iGUIButton>("ConfirmGemSpendConfirmButton"));
+        Assert.Null(Shown<iGUIContainer>("ConfirmGemSpendContainer"));
         Assert.Null(domain.PurchasingItem.ItemId);
         Assert.Equal(10, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
         Assert.Equal(injector.Get<LocalizationManager>().Localize("MESSAGE_CANT_AFFORD_HEADER"), Shown<iGUILabel>("MainMessageTitle").label.text);
