@@ -80,7 +80,7 @@ public class NotificationManager : MonoBehaviour, IInitializable, ILifecycleAwar
 	private static NotificationManager _instance;
 
 	public static NotificationManager Instance {
-		get { return _instance ?? (_instance = Injector.Instance.Get<NotificationManager>()); }
+		get { return _instance != null ? _instance : (_instance = Injector.Instance.Get<NotificationManager>()); }
 	}
 
 	// private
