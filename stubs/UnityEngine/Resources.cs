@@ -2,7 +2,7 @@
 // Resources/ folder, copied beside the program). A prefab is a text file <path>.prefab naming its
 // components, one a line, with "  field: value" lines under a component to set its fields. Any
 // other <path>.<ext> file loads as a TextAsset. Art that is not there loads as a blank placeholder
-// of the asked type; a missing prefab loads as null.
+// of the asked type (a missing unit, env or vfx prefab as a blank object); a missing view loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +32,24 @@ namespace UnityEngine
 				if (prefab != null && typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
 				if (!IsArt(type)) return null;
 			}
-			return IsArt(type) ? Placeholder(path, type) : null;
+			if (IsArt(type)) return Placeholder(path, type);
+			// A model, environment or effect (the game names its assets "kind.name") that is not
+			// shipped is art too: a blank object, or a blank texture/clip for an untyped load.
+			Type art = ArtKind(path);
+			return art != null && type.IsAssignableFrom(art) ? Placeholder(path, art) : null;
+		}
+
+		static Type ArtKind(string path)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			int dot = name.IndexOf('.');
+			switch (dot < 0 ? "" : name.Substring(0, dot))
+			{
+				case "unit": case "env": case "vfx": return typeof(GameObject);
+				case "tex": return typeof(Texture2D);
+				case "audio": return typeof(AudioClip);
+				default: return null;
+			}
 		}
 
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
@@ -95,8 +112,15 @@ namespace UnityEngine
 
 		internal static Object Placeholder(string path, Type type)
 		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(GameObject))
+			{
+				GameObject.s_creatingAsset = true;
+				try { s_placeholders.Add(new GameObject(name)); } finally { GameObject.s_creatingAsset = false; }
+				return s_placeholders[s_placeholders.Count - 1];
+			}
 			Object o = (Object)Activator.CreateInstance(type, true);
-			o.name = path.Substring(path.LastIndexOf('/') + 1);
+			o.name = name;
 			s_placeholders.Add(o);
 			return o;
 		}

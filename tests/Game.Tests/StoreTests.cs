@@ -82,7 +82,7 @@ public class StoreTests
         return Injector.Instance.Get<Domain>();
     }
 
-    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
+    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, which throws a NullReferenceException on entering and is not shown")]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
         Fresh();
@@ -106,7 +106,7 @@ public class StoreTests
         }
     }
 
-    [Fact(Skip = "Open: MainInitGS waits for all its precache loads, and the unit prefabs (unit.unit_N, unit.placeholder_unit), the unit thumbnails (tex.thumb_unit_N, loaded untyped by LocalAssetLoader) and the scene env.mainscreen_pre are not under Resources, so those loads fail and MainScreenGS is never entered")]
+    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, which throws a NullReferenceException on entering and is not shown")]
     public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
     {
         Fresh();

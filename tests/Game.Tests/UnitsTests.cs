@@ -47,7 +47,7 @@ public class UnitsTests
     /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
     /// gems, and buying it unlocks it.
     /// </summary>
-    [Fact(Skip = "Open: the seed player has finished the FTUE, so login asks for a name and the EULA, which this test does not answer (it taps only GuestButton); past them MainInitGS stalls on the unit prefabs, thumbnails and env.mainscreen_pre that are not under Resources (see MainScreenTests)")]
+    [Fact(Skip = "Open: the seed player has finished the FTUE, so login asks for a name and the EULA, which this test does not answer (it taps only GuestButton); past them MainScreenGS throws on entering")]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
