@@ -44,7 +44,7 @@ public class MainScreenTests
         }
     }
 
-    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, which throws a NullReferenceException on entering and is not shown")]
+    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, whose CreateScene finds no MainScreenGrid in the blank main-screen environment (env.mainscreen_pre is not shipped) and throws, so it is not shown")]
     public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
         Fresh();

@@ -82,7 +82,7 @@ public class StoreTests
         return Injector.Instance.Get<Domain>();
     }
 
-    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, which throws a NullReferenceException on entering and is not shown")]
+    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, whose CreateScene finds no MainScreenGrid in the blank main-screen environment (env.mainscreen_pre is not shipped) and throws, so it is not shown")]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
         Fresh();
@@ -106,7 +106,7 @@ public class StoreTests
         }
     }
 
-    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, which throws a NullReferenceException on entering and is not shown")]
+    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, whose CreateScene finds no MainScreenGrid in the blank main-screen environment (env.mainscreen_pre is not shipped) and throws, so it is not shown")]
     public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
     {
         Fresh();
