@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Moves the main camera along named transitions (keyed by state or view type name, or a custom
-/// name). The transitions are set up on the scene's object; a name with no transition data ends at
-/// once, calling its show and complete callbacks in that order.
+/// name). The transitions are set up on the scene's object, and with no scene they are read from
+/// the data file Resources/camera_transitions (one name a line); a name with no transition data ends
+/// at once, calling its show and complete callbacks in that order.
 /// </summary>
 public class CameraTransitionManager : MonoBehaviour, ILoggable
 {
@@ -35,6 +36,23 @@ public class CameraTransitionManager : MonoBehaviour, ILoggable
     public static CameraTransitionManager Instance
     {
         get { return _instance != null ? _instance : (_instance = Injector.Instance.Get<CameraTransitionManager>()); }
+    }
+
+    void Awake()
+    {
+        TextAsset file = Resources.Load<TextAsset>("camera_transitions");
+        if (Transitions.Length == 0 && file != null)
+        {
+            List<TransitionData> transitions = new List<TransitionData>();
+            foreach (string line in file.text.Split('\n'))
+            {
+                if (line.Trim().Length > 0 && !line.StartsWith("#"))
+                {
+                    transitions.Add(new TransitionData { Name = line.Trim() });
+                }
+            }
+            Transitions = transitions.ToArray();
+        }
     }
 
     public bool ContainsTransitionData(string name)

@@ -36,18 +36,20 @@ namespace UnityEngine
 		public AndroidJavaException(string message) : base(message) { }
 	}
 
-	// No Java runtime here: calls do nothing and answer the default (null, 0, false).
+	// No Java runtime here: calls do nothing and answer the default (0, false, null; a blank Java
+	// object where an object is asked for).
 	public class AndroidJavaObject : IDisposable
 	{
+		static T Answer<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T); }
 		public AndroidJavaObject(string className, params object[] args) { }
 		internal AndroidJavaObject() { }
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T Call<T>(string methodName, params object[] args) { return Answer<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(); }
+		public T Get<T>(string fieldName) { return Answer<T>(); }
 		public void Set<T>(string fieldName, T val) { }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return Answer<T>(); }
 		public void SetStatic<T>(string fieldName, T val) { }
 		public IntPtr GetRawObject() { return IntPtr.Zero; }
 		public IntPtr GetRawClass() { return IntPtr.Zero; }

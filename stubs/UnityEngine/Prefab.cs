@@ -16,7 +16,10 @@ namespace UnityEngine
 	{
 		const int MaxBlankDepth = 3;
 
-		// A prefab file: one component type name a line; "  field: value" under a component sets a field.
+		// A prefab file: one component type name a line; "  field: value" under a component sets a field
+		// (for an engine-object field, or an array or list of them, the value names child objects by
+		// their paths, space separated); "> Path/To/Child" puts the lines after it on that child
+		// object (made if missing), "> " alone on the root again.
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -24,34 +27,82 @@ namespace UnityEngine
 			try
 			{
 				root = new GameObject(name);
+				GameObject target = root;
 				Component current = null;
+				List<Action> references = new List<Action>();
 				foreach (string raw in File.ReadAllLines(file))
 				{
 					if (raw.Trim().Length == 0 || raw.TrimStart().StartsWith("#")) continue;
+					if (raw.StartsWith(">"))
+					{
+						target = Child(root, raw.Substring(1).Trim());
+						current = null;
+						continue;
+					}
 					if (char.IsWhiteSpace(raw[0]))
 					{
 						int colon = raw.IndexOf(':');
 						if (current == null || colon < 0) { Debug.LogError(file + ": cannot read line '" + raw + "'"); continue; }
-						SetField(current, raw.Substring(0, colon).Trim(), raw.Substring(colon + 1).Trim(), file);
+						SetField(root, current, raw.Substring(0, colon).Trim(), raw.Substring(colon + 1).Trim(), file, references);
 						continue;
 					}
 					Type type = TypeFinder.Find(raw.Trim());
 					if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError(file + ": no component type '" + raw.Trim() + "'"); current = null; continue; }
-					current = root.GetComponent(type);
-					if (current == null || current.GetType() != type) current = root.AddComponent(type);
+					current = target.GetComponent(type);
+					if (current == null || current.GetType() != type) current = target.AddComponent(type);
 				}
-				foreach (Component c in root.m_components.ToArray())
+				foreach (Action reference in references) reference();
+				foreach (Component c in root.GetComponentsInChildren<Component>(true))
 					if (!(c is Transform)) FillBlanks(c, 1, new HashSet<Type> { c.GetType() });
 			}
 			finally { GameObject.s_creatingAsset = false; }
 			return root;
 		}
 
-		static void SetField(Component c, string fieldName, string value, string file)
+		static GameObject Child(GameObject root, string path)
+		{
+			GameObject at = root;
+			foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				Transform child = at.transform.Find(part);
+				if (child == null)
+				{
+					child = new GameObject(part).transform;
+					child.SetParent(at.transform, false);
+				}
+				at = child.gameObject;
+			}
+			return at;
+		}
+
+		// The child object at the path, or its component of the type (added if missing).
+		static Object Reference(GameObject root, string path, Type type)
+		{
+			GameObject go = Child(root, path);
+			if (type == typeof(GameObject)) return go;
+			if (type == typeof(Transform)) return go.transform;
+			return go.GetComponent(type) ?? go.AddComponent(type);
+		}
+
+		static void SetField(GameObject root, Component c, string fieldName, string value, string file, List<Action> references)
 		{
 			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
 			if (f == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no field '" + fieldName + "'"); return; }
 			Type t = f.FieldType;
+			Type element = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : t;
+			if (typeof(Object).IsAssignableFrom(element))
+			{
+				string[] paths = value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				references.Add(() =>
+				{
+					Object[] objects = paths.Select(p => Reference(root, p, element)).ToArray();
+					if (t == element) { f.SetValue(c, objects.FirstOrDefault()); return; }
+					Array array = Array.CreateInstance(element, objects.Length);
+					Array.Copy(objects, array, objects.Length);
+					f.SetValue(c, t.IsArray ? array : Activator.CreateInstance(t, array));
+				});
+				return;
+			}
 			object v;
 			if (t == typeof(string)) v = value;
 			else if (t == typeof(bool)) v = bool.Parse(value);

@@ -2,7 +2,8 @@
 // Resources/ folder, copied beside the program). A prefab is a text file <path>.prefab naming its
 // components, one a line, with "  field: value" lines under a component to set its fields. Any
 // other <path>.<ext> file loads as a TextAsset. Art that is not there loads as a blank placeholder
-// of the asked type (a missing unit, env or vfx prefab as a blank object); a missing view loads as null.
+// of the asked type (a missing env or vfx prefab as a blank object); a missing view, or a missing unit
+// model (the game loads its placeholder unit instead), loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +34,7 @@ namespace UnityEngine
 				if (!IsArt(type)) return null;
 			}
 			if (IsArt(type)) return Placeholder(path, type);
-			// A model, environment or effect (the game names its assets "kind.name") that is not
+			// An environment or effect (the game names its assets "kind.name") that is not
 			// shipped is art too: a blank object, or a blank texture/clip for an untyped load.
 			Type art = ArtKind(path);
 			return art != null && type.IsAssignableFrom(art) ? Placeholder(path, art) : null;
@@ -45,7 +46,7 @@ namespace UnityEngine
 			int dot = name.IndexOf('.');
 			switch (dot < 0 ? "" : name.Substring(0, dot))
 			{
-				case "unit": case "env": case "vfx": return typeof(GameObject);
+				case "env": case "vfx": return typeof(GameObject);
 				case "tex": return typeof(Texture2D);
 				case "audio": return typeof(AudioClip);
 				default: return null;

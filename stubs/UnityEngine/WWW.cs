@@ -1,5 +1,6 @@
 // Stands in for the engine's WWW and WWWForm: real HTTP through HttpClient. A request with a body
 // is a POST, one without (null or empty) a GET; a coroutine that yields it resumes when isDone.
+// One connection a server, so a server is asked, and answers, in the order the requests were made.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient s_client = new HttpClient();
+		static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler { MaxConnectionsPerServer = 1 });
 
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];

@@ -15,6 +15,8 @@ public class MainScreenTests
     static void Fresh()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "main-tests-" + Guid.NewGuid()));
+        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
+        ResourceCache.Instance.Reset();
         FrameLoop.Reset();
         Injector.Reset();
     }
@@ -44,7 +46,7 @@ public class MainScreenTests
         }
     }
 
-    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, whose CreateScene finds no MainScreenGrid in the blank main-screen environment (env.mainscreen_pre is not shipped) and throws, so it is not shown")]
+    [Fact]
     public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
         Fresh();

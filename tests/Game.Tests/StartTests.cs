@@ -19,6 +19,8 @@ public class StartTests
     static void Fresh()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid()));
+        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
+        ResourceCache.Instance.Reset();
         FrameLoop.Reset();
         Injector.Reset();
     }

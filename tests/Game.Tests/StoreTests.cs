@@ -19,6 +19,8 @@ public class StoreTests
     static void Fresh()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "store-tests-" + Guid.NewGuid()));
+        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
+        ResourceCache.Instance.Reset();
         FrameLoop.Reset();
         Injector.Reset();
     }
@@ -82,7 +84,7 @@ public class StoreTests
         return Injector.Instance.Get<Domain>();
     }
 
-    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, whose CreateScene finds no MainScreenGrid in the blank main-screen environment (env.mainscreen_pre is not shipped) and throws, so it is not shown")]
+    [Fact]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
         Fresh();
@@ -106,7 +108,7 @@ public class StoreTests
         }
     }
 
-    [Fact(Skip = "Open: sign-in now reaches MainScreenGS, whose CreateScene finds no MainScreenGrid in the blank main-screen environment (env.mainscreen_pre is not shipped) and throws, so it is not shown")]
+    [Fact]
     public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
     {
         Fresh();

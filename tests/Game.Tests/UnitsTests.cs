@@ -47,7 +47,7 @@ public class UnitsTests
     /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
     /// gems, and buying it unlocks it.
     /// </summary>
-    [Fact(Skip = "Open: the seed player has finished the FTUE, so login asks for a name and the EULA, which this test does not answer (it taps only GuestButton); past them MainScreenGS throws on entering")]
+    [Fact(Skip = "Open: the squad screen's unit and gear filters and its grid find no children they need in the flat view (GearFilterElements.Awake, GridLayout)")]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
@@ -55,13 +55,20 @@ public class UnitsTests
         {
             server.Start();
             ServerSettings.BaseUrl = server.BaseUrl;
+            // The game's resource cache outlives its objects, which the frame loop's reset destroys.
+            ResourceCache.Instance.Reset();
             FrameLoop.Reset();
             Injector.Reset();
 
+            // A first start signs in as guest by itself and asks for a name and the EULA.
             new GameObject("GameStart").AddComponent<GameStart>();
-            RunUntil(() => Shown<LoginScreenElements>());
-            UnityEngine.Object.FindObjectsOfType<LoginScreenElements>()[0].GuestButton.triggerEvent("click");
-            RunUntil(MainScreenUp);
+            RunUntil(() =>
+            {
+                LoginScreenElements login = UnityEngine.Object.FindObjectsOfType<LoginScreenElements>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
+                if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) login.SetNameButton.triggerEvent("click");
+                if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) login.EulaAcceptButton.triggerEvent("click");
+                return MainScreenUp();
+            }, 6000);
             Assert.True(MainScreenUp());
 
             StateController.Instance.EnterState<EditFormationScreenState>();
