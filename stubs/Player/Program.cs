@@ -1,6 +1,6 @@
-// Stand-in for the engine's player: makes the first scene's object (the game's start behaviour,
-// GameStart) and runs frames. Lines on standard input stand in for the touch screen and the
-// display:
+// Stand-in for the engine's player: makes the first scene's objects (those of Resources/first_scene
+// and the game's start behaviour, GameStart) and runs frames. Lines on standard input stand in for
+// the touch screen and the display:
 //   tap NAME         clicks the shown iGUI element with that name (GameObject name or variableName)
 //   type NAME TEXT   sets the text of a shown text field and raises its value change
 //   wait N           runs N frames
@@ -43,6 +43,13 @@ public static class Program
         {
             System.Console.WriteLine("player: the game's start behaviour GameStart is not built");
             return 1;
+        }
+        // The first scene's other objects that the scripts find by name (no scene file is written:
+        // they ship as the text prefab Resources/first_scene).
+        GameObject scene = Resources.Load<GameObject>("first_scene");
+        if (scene != null)
+        {
+            UnityEngine.Object.Instantiate(scene).name = "first_scene";
         }
         new GameObject("GameStart").AddComponent(start);
 
