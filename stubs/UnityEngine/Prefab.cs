@@ -18,7 +18,7 @@ namespace UnityEngine
 
 		// A prefab file: one component type name a line; "  field: value" under a component sets a field
 		// (for an engine-object field, or an array or list of them, the value names child objects by
-		// their paths, space separated); "> Path/To/Child" puts the lines after it on that child
+		// their paths, space separated; for an asset field, blank assets by their names); "> Path/To/Child" puts the lines after it on that child
 		// object (made if missing), "> " alone on the root again.
 		internal static GameObject Load(string file, string name)
 		{
@@ -75,9 +75,11 @@ namespace UnityEngine
 			return at;
 		}
 
-		// The child object at the path, or its component of the type (added if missing).
+		// The child object at the path, or its component of the type (added if missing). An asset
+		// field (a clip, a texture, ...) gets a blank asset named after the path, as art is not shipped.
 		static Object Reference(GameObject root, string path, Type type)
 		{
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Resources.Placeholder(path, type);
 			GameObject go = Child(root, path);
 			if (type == typeof(GameObject)) return go;
 			if (type == typeof(Transform)) return go.transform;
