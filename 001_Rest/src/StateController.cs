@@ -57,11 +57,13 @@ public class StateController : MonoBehaviour, ILoggable
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
     {
         int ticket = ++_goCount;
-        while (_stateStack.Count > 0)
+        ExitGameStates();
+        // A view state showing is left too: one screen shows at a time.
+        if (_currentState != null)
         {
-            GameState leaving = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leaving.OnExit();
+            State leavingView = _currentState;
+            _currentState = null;
+            leavingView.SC_Exit(true, null);
         }
 
         GameState gameState;
@@ -137,6 +139,8 @@ public class StateController : MonoBehaviour, ILoggable
             _transitionBO.Show(busyMode, busyOverlayDelay, tipsMessageKey);
         }
 
+        // The game states showing are left too: one screen shows at a time.
+        ExitGameStates();
         if (_currentState != null)
         {
             State leaving = _currentState;
@@ -151,6 +155,16 @@ public class StateController : MonoBehaviour, ILoggable
         this.Log("Entering " + typeof(TState).Name);
         state.SC_Enter(entered => HideTransitionBO());
         return state;
+    }
+
+    private void ExitGameStates()
+    {
+        while (_stateStack.Count > 0)
+        {
+            GameState leaving = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leaving.OnExit();
+        }
     }
 
     public bool IsStateActive(Type stateType)
