@@ -85,9 +85,9 @@ public class Config : ILoggable
     public int GetInitiativeRollRangeSlowHigh() { return 0; }
     public int GetInitiativeRollRangeUltraFastHigh() { return 0; }
     public int GetMaxNumDigitsInAllyCode() { return 12; }
-    public int GetMaxNumberOfInterstitialsShown() { return 1; }
+    public int GetMaxNumberOfInterstitialsShown() { return 0; }
     public int GetNewsFeedClientRefreshIntervalSeconds() { return 300; }
-    public int GetNewsFeedServerRefreshIntervalSeconds() { return 3600; }
+    public int GetNewsFeedServerRefreshIntervalSeconds() { return 0; }
     public int GetNexusEventParticipationWarningCutoff() { return 0; }
     public int GetNexusEventWarningThreshold() { return 0; }
     public int GetNumberOfUnitsPerRosterPage() { return 12; }

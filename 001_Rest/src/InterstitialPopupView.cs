@@ -57,6 +57,9 @@ public class InterstitialPopupView : PopupView
 		// UIC_Show read _currentInterstitial without a null check.
 		_currentInterstitial = GetTransitionInfoItem("current-interstitial") as InterstitialMessageDO;
 		base.UIC_OnReadyToShow();
+		// The featured pack and announcement layouts are smart objects of this popup: it sets them up.
+		Elements.FeaturedPackSmartElements.Initialize(() => { });
+		Elements.AnnouncementSmartElements.Initialize(() => { });
 		Elements.InterstitialPopup_CloseButton.clickUpCallback = new iGUIEventCallback(OnCloseButton);
 		ConfigureLinkButton();
 	}

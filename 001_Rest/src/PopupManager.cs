@@ -38,7 +38,7 @@ public class PopupManager : ILoggable
     public GameState Show<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
     {
         GameState gameState = StateController.Instance.Push(typeof(TGameState), transitionInfo);
-        // A popup has no camera transition to show it: it shows as soon as it is entered.
+        // A popup has no camera transition of its own: it is shown as soon as it is entered.
         gameState.OnShow();
         return gameState;
     }

@@ -15,12 +15,14 @@ namespace GameServer
             {
                 var reply = new InterstitialMessageResponse();
                 reply.Messages.AddRange(Player.InterstitialMessages);
+                reply.Messages.AddRange(State.News);
                 return reply;
             });
             On<ClaimRequest, ClaimResponse>("PlayerRpc", "Claim", r => new ClaimResponse
             {
-                Id = r.Id, InventoryDelta = new InventoryDelta(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime
+                Id = r.Id, InventoryDelta = ClaimMessage(r.Id), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime
             });
+            On<ClaimAchievementRequest, AchievementResponse>("PlayerRpc", "ClaimAchievement", r => ClaimAchievement(r.AchievementId));
             On<SetAllowPushNotificationsRequest, SetAllowPushNotificationsResponse>("PlayerRpc", "SetAllowPushNotifications", r =>
             {
                 Player.AllowPushNotifications = r.AllowPushNotifications;
@@ -83,6 +85,50 @@ namespace GameServer
                 State.Allies.Remove(ally);
                 return new AllyChangeResponse { Ally = ally };
             });
+        }
+
+        /// <summary>
+        /// The rewards of a news message (its id may carry packs after a ';') go into the wallet, once.
+        /// Energy and stamina (14, 15) come back as the new amount, other items as the amount added.
+        /// </summary>
+        private InventoryDelta ClaimMessage(string claimId)
+        {
+            string id = (claimId ?? string.Empty).Split(';')[0];
+            InterstitialMessage message = Player.InterstitialMessages.Concat(State.News).FirstOrDefault(m => m.Id == id);
+            if (message == null || !message.Claim.Any(c => !c.Claimed))
+            {
+                throw new RpcException(400, "INVALID_DATA nothing to claim in message " + id);
+            }
+            var delta = new InventoryDelta();
+            foreach (Claim claim in message.Claim.Where(c => !c.Claimed))
+            {
+                SetWallet(claim.Type, Wallet(claim.Type) + claim.Quantity);
+                delta.Item.Add(new InventoryItem { Id = claim.Type, Quantity = claim.Type == 14 || claim.Type == 15 ? Wallet(claim.Type) : claim.Quantity });
+                claim.Claimed = true;
+            }
+            return delta;
+        }
+
+        /// <summary>An achieved mission's award goes into the wallet (and its units onto the roster), once.</summary>
+        private AchievementResponse ClaimAchievement(string achievementId)
+        {
+            Achievement achievement = Player.Achievement.FirstOrDefault(a => a.Id == achievementId);
+            if (achievement == null || !achievement.Achieved || achievement.Claimed)
+            {
+                throw new RpcException(400, "INVALID_DATA achievement " + achievementId + " cannot be claimed");
+            }
+            if (achievement.Award != null)
+            {
+                foreach (InventoryItem item in achievement.Award.Item)
+                {
+                    SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
+                }
+                Player.Unit.AddRange(achievement.Award.Unit);
+            }
+            achievement.Claimed = true;
+            var reply = new AchievementResponse();
+            reply.Achievement.Add(achievement);
+            return reply;
         }
 
         /// <summary>A request to a known player (a seed opponent) is sent; it stays pending.</summary>

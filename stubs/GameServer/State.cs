@@ -23,6 +23,9 @@ namespace GameServer
         public List<GuildData> Guilds { get; set; }
         public List<Ally> Allies { get; set; }
         public LeaderboardResponse Leaderboard { get; set; }
+        /// <summary>The news feed's messages, answered by the news request only (the player's own
+        /// interstitial messages come with the player and show as the main screen opens).</summary>
+        public List<InterstitialMessage> News { get; set; } = new List<InterstitialMessage>();
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
