@@ -8,8 +8,9 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		// The stand-in plays as a release player.
-		public static bool isDebugBuild { get { return false; } }
+		// The stand-in plays as a release player; DEVELOPMENT_BUILD=1 in the environment makes it a
+		// development build (the engine's build option).
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("DEVELOPMENT_BUILD") == "1"; } }
 		public static bool developerConsoleVisible { get; set; }
 
 		static void Write(LogType type, string text)
