@@ -46,30 +46,72 @@ public class MainScreenTests
         }
     }
 
+    static void Tap(iGUIElement element)
+    {
+        element.triggerEvent("click");
+    }
+
+    // The shown news feed row with this title.
+    static NewsFeedItemSmartElements NewsItem(string titleKey)
+    {
+        return UnityEngine.Object.FindObjectsOfType<NewsFeedItemSmartElements>().FirstOrDefault(n => n.TitleLabel.label.text == LocalizationManager.Instance.Localize(titleKey)
+            && n.gameObject.activeInHierarchy && n.GetComponentInParent<iGUIRoot>() != null && n.ActionButton.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
+    }
+
+    static void RunUntil(Func<bool> done, int frames = 3000)
+    {
+        for (int frame = 0; frame < frames && !done(); frame++)
+        {
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+    }
+
+    static GameServer.Server StartServer()
+    {
+        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        server.Start();
+        ServerSettings.BaseUrl = server.BaseUrl;
+        return server;
+    }
+
+    // The program's start: guest sign-in, a name, the EULA, then the main screen.
+    static void SignIn()
+    {
+        new GameObject("GameStart").AddComponent<GameStart>();
+        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
+        {
+            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
+            if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
+            iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
+            if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
+            {
+                nameField.value = "Tester";
+                nameField.triggerEvent("ValueChange");
+                Tap("SetNameButton");
+            }
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+    }
+
+    // Home from the options screen: the top bar's home button enters the main screen's view.
+    static void GoHome()
+    {
+        Tap("optionsButton");
+        RunUntil(() => Shown<iGUIButton>("HomeButton") != null, 300);
+        Tap("HomeButton");
+        RunUntil(() => UIC.IsVisible<MainScreenView>() && Shown<iGUIButton>("NewsFeedButtonElement") != null);
+        FrameLoop.RunFrames(60);
+    }
+
     [Fact]
     public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
         Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            new GameObject("GameStart").AddComponent<GameStart>();
-
-            for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
-            {
-                if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
-                if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
-                iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
-                if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
-                {
-                    nameField.value = "Tester";
-                    nameField.triggerEvent("ValueChange");
-                    Tap("SetNameButton");
-                }
-                FrameLoop.RunFrame();
-                Thread.Sleep(1);
-            }
+            SignIn();
 
             Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
             Domain domain = Injector.Instance.Get<Domain>();
@@ -85,7 +127,119 @@ public class MainScreenTests
 
             Tap("optionsButton");
             FrameLoop.RunFrames(60);
-            Assert.NotNull(Shown<iGUIButton>("AudioSettingsButton"));
+            Tap("AudioSettingsButton");
+            FrameLoop.RunFrames(10);
+            Assert.NotNull(Shown<iGUIToggleButton>("MusicToggleButton"));
+            Assert.Null(Shown<iGUIButton>("AboutButton"));
+            Tap("AudioCloseButton");
+            Tap("MoreCloseButton");
+            FrameLoop.RunFrames(60);
+
+            // The top bar's options: the encyclopedia, its second category.
+            Tap("OptionsButton");
+            FrameLoop.RunFrames(60);
+            Tap("EncyclopediaButton");
+            RunUntil(() => StateController.Instance.ActiveState is EncyclopediaPopupGS && StateController.Instance.ActiveState.Initialized, 300);
+            Tap("HelpButton2");
+            Assert.Equal(LocalizationManager.Instance.Localize("HELPOVERLAY_PANEL_2_0"), Shown<iGUILabel>("HelpText").label.text);
+        }
+    }
+
+    [Fact]
+    public void TheNewsFeedPaysItsGiftOnceAndOpensItsAnnouncement()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            SignIn();
+            GoHome();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
+            // The news feed asks the server again once its refresh interval (a second and more) has passed.
+            Thread.Sleep(1100);
+
+            Tap("NewsFeedButtonElement");
+            RunUntil(() => NewsItem("NEWS_GIFT_TITLE") != null);
+            Tap(NewsItem("NEWS_GIFT_TITLE").ActionButton);
+            RunUntil(() => domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold) != gold);
+            Assert.Equal(gold + 500, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
+            Assert.Equal(LocalizationManager.Instance.Localize("BUTTON_CLAIMED_LOC_KEY"), NewsItem("NEWS_GIFT_TITLE").ActionButtonLabel.label.text);
+
+            // The announcement opens its interstitial.
+            Tap("CloseButton");
+            FrameLoop.RunFrames(300);
+            Tap("NewsFeedButtonElement");
+            RunUntil(() => NewsItem("NEWS_WELCOME_TITLE") != null);
+            Tap(NewsItem("NEWS_WELCOME_TITLE").ActionButton);
+            RunUntil(() => Shown<iGUILabel>("AnnouncementTitleLabel") != null);
+            Assert.Equal(LocalizationManager.Instance.Localize("NEWS_WELCOME_TITLE"), Shown<iGUILabel>("AnnouncementTitleLabel").label.text);
+            Assert.Equal(gold + 500, server.State.Player.Inventory.Item.First(i => i.Id == (int)CurrencyEnum.Gold).Quantity);
+        }
+    }
+
+    [Fact]
+    public void AnInterstitialMessageShowsOverTheMainScreenOnceAndGoesWhereItLinks()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            // The interstitials show once a run of the program: this is a new run.
+            typeof(MainScreenGS).GetField("_oneTimeInterstitialsShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            server.State.Player.InterstitialMessages.Add(new Protos.InterstitialMessage { Id = "welcome", TitleKey = "NEWS_WELCOME_TITLE", MessageKey = "NEWS_WELCOME_MESSAGE", Link = "MAIN_SCREEN" });
+            SignIn();
+            RunUntil(() => StateController.Instance.ActiveState is InterstitialPopupGS && StateController.Instance.ActiveState.Initialized, 300);
+
+            Assert.Equal(LocalizationManager.Instance.Localize("NEWS_WELCOME_TITLE"), Shown<iGUILabel>("TitleLabel").label.text);
+            Tap("LinkButton");
+            RunUntil(() => StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized);
+            Assert.True(Injector.Instance.Get<LocalPrefs>().HasKey("welcome"));
+        }
+    }
+
+    [Fact]
+    public void AnAchievedMissionIsClaimedOnceAndItsSeriesGoesOn()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            SignIn();
+            GoHome();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
+
+            Tap("BuiLeaderboardButtonElement");
+            RunUntil(() => Shown<iGUIButton>("MissionsButton") != null);
+            Tap("MissionsButton");
+            RunUntil(() => Shown<iGUIButton>("MissionClaimButton") != null, 300);
+            Tap("MissionClaimButton");
+            RunUntil(() => domain.MissionStatus.GetMissionByID("first_win").Claimed);
+            FrameLoop.RunFrames(60);
+
+            Assert.Equal(gold + 250, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
+            Assert.Equal("1/3", Shown<iGUILabel>("MissionsCountLabel").label.text);
+            Assert.Null(Shown<iGUIButton>("MissionClaimButton"));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<iGUILabel>(), l => l.gameObject.name == "TitleLabel" && l.label.text == LocalizationManager.Instance.Localize("ACHIEVEMENT_FIVE_WINS_TITLE"));
+        }
+    }
+
+    [Fact]
+    public void TheAlliesButtonAsksForTheCountryFirstAndKeepsTheOneChosen()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            SignIn();
+            GoHome();
+
+            Tap("BuiAllyButtonElement");
+            RunUntil(() => Shown<iGUIButton>("OkButton") != null);
+            CountryListSmartElements canada = UnityEngine.Object.FindObjectsOfType<CountryListSmartElements>().First(c => c.CountryLabel.label.text == LocalizationManager.Instance.Localize("COUNTRY_NAME_CA"));
+            Tap(canada.CountryButton);
+            Tap("OkButton");
+            FrameLoop.RunFrames(60);
+
+            Assert.Equal("CA", Injector.Instance.Get<GeolocationHelper>().GetCountryCode());
+            Assert.False(UIC.IsVisible<SelectCountryPopupView>());
         }
     }
 
