@@ -777,7 +777,7 @@ public class LoginGS : GameState
                 AsyncTaskSucceeded("GetPlayer");
                 UpdatePlayerService.UpdateSynergyInfoOnGameServerIfNeeded();
             }
-        });
+        }, new Protos.PlayerRequest { Combined = true });
         Services.GetRoster.Invoke(new ServiceActions { Succeeded = () => AsyncTaskSucceeded("GetRoster") });
         Services.GetRunes.Invoke(new ServiceActions { Succeeded = () => AsyncTaskSucceeded("GetRunes") });
     }

@@ -137,6 +137,15 @@ public class StateController : MonoBehaviour, ILoggable
             _transitionBO.Show(busyMode, busyOverlayDelay, tipsMessageKey);
         }
 
+        // A view state takes the whole screen: the game states' screens (a main screen entered
+        // through Go, its popups) leave first, topmost first.
+        while (_stateStack.Count > 0)
+        {
+            GameState leavingGameState = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leavingGameState.OnExit();
+        }
+
         if (_currentState != null)
         {
             State leaving = _currentState;

@@ -52,12 +52,6 @@ namespace GameServer
                 return new UpdateFtueStateResponse();
             });
             On<SetEarlyFeatureAccessRequest, SetEarlyFeatureAccessResponse>("PlayerRpc", "SetEarlyFeatureAccess", r => { Player.EarlyFeatureAccess = r.EarlyFeatureAccess; return new SetEarlyFeatureAccessResponse(); });
-            On<GameEventRequest, GameEventResponse>("PlayerRpc", "GetGameEvent", r =>
-            {
-                var reply = new GameEventResponse();
-                reply.PvpEvent.AddRange(Player.PvpEvent);
-                return reply;
-            });
 
             // Units, squads, runes
             On<GetRosterRequest, GetRosterResponse>("UnitRpc", "GetRoster", r => Roster());
@@ -95,7 +89,6 @@ namespace GameServer
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "initiateRevenge", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(r));
 
-            On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getLeaderboard", r => State.Leaderboard);
             On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r => State.Leaderboard);
 
             GuildHandlers();
@@ -103,6 +96,7 @@ namespace GameServer
             StoreHandlers();
             BattleHandlers();
             OtherHandlers();
+            EventHandlers();
         }
 
         private PlayerResponse Stamp(PlayerResponse player)

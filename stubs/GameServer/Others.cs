@@ -1,5 +1,5 @@
-// Stand-in for the game server: events, rewards, messages, allies and the debug cheats. Rewards
-// that the seed does not describe come back empty.
+// Stand-in for the game server: rewards, messages, allies and the debug cheats (events and
+// leaderboards: Events.cs). Rewards that the seed does not describe come back empty.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,18 +26,6 @@ namespace GameServer
                 Player.AllowPushNotifications = r.AllowPushNotifications;
                 return new SetAllowPushNotificationsResponse();
             });
-            On<UnlockNexusEventRequest, UnlockNexusEventResponse>("PlayerRpc", "UnlockNexusEvent", r =>
-            {
-                NexusMapEvent nexusEvent = Player.NexusMapEvent.FirstOrDefault(e => e.Id == r.NexusEventId);
-                if (nexusEvent == null)
-                {
-                    throw new RpcException(400, "INVALID_DATA no nexus event " + r.NexusEventId);
-                }
-                Pay(r.InvItemId, r.InvItemQty);
-                nexusEvent.LastUnlockedUnixTimestamp = NowSeconds();
-                return new UnlockNexusEventResponse { NexusEventId = r.NexusEventId, InvItemId = r.InvItemId, InvItemQty = r.InvItemQty, TimeUnlockedUnixTime = nexusEvent.LastUnlockedUnixTimestamp };
-            });
-
             // Allies: the list is kept in the state.
             On<AllyListRequest, AllyListResponse>("AllyListRpc", "GetAllyList", r => AllyList());
             On<AllyListRequest, AllyListResponse>("AllyListRpc", "GrantRandomAllies", r =>

@@ -23,6 +23,8 @@ namespace GameServer
         public List<GuildData> Guilds { get; set; }
         public List<Ally> Allies { get; set; }
         public LeaderboardResponse Leaderboard { get; set; }
+        /// <summary>Other players' banners in each PvP event (event id to players).</summary>
+        public Dictionary<string, List<LeaderboardPlayer>> EventLeaderboards { get; set; } = new Dictionary<string, List<LeaderboardPlayer>>();
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
@@ -52,7 +54,7 @@ namespace GameServer
             string text = File.ReadAllText(seedPath);
             State state = JsonSerializer.Deserialize<State>(text, Json);
             state.SeedText = text;
-            state.Player = state.Player ?? new PlayerResponse();
+            state.Player = FromNow(state.Player ?? new PlayerResponse());
             state.Metadata = state.Metadata ?? new MetadataResponse();
             state.GameData = state.GameData ?? new GameDataResponse();
             state.Localization = state.Localization ?? new LocalizationBundleResponse();
@@ -67,7 +69,32 @@ namespace GameServer
         /// <summary>The player as the seed has it (for a reset).</summary>
         public PlayerResponse SeedPlayer()
         {
-            return JsonSerializer.Deserialize<State>(SeedText, Json).Player ?? new PlayerResponse();
+            return FromNow(JsonSerializer.Deserialize<State>(SeedText, Json).Player ?? new PlayerResponse());
+        }
+
+        /// <summary>
+        /// The seed gives the start and end of events in seconds from the moment it is read
+        /// (negative: before), so they are running, over or to come whenever the server starts.
+        /// </summary>
+        private static PlayerResponse FromNow(PlayerResponse player)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            foreach (PVPEvent pvpEvent in player.PvpEvent)
+            {
+                pvpEvent.StartTime += now;
+                pvpEvent.EndTime += now;
+            }
+            foreach (ProvingGroundsEvent week in player.ProvingGroundsWeek)
+            {
+                week.StartTime += now;
+                week.EndTime += now;
+            }
+            foreach (NexusMapEvent nexusEvent in player.NexusMapEvent)
+            {
+                nexusEvent.StartTime += now;
+                nexusEvent.EndTime += now;
+            }
+            return player;
         }
 
         public static long Now()

@@ -1,0 +1,149 @@
+// Stand-in for the game server: PvP events, proving grounds weeks, leaderboards and nexus events.
+// Other players' trophies and event banners come from the seed; the player's own come from the
+// state, and every rank is worked out from them when asked (0-based, most first).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Protos;
+
+namespace GameServer
+{
+    public sealed partial class Rpcs
+    {
+        private void EventHandlers()
+        {
+            On<GameEventRequest, GameEventResponse>("PlayerRpc", "GetGameEvent", r =>
+            {
+                var reply = new GameEventResponse();
+                foreach (PVPEvent pvpEvent in Player.PvpEvent)
+                {
+                    List<LeaderboardPlayer> ranking = Ranking(pvpEvent.Id);
+                    int place = ranking.FindIndex(p => p.Id == Player.Id);
+                    pvpEvent.PlayerRank = new Rank { Place = place, Size = ranking.Count };
+                }
+                reply.PvpEvent.AddRange(Player.PvpEvent);
+                return reply;
+            });
+
+            // With an event id: the event's banners; without: trophies. Start and Limit page it
+            // (no limit: all of it).
+            On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getLeaderboard", r =>
+            {
+                if (!string.IsNullOrEmpty(r.EventId) && !Player.PvpEvent.Any(e => e.Id == r.EventId))
+                {
+                    throw new RpcException(400, "INVALID_DATA no event " + r.EventId);
+                }
+                List<LeaderboardPlayer> ranking = Ranking(r.EventId);
+                var reply = new LeaderboardResponse { TotalCount = ranking.Count };
+                reply.Player.AddRange(ranking.Skip(Math.Max(0, r.Start)).Take(r.Limit > 0 ? r.Limit : ranking.Count));
+                return reply;
+            });
+
+            // The reward of an event that has ended, once: the rank award whose range holds the
+            // player's place (an award's Rank is the last place of its range).
+            On<ClaimGameEventRewardRequest, ClaimGameEventRewardResponse>("PlayerRpc", "ClaimGameEventReward", r =>
+            {
+                PVPEvent pvpEvent = Player.PvpEvent.FirstOrDefault(e => e.Id == r.EventId);
+                if (pvpEvent == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no event " + r.EventId);
+                }
+                var reply = new ClaimGameEventRewardResponse();
+                reply.Award.Add(ClaimRankAward(pvpEvent.Id, pvpEvent.EndTime, pvpEvent.ClaimedReward, pvpEvent.PlayerRank, pvpEvent.RankedEventAward));
+                pvpEvent.ClaimedReward = true;
+                return reply;
+            });
+            On<ClaimProvingGroundsRewardRequest, ClaimProvingGroundsRewardResponse>("PlayerRpc", "ClaimProvingGroundsReward", r =>
+            {
+                ProvingGroundsEvent week = Player.ProvingGroundsWeek.FirstOrDefault(e => e.Id == r.EventId);
+                if (week == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no proving grounds week " + r.EventId);
+                }
+                var reply = new ClaimProvingGroundsRewardResponse();
+                reply.Award.Add(ClaimRankAward(week.Id, week.EndTime, week.ClaimedReward, week.PlayerRank, week.RankedAward));
+                week.ClaimedReward = true;
+                return reply;
+            });
+
+            // Unlocking takes the event's key from the wallet; the reply names what is left of it.
+            On<UnlockNexusEventRequest, UnlockNexusEventResponse>("PlayerRpc", "UnlockNexusEvent", r =>
+            {
+                NexusMapEvent nexusEvent = Player.NexusMapEvent.FirstOrDefault(e => e.Id == r.NexusEventId);
+                if (nexusEvent == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no nexus event " + r.NexusEventId);
+                }
+                long now = NowSeconds();
+                if (now < nexusEvent.StartTime || now > nexusEvent.EndTime)
+                {
+                    throw new RpcException(400, "INVALID_DATA nexus event " + r.NexusEventId + " is not running");
+                }
+                if (nexusEvent.UnlockInvItemId > 0)
+                {
+                    Pay(nexusEvent.UnlockInvItemId, nexusEvent.UnlockInvItemQty);
+                }
+                nexusEvent.LastUnlockedUnixTimestamp = now;
+                nexusEvent.RemainingAvailableRuns = nexusEvent.MaximumRuns;
+                return new UnlockNexusEventResponse
+                {
+                    NexusEventId = r.NexusEventId, InvItemId = nexusEvent.UnlockInvItemId, InvItemQty = Wallet(nexusEvent.UnlockInvItemId), TimeUnlockedUnixTime = now
+                };
+            });
+        }
+
+        /// <summary>Everyone on a leaderboard (an event's, or the trophy one), ranked.</summary>
+        private List<LeaderboardPlayer> Ranking(string eventId)
+        {
+            List<LeaderboardPlayer> others;
+            int own;
+            if (string.IsNullOrEmpty(eventId))
+            {
+                others = State.Leaderboard.Player;
+                own = Player.Trophies;
+            }
+            else
+            {
+                State.EventLeaderboards.TryGetValue(eventId, out others);
+                own = Player.PvpEvent.First(e => e.Id == eventId).Banners;
+            }
+            List<LeaderboardPlayer> ranking = (others ?? new List<LeaderboardPlayer>()).Where(p => p.Id != Player.Id)
+                .Select(p => new LeaderboardPlayer { Id = p.Id, FullName = p.FullName, SquadXp = p.SquadXp, PlayerXp = p.PlayerXp, GuildIcon = p.GuildIcon, Wins = p.Wins, Losses = p.Losses })
+                .ToList();
+            ranking.Add(new LeaderboardPlayer { Id = Player.Id, FullName = Player.Name, SquadXp = own, PlayerXp = Player.Xp, Wins = Player.PlayerStats == null ? 0 : Player.PlayerStats.PvpWins, Losses = Player.PlayerStats == null ? 0 : Player.PlayerStats.PvpLosses });
+            // Ties keep the other players ahead of the player.
+            ranking = ranking.Select((p, i) => new { p, i }).OrderByDescending(x => x.p.SquadXp).ThenBy(x => x.i).Select(x => x.p).ToList();
+            for (int i = 0; i < ranking.Count; i++)
+            {
+                ranking[i].Rank = i;
+            }
+            return ranking;
+        }
+
+        private InventoryDelta ClaimRankAward(string eventId, long endTime, bool claimed, Rank place, List<PVPEventAward> awards)
+        {
+            if (NowSeconds() <= endTime)
+            {
+                throw new RpcException(400, "INVALID_DATA event " + eventId + " has not ended");
+            }
+            if (claimed)
+            {
+                throw new RpcException(400, "INVALID_DATA the reward of " + eventId + " is claimed");
+            }
+            PVPEventAward award = place == null || place.Place < 0 ? null : awards.OrderBy(a => a.Rank).FirstOrDefault(a => place.Place <= a.Rank);
+            if (award == null)
+            {
+                throw new RpcException(400, "INVALID_DATA no reward for the place in " + eventId);
+            }
+            InventoryDelta delta = award.InventoryDelta ?? new InventoryDelta();
+            foreach (InventoryItem item in delta.Item)
+            {
+                SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
+            }
+            Player.Unit.AddRange(delta.Unit);
+            Player.Rune.AddRange(delta.Rune);
+            Player.Gear.AddRange(delta.Gear);
+            return delta;
+        }
+    }
+}
