@@ -6,9 +6,14 @@ using System;
 /// </summary>
 public class ServiceActions
 {
-    public Action Succeeded;
-    public Action<string> Failed;
-    public Action Completed;
+    // A callback set to null (callers write "Completed = null") is one that does nothing.
+    private Action _succeeded = delegate { };
+    private Action<string> _failed = delegate { };
+    private Action _completed = delegate { };
+
+    public Action Succeeded { get { return _succeeded; } set { _succeeded = value ?? delegate { }; } }
+    public Action<string> Failed { get { return _failed; } set { _failed = value ?? delegate { }; } }
+    public Action Completed { get { return _completed; } set { _completed = value ?? delegate { }; } }
 
     /// <summary>Resend the request by itself when no reply came back.</summary>
     public bool RetryOperationOnTimeout;
@@ -36,9 +41,9 @@ public class ServiceActions
 
     public ServiceActions(Action succeeded = null, Action<string> failed = null, Action completed = null, bool forceEvenIfOffline = false, bool forceEvenIfAvailable = false, bool forceEvenIfBusy = false)
     {
-        Succeeded = succeeded ?? delegate { };
-        Failed = failed ?? delegate { };
-        Completed = completed ?? delegate { };
+        Succeeded = succeeded;
+        Failed = failed;
+        Completed = completed;
         ForceEvenIfOffline = forceEvenIfOffline;
         ForceEvenIfAvailable = forceEvenIfAvailable;
         ForceEvenIfBusy = forceEvenIfBusy;

@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using iGUI;
+using Protos;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class EventsTests
+{
+    static void Fresh()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "events-tests-" + Guid.NewGuid()));
+        ResourceCache.Instance.Reset();
+        FrameLoop.Reset();
+        Injector.Reset();
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static IEnumerable<T> AllShown<T>(string name) where T : iGUIElement
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Where(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
+            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
+    }
+
+    static T Shown<T>(string name) where T : iGUIElement
+    {
+        return AllShown<T>(name).FirstOrDefault();
+    }
+
+    static void Tap(string name)
+    {
+        iGUIButton button = Shown<iGUIButton>(name);
+        Assert.True(button != null, "no shown button " + name);
+        button.triggerEvent("click");
+    }
+
+    /// <summary>Runs frames (the server answers in real time) until the condition holds.</summary>
+    static void RunUntil(Func<bool> done, int frames = 3000)
+    {
+        for (int frame = 0; frame < frames && !done(); frame++)
+        {
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+    }
+
+    /// <summary>Signs in as guest from the program's start, as MainScreenTests does, up to the main screen.</summary>
+    static GameServer.Server StartToMainScreen()
+    {
+        Fresh();
+        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        server.Start();
+        ServerSettings.BaseUrl = server.BaseUrl;
+        new GameObject("GameStart").AddComponent<GameStart>();
+        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
+        {
+            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
+            if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
+            iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
+            if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
+            {
+                nameField.value = "Tester";
+                nameField.triggerEvent("ValueChange");
+                Tap("SetNameButton");
+            }
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+        Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+        return server;
+    }
+
+    [Fact]
+    public void TheLeaderboardButtonShowsEveryoneRankedByTrophiesWithThePlayersOwnRank()
+    {
+        using (StartToMainScreen())
+        {
+            Tap("BuiLeaderboardButtonElement");
+            RunUntil(() => Shown<iGUIRoot>("ui.LeaderboardScreenV") != null && StateController.Instance.ActiveState.Initialized);
+
+            Assert.IsType<LeaderboardScreenGS>(StateController.Instance.ActiveState);
+            // Seed: Warden Captain 850 trophies, Sparring Partner 300, the new player none.
+            Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
+            Assert.Equal(new[] { "1", "2", "3" }, AllShown<iGUILabel>("RankLabel").Select(l => l.label.text));
+            Assert.Equal("3", Shown<iGUILabel>("PlayerRankLabel").label.text);
+        }
+    }
+
+    [Fact]
+    public void TheBannersButtonShowsTheRunningEventsRankLeaderboardAndRankRewards()
+    {
+        using (StartToMainScreen())
+        {
+            Tap("BannersButtonTopUI");
+            RunUntil(() => AllShown<iGUILabel>("NameLabel").Count() == 4);
+
+            GameEventDO running = Injector.Instance.Get<Domain>().GameEvents.CurrentActiveEvent;
+            Assert.Equal("pvp-week-1", running.Id);
+            Assert.NotNull(Shown<iGUIRoot>("ui.PVPEventInfoPopupV"));
+            // 120 banners against the seed's 400, 250 and 90: third.
+            Assert.Equal("3", Shown<iGUILabel>("PlayerRankLabel").label.text);
+            Assert.Equal("120", Shown<iGUILabel>("PlayerTrophiesLabel").label.text);
+            Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester", "Roving Blade" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
+            Assert.Equal(new[] { "+1000", "+200", "+500" }, AllShown<iGUILabel>("PVPEventRankColumn_RewardLabel").Select(l => l.label.text));
+        }
+    }
+
+    [Fact]
+    public void TheQuestButtonOfTheMainScreenOpensTheHubWhereANexusEventIsUnlockedWithAKey()
+    {
+        using (StartToMainScreen())
+        {
+            // The home button of a popup opened from the first main screen leads to the main
+            // screen whose quest button opens the hub.
+            Tap("BuiLeaderboardButtonElement");
+            RunUntil(() => Shown<iGUIButton>("HomeButton") != null && StateController.Instance.ActiveState.Initialized);
+            Tap("HomeButton");
+            RunUntil(() => UIC.GetView<MainScreenView>(true) != null && UIC.GetView<MainScreenView>(true).Initialized && !UIC.GetView<MainScreenView>(true).InputBlocked
+                && AllShown<iGUIRoot>("ui.MainScreenV").Count() == 1);
+            Tap("BuiPveButtonElement");
+            RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
+
+            Assert.Equal("1/3", Shown<iGUILabel>("PVEHubPopupElements_QuestProgressLabel").label.text);
+            Domain domain = Injector.Instance.Get<Domain>();
+            NexusMapEventDO nexusEvent = domain.NexusMapEventCollection.FindNexusMapEvent("nexus-1");
+            Assert.True(nexusEvent.IsLocked);
+            Assert.Equal(2, domain.Player.Wallet[101]);
+
+            Tap("_unlockEventButton");
+            RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
+            Tap("ConfirmButtonYes");
+            RunUntil(() => Shown<iGUIButton>("_enter") != null);
+
+            Assert.False(nexusEvent.IsLocked);
+            Assert.Equal(1, domain.Player.Wallet[101]);
+            Assert.Null(Shown<iGUIButton>("_unlockEventButton"));
+        }
+    }
+
+    static NexusMapEventDO NexusEvent(long start, long end, int timeLimit, int maximumRuns, long lastUnlocked = 0, int remainingRuns = 0)
+    {
+        return new NexusMapEventDO(new NexusMapEvent
+        {
+            Id = "n", StartTime = start, EndTime = end, UnlockInvItemId = 101, UnlockInvItemQty = 2,
+            TimeLimit = timeLimit, MaximumRuns = maximumRuns, LastUnlockedUnixTimestamp = lastUnlocked, RemainingAvailableRuns = remainingRuns
+        }, new MapDefinitionCollectionDO(), Injector.Instance.Get<Domain>().DeviceInfo);
+    }
+
+    [Fact]
+    public void ATimedNexusEventIsOpenForItsTimeLimitAfterTheUnlockEvenPastItsEnd()
+    {
+        Fresh();
+        long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
+
+        Assert.True(NexusEvent(now - 100, now + 100, 3600, 0).IsLocked);
+        NexusMapEventDO unlocked = NexusEvent(now - 7200, now - 10, 3600, 0, now - 600);
+        Assert.False(unlocked.IsLocked);
+        Assert.True(unlocked.CurrentlyActive);
+        Assert.InRange(unlocked.TimeRemaining, 2998, 3000);
+        NexusMapEventDO overTime = NexusEvent(now - 7200, now + 7200, 3600, 0, now - 3700);
+        Assert.True(overTime.IsLocked);
+        Assert.False(NexusEvent(now + 100, now + 200, 3600, 0).CurrentlyActive);
+    }
+
+    [Fact]
+    public void ARunGatedNexusEventLocksWhenItsRunsAreSpentAndTheKeysCount()
+    {
+        Fresh();
+        Domain domain = Injector.Instance.Get<Domain>();
+        long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
+        NexusMapEventDO runs = NexusEvent(now - 100, now + 100, 0, 3, now - 50, 1);
+
+        Assert.False(runs.IsLocked);
+        runs.RemainingRuns = 0;
+        Assert.True(runs.IsLocked);
+        runs.Unlock(now);
+        Assert.Equal(3, runs.RemainingRuns);
+        Assert.False(runs.IsLocked);
+
+        domain.Player.Wallet[101] = 1;
+        Assert.False(runs.PlayerHasNeededUnlockItem);
+        domain.Player.Wallet[101] = 2;
+        Assert.True(runs.PlayerHasNeededUnlockItem);
+    }
+
+    [Fact]
+    public void AnEndedEventsRankAwardIsTheBracketHoldingTheZeroBasedPlaceUntilClaimed()
+    {
+        Fresh();
+        Domain domain = Injector.Instance.Get<Domain>();
+        long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
+        Func<int, int, PVPEventAward> award = (rank, gems) => new PVPEventAward { Rank = rank, DisplayItemType = DisplayItemType.DISPLAY_CURRENCY, DisplayItemId = "1", InventoryDelta = new InventoryDelta { Item = { new InventoryItem { Id = 1, Quantity = gems } } } };
+        PVPEvent ended = new PVPEvent { Id = "ended", EventType = "PVP_EVENT", StartTime = now - 200, EndTime = now - 100, PlayerRank = new Rank { Place = 5, Size = 50 } };
+        // Out of order on purpose: the brackets are 0-0, 1-9 and 10-49 whatever order they come in.
+        ended.RankedEventAward.Add(award(49, 10));
+        ended.RankedEventAward.Add(award(0, 500));
+        ended.RankedEventAward.Add(award(9, 100));
+        PVPEvent running = new PVPEvent { Id = "running", EventType = "PVP_KOTH", StartTime = now - 100, EndTime = now + 100, PlayerRank = new Rank { Place = 0, Size = 50 } };
+
+        Injector.Instance.Get<GetGameEventHelper>().UpdateDomain(new List<PVPEvent> { ended, running });
+
+        Assert.Equal("running", domain.GameEvents.CurrentActiveEvent.Id);
+        Assert.Equal(GameEventDO.GameType.KING_OF_THE_HILL, domain.GameEvents.CurrentActiveEvent.GameEventType);
+        Assert.Null(domain.GameEvents.CurrentActiveEvent.EarnedRankAward);
+        GameEventDO endedEvent = domain.GameEvents.ExpiredEvents.Single();
+        Assert.Equal(100, endedEvent.EarnedRankAward.Awards.Single().Quantity);
+        Assert.True(endedEvent.IsRankAwardAvailable);
+        Assert.Same(endedEvent, domain.GameEvents.GetUnclaimedEvents().Single());
+        endedEvent.IsRankAwardClaimed = true;
+        Assert.Empty(domain.GameEvents.GetUnclaimedEvents());
+    }
+}
