@@ -59,10 +59,10 @@ public class EventsTests
     }
 
     /// <summary>Signs in as guest from the program's start, as MainScreenTests does, up to the main screen.</summary>
-    static GameServer.Server StartToMainScreen()
+    static GameServer.Server StartToMainScreen(string seed = null)
     {
         Fresh();
-        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        GameServer.Server server = new GameServer.Server(FreePort(), seed ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
         server.Start();
         ServerSettings.BaseUrl = server.BaseUrl;
         new GameObject("GameStart").AddComponent<GameStart>();
@@ -116,6 +116,25 @@ public class EventsTests
             Assert.Equal("120", Shown<iGUILabel>("PlayerTrophiesLabel").label.text);
             Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester", "Roving Blade" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
             Assert.Equal(new[] { "+1000", "+200", "+500" }, AllShown<iGUILabel>("PVPEventRankColumn_RewardLabel").Select(l => l.label.text));
+        }
+    }
+
+    [Fact]
+    public void AKingOfTheHillEventsEnterButtonShowsItsLeaderboard()
+    {
+        // The seed's running event as a king-of-the-hill one.
+        string seed = Path.Combine(Path.GetTempPath(), "koth-seed-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"PVP_EVENT\"", "\"PVP_KOTH\""));
+        using (StartToMainScreen(seed))
+        {
+            Tap("BannersButtonTopUI");
+            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_EnterButton") != null && AllShown<iGUILabel>("NameLabel").Count() == 4);
+            Tap("PVPEventInfoPopup_EnterButton");
+            Func<IEnumerable<string>> rows = () => AllShown<iGUILabel>("NameLabel").Where(l => l.transform.parent.parent.name == "ListBoxLeaderboard").Select(l => l.label.text);
+            RunUntil(() => rows().Count() == 4);
+
+            Assert.Equal(GameEventDO.GameType.KING_OF_THE_HILL, Injector.Instance.Get<Domain>().GameEvents.CurrentActiveEvent.GameEventType);
+            Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester", "Roving Blade" }, rows());
         }
     }
 
