@@ -63,6 +63,22 @@ public class GameDataHelper
             Domain.UnitDefinitions.UnitDefinitions.Add(unitDefDO.Id, unitDefDO);
         }
 
+        // The fortify tables: the bonus calculator, the archetypes, and each unit's table made from
+        // the default archetype.
+        if (response.FortifyData != null)
+        {
+            Domain.FortifyBonusCalculator.Populate(response.FortifyData);
+        }
+        Domain.FortifyTableCollection.Populate(response.Archetypes, Domain.UnitDefinitions, Domain.FortifyBonusCalculator);
+        FortifyTableDefinitionDO defaultFortifyTable = Domain.FortifyTableCollection.FindDefaultTable();
+        if (defaultFortifyTable != null)
+        {
+            foreach (UnitDefinitionDO unitDefDO in Domain.UnitDefinitions.UnitDefinitions.Values)
+            {
+                unitDefDO.FortifyDefinitionTable = defaultFortifyTable;
+            }
+        }
+
         Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
         foreach (RuneDef runeDef in response.Runes)
         {

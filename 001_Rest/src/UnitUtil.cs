@@ -35,6 +35,18 @@ public class UnitUtil
             PrestigeGearUnlocked = unit.PrestigeGearUnlocked
         };
 
+        // The game data carries no level tables: a definition's table learns the xp bounds of each
+        // level its units are at from the units themselves.
+        if (unitDO.UnitDef != null)
+        {
+            if (unitDO.UnitDef.LevelTable == null)
+            {
+                unitDO.UnitDef.LevelTable = new XpTableDO();
+            }
+            unitDO.UnitDef.LevelTable.XpTable[unit.Level - 1] = unit.CurrentLevelXp;
+            unitDO.UnitDef.LevelTable.XpTable[unit.Level] = unit.NextLevelXp;
+        }
+
         if (unitDO.UnitDef != null && unitDO.UnitDef.FortifyDefinitionTable != null)
         {
             unitDO.FortifyTable.SetNumberOfSlotsUnlocked(unit.FortificationSlotsUnlocked);

@@ -2618,6 +2618,8 @@ public sealed partial class GameSerializer {
         foreach(Protos.RuneDef item in obj.Runes) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.BattleEnvironment item in obj.BattleEnvironments) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.ArchetypeDef item in obj.Archetypes) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.FortifyData != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FortifyData, writer); Write(obj.FortifyData, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2630,6 +2632,8 @@ public sealed partial class GameSerializer {
                 case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Runes.Add(Read((Protos.RuneDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 3: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.BattleEnvironments.Add(Read((Protos.BattleEnvironment)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Archetypes.Add(Read((Protos.ArchetypeDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifyData = Read(obj.FortifyData, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

@@ -2910,6 +2910,22 @@ namespace Protos {
 			get { return _interstitialMessages; }
 		}
 
+		// The fortify definitions the units' fortify tables are made from (FortifyTableDefinitionCollectionDO,
+		// FortifyBonusCalculatorDO), which no other reply carries.
+		private readonly List<ArchetypeDef> _archetypes = new List<ArchetypeDef>();
+		[ProtoMember(5, Name=@"archetypes", DataFormat = DataFormat.Default)]
+		public List<ArchetypeDef> Archetypes {
+			get { return _archetypes; }
+		}
+
+		private FortifyData _fortifyData = null;
+		[ProtoMember(6, IsRequired=false, Name=@"fortify_data", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public FortifyData FortifyData {
+			get { return _fortifyData; }
+			set { _fortifyData = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

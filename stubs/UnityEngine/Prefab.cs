@@ -19,7 +19,8 @@ namespace UnityEngine
 		// A prefab file: one component type name a line; "  field: value" under a component sets a field
 		// (for an engine-object field, or an array or list of them, the value names child objects by
 		// their paths, space separated); "> Path/To/Child" puts the lines after it on that child
-		// object (made if missing), "> " alone on the root again.
+		// object (made if missing), "> " alone on the root again. "  field.N.member: value" sets a member of
+		// the N-th element of an array field of plain serializable items (the array grows as needed).
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -84,8 +85,28 @@ namespace UnityEngine
 			return go.GetComponent(type) ?? go.AddComponent(type);
 		}
 
-		static void SetField(GameObject root, Component c, string fieldName, string value, string file, List<Action> references)
+		static void SetField(GameObject root, object c, string fieldName, string value, string file, List<Action> references)
 		{
+			string[] parts = fieldName.Split(new[] { '.' }, 3);
+			if (parts.Length == 3)
+			{
+				FieldInfo af = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == parts[0] && x.FieldType.IsArray);
+				if (af == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no array field '" + parts[0] + "'"); return; }
+				Type et = af.FieldType.GetElementType();
+				Array items = (Array)af.GetValue(c) ?? Array.CreateInstance(et, 0);
+				int index = int.Parse(parts[1], CultureInfo.InvariantCulture);
+				if (items.Length <= index)
+				{
+					Array grown = Array.CreateInstance(et, index + 1);
+					Array.Copy(items, grown, items.Length);
+					items = grown;
+				}
+				object item = items.GetValue(index) ?? Activator.CreateInstance(et, true);
+				items.SetValue(item, index);
+				af.SetValue(c, items);
+				SetField(root, item, parts[2], value, file, references);
+				return;
+			}
 			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
 			if (f == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no field '" + fieldName + "'"); return; }
 			Type t = f.FieldType;
@@ -118,9 +139,10 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object value = f.GetValue(c);
-				if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+				// As in the engine, a serialized array or list is never null: unset, it is empty.
+				if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 				{
-					if (value == null) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+					if (value == null) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
 					continue;
 				}
 				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;

@@ -47,7 +47,7 @@ public class UnitsTests
     /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
     /// gems, and buying it unlocks it.
     /// </summary>
-    [Fact(Skip = "Open: the squad screen's unit and gear filters and its grid find no children they need in the flat view (GearFilterElements.Awake, GridLayout)")]
+    [Fact]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
