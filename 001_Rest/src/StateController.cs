@@ -86,7 +86,7 @@ public class StateController : MonoBehaviour, ILoggable
     }
 
     /// <summary>
-    /// Puts a state over the current one (a popup); the states under it stay entered.
+    /// Puts a state over the current one (a popup) and shows it; the states under it stay entered.
     /// </summary>
     public GameState Push(Type stateType, Hashtable transitionInfo = null)
     {
@@ -95,6 +95,7 @@ public class StateController : MonoBehaviour, ILoggable
         _stateStack.Add(gameState);
         this.Log("Showing " + stateType.Name);
         gameState.OnEnter();
+        gameState.OnShow();
         return gameState;
     }
 
