@@ -37,7 +37,10 @@ public class PopupManager : ILoggable
 
     public GameState Show<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
     {
-        return StateController.Instance.Push(typeof(TGameState), transitionInfo);
+        GameState gameState = StateController.Instance.Push(typeof(TGameState), transitionInfo);
+        // A popup has no camera transition of its own: it is shown as soon as it is entered.
+        gameState.OnShow();
+        return gameState;
     }
 
     /// <summary>

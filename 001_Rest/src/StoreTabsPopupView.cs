@@ -1411,6 +1411,8 @@ public class StoreTabsPopupView : PopupView
     
     private void SetupGemPack(GemPackSmartElements gemPackObject, StoreItemDO storeItem)
     {
+        // The pooled smart object is kept inactive; each copy is shown, as packs and subscriptions are.
+        gemPackObject.gameObject.SetActive(true);
         if (storeItem == null) {
             // The "00-" prefix and the price prefix on real packs set the element names; elsewhere
             // the tip tile is put first.

@@ -162,6 +162,10 @@ namespace GameServer
             });
         }
 
+        /// <summary>The store item type of a pack of units (as PackOpeningScreenGS names it).</summary>
+        private const int UNIT_PACK = 10;
+        private int _nextPackUnit;
+
         private void StoreHandlers()
         {
             On<StoreTransactionRequest, StoreTransactionResponse>("StoreRpc", "BuyItem", r =>
@@ -181,9 +185,22 @@ namespace GameServer
                     throw new RpcException(402, "INVALIDRECEIPT the purchase is not paid");
                 }
                 Pay(offer.PaymentCurrency, offer.Price);
-                // The item's ItemType names the wallet item it adds to.
-                SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
                 var reply = new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+                if (item.ItemType == UNIT_PACK)
+                {
+                    // A unit pack: its Quantity units, the seed's unit definitions dealt in turn.
+                    List<UnitDef> defs = State.GameData.Units.Where(d => !d.Giant).ToList();
+                    for (int i = 0; i < item.Quantity && defs.Count > 0; i++)
+                    {
+                        UnitDef def = defs[_nextPackUnit++ % defs.Count];
+                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() };
+                        Player.Unit.Add(unit);
+                        reply.PurchasedResult.Unit.Add(unit);
+                    }
+                    return reply;
+                }
+                // Any other item's ItemType names the wallet item it adds to.
+                SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
                 reply.PurchasedResult.Item.Add(new InventoryItem { Id = item.ItemType, Quantity = item.Quantity });
                 return reply;
             });

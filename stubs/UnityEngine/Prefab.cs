@@ -251,7 +251,7 @@ namespace UnityEngine
 		}
 
 		// Engine objects inside the copied tree point at their copies; arrays, lists and plain
-		// serializable classes are copied; everything else is shared.
+		// serializable classes (the engine's too) are copied; everything else is shared.
 		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value == null) return null;
@@ -276,7 +276,9 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
 				return list;
 			}
-			if (t.IsValueType || !t.IsSerializable || t.Assembly == typeof(Object).Assembly) return value;
+			// The engine's own serializable classes (GUIContent, GUIStyle, ...) are copied too, as the
+			// engine copies all serialized data: a copy's label is its own.
+			if (t.IsValueType || !t.IsSerializable) return value;
 			object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			CopyFields(value, clone, map, depth + 1);
