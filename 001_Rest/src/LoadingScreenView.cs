@@ -11,4 +11,26 @@ public class LoadingScreenView : ScreenView
         SetUseBuiltInResources(true);
         return base.UIC_Initialize(callback);
     }
+
+    private LoadingScreenElements Elements
+    {
+        get { return (LoadingScreenElements)BaseElements; }
+    }
+
+    /// <summary>
+    /// Shows or hides the rotating loading message (the login screen hides it while the player
+    /// picks an account).
+    /// </summary>
+    public void ToggleLoadingMessage(bool show)
+    {
+        Elements.LoadingScreen_LoadingMessageContainer.enabled = show;
+    }
+
+    /// <summary>
+    /// Shows the Facebook player's banner only while a Facebook player is signed in.
+    /// </summary>
+    public void LoadFBUserProfileData()
+    {
+        Elements.FBProfile_Container.enabled = !string.IsNullOrEmpty(FB.UserId);
+    }
 }

@@ -1895,7 +1895,7 @@ public class LoginPopupView : PopupView {
 			// the next state.
 			if (HasTransitionInfoItem(FTUE_COMPLETE_KEY))
 			{
-				FtueSignals restorFtueState = FtueSignals.BattleMapScreenState;
+				FtueRequiredGameStates restorFtueState = FtueRequiredGameStates.BattleMapGS;
 				param.Add("RESTORE_FTUE_STATE", restorFtueState);
 			}
 			if (HasTransitionInfoItem(ENTER_INTO_THE_SETTINGS_IF_GPGS_LOGIN_IS_FAILED_KEY))
@@ -1941,7 +1941,7 @@ public class LoginPopupView : PopupView {
 	public void ContinueFtue()
 	{
 		_ftueManager.Suspended = false;
-		FtueSignals restorFtueState = FtueSignals.None;
+		FtueRequiredGameStates restorFtueState = FtueRequiredGameStates.None;
 		_ftueManager.EnableFtueFunnel = true;
 		restorFtueState = _ftueManager.SetCurrentStep(_domain.Player.FTUEStep);
 		
