@@ -1,5 +1,5 @@
-// Stand-in for the device's local notification plug-in: it holds the notifications the game
-// schedules (Scheduled) instead of handing them to the device; one whose fire time has passed
+// Stand-in for the device's local notification plug-in: it holds (and logs) the notifications the
+// game schedules (Scheduled) instead of handing them to the device; one whose fire time has passed
 // counts as received.
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,7 @@ public class LocalNotificationAndroidPlugin : LocalNotificationPlugin, ILocalNot
 
 	public void QueueNotification(Notification notification)
 	{
+		UnityEngine.Debug.Log("LocalNotificationPlugin: holds " + notification.Reason + " at " + notification.FireDate.ToString("u") + ": " + notification.Message);
 		_scheduled.Add(notification);
 	}
 
