@@ -5,6 +5,7 @@
 //   type NAME TEXT   sets the text of a shown text field and raises its value change
 //   wait N           runs N frames
 //   screen           prints every shown element: name, type, text
+//   pause [off]      the device leaves the app (off: comes back to it), as the engine tells every script
 //   quit             ends the program
 // Typed at a terminal, frames run in real time (30 a second) between commands. With input from a
 // pipe or file they run as fast as they can; at the end of the input (or with no input at all)
@@ -112,6 +113,12 @@ public static class Program
         {
             case "quit":
                 return false;
+            case "pause":
+                foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(b => b.gameObject).Distinct().ToList())
+                {
+                    go.SendMessage("OnApplicationPause", parts.Length < 2 || parts[1] != "off", SendMessageOptions.DontRequireReceiver);
+                }
+                return true;
             case "wait":
                 if (parts.Length < 2 || !int.TryParse(parts[1], out wait) || wait < 0)
                 {
@@ -148,7 +155,7 @@ public static class Program
                     return true;
                 }
             default:
-                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, wait N, screen, quit");
+                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, wait N, screen, pause [off], quit");
                 return true;
         }
     }
