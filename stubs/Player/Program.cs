@@ -116,6 +116,7 @@ public static class Program
             case "pause":
                 foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(b => b.gameObject).Distinct().ToList())
                 {
+                    go.SendMessage("OnApplicationFocus", parts.Length > 1 && parts[1] == "off", SendMessageOptions.DontRequireReceiver);
                     go.SendMessage("OnApplicationPause", parts.Length < 2 || parts[1] != "off", SendMessageOptions.DontRequireReceiver);
                 }
                 return true;
@@ -173,9 +174,12 @@ public static class Program
     // The elements the player can see: active, enabled, and under enabled elements only.
     static IEnumerable<iGUIElement> ShownElements()
     {
-        foreach (iGUIElement element in UnityEngine.Object.FindObjectsOfType<iGUIElement>())
+        // iGUI draws from each active root down through its enabled items, whatever an item's own
+        // object's active flag.
+        foreach (iGUIElement element in UnityEngine.Object.FindObjectsOfType<iGUIElement>(true))
         {
-            if (element.gameObject.activeInHierarchy && element.enabled && ParentsEnabled(element))
+            iGUIRoot root = element.GetComponentsInParent<iGUIRoot>(true).FirstOrDefault();
+            if (root != null && root.gameObject.activeInHierarchy && element.enabled && ParentsEnabled(element))
             {
                 yield return element;
             }

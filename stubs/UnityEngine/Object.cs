@@ -107,12 +107,13 @@ namespace UnityEngine
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		// The array is of the asked type, as the engine's is, so it can be cast to T[].
-		public static Object[] FindObjectsOfType(Type type)
+		public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
+		public static Object[] FindObjectsOfType(Type type, bool includeInactive)
 		{
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in GameObject.s_all.ToArray())
 			{
-				if (go.m_destroyed || !go.activeInHierarchy) continue;
+				if (go.m_destroyed || go.m_isAsset || (!includeInactive && !go.activeInHierarchy)) continue;
 				if (type.IsInstanceOfType(go)) { found.Add(go); continue; }
 				foreach (Component c in go.m_components)
 					if (type.IsInstanceOfType(c)) found.Add(c);
@@ -128,6 +129,7 @@ namespace UnityEngine
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfTypeAll(Type type) { return FindObjectsOfType(type); }
 	}
 }
