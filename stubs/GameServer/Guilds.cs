@@ -34,6 +34,17 @@ namespace GameServer
                     MessageOfTheDay = r.MessageOfTheDay, RequiredPlayerLevel = r.RequiredLevel, Status = r.Status, CreationDate = NowMillis()
                 };
                 guild.Members.Add(Me(GuildRank.GR_LEADER));
+                foreach (GuildPendingJoinRequest applicant in State.GuildApplicants)
+                {
+                    if (guild.Status == GuildStatus.GS_APPLICATION_ONLY)
+                    {
+                        guild.PendingRequests.Add(new GuildPendingJoinRequest { Id = applicant.Id, Name = applicant.Name, PlayerLevel = applicant.PlayerLevel, ApplicationText = applicant.ApplicationText, RequestDate = NowMillis() });
+                    }
+                    else if (guild.Status == GuildStatus.GS_OPEN)
+                    {
+                        guild.Members.Add(new GuildMember { Id = applicant.Id, Name = applicant.Name, PlayerLevel = applicant.PlayerLevel, Rank = GuildRank.GR_MEMBER, JoinDate = NowMillis(), LastLoginDate = NowMillis() });
+                    }
+                }
                 State.Guilds.Add(guild);
                 Player.GuildData = guild;
                 reply.ResponseCode = GuildResponseCode.SUCCESS;

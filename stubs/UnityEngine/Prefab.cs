@@ -251,7 +251,7 @@ namespace UnityEngine
 		}
 
 		// Engine objects inside the copied tree point at their copies; arrays, lists and plain
-		// serializable classes are copied; everything else is shared.
+		// serializable classes (the engine's too) are copied; everything else is shared.
 		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value == null) return null;
@@ -276,10 +276,15 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
 				return list;
 			}
-			if (t.IsValueType || !t.IsSerializable || t.Assembly == typeof(Object).Assembly) return value;
+			if (t.IsValueType || !t.IsSerializable) return value;
 			object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-			CopyFields(value, clone, map, depth + 1);
+			if (t.Assembly != typeof(Object).Assembly) CopyFields(value, clone, map, depth + 1);
+			// The engine's own serializable classes (GUIContent, GUIStyle, RectOffset, ...) are copied
+			// by value too: each copy gets its own label text.
+			else for (Type e = t; e != null && e != typeof(object); e = e.BaseType)
+				foreach (FieldInfo f in e.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly) f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1));
 			return clone;
 		}
 

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using iGUI;
 using UnityEngine;
 using Xunit;
 
@@ -30,65 +32,172 @@ public class SocialTests
         Injector.Instance.Bind<IEmailAndSmsPlugin, EmailAndSmsEditorPlugin>();
     }
 
-    static GameServer.Server StartServer()
+    // Newest screen first (a popup over the screens under it).
+    static IEnumerable<iGUIElement> ShownElements()
     {
-        ResetGame();
-        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
-        server.Start();
-        ServerSettings.BaseUrl = server.BaseUrl;
-        Environment.SetEnvironmentVariable("TELEMETRY_URL", server.BaseUrl + "telemetry");
-        return server;
+        return UnityEngine.Object.FindObjectsOfType<iGUIRoot>().Reverse().SelectMany(root => root.GetComponentsInChildren<iGUIElement>(true))
+            .Where(e => e.GetComponentsInParent<iGUIElement>(true).All(p => p.enabled));
     }
 
-    /// <summary>Runs frames until the service call has completed (success or failure).</summary>
-    static void Call(Action<ServiceActions> call)
+    static T Shown<T>(string name) where T : iGUIElement
     {
-        bool done = false;
-        call(new ServiceActions { Completed = () => done = true });
-        for (int frame = 0; frame < 3000 && !done; frame++)
+        return ShownElements().OfType<T>().FirstOrDefault(e => e.gameObject.name == name || e.gameObject.name.EndsWith("-" + name));
+    }
+
+    static void Tap(string name, int frames = 100)
+    {
+        iGUIElement element = Shown<iGUIElement>(name);
+        Assert.True(element != null, "no shown " + name);
+        element.triggerEvent("click");
+        Run(frames);
+    }
+
+    static void Type(string name, string text)
+    {
+        iGUITextfield field = Shown<iGUITextfield>(name);
+        Assert.True(field != null, "no shown " + name);
+        field.value = text;
+        field.triggerEvent("ValueChange");
+    }
+
+    static void Run(int frames)
+    {
+        for (int frame = 0; frame < frames; frame++)
         {
             FrameLoop.RunFrame();
             Thread.Sleep(1);
         }
-        Assert.True(done);
+    }
+
+    /// <summary>Starts the game against a fresh server and runs it to the main screen, answering the name entry and EULA.</summary>
+    static GameServer.Server StartAtMainScreen()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid()));
+        ResourceCache.Instance.Reset();
+        FrameLoop.Reset();
+        Injector.Reset();
+        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        server.Start();
+        ServerSettings.BaseUrl = server.BaseUrl;
+        new GameObject("GameStart").AddComponent<GameStart>();
+        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
+        {
+            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Shown<iGUIButton>("EulaAcceptButton").triggerEvent("click");
+            if (Shown<iGUIContainer>("NameEntryContainer") != null && Shown<iGUIButton>("SetNameButton") != null) Shown<iGUIButton>("SetNameButton").triggerEvent("click");
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+        Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+        return server;
     }
 
     [Fact]
-    public void AllyRequestFromTheListIsApproved()
+    public void AnAllyRequestIsAcceptedOnTheAllyScreen()
     {
-        using (StartServer())
+        using (StartAtMainScreen())
         {
-            Domain domain = Injector.Instance.Get<Domain>();
-            Call(a => Injector.Instance.Get<GetAllyListService>().Call(a));
-            AllyDO request = domain.AllyList.Allies.First(ally => ally.AllyStatus == AllyStatus.REQUEST_RECEIVED);
+            Tap("BuiAllyButtonElement", 150);
+            Assert.Equal("Requests (1)", Shown<iGUIButton>("AllyRequestButton").label.text);
+            Tap("AllyRequestButton", 10);
+            Tap("AcceptButton", 150);
+            Assert.Equal("Allies (1/30)", Shown<iGUIButton>("AllyListButton").label.text);
+            Assert.Equal("Requests (0)", Shown<iGUIButton>("AllyRequestButton").label.text);
 
-            Call(a => Injector.Instance.Get<ApproveAllyService>().Call(a, new Protos.AllyChangeRequest { AllyId = request.AllyId }));
-
-            Assert.Equal(AllyStatus.ALLIED, domain.AllyList.Allies.Single(ally => ally.AllyId == request.AllyId).AllyStatus);
-            Assert.Equal(1, domain.AllyList.NumberOfAllies);
+            // The text-message plug-in of this machine reports the invite sent.
+            Tap("InviteSMSButton");
+            Assert.Equal("Invites Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
         }
     }
 
-    [Fact]
-    public void CreatedGuildIsFoundByNameAndLeft()
+    /// <summary>The guild button is the main screen's that the top bar's home button enters (from a popup that shows it).</summary>
+    static void OpenGuilds()
     {
-        using (StartServer())
+        Tap("BuiAllyButtonElement", 150);
+        Tap("HomeButton", 300);
+        Tap("EnabledGuildButtonElement", 150);
+    }
+
+    [Fact]
+    public void ACreatedGuildsMemberIsPromotedAndRemovedItsSettingsChangedAndTheGuildLeft()
+    {
+        using (StartAtMainScreen())
         {
             Domain domain = Injector.Instance.Get<Domain>();
-            Call(a => Injector.Instance.Get<CreateGuildService>().Call(a,
-                GuildHelper.Build_CreateGuildRequest("Social Testers", "A guild", "Hello", LanguageType.ENG_US, 2, 5, GuildStatus.APPLICATION_ONLY)));
-            Assert.Equal(GuildResponseCode.SUCCESS, domain.LastGuildResponseCode);
-            Assert.Equal(GuildStatus.APPLICATION_ONLY, domain.Player.Guild.Status);
-            Assert.Equal(GuildRank.LEADER, domain.Player.Guild.Members.Single().Rank);
+            OpenGuilds();
+            Tap("CreateGuildButton", 150);
+            Type("GuildNameTextfield", "Testers");
+            Tap("EmblemButton", 10);
+            Tap("CreateGuildButton", 30);
+            Tap("PurchaseOkButton", 150);
+            Assert.Equal("Testers", Shown<iGUILabel>("GuildNameLabel").label.text);
+            Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
 
-            Call(a => Injector.Instance.Get<GetGuildByNameService>().Call(a, new Protos.GetGuildByNameRequest { GuildName = "social test" }));
-            GuildDO found = domain.GuildListDO.GuildSearchResults.Single();
-            Assert.Equal(domain.Player.Guild.Id, found.Id);
-            Assert.Equal(5, found.MinimumPlayerLevel);
+            // The seeded player who joined is the first row.
+            Tap("RolloutButton", 30);
+            Tap("PromoteButton", 30);
+            Tap("ConfirmButtonYes", 150);
+            Assert.Equal("Officer", Shown<iGUILabel>("GuildRankLabel").label.text);
+            Tap("RolloutButton", 30);
+            Tap("KickButton", 30);
+            Tap("ConfirmButtonYes", 150);
+            Assert.Equal(domain.Player.Name, Shown<iGUILabel>("NameLabel").label.text);
 
-            Call(a => Injector.Instance.Get<LeaveGuildService>().Call(a));
+            Tap("GuildSettingsButton", 150);
+            Type("GuildDescriptionTextfield", "New words");
+            Tap("SaveButton", 150);
+            Assert.Equal("New words", Shown<iGUILabel>("GuildDescriptionLabel").label.text);
+
+            Tap("LeaveGuildButton", 30);
+            Tap("ConfirmButtonYes", 150);
+            Assert.Equal("Find a Guild", Shown<iGUILabel>("TitleLabel").label.text);
             Assert.Null(domain.Player.Guild);
         }
+    }
+
+    [Fact]
+    public void AGuildFoundByNameIsJoinedAndItsChatTakesAMessage()
+    {
+        using (StartAtMainScreen())
+        {
+            OpenGuilds();
+            Type("GuildNameTextfield", "iron");
+            Tap("FindGuildButton", 150);
+            Assert.Equal("Search Results", Shown<iGUILabel>("ListBoxTitleLabel").label.text);
+            Tap("BackgroundButton", 150);
+            Tap("JoinGuildButton", 30);
+            Tap("ConfirmButtonYes", 150);
+            Assert.Equal("Iron Wardens", Shown<iGUILabel>("GuildNameLabel").label.text);
+            Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
+            Assert.Equal(GuildRank.MEMBER, Injector.Instance.Get<GuildHelper>().GetGuildRank());
+
+            Tap("ChatButton", 150);
+            Type("ChatTextfield", "Hello guild");
+            Tap("SendButton");
+            Assert.Equal("Hello guild", Shown<iGUILabel>("MessageLabel").label.text);
+        }
+    }
+
+    [Fact]
+    public void GuildRepliesConvertWithTheServersRanksStatusesAndResponseCodes()
+    {
+        foreach (Protos.GuildResponseCode code in Enum.GetValues(typeof(Protos.GuildResponseCode)))
+        {
+            Assert.Equal(code.ToString(), GuildHelper.GuildResponseProtoToEnum(code).ToString());
+        }
+        Protos.GuildData data = new Protos.GuildData { Id = "g", Name = "G", Language = "en", RequiredPlayerLevel = 7, Status = Protos.GuildStatus.GS_APPLICATION_ONLY };
+        data.Members.Add(new Protos.GuildMember { Id = "a", Rank = Protos.GuildRank.GR_LEADER });
+        data.Members.Add(new Protos.GuildMember { Id = "b", Rank = Protos.GuildRank.GR_OFFICER });
+        data.PendingRequests.Add(new Protos.GuildPendingJoinRequest { Id = "c", ApplicationText = "hi" });
+
+        GuildDO guild = GuildHelper.GuildDataToGuildDO(data);
+
+        Assert.Equal(GuildStatus.APPLICATION_ONLY, guild.Status);
+        Assert.Equal(7, guild.MinimumPlayerLevel);
+        Assert.Equal(new[] { GuildRank.LEADER, GuildRank.OFFICER }, guild.Members.Select(m => m.Rank));
+        Assert.Equal("hi", guild.PendingRequests.Single().ApplicationText);
+        // Promotion takes a member one rank up (the guild home relies on the order).
+        Assert.Equal(GuildRank.OFFICER, GuildRank.MEMBER + 1);
+        Assert.Equal(Protos.GuildRank.GR_OFFICER, GuildHelper.GuildRankToProto(GuildRank.MEMBER + 1));
     }
 
     [Fact]
