@@ -144,6 +144,14 @@ public class StateController : MonoBehaviour, ILoggable
             _currentState = null;
             leaving.SC_Exit(true, null);
         }
+        // The view state takes the screen: game states still up (the top bar's home from one of
+        // their popups) are left, topmost first.
+        while (_stateStack.Count > 0)
+        {
+            GameState leavingState = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leavingState.OnExit();
+        }
 
         TState state = new TState();
         _injector.Inject(state);

@@ -118,7 +118,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void ACreatedGuildsMemberIsPromotedAndRemovedItsSettingsChangedAndTheGuildLeft()
+    public void ACreatedGuildsApplicantIsAcceptedPromotedAndRemovedItsSettingsChangedAndTheGuildLeft()
     {
         using (StartAtMainScreen())
         {
@@ -127,12 +127,17 @@ public class SocialTests
             Tap("CreateGuildButton", 150);
             Type("GuildNameTextfield", "Testers");
             Tap("EmblemButton", 10);
+            Tap("StatusApplicationOnlyButton", 10);
             Tap("CreateGuildButton", 30);
             Tap("PurchaseOkButton", 150);
             Assert.Equal("Testers", Shown<iGUILabel>("GuildNameLabel").label.text);
-            Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
+            Assert.Equal("Members 1/30", Shown<iGUILabel>("MemberCountLabel").label.text);
 
-            // The seeded player who joined is the first row.
+            // The seeded player's application is accepted; that player is then the first row.
+            Tap("ApplicationsButton", 30);
+            Tap("AcceptButton", 150);
+            Tap("ApplicationsBackButton", 30);
+            Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
             Tap("RolloutButton", 30);
             Tap("PromoteButton", 30);
             Tap("ConfirmButtonYes", 150);
@@ -164,8 +169,7 @@ public class SocialTests
             Tap("FindGuildButton", 150);
             Assert.Equal("Search Results", Shown<iGUILabel>("ListBoxTitleLabel").label.text);
             Tap("BackgroundButton", 150);
-            Tap("JoinGuildButton", 30);
-            Tap("ConfirmButtonYes", 150);
+            Tap("JoinGuildButton", 150);
             Assert.Equal("Iron Wardens", Shown<iGUILabel>("GuildNameLabel").label.text);
             Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
             Assert.Equal(GuildRank.MEMBER, Injector.Instance.Get<GuildHelper>().GetGuildRank());
