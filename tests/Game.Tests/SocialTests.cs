@@ -109,6 +109,25 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void AnAllyCodeEnteredOnTheAllyPopupSendsARequest()
+    {
+        using (StartAtMainScreen())
+        {
+            // The main screen that home enters opens the ally popup, after the country is chosen.
+            Tap("BuiAllyButtonElement", 150);
+            Tap("HomeButton", 300);
+            Tap("BuiAllyButtonElement", 150);
+            Tap("CountryButton", 30);
+            Tap("OkButton", 300);
+            Tap("AllyPopup_AddAlliesButton", 30);
+            Type("AllyPopup_EnterAllyCodeBox", "111111");
+            Tap("AllyPopup_RedeemAllyCodeButton", 150);
+            Assert.Equal("Request Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
+            Assert.Equal(AllyStatus.REQUEST_SENT, Injector.Instance.Get<Domain>().AllyList.Allies.Single(a => a.AllyId == "npc-1").AllyStatus);
+        }
+    }
+
     /// <summary>The guild button is the main screen's that the top bar's home button enters (from a popup that shows it).</summary>
     static void OpenGuilds()
     {
