@@ -57,11 +57,13 @@ public class StateController : MonoBehaviour, ILoggable
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
     {
         int ticket = ++_goCount;
-        while (_stateStack.Count > 0)
+        ExitGameStates();
+        // A view state showing is left too: one screen shows at a time.
+        if (_currentState != null)
         {
-            GameState leaving = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leaving.OnExit();
+            State leavingView = _currentState;
+            _currentState = null;
+            leavingView.SC_Exit(true, null);
         }
 
         GameState gameState;
@@ -138,19 +140,13 @@ public class StateController : MonoBehaviour, ILoggable
             _transitionBO.Show(busyMode, busyOverlayDelay, tipsMessageKey);
         }
 
+        // The game states showing are left too: one screen shows at a time.
+        ExitGameStates();
         if (_currentState != null)
         {
             State leaving = _currentState;
             _currentState = null;
             leaving.SC_Exit(true, null);
-        }
-        // The view state takes the screen: game states still up (the top bar's home from one of
-        // their popups) are left, topmost first.
-        while (_stateStack.Count > 0)
-        {
-            GameState leavingState = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leavingState.OnExit();
         }
 
         TState state = new TState();
@@ -160,6 +156,16 @@ public class StateController : MonoBehaviour, ILoggable
         this.Log("Entering " + typeof(TState).Name);
         state.SC_Enter(entered => HideTransitionBO());
         return state;
+    }
+
+    private void ExitGameStates()
+    {
+        while (_stateStack.Count > 0)
+        {
+            GameState leaving = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leaving.OnExit();
+        }
     }
 
     public bool IsStateActive(Type stateType)

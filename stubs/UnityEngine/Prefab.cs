@@ -18,8 +18,10 @@ namespace UnityEngine
 
 		// A prefab file: one component type name a line; "  field: value" under a component sets a field
 		// (for an engine-object field, or an array or list of them, the value names child objects by
-		// their paths, space separated); "> Path/To/Child" puts the lines after it on that child
-		// object (made if missing), "> " alone on the root again.
+		// their paths, space separated; for an asset field, blank assets by their names); "> Path/To/Child"
+		// puts the lines after it on that child object (made if missing), "> " alone on the root again.
+		// "  field.N.member: value" sets a member of the N-th element of an array field of plain
+		// serializable items (the array grows as needed).
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -75,17 +77,39 @@ namespace UnityEngine
 			return at;
 		}
 
-		// The child object at the path, or its component of the type (added if missing).
+		// The child object at the path, or its component of the type (added if missing). An asset
+		// field (a clip, a texture, ...) gets a blank asset named after the path, as art is not shipped.
 		static Object Reference(GameObject root, string path, Type type)
 		{
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Resources.Placeholder(path, type);
 			GameObject go = Child(root, path);
 			if (type == typeof(GameObject)) return go;
 			if (type == typeof(Transform)) return go.transform;
 			return go.GetComponent(type) ?? go.AddComponent(type);
 		}
 
-		static void SetField(GameObject root, Component c, string fieldName, string value, string file, List<Action> references)
+		static void SetField(GameObject root, object c, string fieldName, string value, string file, List<Action> references)
 		{
+			string[] parts = fieldName.Split(new[] { '.' }, 3);
+			if (parts.Length == 3)
+			{
+				FieldInfo af = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == parts[0] && x.FieldType.IsArray);
+				if (af == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no array field '" + parts[0] + "'"); return; }
+				Type et = af.FieldType.GetElementType();
+				Array items = (Array)af.GetValue(c) ?? Array.CreateInstance(et, 0);
+				int index = int.Parse(parts[1], CultureInfo.InvariantCulture);
+				if (items.Length <= index)
+				{
+					Array grown = Array.CreateInstance(et, index + 1);
+					Array.Copy(items, grown, items.Length);
+					items = grown;
+				}
+				object item = items.GetValue(index) ?? Activator.CreateInstance(et, true);
+				items.SetValue(item, index);
+				af.SetValue(c, items);
+				SetField(root, item, parts[2], value, file, references);
+				return;
+			}
 			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
 			if (f == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no field '" + fieldName + "'"); return; }
 			Type t = f.FieldType;
@@ -118,9 +142,10 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object value = f.GetValue(c);
-				if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+				// As in the engine, a serialized array or list is never null: unset, it is empty.
+				if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 				{
-					if (value == null) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+					if (value == null) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
 					continue;
 				}
 				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;
@@ -276,15 +301,12 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
 				return list;
 			}
+			// The engine's own serializable classes (GUIContent, GUIStyle, ...) are copied too, as the
+			// engine copies all serialized data: a copy's label is its own.
 			if (t.IsValueType || !t.IsSerializable) return value;
 			object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-			if (t.Assembly != typeof(Object).Assembly) CopyFields(value, clone, map, depth + 1);
-			// The engine's own serializable classes (GUIContent, GUIStyle, RectOffset, ...) are copied
-			// by value too: each copy gets its own label text.
-			else for (Type e = t; e != null && e != typeof(object); e = e.BaseType)
-				foreach (FieldInfo f in e.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly) f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1));
+			CopyFields(value, clone, map, depth + 1);
 			return clone;
 		}
 
