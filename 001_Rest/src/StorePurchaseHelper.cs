@@ -246,7 +246,11 @@ public class StorePurchaseHelper : ILifecycleAware, IStorePurchaseHelper, ILogga
 		});
 
         _purchaseResultHelper.SetPurchaseCallbacksAndUnblockReceiptProcessing(HandlePremiumPurchaseCompleted);
-        _synergyProxy.PurchaseItem(_domain.CurrentPremiumCurrencyTransaction.ProductId);
+        // A purchase the platform store does not start (no store signed in) is handed on as a failed one.
+        if (!_synergyProxy.PurchaseItem(_domain.CurrentPremiumCurrencyTransaction.ProductId))
+        {
+            _purchaseResultHelper.PurchaseCompleted(PrototypeSynergyService.PurchaseResult.FAILURE_NOSTORE);
+        }
 	}
 
     private void HandlePremiumPurchaseCompleted(PrototypeSynergyService.PurchaseResult result)

@@ -102,7 +102,8 @@ public class UIView : View
         Root.setEnabled(false);
         Root.depth = Depth;
         Root.passive = !_inputEnabled;
-        Complete(callback);
+        // The view's elements set themselves up (their own smart objects) before the view goes on.
+        _elements.Initialize(() => Complete(callback));
     }
 
     public override bool UIC_LoadUIResources(UIC_Callback callback = null)
