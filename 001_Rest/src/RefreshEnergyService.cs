@@ -19,9 +19,22 @@ public class RefreshEnergyService : Service
         this.updateDomainHook = UpdateDomain;
     }
 
+    [Inject]
+    private TimeInfo _timeInfo;
+
+    [Inject]
+    private EnergyUpdater _energyUpdater;
+
     private void UpdateDomain(Protos.RefreshTransactionRequest request, Protos.RefreshTransactionResponse response, byte[] resultBytes)
     {
-        // The reply carries nothing; the refilled energy and the wallet come with the next player load.
+        // The wallet after the gems were paid, and the energy full from now on.
+        foreach (Protos.InventoryItem walletItem in response.Inventory.Item)
+        {
+            this._domain.Player.Wallet[walletItem.Id] = walletItem.Quantity;
+        }
+        this._domain.Player.WalletChanged();
+        this._energyUpdater.ServerUpdatedValue(response.CurrentServerTime, response.EnergyFullTime);
+        this._timeInfo.UpdateServerTimestamp(response.CurrentServerTime);
     }
 
     ~RefreshEnergyService() 

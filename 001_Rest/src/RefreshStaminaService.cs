@@ -19,9 +19,22 @@ public class RefreshStaminaService : Service
         this.updateDomainHook = UpdateDomain;
     }
 
+    [Inject]
+    private TimeInfo _timeInfo;
+
+    [Inject]
+    private StaminaUpdater _staminaUpdater;
+
     private void UpdateDomain(Protos.RefreshTransactionRequest request, Protos.RefreshTransactionResponse response, byte[] resultBytes)
     {
-        // The reply carries nothing; the refilled stamina and the wallet come with the next player load.
+        // The wallet after the gems were paid, and the stamina full from now on.
+        foreach (Protos.InventoryItem walletItem in response.Inventory.Item)
+        {
+            this._domain.Player.Wallet[walletItem.Id] = walletItem.Quantity;
+        }
+        this._domain.Player.WalletChanged();
+        this._staminaUpdater.ServerUpdatedValue(response.CurrentServerTime, response.StaminaFullTime);
+        this._timeInfo.UpdateServerTimestamp(response.CurrentServerTime);
     }
 
     ~RefreshStaminaService() 

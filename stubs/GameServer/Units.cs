@@ -166,6 +166,14 @@ namespace GameServer
         private const int UNIT_PACK = 10;
         private int _nextPackUnit;
 
+        /// <summary>The store's catalogue as a purchase reply carries it (the client replaces its store with it).</summary>
+        private Store Catalogue()
+        {
+            var store = new Store { StoreVersion = State.Store.StoreVersion };
+            store.StoreItem.AddRange(State.Store.StoreItem);
+            return store;
+        }
+
         private void StoreHandlers()
         {
             On<StoreTransactionRequest, StoreTransactionResponse>("StoreRpc", "BuyItem", r =>
@@ -185,7 +193,7 @@ namespace GameServer
                     throw new RpcException(402, "INVALIDRECEIPT the purchase is not paid");
                 }
                 Pay(offer.PaymentCurrency, offer.Price);
-                var reply = new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+                var reply = new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
                 if (item.ItemType == UNIT_PACK)
                 {
                     // A unit pack: its Quantity units, the seed's unit definitions dealt in turn.
@@ -208,13 +216,13 @@ namespace GameServer
             {
                 Pay(GEMS, Player.EnergyRefreshCost);
                 Player.EnergyFullTime = NowSeconds();
-                return new RefreshTransactionResponse();
+                return new RefreshTransactionResponse { Inventory = Player.Inventory, CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
             On<RefreshTransactionRequest, RefreshTransactionResponse>("StoreRpc", "RefreshStamina", r =>
             {
                 Pay(GEMS, Player.StaminaRefreshCost);
                 Player.StaminaFullTime = NowSeconds();
-                return new RefreshTransactionResponse();
+                return new RefreshTransactionResponse { Inventory = Player.Inventory, CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
             On<BuySquadSlotRequest, BuySquadSlotResponse>("StoreRpc", "BuySquadSlot", r =>
             {
@@ -231,10 +239,10 @@ namespace GameServer
             {
                 SetWallet(GEMS, Wallet(GEMS) + 100000);
                 SetWallet(GOLD, Wallet(GOLD) + 1000000);
-                return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+                return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
             On<ClaimDelayedPurchaseRequest, ClaimDelayedPurchaseResponse>("StoreRpc", "ClaimDelayedPurchase", r =>
-                new ClaimDelayedPurchaseResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store() });
+                new ClaimDelayedPurchaseResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue() });
             On<BuyPrestigeSlotRequest, BuyPrestigeSlotResponse>("StoreRpc", "BuyPrestigeSlot", r =>
             {
                 Unit unit = MyUnit(r.UnitId);

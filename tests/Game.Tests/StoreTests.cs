@@ -61,6 +61,15 @@ public class StoreTests
     // Guest sign-in from the start up to the main screen, then the store opened from the top bar.
     static Domain StartAndOpenTheStore()
     {
+        StartToTheMainScreen();
+        Tap("PremiumCurrencyButton");
+        RunUntil(() => UIC.IsVisible<StoreTabsPopupView>());
+        Assert.True(UIC.IsVisible<StoreTabsPopupView>());
+        return Injector.Instance.Get<Domain>();
+    }
+
+    static void StartToTheMainScreen()
+    {
         new GameObject("GameStart").AddComponent<GameStart>();
         for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
         {
@@ -77,11 +86,6 @@ public class StoreTests
             Thread.Sleep(1);
         }
         Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
-
-        Tap("PremiumCurrencyButton");
-        RunUntil(() => UIC.IsVisible<StoreTabsPopupView>());
-        Assert.True(UIC.IsVisible<StoreTabsPopupView>());
-        return Injector.Instance.Get<Domain>();
     }
 
     [Fact]
@@ -133,6 +137,60 @@ public class StoreTests
 
             Assert.NotEqual("credited", failure);
             Assert.Equal(gems, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void AUnitPackBoughtWithGoldOpensWithItsNewUnit()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            StartToTheMainScreen();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
+            int units = domain.Roster.NumberOfUnits;
+
+            // The top bar's gold opens the store on its heroes page, whose first pack is paid in gold.
+            Tap("SoftCurrencyButton");
+            RunUntil(() => Shown<iGUIButton>("PackButton") != null);
+            Tap("PackButton");
+            RunUntil(() => Shown<iGUIButton>("nextButton") != null);
+
+            Assert.Equal(gold - domain.Store.StoreItems["bronze-pack"].Offer.Price, domain.Player.CurrencyOnHand(CurrencyType.GOLD));
+            Assert.Equal(units + 1, domain.Roster.NumberOfUnits);
+            string name = domain.PackContents.Units[0].UnitDef.DefaultName;
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<iGUILabel>(), l => l.gameObject.name == "UnitTitleLabel" && l.label.text == name && l.gameObject.activeInHierarchy);
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void SpentEnergyIsRefilledForGemsFromTheTopBar()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            // Two energy short of the maximum.
+            server.State.Player.EnergyFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2 * server.State.Player.EnergyRegenRate;
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            StartToTheMainScreen();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            Assert.True(domain.Player.Energy < domain.Player.EnergyMax);
+
+            Tap("EnergyButton");
+            RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
+            Tap("RefillButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+            FrameLoop.RunFrames(5);
+
+            Assert.Equal(gems - domain.Player.EnergyRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }
