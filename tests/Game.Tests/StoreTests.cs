@@ -101,7 +101,13 @@ public class StoreTests
             int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
             StoreItemDO item = domain.Store.StoreItems["gold-1000"];
 
-            StoreManager.GetStoreInstance().Purchase(item.Id, PurchaseLocationEnum.StoreTabsPopupView);
+            // Back to the store's landing page, then its Items page, whose one pack is the gold.
+            Tap("BackButton");
+            FrameLoop.RunFrames(5);
+            string items = Injector.Instance.Get<LocalizationManager>().Localize("STORE_CATEGORY_3_ITEMS_TEXT");
+            UnityEngine.Object.FindObjectsOfType<LandingPageSmartElement>().First(e => e.CategoryLabel.label.text == items).CategoryButton.triggerEvent("click");
+            FrameLoop.RunFrames(5);
+            Tap("PackButton");
             RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
             Tap("ConfirmGemSpendConfirmButton");
             RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
@@ -191,6 +197,34 @@ public class StoreTests
 
             Assert.Equal(gems - domain.Player.EnergyRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
             Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void BattleWithoutStaminaOffersTheStaminaRefillForGems()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            // All the stamina spent: the main screen's Battle button offers the refill instead.
+            server.State.Player.StaminaFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + server.State.Player.StaminaMax * server.State.Player.StaminaRegenRate;
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            StartToTheMainScreen();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            Assert.Equal(0, domain.Player.Stamina);
+
+            Tap("BuiPvpButtonElement");
+            RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
+            Assert.IsType<BuyStaminaPopupGS>(StateController.Instance.ActiveState);
+            Tap("RefillButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+            FrameLoop.RunFrames(5);
+
+            Assert.Equal(gems - domain.Player.StaminaRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.Equal(domain.Player.StaminaMax, domain.Player.Stamina);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }
