@@ -37,10 +37,7 @@ public class PopupManager : ILoggable
 
     public GameState Show<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
     {
-        GameState gameState = StateController.Instance.Push(typeof(TGameState), transitionInfo);
-        // A popup has no camera transition of its own: it is shown as soon as it is entered.
-        gameState.OnShow();
-        return gameState;
+        return StateController.Instance.Push(typeof(TGameState), transitionInfo);
     }
 
     /// <summary>
