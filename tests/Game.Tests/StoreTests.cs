@@ -9,9 +9,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The store: a purchase with game currency and a real-money purchase from the program's start
-/// against the server stand-in, then the rules they rest on (purchase result handling, refusal
-/// when the balance is short).
+/// The store from the program's start against the server stand-in: an item bought with gems, a
+/// real-money purchase refused unpaid, a unit pack opened, energy and stamina refilled for gems;
+/// then the rules they rest on (purchase result handling, refusal when the balance is short).
 /// </summary>
 [Collection("Engine")]
 public class StoreTests
@@ -130,9 +130,10 @@ public class StoreTests
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             StoreItemDO item = domain.Store.StoreItems["gems-100"];
 
-            // No store platform is signed in: the purchase is not paid and credits nothing.
-            StoreManager.GetStoreInstance().Purchase(item.Id, PurchaseLocationEnum.StoreTabsPopupView);
-            FrameLoop.RunFrames(30);
+            // No store platform is signed in: the gem pack's purchase is refused and credits nothing.
+            Tap("PurchaseButton");
+            RunUntil(() => Shown<iGUILabel>("MainMessageBody") != null, 300);
+            Assert.Equal(Injector.Instance.Get<LocalizationManager>().Localize("ERROR_PURCHASE_FAILED"), Shown<iGUILabel>("MainMessageBody").label.text);
             Assert.Equal(gems, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
 
             // A receipt sent to the game server for crediting is refused as unpaid.
