@@ -225,12 +225,12 @@ public class PackOpeningScreenView : ScreenView
 
         // Save off a snapshot
         var itemId = _domain.PurchasingItem.ItemId;
-        // The purchase is snapshotted only for currency packs, because later store lookups for Buy
-        // Another read cachedPurchasingItem.
+        // The purchase is snapshotted only for unit packs bought with game currency, because later
+        // store lookups for Buy Another read cachedPurchasingItem.
         if (itemId != null && _domain.Store.StoreItems.ContainsKey(itemId))
         {
             var itemType = _domain.Store.StoreItems[itemId].ItemType;
-            if (itemType == (int)StoreItemType.Currency)
+            if (itemType == (int)StoreItemType.CurrencyPack)
             {
                 cachedPurchasingItem = _domain.PurchasingItem.copy();
             }

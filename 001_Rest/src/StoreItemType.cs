@@ -1,6 +1,7 @@
 /// <summary>
 /// Kinds of store item (StoreItemDO.ItemType): a currency bundle, a pack of units/runes/gear, revive
-/// potions, special offers (which the store may not point the player to again) and roster slots.
+/// potions, special offers (which the store may not point the player to again), roster slots and
+/// packs of units bought with game currency.
 /// </summary>
 public enum StoreItemType
 {
@@ -8,5 +9,7 @@ public enum StoreItemType
 	Pack = 2,
 	Potion = 3,
 	SpecialOffer = 4,
-	RosterSizeExpansion = 5
+	RosterSizeExpansion = 5,
+	// A pack of units bought with game currency (PackOpeningScreenGS's unit pack item type).
+	CurrencyPack = 10
 }
