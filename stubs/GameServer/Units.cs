@@ -241,8 +241,11 @@ namespace GameServer
                 SetWallet(GOLD, Wallet(GOLD) + 1000000);
                 return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
+            // A delayed purchase is one the store paid later; none is ever paid here.
             On<ClaimDelayedPurchaseRequest, ClaimDelayedPurchaseResponse>("StoreRpc", "ClaimDelayedPurchase", r =>
-                new ClaimDelayedPurchaseResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue() });
+            {
+                throw new RpcException(402, "INVALIDRECEIPT no paid purchase for message " + r.MessageId);
+            });
             On<BuyPrestigeSlotRequest, BuyPrestigeSlotResponse>("StoreRpc", "BuyPrestigeSlot", r =>
             {
                 Unit unit = MyUnit(r.UnitId);
