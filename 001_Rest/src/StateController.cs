@@ -57,11 +57,13 @@ public class StateController : MonoBehaviour, ILoggable
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
     {
         int ticket = ++_goCount;
-        while (_stateStack.Count > 0)
+        ExitGameStates();
+        // A view state showing is left too: one screen shows at a time.
+        if (_currentState != null)
         {
-            GameState leaving = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leaving.OnExit();
+            State leavingView = _currentState;
+            _currentState = null;
+            leavingView.SC_Exit(true, null);
         }
 
         GameState gameState;
@@ -86,7 +88,7 @@ public class StateController : MonoBehaviour, ILoggable
     }
 
     /// <summary>
-    /// Puts a state over the current one (a popup); the states under it stay entered.
+    /// Puts a state over the current one (a popup) and shows it; the states under it stay entered.
     /// </summary>
     public GameState Push(Type stateType, Hashtable transitionInfo = null)
     {
@@ -95,6 +97,7 @@ public class StateController : MonoBehaviour, ILoggable
         _stateStack.Add(gameState);
         this.Log("Showing " + stateType.Name);
         gameState.OnEnter();
+        gameState.OnShow();
         return gameState;
     }
 
@@ -137,15 +140,8 @@ public class StateController : MonoBehaviour, ILoggable
             _transitionBO.Show(busyMode, busyOverlayDelay, tipsMessageKey);
         }
 
-        // A view state takes the whole screen: the game states' screens (a main screen entered
-        // through Go, its popups) leave first, topmost first.
-        while (_stateStack.Count > 0)
-        {
-            GameState leavingGameState = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leavingGameState.OnExit();
-        }
-
+        // The game states showing are left too: one screen shows at a time.
+        ExitGameStates();
         if (_currentState != null)
         {
             State leaving = _currentState;
@@ -160,6 +156,16 @@ public class StateController : MonoBehaviour, ILoggable
         this.Log("Entering " + typeof(TState).Name);
         state.SC_Enter(entered => HideTransitionBO());
         return state;
+    }
+
+    private void ExitGameStates()
+    {
+        while (_stateStack.Count > 0)
+        {
+            GameState leaving = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leaving.OnExit();
+        }
     }
 
     public bool IsStateActive(Type stateType)

@@ -162,6 +162,18 @@ namespace GameServer
             });
         }
 
+        /// <summary>The store item type of a pack of units (as PackOpeningScreenGS names it).</summary>
+        private const int UNIT_PACK = 10;
+        private int _nextPackUnit;
+
+        /// <summary>The store's catalogue as a purchase reply carries it (the client replaces its store with it).</summary>
+        private Store Catalogue()
+        {
+            var store = new Store { StoreVersion = State.Store.StoreVersion };
+            store.StoreItem.AddRange(State.Store.StoreItem);
+            return store;
+        }
+
         private void StoreHandlers()
         {
             On<StoreTransactionRequest, StoreTransactionResponse>("StoreRpc", "BuyItem", r =>
@@ -181,9 +193,22 @@ namespace GameServer
                     throw new RpcException(402, "INVALIDRECEIPT the purchase is not paid");
                 }
                 Pay(offer.PaymentCurrency, offer.Price);
-                // The item's ItemType names the wallet item it adds to.
+                var reply = new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+                if (item.ItemType == UNIT_PACK)
+                {
+                    // A unit pack: its Quantity units, the seed's unit definitions dealt in turn.
+                    List<UnitDef> defs = State.GameData.Units.Where(d => !d.Giant).ToList();
+                    for (int i = 0; i < item.Quantity && defs.Count > 0; i++)
+                    {
+                        UnitDef def = defs[_nextPackUnit++ % defs.Count];
+                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() };
+                        Player.Unit.Add(unit);
+                        reply.PurchasedResult.Unit.Add(unit);
+                    }
+                    return reply;
+                }
+                // Any other item's ItemType names the wallet item it adds to.
                 SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
-                var reply = new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
                 reply.PurchasedResult.Item.Add(new InventoryItem { Id = item.ItemType, Quantity = item.Quantity });
                 return reply;
             });
@@ -191,13 +216,13 @@ namespace GameServer
             {
                 Pay(GEMS, Player.EnergyRefreshCost);
                 Player.EnergyFullTime = NowSeconds();
-                return new RefreshTransactionResponse();
+                return new RefreshTransactionResponse { Inventory = Player.Inventory, CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
             On<RefreshTransactionRequest, RefreshTransactionResponse>("StoreRpc", "RefreshStamina", r =>
             {
                 Pay(GEMS, Player.StaminaRefreshCost);
                 Player.StaminaFullTime = NowSeconds();
-                return new RefreshTransactionResponse();
+                return new RefreshTransactionResponse { Inventory = Player.Inventory, CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
             On<BuySquadSlotRequest, BuySquadSlotResponse>("StoreRpc", "BuySquadSlot", r =>
             {
@@ -214,10 +239,13 @@ namespace GameServer
             {
                 SetWallet(GEMS, Wallet(GEMS) + 100000);
                 SetWallet(GOLD, Wallet(GOLD) + 1000000);
-                return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
+                return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
+            // A delayed purchase is one the store paid later; none is ever paid here.
             On<ClaimDelayedPurchaseRequest, ClaimDelayedPurchaseResponse>("StoreRpc", "ClaimDelayedPurchase", r =>
-                new ClaimDelayedPurchaseResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = new Store() });
+            {
+                throw new RpcException(402, "INVALIDRECEIPT no paid purchase for message " + r.MessageId);
+            });
             On<BuyPrestigeSlotRequest, BuyPrestigeSlotResponse>("StoreRpc", "BuyPrestigeSlot", r =>
             {
                 Unit unit = MyUnit(r.UnitId);
