@@ -88,7 +88,7 @@ public class StateController : MonoBehaviour, ILoggable
     }
 
     /// <summary>
-    /// Puts a state over the current one (a popup); the states under it stay entered.
+    /// Puts a state over the current one (a popup) and shows it; the states under it stay entered.
     /// </summary>
     public GameState Push(Type stateType, Hashtable transitionInfo = null)
     {
@@ -97,6 +97,7 @@ public class StateController : MonoBehaviour, ILoggable
         _stateStack.Add(gameState);
         this.Log("Showing " + stateType.Name);
         gameState.OnEnter();
+        gameState.OnShow();
         return gameState;
     }
 

@@ -35,13 +35,12 @@ public class Waiter
     }
 
     /// <summary>
-    /// Reports one awaited call; a call not awaited is ignored. A call matches an awaited one of
-    /// the same object and method name, so a state that waits on base.OnShow reports it from its
-    /// own OnShow override.
+    /// Reports one awaited call; a call not awaited is ignored. A call matches by its object and
+    /// method name, so an override's report (Called(OnShow)) answers the wait on base.OnShow.
     /// </summary>
     public void Called(Action call)
     {
-        int index = _pending.FindIndex(p => p == call || (p.Target == call.Target && p.Method.Name == call.Method.Name));
+        int index = _pending.FindIndex(p => p.Target == call.Target && p.Method.Name == call.Method.Name);
         if (index < 0)
         {
             return;

@@ -9,9 +9,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The store: a purchase with game currency and a real-money purchase from the program's start
-/// against the server stand-in, then the rules they rest on (purchase result handling, refusal
-/// when the balance is short).
+/// The store from the program's start against the server stand-in: an item bought with gems, a
+/// real-money purchase refused unpaid, a unit pack opened, energy and stamina refilled for gems;
+/// then the rules they rest on (purchase result handling, refusal when the balance is short).
 /// </summary>
 [Collection("Engine")]
 public class StoreTests
@@ -61,6 +61,15 @@ public class StoreTests
     // Guest sign-in from the start up to the main screen, then the store opened from the top bar.
     static Domain StartAndOpenTheStore()
     {
+        StartToTheMainScreen();
+        Tap("PremiumCurrencyButton");
+        RunUntil(() => UIC.IsVisible<StoreTabsPopupView>());
+        Assert.True(UIC.IsVisible<StoreTabsPopupView>());
+        return Injector.Instance.Get<Domain>();
+    }
+
+    static void StartToTheMainScreen()
+    {
         new GameObject("GameStart").AddComponent<GameStart>();
         for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
         {
@@ -77,11 +86,6 @@ public class StoreTests
             Thread.Sleep(1);
         }
         Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
-
-        Tap("PremiumCurrencyButton");
-        RunUntil(() => UIC.IsVisible<StoreTabsPopupView>());
-        Assert.True(UIC.IsVisible<StoreTabsPopupView>());
-        return Injector.Instance.Get<Domain>();
     }
 
     [Fact]
@@ -97,7 +101,13 @@ public class StoreTests
             int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
             StoreItemDO item = domain.Store.StoreItems["gold-1000"];
 
-            StoreManager.GetStoreInstance().Purchase(item.Id, PurchaseLocationEnum.StoreTabsPopupView);
+            // Back to the store's landing page, then its Items page, whose one pack is the gold.
+            Tap("BackButton");
+            FrameLoop.RunFrames(5);
+            string items = Injector.Instance.Get<LocalizationManager>().Localize("STORE_CATEGORY_3_ITEMS_TEXT");
+            UnityEngine.Object.FindObjectsOfType<LandingPageSmartElement>().First(e => e.CategoryLabel.label.text == items).CategoryButton.triggerEvent("click");
+            FrameLoop.RunFrames(5);
+            Tap("PackButton");
             RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
             Tap("ConfirmGemSpendConfirmButton");
             RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
@@ -120,9 +130,10 @@ public class StoreTests
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             StoreItemDO item = domain.Store.StoreItems["gems-100"];
 
-            // No store platform is signed in: the purchase is not paid and credits nothing.
-            StoreManager.GetStoreInstance().Purchase(item.Id, PurchaseLocationEnum.StoreTabsPopupView);
-            FrameLoop.RunFrames(30);
+            // No store platform is signed in: the gem pack's purchase is refused and credits nothing.
+            Tap("PurchaseButton");
+            RunUntil(() => Shown<iGUILabel>("MainMessageBody") != null, 300);
+            Assert.Equal(Injector.Instance.Get<LocalizationManager>().Localize("ERROR_PURCHASE_FAILED"), Shown<iGUILabel>("MainMessageBody").label.text);
             Assert.Equal(gems, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
 
             // A receipt sent to the game server for crediting is refused as unpaid.
@@ -133,6 +144,88 @@ public class StoreTests
 
             Assert.NotEqual("credited", failure);
             Assert.Equal(gems, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void AUnitPackBoughtWithGoldOpensWithItsNewUnit()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            StartToTheMainScreen();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
+            int units = domain.Roster.NumberOfUnits;
+
+            // The top bar's gold opens the store on its heroes page, whose first pack is paid in gold.
+            Tap("SoftCurrencyButton");
+            RunUntil(() => Shown<iGUIButton>("PackButton") != null);
+            Tap("PackButton");
+            RunUntil(() => Shown<iGUIButton>("nextButton") != null);
+
+            Assert.Equal(gold - domain.Store.StoreItems["bronze-pack"].Offer.Price, domain.Player.CurrencyOnHand(CurrencyType.GOLD));
+            Assert.Equal(units + 1, domain.Roster.NumberOfUnits);
+            string name = domain.PackContents.Units[0].UnitDef.DefaultName;
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<iGUILabel>(), l => l.gameObject.name == "UnitTitleLabel" && l.label.text == name && l.gameObject.activeInHierarchy);
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void SpentEnergyIsRefilledForGemsFromTheTopBar()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            // Two energy short of the maximum.
+            server.State.Player.EnergyFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2 * server.State.Player.EnergyRegenRate;
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            StartToTheMainScreen();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            Assert.True(domain.Player.Energy < domain.Player.EnergyMax);
+
+            Tap("EnergyButton");
+            RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
+            Tap("RefillButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+            FrameLoop.RunFrames(5);
+
+            Assert.Equal(gems - domain.Player.EnergyRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
+    public void BattleWithoutStaminaOffersTheStaminaRefillForGems()
+    {
+        Fresh();
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        {
+            // All the stamina spent: the main screen's Battle button offers the refill instead.
+            server.State.Player.StaminaFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + server.State.Player.StaminaMax * server.State.Player.StaminaRegenRate;
+            server.Start();
+            ServerSettings.BaseUrl = server.BaseUrl;
+            StartToTheMainScreen();
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            Assert.Equal(0, domain.Player.Stamina);
+
+            Tap("BuiPvpButtonElement");
+            RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
+            Assert.IsType<BuyStaminaPopupGS>(StateController.Instance.ActiveState);
+            Tap("RefillButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+            FrameLoop.RunFrames(5);
+
+            Assert.Equal(gems - domain.Player.StaminaRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.Equal(domain.Player.StaminaMax, domain.Player.Stamina);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }
