@@ -244,6 +244,31 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void AGuildsLanguageIsChosenFromTheLanguageList()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            SignIn();
+            GoHome();
+
+            Tap("EnabledGuildButtonElement");
+            RunUntil(() => Shown<iGUIButton>("CreateGuildButton") != null);
+            Tap("CreateGuildButton");
+            RunUntil(() => Shown<iGUIButton>("ChooseLanguageButton") != null);
+            Tap("ChooseLanguageButton");
+            RunUntil(() => Shown<iGUIButton>("SelectButton") != null);
+            FrameLoop.RunFrames(60);
+            LanguageListSmartElements french = UnityEngine.Object.FindObjectsOfType<LanguageListSmartElements>().First(l => l.ItemLabel.label.text == LocalizationManager.Instance.Localize("LANGUAGE_FRENCH"));
+            Tap(french.SelectButton);
+            Tap("OkButton");
+            FrameLoop.RunFrames(60);
+
+            Assert.Equal(LocalizationManager.Instance.Localize("LANGUAGE_FRENCH"), Shown<iGUIButton>("ChooseLanguageButton").label.text);
+        }
+    }
+
+    [Fact]
     public void EnergyRefillsOnePointEachRegenPeriodUntilTheServersFullTime()
     {
         Fresh();
