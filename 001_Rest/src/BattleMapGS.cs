@@ -840,6 +840,8 @@ public class BattleMapGS : GameState
 		GameObject mapPrefabGO = ((GameObject)_currentMapResources.GetFirst(MAP_PREFAB_PREFIX + statusDO.Prefab).Get());
 		mapPrefabGO.transform.position = _mapPlacementMarkerGO.transform.position;
 		mapPrefabGO.transform.rotation = _mapPlacementMarkerGO.transform.rotation;
+		// The cache hands the map over disabled; it is shown once placed (as MapNodesFactory does).
+		mapPrefabGO.SetActive(true);
 
 		_currentMapController = mapPrefabGO.GetComponentInChildren<MapNodes>();
 		_currentMapCameraPosition = _currentMapController.MapCamera;
@@ -1140,6 +1142,7 @@ public class BattleMapGS : GameState
 			// Node map nodes should be placed as children of the appropriate map node markers
 			prefab.transform.parent = _currentMapController.Nodes[i].transform;
 			prefab.transform.localPosition = Vector3.zero;
+			prefab.SetActive(true);
 		}
 
 		OnPvEMapLoaded();

@@ -32,9 +32,9 @@ public class BattleScreenElements : Elements
 
     // Round counter and initiative.
     public iGUIContainer CounterContainer;
-    public iGUIElement CounterLabel;
+    public iGUILabel CounterLabel;
     public iGUIContainer InitiativeContainer;
-    public iGUIElement InitiativeLabel;
+    public iGUILabel InitiativeLabel;
     public iGUIImage InitiativeIcon;
     public iGUIImage InitiativeImage;
 

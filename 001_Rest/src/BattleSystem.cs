@@ -62,6 +62,10 @@ public class BattleSystem : ILoggable
 
     public BattleSystem()
     {
+        // Made with new, not by the injector: its own and its replay core's [Inject] fields are
+        // filled here.
+        this.Inject();
+        ReplayCore.Inject();
         _vfxContainer = new GameObject("VFXContainer");
     }
 

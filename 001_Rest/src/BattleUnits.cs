@@ -88,6 +88,14 @@ public class BattleUnits
 
         _unitCollection[unit.UUID] = stats.gameObject;
 
+        // A unit may come from the pool with its state machine set up on another screen: it takes
+        // its place on the marker as its home and the battle stage as its stage.
+        UnitActionsController uac = stats.GetComponent<UnitActionsController>();
+        if (uac != null)
+        {
+            uac.InitializeFSM();
+        }
+
         float health = Mathf.Max(0f, stats.Health);
         if (team == 1)
         {

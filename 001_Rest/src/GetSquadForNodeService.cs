@@ -21,8 +21,8 @@ public class GetSquadForNodeService : Service
 
     private void UpdateDomain(Protos.PVESquadRequest request, Protos.PVESquadResponse response, byte[] resultBytes)
     {
-        // The reply carries no squad yet (Protos.PVESquadResponse has no members), so the matchmaking
-        // domain keeps what it holds.
+        // The node's squad comes as a matchmaking reply: it becomes the opponent, as matchmaking's does.
+        Injector.Instance.Get<FindPlayerService>().PopulateOpponent(null, response.MatchMaking);
     }
 
     ~GetSquadForNodeService() 

@@ -19,6 +19,25 @@ namespace GameServer
             On<BattleRequest, BattleResponse>("BattleRpc", "DoBattle", r => Battle(r, false));
             On<BattleRequest, BattleResponse>("BattleRpc", "DoPVPEvent", r => Battle(r, false));
             On<BattleRequest, BattleResponse>("BattleRpc", "DoPVE", r => Battle(r, true));
+            On<PVESquadRequest, PVESquadResponse>("BattleRpc", "GetSquadForNode", r =>
+            {
+                // The node's enemy squad, as matchmaking sends an opponent, with the node's award
+                // (the first win's while the node has none) as the guaranteed award.
+                if (State.Opponents.Count == 0)
+                {
+                    throw new RpcException(404, "INVALID_DATA no opponent");
+                }
+                Node node = Map(r.MapId).Node.FirstOrDefault(n => n.Step == r.Step);
+                if (node == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no node " + r.Step);
+                }
+                MatchMakingResponse match = Match(new MatchMakingRequest { EnemyPlayerId = NodeOpponent(r.Step).Id });
+                match.Player = ProtoBuf.Serializer.DeepClone(match.Player);
+                PVEAward award = node.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
+                match.Player.GuaranteedAward = award == null ? null : award.InventoryDelta;
+                return new PVESquadResponse { MatchMaking = match };
+            });
             On<BattleHistoryRequest, BattleHistoryResponse>("BattleRpc", "GetHistory", r =>
             {
                 var reply = new BattleHistoryResponse();
@@ -49,6 +68,12 @@ namespace GameServer
             });
         }
 
+        /// <summary>The enemy squad of a PvE node: the seed's opponents in turn, by the node's step.</summary>
+        private MatchedPlayer NodeOpponent(int step)
+        {
+            return State.Opponents[Math.Max(0, step - 1) % State.Opponents.Count];
+        }
+
         private MapStatus Map(string id)
         {
             MapStatus map = Player.PveStatus.MapStatus.FirstOrDefault(m => m.Id == id);
@@ -71,7 +96,7 @@ namespace GameServer
                 throw new RpcException(404, "INVALID_DATA no opponent");
             }
             MatchedPlayer opponent = pve
-                ? State.Opponents[Math.Max(0, request.PveNodeStep - 1) % State.Opponents.Count]
+                ? NodeOpponent(request.PveNodeStep)
                 : State.Opponents.FirstOrDefault(o => o.Id == request.TargetId) ?? State.Opponents[0];
 
             List<Unit> mine = squad.Cell.Select(c => Player.Unit.FirstOrDefault(u => u.Id == c.UnitId)).Where(u => u != null).ToList();

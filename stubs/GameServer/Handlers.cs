@@ -128,6 +128,8 @@ namespace GameServer
             MatchedPlayer opponent = State.Opponents.FirstOrDefault(o => o.Id == request.EnemyPlayerId)
                 ?? State.Opponents[_nextOpponent++ % State.Opponents.Count];
             var reply = new MatchMakingResponse { Player = opponent };
+            // The client reads the guaranteed award of every opponent (none for PvP in the seed).
+            opponent.GuaranteedAward = opponent.GuaranteedAward ?? new InventoryDelta();
             foreach (Unit unit in opponent.SquadUnit)
             {
                 reply.UnitBattleData.Add(new UnitBattleData { Id = unit.Id, Enemy = true, Power = unit.Power, Health = unit.Health, MaxHealth = unit.Health });

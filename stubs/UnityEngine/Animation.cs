@@ -1,5 +1,6 @@
 // Stands in for the engine's animation components (Animation, AnimationClip, AnimationState,
-// Animator): they keep their state and play nothing; a played clip counts as finished at once.
+// Animator): they keep their state and draw nothing; a played legacy clip counts as finished at
+// once, and an Animator moves through the states of its controller over game time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -90,9 +91,58 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
 	}
 
+	// The controller asset: the states of the base layer (the first is the default) with their clip
+	// lengths, and the transitions between them on the parameters. The stand-in reads it from a text
+	// asset; Animator.DefaultControllerPath names the one an Animator without its own plays.
 	public class RuntimeAnimatorController : Object
 	{
+		internal sealed class State { public string name; public float length; }
+		internal sealed class Condition { public string parameter; public bool value; }
+		internal sealed class Transition { public State from, to; public bool atEnd; public readonly List<Condition> conditions = new List<Condition>(); }
+
+		internal readonly List<State> states = new List<State>();
+		internal readonly List<Transition> transitions = new List<Transition>();
+
 		public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+
+		// Lines: "state NAME [LENGTH]"; "FROM -> TO [at end] [when [!]PARAM ...]" ('#' starts a comment).
+		internal static RuntimeAnimatorController Parse(string text)
+		{
+			RuntimeAnimatorController c = new RuntimeAnimatorController();
+			foreach (string raw in text.Split('\n'))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				if (line.StartsWith("state "))
+				{
+					string rest = line.Substring(6).Trim();
+					int space = rest.LastIndexOf(' ');
+					float length;
+					if (space > 0 && float.TryParse(rest.Substring(space + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out length))
+						c.states.Add(new State { name = rest.Substring(0, space).Trim(), length = length });
+					else
+						c.states.Add(new State { name = rest, length = 1f });
+					continue;
+				}
+				int arrow = line.IndexOf("->", StringComparison.Ordinal);
+				if (arrow < 0) { Debug.LogError("Animator controller: cannot read line '" + line + "'"); continue; }
+				string target = line.Substring(arrow + 2);
+				string conditions = "";
+				int when = target.IndexOf(" when ", StringComparison.Ordinal);
+				if (when >= 0) { conditions = target.Substring(when + 6); target = target.Substring(0, when); }
+				Transition t = new Transition { from = c.Find(line.Substring(0, arrow).Trim()) };
+				target = target.Trim();
+				if (target.EndsWith(" at end", StringComparison.Ordinal)) { t.atEnd = true; target = target.Substring(0, target.Length - 7).Trim(); }
+				t.to = c.Find(target);
+				foreach (string p in conditions.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+					t.conditions.Add(new Condition { parameter = p.TrimStart('!'), value = !p.StartsWith("!") });
+				if (t.from == null || t.to == null) { Debug.LogError("Animator controller: no state in '" + line + "'"); continue; }
+				c.transitions.Add(t);
+			}
+			return c;
+		}
+
+		State Find(string name) { return states.Find(s => s.name == name); }
 	}
 
 	public struct AnimatorStateInfo
@@ -115,13 +165,71 @@ namespace UnityEngine
 		public float weight { get; internal set; }
 	}
 
-	// Keeps its parameters; a state it is told to play counts as played through (normalizedTime 1).
+	// Keeps its parameters and plays the states of its controller: a state's normalized time grows
+	// with game time over its clip length, and a transition whose conditions hold (a trigger is used
+	// up; an "at end" one once the clip has played through) moves it to the next state. Without a
+	// controller (none set and no default asset), a state it is told to play counts as played
+	// through (normalizedTime 1).
 	public class Animator : Behaviour
 	{
+		// The controller every Animator without its own plays (the models that carry theirs are art
+		// and not shipped): a text asset under Resources, read once.
+		public const string DefaultControllerPath = "animator_controller";
+		static RuntimeAnimatorController s_default;
+		static string s_defaultRoot;
+
 		readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
 		AnimatorStateInfo m_state = new AnimatorStateInfo { normalizedTime = 1f };
+		RuntimeAnimatorController.State m_current;
+		float m_stateStart;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		RuntimeAnimatorController Controller
+		{
+			get
+			{
+				if (runtimeAnimatorController != null) return runtimeAnimatorController;
+				if (s_defaultRoot != Resources.Root)
+				{
+					s_defaultRoot = Resources.Root;
+					TextAsset asset = Resources.Load<TextAsset>(DefaultControllerPath);
+					s_default = asset == null ? null : RuntimeAnimatorController.Parse(asset.text);
+				}
+				return s_default;
+			}
+		}
+
+		void Enter(RuntimeAnimatorController.State state)
+		{
+			m_current = state;
+			m_stateStart = Time.time;
+		}
+
+		float NormalizedTime
+		{
+			get { return m_current.length <= 0f ? 1f : (Time.time - m_stateStart) * speed / m_current.length; }
+		}
+
+		// Takes the transitions that are due (a few at most a read, so no cycle runs away).
+		void Advance()
+		{
+			RuntimeAnimatorController c = Controller;
+			if (c == null || c.states.Count == 0) return;
+			if (m_current == null || !c.states.Contains(m_current)) Enter(c.states[0]);
+			for (int step = 0; step < 4; step++)
+			{
+				RuntimeAnimatorController.Transition taken = c.transitions.Find(t => t.from == m_current
+					&& (!t.atEnd || NormalizedTime >= 1f) && t.conditions.TrueForAll(k => GetBool(k.parameter) == k.value));
+				if (taken == null) return;
+				foreach (RuntimeAnimatorController.Condition k in taken.conditions)
+					if (m_parameters.ContainsKey(StringToHash(k.parameter) ^ TriggerMark)) { m_parameters.Remove(StringToHash(k.parameter)); m_parameters.Remove(StringToHash(k.parameter) ^ TriggerMark); }
+				Enter(taken.to);
+			}
+		}
+
+		// Marks a parameter set as a trigger (used up by the transition it fires).
+		const int TriggerMark = 0x5a5a5a5a;
 		public float speed { get; set; } = 1f;
 		public bool applyRootMotion { get; set; }
 		public bool isInitialized { get { return true; } }
@@ -146,10 +254,10 @@ namespace UnityEngine
 		public void SetInteger(int id, int value) { m_parameters[id] = value; }
 		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
 		public int GetInteger(int id) { return Get<int>(id); }
-		public void SetTrigger(string name) { m_parameters[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { m_parameters[id] = true; }
-		public void ResetTrigger(string name) { m_parameters.Remove(StringToHash(name)); }
-		public void ResetTrigger(int id) { m_parameters.Remove(id); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id) { m_parameters[id] = true; m_parameters[id ^ TriggerMark] = true; }
+		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+		public void ResetTrigger(int id) { m_parameters.Remove(id); m_parameters.Remove(id ^ TriggerMark); }
 		public void Play(string stateName) { Play(StringToHash(stateName)); }
 		public void Play(string stateName, int layer) { Play(stateName); }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
@@ -157,14 +265,25 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer) { Play(stateNameHash); }
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
+			RuntimeAnimatorController c = Controller;
+			RuntimeAnimatorController.State state = c == null ? null : c.states.Find(st => StringToHash(st.name) == stateNameHash || StringToHash(ShortName(st.name)) == stateNameHash);
+			if (state != null) { Enter(state); return; }
+			m_current = null;
 			m_state = new AnimatorStateInfo { fullPathHash = stateNameHash, shortNameHash = stateNameHash, normalizedTime = 1f };
 		}
+
+		static string ShortName(string name) { return name.Substring(name.LastIndexOf('.') + 1); }
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName); }
 		public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
 		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_state; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			Advance();
+			if (m_current == null) return m_state;
+			return new AnimatorStateInfo { fullPathHash = StringToHash(m_current.name), shortNameHash = StringToHash(ShortName(m_current.name)), normalizedTime = NormalizedTime, length = m_current.length };
+		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
 		public bool IsInTransition(int layerIndex) { return false; }
@@ -172,7 +291,7 @@ namespace UnityEngine
 		public float GetLayerWeight(int layerIndex) { return 1f; }
 		public void SetLayerWeight(int layerIndex, float weight) { }
 		public int GetLayerIndex(string layerName) { return 0; }
-		public void Rebind() { m_parameters.Clear(); }
+		public void Rebind() { m_parameters.Clear(); m_current = null; }
 		public void Update(float deltaTime) { }
 		public void StopPlayback() { }
 	}

@@ -21,14 +21,15 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		// The first enabled camera tagged "MainCamera". There is no scene file: the scene's own
-		// "Main Camera" is made the first time it is asked for (and again after FrameLoop.Reset).
+		// "Main Camera" is made the first time it is asked for (and again after FrameLoop.Reset), with
+		// the Animation that moves it (scripts stop it).
 		public static Camera main
 		{
 			get
 			{
 				if (!GameObject.s_all.Any(go => go.tag == "MainCamera" && go.GetComponent<Camera>() != null))
 				{
-					GameObject go = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
+					GameObject go = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(Animation)) { tag = "MainCamera" };
 					go.transform.position = new Vector3(0f, 1f, -10f);
 				}
 				return GameObject.s_all.Where(go => go.activeInHierarchy && go.tag == "MainCamera")

@@ -118,12 +118,16 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object value = f.GetValue(c);
-				if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+				// As in the engine, a serialized array or list is never null: unset, it is empty.
+				if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 				{
-					if (value == null) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+					if (value == null) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
 					continue;
 				}
 				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;
+				// A GameObject field hidden from the inspector is the scripts' own to set (no prefab
+				// sets it): it stays null.
+				if (t == typeof(GameObject) && f.IsDefined(typeof(HideInInspector), false)) continue;
 				if (t == typeof(GameObject))
 				{
 					GameObject child = new GameObject(f.Name);
