@@ -29,9 +29,6 @@ public class GameDataHelper
     public static void UpdateDomain(GameDataResponse response)
     {
         Domain.UnitDefinitions.UnitDefinitions = new Dictionary<int, UnitDefinitionDO>();
-        // The game data carries no fortify archetypes, so each unit takes the default table, with
-        // no slots.
-        Domain.FortifyTableCollection.Populate(new List<ArchetypeDef> { new ArchetypeDef { Id = "default" } }, Domain.UnitDefinitions, Domain.FortifyBonusCalculator);
         foreach (UnitDef unitDef in response.Units)
         {
             UnitDefinitionDO unitDefDO = new UnitDefinitionDO
@@ -59,8 +56,7 @@ public class GameDataHelper
                 FactionPrefab   = unitDef.FactionPrefab,
                 BasePrefab      = unitDef.BasePrefab,
                 // The game data carries no consume progression, so each unit gets an empty table.
-                ConsumeProgressionTable = new ConsumeProgressionTableDO(),
-                FortifyDefinitionTable = Domain.FortifyTableCollection.FindDefaultTable()
+                ConsumeProgressionTable = new ConsumeProgressionTableDO()
             };
             // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
             // leaves later collections untouched.
