@@ -1,9 +1,98 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using iGUI;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
 public class BattleTests {
+    static int FreePort() {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // An element the player can see: active, and enabled together with every element above it.
+    static T Shown<T>(string name) where T : iGUIElement {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
+            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
+    }
+
+    static void Tap(string name) {
+        iGUIButton button = Shown<iGUIButton>(name);
+        if (button != null) {
+            button.triggerEvent("click");
+        }
+    }
+
+    static bool In<TState>() {
+        return StateController.Instance.ActiveState is TState;
+    }
+
+    // Runs frames (tapping the named button each frame it is shown, if one is given) until done.
+    static void RunUntil(Func<bool> done, int frames, string tap = null) {
+        for (int frame = 0; frame < frames && !done(); frame++) {
+            if (tap != null) {
+                Tap(tap);
+            }
+            FrameLoop.RunFrame();
+            Thread.Sleep(1);
+        }
+    }
+
+    // From the program's start (the first scene, guest sign-in with its name and EULA) to the main screen.
+    static void StartToMainScreen(GameServer.Server server) {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid()));
+        ResourceCache.Instance.Reset();
+        FrameLoop.Reset();
+        Injector.Reset();
+        server.Start();
+        ServerSettings.BaseUrl = server.BaseUrl;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("first_scene")).name = "first_scene";
+        new GameObject("GameStart").AddComponent<GameStart>();
+        RunUntil(() => {
+            if (In<LoginGS>() && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
+            if (Shown<iGUIContainer>("NameEntryContainer") != null) Tap("SetNameButton");
+            return Shown<iGUIButton>("BuiPveButtonElement") != null && Shown<iGUIContainer>("NameEntryContainer") == null;
+        }, 6000);
+        Assert.NotNull(Shown<iGUIButton>("BuiPveButtonElement"));
+    }
+
+    // A PvE node battle from the main screen: the map's current node is fought (the server fights it
+    // out), the battle screen plays the actions to the end, and the first win goes through the
+    // node's completion to the results, which show the victory and the node's first-win gold.
+    [Fact]
+    public void PveNodeBattleFromTheMapPlaysToItsResult() {
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"))) {
+            StartToMainScreen(server);
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
+
+            Tap("BuiPveButtonElement");
+            RunUntil(() => In<BattleMapGS>() && StateController.Instance.ActiveState.Initialized, 1500);
+            Assert.Equal("0/3", UnityEngine.Object.FindObjectsOfType<PveNodeDetailsSmartElements>().Single(e => e.gameObject.activeInHierarchy).NodeCompletionProgressLabel.label.text);
+
+            Tap("BMGoButton");
+            RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
+            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);
+
+            Tap("ContinueButton");
+            RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
+            RunUntil(() => In<BattleResultsPopupGS>(), 600, "WholeScreenButton");
+            RunUntil(() => Shown<iGUIButton>("mapButton") != null, 600);
+            Assert.Equal("BUTTON_BATTLERESULTS_VICTORY", Shown<iGUILabel>("battleResultsTitle").label.text);
+            Assert.Equal(gold + 100, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
+            Assert.Equal(2, domain.PVEStatus.CurrentMap.CurrentNodeStep);
+        }
+    }
     // A unit's walk to the battle stage, which every stage ability waits on: the mover reports
     // arrival once the unit is close, and further steps set it exactly on the stage, hop gone.
     [Fact]
