@@ -13,6 +13,8 @@ namespace GameServer
         private const int MAX_ACTIONS = 200;
         private readonly List<BattleRecord> _history = new List<BattleRecord>();
         private readonly Dictionary<string, BattleReplay> _replays = new Dictionary<string, BattleReplay>();
+        /// <summary>The opponent matchmaking last sent: the one a PvP battle without a target fights.</summary>
+        private MatchedPlayer _matchedOpponent;
 
         private void BattleHandlers()
         {
@@ -42,6 +44,7 @@ namespace GameServer
             {
                 var reply = new BattleHistoryResponse();
                 reply.Battle.AddRange(_history);
+                reply.Battle.AddRange(State.BattleHistory);
                 return reply;
             });
             On<BattleReplayRequest, BattleReplayResponse>("BattleRpc", "GetReplay", r =>
@@ -97,7 +100,7 @@ namespace GameServer
             }
             MatchedPlayer opponent = pve
                 ? NodeOpponent(request.PveNodeStep)
-                : State.Opponents.FirstOrDefault(o => o.Id == request.TargetId) ?? State.Opponents[0];
+                : State.Opponents.FirstOrDefault(o => o.Id == request.TargetId) ?? _matchedOpponent ?? State.Opponents[0];
 
             List<Unit> mine = squad.Cell.Select(c => Player.Unit.FirstOrDefault(u => u.Id == c.UnitId)).Where(u => u != null).ToList();
             List<Unit> theirs = opponent.SquadUnit.ToList();

@@ -127,6 +127,7 @@ namespace GameServer
             }
             MatchedPlayer opponent = State.Opponents.FirstOrDefault(o => o.Id == request.EnemyPlayerId)
                 ?? State.Opponents[_nextOpponent++ % State.Opponents.Count];
+            _matchedOpponent = opponent;
             var reply = new MatchMakingResponse { Player = opponent };
             // The client reads the guaranteed award of every opponent (none for PvP in the seed).
             opponent.GuaranteedAward = opponent.GuaranteedAward ?? new InventoryDelta();

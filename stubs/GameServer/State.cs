@@ -23,6 +23,8 @@ namespace GameServer
         public List<GuildData> Guilds { get; set; }
         public List<Ally> Allies { get; set; }
         public LeaderboardResponse Leaderboard { get; set; }
+        /// <summary>PvP battles fought before the start: the seed opponents' attacks on the player.</summary>
+        public List<BattleRecord> BattleHistory { get; set; }
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
@@ -61,6 +63,7 @@ namespace GameServer
             state.Guilds = state.Guilds ?? new List<GuildData>();
             state.Allies = state.Allies ?? new List<Ally>();
             state.Leaderboard = state.Leaderboard ?? new LeaderboardResponse();
+            state.BattleHistory = state.BattleHistory ?? new List<BattleRecord>();
             return state;
         }
 

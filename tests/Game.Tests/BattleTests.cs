@@ -93,6 +93,35 @@ public class BattleTests {
             Assert.Equal(2, domain.PVEStatus.CurrentMap.CurrentNodeStep);
         }
     }
+    // Revenge from the battle history: the leaderboard's My Battles tab lists the seed opponent's
+    // attack; its button matches the player against that opponent, the fight is played out and the
+    // results count the trophies that opponent is worth.
+    [Fact]
+    public void RevengeFromTheBattleHistoryFightsThatOpponentToTheResults() {
+        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"))) {
+            StartToMainScreen(server);
+            Domain domain = Injector.Instance.Get<Domain>();
+            int trophies = domain.Player.Trophies;
+
+            Tap("BuiLeaderboardButtonElement");
+            Func<HistoryLineSmartElements> revengeLine = () => UnityEngine.Object.FindObjectsOfType<HistoryLineSmartElements>()
+                .FirstOrDefault(e => e.gameObject.activeInHierarchy && e.BattleButton.enabled);
+            RunUntil(() => revengeLine() != null, 1500);
+            Tap("MyBattlesButton");
+            Assert.Equal("Warden Captain", domain.BattleHistory.Records.Single(r => !r.PlayerInitiatedBattle).OpponentName);
+
+            revengeLine().BattleButton.triggerEvent("click");
+            RunUntil(() => In<BattleScreenGS>(), 3000, "fightButton");
+            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);
+
+            Tap("ContinueButton");
+            RunUntil(() => In<BattleResultsPopupGS>() && Shown<iGUIButton>("newBattleButton") != null, 900);
+            Assert.Equal(trophies + 12, domain.Player.Trophies);
+            Assert.Equal((trophies + 12).ToString(), Shown<iGUILabel>("TrophyQuantityLabel").label.text);
+        }
+    }
+
     // A unit's walk to the battle stage, which every stage ability waits on: the mover reports
     // arrival once the unit is close, and further steps set it exactly on the stage, hop gone.
     [Fact]
