@@ -18,6 +18,9 @@ public class StateController : MonoBehaviour, ILoggable
     private static StateController _instance;
 
     private readonly List<GameState> _stateStack = new List<GameState>();
+    // One instance a game state type, entered again on later visits (the states load their pools
+    // once and re-arm their waiters for the next entry).
+    private readonly Dictionary<Type, GameState> _gameStates = new Dictionary<Type, GameState>();
     private readonly Stack<State> _meStates = new Stack<State>();
     private State _currentState;
     private int _goCount;
@@ -49,9 +52,20 @@ public class StateController : MonoBehaviour, ILoggable
         return (TGameState)Go(typeof(TGameState), transitionInfo);
     }
 
+    private GameState StateOf(Type stateType)
+    {
+        GameState gameState;
+        if (!_gameStates.TryGetValue(stateType, out gameState))
+        {
+            gameState = (GameState)Activator.CreateInstance(stateType);
+            _gameStates[stateType] = gameState;
+        }
+        return gameState;
+    }
+
     /// <summary>
-    /// Exits every state on the stack, topmost first, then enters a new instance of the given type.
-    /// A state whose constructor already went on to another state (BootupGS does all its work
+    /// Exits every state on the stack, topmost first, then enters the state of the given type (made on its
+    /// first visit). A state whose constructor already went on to another state (BootupGS does all its work
     /// there) is not entered: the later state stands.
     /// </summary>
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
@@ -69,7 +83,7 @@ public class StateController : MonoBehaviour, ILoggable
         GameState gameState;
         try
         {
-            gameState = (GameState)Activator.CreateInstance(stateType);
+            gameState = StateOf(stateType);
         }
         catch (Exception e)
         {
@@ -92,7 +106,7 @@ public class StateController : MonoBehaviour, ILoggable
     /// </summary>
     public GameState Push(Type stateType, Hashtable transitionInfo = null)
     {
-        GameState gameState = (GameState)Activator.CreateInstance(stateType);
+        GameState gameState = StateOf(stateType);
         gameState.TransitionInfo = transitionInfo;
         _stateStack.Add(gameState);
         this.Log("Showing " + stateType.Name);
