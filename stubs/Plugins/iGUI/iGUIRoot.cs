@@ -120,6 +120,11 @@ namespace iGUI
 				return;
 			}
 			isStarted=true;
+			// The GUI event the elements read between their GUI passes: the current (idle) one.
+			if(e==null)
+			{
+				e=Event.current;
+			}
 			if(variableName=="_noname_")
 			{
 				variableName=name;
