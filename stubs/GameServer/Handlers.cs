@@ -87,7 +87,8 @@ namespace GameServer
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "findPlayer", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "getPlayer", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "initiateRevenge", r => Match(r));
-            On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(r));
+            // The stats of the opponent already matched, after the player's squad or runes changed.
+            On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(new MatchMakingRequest { EnemyPlayerId = _matchedOpponent == null ? r.EnemyPlayerId : _matchedOpponent.Id, EventId = r.EventId }));
 
             On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r => State.Leaderboard);
 

@@ -93,6 +93,7 @@ public class BattleTests {
             Assert.Equal(2, domain.PVEStatus.CurrentMap.CurrentNodeStep);
         }
     }
+
     // Revenge from the battle history: the leaderboard's My Battles tab lists the seed opponent's
     // attack; its button matches the player against that opponent, the fight is played out and the
     // results count the trophies that opponent is worth.
