@@ -25,6 +25,8 @@ namespace GameServer
         public LeaderboardResponse Leaderboard { get; set; }
         /// <summary>Other players' banners in each PvP event (event id to players).</summary>
         public Dictionary<string, List<LeaderboardPlayer>> EventLeaderboards { get; set; } = new Dictionary<string, List<LeaderboardPlayer>>();
+        /// <summary>PvP battles fought before the start: the seed opponents' attacks on the player.</summary>
+        public List<BattleRecord> BattleHistory { get; set; }
         /// <summary>The news feed's messages, answered by the news request only (the player's own
         /// interstitial messages come with the player and show as the main screen opens).</summary>
         public List<InterstitialMessage> News { get; set; } = new List<InterstitialMessage>();
@@ -68,6 +70,7 @@ namespace GameServer
             state.Guilds = state.Guilds ?? new List<GuildData>();
             state.Allies = state.Allies ?? new List<Ally>();
             state.Leaderboard = state.Leaderboard ?? new LeaderboardResponse();
+            state.BattleHistory = state.BattleHistory ?? new List<BattleRecord>();
             return state;
         }
 

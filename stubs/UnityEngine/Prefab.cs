@@ -149,6 +149,9 @@ namespace UnityEngine
 					continue;
 				}
 				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;
+				// A GameObject field hidden from the inspector is the scripts' own to set (no prefab
+				// sets it): it stays null.
+				if (t == typeof(GameObject) && f.IsDefined(typeof(HideInInspector), false)) continue;
 				if (t == typeof(GameObject))
 				{
 					GameObject child = new GameObject(f.Name);
