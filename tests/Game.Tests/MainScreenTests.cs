@@ -58,10 +58,11 @@ public class MainScreenTests
             && n.gameObject.activeInHierarchy && n.GetComponentInParent<iGUIRoot>() != null && n.ActionButton.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
     }
 
-    static void RunUntil(Func<bool> done, int frames = 3000)
+    static void RunUntil(Func<bool> done, int frames = 3000, string tap = null)
     {
         for (int frame = 0; frame < frames && !done(); frame++)
         {
+            if (tap != null) Tap(tap);
             FrameLoop.RunFrame();
             Thread.Sleep(1);
         }
@@ -78,6 +79,7 @@ public class MainScreenTests
     // The program's start: guest sign-in, a name, the EULA, then the main screen.
     static void SignIn()
     {
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("first_scene")).name = "first_scene";
         new GameObject("GameStart").AddComponent<GameStart>();
         for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
         {
@@ -265,6 +267,30 @@ public class MainScreenTests
             FrameLoop.RunFrames(60);
 
             Assert.Equal(LocalizationManager.Instance.Localize("LANGUAGE_FRENCH"), Shown<iGUIButton>("ChooseLanguageButton").label.text);
+        }
+    }
+
+    [Fact]
+    public void ABattleWonPastTheNextLevelsXpShowsThePlayerLevelUpBeforeTheNodesCompletion()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            server.State.Player.Xp = 95;
+            SignIn();
+
+            Tap("BuiPveButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is BattleMapGS && StateController.Instance.ActiveState.Initialized, 1500);
+            Tap("BMGoButton");
+            RunUntil(() => StateController.Instance.ActiveState is PVEBattleScreenGS, 3000, "fightButton");
+            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
+            Tap("ContinueButton");
+            RunUntil(() => StateController.Instance.ActiveState is PlayerLevelUpScreenGS && StateController.Instance.ActiveState.Initialized, 600);
+
+            Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), 2), Shown<iGUILabel>("LevelUpLabel").label.text);
+            Shown<iGUIImage>("ClickOverlay").triggerEvent("Click");
+            RunUntil(() => StateController.Instance.ActiveState is PVENodeCompletionScreenGS, 600);
+            Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.ActiveState);
         }
     }
 
