@@ -295,6 +295,30 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void AGuildIsReportedFromItsPageOnItsOwnReportPage()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            SignIn();
+            GoHome();
+
+            Tap("EnabledGuildButtonElement");
+            RunUntil(() => Shown<iGUIButton>("BackgroundButton") != null);
+            Tap("BackgroundButton");
+            RunUntil(() => Shown<iGUIButton>("ReportAbuseButton") != null);
+            Tap("ReportAbuseButton");
+            RunUntil(() => Shown<iGUIButton>("GuildAbuseSexualButton") != null);
+            Assert.Null(Shown<iGUIButton>("ApplicationAbuseSexualButton"));
+            Tap("GuildAbuseSexualButton");
+            Tap("SubmitButton");
+            RunUntil(() => Shown<iGUILabel>("MainMessageTitle") != null);
+
+            Assert.Equal(LocalizationManager.Instance.Localize("REPORT_ABUSE_SUCCESS_TITLE"), Shown<iGUILabel>("MainMessageTitle").label.text);
+        }
+    }
+
+    [Fact]
     public void EnergyRefillsOnePointEachRegenPeriodUntilTheServersFullTime()
     {
         Fresh();
