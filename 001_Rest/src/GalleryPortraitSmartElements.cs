@@ -42,6 +42,8 @@ public class GalleryPortraitSmartElements : Elements
     public override void Initialize(Action initializedCallback)
     //--------------------------------------
     {
+        // The portrait reads the unit definitions from the domain, which injection hands it.
+        this.Inject();
         GalleryPortrait_NavigationButton.clickDownCallback = OnNavigationButtonDown;
         GalleryPortrait_NavigationButton.clickUpCallback = OnNavigationButton;
 

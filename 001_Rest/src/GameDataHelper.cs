@@ -56,7 +56,10 @@ public class GameDataHelper
                 FactionPrefab   = unitDef.FactionPrefab,
                 BasePrefab      = unitDef.BasePrefab,
                 // The game data carries no consume progression, so each unit gets an empty table.
-                ConsumeProgressionTable = new ConsumeProgressionTableDO()
+                ConsumeProgressionTable = new ConsumeProgressionTableDO(),
+                // Nor an obtainable flag: every unit the game data defines can be obtained (the
+                // gallery lists the obtainable ones).
+                Obtainable = true
             };
             // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
             // leaves later collections untouched.

@@ -319,6 +319,34 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void TheGalleryCountsTheOwnedHeroesAndShowsARaritysPortraits()
+    {
+        Fresh();
+        using (GameServer.Server server = StartServer())
+        {
+            SignIn();
+            GoHome();
+
+            // The ticker's event, then its gallery button.
+            Tap("MainScreen_TickerButton");
+            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_GalleryButton") != null);
+            Tap("PVPEventInfoPopup_GalleryButton");
+            RunUntil(() => Shown<iGUILabel>("GalleryPopup_SummonedLabel") != null);
+            Assert.Equal(string.Format(LocalizationManager.Instance.Localize("GALLERY_SUMMONED"), 4, 6), Shown<iGUILabel>("GalleryPopup_SummonedLabel").label.text);
+
+            FrameLoop.RunFrames(120);
+            Tap("GalleryPopup_CategoryRightButton");
+            Tap("GalleryPopup_CategoryRightButton");
+            // iGUI draws a page's portraits from the popup's root down through enabled items.
+            Func<bool> archerShown = () => UnityEngine.Object.FindObjectsOfType<iGUILabel>(true).Any(l => l.gameObject.name == "GalleryPortrait_UnitName" && l.label.text == "Archer"
+                && l.GetComponentsInParent<iGUIRoot>(true).Any(r => r.gameObject.activeInHierarchy) && l.GetComponentsInParent<iGUIElement>(true).All(p => p.enabled));
+            RunUntil(archerShown, 300);
+            Assert.Equal(LocalizationManager.Instance.Localize("GALLERY_COMMON_TITLE"), Shown<iGUILabel>("GalleryPopup_SubcategoryLabel").label.text);
+            Assert.True(archerShown());
+        }
+    }
+
+    [Fact]
     public void EnergyRefillsOnePointEachRegenPeriodUntilTheServersFullTime()
     {
         Fresh();
