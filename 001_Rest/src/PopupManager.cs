@@ -37,7 +37,14 @@ public class PopupManager : ILoggable
 
     public GameState Show<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
     {
-        return StateController.Instance.Push(typeof(TGameState), transitionInfo);
+        GameState popup = StateController.Instance.Push(typeof(TGameState), transitionInfo);
+        // As Transition.ToState does: a popup with a camera transition is shown when it begins.
+        CameraTransitionManager cameraTransition = CameraTransitionManager.Instance;
+        if (cameraTransition.ContainsTransitionData(typeof(TGameState).ToString()))
+        {
+            cameraTransition.BeginTransition(typeof(TGameState).ToString(), UnityEngine.Camera.main, popup.OnShow, popup.OnTransitionComplete);
+        }
+        return popup;
     }
 
     /// <summary>
