@@ -57,6 +57,14 @@ public class StateController : MonoBehaviour, ILoggable
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
     {
         int ticket = ++_goCount;
+        // A game state replaces the view state too (and EnterState the game states), so one
+        // screen is entered at a time.
+        if (_currentState != null)
+        {
+            State leavingState = _currentState;
+            _currentState = null;
+            leavingState.SC_Exit(true, null);
+        }
         while (_stateStack.Count > 0)
         {
             GameState leaving = _stateStack[_stateStack.Count - 1];
@@ -142,6 +150,12 @@ public class StateController : MonoBehaviour, ILoggable
             State leaving = _currentState;
             _currentState = null;
             leaving.SC_Exit(true, null);
+        }
+        while (_stateStack.Count > 0)
+        {
+            GameState leaving = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leaving.OnExit();
         }
 
         TState state = new TState();
