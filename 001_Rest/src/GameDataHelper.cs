@@ -56,8 +56,14 @@ public class GameDataHelper
                 FactionPrefab   = unitDef.FactionPrefab,
                 BasePrefab      = unitDef.BasePrefab,
                 // The game data carries no consume progression, so each unit gets an empty table.
-                ConsumeProgressionTable = new ConsumeProgressionTableDO()
+                ConsumeProgressionTable = new ConsumeProgressionTableDO(),
+                // The consume levels' xp, one table for every unit.
+                ConsumeLevelTable = new XpTableDO()
             };
+            for (int row = 0; row < response.ConsumeLevelXp.Count; row++)
+            {
+                unitDefDO.ConsumeLevelTable.AddRow(row, response.ConsumeLevelXp[row]);
+            }
             // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
             // leaves later collections untouched.
             Domain.UnitDefinitions.UnitDefinitions.Add(unitDefDO.Id, unitDefDO);

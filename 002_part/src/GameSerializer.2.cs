@@ -2620,6 +2620,7 @@ public sealed partial class GameSerializer {
         foreach(Protos.InterstitialMessage item in obj.InterstitialMessages) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.ArchetypeDef item in obj.Archetypes) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.FortifyData != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FortifyData, writer); Write(obj.FortifyData, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(int item in obj.ConsumeLevelXp) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2634,6 +2635,7 @@ public sealed partial class GameSerializer {
                 case 4: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.InterstitialMessages.Add(Read((Protos.InterstitialMessage)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Archetypes.Add(Read((Protos.ArchetypeDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifyData = Read(obj.FortifyData, reader); ProtoReader.EndSubItem(token, reader); } break;
+                case 7: ReadRepeated(obj.ConsumeLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

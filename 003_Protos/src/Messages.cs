@@ -2926,6 +2926,13 @@ namespace Protos {
 			set { _fortifyData = value; }
 		}
 
+		// The consume xp each consume level starts at (level 1 first), the units' consume level table.
+		private readonly List<int> _consumeLevelXp = new List<int>();
+		[ProtoMember(7, Name=@"consume_level_xp", DataFormat = DataFormat.TwosComplement)]
+		public List<int> ConsumeLevelXp {
+			get { return _consumeLevelXp; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

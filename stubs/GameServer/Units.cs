@@ -107,7 +107,7 @@ namespace GameServer
                 foreach (int id in ids)
                 {
                     UnitDef def = State.GameData.Units.First(d => d.Id == id);
-                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() });
+                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, ConsumeLevel = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() });
                 }
                 return Roster();
             });
@@ -206,7 +206,7 @@ namespace GameServer
                 {
                     throw new RpcException(400, "INVALID_DATA every squad slot is open");
                 }
-                Pay(GOLD, costs[Player.SquadSlotsAvailable]);
+                Pay(GEMS, costs[Player.SquadSlotsAvailable]);
                 Player.SquadSlotsAvailable++;
                 return new BuySquadSlotResponse { Inventory = Player.Inventory };
             });
