@@ -19,8 +19,9 @@ namespace UnityEngine
 		// A prefab file: one component type name a line; "  field: value" under a component sets a field
 		// (for an engine-object field, or an array or list of them, the value names child objects by
 		// their paths, space separated); "> Path/To/Child" puts the lines after it on that child
-		// object (made if missing), "> " alone on the root again. "  field.N.member: value" sets a member of
-		// the N-th element of an array field of plain serializable items (the array grows as needed).
+		// object (made if missing), "> " alone on the root again. "  field.member: value" sets a member of
+		// a field of a plain serializable class, "  field.N.member: value" one of the N-th item of an array
+		// field of them (the array grows as needed).
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -87,24 +88,35 @@ namespace UnityEngine
 
 		static void SetField(GameObject root, object c, string fieldName, string value, string file, List<Action> references)
 		{
-			string[] parts = fieldName.Split(new[] { '.' }, 3);
-			if (parts.Length == 3)
+			int dot = fieldName.IndexOf('.');
+			if (dot > 0)
 			{
-				FieldInfo af = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == parts[0] && x.FieldType.IsArray);
-				if (af == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no array field '" + parts[0] + "'"); return; }
-				Type et = af.FieldType.GetElementType();
-				Array items = (Array)af.GetValue(c) ?? Array.CreateInstance(et, 0);
-				int index = int.Parse(parts[1], CultureInfo.InvariantCulture);
-				if (items.Length <= index)
+				string head = fieldName.Substring(0, dot), rest = fieldName.Substring(dot + 1);
+				FieldInfo hf = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == head);
+				if (hf == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no field '" + head + "'"); return; }
+				object item;
+				if (hf.FieldType.IsArray)
 				{
-					Array grown = Array.CreateInstance(et, index + 1);
-					Array.Copy(items, grown, items.Length);
-					items = grown;
+					Type et = hf.FieldType.GetElementType();
+					Array items = (Array)hf.GetValue(c) ?? Array.CreateInstance(et, 0);
+					int index = int.Parse(rest.Substring(0, rest.IndexOf('.')), CultureInfo.InvariantCulture);
+					rest = rest.Substring(rest.IndexOf('.') + 1);
+					if (items.Length <= index)
+					{
+						Array grown = Array.CreateInstance(et, index + 1);
+						Array.Copy(items, grown, items.Length);
+						items = grown;
+					}
+					item = items.GetValue(index) ?? Activator.CreateInstance(et, true);
+					items.SetValue(item, index);
+					hf.SetValue(c, items);
 				}
-				object item = items.GetValue(index) ?? Activator.CreateInstance(et, true);
-				items.SetValue(item, index);
-				af.SetValue(c, items);
-				SetField(root, item, parts[2], value, file, references);
+				else
+				{
+					item = hf.GetValue(c) ?? Activator.CreateInstance(hf.FieldType, true);
+					hf.SetValue(c, item);
+				}
+				SetField(root, item, rest, value, file, references);
 				return;
 			}
 			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
