@@ -25,7 +25,17 @@ namespace GameServer
             On<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits", r =>
             {
                 Unit target = MyUnit(r.TargetId);
-                target.ConsumeXp += SEED_XP * r.SeedId.Count;
+                // Each seed is worth the player's consume xp for its rarity (giants their own
+                // table); the consume level is the number of level thresholds reached.
+                foreach (string id in r.SeedId)
+                {
+                    UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == MyUnit(id).DefinitionId);
+                    int[] worths = (def != null && def.Giant ? Player.ConsumeXpBaseWorthsGiant : Player.ConsumeXpBaseWorthsStandard)
+                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                    int rarity = def != null ? def.Rarity : 1;
+                    target.ConsumeXp += worths.Length > 0 ? worths[Math.Min(Math.Max(rarity, 1), worths.Length) - 1] : SEED_XP;
+                }
+                target.ConsumeLevel = Math.Max(1, State.GameData.ConsumeLevelXp.Count(xp => xp <= target.ConsumeXp));
                 Feed(target, r.SeedId);
                 return new ConsumeUnitsResponse { Unit = target };
             });

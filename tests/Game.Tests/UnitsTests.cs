@@ -42,39 +42,58 @@ public class UnitsTests
             || StateController.Instance.IsStateActive(Type.GetType("MainScreenState, Assembly-CSharp"));
     }
 
+    // An element the player can see: active, and enabled together with every element above it.
+    static T Shown<T>(string name) where T : iGUIElement
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
+            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
+    }
+
+    static void Tap(string name)
+    {
+        Shown<iGUIButton>(name).triggerEvent("click");
+    }
+
     /// <summary>
-    /// From the start: boot, guest sign-in, main screen, then the squad screen with one slot button
-    /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
-    /// gems, and buying it unlocks it.
+    /// A first start against a fresh server: boot, guest sign-in (name and EULA), main screen, then
+    /// the squad screen with its nav bar in the top bar.
+    /// </summary>
+    static GameServer.Server StartAtTheSquadScreen()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
+        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        server.Start();
+        ServerSettings.BaseUrl = server.BaseUrl;
+        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
+        ResourceCache.Instance.Reset();
+        FrameLoop.Reset();
+        Injector.Reset();
+
+        new GameObject("GameStart").AddComponent<GameStart>();
+        RunUntil(() =>
+        {
+            LoginScreenElements login = UnityEngine.Object.FindObjectsOfType<LoginScreenElements>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
+            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) login.SetNameButton.triggerEvent("click");
+            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) login.EulaAcceptButton.triggerEvent("click");
+            return MainScreenUp();
+        }, 6000);
+        Assert.True(MainScreenUp());
+
+        StateController.Instance.EnterState<EditFormationScreenState>();
+        RunUntil(() => Shown<EditFormationScreenElements>());
+        Assert.True(Shown<EditFormationScreenElements>());
+        return server;
+    }
+
+    /// <summary>
+    /// From the start: the squad screen with one slot button a squad slot; an unlocked slot's
+    /// button selects its squad, a locked one's offers the slot for gems, and buying it unlocks it.
     /// </summary>
     [Fact]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        using (StartAtTheSquadScreen())
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            // The game's resource cache outlives its objects, which the frame loop's reset destroys.
-            ResourceCache.Instance.Reset();
-            FrameLoop.Reset();
-            Injector.Reset();
-
-            // A first start signs in as guest by itself and asks for a name and the EULA.
-            new GameObject("GameStart").AddComponent<GameStart>();
-            RunUntil(() =>
-            {
-                LoginScreenElements login = UnityEngine.Object.FindObjectsOfType<LoginScreenElements>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
-                if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) login.SetNameButton.triggerEvent("click");
-                if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) login.EulaAcceptButton.triggerEvent("click");
-                return MainScreenUp();
-            }, 6000);
-            Assert.True(MainScreenUp());
-
-            StateController.Instance.EnterState<EditFormationScreenState>();
-            RunUntil(() => Shown<EditFormationScreenElements>());
-            Assert.True(Shown<EditFormationScreenElements>());
-
             Domain domain = Injector.Instance.Get<Domain>();
             EditFormationScreenElements elements = UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0];
             Assert.NotNull(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(domain.Squads.MaxSquadSlots - 1));
@@ -85,14 +104,96 @@ public class UnitsTests
             RunUntil(() => domain.Squads.CurrentSquadIndex == unlocked - 1, 30);
             Assert.Equal(unlocked - 1, domain.Squads.CurrentSquadIndex);
 
-            if (domain.Squads.CanUnlockMoreSlots && domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) >= domain.Squads.CostOfNextSquadSlot)
-            {
-                elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked).triggerEvent("click");
-                RunUntil(() => Shown<BuySquadSlotPopupElements>(), 300);
-                UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton.triggerEvent("click");
-                RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
-                Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
-            }
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
+            int cost = domain.Squads.CostOfNextSquadSlot;
+            Assert.True(domain.Squads.CanUnlockMoreSlots && gems >= cost);
+            elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked).triggerEvent("click");
+            RunUntil(() => Shown<BuySquadSlotPopupElements>(), 300);
+            UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton.triggerEvent("click");
+            RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
+            Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
+            Assert.Equal(gems - cost, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
+        }
+    }
+
+    /// <summary>
+    /// From the squad screen's nav bar the consume screen opens; consuming a seed into a target (as
+    /// the screen's consume button does) takes the seed out of the roster and gives the target the
+    /// consume xp of the seed's rarity.
+    /// </summary>
+    [Fact]
+    public void ConsumeScreenOpensFromTheNavBarAndAConsumedSeedLeavesItsXpInTheTarget()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            Tap("ConsumeButton");
+            RunUntil(() => Shown<ConsumeScreenElements>(), 600);
+            Assert.True(Shown<ConsumeScreenElements>());
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO seed = domain.Roster.GetUnitByUuid("u-4");
+            int worth = domain.Player.ConsumeXpBaseWorthStandard[seed.UnitDef.Rarity - 1];
+            Protos.ConsumeUnitsRequest request = new Protos.ConsumeUnitsRequest { TargetId = "u-1" };
+            request.SeedId.Add("u-4");
+            Services.ConsumeUnits(new ServiceActions(), request);
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-4") == null, 600);
+
+            Assert.Null(domain.Roster.GetUnitByUuid("u-4"));
+            Assert.Equal(worth, domain.Roster.GetUnitByUuid("u-1").ConsumeXP);
+        }
+    }
+
+    /// <summary>
+    /// From the squad screen's nav bar the fortify screen opens with the default table's slots; a
+    /// unit fortified into a slot leaves the roster and its definition fills the slot, raising the
+    /// slot's stat on the parent.
+    /// </summary>
+    [Fact]
+    public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlot()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            Tap("FortifyButton");
+            RunUntil(() => Shown<FortifyScreenElements>(), 600);
+            Assert.True(Shown<FortifyScreenElements>());
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO parent = domain.Roster.GetUnitByUuid("u-1");
+            int health = parent.Health;
+            Protos.FortifyUnitRequest request = new Protos.FortifyUnitRequest { ParentUnitId = "u-1" };
+            request.Slot.Add(new Protos.FortifySlotInput { Index = 0, UnitId = "u-2" });
+            Injector.Instance.Get<FortifyService>().Call(new ServiceActions(), request);
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-2") == null, 600);
+
+            Assert.Null(domain.Roster.GetUnitByUuid("u-2"));
+            Assert.Equal(2, parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
+            Assert.True(parent.Health > health);
+        }
+    }
+
+    /// <summary>
+    /// From the squad screen's nav bar the runes popup opens; the prestige rune slot is bought with
+    /// gems through the gem spend message and is then open on the current squad.
+    /// </summary>
+    [Fact]
+    public void RunesPopupOpensFromTheNavBarAndBuysThePrestigeRuneSlotForGems()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            Tap("RunesButton");
+            RunUntil(() => Shown<ItemEquipPopupElements>(), 600);
+            Assert.True(Shown<ItemEquipPopupElements>());
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
+            Tap("RunesScreen_UnlockPrestigeButton");
+            FrameLoop.RunFrames(10);
+            Tap("ConfirmGemSpendConfirmButton");
+            RunUntil(() => domain.Squads.GetSquadAtIndex(domain.Squads.CurrentSquadIndex).PrestigeRuneUnlocked, 600);
+
+            Assert.True(domain.Squads.GetSquadAtIndex(domain.Squads.CurrentSquadIndex).PrestigeRuneUnlocked);
+            Assert.True(Shown<iGUIImage>("RunesScreen_PrestigeUnlockedBackground") != null);
+            Assert.True(domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) < gems);
         }
     }
 
