@@ -35,11 +35,18 @@ public class Waiter
     }
 
     /// <summary>
-    /// Reports one awaited call; a call not awaited is ignored.
+    /// Reports one awaited call; a call not awaited is ignored. A call is known by its object and
+    /// method name, so a state that waits for base.OnShow is reported by its OnShow override.
     /// </summary>
     public void Called(Action call)
     {
-        if (!_pending.Remove(call) || _pending.Count > 0)
+        int index = _pending.FindIndex(p => p.Target == call.Target && p.Method.Name == call.Method.Name);
+        if (index < 0)
+        {
+            return;
+        }
+        _pending.RemoveAt(index);
+        if (_pending.Count > 0)
         {
             return;
         }

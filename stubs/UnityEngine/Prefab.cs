@@ -151,7 +151,12 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object value = f.GetValue(c);
-				// As in the engine, a serialized array or list is never null: unset, it is empty.
+				// As in the engine, a serialized string, array or list is never null: unset, it is empty.
+				if (t == typeof(string))
+				{
+					if (value == null) f.SetValue(c, string.Empty);
+					continue;
+				}
 				if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 				{
 					if (value == null) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));

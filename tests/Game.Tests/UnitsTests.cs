@@ -78,6 +78,8 @@ public class UnitsTests
             return MainScreenUp();
         }, 6000);
         Assert.True(MainScreenUp());
+        // The main screen's own requests (the ally list) come back before the player moves on.
+        RunUntil(() => false, 100);
 
         StateController.Instance.EnterState<EditFormationScreenState>();
         RunUntil(() => Shown<EditFormationScreenElements>());
@@ -194,6 +196,34 @@ public class UnitsTests
             Assert.True(domain.Squads.GetSquadAtIndex(domain.Squads.CurrentSquadIndex).PrestigeRuneUnlocked);
             Assert.True(Shown<iGUIImage>("RunesScreen_PrestigeUnlockedBackground") != null);
             Assert.True(domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) < gems);
+        }
+    }
+
+    /// <summary>
+    /// After a battle in which a unit went up a level (the battle leaves the levels in the domain's
+    /// leveling data), the level-up screen shows the unit with its new level and xp.
+    /// </summary>
+    [Fact]
+    public void TheLevelUpScreenShowsAUnitThatWentUpALevel()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("first_scene"));
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO unit = domain.Roster.GetUnitByUuid("u-1");
+            unit.UnitDef.LevelTable.XpTable[2] = 300;
+            domain.Leveling.Units.Add(new UnitLevelingDO
+            {
+                id = "u-1",
+                pre = new UnitLevelingStatsDO { definition_id = unit.UnitDefinitionId, level = 1, xp = 0, unitDef = unit.UnitDef },
+                post = new UnitLevelingStatsDO { definition_id = unit.UnitDefinitionId, level = 2, xp = 120, unitDef = unit.UnitDef }
+            });
+            Transition.ToState<LevelUpScreenGS>(new System.Collections.Hashtable { { "battleMode", "pvp" } });
+            RunUntil(() => Shown<iGUILabel>("LevelUpScreen_LevelLabel") != null && Shown<iGUILabel>("LevelUpScreen_LevelLabel").label.text == "2", 600);
+
+            Assert.Equal("2", Shown<iGUILabel>("LevelUpScreen_LevelLabel").label.text);
+            Assert.Equal(LocalizationManager.Instance.Localize(unit.UnitDef.DefaultName), Shown<iGUILabel>("LevelUpTitleLabel").label.text);
+            Assert.Equal("120 (+120)", Shown<iGUILabel>("LevelUpXPLabel").label.text);
         }
     }
 
