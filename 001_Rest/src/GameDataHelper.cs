@@ -85,6 +85,22 @@ public class GameDataHelper
             }
         }
 
+        // The gear definitions and what a sold gear brings by rarity.
+        Domain.GearDefinitions.GearDefinitions = new Dictionary<string, GearDefinitionDO>();
+        foreach (GearDef gearDef in response.GearDefs)
+        {
+            Domain.GearDefinitions.GearDefinitions[gearDef.Id] = new GearDefinitionDO
+            {
+                Id = gearDef.Id,
+                Icon = gearDef.Icon,
+                Title = gearDef.Title,
+                Description = gearDef.Description,
+                Rarity = (RarityEnum)gearDef.Rarity,
+                RuneKeys = new List<string>(gearDef.RuneKeys)
+            };
+        }
+        Domain.GearRarityGoldValues = response.GearRarityGold.ToArray();
+
         Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
         foreach (RuneDef runeDef in response.Runes)
         {

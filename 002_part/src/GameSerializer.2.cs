@@ -2621,6 +2621,8 @@ public sealed partial class GameSerializer {
         foreach(Protos.ArchetypeDef item in obj.Archetypes) { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         if(obj.FortifyData != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.FortifyData, writer); Write(obj.FortifyData, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(int item in obj.ConsumeLevelXp) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(Protos.GearDef item in obj.GearDefs) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(int item in obj.GearRarityGold) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2636,6 +2638,8 @@ public sealed partial class GameSerializer {
                 case 5: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Archetypes.Add(Read((Protos.ArchetypeDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.FortifyData = Read(obj.FortifyData, reader); ProtoReader.EndSubItem(token, reader); } break;
                 case 7: ReadRepeated(obj.ConsumeLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GearDefs.Add(Read((Protos.GearDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 9: ReadRepeated(obj.GearRarityGold, WireType.Variant, r => r.ReadInt32(), reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -6303,6 +6307,33 @@ public sealed partial class GameSerializer {
 
     static Protos.GameEventType Read(Protos.GameEventType value, ProtoReader reader) {
         return ReadEnum<Protos.GameEventType>(reader);
+    }
+
+    static void Write(Protos.GearDef obj, ProtoWriter writer) {
+        if(obj.Id != null && obj.Id != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.Id, writer); }
+        if(obj.Icon != null && obj.Icon != "") { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); ProtoWriter.WriteString(obj.Icon, writer); }
+        if(obj.Title != null && obj.Title != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.Title, writer); }
+        if(obj.Description != null && obj.Description != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.Description, writer); }
+        if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
+        foreach(string item in obj.RuneKeys) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        ProtoWriter.AppendExtensionData(obj, writer);
+    }
+
+    static Protos.GearDef Read(Protos.GearDef obj, ProtoReader reader) {
+        if(obj == null) obj = new Protos.GearDef();
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Id = reader.ReadString(); break;
+                case 2: obj.Icon = reader.ReadString(); break;
+                case 3: obj.Title = reader.ReadString(); break;
+                case 4: obj.Description = reader.ReadString(); break;
+                case 5: obj.Rarity = reader.ReadInt32(); break;
+                case 6: obj.RuneKeys.Add(reader.ReadString()); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
+        return obj;
     }
 
     static void Write(Protos.Gear obj, ProtoWriter writer) {

@@ -2933,6 +2933,19 @@ namespace Protos {
 			get { return _consumeLevelXp; }
 		}
 
+		// The gear definitions, and the gold a sold gear brings by rarity (rarity 1 first).
+		private readonly List<GearDef> _gearDefs = new List<GearDef>();
+		[ProtoMember(8, Name=@"gear_defs", DataFormat = DataFormat.Default)]
+		public List<GearDef> GearDefs {
+			get { return _gearDefs; }
+		}
+
+		private readonly List<int> _gearRarityGold = new List<int>();
+		[ProtoMember(9, Name=@"gear_rarity_gold", DataFormat = DataFormat.TwosComplement)]
+		public List<int> GearRarityGold {
+			get { return _gearRarityGold; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2953,6 +2966,61 @@ namespace Protos {
 		[ProtoMember(1, Name=@"pvp_event", DataFormat = DataFormat.Default)]
 		public List<PVPEvent> PvpEvent {
 			get { return _pvpEvent; }
+		}
+
+		private IExtension extensionObject;
+		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+
+	// A gear definition as the game data carries it (GearDefinitionDO): no other reply carries them.
+	[ProtoContract(Name=@"GearDef")]
+	[global::System.Serializable]
+	public class GearDef : IExtensible {
+		private string _id = "";
+		[ProtoMember(1, IsRequired=false, Name=@"id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Id {
+			get { return _id; }
+			set { _id = value; }
+		}
+
+		private string _icon = "";
+		[ProtoMember(2, IsRequired=false, Name=@"icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Icon {
+			get { return _icon; }
+			set { _icon = value; }
+		}
+
+		private string _title = "";
+		[ProtoMember(3, IsRequired=false, Name=@"title", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Title {
+			get { return _title; }
+			set { _title = value; }
+		}
+
+		private string _description = "";
+		[ProtoMember(4, IsRequired=false, Name=@"description", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string Description {
+			get { return _description; }
+			set { _description = value; }
+		}
+
+		private int _rarity;
+		[ProtoMember(5, IsRequired=false, Name=@"rarity", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Rarity {
+			get { return _rarity; }
+			set { _rarity = value; }
+		}
+
+		private readonly List<string> _runeKeys = new List<string>();
+		[ProtoMember(6, Name=@"rune_keys", DataFormat = DataFormat.Default)]
+		public List<string> RuneKeys {
+			get { return _runeKeys; }
 		}
 
 		private IExtension extensionObject;

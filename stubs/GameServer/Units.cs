@@ -69,9 +69,17 @@ namespace GameServer
             });
             On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
             {
-                if (Player.Gear.RemoveAll(g => g.GearId == r.GearId) == 0)
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId);
+                if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
+                }
+                Player.Gear.Remove(gear);
+                // A sold gear brings the gold of its rarity (the game data's table, rarity 1 first).
+                GearDef def = State.GameData.GearDefs.FirstOrDefault(d => d.Id == gear.GearDefId);
+                if (def != null && def.Rarity >= 1 && def.Rarity <= State.GameData.GearRarityGold.Count)
+                {
+                    SetWallet(4, Wallet(4) + State.GameData.GearRarityGold[def.Rarity - 1]);
                 }
                 return new SellGearResponse { ResponseCode = global::GearResponseCode.RESPONSE_SUCCESS };
             });
