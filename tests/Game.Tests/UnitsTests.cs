@@ -200,6 +200,34 @@ public class UnitsTests
     }
 
     /// <summary>
+    /// On the squad screen the gear inventory tab lists the player's gear (loaded with the player as
+    /// the combined sign-in does); a gear picked there and sold after the confirmation leaves it.
+    /// </summary>
+    [Fact]
+    public void GearPickedInTheSquadScreensInventoryIsSoldAfterTheConfirmation()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            Domain domain = Injector.Instance.Get<Domain>();
+            bool loaded = false;
+            Services.GetPlayer(new ServiceActions { Succeeded = () => loaded = true }, new Protos.PlayerRequest { Combined = true });
+            RunUntil(() => loaded, 600);
+            Assert.Equal(2, domain.GearList.FindGearForFilter(GearCategories.ALL_GEAR).Count());
+
+            Tap("EditFormation_GearInventoryButton");
+            FrameLoop.RunFrames(10);
+            Tap("ClickHandler");
+            FrameLoop.RunFrames(10);
+            Tap("EditFormation_SellButton");
+            FrameLoop.RunFrames(10);
+            Tap("SellOkButton");
+            RunUntil(() => domain.GearList.FindGearForFilter(GearCategories.ALL_GEAR).Count() == 1, 600);
+
+            Assert.Single(domain.GearList.FindGearForFilter(GearCategories.ALL_GEAR));
+        }
+    }
+
+    /// <summary>
     /// After a battle in which a unit went up a level (the battle leaves the levels in the domain's
     /// leveling data), the level-up screen shows the unit with its new level and xp.
     /// </summary>
