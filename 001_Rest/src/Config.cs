@@ -101,7 +101,7 @@ public class Config : ILoggable
     public string GetRateThisAppGoogleRowUrl() { return ""; }
     public string GetRateThisAppIosNaUrl() { return ""; }
     public string GetRateThisAppIosRowUrl() { return ""; }
-    public int[] GetRemoveFortifyGemCostByRarity() { return new int[0]; }
+    public int[] GetRemoveFortifyGemCostByRarity() { return new int[] { 5, 10, 20, 40, 80, 160 }; }
     public bool GetServerDebugOptionsEnabled() { return false; }
     public bool GetSquadBasedRunesFeatureEnabled() { return false; }
     public int GetTipLoadingScreenWeight() { return 0; }

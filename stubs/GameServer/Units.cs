@@ -87,24 +87,25 @@ namespace GameServer
             {
                 Unit unit = MyUnit(r.UnitId);
                 var reply = new RemoveFortifyResponse { ParentUnitId = r.UnitId };
-                // Index -1 empties every unlocked slot.
-                if (r.FortifyIndex >= 0)
+                // Index -1 empties every filled slot.
+                foreach (FortifySlot slot in unit.FortifySlot.Where(s => r.FortifyIndex < 0 || s.Index == r.FortifyIndex).ToList())
                 {
-                    reply.FortifySlot.Add(new FortifySlot { Index = r.FortifyIndex });
-                }
-                for (int index = 0; r.FortifyIndex < 0 && index < unit.FortificationSlotsUnlocked; index++)
-                {
-                    reply.FortifySlot.Add(new FortifySlot { Index = index });
+                    unit.FortifySlot.Remove(slot);
+                    reply.FortifySlot.Add(new FortifySlot { Index = slot.Index });
                 }
                 return reply;
             });
             On<FortifyUnitRequest, FortifyUnitResponse>("UnitRpc", "Fortify", r =>
             {
-                MyUnit(r.ParentUnitId);
                 var reply = new FortifyUnitResponse { ParentUnitId = r.ParentUnitId };
+                Unit parent = MyUnit(r.ParentUnitId);
                 foreach (FortifySlotInput slot in r.Slot.Where(s => s.UnitId != null))
                 {
-                    reply.FortifySlot.Add(new FortifySlot { Index = slot.Index, UnitDefId = MyUnit(slot.UnitId).DefinitionId.ToString() });
+                    FortifySlot filled = new FortifySlot { Index = slot.Index, UnitDefId = MyUnit(slot.UnitId).DefinitionId.ToString() };
+                    // The parent keeps the child's definition in the slot (a new child replaces the old).
+                    parent.FortifySlot.RemoveAll(s => s.Index == slot.Index);
+                    parent.FortifySlot.Add(filled);
+                    reply.FortifySlot.Add(filled);
                     Player.Unit.RemoveAll(u => u.Id == slot.UnitId);
                 }
                 return reply;

@@ -148,10 +148,10 @@ public class UnitsTests
     /// <summary>
     /// From the squad screen's nav bar the fortify screen opens with the default table's slots; a
     /// unit fortified into a slot leaves the roster and its definition fills the slot, raising the
-    /// slot's stat on the parent.
+    /// slot's stat on the parent; the slot's remove button empties it again.
     /// </summary>
     [Fact]
-    public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlot()
+    public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlotUntilRemoved()
     {
         using (StartAtTheSquadScreen())
         {
@@ -170,6 +170,20 @@ public class UnitsTests
             Assert.Null(domain.Roster.GetUnitByUuid("u-2"));
             Assert.Equal(2, parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
             Assert.True(parent.Health > health);
+
+            // Back on the screen with the parent selected (as after the fortify confirmation), the
+            // unfortify mode shows the filled slot's remove button, which empties it after the
+            // unfortify message.
+            StateController.Instance.EnterState<FortifyScreenState>(new System.Collections.Hashtable { { FortifyScreenView.SELECTED_PARENT, "u-1" } });
+            RunUntil(() => Shown<iGUIButton>("FortifyScreen_FortifyModeButton") != null, 600);
+            Tap("FortifyScreen_FortifyModeButton");
+            FrameLoop.RunFrames(10);
+            Tap("_removeButton");
+            FrameLoop.RunFrames(10);
+            Tap("Unfortify_RemoveOkButton");
+            RunUntil(() => parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId == null, 600);
+            Assert.Null(parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
+            Assert.Equal(health, parent.Health);
         }
     }
 
