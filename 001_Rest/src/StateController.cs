@@ -18,6 +18,9 @@ public class StateController : MonoBehaviour, ILoggable
     private static StateController _instance;
 
     private readonly List<GameState> _stateStack = new List<GameState>();
+    // One instance a game state type, entered again on later visits (the states load their pools
+    // once and re-arm their waiters for the next entry).
+    private readonly Dictionary<Type, GameState> _gameStates = new Dictionary<Type, GameState>();
     private readonly Stack<State> _meStates = new Stack<State>();
     private State _currentState;
     private int _goCount;
@@ -49,33 +52,38 @@ public class StateController : MonoBehaviour, ILoggable
         return (TGameState)Go(typeof(TGameState), transitionInfo);
     }
 
+    private GameState StateOf(Type stateType)
+    {
+        GameState gameState;
+        if (!_gameStates.TryGetValue(stateType, out gameState))
+        {
+            gameState = (GameState)Activator.CreateInstance(stateType);
+            _gameStates[stateType] = gameState;
+        }
+        return gameState;
+    }
+
     /// <summary>
-    /// Exits every state on the stack, topmost first, then enters a new instance of the given type.
-    /// A state whose constructor already went on to another state (BootupGS does all its work
+    /// Exits every state on the stack, topmost first, then enters the state of the given type (made on its
+    /// first visit). A state whose constructor already went on to another state (BootupGS does all its work
     /// there) is not entered: the later state stands.
     /// </summary>
     public GameState Go(Type stateType, Hashtable transitionInfo = null)
     {
         int ticket = ++_goCount;
-        // A game state replaces the view state too (and EnterState the game states), so one
-        // screen is entered at a time.
+        ExitGameStates();
+        // A view state showing is left too: one screen shows at a time.
         if (_currentState != null)
         {
-            State leavingState = _currentState;
+            State leavingView = _currentState;
             _currentState = null;
-            leavingState.SC_Exit(true, null);
-        }
-        while (_stateStack.Count > 0)
-        {
-            GameState leaving = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leaving.OnExit();
+            leavingView.SC_Exit(true, null);
         }
 
         GameState gameState;
         try
         {
-            gameState = (GameState)Activator.CreateInstance(stateType);
+            gameState = StateOf(stateType);
         }
         catch (Exception e)
         {
@@ -94,15 +102,16 @@ public class StateController : MonoBehaviour, ILoggable
     }
 
     /// <summary>
-    /// Puts a state over the current one (a popup); the states under it stay entered.
+    /// Puts a state over the current one (a popup) and shows it; the states under it stay entered.
     /// </summary>
     public GameState Push(Type stateType, Hashtable transitionInfo = null)
     {
-        GameState gameState = (GameState)Activator.CreateInstance(stateType);
+        GameState gameState = StateOf(stateType);
         gameState.TransitionInfo = transitionInfo;
         _stateStack.Add(gameState);
         this.Log("Showing " + stateType.Name);
         gameState.OnEnter();
+        gameState.OnShow();
         return gameState;
     }
 
@@ -145,17 +154,13 @@ public class StateController : MonoBehaviour, ILoggable
             _transitionBO.Show(busyMode, busyOverlayDelay, tipsMessageKey);
         }
 
+        // The game states showing are left too: one screen shows at a time.
+        ExitGameStates();
         if (_currentState != null)
         {
             State leaving = _currentState;
             _currentState = null;
             leaving.SC_Exit(true, null);
-        }
-        while (_stateStack.Count > 0)
-        {
-            GameState leaving = _stateStack[_stateStack.Count - 1];
-            _stateStack.RemoveAt(_stateStack.Count - 1);
-            leaving.OnExit();
         }
 
         TState state = new TState();
@@ -165,6 +170,16 @@ public class StateController : MonoBehaviour, ILoggable
         this.Log("Entering " + typeof(TState).Name);
         state.SC_Enter(entered => HideTransitionBO());
         return state;
+    }
+
+    private void ExitGameStates()
+    {
+        while (_stateStack.Count > 0)
+        {
+            GameState leaving = _stateStack[_stateStack.Count - 1];
+            _stateStack.RemoveAt(_stateStack.Count - 1);
+            leaving.OnExit();
+        }
     }
 
     public bool IsStateActive(Type stateType)

@@ -35,8 +35,8 @@ public class Waiter
     }
 
     /// <summary>
-    /// Reports one awaited call; a call not awaited is ignored. A call is known by its object and
-    /// method name, so a state that waits for base.OnShow is reported by its OnShow override.
+    /// Reports one awaited call; a call not awaited is ignored. A call matches by its object and
+    /// method name, so an override's report (Called(OnShow)) answers the wait on base.OnShow.
     /// </summary>
     public void Called(Action call)
     {

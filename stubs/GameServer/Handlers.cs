@@ -52,12 +52,6 @@ namespace GameServer
                 return new UpdateFtueStateResponse();
             });
             On<SetEarlyFeatureAccessRequest, SetEarlyFeatureAccessResponse>("PlayerRpc", "SetEarlyFeatureAccess", r => { Player.EarlyFeatureAccess = r.EarlyFeatureAccess; return new SetEarlyFeatureAccessResponse(); });
-            On<GameEventRequest, GameEventResponse>("PlayerRpc", "GetGameEvent", r =>
-            {
-                var reply = new GameEventResponse();
-                reply.PvpEvent.AddRange(Player.PvpEvent);
-                return reply;
-            });
 
             // Units, squads, runes
             On<GetRosterRequest, GetRosterResponse>("UnitRpc", "GetRoster", r => Roster());
@@ -93,9 +87,9 @@ namespace GameServer
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "findPlayer", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "getPlayer", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "initiateRevenge", r => Match(r));
-            On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(r));
+            // The stats of the opponent already matched, after the player's squad or runes changed.
+            On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(new MatchMakingRequest { EnemyPlayerId = _matchedOpponent == null ? r.EnemyPlayerId : _matchedOpponent.Id, EventId = r.EventId }));
 
-            On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getLeaderboard", r => State.Leaderboard);
             On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r => State.Leaderboard);
 
             GuildHandlers();
@@ -103,6 +97,7 @@ namespace GameServer
             StoreHandlers();
             BattleHandlers();
             OtherHandlers();
+            EventHandlers();
         }
 
         private PlayerResponse Stamp(PlayerResponse player)
@@ -127,7 +122,10 @@ namespace GameServer
             }
             MatchedPlayer opponent = State.Opponents.FirstOrDefault(o => o.Id == request.EnemyPlayerId)
                 ?? State.Opponents[_nextOpponent++ % State.Opponents.Count];
+            _matchedOpponent = opponent;
             var reply = new MatchMakingResponse { Player = opponent };
+            // The client reads the guaranteed award of every opponent (none for PvP in the seed).
+            opponent.GuaranteedAward = opponent.GuaranteedAward ?? new InventoryDelta();
             foreach (Unit unit in opponent.SquadUnit)
             {
                 reply.UnitBattleData.Add(new UnitBattleData { Id = unit.Id, Enemy = true, Power = unit.Power, Health = unit.Health, MaxHealth = unit.Health });

@@ -18,10 +18,11 @@ namespace UnityEngine
 
 		// A prefab file: one component type name a line; "  field: value" under a component sets a field
 		// (for an engine-object field, or an array or list of them, the value names child objects by
-		// their paths, space separated); "> Path/To/Child" puts the lines after it on that child
-		// object (made if missing), "> " alone on the root again. "  field.member: value" sets a member of
-		// a field of a plain serializable class, "  field.N.member: value" one of the N-th item of an array
-		// field of them (the array grows as needed).
+		// their paths, space separated; for an asset field, blank assets by their names); "> Path/To/Child"
+		// puts the lines after it on that child object (made if missing), "> " alone on the root again.
+		// "  field.member: value" sets a member of a field of a plain serializable class, and
+		// "  field.N.member: value" one of the N-th element of an array field of them (the array
+		// grows as needed).
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -77,9 +78,11 @@ namespace UnityEngine
 			return at;
 		}
 
-		// The child object at the path, or its component of the type (added if missing).
+		// The child object at the path, or its component of the type (added if missing). An asset
+		// field (a clip, a texture, ...) gets a blank asset named after the path, as art is not shipped.
 		static Object Reference(GameObject root, string path, Type type)
 		{
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Resources.Placeholder(path, type);
 			GameObject go = Child(root, path);
 			if (type == typeof(GameObject)) return go;
 			if (type == typeof(Transform)) return go.transform;
@@ -163,6 +166,9 @@ namespace UnityEngine
 					continue;
 				}
 				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;
+				// A GameObject field hidden from the inspector is the scripts' own to set (no prefab
+				// sets it): it stays null.
+				if (t == typeof(GameObject) && f.IsDefined(typeof(HideInInspector), false)) continue;
 				if (t == typeof(GameObject))
 				{
 					GameObject child = new GameObject(f.Name);
@@ -290,7 +296,7 @@ namespace UnityEngine
 		}
 
 		// Engine objects inside the copied tree point at their copies; arrays, lists and plain
-		// serializable classes are copied; everything else is shared.
+		// serializable classes (the engine's too) are copied; everything else is shared.
 		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value == null) return null;
@@ -315,7 +321,9 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
 				return list;
 			}
-			if (t.IsValueType || !t.IsSerializable || t.Assembly == typeof(Object).Assembly) return value;
+			// The engine's own serializable classes (GUIContent, GUIStyle, ...) are copied too, as the
+			// engine copies all serialized data: a copy's label is its own.
+			if (t.IsValueType || !t.IsSerializable) return value;
 			object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			CopyFields(value, clone, map, depth + 1);
