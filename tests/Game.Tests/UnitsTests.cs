@@ -128,6 +128,8 @@ public class UnitsTests
     {
         using (StartAtTheSquadScreen())
         {
+            // Consuming opens at a player level that battles bring.
+            Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.ConsumeFeatureUnlockLevel;
             Tap("ConsumeButton");
             RunUntil(() => Shown<ConsumeScreenElements>(), 600);
             Assert.True(Shown<ConsumeScreenElements>());
@@ -155,6 +157,8 @@ public class UnitsTests
     {
         using (StartAtTheSquadScreen())
         {
+            // Fortifying opens at a player level that battles bring.
+            Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.FortifyFeatureUnlockLevel;
             Tap("FortifyButton");
             RunUntil(() => Shown<FortifyScreenElements>(), 600);
             Assert.True(Shown<FortifyScreenElements>());
