@@ -55,10 +55,9 @@ public class UnitsTests
     }
 
     /// <summary>
-    /// A first start against a fresh server: boot, guest sign-in (name and EULA), main screen, then
-    /// the squad screen with its nav bar in the top bar.
+    /// A first start against a fresh server: boot, guest sign-in (name and EULA), main screen.
     /// </summary>
-    static GameServer.Server StartAtTheSquadScreen()
+    static GameServer.Server StartAtTheMainScreen()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
         GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
@@ -80,7 +79,15 @@ public class UnitsTests
         Assert.True(MainScreenUp());
         // The main screen's own requests (the ally list) come back before the player moves on.
         RunUntil(() => false, 100);
+        return server;
+    }
 
+    /// <summary>
+    /// From the start to the squad screen (its view state) with its nav bar in the top bar.
+    /// </summary>
+    static GameServer.Server StartAtTheSquadScreen()
+    {
+        GameServer.Server server = StartAtTheMainScreen();
         StateController.Instance.EnterState<EditFormationScreenState>();
         RunUntil(() => Shown<EditFormationScreenElements>());
         Assert.True(Shown<EditFormationScreenElements>());
@@ -115,6 +122,27 @@ public class UnitsTests
             RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
             Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
             Assert.Equal(gems - cost, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
+        }
+    }
+
+    /// <summary>
+    /// From the main screen's heroes button the squad screen (its game state) lists the roster; a
+    /// tapped portrait opens the unit's details with its name, level and stats.
+    /// </summary>
+    [Fact]
+    public void ATappedRosterPortraitOnTheSquadScreenShowsTheUnitsDetails()
+    {
+        using (StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("UnitButton") != null, 600);
+            Tap("UnitButton");
+            RunUntil(() => Shown<UnitDetailsPopupElements>(), 300);
+
+            Assert.IsType<UnitDetailsPopupGS>(StateController.Instance.ActiveState);
+            UnitDO unit = Injector.Instance.Get<Domain>().Roster.Units.First(u => LocalizationManager.Instance.Localize(u.UnitDef.DefaultName) == Shown<iGUILabel>("UnitTitleLabel").label.text);
+            Assert.Equal(unit.Level.ToString(), Shown<iGUILabel>("CurrentLevel").label.text);
+            Assert.Equal(unit.Health.ToString(), Shown<iGUILabel>("HPLabel").label.text);
         }
     }
 
