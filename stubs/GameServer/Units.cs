@@ -19,7 +19,8 @@ namespace GameServer
             On<TrainUnitRequest, TrainUnitResponse>("UnitRpc", "TrainUnit", r =>
             {
                 Unit target = MyUnit(r.TargetId);
-                Feed(target, r.SeedId);
+                // Each seed brings its definition's training xp worth (as the training screen's preview counts).
+                Feed(target, r.SeedId, (seed, def) => def != null ? def.TrainingXpWorth : SEED_XP);
                 return new TrainUnitResponse { Unit = target };
             });
             On<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits", r =>
@@ -36,7 +37,14 @@ namespace GameServer
                     target.ConsumeXp += worths.Length > 0 ? worths[Math.Min(Math.Max(rarity, 1), worths.Length) - 1] : SEED_XP;
                 }
                 target.ConsumeLevel = Math.Max(1, State.GameData.ConsumeLevelXp.Count(xp => xp <= target.ConsumeXp));
-                Feed(target, r.SeedId);
+                // A seed passes on its own xp and its rarity's level xp bonus (giants their own table).
+                Feed(target, r.SeedId, (seed, def) =>
+                {
+                    int[] bonus = (def != null && def.Giant ? Player.ConsumeLevelXpBonusWorthsGiant : Player.ConsumeLevelXpBonusWorthsStandard)
+                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                    int rarity = def != null ? def.Rarity : 1;
+                    return seed.Xp + (bonus.Length > 0 ? bonus[Math.Min(Math.Max(rarity, 1), bonus.Length) - 1] : 0);
+                });
                 return new ConsumeUnitsResponse { Unit = target };
             });
             On<PromoteUnitRequest, PromoteUnitResponse>("UnitRpc", "PromoteUnit", r =>
@@ -79,7 +87,7 @@ namespace GameServer
                 GearDef def = State.GameData.GearDefs.FirstOrDefault(d => d.Id == gear.GearDefId);
                 if (def != null && def.Rarity >= 1 && def.Rarity <= State.GameData.GearRarityGold.Count)
                 {
-                    SetWallet(4, Wallet(4) + State.GameData.GearRarityGold[def.Rarity - 1]);
+                    SetWallet(GOLD, Wallet(GOLD) + State.GameData.GearRarityGold[def.Rarity - 1]);
                 }
                 return new SellGearResponse { ResponseCode = global::GearResponseCode.RESPONSE_SUCCESS };
             });
@@ -296,15 +304,16 @@ namespace GameServer
             return unit;
         }
 
-        /// <summary>The seed units leave the roster and their xp goes to the target, levelling it up.</summary>
-        private void Feed(Unit target, IEnumerable<string> seedIds)
+        /// <summary>The seed units leave the roster and the xp each is worth goes to the target, levelling it up.</summary>
+        private void Feed(Unit target, IEnumerable<string> seedIds, Func<Unit, UnitDef, int> xpOf)
         {
             foreach (string id in seedIds.ToList())
             {
-                MyUnit(id);
+                Unit seed = MyUnit(id);
+                int xp = xpOf(seed, State.GameData.Units.FirstOrDefault(d => d.Id == seed.DefinitionId));
                 Player.Unit.RemoveAll(u => u.Id == id);
-                target.Xp += SEED_XP;
-                target.TrainingXp += SEED_XP;
+                target.Xp += xp;
+                target.TrainingXp += xp;
             }
             while (target.NextLevelXp > 0 && target.Xp >= target.NextLevelXp)
             {
