@@ -289,7 +289,13 @@ namespace GameServer
                 {
                     return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_NOT_ENOUGH_FUNDS };
                 }
+                Squad squad = Player.Squad.FirstOrDefault(s => s.SquadIndex == r.SquadIndex);
+                if (squad == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no squad " + r.SquadIndex);
+                }
                 Pay(GEMS, State.PrestigeSlotGemCost);
+                squad.PrestigeRuneUnlocked = true;
                 return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost };
             });
         }
