@@ -82,11 +82,12 @@ public class GameEventsDO : DomainObject
     }
 
     /// <summary>
-    /// The personal events that have ended.
+    /// The events that have ended, guild events too (the event history gives a guild event's
+    /// guild award a row of its own).
     /// </summary>
     public List<GameEventDO> ExpiredEvents
     {
-        get { return _allGameEvents.FindAll(gameEvent => !gameEvent.GuildEvent && gameEvent.Status == GameEventDO.EventStatus.EXPIRED); }
+        get { return _allGameEvents.FindAll(gameEvent => gameEvent.Status == GameEventDO.EventStatus.EXPIRED); }
     }
 
     /// <summary>

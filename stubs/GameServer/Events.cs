@@ -20,6 +20,12 @@ namespace GameServer
                     List<LeaderboardPlayer> ranking = Ranking(pvpEvent.Id);
                     int place = ranking.FindIndex(p => p.Id == Player.Id);
                     pvpEvent.PlayerRank = new Rank { Place = place, Size = ranking.Count };
+                    // A running guild event: the place of the player's guild among the guilds.
+                    if (pvpEvent.GuildEvent && Player.GuildData != null && NowSeconds() <= pvpEvent.EndTime)
+                    {
+                        List<LeaderboardPlayer> guilds = GuildRanking(pvpEvent.Id);
+                        pvpEvent.GuildRank = new Rank { Place = guilds.FindIndex(g => g.Id == Player.GuildData.Id), Size = guilds.Count };
+                    }
                 }
                 reply.PvpEvent.AddRange(Player.PvpEvent);
                 return reply;
@@ -51,6 +57,19 @@ namespace GameServer
                 var reply = new ClaimGameEventRewardResponse();
                 reply.Award.Add(ClaimRankAward(pvpEvent.Id, pvpEvent.EndTime, pvpEvent.ClaimedReward, pvpEvent.PlayerRank, pvpEvent.RankedEventAward));
                 pvpEvent.ClaimedReward = true;
+                return reply;
+            });
+            // A guild event's guild reward: the guild award whose range holds the guild's place.
+            On<ClaimGuildEventRewardRequest, ClaimGuildEventRewardResponse>("PlayerRpc", "ClaimGuildEventReward", r =>
+            {
+                PVPEvent guildEvent = Player.PvpEvent.FirstOrDefault(e => e.Id == r.EventId && e.GuildEvent);
+                if (guildEvent == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no guild event " + r.EventId);
+                }
+                var reply = new ClaimGuildEventRewardResponse();
+                reply.Award.Add(ClaimRankAward(guildEvent.Id, guildEvent.EndTime, guildEvent.ClaimedGuildReward, guildEvent.GuildRank, guildEvent.GuildAward));
+                guildEvent.ClaimedGuildReward = true;
                 return reply;
             });
             On<ClaimProvingGroundsRewardRequest, ClaimProvingGroundsRewardResponse>("PlayerRpc", "ClaimProvingGroundsReward", r =>

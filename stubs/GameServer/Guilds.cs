@@ -155,6 +155,28 @@ namespace GameServer
                 reply.ChatMessages.AddRange(State.GuildChat.Where(c => c.Time > r.LastKnownMessageTime));
                 return reply;
             });
+
+            // Guilds ranked by their members' banners in the event (no event: their trophies),
+            // paged by Start and Limit; with the members of the player's guild and their own.
+            On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r =>
+            {
+                if (!string.IsNullOrEmpty(r.EventId) && !Player.PvpEvent.Any(e => e.Id == r.EventId))
+                {
+                    throw new RpcException(400, "INVALID_DATA no event " + r.EventId);
+                }
+                List<LeaderboardPlayer> ranking = GuildRanking(r.EventId);
+                var reply = new LeaderboardResponse { TotalCount = ranking.Count };
+                reply.Player.AddRange(ranking.Skip(Math.Max(0, r.Start)).Take(r.Limit > 0 ? r.Limit : ranking.Count));
+                if (Player.GuildData != null)
+                {
+                    // The client ranks members by PlayerXp and shows it as their banners.
+                    reply.GuildMembers.AddRange(Player.GuildData.Members.Select(m => new LeaderboardPlayer
+                    {
+                        Id = m.Id, FullName = m.Name, GuildIcon = Player.GuildData.Icon, SquadXp = MemberScore(r.EventId, m.Id), PlayerXp = MemberScore(r.EventId, m.Id)
+                    }));
+                }
+                return reply;
+            });
         }
 
         private GetGuildSearchResponse Search(Func<GuildData, bool> match)
@@ -162,6 +184,35 @@ namespace GameServer
             var reply = new GetGuildSearchResponse { ResponseCode = GuildResponseCode.SUCCESS };
             reply.GuildData.AddRange(State.Guilds.Where(match));
             return reply;
+        }
+
+        /// <summary>Every guild, ranked by the sum of its members' scores (0-based, most first; ties keep the guilds' order).</summary>
+        private List<LeaderboardPlayer> GuildRanking(string eventId)
+        {
+            List<LeaderboardPlayer> ranking = State.Guilds
+                .Select(g => new LeaderboardPlayer { Id = g.Id, FullName = g.Name, GuildIcon = g.Icon, SquadXp = g.Members.Sum(m => MemberScore(eventId, m.Id)) })
+                .Select((p, i) => new { p, i }).OrderByDescending(x => x.p.SquadXp).ThenBy(x => x.i).Select(x => x.p).ToList();
+            for (int i = 0; i < ranking.Count; i++)
+            {
+                ranking[i].Rank = i;
+            }
+            return ranking;
+        }
+
+        /// <summary>A player's banners in the event (no event: trophies); the other players' come from the seed's leaderboards.</summary>
+        private int MemberScore(string eventId, string playerId)
+        {
+            if (playerId == Player.Id)
+            {
+                return string.IsNullOrEmpty(eventId) ? Player.Trophies : Player.PvpEvent.First(e => e.Id == eventId).Banners;
+            }
+            List<LeaderboardPlayer> others = State.Leaderboard.Player;
+            if (!string.IsNullOrEmpty(eventId))
+            {
+                State.EventLeaderboards.TryGetValue(eventId, out others);
+            }
+            LeaderboardPlayer other = others == null ? null : others.FirstOrDefault(p => p.Id == playerId);
+            return other == null ? 0 : other.SquadXp;
         }
 
         private GuildData MyGuild()

@@ -89,8 +89,6 @@ namespace GameServer
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "initiateRevenge", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(r));
 
-            On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r => State.Leaderboard);
-
             GuildHandlers();
             UnitHandlers();
             StoreHandlers();

@@ -201,6 +201,28 @@ public class SocialTests
     }
 
     [Fact]
+    public void TheGuildWarRanksTheGuildsByTheirMembersBannersInTheRunningGuildEvent()
+    {
+        using (StartAtMainScreen())
+        {
+            OpenGuilds();
+            Type("GuildNameTextfield", "iron");
+            Tap("FindGuildButton", 150);
+            Tap("BackgroundButton", 150);
+            Tap("JoinGuildButton", 150);
+            Tap("GuildWarButton", 300);
+
+            // Seed: the guild event's banners are the player's 60 and Warden Captain's 400 (Iron
+            // Wardens), Silver Herald's 250 (Silver Circle).
+            Assert.Equal("Guild event running now", Shown<iGUILabel>("OnslaughtStatusMessage").label.text);
+            IEnumerable<iGUILabel> rows = ShownElements().OfType<iGUILabel>().Where(l => l.gameObject.name == "GuildNameLabel" && l.transform.parent.name.EndsWith("GuildLeaderboardSmart"));
+            Assert.Equal(new[] { "Iron Wardens", "Silver Circle" }, rows.Select(l => l.label.text).ToArray());
+            Assert.Equal("460", Shown<iGUILabel>("PlayerGuildBannersLabel").label.text);
+            Assert.Equal("1", Shown<iGUILabel>("PlayerGuildEventRankLabel").label.text);
+        }
+    }
+
+    [Fact]
     public void GuildRepliesConvertWithTheServersRanksStatusesAndResponseCodes()
     {
         foreach (Protos.GuildResponseCode code in Enum.GetValues(typeof(Protos.GuildResponseCode)))
