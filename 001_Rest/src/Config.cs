@@ -106,9 +106,9 @@ public class Config : ILoggable
     public bool GetSquadBasedRunesFeatureEnabled() { return false; }
     public int GetTipLoadingScreenWeight() { return 0; }
     public string[] GetViralEmailBlacklistedCountries() { return new string[0]; }
-    public bool GetViralEmailEnabled() { return false; }
+    public bool GetViralEmailEnabled() { return true; }
     public string[] GetViralSmsBlacklistedCountries() { return new string[0]; }
-    public bool GetViralSmsEnabled() { return false; }
+    public bool GetViralSmsEnabled() { return true; }
     public string GetViralUrlAllyEmailInvite() { return ""; }
     public string GetViralUrlAllySmsInvite() { return ""; }
 }

@@ -121,6 +121,8 @@ public class SocialTests
             Tap("CountryButton", 30);
             Tap("OkButton", 300);
             Tap("AllyPopup_AddAlliesButton", 30);
+            // The add allies tab opens on its Facebook page; "More" goes to the ally code page.
+            Tap("AllyPopup_AddAlliesMoreInviteOptionsButton", 30);
             Type("AllyPopup_EnterAllyCodeBox", "111111");
             Tap("AllyPopup_RedeemAllyCodeButton", 150);
             Assert.Equal("Request Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
