@@ -87,7 +87,8 @@ namespace GameServer
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "findPlayer", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "getPlayer", r => Match(r));
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "initiateRevenge", r => Match(r));
-            On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(r));
+            // The stats of the opponent already matched, after the player's squad or runes changed.
+            On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(new MatchMakingRequest { EnemyPlayerId = _matchedOpponent == null ? r.EnemyPlayerId : _matchedOpponent.Id, EventId = r.EventId }));
 
             GuildHandlers();
             UnitHandlers();
@@ -119,7 +120,10 @@ namespace GameServer
             }
             MatchedPlayer opponent = State.Opponents.FirstOrDefault(o => o.Id == request.EnemyPlayerId)
                 ?? State.Opponents[_nextOpponent++ % State.Opponents.Count];
+            _matchedOpponent = opponent;
             var reply = new MatchMakingResponse { Player = opponent };
+            // The client reads the guaranteed award of every opponent (none for PvP in the seed).
+            opponent.GuaranteedAward = opponent.GuaranteedAward ?? new InventoryDelta();
             foreach (Unit unit in opponent.SquadUnit)
             {
                 reply.UnitBattleData.Add(new UnitBattleData { Id = unit.Id, Enemy = true, Power = unit.Power, Health = unit.Health, MaxHealth = unit.Health });

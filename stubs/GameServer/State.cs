@@ -25,6 +25,8 @@ namespace GameServer
         public LeaderboardResponse Leaderboard { get; set; }
         /// <summary>Other players' banners in each PvP event (event id to players).</summary>
         public Dictionary<string, List<LeaderboardPlayer>> EventLeaderboards { get; set; } = new Dictionary<string, List<LeaderboardPlayer>>();
+        /// <summary>PvP battles fought before the start: the seed opponents' attacks on the player.</summary>
+        public List<BattleRecord> BattleHistory { get; set; }
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
@@ -65,6 +67,7 @@ namespace GameServer
             state.Guilds = state.Guilds ?? new List<GuildData>();
             state.Allies = state.Allies ?? new List<Ally>();
             state.Leaderboard = state.Leaderboard ?? new LeaderboardResponse();
+            state.BattleHistory = state.BattleHistory ?? new List<BattleRecord>();
             return state;
         }
 
