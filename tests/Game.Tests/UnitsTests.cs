@@ -42,39 +42,67 @@ public class UnitsTests
             || StateController.Instance.IsStateActive(Type.GetType("MainScreenState, Assembly-CSharp"));
     }
 
+    // An element the player can see: active, and enabled together with every element above it.
+    static T Shown<T>(string name) where T : iGUIElement
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
+            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
+    }
+
+    static void Tap(string name)
+    {
+        Shown<iGUIButton>(name).triggerEvent("click");
+    }
+
     /// <summary>
-    /// From the start: boot, guest sign-in, main screen, then the squad screen with one slot button
-    /// a squad slot; an unlocked slot's button selects its squad, a locked one's offers the slot for
-    /// gems, and buying it unlocks it.
+    /// A first start against a fresh server: boot, guest sign-in (name and EULA), main screen.
+    /// </summary>
+    static GameServer.Server StartAtTheMainScreen()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
+        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        server.Start();
+        ServerSettings.BaseUrl = server.BaseUrl;
+        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
+        ResourceCache.Instance.Reset();
+        FrameLoop.Reset();
+        Injector.Reset();
+
+        new GameObject("GameStart").AddComponent<GameStart>();
+        RunUntil(() =>
+        {
+            LoginScreenElements login = UnityEngine.Object.FindObjectsOfType<LoginScreenElements>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
+            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) login.SetNameButton.triggerEvent("click");
+            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) login.EulaAcceptButton.triggerEvent("click");
+            return MainScreenUp();
+        }, 6000);
+        Assert.True(MainScreenUp());
+        // The main screen's own requests (the ally list) come back before the player moves on.
+        RunUntil(() => false, 100);
+        return server;
+    }
+
+    /// <summary>
+    /// From the start to the squad screen (its view state) with its nav bar in the top bar.
+    /// </summary>
+    static GameServer.Server StartAtTheSquadScreen()
+    {
+        GameServer.Server server = StartAtTheMainScreen();
+        StateController.Instance.EnterState<EditFormationScreenState>();
+        RunUntil(() => Shown<EditFormationScreenElements>());
+        Assert.True(Shown<EditFormationScreenElements>());
+        return server;
+    }
+
+    /// <summary>
+    /// From the start: the squad screen with one slot button a squad slot; an unlocked slot's
+    /// button selects its squad, a locked one's offers the slot for gems, and buying it unlocks it.
     /// </summary>
     [Fact]
     public void SquadScreenOpensFromTheMainScreenWithTheSquadSlots()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "units-tests-" + Guid.NewGuid()));
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        using (StartAtTheSquadScreen())
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            // The game's resource cache outlives its objects, which the frame loop's reset destroys.
-            ResourceCache.Instance.Reset();
-            FrameLoop.Reset();
-            Injector.Reset();
-
-            // A first start signs in as guest by itself and asks for a name and the EULA.
-            new GameObject("GameStart").AddComponent<GameStart>();
-            RunUntil(() =>
-            {
-                LoginScreenElements login = UnityEngine.Object.FindObjectsOfType<LoginScreenElements>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
-                if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) login.SetNameButton.triggerEvent("click");
-                if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) login.EulaAcceptButton.triggerEvent("click");
-                return MainScreenUp();
-            }, 6000);
-            Assert.True(MainScreenUp());
-
-            StateController.Instance.EnterState<EditFormationScreenState>();
-            RunUntil(() => Shown<EditFormationScreenElements>());
-            Assert.True(Shown<EditFormationScreenElements>());
-
             Domain domain = Injector.Instance.Get<Domain>();
             EditFormationScreenElements elements = UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0];
             Assert.NotNull(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(domain.Squads.MaxSquadSlots - 1));
@@ -85,14 +113,191 @@ public class UnitsTests
             RunUntil(() => domain.Squads.CurrentSquadIndex == unlocked - 1, 30);
             Assert.Equal(unlocked - 1, domain.Squads.CurrentSquadIndex);
 
-            if (domain.Squads.CanUnlockMoreSlots && domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) >= domain.Squads.CostOfNextSquadSlot)
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
+            int cost = domain.Squads.CostOfNextSquadSlot;
+            Assert.True(domain.Squads.CanUnlockMoreSlots && gems >= cost);
+            elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked).triggerEvent("click");
+            RunUntil(() => Shown<BuySquadSlotPopupElements>(), 300);
+            UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton.triggerEvent("click");
+            RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
+            Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
+            Assert.Equal(gems - cost, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
+        }
+    }
+
+    /// <summary>
+    /// From the main screen's heroes button the squad screen (its game state) lists the roster; a
+    /// tapped portrait opens the unit's details with its name, level and stats.
+    /// </summary>
+    [Fact]
+    public void ATappedRosterPortraitOnTheSquadScreenShowsTheUnitsDetails()
+    {
+        using (StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("UnitButton") != null, 600);
+            Tap("UnitButton");
+            RunUntil(() => Shown<UnitDetailsPopupElements>(), 300);
+
+            Assert.IsType<UnitDetailsPopupGS>(StateController.Instance.ActiveState);
+            UnitDO unit = Injector.Instance.Get<Domain>().Roster.Units.First(u => LocalizationManager.Instance.Localize(u.UnitDef.DefaultName) == Shown<iGUILabel>("UnitTitleLabel").label.text);
+            Assert.Equal(unit.Level.ToString(), Shown<iGUILabel>("CurrentLevel").label.text);
+            Assert.Equal(unit.Health.ToString(), Shown<iGUILabel>("HPLabel").label.text);
+        }
+    }
+
+    /// <summary>
+    /// From the squad screen's nav bar the consume screen opens; consuming a seed into a target (as
+    /// the screen's consume button does) takes the seed out of the roster and gives the target the
+    /// consume xp of the seed's rarity.
+    /// </summary>
+    [Fact]
+    public void ConsumeScreenOpensFromTheNavBarAndAConsumedSeedLeavesItsXpInTheTarget()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            // Consuming opens at a player level that battles bring.
+            Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.ConsumeFeatureUnlockLevel;
+            Tap("ConsumeButton");
+            RunUntil(() => Shown<ConsumeScreenElements>(), 600);
+            Assert.True(Shown<ConsumeScreenElements>());
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO seed = domain.Roster.GetUnitByUuid("u-4");
+            int worth = domain.Player.ConsumeXpBaseWorthStandard[seed.UnitDef.Rarity - 1];
+            Protos.ConsumeUnitsRequest request = new Protos.ConsumeUnitsRequest { TargetId = "u-1" };
+            request.SeedId.Add("u-4");
+            Services.ConsumeUnits(new ServiceActions(), request);
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-4") == null, 600);
+
+            Assert.Null(domain.Roster.GetUnitByUuid("u-4"));
+            Assert.Equal(worth, domain.Roster.GetUnitByUuid("u-1").ConsumeXP);
+        }
+    }
+
+    /// <summary>
+    /// From the squad screen's nav bar the fortify screen opens with the default table's slots; a
+    /// unit fortified into a slot leaves the roster and its definition fills the slot, raising the
+    /// slot's stat on the parent; the slot's remove button empties it again.
+    /// </summary>
+    [Fact]
+    public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlotUntilRemoved()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            // Fortifying opens at a player level that battles bring.
+            Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.FortifyFeatureUnlockLevel;
+            Tap("FortifyButton");
+            RunUntil(() => Shown<FortifyScreenElements>(), 600);
+            Assert.True(Shown<FortifyScreenElements>());
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO parent = domain.Roster.GetUnitByUuid("u-1");
+            int health = parent.Health;
+            Protos.FortifyUnitRequest request = new Protos.FortifyUnitRequest { ParentUnitId = "u-1" };
+            request.Slot.Add(new Protos.FortifySlotInput { Index = 0, UnitId = "u-2" });
+            Injector.Instance.Get<FortifyService>().Call(new ServiceActions(), request);
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-2") == null, 600);
+
+            Assert.Null(domain.Roster.GetUnitByUuid("u-2"));
+            Assert.Equal(2, parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
+            Assert.True(parent.Health > health);
+
+            // Back on the screen with the parent selected (as after the fortify confirmation), the
+            // unfortify mode shows the filled slot's remove button, which empties it after the
+            // unfortify message.
+            StateController.Instance.EnterState<FortifyScreenState>(new System.Collections.Hashtable { { FortifyScreenView.SELECTED_PARENT, "u-1" } });
+            RunUntil(() => Shown<iGUIButton>("FortifyScreen_FortifyModeButton") != null, 600);
+            Tap("FortifyScreen_FortifyModeButton");
+            FrameLoop.RunFrames(10);
+            Tap("_removeButton");
+            FrameLoop.RunFrames(10);
+            Tap("Unfortify_RemoveOkButton");
+            RunUntil(() => parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId == null, 600);
+            Assert.Null(parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
+            Assert.Equal(health, parent.Health);
+        }
+    }
+
+    /// <summary>
+    /// From the squad screen's nav bar the runes popup opens; the prestige rune slot is bought with
+    /// gems through the gem spend message and is then open on the current squad.
+    /// </summary>
+    [Fact]
+    public void RunesPopupOpensFromTheNavBarAndBuysThePrestigeRuneSlotForGems()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            Tap("RunesButton");
+            RunUntil(() => Shown<ItemEquipPopupElements>(), 600);
+            Assert.True(Shown<ItemEquipPopupElements>());
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
+            Tap("RunesScreen_UnlockPrestigeButton");
+            FrameLoop.RunFrames(10);
+            Tap("ConfirmGemSpendConfirmButton");
+            RunUntil(() => domain.Squads.GetSquadAtIndex(domain.Squads.CurrentSquadIndex).PrestigeRuneUnlocked, 600);
+
+            Assert.True(domain.Squads.GetSquadAtIndex(domain.Squads.CurrentSquadIndex).PrestigeRuneUnlocked);
+            Assert.True(Shown<iGUIImage>("RunesScreen_PrestigeUnlockedBackground") != null);
+            Assert.True(domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) < gems);
+        }
+    }
+
+    /// <summary>
+    /// On the squad screen the gear inventory tab lists the player's gear (loaded with the player as
+    /// the combined sign-in does); a gear picked there and sold after the confirmation leaves it.
+    /// </summary>
+    [Fact]
+    public void GearPickedInTheSquadScreensInventoryIsSoldAfterTheConfirmation()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            Domain domain = Injector.Instance.Get<Domain>();
+            bool loaded = false;
+            Services.GetPlayer(new ServiceActions { Succeeded = () => loaded = true }, new Protos.PlayerRequest { Combined = true });
+            RunUntil(() => loaded, 600);
+            Assert.Equal(2, domain.GearList.FindGearForFilter(GearCategories.ALL_GEAR).Count());
+
+            Tap("EditFormation_GearInventoryButton");
+            FrameLoop.RunFrames(10);
+            Tap("ClickHandler");
+            FrameLoop.RunFrames(10);
+            Tap("EditFormation_SellButton");
+            FrameLoop.RunFrames(10);
+            Tap("SellOkButton");
+            RunUntil(() => domain.GearList.FindGearForFilter(GearCategories.ALL_GEAR).Count() == 1, 600);
+
+            Assert.Single(domain.GearList.FindGearForFilter(GearCategories.ALL_GEAR));
+        }
+    }
+
+    /// <summary>
+    /// After a battle in which a unit went up a level (the battle leaves the levels in the domain's
+    /// leveling data), the level-up screen shows the unit with its new level and xp.
+    /// </summary>
+    [Fact]
+    public void TheLevelUpScreenShowsAUnitThatWentUpALevel()
+    {
+        using (StartAtTheSquadScreen())
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("first_scene"));
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO unit = domain.Roster.GetUnitByUuid("u-1");
+            unit.UnitDef.LevelTable.XpTable[2] = 300;
+            domain.Leveling.Units.Add(new UnitLevelingDO
             {
-                elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked).triggerEvent("click");
-                RunUntil(() => Shown<BuySquadSlotPopupElements>(), 300);
-                UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton.triggerEvent("click");
-                RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
-                Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
-            }
+                id = "u-1",
+                pre = new UnitLevelingStatsDO { definition_id = unit.UnitDefinitionId, level = 1, xp = 0, unitDef = unit.UnitDef },
+                post = new UnitLevelingStatsDO { definition_id = unit.UnitDefinitionId, level = 2, xp = 120, unitDef = unit.UnitDef }
+            });
+            Transition.ToState<LevelUpScreenGS>(new System.Collections.Hashtable { { "battleMode", "pvp" } });
+            RunUntil(() => Shown<iGUILabel>("LevelUpScreen_LevelLabel") != null && Shown<iGUILabel>("LevelUpScreen_LevelLabel").label.text == "2", 600);
+
+            Assert.Equal("2", Shown<iGUILabel>("LevelUpScreen_LevelLabel").label.text);
+            Assert.Equal(LocalizationManager.Instance.Localize(unit.UnitDef.DefaultName), Shown<iGUILabel>("LevelUpTitleLabel").label.text);
+            Assert.Equal("120 (+120)", Shown<iGUILabel>("LevelUpXPLabel").label.text);
         }
     }
 
