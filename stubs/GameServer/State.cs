@@ -27,6 +27,9 @@ namespace GameServer
         public Dictionary<string, List<LeaderboardPlayer>> EventLeaderboards { get; set; } = new Dictionary<string, List<LeaderboardPlayer>>();
         /// <summary>PvP battles fought before the start: the seed opponents' attacks on the player.</summary>
         public List<BattleRecord> BattleHistory { get; set; }
+        /// <summary>The news feed's messages, answered by the news request only (the player's own
+        /// interstitial messages come with the player and show as the main screen opens).</summary>
+        public List<InterstitialMessage> News { get; set; } = new List<InterstitialMessage>();
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
