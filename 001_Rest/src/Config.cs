@@ -101,14 +101,14 @@ public class Config : ILoggable
     public string GetRateThisAppGoogleRowUrl() { return ""; }
     public string GetRateThisAppIosNaUrl() { return ""; }
     public string GetRateThisAppIosRowUrl() { return ""; }
-    public int[] GetRemoveFortifyGemCostByRarity() { return new int[0]; }
+    public int[] GetRemoveFortifyGemCostByRarity() { return new int[] { 5, 10, 20, 40, 80, 160 }; }
     public bool GetServerDebugOptionsEnabled() { return false; }
     public bool GetSquadBasedRunesFeatureEnabled() { return false; }
     public int GetTipLoadingScreenWeight() { return 0; }
     public string[] GetViralEmailBlacklistedCountries() { return new string[0]; }
-    public bool GetViralEmailEnabled() { return false; }
+    public bool GetViralEmailEnabled() { return true; }
     public string[] GetViralSmsBlacklistedCountries() { return new string[0]; }
-    public bool GetViralSmsEnabled() { return false; }
+    public bool GetViralSmsEnabled() { return true; }
     public string GetViralUrlAllyEmailInvite() { return ""; }
     public string GetViralUrlAllySmsInvite() { return ""; }
 }

@@ -57,10 +57,16 @@ public class GameDataHelper
                 BasePrefab      = unitDef.BasePrefab,
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
-                // Nor an obtainable flag: every unit the game data defines can be obtained (the
-                // gallery lists the obtainable ones).
+                // The consume levels' xp, one table for every unit.
+                ConsumeLevelTable = new XpTableDO(),
+                // The game data carries no obtainable flag: every unit it defines can be obtained
+                // (the gallery lists the obtainable ones).
                 Obtainable = true
             };
+            for (int row = 0; row < response.ConsumeLevelXp.Count; row++)
+            {
+                unitDefDO.ConsumeLevelTable.AddRow(row, response.ConsumeLevelXp[row]);
+            }
             // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
             // leaves later collections untouched.
             Domain.UnitDefinitions.UnitDefinitions.Add(unitDefDO.Id, unitDefDO);
@@ -81,6 +87,22 @@ public class GameDataHelper
                 unitDefDO.FortifyDefinitionTable = defaultFortifyTable;
             }
         }
+
+        // The gear definitions and what a sold gear brings by rarity.
+        Domain.GearDefinitions.GearDefinitions = new Dictionary<string, GearDefinitionDO>();
+        foreach (GearDef gearDef in response.GearDefs)
+        {
+            Domain.GearDefinitions.GearDefinitions[gearDef.Id] = new GearDefinitionDO
+            {
+                Id = gearDef.Id,
+                Icon = gearDef.Icon,
+                Title = gearDef.Title,
+                Description = gearDef.Description,
+                Rarity = (RarityEnum)gearDef.Rarity,
+                RuneKeys = new List<string>(gearDef.RuneKeys)
+            };
+        }
+        Domain.GearRarityGoldValues = response.GearRarityGold.ToArray();
 
         Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
         foreach (RuneDef runeDef in response.Runes)

@@ -90,8 +90,6 @@ namespace GameServer
             // The stats of the opponent already matched, after the player's squad or runes changed.
             On<MatchMakingRequest, MatchMakingResponse>("MatchMakingRpc", "checkBattleStats", r => Match(new MatchMakingRequest { EnemyPlayerId = _matchedOpponent == null ? r.EnemyPlayerId : _matchedOpponent.Id, EventId = r.EventId }));
 
-            On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r => State.Leaderboard);
-
             GuildHandlers();
             UnitHandlers();
             StoreHandlers();

@@ -19,14 +19,32 @@ namespace GameServer
             On<TrainUnitRequest, TrainUnitResponse>("UnitRpc", "TrainUnit", r =>
             {
                 Unit target = MyUnit(r.TargetId);
-                Feed(target, r.SeedId);
+                // Each seed brings its definition's training xp worth (as the training screen's preview counts).
+                Feed(target, r.SeedId, (seed, def) => def != null ? def.TrainingXpWorth : SEED_XP);
                 return new TrainUnitResponse { Unit = target };
             });
             On<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits", r =>
             {
                 Unit target = MyUnit(r.TargetId);
-                target.ConsumeXp += SEED_XP * r.SeedId.Count;
-                Feed(target, r.SeedId);
+                // Each seed is worth the player's consume xp for its rarity (giants their own
+                // table); the consume level is the number of level thresholds reached.
+                foreach (string id in r.SeedId)
+                {
+                    UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == MyUnit(id).DefinitionId);
+                    int[] worths = (def != null && def.Giant ? Player.ConsumeXpBaseWorthsGiant : Player.ConsumeXpBaseWorthsStandard)
+                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                    int rarity = def != null ? def.Rarity : 1;
+                    target.ConsumeXp += worths.Length > 0 ? worths[Math.Min(Math.Max(rarity, 1), worths.Length) - 1] : SEED_XP;
+                }
+                target.ConsumeLevel = Math.Max(1, State.GameData.ConsumeLevelXp.Count(xp => xp <= target.ConsumeXp));
+                // A seed passes on its own xp and its rarity's level xp bonus (giants their own table).
+                Feed(target, r.SeedId, (seed, def) =>
+                {
+                    int[] bonus = (def != null && def.Giant ? Player.ConsumeLevelXpBonusWorthsGiant : Player.ConsumeLevelXpBonusWorthsStandard)
+                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                    int rarity = def != null ? def.Rarity : 1;
+                    return seed.Xp + (bonus.Length > 0 ? bonus[Math.Min(Math.Max(rarity, 1), bonus.Length) - 1] : 0);
+                });
                 return new ConsumeUnitsResponse { Unit = target };
             });
             On<PromoteUnitRequest, PromoteUnitResponse>("UnitRpc", "PromoteUnit", r =>
@@ -59,9 +77,17 @@ namespace GameServer
             });
             On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
             {
-                if (Player.Gear.RemoveAll(g => g.GearId == r.GearId) == 0)
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId);
+                if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
+                }
+                Player.Gear.Remove(gear);
+                // A sold gear brings the gold of its rarity (the game data's table, rarity 1 first).
+                GearDef def = State.GameData.GearDefs.FirstOrDefault(d => d.Id == gear.GearDefId);
+                if (def != null && def.Rarity >= 1 && def.Rarity <= State.GameData.GearRarityGold.Count)
+                {
+                    SetWallet(GOLD, Wallet(GOLD) + State.GameData.GearRarityGold[def.Rarity - 1]);
                 }
                 return new SellGearResponse { ResponseCode = global::GearResponseCode.RESPONSE_SUCCESS };
             });
@@ -69,24 +95,25 @@ namespace GameServer
             {
                 Unit unit = MyUnit(r.UnitId);
                 var reply = new RemoveFortifyResponse { ParentUnitId = r.UnitId };
-                // Index -1 empties every unlocked slot.
-                if (r.FortifyIndex >= 0)
+                // Index -1 empties every filled slot.
+                foreach (FortifySlot slot in unit.FortifySlot.Where(s => r.FortifyIndex < 0 || s.Index == r.FortifyIndex).ToList())
                 {
-                    reply.FortifySlot.Add(new FortifySlot { Index = r.FortifyIndex });
-                }
-                for (int index = 0; r.FortifyIndex < 0 && index < unit.FortificationSlotsUnlocked; index++)
-                {
-                    reply.FortifySlot.Add(new FortifySlot { Index = index });
+                    unit.FortifySlot.Remove(slot);
+                    reply.FortifySlot.Add(new FortifySlot { Index = slot.Index });
                 }
                 return reply;
             });
             On<FortifyUnitRequest, FortifyUnitResponse>("UnitRpc", "Fortify", r =>
             {
-                MyUnit(r.ParentUnitId);
                 var reply = new FortifyUnitResponse { ParentUnitId = r.ParentUnitId };
+                Unit parent = MyUnit(r.ParentUnitId);
                 foreach (FortifySlotInput slot in r.Slot.Where(s => s.UnitId != null))
                 {
-                    reply.FortifySlot.Add(new FortifySlot { Index = slot.Index, UnitDefId = MyUnit(slot.UnitId).DefinitionId.ToString() });
+                    FortifySlot filled = new FortifySlot { Index = slot.Index, UnitDefId = MyUnit(slot.UnitId).DefinitionId.ToString() };
+                    // The parent keeps the child's definition in the slot (a new child replaces the old).
+                    parent.FortifySlot.RemoveAll(s => s.Index == slot.Index);
+                    parent.FortifySlot.Add(filled);
+                    reply.FortifySlot.Add(filled);
                     Player.Unit.RemoveAll(u => u.Id == slot.UnitId);
                 }
                 return reply;
@@ -107,7 +134,7 @@ namespace GameServer
                 foreach (int id in ids)
                 {
                     UnitDef def = State.GameData.Units.First(d => d.Id == id);
-                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() });
+                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, ConsumeLevel = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() });
                 }
                 return Roster();
             });
@@ -231,7 +258,7 @@ namespace GameServer
                 {
                     throw new RpcException(400, "INVALID_DATA every squad slot is open");
                 }
-                Pay(GOLD, costs[Player.SquadSlotsAvailable]);
+                Pay(GEMS, costs[Player.SquadSlotsAvailable]);
                 Player.SquadSlotsAvailable++;
                 return new BuySquadSlotResponse { Inventory = Player.Inventory };
             });
@@ -262,7 +289,13 @@ namespace GameServer
                 {
                     return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_NOT_ENOUGH_FUNDS };
                 }
+                Squad squad = Player.Squad.FirstOrDefault(s => s.SquadIndex == r.SquadIndex);
+                if (squad == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no squad " + r.SquadIndex);
+                }
                 Pay(GEMS, State.PrestigeSlotGemCost);
+                squad.PrestigeRuneUnlocked = true;
                 return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost };
             });
         }
@@ -277,15 +310,16 @@ namespace GameServer
             return unit;
         }
 
-        /// <summary>The seed units leave the roster and their xp goes to the target, levelling it up.</summary>
-        private void Feed(Unit target, IEnumerable<string> seedIds)
+        /// <summary>The seed units leave the roster and the xp each is worth goes to the target, levelling it up.</summary>
+        private void Feed(Unit target, IEnumerable<string> seedIds, Func<Unit, UnitDef, int> xpOf)
         {
             foreach (string id in seedIds.ToList())
             {
-                MyUnit(id);
+                Unit seed = MyUnit(id);
+                int xp = xpOf(seed, State.GameData.Units.FirstOrDefault(d => d.Id == seed.DefinitionId));
                 Player.Unit.RemoveAll(u => u.Id == id);
-                target.Xp += SEED_XP;
-                target.TrainingXp += SEED_XP;
+                target.Xp += xp;
+                target.TrainingXp += xp;
             }
             while (target.NextLevelXp > 0 && target.Xp >= target.NextLevelXp)
             {

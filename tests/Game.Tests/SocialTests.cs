@@ -121,6 +121,8 @@ public class SocialTests
             Tap("CountryButton", 30);
             Tap("OkButton", 300);
             Tap("AllyPopup_AddAlliesButton", 30);
+            // The add allies tab opens on its Facebook page; "More" goes to the ally code page.
+            Tap("AllyPopup_AddAlliesMoreInviteOptionsButton", 30);
             Type("AllyPopup_EnterAllyCodeBox", "111111");
             Tap("AllyPopup_RedeemAllyCodeButton", 150);
             Assert.Equal("Request Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
@@ -197,6 +199,28 @@ public class SocialTests
             Type("ChatTextfield", "Hello guild");
             Tap("SendButton");
             Assert.Equal("Hello guild", Shown<iGUILabel>("MessageLabel").label.text);
+        }
+    }
+
+    [Fact]
+    public void TheGuildWarRanksTheGuildsByTheirMembersBannersInTheRunningGuildEvent()
+    {
+        using (StartAtMainScreen())
+        {
+            OpenGuilds();
+            Type("GuildNameTextfield", "iron");
+            Tap("FindGuildButton", 150);
+            Tap("BackgroundButton", 150);
+            Tap("JoinGuildButton", 150);
+            Tap("GuildWarButton", 300);
+
+            // Seed: the guild event's banners are the player's 60 and Warden Captain's 400 (Iron
+            // Wardens), Silver Herald's 250 (Silver Circle).
+            Assert.Equal("Guild event running now", Shown<iGUILabel>("OnslaughtStatusMessage").label.text);
+            IEnumerable<iGUILabel> rows = ShownElements().OfType<iGUILabel>().Where(l => l.gameObject.name == "GuildNameLabel" && l.transform.parent.name.EndsWith("GuildLeaderboardSmart"));
+            Assert.Equal(new[] { "Iron Wardens", "Silver Circle" }, rows.Select(l => l.label.text).ToArray());
+            Assert.Equal("460", Shown<iGUILabel>("PlayerGuildBannersLabel").label.text);
+            Assert.Equal("1", Shown<iGUILabel>("PlayerGuildEventRankLabel").label.text);
         }
     }
 
