@@ -137,7 +137,17 @@ public static class Program
             case "tap":
                 {
                     iGUIElement element = parts.Length < 2 ? null : Find(parts[1]);
-                    if (element != null)
+                    iGUIImage image = element as iGUIImage;
+                    if (image != null)
+                    {
+                        // An image answers a tap with its Click event and click callback, as it does when drawn.
+                        image.triggerEvent("Click");
+                        if (image.clickCallback != null)
+                        {
+                            image.clickCallback(image);
+                        }
+                    }
+                    else if (element != null)
                     {
                         element.triggerEvent("click");
                     }
