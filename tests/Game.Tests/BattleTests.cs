@@ -88,7 +88,7 @@ public class BattleTests {
             RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
             RunUntil(() => In<BattleResultsPopupGS>(), 600, "WholeScreenButton");
             RunUntil(() => Shown<iGUIButton>("mapButton") != null, 600);
-            Assert.Equal("BUTTON_BATTLERESULTS_VICTORY", Shown<iGUILabel>("battleResultsTitle").label.text);
+            Assert.Equal("Victory!", Shown<iGUILabel>("battleResultsTitle").label.text);
             Assert.Equal(gold + 100, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
             Assert.Equal(2, domain.PVEStatus.CurrentMap.CurrentNodeStep);
         }
