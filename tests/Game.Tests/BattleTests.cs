@@ -1,67 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using iGUI;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class BattleTests {
-    static int FreePort() {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // An element the player can see: active, and enabled together with every element above it.
-    static T Shown<T>(string name) where T : iGUIElement {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
-            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
-    }
-
-    static void Tap(string name) {
-        iGUIButton button = Shown<iGUIButton>(name);
-        if (button != null) {
-            button.triggerEvent("click");
-        }
-    }
-
-    static bool In<TState>() {
-        return StateController.Instance.ActiveState is TState;
-    }
-
-    // Runs frames (tapping the named button each frame it is shown, if one is given) until done.
-    static void RunUntil(Func<bool> done, int frames, string tap = null) {
-        for (int frame = 0; frame < frames && !done(); frame++) {
-            if (tap != null) {
-                Tap(tap);
-            }
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
-    }
-
     // From the program's start (the first scene, guest sign-in with its name and EULA) to the main screen.
     static void StartToMainScreen(GameServer.Server server) {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid()));
-        ResourceCache.Instance.Reset();
-        FrameLoop.Reset();
-        Injector.Reset();
-        server.Start();
-        ServerSettings.BaseUrl = server.BaseUrl;
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("first_scene")).name = "first_scene";
-        new GameObject("GameStart").AddComponent<GameStart>();
-        RunUntil(() => {
-            if (In<LoginGS>() && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
-            if (Shown<iGUIContainer>("NameEntryContainer") != null) Tap("SetNameButton");
-            return Shown<iGUIButton>("BuiPveButtonElement") != null && Shown<iGUIContainer>("NameEntryContainer") == null;
-        }, 6000);
+        Fresh("battle");
+        Play.StartToMainScreen(server, name: null, firstScene: true);
+        RunUntil(() => Shown<iGUIButton>("BuiPveButtonElement") != null && Shown<iGUIContainer>("NameEntryContainer") == null, 6000);
         Assert.NotNull(Shown<iGUIButton>("BuiPveButtonElement"));
     }
 
@@ -70,7 +21,7 @@ public class BattleTests {
     // node's completion to the results, which show the victory and the node's first-win gold.
     [Fact]
     public void PveNodeBattleFromTheMapPlaysToItsResult() {
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"))) {
+        using (GameServer.Server server = NewServer()) {
             StartToMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
             int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
@@ -99,7 +50,7 @@ public class BattleTests {
     // results count the trophies that opponent is worth.
     [Fact]
     public void RevengeFromTheBattleHistoryFightsThatOpponentToTheResults() {
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"))) {
+        using (GameServer.Server server = NewServer()) {
             StartToMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
             int trophies = domain.Player.Trophies;

@@ -2,84 +2,26 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using iGUI;
 using Protos;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class EventsTests
 {
-    static void Fresh()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "events-tests-" + Guid.NewGuid()));
-        ResourceCache.Instance.Reset();
-        FrameLoop.Reset();
-        Injector.Reset();
-    }
-
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    static IEnumerable<T> AllShown<T>(string name) where T : iGUIElement
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().Where(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
-            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
-    }
-
-    static T Shown<T>(string name) where T : iGUIElement
-    {
-        return AllShown<T>(name).FirstOrDefault();
-    }
-
+    // A tap on a button that is not shown fails the test.
     static void Tap(string name)
     {
-        iGUIButton button = Shown<iGUIButton>(name);
-        Assert.True(button != null, "no shown button " + name);
-        button.triggerEvent("click");
-    }
-
-    /// <summary>Runs frames (the server answers in real time) until the condition holds.</summary>
-    static void RunUntil(Func<bool> done, int frames = 3000)
-    {
-        for (int frame = 0; frame < frames && !done(); frame++)
-        {
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
+        Play.Tap(name, true);
     }
 
     /// <summary>Signs in as guest from the program's start, as MainScreenTests does, up to the main screen.</summary>
     static GameServer.Server StartToMainScreen(string seed = null)
     {
-        Fresh();
-        GameServer.Server server = new GameServer.Server(FreePort(), seed ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
-        server.Start();
-        ServerSettings.BaseUrl = server.BaseUrl;
-        new GameObject("GameStart").AddComponent<GameStart>();
-        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
-        {
-            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
-            if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
-            iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
-            if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
-            {
-                nameField.value = "Tester";
-                nameField.triggerEvent("ValueChange");
-                Tap("SetNameButton");
-            }
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
+        Fresh("events");
+        GameServer.Server server = Play.StartToMainScreen(NewServer(seed));
         Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
         return server;
     }
@@ -145,11 +87,7 @@ public class EventsTests
         {
             // The home button of a popup opened from the first main screen leads to the main
             // screen whose quest button opens the hub.
-            Tap("BuiLeaderboardButtonElement");
-            RunUntil(() => Shown<iGUIButton>("HomeButton") != null && StateController.Instance.ActiveState.Initialized);
-            Tap("HomeButton");
-            RunUntil(() => UIC.GetView<MainScreenView>(true) != null && UIC.GetView<MainScreenView>(true).Initialized && !UIC.GetView<MainScreenView>(true).InputBlocked
-                && AllShown<iGUIRoot>("ui.MainScreenV").Count() == 1);
+            GoHome("BuiLeaderboardButtonElement");
             Tap("BuiPveButtonElement");
             RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
 
@@ -182,7 +120,7 @@ public class EventsTests
     [Fact]
     public void ATimedNexusEventIsOpenForItsTimeLimitAfterTheUnlockEvenPastItsEnd()
     {
-        Fresh();
+        Fresh("events");
         long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
 
         Assert.True(NexusEvent(now - 100, now + 100, 3600, 0).IsLocked);
@@ -198,7 +136,7 @@ public class EventsTests
     [Fact]
     public void ARunGatedNexusEventLocksWhenItsRunsAreSpentAndTheKeysCount()
     {
-        Fresh();
+        Fresh("events");
         Domain domain = Injector.Instance.Get<Domain>();
         long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
         NexusMapEventDO runs = NexusEvent(now - 100, now + 100, 0, 3, now - 50, 1);
@@ -219,7 +157,7 @@ public class EventsTests
     [Fact]
     public void AnEndedEventsRankAwardIsTheBracketHoldingTheZeroBasedPlaceUntilClaimed()
     {
-        Fresh();
+        Fresh("events");
         Domain domain = Injector.Instance.Get<Domain>();
         long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
         Func<int, int, PVPEventAward> award = (rank, gems) => new PVPEventAward { Rank = rank, DisplayItemType = DisplayItemType.DISPLAY_CURRENCY, DisplayItemId = "1", InventoryDelta = new InventoryDelta { Item = { new InventoryItem { Id = 1, Quantity = gems } } } };

@@ -1,56 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using iGUI;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class MainScreenTests
 {
-    static void Fresh()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "main-tests-" + Guid.NewGuid()));
-        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
-        ResourceCache.Instance.Reset();
-        FrameLoop.Reset();
-        Injector.Reset();
-    }
-
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // An element the player can see: active, and enabled together with every element above it.
-    static T Shown<T>(string name) where T : iGUIElement
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
-            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
-    }
-
-    static void Tap(string name)
-    {
-        iGUIButton button = Shown<iGUIButton>(name);
-        if (button != null)
-        {
-            button.triggerEvent("click");
-        }
-    }
-
-    static void Tap(iGUIElement element)
-    {
-        element.triggerEvent("click");
-    }
-
     // The shown news feed row with this title.
     static NewsFeedItemSmartElements NewsItem(string titleKey)
     {
@@ -58,62 +17,36 @@ public class MainScreenTests
             && n.gameObject.activeInHierarchy && n.GetComponentInParent<iGUIRoot>() != null && n.ActionButton.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
     }
 
-    static void RunUntil(Func<bool> done, int frames = 3000, string tap = null)
+    // The program's start (the first scene, guest sign-in, a name, the EULA) to the main screen.
+    static void SignIn(GameServer.Server server)
     {
-        for (int frame = 0; frame < frames && !done(); frame++)
-        {
-            if (tap != null) Tap(tap);
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
+        StartToMainScreen(server, firstScene: true);
     }
 
-    static GameServer.Server StartServer()
+    // A fresh start to the main screen, then the second main screen.
+    static GameServer.Server StartAtHome()
     {
-        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
-        server.Start();
-        ServerSettings.BaseUrl = server.BaseUrl;
+        Fresh("main");
+        GameServer.Server server = NewServer();
+        SignIn(server);
+        GoHome();
         return server;
     }
 
-    // The program's start: guest sign-in, a name, the EULA, then the main screen.
-    static void SignIn()
+    // Taps the button, then runs until the next one is shown.
+    static void TapUntilShown(string name, string next, int frames = 3000)
     {
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("first_scene")).name = "first_scene";
-        new GameObject("GameStart").AddComponent<GameStart>();
-        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
-        {
-            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
-            if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
-            iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
-            if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
-            {
-                nameField.value = "Tester";
-                nameField.triggerEvent("ValueChange");
-                Tap("SetNameButton");
-            }
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
-    }
-
-    // Home from the options screen: the top bar's home button enters the main screen's view.
-    static void GoHome()
-    {
-        Tap("optionsButton");
-        RunUntil(() => Shown<iGUIButton>("HomeButton") != null, 300);
-        Tap("HomeButton");
-        RunUntil(() => UIC.IsVisible<MainScreenView>() && Shown<iGUIButton>("NewsFeedButtonElement") != null);
-        FrameLoop.RunFrames(60);
+        Tap(name);
+        RunUntil(() => Shown<iGUIButton>(next) != null, frames);
     }
 
     [Fact]
     public void GuestSignInReachesTheMainScreenWithTheTopBarTheStatCardAndTheOptions()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        Fresh("main");
+        using (GameServer.Server server = NewServer())
         {
-            SignIn();
+            SignIn(server);
 
             Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
             Domain domain = Injector.Instance.Get<Domain>();
@@ -141,7 +74,7 @@ public class MainScreenTests
             Tap("OptionsButton");
             FrameLoop.RunFrames(60);
             Tap("EncyclopediaButton");
-            RunUntil(() => StateController.Instance.ActiveState is EncyclopediaPopupGS && StateController.Instance.ActiveState.Initialized, 300);
+            RunUntil(() => Entered<EncyclopediaPopupGS>(), 300);
             Tap("HelpButton2");
             Assert.Equal(LocalizationManager.Instance.Localize("HELPOVERLAY_PANEL_2_0"), Shown<iGUILabel>("HelpText").label.text);
         }
@@ -150,11 +83,8 @@ public class MainScreenTests
     [Fact]
     public void TheNewsFeedPaysItsGiftOnceAndOpensItsAnnouncement()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        using (GameServer.Server server = StartAtHome())
         {
-            SignIn();
-            GoHome();
             Domain domain = Injector.Instance.Get<Domain>();
             int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
             // The news feed asks the server again once its refresh interval (a second and more) has passed.
@@ -182,18 +112,18 @@ public class MainScreenTests
     [Fact]
     public void AnInterstitialMessageShowsOverTheMainScreenOnceAndGoesWhereItLinks()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        Fresh("main");
+        using (GameServer.Server server = NewServer())
         {
             // The interstitials show once a run of the program: this is a new run.
             typeof(MainScreenGS).GetField("_oneTimeInterstitialsShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             server.State.Player.InterstitialMessages.Add(new Protos.InterstitialMessage { Id = "welcome", TitleKey = "NEWS_WELCOME_TITLE", MessageKey = "NEWS_WELCOME_MESSAGE", Link = "MAIN_SCREEN" });
-            SignIn();
-            RunUntil(() => StateController.Instance.ActiveState is InterstitialPopupGS && StateController.Instance.ActiveState.Initialized, 300);
+            SignIn(server);
+            RunUntil(() => Entered<InterstitialPopupGS>(), 300);
 
             Assert.Equal(LocalizationManager.Instance.Localize("NEWS_WELCOME_TITLE"), Shown<iGUILabel>("TitleLabel").label.text);
             Tap("LinkButton");
-            RunUntil(() => StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized);
+            RunUntil(() => Entered<MainScreenGS>());
             Assert.True(Injector.Instance.Get<LocalPrefs>().HasKey("welcome"));
         }
     }
@@ -201,18 +131,13 @@ public class MainScreenTests
     [Fact]
     public void AnAchievedMissionIsClaimedOnceAndItsSeriesGoesOn()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        using (GameServer.Server server = StartAtHome())
         {
-            SignIn();
-            GoHome();
             Domain domain = Injector.Instance.Get<Domain>();
             int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
 
-            Tap("BuiLeaderboardButtonElement");
-            RunUntil(() => Shown<iGUIButton>("MissionsButton") != null);
-            Tap("MissionsButton");
-            RunUntil(() => Shown<iGUIButton>("MissionClaimButton") != null, 300);
+            TapUntilShown("BuiLeaderboardButtonElement", "MissionsButton");
+            TapUntilShown("MissionsButton", "MissionClaimButton", 300);
             Tap("MissionClaimButton");
             RunUntil(() => domain.MissionStatus.GetMissionByID("first_win").Claimed);
             FrameLoop.RunFrames(60);
@@ -227,14 +152,9 @@ public class MainScreenTests
     [Fact]
     public void TheAlliesButtonAsksForTheCountryFirstAndKeepsTheOneChosen()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        using (GameServer.Server server = StartAtHome())
         {
-            SignIn();
-            GoHome();
-
-            Tap("BuiAllyButtonElement");
-            RunUntil(() => Shown<iGUIButton>("OkButton") != null);
+            TapUntilShown("BuiAllyButtonElement", "OkButton");
             CountryListSmartElements canada = UnityEngine.Object.FindObjectsOfType<CountryListSmartElements>().First(c => c.CountryLabel.label.text == LocalizationManager.Instance.Localize("COUNTRY_NAME_CA"));
             Tap(canada.CountryButton);
             Tap("OkButton");
@@ -248,18 +168,11 @@ public class MainScreenTests
     [Fact]
     public void AGuildsLanguageIsChosenFromTheLanguageList()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        using (GameServer.Server server = StartAtHome())
         {
-            SignIn();
-            GoHome();
-
-            Tap("EnabledGuildButtonElement");
-            RunUntil(() => Shown<iGUIButton>("CreateGuildButton") != null);
-            Tap("CreateGuildButton");
-            RunUntil(() => Shown<iGUIButton>("ChooseLanguageButton") != null);
-            Tap("ChooseLanguageButton");
-            RunUntil(() => Shown<iGUIButton>("SelectButton") != null);
+            TapUntilShown("EnabledGuildButtonElement", "CreateGuildButton");
+            TapUntilShown("CreateGuildButton", "ChooseLanguageButton");
+            TapUntilShown("ChooseLanguageButton", "SelectButton");
             FrameLoop.RunFrames(60);
             LanguageListSmartElements french = UnityEngine.Object.FindObjectsOfType<LanguageListSmartElements>().First(l => l.ItemLabel.label.text == LocalizationManager.Instance.Localize("LANGUAGE_FRENCH"));
             Tap(french.SelectButton);
@@ -273,23 +186,23 @@ public class MainScreenTests
     [Fact]
     public void ABattleWonPastTheNextLevelsXpShowsThePlayerLevelUpBeforeTheNodesCompletion()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        Fresh("main");
+        using (GameServer.Server server = NewServer())
         {
             server.State.Player.Xp = 95;
-            SignIn();
+            SignIn(server);
 
             Tap("BuiPveButtonElement");
-            RunUntil(() => StateController.Instance.ActiveState is BattleMapGS && StateController.Instance.ActiveState.Initialized, 1500);
+            RunUntil(() => Entered<BattleMapGS>(), 1500);
             Tap("BMGoButton");
-            RunUntil(() => StateController.Instance.ActiveState is PVEBattleScreenGS, 3000, "fightButton");
+            RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
             RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
             Tap("ContinueButton");
-            RunUntil(() => StateController.Instance.ActiveState is PlayerLevelUpScreenGS && StateController.Instance.ActiveState.Initialized, 600);
+            RunUntil(() => Entered<PlayerLevelUpScreenGS>(), 600);
 
             Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), 2), Shown<iGUILabel>("LevelUpLabel").label.text);
             Shown<iGUIImage>("ClickOverlay").triggerEvent("Click");
-            RunUntil(() => StateController.Instance.ActiveState is PVENodeCompletionScreenGS, 600);
+            RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
             Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.ActiveState);
         }
     }
@@ -297,18 +210,11 @@ public class MainScreenTests
     [Fact]
     public void AGuildIsReportedFromItsPageOnItsOwnReportPage()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        using (GameServer.Server server = StartAtHome())
         {
-            SignIn();
-            GoHome();
-
-            Tap("EnabledGuildButtonElement");
-            RunUntil(() => Shown<iGUIButton>("BackgroundButton") != null);
-            Tap("BackgroundButton");
-            RunUntil(() => Shown<iGUIButton>("ReportAbuseButton") != null);
-            Tap("ReportAbuseButton");
-            RunUntil(() => Shown<iGUIButton>("GuildAbuseSexualButton") != null);
+            TapUntilShown("EnabledGuildButtonElement", "BackgroundButton");
+            TapUntilShown("BackgroundButton", "ReportAbuseButton");
+            TapUntilShown("ReportAbuseButton", "GuildAbuseSexualButton");
             Assert.Null(Shown<iGUIButton>("ApplicationAbuseSexualButton"));
             Tap("GuildAbuseSexualButton");
             Tap("SubmitButton");
@@ -321,15 +227,10 @@ public class MainScreenTests
     [Fact]
     public void TheGalleryCountsTheOwnedHeroesAndShowsARaritysPortraits()
     {
-        Fresh();
-        using (GameServer.Server server = StartServer())
+        using (GameServer.Server server = StartAtHome())
         {
-            SignIn();
-            GoHome();
-
             // The ticker's event, then its gallery button.
-            Tap("MainScreen_TickerButton");
-            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_GalleryButton") != null);
+            TapUntilShown("MainScreen_TickerButton", "PVPEventInfoPopup_GalleryButton");
             Tap("PVPEventInfoPopup_GalleryButton");
             RunUntil(() => Shown<iGUILabel>("GalleryPopup_SummonedLabel") != null);
             Assert.Equal(string.Format(LocalizationManager.Instance.Localize("GALLERY_SUMMONED"), 4, 6), Shown<iGUILabel>("GalleryPopup_SummonedLabel").label.text);
@@ -349,7 +250,7 @@ public class MainScreenTests
     [Fact]
     public void EnergyRefillsOnePointEachRegenPeriodUntilTheServersFullTime()
     {
-        Fresh();
+        Fresh("main");
         Domain domain = Injector.Instance.Get<Domain>();
         domain.Player.EnergyMax = 30;
         domain.Player.EnergyRegenRate = 300;
@@ -379,7 +280,7 @@ public class MainScreenTests
     [Fact]
     public void StaminaAtItsFullTimeIsFull()
     {
-        Fresh();
+        Fresh("main");
         Domain domain = Injector.Instance.Get<Domain>();
         domain.Player.StaminaMax = 10;
         domain.Player.StaminaRegenRate = 600;
@@ -393,7 +294,7 @@ public class MainScreenTests
     [Fact]
     public void ALevelUpMessageShowsOnceForTheLevelThatOpensItsFeature()
     {
-        Fresh();
+        Fresh("main");
         Domain domain = Injector.Instance.Get<Domain>();
         domain.Player.FortifyFeatureUnlockLevel = 5;
         domain.Player.ConsumeFeatureUnlockLevel = 8;
@@ -413,7 +314,7 @@ public class MainScreenTests
     [Fact]
     public void TheNewsFeedOpensByItselfOnlyWhileAMessageIsUnderItsViewLimit()
     {
-        Fresh();
+        Fresh("main");
         Domain domain = Injector.Instance.Get<Domain>();
         InterstitialMessageDO message = new InterstitialMessageDO { Id = "news1", MaxViewCount = 2 };
         message.AddInterstitialType(InterstitialMessageDO.InterstitialTypesEnum.DEFAULT);

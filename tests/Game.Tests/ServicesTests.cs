@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -26,7 +24,7 @@ public class ServicesTests : IDisposable
         injector.Bind<IPlatformSupportPlugin, EditorPlatformSupportPlugin>();
         injector.Bind<IGameServicePlugin, EditorGameServicePlugin>();
         injector.Bind<IEmailAndSmsPlugin, EmailAndSmsEditorPlugin>();
-        _server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        _server = new GameServer.Server(Play.FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
         _server.Start();
         ServerSettings.BaseUrl = _server.BaseUrl;
         Environment.SetEnvironmentVariable("TELEMETRY_URL", _server.BaseUrl + "telemetry");
@@ -85,7 +83,7 @@ public class ServicesTests : IDisposable
     [Fact]
     public void ACallWithoutReplyIsResentOnlyWhenAskedAndThenReported()
     {
-        ServerSettings.BaseUrl = "http://127.0.0.1:" + FreePort() + "/";
+        ServerSettings.BaseUrl = "http://127.0.0.1:" + Play.FreePort() + "/";
         int completed = 0, failed = 0;
         Injector.Instance.Get<AuthGuestService>().Call(
             new ServiceActions { Failed = e => failed++, Completed = () => completed++, RetryOperationOnTimeout = true },
@@ -122,14 +120,5 @@ public class ServicesTests : IDisposable
             FrameLoop.RunFrame();
             Thread.Sleep(1);
         }
-    }
-
-    private static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 }

@@ -1,31 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using iGUI;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class SocialTests
 {
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     static void ResetGame()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid()));
-        FrameLoop.Reset();
-        Injector.Reset();
+        Fresh("social");
         Injector.Instance.Bind<PrototypeSynergyService, SynergyEmulation>();
         Injector.Instance.Bind<IPlatformSupportPlugin, EditorPlatformSupportPlugin>();
         Injector.Instance.Bind<IGameServicePlugin, EditorGameServicePlugin>();
@@ -72,21 +59,8 @@ public class SocialTests
     /// <summary>Starts the game against a fresh server and runs it to the main screen, answering the name entry and EULA.</summary>
     static GameServer.Server StartAtMainScreen()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid()));
-        ResourceCache.Instance.Reset();
-        FrameLoop.Reset();
-        Injector.Reset();
-        GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json"));
-        server.Start();
-        ServerSettings.BaseUrl = server.BaseUrl;
-        new GameObject("GameStart").AddComponent<GameStart>();
-        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
-        {
-            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Shown<iGUIButton>("EulaAcceptButton").triggerEvent("click");
-            if (Shown<iGUIContainer>("NameEntryContainer") != null && Shown<iGUIButton>("SetNameButton") != null) Shown<iGUIButton>("SetNameButton").triggerEvent("click");
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
+        Fresh("social");
+        GameServer.Server server = StartToMainScreen(NewServer(), name: null);
         Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
         return server;
     }
@@ -115,8 +89,7 @@ public class SocialTests
         using (StartAtMainScreen())
         {
             // The main screen that home enters opens the ally popup, after the country is chosen.
-            Tap("BuiAllyButtonElement", 150);
-            Tap("HomeButton", 300);
+            GoHome("BuiAllyButtonElement");
             Tap("BuiAllyButtonElement", 150);
             Tap("CountryButton", 30);
             Tap("OkButton", 300);
@@ -133,8 +106,7 @@ public class SocialTests
     /// <summary>The guild button is the main screen's that the top bar's home button enters (from a popup that shows it).</summary>
     static void OpenGuilds()
     {
-        Tap("BuiAllyButtonElement", 150);
-        Tap("HomeButton", 300);
+        GoHome("BuiAllyButtonElement");
         Tap("EnabledGuildButtonElement", 150);
     }
 

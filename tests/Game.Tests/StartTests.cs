@@ -1,12 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using iGUI;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class InnerTestGS : GameState { }
 public class OuterTestGS : GameState { public OuterTestGS() { StateController.Instance.Go<InnerTestGS>(); } }
@@ -16,55 +12,24 @@ public class PopupTestGS : GameState { }
 [Collection("Engine")]
 public class StartTests
 {
-    static void Fresh()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid()));
-        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
-        ResourceCache.Instance.Reset();
-        FrameLoop.Reset();
-        Injector.Reset();
-    }
-
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    static bool LoginScreenShown()
-    {
-        return UnityEngine.Object.FindObjectsOfType<LoginScreenElements>()
-            .Any(e => e.gameObject.activeInHierarchy && e.GetComponent<iGUIRoot>().enabled);
-    }
-
     [Fact]
     public void StartGoesThroughBootAndLoadingToTheLoginScreen()
     {
-        Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        Fresh("start");
+        using (GameServer.Server server = Serve(NewServer()))
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-
             new GameObject("GameStart").AddComponent<GameStart>();
-            for (int frame = 0; frame < 3000 && !(StateController.Instance.ActiveState is LoginGS && LoginScreenShown()); frame++)
-            {
-                FrameLoop.RunFrame();
-                Thread.Sleep(1);
-            }
+            RunUntil(() => In<LoginGS>() && Shown<LoginScreenElements>());
 
             Assert.IsType<LoginGS>(StateController.Instance.ActiveState);
-            Assert.True(LoginScreenShown());
+            Assert.True(Shown<LoginScreenElements>());
         }
     }
 
     [Fact]
     public void AStateWhoseConstructorGoesOnIsNotEntered()
     {
-        Fresh();
+        Fresh("start");
 
         StateController.Instance.Go<OuterTestGS>();
 
@@ -75,7 +40,7 @@ public class StartTests
     [Fact]
     public void HidingAPopupRevealsTheStateUnderIt()
     {
-        Fresh();
+        Fresh("start");
         BaseTestGS baseState = StateController.Instance.Go<BaseTestGS>();
         GameState popup = PopupManager.Instance.Show<PopupTestGS>();
 
@@ -89,7 +54,7 @@ public class StartTests
     [Fact]
     public void AMessageButtonClosesTheMessageAndRunsItsAction()
     {
-        Fresh();
+        Fresh("start");
         bool ran = false;
         MessageManager.Instance.ShowMessage("Title", "Body", () => ran = true);
         FrameLoop.RunFrames(20);

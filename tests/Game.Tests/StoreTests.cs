@@ -1,12 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using iGUI;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The store from the program's start against the server stand-in: an item bought with gems, a
@@ -16,87 +13,29 @@ using Xunit;
 [Collection("Engine")]
 public class StoreTests
 {
-    static void Fresh()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "store-tests-" + Guid.NewGuid()));
-        // The game's resource cache outlives its objects, which the frame loop's reset destroys.
-        ResourceCache.Instance.Reset();
-        FrameLoop.Reset();
-        Injector.Reset();
-    }
-
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    static T Shown<T>(string name) where T : iGUIElement
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(e => e.gameObject.name == name && e.gameObject.activeInHierarchy
-            && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled));
-    }
-
-    static void Tap(string name)
-    {
-        iGUIButton button = Shown<iGUIButton>(name);
-        if (button != null)
-        {
-            button.triggerEvent("click");
-        }
-    }
-
-    static void RunUntil(Func<bool> done, int frames = 3000)
-    {
-        for (int frame = 0; frame < frames && !done(); frame++)
-        {
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
-    }
-
     // Guest sign-in from the start up to the main screen, then the store opened from the top bar.
-    static Domain StartAndOpenTheStore()
+    static Domain StartAndOpenTheStore(GameServer.Server server)
     {
-        StartToTheMainScreen();
+        StartToTheMainScreen(server);
         Tap("PremiumCurrencyButton");
         RunUntil(() => UIC.IsVisible<StoreTabsPopupView>());
         Assert.True(UIC.IsVisible<StoreTabsPopupView>());
         return Injector.Instance.Get<Domain>();
     }
 
-    static void StartToTheMainScreen()
+    static void StartToTheMainScreen(GameServer.Server server)
     {
-        new GameObject("GameStart").AddComponent<GameStart>();
-        for (int frame = 0; frame < 6000 && !(StateController.Instance.ActiveState is MainScreenGS && StateController.Instance.ActiveState.Initialized); frame++)
-        {
-            if (StateController.Instance.ActiveState is LoginGS && Shown<iGUIContainer>("EulaContainer") != null) Tap("EulaAcceptButton");
-            if (Shown<iGUIContainer>("ButtonSelectContainer") != null) Tap("GuestButton");
-            iGUITextfield nameField = Shown<iGUITextfield>("NameEntryTextField");
-            if (nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != "Tester")
-            {
-                nameField.value = "Tester";
-                nameField.triggerEvent("ValueChange");
-                Tap("SetNameButton");
-            }
-            FrameLoop.RunFrame();
-            Thread.Sleep(1);
-        }
+        StartToMainScreen(server);
         Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
     }
 
     [Fact]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
-        Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            Domain domain = StartAndOpenTheStore();
+            Domain domain = StartAndOpenTheStore(server);
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
             StoreItemDO item = domain.Store.StoreItems["gold-1000"];
@@ -121,12 +60,10 @@ public class StoreTests
     [Fact]
     public void ARealMoneyPurchaseIsRefusedUnpaidAndCreditsNothing()
     {
-        Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            Domain domain = StartAndOpenTheStore();
+            Domain domain = StartAndOpenTheStore(server);
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             StoreItemDO item = domain.Store.StoreItems["gems-100"];
 
@@ -151,12 +88,10 @@ public class StoreTests
     [Fact]
     public void AUnitPackBoughtWithGoldOpensWithItsNewUnit()
     {
-        Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
         {
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            StartToTheMainScreen();
+            StartToTheMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
             int gold = domain.Player.CurrencyOnHand(CurrencyType.GOLD);
             int units = domain.Roster.NumberOfUnits;
@@ -178,14 +113,12 @@ public class StoreTests
     [Fact]
     public void SpentEnergyIsRefilledForGemsFromTheTopBar()
     {
-        Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
         {
             // Two energy short of the maximum.
             server.State.Player.EnergyFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2 * server.State.Player.EnergyRegenRate;
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            StartToTheMainScreen();
+            StartToTheMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             Assert.True(domain.Player.Energy < domain.Player.EnergyMax);
@@ -205,14 +138,12 @@ public class StoreTests
     [Fact]
     public void BattleWithoutStaminaOffersTheStaminaRefillForGems()
     {
-        Fresh();
-        using (GameServer.Server server = new GameServer.Server(FreePort(), Path.Combine(AppContext.BaseDirectory, "seed.json")))
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
         {
             // All the stamina spent: the main screen's Battle button offers the refill instead.
             server.State.Player.StaminaFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + server.State.Player.StaminaMax * server.State.Player.StaminaRegenRate;
-            server.Start();
-            ServerSettings.BaseUrl = server.BaseUrl;
-            StartToTheMainScreen();
+            StartToTheMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             Assert.Equal(0, domain.Player.Stamina);
@@ -242,7 +173,7 @@ public class StoreTests
     [Fact]
     public void AFailedPremiumPurchaseRunsItsCallbackOnceBlocksCreditingAndShowsTheError()
     {
-        Fresh();
+        Fresh("store");
         Injector injector = BindPlatform();
         PurchaseResultHelper helper = injector.Get<PurchaseResultHelper>();
         PrototypeSynergyService synergy = injector.Get<PrototypeSynergyService>();
@@ -265,7 +196,7 @@ public class StoreTests
     [Fact]
     public void AnItemDearerThanTheBalanceIsRefusedWithoutAPurchase()
     {
-        Fresh();
+        Fresh("store");
         Injector injector = BindPlatform();
         Domain domain = injector.Get<Domain>();
         domain.Player.Wallet[CurrencyType.GEMS] = 10;
