@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,15 +15,94 @@ public interface IGestureInputListener
 }
 
 /// <summary>
-/// Reads the device's buttons.
+/// Reads the device's buttons and the touch screen (or the mouse). Each frame a touch is turned
+/// into gestures for the shown views that listen for them and take input: a touch that moves
+/// more than DRAG_START_DISTANCE pixels from where it went down is a drag (start, a move for
+/// each frame it moves, end), else its release is a tap. Positions are screen pixels, y up.
 /// </summary>
-public class InputController
+public class InputController : MonoBehaviour
 {
+    private const float DRAG_START_DISTANCE = 10f;
+
+    private bool _isDown;
+    private bool _isDragging;
+    private Vector3 _startPosition;
+    private Vector3 _lastPosition;
+
     /// <summary>
     /// True in the frame the back button (Escape) went down.
     /// </summary>
     public bool BackPressed()
     {
         return Input.GetKeyDown(KeyCode.Escape);
+    }
+
+    void Update()
+    {
+        bool down = Input.touchCount > 0 ? Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled : Input.GetMouseButton(0);
+        bool cancelled = Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Canceled;
+        Vector3 position = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+
+        if (down && !_isDown)
+        {
+            _isDown = true;
+            _isDragging = false;
+            _startPosition = _lastPosition = position;
+            return;
+        }
+        if (!_isDown)
+        {
+            return;
+        }
+
+        List<IGestureInputListener> listeners = Listeners();
+        if (down)
+        {
+            if (!_isDragging && Vector3.Distance(_startPosition, position) > DRAG_START_DISTANCE)
+            {
+                _isDragging = true;
+                listeners.ForEach(l => l.OnDragStartCallback(_startPosition));
+            }
+            if (_isDragging && position != _lastPosition)
+            {
+                listeners.ForEach(l => l.OnDragCallback(_lastPosition, position));
+                _lastPosition = position;
+            }
+            return;
+        }
+
+        _isDown = false;
+        if (cancelled)
+        {
+            listeners.ForEach(l => l.OnDragCancelCallback());
+        }
+        else if (_isDragging)
+        {
+            listeners.ForEach(l => l.OnDragEndCallback(position));
+        }
+        else
+        {
+            listeners.ForEach(l => l.OnTapCallback(position));
+        }
+    }
+
+    // The shown views that listen for gestures and take input now (the focus view and those the
+    // UI controller lets take input with it).
+    private List<IGestureInputListener> Listeners()
+    {
+        List<IGestureInputListener> listeners = new List<IGestureInputListener>();
+        if (!UIController.IsInitialized)
+        {
+            return listeners;
+        }
+        foreach (IView view in UIController.Instance.Views(ViewType.Any, true))
+        {
+            IGestureInputListener listener = view as IGestureInputListener;
+            if (listener != null && listener.ListenForGestureInput && view.Active && view.InputEnabled)
+            {
+                listeners.Add(listener);
+            }
+        }
+        return listeners;
     }
 }

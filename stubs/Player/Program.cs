@@ -5,6 +5,12 @@
 //   type NAME TEXT   sets the text of a shown text field and raises its value change
 //   wait N           runs N frames
 //   screen           prints every shown element: name, type, text
+//   press NAME       a finger down and, a frame later, up on NAME: the centre of the shown iGUI
+//                    element with that name (a button also gets its ClickDown, ClickUp and Click),
+//                    or the point of the scene object with that name as the main camera shows it;
+//                    PARENT/NAME picks an element under the element PARENT
+//   drag FROM TO     a finger down on FROM (a button gets its ClickDown), held for a few frames,
+//                    moved over four frames onto TO and lifted there (FROM, TO named as for press)
 //   pause [off]      the device leaves the app (off: comes back to it), as the engine tells every script
 //   quit             ends the program
 // Typed at a terminal, frames run in real time (30 a second) between commands. With input from a
@@ -21,6 +27,11 @@ using UnityEngine;
 public static class Program
 {
     const int RUN_OUT_FRAMES = 300;
+    const int DRAG_HOLD_FRAMES = 5;
+    const int DRAG_MOVE_FRAMES = 4;
+
+    // What the finger does before each of the next frames (a press or a drag under way).
+    static readonly Queue<Action> s_fingerSteps = new Queue<Action>();
 
     public static int Main(string[] args)
     {
@@ -57,7 +68,18 @@ public static class Program
         int waitFrames = 0;
         while (true)
         {
-            if (waitFrames == 0)
+            if (s_fingerSteps.Count > 0)
+            {
+                try
+                {
+                    s_fingerSteps.Dequeue()();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            else if (waitFrames == 0)
             {
                 string line;
                 while (lines.TryTake(out line))
@@ -155,20 +177,88 @@ public static class Program
                     field.triggerEvent("ValueChange");
                     return true;
                 }
+            case "press":
+            case "drag":
+                {
+                    string[] names = parts.Length < 2 ? new string[0] : line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
+                    if (names.Length != (parts[0] == "press" ? 1 : 2))
+                    {
+                        System.Console.WriteLine("usage: press NAME, drag FROM TO");
+                        return true;
+                    }
+                    iGUIElement from = Find(names[0], false);
+                    Vector2 start, end;
+                    if (!Point(names[0], from, out start) || !Point(names[names.Length - 1], Find(names[names.Length - 1], false), out end))
+                    {
+                        return true;
+                    }
+                    s_fingerSteps.Enqueue(() => { Input.SetTouch(start, true); Raise(from, "ClickDown"); });
+                    if (names.Length == 1)
+                    {
+                        s_fingerSteps.Enqueue(() => { Input.SetTouch(end, false); Raise(from, "ClickUp"); Raise(from, "Click"); });
+                        wait = s_fingerSteps.Count;
+                        return true;
+                    }
+                    for (int i = 1; i < DRAG_HOLD_FRAMES; i++)
+                    {
+                        s_fingerSteps.Enqueue(() => { });
+                    }
+                    for (int i = 1; i <= DRAG_MOVE_FRAMES; i++)
+                    {
+                        Vector2 at = Vector2.Lerp(start, end, (float)i / DRAG_MOVE_FRAMES);
+                        s_fingerSteps.Enqueue(() => Input.SetTouch(at, true));
+                    }
+                    s_fingerSteps.Enqueue(() => Input.SetTouch(end, false));
+                    wait = s_fingerSteps.Count;
+                    return true;
+                }
             default:
-                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, wait N, screen, pause [off], quit");
+                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, press NAME, drag FROM TO, wait N, screen, pause [off], quit");
                 return true;
         }
     }
 
-    static iGUIElement Find(string name)
+    static iGUIElement Find(string name, bool report = true)
     {
-        iGUIElement found = ShownElements().FirstOrDefault(e => e.gameObject.name == name || e.variableName == name);
-        if (found == null)
+        string[] path = name.Split('/');
+        iGUIElement found = ShownElements().FirstOrDefault(e => (e.gameObject.name == path[path.Length - 1] || e.variableName == path[path.Length - 1])
+            && (path.Length == 1 || e.GetComponentsInParent<iGUIElement>(true).Any(p => p != e && p.gameObject.name == path[0])));
+        if (found == null && report)
         {
             System.Console.WriteLine("no shown element " + name);
         }
         return found;
+    }
+
+    // Where the finger goes for NAME on the screen (pixels, y up): the centre of the shown element,
+    // else the point of the active scene object as the main camera shows it.
+    static bool Point(string name, iGUIElement element, out Vector2 point)
+    {
+        point = Vector2.zero;
+        if (element != null)
+        {
+            Rect rect = element.getAbsoluteRect();
+            point = new Vector2(rect.center.x, Screen.height - rect.center.y);
+            return true;
+        }
+        GameObject go = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        Vector3 seen = go == null || Camera.main == null ? Vector3.zero : Camera.main.WorldToScreenPoint(go.transform.position);
+        if (go == null || seen.z <= 0f)
+        {
+            System.Console.WriteLine("no shown element or scene object " + name);
+            return false;
+        }
+        point = seen;
+        return true;
+    }
+
+    // A button's own handling of the finger (iGUI raises these on the button under it).
+    static void Raise(iGUIElement element, string eventName)
+    {
+        if (element is iGUIButton)
+        {
+            element.triggerEvent(eventName);
+        }
     }
 
     // The elements the player can see: active, enabled, and under enabled elements only.

@@ -1,5 +1,6 @@
-// Stands in for the engine's Input: no touches, no mouse buttons and no keys are ever down
-// (the player drives the screens through iGUI elements instead).
+// Stands in for the engine's Input: one finger on the touch screen (also seen as the mouse's left
+// button, as the engine simulates the mouse with touches), fed from outside through SetTouch (the
+// player's press and drag); no keys are ever down.
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -31,21 +32,55 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
+		// The finger: down or not, where, and the frames in which it went down, last moved and went up.
+		static bool s_down;
+		static Vector2 s_position, s_delta;
+		static int s_downFrame = -1, s_moveFrame = -1, s_upFrame = -1;
+
+		/// <summary>
+		/// The touch screen's hook (not in the engine): the finger is down (or lifted) at a screen
+		/// position (pixels, y up) from the next frame on.
+		/// </summary>
+		public static void SetTouch(Vector2 position, bool down)
+		{
+			int frame = Time.frameCount + 1;
+			if (down && !s_down) s_downFrame = frame;
+			else if (!down && s_down) s_upFrame = frame;
+			else if (position != s_position) s_moveFrame = frame;
+			s_delta = s_down ? position - s_position : Vector2.zero;
+			s_down = down;
+			s_position = position;
+		}
+
+		static bool Touching { get { return s_down || s_upFrame == Time.frameCount; } }
+
+		static Touch Current
+		{
+			get
+			{
+				int frame = Time.frameCount;
+				TouchPhase phase = !s_down ? TouchPhase.Ended : s_downFrame == frame ? TouchPhase.Began
+					: s_moveFrame == frame ? TouchPhase.Moved : TouchPhase.Stationary;
+				return new Touch { fingerId = 0, position = s_position, rawPosition = s_position, tapCount = 1, phase = phase,
+					deltaPosition = phase == TouchPhase.Moved ? s_delta : Vector2.zero, deltaTime = Time.deltaTime };
+			}
+		}
+
+		public static int touchCount { get { return Touching ? 1 : 0; } }
+		public static Touch[] touches { get { return Touching ? new[] { Current } : new Touch[0]; } }
+		public static Touch GetTouch(int index) { if (index != 0 || !Touching) throw new System.ArgumentException("Index out of bounds."); return Current; }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return false; } }
+		public static bool touchSupported { get { return true; } }
 		public static bool mousePresent { get { return true; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return s_position; } }
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static bool anyKey { get { return false; } }
 		public static bool anyKeyDown { get { return false; } }
 		public static string inputString { get { return ""; } }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && s_down; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && s_downFrame == Time.frameCount; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && !s_down && s_upFrame == Time.frameCount; }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }

@@ -22,7 +22,9 @@ namespace UnityEngine
 		// puts the lines after it on that child object (made if missing), "> " alone on the root again.
 		// "  field.member: value" sets a member of a field of a plain serializable class, and
 		// "  field.N.member: value" one of the N-th element of an array field of them (the array
-		// grows as needed).
+		// grows as needed). A vector is written "x y z", a rect "x y w h"; under an engine component
+		// (Transform, BoxCollider, ...) the names are its properties, and a line "GameObject" takes
+		// the object's own (its layer, by the layer's name).
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -31,7 +33,7 @@ namespace UnityEngine
 			{
 				root = new GameObject(name);
 				GameObject target = root;
-				Component current = null;
+				object current = null;
 				List<Action> references = new List<Action>();
 				foreach (string raw in File.ReadAllLines(file))
 				{
@@ -49,6 +51,8 @@ namespace UnityEngine
 						SetField(root, current, raw.Substring(0, colon).Trim(), raw.Substring(colon + 1).Trim(), file, references);
 						continue;
 					}
+					// "GameObject" puts the fields after it on the object itself (its layer, by name).
+					if (raw.Trim() == "GameObject") { current = target; continue; }
 					Type type = TypeFinder.Find(raw.Trim());
 					if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError(file + ": no component type '" + raw.Trim() + "'"); current = null; continue; }
 					current = target.GetComponent(type);
@@ -123,6 +127,16 @@ namespace UnityEngine
 				return;
 			}
 			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
+			// The engine's own objects keep their settings in properties: a number, a name (a layer)
+			// or a vector "x y z" (a transform's localPosition, a collider's size).
+			PropertyInfo p = f != null || c.GetType().Assembly != typeof(Object).Assembly ? null : c.GetType().GetProperty(fieldName);
+			if (p != null && p.CanWrite)
+			{
+				float number;
+				if (fieldName == "layer" && !float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number)) { p.SetValue(c, LayerMask.NameToLayer(value)); return; }
+				p.SetValue(c, Value(p.PropertyType, value));
+				return;
+			}
 			if (f == null) { Debug.LogError(file + ": " + c.GetType().Name + " has no field '" + fieldName + "'"); return; }
 			Type t = f.FieldType;
 			Type element = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : t;
@@ -139,12 +153,19 @@ namespace UnityEngine
 				});
 				return;
 			}
-			object v;
-			if (t == typeof(string)) v = value;
-			else if (t == typeof(bool)) v = bool.Parse(value);
-			else if (t.IsEnum) v = Enum.Parse(t, value, true);
-			else v = Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
-			f.SetValue(c, v);
+			f.SetValue(c, Value(t, value));
+		}
+
+		// A plain value: a string, bool, enum or number, or a vector "x y z" or rect "x y w h".
+		static object Value(Type t, string value)
+		{
+			if (t == typeof(string)) return value;
+			if (t == typeof(bool)) return bool.Parse(value);
+			if (t.IsEnum) return Enum.Parse(t, value, true);
+			float[] n = value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+			if (t == typeof(Vector3)) return new Vector3(n[0], n[1], n[2]);
+			if (t == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
+			return Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
 		}
 
 		// Gives every unset serialized engine-object field a blank element named after the field.
