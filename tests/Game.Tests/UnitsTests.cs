@@ -301,6 +301,43 @@ public class UnitsTests
         }
     }
 
+    /// <summary>
+    /// On the squad screen (from the main screen's heroes button) a finger that presses the roster
+    /// portrait of a unit outside the squad and drags it onto the squad's empty cell in the scene
+    /// puts the unit there; leaving the screen saves the squad on the server.
+    /// </summary>
+    [Fact]
+    public void ARosterUnitDraggedOntoTheEmptySquadCellJoinsTheSquad()
+    {
+        using (GameServer.Server server = StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("UnitButton") != null, 600);
+            Domain domain = Injector.Instance.Get<Domain>();
+            Assert.True(string.IsNullOrEmpty(domain.Squad.GetUnitAtLocation(1, 1)));
+            iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == "u-4").UnitButton;
+            Rect rect = portrait.getAbsoluteRect();
+            Vector2 from = new Vector2(rect.center.x, Screen.height - rect.center.y);
+            Vector2 to = Camera.main.WorldToScreenPoint(GameObject.Find("Cell11").transform.position);
+
+            Input.SetTouch(from, true);
+            portrait.triggerEvent("ClickDown");
+            FrameLoop.RunFrames(5);
+            for (int step = 1; step <= 4; step++)
+            {
+                Input.SetTouch(Vector2.Lerp(from, to, step / 4f), true);
+                FrameLoop.RunFrame();
+            }
+            Input.SetTouch(to, false);
+            FrameLoop.RunFrames(2);
+            Assert.Equal("u-4", domain.Squad.GetUnitAtLocation(1, 1));
+
+            Tap("HomeButton");
+            RunUntil(() => server.State.Player.Squad[0].Cell.Any(c => c.UnitId == "u-4"), 600);
+            Assert.Contains(server.State.Player.Squad[0].Cell, c => c.UnitId == "u-4" && c.X == 1 && c.Y == 1);
+        }
+    }
+
     static GearDO Gear(Domain domain, string id, RarityEnum rarity)
     {
         domain.GearDefinitions.GearDefinitions[id] = new GearDefinitionDO() { Id = id, Rarity = rarity };
