@@ -18,7 +18,9 @@ public interface IGestureInputListener
 /// Reads the device's buttons and the touch screen (or the mouse). Each frame a touch is turned
 /// into gestures for the shown views that listen for them and take input: a touch that moves
 /// more than DRAG_START_DISTANCE pixels from where it went down is a drag (start, a move for
-/// each frame it moves, end), else its release is a tap. Positions are screen pixels, y up.
+/// each frame it moves, end), else its release is a tap. Positions are screen pixels, y up; a
+/// move gives where the drag went down and where it is now (the views measure a drag's length
+/// from its start, as the game states that read the touches themselves do).
 /// </summary>
 public class InputController : MonoBehaviour
 {
@@ -65,7 +67,7 @@ public class InputController : MonoBehaviour
             }
             if (_isDragging && position != _lastPosition)
             {
-                listeners.ForEach(l => l.OnDragCallback(_lastPosition, position));
+                listeners.ForEach(l => l.OnDragCallback(_startPosition, position));
                 _lastPosition = position;
             }
             return;
