@@ -129,11 +129,12 @@ public class SmartObjectPool : MonoBehaviour, ILoggable
 
     /// <summary>
     /// Takes a copy back: its Elements are shut down (unless shutdown is false) and it waits,
-    /// inactive, under the pool.
+    /// inactive, under the pool. An object the pool did not hand out (another smart object in the
+    /// same container) is left alone.
     /// </summary>
     public void CleanElement(GameObject element, bool shutdown = true)
     {
-        if (element == null)
+        if (element == null || !_inUse.Contains(element))
         {
             return;
         }

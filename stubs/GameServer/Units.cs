@@ -163,6 +163,13 @@ namespace GameServer
                 foreach (Rune rune in r.Rune.Where(x => !squad.RuneId.Contains(x.Id)))
                 {
                     squad.RuneId.Add(rune.Id);
+                    // An applied rune is active for its definition's duration from now on.
+                    Rune owned = Player.Rune.FirstOrDefault(x => x.Id == rune.Id);
+                    RuneDef def = owned == null ? null : State.GameData.Runes.FirstOrDefault(d => d.Id == owned.RuneDefId);
+                    if (def != null && owned.ExpireTime == 0)
+                    {
+                        owned.ExpireTime = NowSeconds() + def.Duration;
+                    }
                 }
                 var reply = new ApplyRunesResponse();
                 reply.Rune.AddRange(Player.Rune);

@@ -19,7 +19,8 @@ namespace UnityEngine
 		// A prefab file: one component type name a line; "  field: value" under a component sets a field
 		// (for an engine-object field, or an array or list of them, the value names child objects by
 		// their paths, space separated; for an asset field, blank assets by their names); "> Path/To/Child"
-		// puts the lines after it on that child object (made if missing), "> " alone on the root again.
+		// puts the lines after it on that child object (made if missing), "> " alone on the root again
+		// ("." names the root in a path).
 		// "  field.member: value" sets a member of a field of a plain serializable class, and
 		// "  field.N.member: value" one of the N-th element of an array field of them (the array
 		// grows as needed). A vector is written "x y z", a rect "x y w h"; under an engine component
@@ -71,6 +72,8 @@ namespace UnityEngine
 			GameObject at = root;
 			foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
 			{
+				// "." is the object itself (a field that names the prefab's root).
+				if (part == ".") continue;
 				Transform child = at.transform.Find(part);
 				if (child == null)
 				{
