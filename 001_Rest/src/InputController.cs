@@ -15,7 +15,8 @@ public interface IGestureInputListener
 }
 
 /// <summary>
-/// Reads the device's buttons and the touch screen (or the mouse). Each frame a touch is turned
+/// Reads the device's buttons and the touch screen (or the mouse). A touch that goes down on an
+/// object of the 3D scene presses it (HandlePress). Each frame a touch is turned
 /// into gestures for the shown views that listen for them and take input: a touch that moves
 /// more than DRAG_START_DISTANCE pixels from where it went down is a drag (start, a move for
 /// each frame it moves, end), else its release is a tap. Positions are screen pixels, y up; a
@@ -50,6 +51,12 @@ public class InputController : MonoBehaviour
             _isDown = true;
             _isDragging = false;
             _startPosition = _lastPosition = position;
+            // A press on an object of the 3D scene (a unit, a map node) goes to its HandlePress.
+            RaycastHit hit;
+            if (Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(position), out hit))
+            {
+                hit.collider.SendMessage("HandlePress", SendMessageOptions.DontRequireReceiver);
+            }
             return;
         }
         if (!_isDown)
