@@ -58,7 +58,8 @@ namespace UnityEngine
 			s_behaviours.RemoveAll(mb => { bool gone = mb.m_destroyed; if (gone) s_registered.Remove(mb); return gone; });
 		}
 
-		// Destroys every object, drops every coroutine and Invoke, and sets the time back to 0.
+		// Destroys every object, drops every coroutine and Invoke, lifts the finger and sets the time
+		// back to 0.
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.s_all.ToArray())
@@ -71,6 +72,7 @@ namespace UnityEngine
 			s_invokes.Clear();
 			s_scheduled.Clear();
 			s_toDestroy.Clear();
+			Input.Reset();
 			Time.ResetTime();
 		}
 

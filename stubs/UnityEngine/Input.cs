@@ -39,7 +39,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The touch screen's hook (not in the engine): the finger is down (or lifted) at a screen
-		/// position (pixels, y up) from the next frame on.
+		/// position (pixels, y up) from now on; the next frame sees the touch begin, move or end.
 		/// </summary>
 		public static void SetTouch(Vector2 position, bool down)
 		{
@@ -50,6 +50,12 @@ namespace UnityEngine
 			s_delta = s_down ? position - s_position : Vector2.zero;
 			s_down = down;
 			s_position = position;
+		}
+
+		internal static void Reset()
+		{
+			s_down = false;
+			s_downFrame = s_moveFrame = s_upFrame = -1;
 		}
 
 		static bool Touching { get { return s_down || s_upFrame == Time.frameCount; } }
