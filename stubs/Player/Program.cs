@@ -8,7 +8,8 @@
 //   press NAME       a finger down and, a frame later, up on NAME: the centre of the shown iGUI
 //                    element with that name (a button also gets its ClickDown, ClickUp and Click),
 //                    or the point of the scene object with that name as the main camera shows it;
-//                    PARENT/NAME picks an element under the element PARENT
+//                    PARENT/NAME picks an element under the element PARENT (a scene object: its
+//                    path's end, e.g. TrainingGrid/Target)
 //   drag FROM TO     a finger down on FROM (a button gets its ClickDown), held for a few frames,
 //                    moved over four frames onto TO and lifted there (FROM, TO named as for press)
 //   pause [off]      the device leaves the app (off: comes back to it), as the engine tells every script
@@ -241,7 +242,7 @@ public static class Program
             point = new Vector2(rect.center.x, Screen.height - rect.center.y);
             return true;
         }
-        GameObject go = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        GameObject go = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name || PathOf(g.transform).EndsWith("/" + name));
         Vector3 seen = go == null || Camera.main == null ? Vector3.zero : Camera.main.WorldToScreenPoint(go.transform.position);
         if (go == null || seen.z <= 0f)
         {
@@ -250,6 +251,11 @@ public static class Program
         }
         point = seen;
         return true;
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
     // A button's own handling of the finger (iGUI raises these on the button under it).
