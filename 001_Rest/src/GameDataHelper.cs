@@ -58,7 +58,10 @@ public class GameDataHelper
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.
-                ConsumeLevelTable = new XpTableDO()
+                ConsumeLevelTable = new XpTableDO(),
+                // The game data carries no obtainable flag: every unit it defines can be obtained
+                // (the gallery lists the obtainable ones).
+                Obtainable = true
             };
             for (int row = 0; row < response.ConsumeLevelXp.Count; row++)
             {
