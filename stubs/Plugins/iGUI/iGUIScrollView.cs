@@ -59,6 +59,31 @@ namespace iGUI
 			return false;
 		}
 
+		/// <summary>A horizontal or vertical layout puts the enabled children one after another.</summary>
+		protected override void layoutItems()
+		{
+			float offset=0f;
+			foreach(iGUIElement item in items)
+			{
+				if(layout==iGUILayout.none || item==null || !item.enabled)
+				{
+					continue;
+				}
+				Rect itemRect=item.rect;
+				if(layout==iGUILayout.horizontal)
+				{
+					itemRect.x=offset;
+					offset+=itemRect.width;
+				}
+				else
+				{
+					itemRect.y=offset;
+					offset+=itemRect.height;
+				}
+				item.updateRect(itemRect);
+			}
+		}
+
 		protected override void afterInit()
 		{
 			base.afterInit();
