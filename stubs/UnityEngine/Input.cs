@@ -76,7 +76,7 @@ namespace UnityEngine
 		public static Touch[] touches { get { return Touching ? new[] { Current } : new Touch[0]; } }
 		public static Touch GetTouch(int index) { if (index != 0 || !Touching) throw new System.ArgumentException("Index out of bounds."); return Current; }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
+		public static bool touchSupported { get { return false; } }
 		public static bool mousePresent { get { return true; } }
 		public static Vector3 mousePosition { get { return s_position; } }
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }

@@ -302,19 +302,18 @@ public class UnitsTests
     }
 
     /// <summary>
-    /// On the squad screen (from the main screen's heroes button) a finger that presses the roster
-    /// portrait of a unit outside the squad and drags it onto the squad's empty cell in the scene
-    /// puts the unit there; leaving the screen saves the squad on the server.
+    /// On the squad screen (its view state) a finger that presses the roster portrait of a unit
+    /// outside the squad and drags it onto the squad's empty cell in the scene puts the unit there;
+    /// leaving the screen saves the squad on the server.
     /// </summary>
     [Fact]
     public void ARosterUnitDraggedOntoTheEmptySquadCellJoinsTheSquad()
     {
-        using (GameServer.Server server = StartAtTheMainScreen())
+        using (GameServer.Server server = StartAtTheSquadScreen())
         {
-            Tap("BuiHeroesButtonElement");
-            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("UnitButton") != null, 600);
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Any(e => e.UnitId == "u-4"), 300);
             Domain domain = Injector.Instance.Get<Domain>();
-            Assert.True(string.IsNullOrEmpty(domain.Squad.GetUnitAtLocation(1, 1)));
+            Assert.True(string.IsNullOrEmpty(domain.Squads.CurrentSquad.GetUnitAtLocation(1, 1)));
             iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == "u-4").UnitButton;
             Rect rect = portrait.getAbsoluteRect();
             Vector2 from = new Vector2(rect.center.x, Screen.height - rect.center.y);
@@ -330,7 +329,7 @@ public class UnitsTests
             }
             Input.SetTouch(to, false);
             FrameLoop.RunFrames(2);
-            Assert.Equal("u-4", domain.Squad.GetUnitAtLocation(1, 1));
+            Assert.Equal("u-4", domain.Squads.CurrentSquad.GetUnitAtLocation(1, 1));
 
             Tap("HomeButton");
             RunUntil(() => server.State.Player.Squad[0].Cell.Any(c => c.UnitId == "u-4"), 600);
