@@ -55,6 +55,7 @@ public class GameDataHelper
                 FactionFormationBonus = unitDef.FactionFormationBonus,
                 FactionPrefab   = unitDef.FactionPrefab,
                 BasePrefab      = unitDef.BasePrefab,
+                NumGearSlots    = unitDef.NumGearSlots,
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.

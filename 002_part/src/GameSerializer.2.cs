@@ -5777,6 +5777,7 @@ public sealed partial class GameSerializer {
         if(obj.FactionFormationBonus != 0F) { ProtoWriter.WriteFieldHeader(20, WireType.Fixed32, writer); ProtoWriter.WriteSingle(obj.FactionFormationBonus, writer); }
         if(obj.FactionPrefab != null && obj.FactionPrefab != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.FactionPrefab, writer); }
         if(obj.BasePrefab != null && obj.BasePrefab != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.BasePrefab, writer); }
+        if(obj.NumGearSlots != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumGearSlots, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5807,6 +5808,7 @@ public sealed partial class GameSerializer {
                 case 20: obj.FactionFormationBonus = reader.ReadSingle(); break;
                 case 21: obj.FactionPrefab = reader.ReadString(); break;
                 case 22: obj.BasePrefab = reader.ReadString(); break;
+                case 23: obj.NumGearSlots = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

@@ -7581,6 +7581,15 @@ namespace Protos {
 			set { _basePrefab = value; }
 		}
 
+		// How many gear slots a unit of this type has (UnitDefinitionDO.NumGearSlots): no other reply carries it.
+		private int _numGearSlots;
+		[ProtoMember(23, IsRequired=false, Name=@"num_gear_slots", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int NumGearSlots {
+			get { return _numGearSlots; }
+			set { _numGearSlots = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

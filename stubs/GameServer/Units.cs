@@ -50,14 +50,25 @@ namespace GameServer
             On<PromoteUnitRequest, PromoteUnitResponse>("UnitRpc", "PromoteUnit", r =>
             {
                 Unit target = MyUnit(r.TargetId);
+                Unit seed = MyUnit(r.SeedId);
                 UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == target.DefinitionId);
-                if (def == null || def.PromoteTo == 0)
+                UnitDef seedDef = State.GameData.Units.FirstOrDefault(d => d.Id == seed.DefinitionId);
+                if (def == null || seedDef == null || seed == target || def.PromoteTo == 0 || seedDef.PromoteTo == 0 || def.PromoteGroup != seedDef.PromoteGroup)
                 {
-                    throw new RpcException(400, "INVALID_DATA unit " + r.TargetId + " cannot be promoted");
+                    throw new RpcException(400, "INVALID_DATA unit " + r.TargetId + " cannot be promoted with " + r.SeedId);
                 }
-                MyUnit(r.SeedId);
-                Player.Unit.RemoveAll(u => u.Id == r.SeedId);
-                target.DefinitionId = def.PromoteTo;
+                // Two units of one promote group make the unit the higher of them promotes to (as the
+                // promote screen shows it), at that definition's base stats.
+                UnitDef promoted = State.GameData.Units.FirstOrDefault(d => d.Id == (seedDef.PromotionLevel > def.PromotionLevel ? seedDef : def).PromoteTo);
+                if (promoted == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA no unit definition to promote " + r.TargetId + " to");
+                }
+                Player.Unit.Remove(seed);
+                target.DefinitionId = promoted.Id;
+                target.Power = promoted.BasePower;
+                target.Health = promoted.BaseHealth;
+                target.BattleMaxHealth = promoted.BaseHealth;
                 return new PromoteUnitResponse { Unit = target };
             });
             On<EvoUpgradeUnitRequest, EvoUpgradeUnitResponse>("UnitRpc", "EvoUpgradeUnit", r =>
@@ -69,10 +80,28 @@ namespace GameServer
             On<AssignGearRequest, AssignGearResponse>("UnitRpc", "AssignGear", r =>
             {
                 Unit unit = MyUnit(r.UnitId);
-                if (Player.Gear.RemoveAll(g => g.GearId == r.GearId) == 0)
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId);
+                if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
                 }
+                UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == unit.DefinitionId);
+                if (def == null || r.UnitGearSlot < 0 || r.UnitGearSlot >= def.NumGearSlots)
+                {
+                    throw new RpcException(400, "INVALID_DATA unit " + r.UnitId + " has no gear slot " + r.UnitGearSlot);
+                }
+                if (unit.GearSlot.Any(g => g.GearDefId == gear.GearDefId))
+                {
+                    return new AssignGearResponse { ResponseCode = GearResponseCode.RESPONSE_DUPLICATE_GEAR, Unit = unit };
+                }
+                // The gear leaves the inventory for the unit's slot (one entry a slot, in slot order;
+                // one with no gear def id is empty); gear already in that slot is replaced.
+                Player.Gear.Remove(gear);
+                while (unit.GearSlot.Count <= r.UnitGearSlot)
+                {
+                    unit.GearSlot.Add(new Gear());
+                }
+                unit.GearSlot[r.UnitGearSlot] = gear;
                 return new AssignGearResponse { ResponseCode = GearResponseCode.SUCCESS, GearUsed = r.GearId, Unit = unit };
             });
             On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
