@@ -21,6 +21,8 @@ public class FortifyCelebrationPopupView : PopupView
 	public override void UIC_OnReadyToShow()
 	{
 		base.UIC_OnReadyToShow();
+		// The elements' services ([Inject] fields) are filled here, before they are used.
+		Elements.Inject();
 
 		Elements.FortifyCelebrationPopup_Instructions.label.text = _localizationManager.Localize("PLAYER_LEVEL_UP_TAP");
 		Elements.FortifyCelebrationPopup_MaxStatsTitle.label.text = _localizationManager.Localize("FORTIFY_CELEBRATION_MAX_STATS");

@@ -68,6 +68,15 @@ public class GameDataHelper
             {
                 unitDefDO.ConsumeLevelTable.AddRow(row, response.ConsumeLevelXp[row]);
             }
+            // The unit levels' xp, one table for every unit (its units add nothing new to it).
+            if (response.UnitLevelXp.Count > 0)
+            {
+                unitDefDO.LevelTable = new XpTableDO();
+                for (int row = 0; row < response.UnitLevelXp.Count; row++)
+                {
+                    unitDefDO.LevelTable.AddRow(row, response.UnitLevelXp[row]);
+                }
+            }
             // Dictionary.Add throws on a repeated unit Id, which stops the rest of the update and
             // leaves later collections untouched.
             Domain.UnitDefinitions.UnitDefinitions.Add(unitDefDO.Id, unitDefDO);

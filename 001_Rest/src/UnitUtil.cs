@@ -35,8 +35,8 @@ public class UnitUtil
             PrestigeGearUnlocked = unit.PrestigeGearUnlocked
         };
 
-        // The game data carries no level tables: a definition's table learns the xp bounds of each
-        // level its units are at from the units themselves.
+        // A definition's table learns the xp bounds of each level its units are at from the units
+        // themselves (where the game data carries no unit level xp, that is all it has).
         if (unitDO.UnitDef != null)
         {
             if (unitDO.UnitDef.LevelTable == null)

@@ -2623,6 +2623,7 @@ public sealed partial class GameSerializer {
         foreach(int item in obj.ConsumeLevelXp) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         foreach(Protos.GearDef item in obj.GearDefs) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(int item in obj.GearRarityGold) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(int item in obj.UnitLevelXp) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2640,6 +2641,7 @@ public sealed partial class GameSerializer {
                 case 7: ReadRepeated(obj.ConsumeLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GearDefs.Add(Read((Protos.GearDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 9: ReadRepeated(obj.GearRarityGold, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 10: ReadRepeated(obj.UnitLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

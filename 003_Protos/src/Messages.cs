@@ -2946,6 +2946,13 @@ namespace Protos {
 			get { return _gearRarityGold; }
 		}
 
+		// The xp each unit level starts at (level 1 first, up to the units' MaxLevel), every unit's level table.
+		private readonly List<int> _unitLevelXp = new List<int>();
+		[ProtoMember(10, Name=@"unit_level_xp", DataFormat = DataFormat.TwosComplement)]
+		public List<int> UnitLevelXp {
+			get { return _unitLevelXp; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

@@ -80,7 +80,8 @@ namespace GameServer
             On<AssignGearRequest, AssignGearResponse>("UnitRpc", "AssignGear", r =>
             {
                 Unit unit = MyUnit(r.UnitId);
-                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId);
+                // The squad screen names the gear by its definition's id.
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId) ?? Player.Gear.FirstOrDefault(g => g.GearDefId == r.GearId);
                 if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
@@ -102,11 +103,12 @@ namespace GameServer
                     unit.GearSlot.Add(new Gear());
                 }
                 unit.GearSlot[r.UnitGearSlot] = gear;
-                return new AssignGearResponse { ResponseCode = GearResponseCode.SUCCESS, GearUsed = r.GearId, Unit = unit };
+                return new AssignGearResponse { ResponseCode = GearResponseCode.SUCCESS, GearUsed = gear.GearId, Unit = unit };
             });
             On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
             {
-                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId);
+                // The squad screen names the gear by its definition's id.
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId) ?? Player.Gear.FirstOrDefault(g => g.GearDefId == r.GearId);
                 if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
@@ -163,7 +165,7 @@ namespace GameServer
                 foreach (int id in ids)
                 {
                     UnitDef def = State.GameData.Units.First(d => d.Id == id);
-                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, ConsumeLevel = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() });
+                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, ConsumeLevel = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() });
                 }
                 return Roster();
             });
@@ -264,7 +266,7 @@ namespace GameServer
                     for (int i = 0; i < item.Quantity && defs.Count > 0; i++)
                     {
                         UnitDef def = defs[_nextPackUnit++ % defs.Count];
-                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds() };
+                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() };
                         Player.Unit.Add(unit);
                         reply.PurchasedResult.Unit.Add(unit);
                     }
@@ -334,6 +336,13 @@ namespace GameServer
                 squad.PrestigeRuneUnlocked = true;
                 return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost };
             });
+        }
+
+        /// <summary>A new unit's fortify slots are all open: the slots of the default archetype (its fortify table).</summary>
+        private int FortifySlots()
+        {
+            ArchetypeDef archetype = State.GameData.Archetypes.FirstOrDefault(a => a.Id == "default");
+            return archetype == null ? 0 : archetype.Slot.Count;
         }
 
         private Unit MyUnit(string id)
