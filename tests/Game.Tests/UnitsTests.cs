@@ -274,6 +274,52 @@ public class UnitsTests
     }
 
     /// <summary>
+    /// On the squad screen a finger's press on a roster portrait shows the unit's details with its
+    /// definition's gear slots; its first slot, then a gear of the inventory, Equip and the
+    /// confirmation put that gear in the unit's slot on the server and in the domain.
+    /// </summary>
+    [Fact]
+    public void GearPickedForAUnitsEmptyGearSlotIsEquippedThere()
+    {
+        using (GameServer.Server server = StartAtTheSquadScreen())
+        {
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Any(e => e.UnitId == "u-3"), 300);
+            iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == "u-3").UnitButton;
+            Rect rect = portrait.getAbsoluteRect();
+            Vector2 at = new Vector2(rect.center.x, Screen.height - rect.center.y);
+            Input.SetTouch(at, true);
+            portrait.triggerEvent("ClickDown");
+            // The finger is held while the unit's model loads.
+            RunUntil(() => false, 200);
+            Input.SetTouch(at, false);
+            portrait.triggerEvent("ClickUp");
+            portrait.triggerEvent("Click");
+            FrameLoop.RunFrames(2);
+
+            // iGUI draws an active root's enabled items whatever their own objects' active flags.
+            Func<string, iGUIButton> clickHandlerIn = parent => UnityEngine.Object.FindObjectsOfType<iGUIButton>(true).FirstOrDefault(b => b.gameObject.name == "ClickHandler"
+                && b.GetComponentsInParent<iGUIRoot>(true).Any(r => r.gameObject.activeInHierarchy) && b.GetComponentsInParent<iGUIElement>(true).All(p => p.enabled)
+                && b.GetComponentsInParent<iGUIElement>(true).Any(p => p.gameObject.name == parent));
+            RunUntil(() => clickHandlerIn("GearSlotContainer1") != null);
+            Assert.NotNull(clickHandlerIn("GearSlotContainer1"));
+            clickHandlerIn("GearSlotContainer1").triggerEvent("click");
+            FrameLoop.RunFrames(10);
+            clickHandlerIn("EditFormation_GearGridView").triggerEvent("click");
+            FrameLoop.RunFrames(10);
+            Tap("EditFormation_EquipButton");
+            FrameLoop.RunFrames(10);
+            Tap("ConfirmButtonYes");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-3").HasGearInSlot(0), 600);
+
+            Assert.True(domain.Roster.GetUnitByUuid("u-3").HasGearInSlot(0));
+            Protos.Unit unit = server.State.Player.Unit.First(u => u.Id == "u-3");
+            Assert.Equal(domain.Roster.GetUnitByUuid("u-3").GearSlots[0].DefinitionId, unit.GearSlot[0].GearDefId);
+            Assert.DoesNotContain(server.State.Player.Gear, g => g.GearDefId == unit.GearSlot[0].GearDefId);
+        }
+    }
+
+    /// <summary>
     /// After a battle in which a unit went up a level (the battle leaves the levels in the domain's
     /// leveling data), the level-up screen shows the unit with its new level and xp.
     /// </summary>
