@@ -189,7 +189,8 @@ public class MainScreenTests
         Fresh("main");
         using (GameServer.Server server = NewServer())
         {
-            server.State.Player.Xp = 95;
+            server.State.Player.Xp = server.State.Player.NextLevelXp - 5;
+            int nextLevel = server.State.Player.Level + 1;
             SignIn(server);
 
             Tap("BuiPveButtonElement");
@@ -200,7 +201,7 @@ public class MainScreenTests
             Tap("ContinueButton");
             RunUntil(() => Entered<PlayerLevelUpScreenGS>(), 600);
 
-            Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), 2), Shown<iGUILabel>("LevelUpLabel").label.text);
+            Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), nextLevel), Shown<iGUILabel>("LevelUpLabel").label.text);
             Shown<iGUIImage>("ClickOverlay").triggerEvent("Click");
             RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
             Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.ActiveState);

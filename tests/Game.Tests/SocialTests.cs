@@ -131,12 +131,19 @@ public class SocialTests
             Tap("AcceptButton", 150);
             Tap("ApplicationsBackButton", 30);
             Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
-            Tap("RolloutButton", 30);
-            Tap("PromoteButton", 30);
+            // The applicant's row (the rows stand in the guild's order, which may put the player first).
+            Func<GuildMemberSmartElements> applicant = () => UnityEngine.Object.FindObjectsOfType<GuildMemberSmartElements>(true)
+                .First(row => row.NameLabel.label.text == "Sparring Partner" && ShownElements().Contains(row.NameLabel));
+            applicant().RolloutButton.triggerEvent("click");
+            Run(30);
+            applicant().PromoteButton.triggerEvent("click");
+            Run(30);
             Tap("ConfirmButtonYes", 150);
-            Assert.Equal("Officer", Shown<iGUILabel>("GuildRankLabel").label.text);
-            Tap("RolloutButton", 30);
-            Tap("KickButton", 30);
+            Assert.Equal("Officer", applicant().GuildRankLabel.label.text);
+            applicant().RolloutButton.triggerEvent("click");
+            Run(30);
+            applicant().KickButton.triggerEvent("click");
+            Run(30);
             Tap("ConfirmButtonYes", 150);
             Assert.Equal(domain.Player.Name, Shown<iGUILabel>("NameLabel").label.text);
 
