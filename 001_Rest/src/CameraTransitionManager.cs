@@ -40,8 +40,8 @@ public class CameraTransitionManager : MonoBehaviour, ILoggable
 
     void Awake()
     {
-        TextAsset file = Resources.Load<TextAsset>("camera_transitions");
-        if (Transitions.Length == 0 && file != null)
+        TextAsset file = Transitions.Length == 0 ? Resources.Load<TextAsset>("camera_transitions") : null;
+        if (file != null)
         {
             List<TransitionData> transitions = new List<TransitionData>();
             foreach (string line in file.text.Split('\n'))

@@ -42,9 +42,11 @@ public class InputController : MonoBehaviour
 
     void Update()
     {
-        bool down = Input.touchCount > 0 ? Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled : Input.GetMouseButton(0);
-        bool cancelled = Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Canceled;
-        Vector3 position = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+        bool touching = Input.touchCount > 0;
+        Touch touch = touching ? Input.GetTouch(0) : default(Touch);
+        bool cancelled = touching && touch.phase == TouchPhase.Canceled;
+        bool down = touching ? touch.phase != TouchPhase.Ended && !cancelled : Input.GetMouseButton(0);
+        Vector3 position = touching ? (Vector3)touch.position : Input.mousePosition;
 
         if (down && !_isDown)
         {

@@ -277,7 +277,7 @@ public static class Program
         }
     }
 
-    // The elements the player can see: active, enabled, and under enabled elements only.
+    // The elements the player can see: enabled, under enabled elements only, in an active root.
     static IEnumerable<iGUIElement> ShownElements()
     {
         // iGUI draws from each active root down through its enabled items, whatever an item's own
