@@ -47,7 +47,15 @@ namespace GameServer
                 {
                     throw new RpcException(400, "INVALID_DATA no player with ally code " + r.AllyId);
                 }
-                return new AllyChangeResponse { Ally = RequestAlly(playerId) };
+                var reply = new AllyChangeResponse { Ally = RequestAlly(playerId) };
+                // The first ally code entered earns the player's entry incentive: an ally-code
+                // message to claim.
+                if (Player.IsIncentiveForAllyCodeEntryAvailable && State.AllyCodeIncentive != null)
+                {
+                    Player.IsIncentiveForAllyCodeEntryAvailable = false;
+                    Player.InterstitialMessages.Add(State.AllyCodeIncentive);
+                }
+                return reply;
             });
             On<AllyChangeRequest, AllyChangeResponse>("AllyListRpc", "ApproveAlly", r =>
             {
@@ -63,6 +71,16 @@ namespace GameServer
                 ally.AllyStatus = AllyStatus.ALLIED;
                 return new AllyChangeResponse { Ally = ally };
             });
+            // An ally-code incentive: the player's own ally-code message (interstitial type 10) pays
+            // out its claims once.
+            On<ClaimAllyCodeIncentiveRequest, ClaimAllyCodeIncentiveResponse>("AllyListRpc", "ClaimAllyCodeIncentive", r =>
+            {
+                if (!Player.InterstitialMessages.Any(m => m.Id == r.MessageId && (m.InterstitialType.Contains(ALLY_CODE_TYPE) || m.MessageType == "ALLY_CODE")))
+                {
+                    throw new RpcException(400, "INVALID_DATA no ally code incentive " + r.MessageId);
+                }
+                return new ClaimAllyCodeIncentiveResponse { Award = ClaimMessage(r.MessageId) };
+            });
             On<AllyChangeRequest, AllyChangeResponse>("AllyListRpc", "RemoveAlly", r =>
             {
                 Ally ally = State.Allies.FirstOrDefault(a => a.AllyId == r.AllyId);
@@ -75,9 +93,14 @@ namespace GameServer
             });
         }
 
+        private const int ALLY_CODE_TYPE = 10;
+        /// <summary>The inventory id of a unit (CurrencyEnum.Unit).</summary>
+        private const int UNIT_CLAIM = 7;
+
         /// <summary>
         /// The rewards of a news message (its id may carry packs after a ';') go into the wallet, once.
-        /// Energy and stamina (14, 15) come back as the new amount, other items as the amount added.
+        /// Energy and stamina (14, 15) come back as the new amount, other items as the amount added, units
+        /// (7) as new units of the definition the claim's param names.
         /// </summary>
         private InventoryDelta ClaimMessage(string claimId)
         {
@@ -90,6 +113,19 @@ namespace GameServer
             var delta = new InventoryDelta();
             foreach (Claim claim in message.Claim.Where(c => !c.Claimed))
             {
+                if (claim.Type == UNIT_CLAIM)
+                {
+                    // A unit claim names the unit definition in its param.
+                    UnitDef def = State.GameData.Units.First(d => d.Id.ToString() == claim.Param);
+                    for (int i = 0; i < Math.Max(1, claim.Quantity); i++)
+                    {
+                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() };
+                        Player.Unit.Add(unit);
+                        delta.Unit.Add(unit);
+                    }
+                    claim.Claimed = true;
+                    continue;
+                }
                 SetWallet(claim.Type, Wallet(claim.Type) + claim.Quantity);
                 delta.Item.Add(new InventoryItem { Id = claim.Type, Quantity = claim.Type == 14 || claim.Type == 15 ? Wallet(claim.Type) : claim.Quantity });
                 claim.Claimed = true;

@@ -37,6 +37,8 @@ namespace GameServer
         public int AllyMaxSize { get; set; } = 30;
         /// <summary>Other players who ask to join a guild the player creates: they join an open one, apply to an application-only one.</summary>
         public List<GuildPendingJoinRequest> GuildApplicants { get; set; } = new List<GuildPendingJoinRequest>();
+        /// <summary>The ally-code message (its rewards) that the player's first ally code entered brings, while the player's entry incentive is open.</summary>
+        public InterstitialMessage AllyCodeIncentive { get; set; }
         /// <summary>Ally codes of the seed opponents (code to player id).</summary>
         public Dictionary<string, string> AllyCodes { get; set; } = new Dictionary<string, string>();
         /// <summary>The player's guild chat, oldest first.</summary>

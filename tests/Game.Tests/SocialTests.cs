@@ -84,7 +84,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void AnAllyCodeEnteredOnTheAllyPopupSendsARequest()
+    public void AnAllyCodeEnteredOnTheAllyPopupSendsARequestAndEarnsTheEntryIncentive()
     {
         using (StartAtMainScreen())
         {
@@ -99,7 +99,22 @@ public class SocialTests
             Type("AllyPopup_EnterAllyCodeBox", "111111");
             Tap("AllyPopup_RedeemAllyCodeButton", 150);
             Assert.Equal("Request Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
-            Assert.Equal(AllyStatus.REQUEST_SENT, Injector.Instance.Get<Domain>().AllyList.Allies.Single(a => a.AllyId == "npc-1").AllyStatus);
+            Domain domain = Injector.Instance.Get<Domain>();
+            Assert.Equal(AllyStatus.REQUEST_SENT, domain.AllyList.Allies.Single(a => a.AllyId == "npc-1").AllyStatus);
+
+            // The code earned the seed player's entry incentive: an ally-code message, fetched with
+            // the news, that the main screen claims when it next opens (the seed's Ranger).
+            int units = domain.Roster.NumberOfUnits;
+            Tap("AllyPopup_CloseButton", 30);
+            Tap("NewsFeedButtonElement", 150);
+            Tap("CloseButton", 30);
+            Tap("BuiHeroesButtonElement", 300);
+            Tap("HomeButton", 10);
+            RunUntil(() => Shown<iGUIButton>("IncentiveRecievedPopup_OkButton") != null);
+            Tap("IncentiveRecievedPopup_OkButton", 10);
+            RunUntil(() => Shown<iGUILabel>("UnitTitleLabel") != null && Shown<iGUILabel>("UnitTitleLabel").label.text != "");
+            Assert.Equal("Ranger", Shown<iGUILabel>("UnitTitleLabel").label.text);
+            Assert.Equal(units + 1, domain.Roster.NumberOfUnits);
         }
     }
 
