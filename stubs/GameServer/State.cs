@@ -45,6 +45,13 @@ namespace GameServer
         [JsonIgnore]
         public List<GuildPlayerChat> GuildChat { get; } = new List<GuildPlayerChat>();
 
+        /// <summary>
+        /// Ids of the player's delayed-payment messages whose payment the store has confirmed since.
+        /// No store confirms one here: only a test's own call adds to it (the seed cannot).
+        /// </summary>
+        [JsonIgnore]
+        public List<string> PaidDelayedPurchases { get; } = new List<string>();
+
         /// <summary>The seed text, kept so the player can be reset to it.</summary>
         [JsonIgnore]
         public string SeedText { get; private set; }

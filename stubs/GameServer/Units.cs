@@ -306,10 +306,21 @@ namespace GameServer
                 SetWallet(GOLD, Wallet(GOLD) + 1000000);
                 return new StoreTransactionResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue(), CurrentServerTime = NowSeconds(), EnergyFullTime = Player.EnergyFullTime, StaminaFullTime = Player.StaminaFullTime };
             });
-            // A delayed purchase is one the store paid later; none is ever paid here.
+            // A delayed purchase is one the store paid later (its message's key names the item); it
+            // is credited once, only if the store confirmed its payment, which no store does here.
             On<ClaimDelayedPurchaseRequest, ClaimDelayedPurchaseResponse>("StoreRpc", "ClaimDelayedPurchase", r =>
             {
-                throw new RpcException(402, "INVALIDRECEIPT no paid purchase for message " + r.MessageId);
+                InterstitialMessage message = Player.InterstitialMessages.FirstOrDefault(m => m.Id == r.MessageId && m.MessageType == "FACEBOOK_PAYMENT_UPDATE");
+                if (message == null || !State.PaidDelayedPurchases.Remove(r.MessageId))
+                {
+                    throw new RpcException(402, "INVALIDRECEIPT no paid purchase for message " + r.MessageId);
+                }
+                Player.InterstitialMessages.Remove(message);
+                StoreItem item = State.Store.StoreItem.First(i => i.Id == message.MessageKey.Replace("COMPLETED_FACEBOOK_PAYMENT_PURCHASE_MESSAGE_KEY", string.Empty));
+                SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
+                var reply = new ClaimDelayedPurchaseResponse { Inventory = Player.Inventory, PurchasedResult = new InventoryDelta(), Store = Catalogue() };
+                reply.PurchasedResult.Item.Add(new InventoryItem { Id = item.ItemType, Quantity = item.Quantity });
+                return reply;
             });
             On<BuyPrestigeSlotRequest, BuyPrestigeSlotResponse>("StoreRpc", "BuyPrestigeSlot", r =>
             {

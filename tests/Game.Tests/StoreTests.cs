@@ -161,6 +161,40 @@ public class StoreTests
         }
     }
 
+    [Fact]
+    public void ADelayedPurchaseTheStorePaidLaterIsClaimedOnTheMainScreen()
+    {
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
+        {
+            Domain domain = StartAndOpenTheStore(server);
+            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            GoHome();
+
+            // The test itself stands for the store that confirms a pending payment later: the
+            // server then holds the payment's message (fetched with the news) and credits it once.
+            server.State.Player.InterstitialMessages.Add(new Protos.InterstitialMessage { Id = "payment-1", MessageType = "FACEBOOK_PAYMENT_UPDATE", MessageKey = "COMPLETED_FACEBOOK_PAYMENT_PURCHASE_MESSAGE_KEYgems-100" });
+            server.State.PaidDelayedPurchases.Add("payment-1");
+            Tap("NewsFeedButtonElement");
+            RunUntil(() => domain.InterstitialMessages.GetInterstitialMessage("payment-1") != null);
+            Tap("CloseButton");
+            FrameLoop.RunFrames(30);
+            // The main screen shows the payment when it next opens.
+            Tap("BuiHeroesButtonElement");
+            FrameLoop.RunFrames(300);
+            Tap("HomeButton");
+            RunUntil(() => UIC.IsVisible<TransactionCompletePopupView>() && Shown<iGUIButton>("ClaimButton") != null);
+            Assert.Equal("+100", Shown<iGUILabel>("CurrencyLabel").label.text);
+            Tap("ClaimButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+            FrameLoop.RunFrames(5);
+
+            Assert.Equal(gems + 100, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.False(UIC.IsVisible<TransactionCompletePopupView>());
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
     static Injector BindPlatform()
     {
         Injector injector = Injector.Instance;
