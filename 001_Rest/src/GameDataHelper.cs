@@ -114,6 +114,21 @@ public class GameDataHelper
         }
         Domain.GearRarityGoldValues = response.GearRarityGold.ToArray();
 
+        // The pack voucher definitions.
+        Domain.PackVoucherDefinitions.PackVoucherDefinitions = new List<PackVoucherDefinitionDO>();
+        foreach (Voucher voucher in response.Vouchers)
+        {
+            Domain.PackVoucherDefinitions.PackVoucherDefinitions.Add(new PackVoucherDefinitionDO
+            {
+                InventoryName = voucher.InventoryName,
+                InventoryId = voucher.InventoryId,
+                SmallIcon = voucher.SmallIcon,
+                LargeIcon = voucher.LargeIcon,
+                InsufficientFundsTitleLocKey = voucher.InsufficientFundsTitleLocKey,
+                InsufficientFundsMessageLocKey = voucher.InsufficientFundsMessageLocKey
+            });
+        }
+
         Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
         foreach (RuneDef runeDef in response.Runes)
         {

@@ -2624,6 +2624,7 @@ public sealed partial class GameSerializer {
         foreach(Protos.GearDef item in obj.GearDefs) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(int item in obj.GearRarityGold) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         foreach(int item in obj.UnitLevelXp) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(Protos.Voucher item in obj.Vouchers) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2642,6 +2643,7 @@ public sealed partial class GameSerializer {
                 case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GearDefs.Add(Read((Protos.GearDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 9: ReadRepeated(obj.GearRarityGold, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 10: ReadRepeated(obj.UnitLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Vouchers.Add(Read((Protos.Voucher)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5981,12 +5983,29 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Voucher obj, ProtoWriter writer) {
+        if(obj.InventoryName != null && obj.InventoryName != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.InventoryName, writer); }
+        if(obj.InventoryId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InventoryId, writer); }
+        if(obj.SmallIcon != null && obj.SmallIcon != "") { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(obj.SmallIcon, writer); }
+        if(obj.LargeIcon != null && obj.LargeIcon != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.LargeIcon, writer); }
+        if(obj.InsufficientFundsTitleLocKey != null && obj.InsufficientFundsTitleLocKey != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.InsufficientFundsTitleLocKey, writer); }
+        if(obj.InsufficientFundsMessageLocKey != null && obj.InsufficientFundsMessageLocKey != "") { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); ProtoWriter.WriteString(obj.InsufficientFundsMessageLocKey, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Voucher Read(Protos.Voucher obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Voucher();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.InventoryName = reader.ReadString(); break;
+                case 2: obj.InventoryId = reader.ReadInt32(); break;
+                case 3: obj.SmallIcon = reader.ReadString(); break;
+                case 4: obj.LargeIcon = reader.ReadString(); break;
+                case 5: obj.InsufficientFundsTitleLocKey = reader.ReadString(); break;
+                case 6: obj.InsufficientFundsMessageLocKey = reader.ReadString(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 

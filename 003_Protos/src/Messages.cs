@@ -2953,6 +2953,13 @@ namespace Protos {
 			get { return _unitLevelXp; }
 		}
 
+		// The pack voucher definitions (PackVoucherDefinitionDO): no other reply carries them.
+		private readonly List<Voucher> _vouchers = new List<Voucher>();
+		[ProtoMember(11, Name=@"vouchers", DataFormat = DataFormat.Default)]
+		public List<Voucher> Vouchers {
+			get { return _vouchers; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -7818,9 +7825,58 @@ namespace Protos {
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 
+	// A pack voucher definition as the game data carries it (PackVoucherDefinitionDO's fields).
 	[ProtoContract(Name=@"Voucher")]
 	[global::System.Serializable]
 	public class Voucher : IExtensible {
+		private string _inventoryName = "";
+		[ProtoMember(1, IsRequired=false, Name=@"inventory_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string InventoryName {
+			get { return _inventoryName; }
+			set { _inventoryName = value; }
+		}
+
+		private int _inventoryId;
+		[ProtoMember(2, IsRequired=false, Name=@"inventory_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InventoryId {
+			get { return _inventoryId; }
+			set { _inventoryId = value; }
+		}
+
+		private string _smallIcon = "";
+		[ProtoMember(3, IsRequired=false, Name=@"small_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SmallIcon {
+			get { return _smallIcon; }
+			set { _smallIcon = value; }
+		}
+
+		private string _largeIcon = "";
+		[ProtoMember(4, IsRequired=false, Name=@"large_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LargeIcon {
+			get { return _largeIcon; }
+			set { _largeIcon = value; }
+		}
+
+		private string _insufficientFundsTitleLocKey = "";
+		[ProtoMember(5, IsRequired=false, Name=@"insufficient_funds_title_loc_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string InsufficientFundsTitleLocKey {
+			get { return _insufficientFundsTitleLocKey; }
+			set { _insufficientFundsTitleLocKey = value; }
+		}
+
+		private string _insufficientFundsMessageLocKey = "";
+		[ProtoMember(6, IsRequired=false, Name=@"insufficient_funds_message_loc_key", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string InsufficientFundsMessageLocKey {
+			get { return _insufficientFundsMessageLocKey; }
+			set { _insufficientFundsMessageLocKey = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

@@ -106,6 +106,9 @@ public class SocialTests
             // the news, that the main screen claims when it next opens (the seed's Ranger).
             int units = domain.Roster.NumberOfUnits;
             Tap("AllyPopup_CloseButton", 30);
+            // The news asks the server again once a second has passed since the last time.
+            long now = domain.DeviceInfo.ServerAdjustedCurrentTime;
+            RunUntil(() => domain.DeviceInfo.ServerAdjustedCurrentTime > now);
             Tap("NewsFeedButtonElement", 150);
             Tap("CloseButton", 30);
             Tap("BuiHeroesButtonElement", 300);

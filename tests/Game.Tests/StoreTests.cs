@@ -111,6 +111,31 @@ public class StoreTests
     }
 
     [Fact]
+    public void AVoucherPackIsClaimedWithAVoucherAndOffersAnotherWhileVouchersLast()
+    {
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
+        {
+            StartToTheMainScreen(server);
+            Domain domain = Injector.Instance.Get<Domain>();
+            int units = domain.Roster.NumberOfUnits;
+            // The seed's voucher (game data) and the player's two of it.
+            PackVoucherDefinitionDO voucher = domain.PackVoucherDefinitions.GetVoucherDefinition("BRONZE_VOUCHER");
+            Assert.Equal(2, domain.Player.CurrencyOnHand(voucher.InventoryId));
+
+            Tap("SoftCurrencyButton");
+            RunUntil(() => Shown<iGUIButton>("PackButton") != null);
+            UnityEngine.Object.FindObjectsOfType<PackSmartElements>().First(p => p.TitleLabel.label.text == "Voucher Pack").PackButton.triggerEvent("click");
+            RunUntil(() => Shown<iGUIButton>("nextButton") != null);
+
+            Assert.Equal(1, domain.Player.CurrencyOnHand(voucher.InventoryId));
+            Assert.Equal(units + 1, domain.Roster.NumberOfUnits);
+            Assert.Equal("Claim Another", Shown<iGUIButton>("BuyAnotherButton").label.text);
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
     public void SpentEnergyIsRefilledForGemsFromTheTopBar()
     {
         Fresh("store");
@@ -175,13 +200,16 @@ public class StoreTests
             // server then holds the payment's message (fetched with the news) and credits it once.
             server.State.Player.InterstitialMessages.Add(new Protos.InterstitialMessage { Id = "payment-1", MessageType = "FACEBOOK_PAYMENT_UPDATE", MessageKey = "COMPLETED_FACEBOOK_PAYMENT_PURCHASE_MESSAGE_KEYgems-100" });
             server.State.PaidDelayedPurchases.Add("payment-1");
+            // The news asks the server again once a second has passed since the last time.
+            long now = domain.DeviceInfo.ServerAdjustedCurrentTime;
+            RunUntil(() => domain.DeviceInfo.ServerAdjustedCurrentTime > now);
             Tap("NewsFeedButtonElement");
             RunUntil(() => domain.InterstitialMessages.GetInterstitialMessage("payment-1") != null);
             Tap("CloseButton");
             FrameLoop.RunFrames(30);
             // The main screen shows the payment when it next opens.
             Tap("BuiHeroesButtonElement");
-            FrameLoop.RunFrames(300);
+            RunUntil(() => !In<MainScreenState>() && StateController.Instance.ActiveState != null && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("HomeButton") != null);
             Tap("HomeButton");
             RunUntil(() => UIC.IsVisible<TransactionCompletePopupView>() && Shown<iGUIButton>("ClaimButton") != null);
             Assert.Equal("+100", Shown<iGUILabel>("CurrencyLabel").label.text);
