@@ -161,6 +161,40 @@ public class StoreTests
     }
 
     [Fact]
+    public void ANodeDearerThanTheMaximumEnergyShowsThatNoRefillCoversIt()
+    {
+        Fresh("store");
+        using (GameServer.Server server = NewServer())
+        {
+            // The PvE map stands at the first scene's marker.
+            StartToMainScreen(server, firstScene: true);
+            GoHome();
+            Tap("BuiPveButtonElement");
+            RunUntil(() => UIC.IsVisible<PVEHubPopupView>() && UIC.GetView<PVEHubPopupView>(true).Initialized);
+            FrameLoop.RunFrames(60);
+            Tap("PVEHubPopupElements_QuestContinueButton");
+            RunUntil(() => Shown<iGUIButton>("ToggleMapsButton") != null && UIC.GetView<BattleMapScreenView>(true).Initialized);
+            FrameLoop.RunFrames(30);
+
+            // The seed's second map: its node costs more than the player's maximum energy.
+            Tap("ToggleMapsButton");
+            FrameLoop.RunFrames(30);
+            UnityEngine.Object.FindObjectsOfType<MapButtonSmartElements>(true).First(e => (int)e.MapButton.userData == 2).MapButton.triggerEvent("click");
+            RunUntil(() => Shown<iGUILabel>("NodeTitleLabel").label.text.Contains("MAP-2"));
+            Tap("ToggleMapsButton");
+            FrameLoop.RunFrames(30);
+            Domain domain = Injector.Instance.Get<Domain>();
+            Assert.True(domain.PVEStatus.CurrentMap.SelectedNode.EnergyCost > domain.Player.EnergyMax);
+            Tap("BMGoButton");
+            RunUntil(() => UIC.IsVisible<EnergyExceedsMaxPopupView>());
+
+            Assert.Equal("Not Enough Energy", Shown<iGUILabel>("_title").label.text);
+            Assert.True(UIC.IsVisible<BattleMapScreenView>());
+            ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
+        }
+    }
+
+    [Fact]
     public void BattleWithoutStaminaOffersTheStaminaRefillForGems()
     {
         Fresh("store");
