@@ -56,6 +56,7 @@ public class GameDataHelper
                 FactionPrefab   = unitDef.FactionPrefab,
                 BasePrefab      = unitDef.BasePrefab,
                 NumGearSlots    = unitDef.NumGearSlots,
+                EvoUpgradeId    = unitDef.EvoUpgradeId,
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.
@@ -127,7 +128,8 @@ public class GameDataHelper
                 BuffTypeIcon = runeDef.BuffTypeIcon,
                 ThumbImage = runeDef.ThumbImage,
                 Prefab  = runeDef.Prefab,
-                Rarity  = runeDef.Rarity
+                Rarity  = runeDef.Rarity,
+                CraftTo = runeDef.CraftTo
             };
             // A repeated rune Id throws here in the same way.
             Domain.RuneDefinitions.RuneDefinitions.Add(runeDefDO.Id, runeDefDO);

@@ -5136,6 +5136,7 @@ public sealed partial class GameSerializer {
         if(obj.ThumbImage != null && obj.ThumbImage != "") { ProtoWriter.WriteFieldHeader(7, WireType.String, writer); ProtoWriter.WriteString(obj.ThumbImage, writer); }
         if(obj.Prefab != null && obj.Prefab != "") { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); ProtoWriter.WriteString(obj.Prefab, writer); }
         if(obj.Rarity != 0) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Rarity, writer); }
+        if(obj.CraftTo != null && obj.CraftTo != "") { ProtoWriter.WriteFieldHeader(10, WireType.String, writer); ProtoWriter.WriteString(obj.CraftTo, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5153,6 +5154,7 @@ public sealed partial class GameSerializer {
                 case 7: obj.ThumbImage = reader.ReadString(); break;
                 case 8: obj.Prefab = reader.ReadString(); break;
                 case 9: obj.Rarity = reader.ReadInt32(); break;
+                case 10: obj.CraftTo = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5780,6 +5782,7 @@ public sealed partial class GameSerializer {
         if(obj.FactionPrefab != null && obj.FactionPrefab != "") { ProtoWriter.WriteFieldHeader(21, WireType.String, writer); ProtoWriter.WriteString(obj.FactionPrefab, writer); }
         if(obj.BasePrefab != null && obj.BasePrefab != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.BasePrefab, writer); }
         if(obj.NumGearSlots != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumGearSlots, writer); }
+        if(obj.EvoUpgradeId != null && obj.EvoUpgradeId != "") { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); ProtoWriter.WriteString(obj.EvoUpgradeId, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5811,6 +5814,7 @@ public sealed partial class GameSerializer {
                 case 21: obj.FactionPrefab = reader.ReadString(); break;
                 case 22: obj.BasePrefab = reader.ReadString(); break;
                 case 23: obj.NumGearSlots = reader.ReadInt32(); break;
+                case 24: obj.EvoUpgradeId = reader.ReadString(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

@@ -7250,6 +7250,15 @@ namespace Protos {
 			set { _rarity = value; }
 		}
 
+		// The id of the rune definition two runes of this type are crafted into (RuneDefinitionDO.CraftTo): no other reply carries it.
+		private string _craftTo = "";
+		[ProtoMember(10, IsRequired=false, Name=@"craft_to", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string CraftTo {
+			get { return _craftTo; }
+			set { _craftTo = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -7595,6 +7604,15 @@ namespace Protos {
 		public int NumGearSlots {
 			get { return _numGearSlots; }
 			set { _numGearSlots = value; }
+		}
+
+		// The id of the unit definition a unit of this type evolves into with a tome (UnitDefinitionDO.EvoUpgradeId): no other reply carries it.
+		private string _evoUpgradeId = "";
+		[ProtoMember(24, IsRequired=false, Name=@"evo_upgrade_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EvoUpgradeId {
+			get { return _evoUpgradeId; }
+			set { _evoUpgradeId = value; }
 		}
 
 		private IExtension extensionObject;

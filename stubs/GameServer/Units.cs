@@ -1,5 +1,5 @@
 // Stand-in for the game server: units, squads, runes, gear and the store. Costs are taken from
-// the wallet (wallet item ids: 1 gems, 4 gold, 6 potions); an unknown id or too little money is
+// the wallet (wallet item ids: 1 gems, 4 gold, 6 potions, 29 tomes); an unknown id or too little money is
 // refused with 400.
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ namespace GameServer
     {
         private const int GEMS = 1;
         private const int POTIONS = 6;
+        private const int TOMES = 29;
         private const int SEED_XP = 10;
 
         private void UnitHandlers()
@@ -74,7 +75,25 @@ namespace GameServer
             On<EvoUpgradeUnitRequest, EvoUpgradeUnitResponse>("UnitRpc", "EvoUpgradeUnit", r =>
             {
                 Unit unit = MyUnit(r.UnitId);
-                unit.Level++;
+                UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == unit.DefinitionId);
+                int evolvedId;
+                UnitDef evolved = def != null && int.TryParse(def.EvoUpgradeId, out evolvedId) ? State.GameData.Units.FirstOrDefault(d => d.Id == evolvedId) : null;
+                if (evolved == null)
+                {
+                    throw new RpcException(400, "INVALID_DATA unit " + r.UnitId + " has no evolution");
+                }
+                // The tome opens once every gear slot holds gear (as the unit details count them).
+                if (unit.GearSlot.Count(g => !string.IsNullOrEmpty(g.GearDefId)) < def.NumGearSlots)
+                {
+                    throw new RpcException(400, "INVALID_DATA unit " + r.UnitId + " has an empty gear slot");
+                }
+                // One tome evolves the unit into its evolution's definition at that definition's base
+                // stats; it keeps its level, xp and gear.
+                Pay(TOMES, 1);
+                unit.DefinitionId = evolved.Id;
+                unit.Power = evolved.BasePower;
+                unit.Health = evolved.BaseHealth;
+                unit.BattleMaxHealth = evolved.BaseHealth;
                 return new EvoUpgradeUnitResponse { Unit = unit };
             });
             On<AssignGearRequest, AssignGearResponse>("UnitRpc", "AssignGear", r =>
@@ -208,19 +227,28 @@ namespace GameServer
             });
             On<CraftRunesRequest, CraftRunesResponse>("UnitRpc", "CraftRunes", r =>
             {
-                foreach (Rune rune in r.InputRunes)
+                var reply = new CraftRunesResponse { ResponseCode = CraftCheck(r.InputRunes.Select(x => x.Id).ToList()) };
+                if (reply.ResponseCode == RuneCraftingResponseCode.SUCCESS)
                 {
-                    if (Player.Rune.RemoveAll(x => x.Id == rune.Id) == 0)
+                    // Two runes of one definition make one of the definition it crafts to: the input
+                    // pair alone, or every free pair of its definition, or of every definition of its
+                    // rarity (each definition's runes paired in inventory order).
+                    RuneDef def = RuneDefOf(Player.Rune.First(x => x.Id == r.InputRunes[0].Id));
+                    List<RuneDef> defs = r.CraftingMode == RuneCraftingMode.ALL_OF_RARITY
+                        ? State.GameData.Runes.Where(d => d.Rarity == def.Rarity && !string.IsNullOrEmpty(d.CraftTo)).ToList()
+                        : new List<RuneDef> { def };
+                    foreach (RuneDef craftDef in defs)
                     {
-                        throw new RpcException(400, "INVALID_DATA no rune " + rune.Id);
+                        List<string> ids = r.CraftingMode == RuneCraftingMode.SINGLE
+                            ? r.InputRunes.Select(x => x.Id).ToList()
+                            : Player.Rune.Where(x => x.RuneDefId == craftDef.Id && Free(x) == RuneCraftingResponseCode.SUCCESS).Select(x => x.Id).ToList();
+                        for (int i = 0; i + 1 < ids.Count; i += 2)
+                        {
+                            Player.Rune.RemoveAll(x => x.Id == ids[i] || x.Id == ids[i + 1]);
+                            Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = craftDef.CraftTo, NewlyOwned = true });
+                            reply.CraftedRuneCount++;
+                        }
                     }
-                }
-                RuneDef def = State.GameData.Runes.FirstOrDefault();
-                var reply = new CraftRunesResponse { ResponseCode = RuneCraftingResponseCode.SUCCESS };
-                if (def != null)
-                {
-                    Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = def.Id, NewlyOwned = true });
-                    reply.CraftedRuneCount = 1;
                 }
                 reply.RuneInventory.AddRange(Player.Rune);
                 return reply;
@@ -343,6 +371,44 @@ namespace GameServer
         {
             ArchetypeDef archetype = State.GameData.Archetypes.FirstOrDefault(a => a.Id == "default");
             return archetype == null ? 0 : archetype.Slot.Count;
+        }
+
+        private RuneDef RuneDefOf(Rune rune)
+        {
+            return State.GameData.Runes.FirstOrDefault(d => d.Id == rune.RuneDefId);
+        }
+
+        /// <summary>A rune is free to craft when neither applied to a squad nor activated, and not expired from the inventory.</summary>
+        private RuneCraftingResponseCode Free(Rune rune)
+        {
+            if (rune.ExpireTime != 0 || Player.Squad.Any(s => s.RuneId.Contains(rune.Id)))
+            {
+                return RuneCraftingResponseCode.RUNE_ALREADY_ASSIGNED;
+            }
+            return rune.InventoryExpireTime != 0 && rune.InventoryExpireTime < NowSeconds() ? RuneCraftingResponseCode.EXPIRED : RuneCraftingResponseCode.SUCCESS;
+        }
+
+        /// <summary>Whether the runes of these ids can be crafted together: two owned free runes of one
+        /// definition that crafts to another.</summary>
+        private RuneCraftingResponseCode CraftCheck(List<string> ids)
+        {
+            List<Rune> runes = ids.Select(id => Player.Rune.FirstOrDefault(x => x.Id == id)).ToList();
+            if (runes.Count != 2 || runes.Any(x => x == null) || runes[0] == runes[1])
+            {
+                return RuneCraftingResponseCode.RUNES_NOT_FOUND;
+            }
+            RuneCraftingResponseCode free = runes.Select(Free).FirstOrDefault(c => c != RuneCraftingResponseCode.SUCCESS);
+            if (free != RuneCraftingResponseCode.SUCCESS)
+            {
+                return free;
+            }
+            if (runes[0].RuneDefId != runes[1].RuneDefId)
+            {
+                return RuneCraftingResponseCode.RUNE_MISMATCH;
+            }
+            RuneDef def = RuneDefOf(runes[0]);
+            return def == null || string.IsNullOrEmpty(def.CraftTo) || !State.GameData.Runes.Any(d => d.Id == def.CraftTo)
+                ? RuneCraftingResponseCode.NO_UPGRADE : RuneCraftingResponseCode.SUCCESS;
         }
 
         private Unit MyUnit(string id)
