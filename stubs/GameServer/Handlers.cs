@@ -15,7 +15,14 @@ namespace GameServer
 
         private static long NowSeconds() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
         private static long NowMillis() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
-        private string NewId(string prefix) { return prefix + "-" + (_nextId++); }
+        // A new id is never one that the seed already gave a unit, rune or gear of the player.
+        private string NewId(string prefix)
+        {
+            string id;
+            do { id = prefix + "-" + (_nextId++); }
+            while (Player.Unit.Any(u => u.Id == id) || Player.Rune.Any(r => r.Id == id) || Player.Gear.Any(g => g.GearId == id));
+            return id;
+        }
 
         private void Handlers()
         {

@@ -17,6 +17,8 @@ namespace GameServer
         public GameDataResponse GameData { get; set; }
         public LocalizationBundleResponse Localization { get; set; }
         public StoreResponse Store { get; set; }
+        /// <summary>What a pack of the store deals (store item id to its contents: runes, gear), each a new one of its definition.</summary>
+        public Dictionary<string, InventoryDelta> PackContents { get; set; } = new Dictionary<string, InventoryDelta>();
         /// <summary>Opponents for PvP and the enemy squads of PvE nodes (matched in turn).</summary>
         public List<MatchedPlayer> Opponents { get; set; }
         /// <summary>Guilds other than the player's, to be found and joined.</summary>

@@ -300,6 +300,24 @@ namespace GameServer
                     }
                     return reply;
                 }
+                InventoryDelta contents;
+                if (State.PackContents.TryGetValue(item.Id, out contents))
+                {
+                    // A pack of runes or gear: a new rune or gear of each definition its contents name.
+                    foreach (Rune rune in contents.Rune)
+                    {
+                        Rune dealt = new Rune { Id = NewId("r"), RuneDefId = rune.RuneDefId, InventoryExpireTime = rune.InventoryExpireTime, NewlyOwned = true };
+                        Player.Rune.Add(dealt);
+                        reply.PurchasedResult.Rune.Add(dealt);
+                    }
+                    foreach (Gear gear in contents.Gear)
+                    {
+                        Gear dealt = new Gear { GearId = NewId("g"), GearDefId = gear.GearDefId };
+                        Player.Gear.Add(dealt);
+                        reply.PurchasedResult.Gear.Add(dealt);
+                    }
+                    return reply;
+                }
                 // Any other item's ItemType names the wallet item it adds to.
                 SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
                 reply.PurchasedResult.Item.Add(new InventoryItem { Id = item.ItemType, Quantity = item.Quantity });
