@@ -1,5 +1,6 @@
 using System.Collections;
 using System;
+using Currency = Player.Currency;
 
 /// <summary>
 /// Top bar with level, XP, energy, stamina, currencies and trophies; its buttons open purchase,

@@ -52,6 +52,9 @@ public class GlobalTopUiElements : Elements
     public iGUIProgressBar EnergyBarElement;
 
     [HideInInspector]
+    public iGUIProgressBar EnergyBarFXElement;
+
+    [HideInInspector]
     public iGUIButton StaminaButton;
 
     [HideInInspector]
@@ -65,6 +68,9 @@ public class GlobalTopUiElements : Elements
 
     [HideInInspector]
     public iGUIProgressBar StaminaBarElement;
+
+    [HideInInspector]
+    public iGUIProgressBar StaminaBarFXElement;
 
     [HideInInspector]
     public iGUIContainer PremiumCurrencyContainer;
@@ -177,6 +183,25 @@ public class GlobalTopUiElements : Elements
     {
         EnergyBarElement.value = energy;
         StaminaBarElement.value = stamina;
+    }
+
+    /// <summary>
+    /// The older top bar (GlobalTopUi) moves each bar and its effect bar to the new amount; the
+    /// fill effect between them is drawn animation.
+    /// </summary>
+    public void OnEnergyChange(float energy)
+    {
+        EnergyBarElement.value = EnergyBarFXElement.value = energy;
+    }
+
+    public void OnStaminaChange(float stamina)
+    {
+        StaminaBarElement.value = StaminaBarFXElement.value = stamina;
+    }
+
+    public void OnPremiumCurrencyChange(int amount, bool gain)
+    {
+        OnCurrencyChange(amount, gain, new Vector2(Screen.width / 2.0f, Screen.height / 2.0f), true);
     }
 
     /// <summary>
