@@ -1,6 +1,7 @@
 // Stand-in for the telemetry backend the game posts to beside the game server: the director
-// service (names the user and tracking hosts), the user service (hands out a device id) and the
-// tracking service (takes batches of events). All three answer under the path /telemetry of the
+// service (names the user, tracking and s2s hosts), the user service (hands out a device id and an
+// anonymous user id), the tracking service (takes batches of events) and the s2s service (posting
+// rules: none disabled; takes batches of ad events). All answer under the path /telemetry of the
 // game server stand-in; each batch received is logged on the console and kept in memory.
 using System;
 using System.Collections.Generic;
@@ -16,7 +17,8 @@ public static class TelemetryCollector
     private static readonly List<JsonObject> _batches = new List<JsonObject>();
 
     /// <summary>
-    /// The batches received so far, oldest first (each the posted JSON body, events under "events").
+    /// The batches received so far, oldest first (each the posted JSON body, events under "events",
+    /// or "adEvents" for the s2s service).
     /// </summary>
     public static JsonObject[] Batches
     {
@@ -45,14 +47,23 @@ public static class TelemetryCollector
                 ["hwId"] = 1,
                 ["serverData"] = new JsonArray(
                     new JsonObject { ["key"] = "synergy.user", ["value"] = self },
-                    new JsonObject { ["key"] = "synergy.tracking", ["value"] = self }),
+                    new JsonObject { ["key"] = "synergy.tracking", ["value"] = self },
+                    new JsonObject { ["key"] = "synergy.s2s", ["value"] = self }),
             };
         }
         else if (route == "/user/api/android/getDeviceID")
         {
             answer = new JsonObject { ["resultCode"] = 0, ["deviceId"] = "local-device" };
         }
-        else if (route == "/tracking/api/core/logEvent" && ctx.Request.HttpMethod == "POST")
+        else if (route == "/user/api/android/getAnonUid")
+        {
+            answer = new JsonObject { ["resultCode"] = 0, ["uid"] = 1 };
+        }
+        else if (route == "/s2s/api/core/getEventPostingRules")
+        {
+            answer = new JsonObject { ["resultCode"] = 0, ["adEventsDisabled"] = 0, ["disabledAdEvents"] = new JsonArray() };
+        }
+        else if ((route == "/tracking/api/core/logEvent" || route == "/s2s/api/core/postEvents") && ctx.Request.HttpMethod == "POST")
         {
             string body;
             using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
@@ -77,7 +88,7 @@ public static class TelemetryCollector
             {
                 _batches.Add(batch);
             }
-            JsonArray events = batch["events"] as JsonArray;
+            JsonArray events = (batch["events"] ?? batch["adEvents"]) as JsonArray;
             StringBuilder types = new StringBuilder();
             if (events != null)
             {

@@ -67,8 +67,8 @@ public class TelemetryTests : IDisposable
     private static JsonObject FindEvent(string value)
     {
         return TelemetryCollector.Batches
-            .SelectMany(b => ((JsonArray)b["events"]).OfType<JsonObject>())
-            .FirstOrDefault(e => (string)e["eventValue01"] == value);
+            .SelectMany(b => ((JsonArray)(b["events"] ?? b["adEvents"])).OfType<JsonObject>())
+            .FirstOrDefault(e => (string)(e["eventValue01"] ?? e["eventKeyValue01"]) == value);
     }
 
     [Fact]
@@ -88,6 +88,45 @@ public class TelemetryTests : IDisposable
         Assert.Equal(((int)SynergyTrackingEventKey.ClickType).ToString(), (string)tracked["eventKeyType01"]);
         // The session's begin and app-start events come first in the same session.
         Assert.Equal("3", (string)tracked["step"]);
+    }
+
+    [Fact]
+    public void MarsEventReachesTheCollectorInABatchAfterTheSetupChain()
+    {
+        REST.MarsModule mars = new REST.MarsModule();
+        mars.Initialize();
+        string value = Guid.NewGuid().ToString();
+
+        mars.AddEventToCache(new LogEvent((int)REST.MarsTrackingEventType.EVENT_USER_REGISTERED, "1", value));
+
+        Assert.True(RunFramesUntil(() => FindEvent(value) != null));
+        Assert.Equal("EVENT_USER_REGISTERED", (string)FindEvent(value)["eventName"]);
+        // The session's first start of this install is posted ahead of it, in the same batch.
+        JsonArray batch = (JsonArray)TelemetryCollector.Batches.Last(b => b["adEvents"] != null)["adEvents"];
+        Assert.Equal("EVENT_APPSTARTED_AFTERINSTALL", (string)batch[0]["eventName"]);
+    }
+
+    [Fact]
+    public void FirstSceneSystemsRunFromTheStart()
+    {
+        Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", "1");
+        try
+        {
+            Play.Fresh("telemetry");
+            using (GameServer.Server server = Play.StartToMainScreen(Play.NewServer(), firstScene: true))
+            {
+                Assert.True(Play.Entered<MainScreenGS>());
+                Assert.NotNull(DeepLinkingSupport.Instance);
+                Assert.NotNull(GameObject.Find("_Systems").GetComponent<FPS>());
+                // The log callback hands the game's log lines to the development build's console.
+                Debug.LogWarning("telemetry test line");
+                Assert.Contains("Warning: telemetry test line", Console.Instance.Lines);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", null);
+        }
     }
 
     [Fact]

@@ -21,6 +21,7 @@ namespace Rest
 
         private static readonly string PATH_DIRECTOR_GET_DIRECTION_BY_SELL_ID = "/director/api/core/getDirectionBySellId";
         private static readonly string PATH_USER_GET_DEVICE_ID = "/user/api/android/getDeviceID";
+        private static readonly string PATH_USER_GET_ANON_UID = "/user/api/android/getAnonUid";
 
         private static readonly string WEB_PLAYER_DEVICE_STRING = "FacebookWeb";
         private static readonly string API_VERSION = "1.0.0";
@@ -106,6 +107,16 @@ namespace Rest
         
         public void GetDeviceId(string userHost, int hwid, SynergyIntegratorCallback callback)
         {
+            Dictionary<string, string> deviceIdParams = new Dictionary<string, string>();
+            deviceIdParams.Add("serialNo", DeviceUtil.GetDeviceId());
+            GetDeviceId(userHost, hwid, deviceIdParams, callback);
+        }
+
+        /// <summary>
+        /// The device id for the device named by deviceIdParams (its platform's native ids).
+        /// </summary>
+        public void GetDeviceId(string userHost, int hwid, Dictionary<string, string> deviceIdParams, SynergyIntegratorCallback callback)
+        {
             this.Log("Calling getDeviceID:");
             SynergyRequest req = new SynergyRequest();
             // The user host is supplied by the caller rather than chosen from the environment.
@@ -114,15 +125,44 @@ namespace Rest
             req.SellId = this.Settings.SellID;
             req.Uid = null;
             
-            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            Dictionary<string, string> parameters = new Dictionary<string, string>(deviceIdParams);
             parameters.Add("hwId", hwid.ToString());
             parameters.Add("apiVer", API_VERSION);
-            parameters.Add("serialNo", DeviceUtil.GetDeviceId());
 
             req.Parameters = parameters;
             
             SynergyIntegrator synergyIntegrator = new SynergyIntegrator();
             synergyIntegrator.SendHttpRequest(req, callback, false);
+        }
+
+        /// <summary>
+        /// The anonymous user id ("uid") the user service keeps for this device id.
+        /// </summary>
+        public void GetAnonymousSynergyUid(string userHost, string deviceId, int hwid, SynergyIntegratorCallback callback)
+        {
+            this.Log("Calling getAnonUid:");
+            SynergyRequest req = new SynergyRequest();
+            req.Host = userHost;
+            req.Path = PATH_USER_GET_ANON_UID;
+            req.SellId = this.Settings.SellID;
+            req.Uid = null;
+
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("hwId", hwid.ToString());
+            parameters.Add("apiVer", API_VERSION);
+            parameters.Add("eadeviceId", deviceId);
+
+            req.Parameters = parameters;
+
+            new SynergyIntegrator().SendHttpRequest(req, callback, false);
+        }
+
+        /// <summary>
+        /// Takes the settings of the module it serves.
+        /// </summary>
+        public void CopyConfig(BaseModule module)
+        {
+            _settings = module._settings;
         }
     }
 }

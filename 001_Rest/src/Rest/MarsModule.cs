@@ -2,6 +2,7 @@ using SimpleJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Rest;
 
 // Dependency Injection
 
@@ -127,15 +128,16 @@ namespace REST
                 // Retrieve HworderId
                 _hwId = _direction.GetInt("hwId");
 
-                // Missing hosts or hwId fall back to fixed values here rather than failing setup,
-                // as the RIVER module does.
+                // Missing hosts or hwId fall back to set values here rather than failing setup, as
+                // the RIVER module does; a missing host is the director's (the setting
+                // Settings.DirectorHost).
                 if (_userHost == null)
                 {
-                    _userHost = "https://telemetry-int.example";
+                    _userHost = Settings.DirectorHost;
                 }
                 if (_marsHost == null)
                 {
-                    _marsHost = "https://telemetry-int.example";
+                    _marsHost = Settings.DirectorHost;
                 }
                 if (_hwId == 0)
                 {
