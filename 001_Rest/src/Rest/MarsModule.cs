@@ -128,16 +128,15 @@ namespace REST
                 // Retrieve HworderId
                 _hwId = _direction.GetInt("hwId");
 
-                // Missing hosts or hwId fall back to set values here rather than failing setup, as
-                // the RIVER module does; a missing host is the director's (the setting
-                // Settings.DirectorHost).
+                // Missing hosts or hwId fall back to fixed values here rather than failing setup,
+                // as the RIVER module does.
                 if (_userHost == null)
                 {
-                    _userHost = Settings.DirectorHost;
+                    _userHost = "https://telemetry-int.example";
                 }
                 if (_marsHost == null)
                 {
-                    _marsHost = Settings.DirectorHost;
+                    _marsHost = "https://telemetry-int.example";
                 }
                 if (_hwId == 0)
                 {
