@@ -56,6 +56,7 @@ public class RateReminderSmartElements : Elements
 
     void Start()
     {
+        this.Inject();
         RateReminderButtonYes.clickUpCallback += RateReminderButtonYesClicked;
         RateReminderButtonNo.clickUpCallback += RateReminderButtonNoClicked;
         RateReminderButtonLater.clickUpCallback += RateReminderButtonLaterClicked;

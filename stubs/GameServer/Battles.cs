@@ -109,6 +109,8 @@ namespace GameServer
             result.EnemyUnit.AddRange(theirs);
             bool won = Fight(mine, theirs, result);
             result.Outcome = won ? Outcome.WIN : Outcome.LOSE;
+            // A win asks the client for a rating; the client shows it once a session and not again once answered for its version.
+            result.RateThisApp = won;
 
             if (won)
             {

@@ -209,6 +209,30 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void AWonBattlesResultsAskForARatingUntilThePlayerAnswers()
+    {
+        Fresh("main");
+        using (GameServer.Server server = NewServer())
+        {
+            typeof(RateReminderSmartElements).GetField("_rateReminderAlreadyShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            SignIn(server);
+            Tap("BuiPveButtonElement");
+            RunUntil(() => Entered<BattleMapGS>(), 1500);
+            Tap("BMGoButton");
+            RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
+            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
+            Tap("ContinueButton");
+            RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
+            RunUntil(() => Shown<iGUILabel>("RateReminderMessageTitle") != null, 1200, "WholeScreenButton");
+
+            Assert.Equal(LocalizationManager.Instance.Localize("RATE_REMINDER_TITLE"), Shown<iGUILabel>("RateReminderMessageTitle").label.text);
+            Tap("RateReminderButtonLater");
+            Assert.Null(Shown<iGUIButton>("RateReminderButtonYes"));
+            Assert.False(UnityEngine.Object.FindObjectOfType<RateReminderSmartElements>().ShouldShowRateReminderMessage);
+        }
+    }
+
+    [Fact]
     public void AGuildIsReportedFromItsPageOnItsOwnReportPage()
     {
         using (GameServer.Server server = StartAtHome())
