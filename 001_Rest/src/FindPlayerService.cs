@@ -94,6 +94,7 @@ public class FindPlayerService : Service
 			});
 		}
 		opponentsDO.OpponentSquads.GiantUnitId = proto.Squad.GiantUnitId;
+		opponentsDO.OpponentSquads.RelativeDifficulty = proto.Squad.RelativeDifficulty;
 		foreach (Protos.Unit current3 in proto.SquadUnit)
 		{
 			opponentsDO.OpponentUnits.Add(UnitUtil.CreateUnitDO(current3));

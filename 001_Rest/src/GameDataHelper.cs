@@ -133,6 +133,9 @@ public class GameDataHelper
             Domain.RuneDefinitions.RuneDefinitions.Add(runeDefDO.Id, runeDefDO);
         }
         
+        // The nexus maps' definitions, which each nexus event's map status names by its map id.
+        Domain.NexusMapDefinitionCollection.Populate(response.NexusMaps, Domain.UnitDefinitions, Domain.RuneDefinitions);
+
         Domain.BattleEnvironments.BattleEnvironments = new List<BattleEnvironmentDO>();
         foreach(BattleEnvironment battleEnv in response.BattleEnvironments)
         {

@@ -21,8 +21,12 @@ public class PayToContinueService : Service
 
     private void UpdateDomain(Protos.PayToContinueRequest request, Protos.PayToContinueResponse response, byte[] resultBytes)
     {
-        // The reply carries nothing; the caller marks the map as continued, and the potion spent comes
-        // with the next player load.
+        // The reply carries the wallet after the potions were spent; the caller marks the map as continued.
+        if (response.Inventory != null)
+        {
+            PlayerDO.UpdateWalletFromInventory(_domain.Player.Wallet, response.Inventory);
+            _domain.Player.WalletChanged();
+        }
     }
 
     ~PayToContinueService() 

@@ -138,6 +138,11 @@ public class UIView : View
 
     public override bool UIC_Destroy(UIC_Callback callback = null)
     {
+        // The view stops being active as its elements go (the controller's destroyed callback
+        // comes a frame later), so its coroutines that run while it is active stop here; the
+        // overlay that blocked its input while an action ran goes with it.
+        UIC_SetActive(false);
+        HideAsyncBlockInputBO();
         FinishPendingFade();
         if (_elements != null)
         {

@@ -2624,6 +2624,7 @@ public sealed partial class GameSerializer {
         foreach(Protos.GearDef item in obj.GearDefs) { ProtoWriter.WriteFieldHeader(8, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(int item in obj.GearRarityGold) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         foreach(int item in obj.UnitLevelXp) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        foreach(Protos.PveMap item in obj.NexusMaps) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2642,6 +2643,7 @@ public sealed partial class GameSerializer {
                 case 8: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.GearDefs.Add(Read((Protos.GearDef)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 9: ReadRepeated(obj.GearRarityGold, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 10: ReadRepeated(obj.UnitLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMaps.Add(Read((Protos.PveMap)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5302,6 +5304,7 @@ public sealed partial class GameSerializer {
         if(obj.SquadIndex != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.SquadIndex, writer); }
         foreach(string item in obj.RuneId) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
         if(obj.PrestigeRuneUnlocked != false) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.PrestigeRuneUnlocked, writer); }
+        foreach(Protos.Difficulty item in obj.RelativeDifficulty) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32((int)item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5315,6 +5318,7 @@ public sealed partial class GameSerializer {
                 case 3: obj.SquadIndex = reader.ReadInt32(); break;
                 case 4: obj.RuneId.Add(reader.ReadString()); break;
                 case 5: obj.PrestigeRuneUnlocked = reader.ReadBoolean(); break;
+                case 6: ReadRepeated(obj.RelativeDifficulty, WireType.Variant, r => (Protos.Difficulty)r.ReadInt32(), reader); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

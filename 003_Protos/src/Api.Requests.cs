@@ -225,6 +225,17 @@ namespace Protos
 			get { return _prestigeRuneUnlocked; }
 			set { _prestigeRuneUnlocked = value; }
 		}
+		/// <summary>
+		/// A matched opponent's squad: how hard it is for each of the player's squads, by squad
+		/// index (SquadDO.RelativeDifficulty, which the matchmaking screen reads); no other message
+		/// carries it.
+		/// </summary>
+		private readonly global::System.Collections.Generic.List<Protos.Difficulty> _relativeDifficulty = new global::System.Collections.Generic.List<Protos.Difficulty>();
+		[global::ProtoBuf.ProtoMember(6, Name=@"relative_difficulty", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+		public global::System.Collections.Generic.List<Protos.Difficulty> RelativeDifficulty
+		{
+			get { return _relativeDifficulty; }
+		}
 
 		private global::ProtoBuf.IExtension extensionObject;
 		global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)

@@ -2953,6 +2953,14 @@ namespace Protos {
 			get { return _unitLevelXp; }
 		}
 
+		// The nexus maps' definitions (MapDefinitionCollectionDO, the domain's NexusMapDefinitionCollection
+		// that each nexus map status names by its map id): no other reply carries them.
+		private readonly List<PveMap> _nexusMaps = new List<PveMap>();
+		[ProtoMember(11, Name=@"nexus_maps", DataFormat = DataFormat.Default)]
+		public List<PveMap> NexusMaps {
+			get { return _nexusMaps; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

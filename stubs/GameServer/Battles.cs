@@ -11,6 +11,8 @@ namespace GameServer
     public sealed partial class Rpcs
     {
         private const int MAX_ACTIONS = 200;
+        /// <summary>The wallet id of revive potions (the client's CurrencyEnum.Revive_Potion).</summary>
+        private const int REVIVE_POTIONS = 13;
         private readonly List<BattleRecord> _history = new List<BattleRecord>();
         private readonly Dictionary<string, BattleReplay> _replays = new Dictionary<string, BattleReplay>();
         /// <summary>The opponent matchmaking last sent: the one a PvP battle without a target fights.</summary>
@@ -29,15 +31,25 @@ namespace GameServer
                 {
                     throw new RpcException(404, "INVALID_DATA no opponent");
                 }
-                Node node = Map(r.MapId).Node.FirstOrDefault(n => n.Step == r.Step);
+                Node node = string.IsNullOrEmpty(r.EventId) ? Map(r.MapId).Node.FirstOrDefault(n => n.Step == r.Step) : NexusNode(r.MapId, r.Step);
                 if (node == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no node " + r.Step);
                 }
                 MatchMakingResponse match = Match(new MatchMakingRequest { EnemyPlayerId = NodeOpponent(r.Step).Id });
                 match.Player = ProtoBuf.Serializer.DeepClone(match.Player);
-                PVEAward award = node.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
+                int wins = string.IsNullOrEmpty(r.EventId) ? node.Wins : NexusNodeStatus(NexusMap(r.EventId, r.MapId), r.Step).Wins;
+                PVEAward award = wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
                 match.Player.GuaranteedAward = award == null ? null : award.InventoryDelta;
+                // How hard the node's squad is for each of the player's squads (by squad index).
+                match.Player.Squad = match.Player.Squad ?? new Squad();
+                match.Player.Squad.RelativeDifficulty.Clear();
+                for (int index = 0; index <= Player.Squad.Select(s => s.SquadIndex).DefaultIfEmpty(0).Max(); index++)
+                {
+                    Squad squad = Player.Squad.FirstOrDefault(s => s.SquadIndex == index);
+                    List<Unit> units = squad == null ? new List<Unit>() : squad.Cell.Select(c => Player.Unit.FirstOrDefault(u => u.Id == c.UnitId)).Where(u => u != null).ToList();
+                    match.Player.Squad.RelativeDifficulty.Add(Difficulty(units, match.Player.SquadUnit));
+                }
                 return new PVESquadResponse { MatchMaking = match };
             });
             On<BattleHistoryRequest, BattleHistoryResponse>("BattleRpc", "GetHistory", r =>
@@ -58,17 +70,158 @@ namespace GameServer
             });
             On<ResetMapProgressRequest, ResetMapProgressResponse>("BattleRpc", "ResetMapProgress", r =>
             {
+                // A nexus map (quit): its run starts again from the first node, its held rewards lost.
+                if (!string.IsNullOrEmpty(r.EventId))
+                {
+                    ResetNexusMap(NexusMap(r.EventId, r.MapId));
+                    return new ResetMapProgressResponse();
+                }
                 MapStatus map = Map(r.MapId);
                 map.CurrentStep = 1;
                 map.Completed = false;
                 return new ResetMapProgressResponse();
             });
+            // A nexus map lost at a node that costs potions is revived for that cost.
             On<PayToContinueRequest, PayToContinueResponse>("BattleRpc", "PayToContinue", r =>
             {
-                Map(r.MapId);
-                Pay(POTIONS, 1);
-                return new PayToContinueResponse();
+                NexusMapStatus map = NexusMap(r.EventId, r.MapId);
+                if (!map.Reset)
+                {
+                    throw new RpcException(400, "INVALID_DATA nexus map " + r.MapId + " needs no revive");
+                }
+                Pay(REVIVE_POTIONS, NexusNode(r.MapId, map.MapStep).PotionCost);
+                map.Reset = false;
+                return new PayToContinueResponse { Inventory = Player.Inventory };
             });
+        }
+
+        private NexusMapStatus NexusMap(string eventId, string mapId)
+        {
+            NexusMapEvent nexusEvent = Player.NexusMapEvent.FirstOrDefault(e => e.Id == eventId);
+            NexusMapStatus map = nexusEvent == null ? null : nexusEvent.NexusMapStatus.FirstOrDefault(m => m.MapId == mapId);
+            if (map == null)
+            {
+                throw new RpcException(400, "INVALID_DATA no nexus map " + eventId + "/" + mapId);
+            }
+            return map;
+        }
+
+        /// <summary>A node of a nexus map's definition (the game data's nexus maps).</summary>
+        private Node NexusNode(string mapId, int step)
+        {
+            PveMap map = State.GameData.NexusMaps.FirstOrDefault(m => m.Id == mapId);
+            Node node = map == null ? null : map.Node.FirstOrDefault(n => n.Step == step);
+            if (node == null)
+            {
+                throw new RpcException(400, "INVALID_DATA no nexus node " + mapId + "/" + step);
+            }
+            return node;
+        }
+
+        private static NexusNodeStatus NexusNodeStatus(NexusMapStatus map, int step)
+        {
+            NexusNodeStatus node = map.NexusNodeStatus.FirstOrDefault(n => n.NodeStep == step);
+            if (node == null)
+            {
+                node = new NexusNodeStatus { NodeStep = step };
+                map.NexusNodeStatus.Add(node);
+            }
+            return node;
+        }
+
+        /// <summary>A nexus map's run ends (quit or completed): back to the first node, the best wins kept.</summary>
+        private static void ResetNexusMap(NexusMapStatus map)
+        {
+            map.MapStep = 1;
+            map.Committed = false;
+            map.Reset = false;
+            map.DelayedRewards = null;
+            foreach (NexusNodeStatus node in map.NexusNodeStatus)
+            {
+                node.PreviousWins = Math.Max(node.PreviousWins, node.Wins);
+                node.Wins = 0;
+                node.Losses = 0;
+            }
+        }
+
+        /// <summary>
+        /// A nexus node's battle: the first commits the map (a run of a run-gated event); a win
+        /// holds the node's award back on the map and moves to the next node, and the last node's
+        /// win pays out all that was held and ends the run; a loss at a node that costs potions
+        /// leaves the map to be revived or quit.
+        /// </summary>
+        private void NexusBattle(BattleRequest request, BattleResult result)
+        {
+            NexusMapEvent nexusEvent = Player.NexusMapEvent.First(e => e.Id == request.EventId);
+            NexusMapStatus map = NexusMap(request.EventId, request.TargetId);
+            Node node = NexusNode(request.TargetId, request.PveNodeStep);
+            if (request.PveNodeStep != map.MapStep || map.Reset)
+            {
+                throw new RpcException(400, "INVALID_DATA nexus node " + request.PveNodeStep + " is not open");
+            }
+            if (!map.Committed)
+            {
+                map.Committed = true;
+                if (nexusEvent.MaximumRuns > 0)
+                {
+                    nexusEvent.RemainingAvailableRuns--;
+                }
+            }
+            NexusNodeStatus status = NexusNodeStatus(map, node.Step);
+            if (result.Outcome != Outcome.WIN)
+            {
+                status.Losses++;
+                map.Reset = node.PotionCost > 0;
+                return;
+            }
+            PVEAward award = status.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
+            status.Wins++;
+            GainXp(award == null ? 10 : award.XpGain);
+            map.DelayedRewards = map.DelayedRewards ?? new InventoryDelta { Delayed = true };
+            if (award != null && award.InventoryDelta != null)
+            {
+                foreach (InventoryItem item in award.InventoryDelta.Item)
+                {
+                    InventoryItem held = map.DelayedRewards.Item.FirstOrDefault(i => i.Id == item.Id);
+                    if (held == null)
+                    {
+                        map.DelayedRewards.Item.Add(new InventoryItem { Id = item.Id, Quantity = item.Quantity });
+                    }
+                    else
+                    {
+                        held.Quantity += item.Quantity;
+                    }
+                }
+            }
+            int lastStep = State.GameData.NexusMaps.First(m => m.Id == request.TargetId).Node.Max(n => n.Step);
+            if (node.Step < lastStep)
+            {
+                var delta = ProtoBuf.Serializer.DeepClone(award == null || award.InventoryDelta == null ? new InventoryDelta() : award.InventoryDelta);
+                delta.Delayed = true;
+                result.BattleAward.Add(delta);
+                map.MapStep++;
+                return;
+            }
+            // The last node: all that was held comes now (the client holds it until the map screen closes).
+            foreach (InventoryItem item in map.DelayedRewards.Item)
+            {
+                SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
+            }
+            result.BattleAward.Add(map.DelayedRewards);
+            result.AwardDelayedLoot = true;
+            map.Completions++;
+            ResetNexusMap(map);
+        }
+
+        /// <summary>
+        /// A squad's strength is its total power times its total health; an enemy a fifth or more
+        /// weaker is easy, a fifth or more stronger hard.
+        /// </summary>
+        private static Difficulty Difficulty(List<Unit> mine, List<Unit> theirs)
+        {
+            double own = (double)mine.Sum(u => u.Power) * mine.Sum(u => u.Health);
+            double enemy = (double)theirs.Sum(u => u.Power) * theirs.Sum(u => u.Health);
+            return enemy * 1.2 <= own ? Protos.Difficulty.EASY : enemy >= own * 1.2 ? Protos.Difficulty.HARD : Protos.Difficulty.MEDIUM;
         }
 
         /// <summary>The enemy squad of a PvE node: the seed's opponents in turn, by the node's step.</summary>
@@ -110,7 +263,11 @@ namespace GameServer
             bool won = Fight(mine, theirs, result);
             result.Outcome = won ? Outcome.WIN : Outcome.LOSE;
 
-            if (won)
+            if (pve && !string.IsNullOrEmpty(request.EventId))
+            {
+                NexusBattle(request, result);
+            }
+            else if (won)
             {
                 int xp = 10;
                 if (pve)
