@@ -5,8 +5,9 @@ public enum BattleMode
 {
     NONE,
     PVE,
-    PVE_EVENT,
     PVE_NEXUS,
+    /// <summary>A PvE battle of an event (DoPVEService's name for it): a nexus battle.</summary>
+    PVE_EVENT = PVE_NEXUS,
     PVP,
     PVP_EVENT,
     REPLAY

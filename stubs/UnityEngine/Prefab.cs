@@ -26,6 +26,15 @@ namespace UnityEngine
 		// grows as needed). A vector is written "x y z", a rect "x y w h"; under an engine component
 		// (Transform, BoxCollider, ...) the names are its properties, and a line "GameObject" takes
 		// the object's own (its layer, by the layer's name).
+		// A serializable class is made as the engine makes it: without running a constructor when
+		// it has no parameterless one.
+		static object New(Type t)
+		{
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
+
 		internal static GameObject Load(string file, string name)
 		{
 			GameObject root;
@@ -117,13 +126,28 @@ namespace UnityEngine
 						Array.Copy(items, grown, items.Length);
 						items = grown;
 					}
-					item = items.GetValue(index) ?? Activator.CreateInstance(et, true);
+					item = items.GetValue(index) ?? New(et);
 					items.SetValue(item, index);
+					hf.SetValue(c, items);
+				}
+				else if (hf.FieldType.IsGenericType && typeof(System.Collections.IList).IsAssignableFrom(hf.FieldType))
+				{
+					// A list field is written as an array is (the engine serializes both alike).
+					Type et = hf.FieldType.GetGenericArguments()[0];
+					System.Collections.IList items = (System.Collections.IList)hf.GetValue(c) ?? (System.Collections.IList)Activator.CreateInstance(hf.FieldType);
+					int index = int.Parse(rest.Substring(0, rest.IndexOf('.')), CultureInfo.InvariantCulture);
+					rest = rest.Substring(rest.IndexOf('.') + 1);
+					while (items.Count <= index)
+					{
+						items.Add(null);
+					}
+					item = items[index] ?? New(et);
+					items[index] = item;
 					hf.SetValue(c, items);
 				}
 				else
 				{
-					item = hf.GetValue(c) ?? Activator.CreateInstance(hf.FieldType, true);
+					item = hf.GetValue(c) ?? New(hf.FieldType);
 					hf.SetValue(c, item);
 				}
 				SetField(root, item, rest, value, file, references);
