@@ -71,6 +71,8 @@ public class BattleTests {
             RunUntil(() => In<BattleResultsPopupGS>() && Shown<iGUIButton>("newBattleButton") != null, 900);
             Assert.Equal(trophies + 12, domain.Player.Trophies);
             Assert.Equal((trophies + 12).ToString(), Shown<iGUILabel>("TrophyQuantityLabel").label.text);
+            // The title fits between the ally button and its mirror, untrimmed.
+            Assert.Equal("Victory over Warden Captain!", Shown<iGUILabel>("battleResultsTitle").label.text);
         }
     }
 

@@ -108,6 +108,52 @@ public class EventsTests
         }
     }
 
+    [Fact]
+    public void AnUnlockedNexusMapsBattlesHoldTheirLootUntilTheLastNodeIsWonAndTheRewardsAreCelebrated()
+    {
+        Fresh("events");
+        using (Play.StartToMainScreen(NewServer(), firstScene: true))
+        {
+            GoHome("BuiLeaderboardButtonElement");
+            Tap("BuiPveButtonElement");
+            RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
+            Tap("_unlockEventButton");
+            RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
+            Tap("ConfirmButtonYes");
+            RunUntil(() => Shown<iGUIButton>("_enter") != null);
+            Tap("_enter");
+            Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
+            RunUntil(() => mapEnter() != null, 600);
+            Play.Tap(mapEnter());
+            RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            NexusMapDO map = domain.NexusMapEventCollection.FindNexusMap("nexus-1", "nexus-map-1");
+            Assert.Equal(2, map.NodeCount);
+            Assert.Equal("The Outer Wall", Shown<iGUILabel>("NodeTitleLabel").label.text);
+            int gold = domain.Player.Wallet[4];
+            for (int node = 1; node <= 2; node++)
+            {
+                Tap("EnterButton");
+                RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
+                RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
+                Tap("ContinueButton");
+                RunUntil(() => Shown<iGUIButton>("pveContinueButton") != null, 900);
+                Assert.Equal("Victory!", Shown<iGUILabel>("battleResultsTitle").label.text);
+                // The node's gold is held on the map, not paid.
+                Assert.Equal(gold, domain.Player.Wallet[4]);
+                Tap("pveContinueButton");
+                RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
+                Assert.True(map.Committed);
+            }
+
+            RunUntil(() => Shown<iGUIRoot>("ui.NexusRewardCelebrationPopupV") != null, 3000);
+            Assert.NotNull(Shown<iGUIButton>("ReturnToPVEHubButton"));
+            // The last win pays out the 80 and 120 gold held.
+            Assert.Equal(gold + 200, domain.Player.Wallet[4]);
+        }
+    }
+
     static NexusMapEventDO NexusEvent(long start, long end, int timeLimit, int maximumRuns, long lastUnlocked = 0, int remainingRuns = 0)
     {
         return new NexusMapEventDO(new NexusMapEvent
