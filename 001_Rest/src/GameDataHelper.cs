@@ -57,6 +57,7 @@ public class GameDataHelper
                 BasePrefab      = unitDef.BasePrefab,
                 NumGearSlots    = unitDef.NumGearSlots,
                 EvoUpgradeId    = unitDef.EvoUpgradeId,
+                HasPrestigeSlot = unitDef.HasPrestigeSlot,
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.
@@ -114,6 +115,9 @@ public class GameDataHelper
             };
         }
         Domain.GearRarityGoldValues = response.GearRarityGold.ToArray();
+        // What a unit's prestige gear slot (by its rarity) and a squad's prestige rune slot cost in gems.
+        Domain.PrestigeGearSlotGemCost = response.PrestigeGearSlotGemCost.ToArray();
+        Domain.PrestigeRuneUnlockCost = response.PrestigeRuneUnlockCost;
 
         Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
         foreach (RuneDef runeDef in response.Runes)

@@ -2625,6 +2625,8 @@ public sealed partial class GameSerializer {
         foreach(int item in obj.GearRarityGold) { ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         foreach(int item in obj.UnitLevelXp) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         foreach(Protos.PveMap item in obj.NexusMaps) { ProtoWriter.WriteFieldHeader(11, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(int item in obj.PrestigeGearSlotGemCost) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
+        if(obj.PrestigeRuneUnlockCost != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PrestigeRuneUnlockCost, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2644,6 +2646,8 @@ public sealed partial class GameSerializer {
                 case 9: ReadRepeated(obj.GearRarityGold, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 10: ReadRepeated(obj.UnitLevelXp, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 11: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.NexusMaps.Add(Read((Protos.PveMap)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 12: ReadRepeated(obj.PrestigeGearSlotGemCost, WireType.Variant, r => r.ReadInt32(), reader); break;
+                case 13: obj.PrestigeRuneUnlockCost = reader.ReadInt32(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -5787,6 +5791,7 @@ public sealed partial class GameSerializer {
         if(obj.BasePrefab != null && obj.BasePrefab != "") { ProtoWriter.WriteFieldHeader(22, WireType.String, writer); ProtoWriter.WriteString(obj.BasePrefab, writer); }
         if(obj.NumGearSlots != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumGearSlots, writer); }
         if(obj.EvoUpgradeId != null && obj.EvoUpgradeId != "") { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); ProtoWriter.WriteString(obj.EvoUpgradeId, writer); }
+        if(obj.HasPrestigeSlot != false) { ProtoWriter.WriteFieldHeader(25, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HasPrestigeSlot, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5819,6 +5824,7 @@ public sealed partial class GameSerializer {
                 case 22: obj.BasePrefab = reader.ReadString(); break;
                 case 23: obj.NumGearSlots = reader.ReadInt32(); break;
                 case 24: obj.EvoUpgradeId = reader.ReadString(); break;
+                case 25: obj.HasPrestigeSlot = reader.ReadBoolean(); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

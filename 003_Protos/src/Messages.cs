@@ -2961,6 +2961,22 @@ namespace Protos {
 			get { return _nexusMaps; }
 		}
 
+		// The gems a unit's prestige gear slot costs by the unit's rarity (rarity 1 first), and a squad's
+		// prestige rune slot (Domain.PrestigeGearSlotGemCost, PrestigeRuneUnlockCost): no other reply carries them.
+		private readonly List<int> _prestigeGearSlotGemCost = new List<int>();
+		[ProtoMember(12, Name=@"prestige_gear_slot_gem_cost", DataFormat = DataFormat.TwosComplement)]
+		public List<int> PrestigeGearSlotGemCost {
+			get { return _prestigeGearSlotGemCost; }
+		}
+
+		private int _prestigeRuneUnlockCost;
+		[ProtoMember(13, IsRequired=false, Name=@"prestige_rune_unlock_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PrestigeRuneUnlockCost {
+			get { return _prestigeRuneUnlockCost; }
+			set { _prestigeRuneUnlockCost = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -7621,6 +7637,15 @@ namespace Protos {
 		public string EvoUpgradeId {
 			get { return _evoUpgradeId; }
 			set { _evoUpgradeId = value; }
+		}
+
+		// Whether a unit of this type has a prestige gear slot, bought with gems (UnitDefinitionDO.HasPrestigeSlot): no other reply carries it.
+		private bool _hasPrestigeSlot;
+		[ProtoMember(25, IsRequired=false, Name=@"has_prestige_slot", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool HasPrestigeSlot {
+			get { return _hasPrestigeSlot; }
+			set { _hasPrestigeSlot = value; }
 		}
 
 		private IExtension extensionObject;

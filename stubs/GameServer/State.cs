@@ -35,7 +35,6 @@ namespace GameServer
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
-        public int PrestigeSlotGemCost { get; set; } = 50;
         public int AllyMaxSize { get; set; } = 30;
         /// <summary>Other players who ask to join a guild the player creates: they join an open one, apply to an application-only one.</summary>
         public List<GuildPendingJoinRequest> GuildApplicants { get; set; } = new List<GuildPendingJoinRequest>();

@@ -360,16 +360,25 @@ namespace GameServer
             On<BuyPrestigeSlotRequest, BuyPrestigeSlotResponse>("StoreRpc", "BuyPrestigeSlot", r =>
             {
                 Unit unit = MyUnit(r.UnitId);
-                if (Wallet(GEMS) < State.PrestigeSlotGemCost)
+                UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == unit.DefinitionId);
+                if (def == null || !def.HasPrestigeSlot || def.Rarity < 1 || def.Rarity > State.GameData.PrestigeGearSlotGemCost.Count)
+                {
+                    throw new RpcException(400, "INVALID_DATA unit " + r.UnitId + " has no prestige slot");
+                }
+                // The slot costs the gems of the unit's rarity (the game data's table, rarity 1 first).
+                int cost = State.GameData.PrestigeGearSlotGemCost[def.Rarity - 1];
+                if (Wallet(GEMS) < cost)
                 {
                     return new BuyPrestigeSlotResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_NOT_ENOUGH_FUNDS, Unit = unit };
                 }
-                Pay(GEMS, State.PrestigeSlotGemCost);
-                return new BuyPrestigeSlotResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost, Unit = unit };
+                Pay(GEMS, cost);
+                unit.PrestigeGearUnlocked = true;
+                return new BuyPrestigeSlotResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = cost, Unit = unit };
             });
             On<BuySquadPrestigeRuneRequest, BuySquadPrestigeRuneResponse>("StoreRpc", "BuySquadPrestigeRune", r =>
             {
-                if (Wallet(GEMS) < State.PrestigeSlotGemCost)
+                int cost = State.GameData.PrestigeRuneUnlockCost;
+                if (Wallet(GEMS) < cost)
                 {
                     return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_NOT_ENOUGH_FUNDS };
                 }
@@ -378,9 +387,9 @@ namespace GameServer
                 {
                     throw new RpcException(400, "INVALID_DATA no squad " + r.SquadIndex);
                 }
-                Pay(GEMS, State.PrestigeSlotGemCost);
+                Pay(GEMS, cost);
                 squad.PrestigeRuneUnlocked = true;
-                return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = State.PrestigeSlotGemCost };
+                return new BuySquadPrestigeRuneResponse { ResponseCode = PrestigeSlotCode.PRESTIGE_SLOT_SUCCESS, GemCost = cost };
             });
         }
 
