@@ -283,23 +283,8 @@ public class UnitsTests
     {
         using (GameServer.Server server = StartAtTheSquadScreen())
         {
-            RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Any(e => e.UnitId == "u-3"), 300);
-            iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == "u-3").UnitButton;
-            Rect rect = portrait.getAbsoluteRect();
-            Vector2 at = new Vector2(rect.center.x, Screen.height - rect.center.y);
-            Input.SetTouch(at, true);
-            portrait.triggerEvent("ClickDown");
-            // The finger is held while the unit's model loads.
-            RunUntil(() => false, 200);
-            Input.SetTouch(at, false);
-            portrait.triggerEvent("ClickUp");
-            portrait.triggerEvent("Click");
-            FrameLoop.RunFrames(2);
-
-            // iGUI draws an active root's enabled items whatever their own objects' active flags.
-            Func<string, iGUIButton> clickHandlerIn = parent => UnityEngine.Object.FindObjectsOfType<iGUIButton>(true).FirstOrDefault(b => b.gameObject.name == "ClickHandler"
-                && b.GetComponentsInParent<iGUIRoot>(true).Any(r => r.gameObject.activeInHierarchy) && b.GetComponentsInParent<iGUIElement>(true).All(p => p.enabled)
-                && b.GetComponentsInParent<iGUIElement>(true).Any(p => p.gameObject.name == parent));
+            PressUnit("u-3");
+            Func<string, iGUIButton> clickHandlerIn = ClickHandlerIn;
             RunUntil(() => clickHandlerIn("GearSlotContainer1") != null);
             Assert.NotNull(clickHandlerIn("GearSlotContainer1"));
             clickHandlerIn("GearSlotContainer1").triggerEvent("click");
@@ -316,6 +301,166 @@ public class UnitsTests
             Protos.Unit unit = server.State.Player.Unit.First(u => u.Id == "u-3");
             Assert.Equal(domain.Roster.GetUnitByUuid("u-3").GearSlots[0].DefinitionId, unit.GearSlot[0].GearDefId);
             Assert.DoesNotContain(server.State.Player.Gear, g => g.GearDefId == unit.GearSlot[0].GearDefId);
+        }
+    }
+
+    // Presses a roster unit's portrait on the squad screen (the finger held while its model loads): its details show.
+    static void PressUnit(string unitId)
+    {
+        RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Any(e => e.UnitId == unitId), 300);
+        iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == unitId).UnitButton;
+        Rect rect = portrait.getAbsoluteRect();
+        Vector2 at = new Vector2(rect.center.x, Screen.height - rect.center.y);
+        Input.SetTouch(at, true);
+        portrait.triggerEvent("ClickDown");
+        RunUntil(() => false, 200);
+        Input.SetTouch(at, false);
+        portrait.triggerEvent("ClickUp");
+        portrait.triggerEvent("Click");
+        FrameLoop.RunFrames(2);
+    }
+
+    // The shown click handler under the element of that name (iGUI draws an active root's enabled
+    // items whatever their own objects' active flags).
+    static iGUIButton ClickHandlerIn(string parent)
+    {
+        return UnityEngine.Object.FindObjectsOfType<iGUIButton>(true).FirstOrDefault(b => b.gameObject.name == "ClickHandler"
+            && b.GetComponentsInParent<iGUIRoot>(true).Any(r => r.gameObject.activeInHierarchy) && b.GetComponentsInParent<iGUIElement>(true).All(p => p.enabled)
+            && b.GetComponentsInParent<iGUIElement>(true).Any(p => p.gameObject.name == parent));
+    }
+
+    /// <summary>
+    /// From the start: the Archer, whose three gear slots hold gear, is evolved with the player's
+    /// tome from its tome slot into the definition it evolves into, on the server and in the domain.
+    /// </summary>
+    [Fact]
+    public void AUnitWhoseGearSlotsAreFullEvolvesWithATome()
+    {
+        using (GameServer.Server server = StartAtTheSquadScreen())
+        {
+            PressUnit("u-2");
+            RunUntil(() => ClickHandlerIn("TomeSlotContainer") != null);
+            ClickHandlerIn("TomeSlotContainer").triggerEvent("click");
+            FrameLoop.RunFrames(10);
+            Tap("AscendOkButton");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-2").UnitDef.Id == 9, 600);
+
+            Assert.Equal("Archer Ascendant", domain.Roster.GetUnitByUuid("u-2").UnitDef.DefaultName);
+            Assert.Equal(0, domain.Player.Wallet[PlayerDO.ASCENSION_ITEM_CURRENCY_TYPE]);
+            Assert.Equal(9, server.State.Player.Unit.First(u => u.Id == "u-2").DefinitionId);
+        }
+    }
+
+    /// <summary>
+    /// From the start: the Footman's locked prestige gear slot is bought for the gems of its rarity
+    /// and opens.
+    /// </summary>
+    [Fact]
+    public void AUnitsPrestigeGearSlotIsBoughtForGems()
+    {
+        using (GameServer.Server server = StartAtTheSquadScreen())
+        {
+            Domain domain = Injector.Instance.Get<Domain>();
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
+            PressUnit("u-1");
+            RunUntil(() => ClickHandlerIn("PrestigeGearSlotContainer1") != null);
+            ClickHandlerIn("PrestigeGearSlotContainer1").triggerEvent("click");
+            FrameLoop.RunFrames(10);
+            Tap("ConfirmGemSpendConfirmButton");
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-1").PrestigeGearUnlocked, 600);
+
+            Assert.True(domain.Roster.GetUnitByUuid("u-1").PrestigeGearUnlocked);
+            Assert.Equal(gems - domain.PrestigeGearSlotGemCost[0], domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
+            Assert.True(server.State.Player.Unit.First(u => u.Id == "u-1").PrestigeGearUnlocked);
+        }
+    }
+
+    /// <summary>
+    /// From the start: in the runes popup's craft mode a rune dragged onto the first slot brings
+    /// its twin; crafting the pair makes one rune of the definition they craft to.
+    /// </summary>
+    [Fact]
+    public void TwoRunesOfADefinitionAreCraftedIntoTheRuneItCraftsTo()
+    {
+        using (GameServer.Server server = StartAtTheSquadScreen())
+        {
+            Tap("RunesButton");
+            RunUntil(() => Shown<iGUIButton>("RunesScreen_InactiveCraftModeButton") != null, 600);
+            Tap("RunesScreen_InactiveCraftModeButton");
+            FrameLoop.RunFrames(5);
+            iGUIButton rune = Shown<iGUIButton>("RuneButton");
+            Rect from = rune.getAbsoluteRect(), to = Shown<iGUIContainer>("RunesScreen_ActiveRuneDropLocation1").getAbsoluteRect();
+            Input.SetTouch(new Vector2(from.center.x, Screen.height - from.center.y), true);
+            rune.triggerEvent("ClickDown");
+            for (int step = 1; step <= 4; step++)
+            {
+                FrameLoop.RunFrame();
+                Vector2 at = Vector2.Lerp(from.center, to.center, step / 4f);
+                Input.SetTouch(new Vector2(at.x, Screen.height - at.y), true);
+            }
+            FrameLoop.RunFrame();
+            Input.SetTouch(new Vector2(to.center.x, Screen.height - to.center.y), false);
+            FrameLoop.RunFrames(5);
+            Tap("RunesScreen_CraftButton");
+            FrameLoop.RunFrames(5);
+            Tap("RunesScreen_ConfirmationCraftButton");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Runes.Runes.Any(r => r.DefinitionId == "rune-2"), 600);
+
+            Assert.Equal(new[] { "rune-2" }, domain.Runes.Runes.Select(r => r.DefinitionId));
+            Assert.Equal(new[] { "rune-2" }, server.State.Player.Rune.Select(r => r.RuneDefId));
+            Assert.NotNull(Shown<iGUIContainer>("RunesScreen_SinglePostCraftContainer"));
+        }
+    }
+
+    /// <summary>
+    /// From the start: the store's rune pack and gear pack deal what the seed says they hold, shown
+    /// by the rune reveal and the gear reveal.
+    /// </summary>
+    [Fact]
+    public void TheStoresRuneAndGearPacksShowTheirReveals()
+    {
+        using (GameServer.Server server = StartAtTheMainScreen())
+        {
+            Domain domain = Injector.Instance.Get<Domain>();
+            foreach (string pack in new[] { "rune-pack", "gear-pack" })
+            {
+                UIC.ShowView<StoreTabsPopupView>(new System.Collections.Hashtable { { StoreTabsPopupView.OPEN_TAB_KEY, StoreTabsPopupView.STORE_CATEGORY_ITEMS } });
+                RunUntil(() => UnityEngine.Object.FindObjectsOfType<PackSmartElements>().Any(p => p.PackId == pack && p.PackButton.enabled), 600);
+                UnityEngine.Object.FindObjectsOfType<PackSmartElements>().First(p => p.PackId == pack).PackButton.triggerEvent("click");
+                if (pack == "rune-pack")
+                {
+                    RunUntil(() => Shown<RuneRevealPopupElements>(), 600);
+                    Assert.True(Shown<RuneRevealPopupElements>());
+                    Assert.Equal("rune-1", domain.PackContents.Runes.Single().DefinitionId);
+                    Tap("DoneNextButton");
+                    FrameLoop.RunFrames(30);
+                }
+            }
+            RunUntil(() => Shown<GearRevealPopupElements>(), 600);
+
+            Assert.True(Shown<GearRevealPopupElements>());
+            Assert.Equal("gear-3", domain.PackContents.Gear.Single().DefinitionId);
+            Assert.Contains(server.State.Player.Gear, g => g.GearId == domain.PackContents.Gear.Single().Id);
+        }
+    }
+
+    /// <summary>
+    /// A development build's debug options: the squad level-up raises every unit a level.
+    /// </summary>
+    [Fact]
+    public void TheDebugOptionsLevelUpRaisesEveryUnitALevel()
+    {
+        using (StartAtTheMainScreen())
+        {
+            StateController.Instance.EnterState<DebugOptionsScreenState>();
+            RunUntil(() => Shown<iGUIButton>("LevelUpButton") != null);
+            Tap("LevelUpButton");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-1").Level == 2, 600);
+
+            Assert.All(domain.Roster.Units, u => Assert.Equal(2, u.Level));
         }
     }
 
