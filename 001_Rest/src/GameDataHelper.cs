@@ -56,6 +56,8 @@ public class GameDataHelper
                 FactionPrefab   = unitDef.FactionPrefab,
                 BasePrefab      = unitDef.BasePrefab,
                 NumGearSlots    = unitDef.NumGearSlots,
+                EvoUpgradeId    = unitDef.EvoUpgradeId,
+                HasPrestigeSlot = unitDef.HasPrestigeSlot,
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.
@@ -113,6 +115,9 @@ public class GameDataHelper
             };
         }
         Domain.GearRarityGoldValues = response.GearRarityGold.ToArray();
+        // What a unit's prestige gear slot (by its rarity) and a squad's prestige rune slot cost in gems.
+        Domain.PrestigeGearSlotGemCost = response.PrestigeGearSlotGemCost.ToArray();
+        Domain.PrestigeRuneUnlockCost = response.PrestigeRuneUnlockCost;
 
         // The pack voucher definitions.
         Domain.PackVoucherDefinitions.PackVoucherDefinitions = new List<PackVoucherDefinitionDO>();
@@ -142,12 +147,16 @@ public class GameDataHelper
                 BuffTypeIcon = runeDef.BuffTypeIcon,
                 ThumbImage = runeDef.ThumbImage,
                 Prefab  = runeDef.Prefab,
-                Rarity  = runeDef.Rarity
+                Rarity  = runeDef.Rarity,
+                CraftTo = runeDef.CraftTo
             };
             // A repeated rune Id throws here in the same way.
             Domain.RuneDefinitions.RuneDefinitions.Add(runeDefDO.Id, runeDefDO);
         }
         
+        // The nexus maps' definitions, which each nexus event's map status names by its map id.
+        Domain.NexusMapDefinitionCollection.Populate(response.NexusMaps, Domain.UnitDefinitions, Domain.RuneDefinitions);
+
         Domain.BattleEnvironments.BattleEnvironments = new List<BattleEnvironmentDO>();
         foreach(BattleEnvironment battleEnv in response.BattleEnvironments)
         {

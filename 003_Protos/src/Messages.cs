@@ -2953,9 +2953,33 @@ namespace Protos {
 			get { return _unitLevelXp; }
 		}
 
+		// The nexus maps' definitions (MapDefinitionCollectionDO, the domain's NexusMapDefinitionCollection
+		// that each nexus map status names by its map id): no other reply carries them.
+		private readonly List<PveMap> _nexusMaps = new List<PveMap>();
+		[ProtoMember(11, Name=@"nexus_maps", DataFormat = DataFormat.Default)]
+		public List<PveMap> NexusMaps {
+			get { return _nexusMaps; }
+		}
+
+		// The gems a unit's prestige gear slot costs by the unit's rarity (rarity 1 first), and a squad's
+		// prestige rune slot (Domain.PrestigeGearSlotGemCost, PrestigeRuneUnlockCost): no other reply carries them.
+		private readonly List<int> _prestigeGearSlotGemCost = new List<int>();
+		[ProtoMember(12, Name=@"prestige_gear_slot_gem_cost", DataFormat = DataFormat.TwosComplement)]
+		public List<int> PrestigeGearSlotGemCost {
+			get { return _prestigeGearSlotGemCost; }
+		}
+
+		private int _prestigeRuneUnlockCost;
+		[ProtoMember(13, IsRequired=false, Name=@"prestige_rune_unlock_cost", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int PrestigeRuneUnlockCost {
+			get { return _prestigeRuneUnlockCost; }
+			set { _prestigeRuneUnlockCost = value; }
+		}
+
 		// The pack voucher definitions (PackVoucherDefinitionDO): no other reply carries them.
 		private readonly List<Voucher> _vouchers = new List<Voucher>();
-		[ProtoMember(11, Name=@"vouchers", DataFormat = DataFormat.Default)]
+		[ProtoMember(14, Name=@"vouchers", DataFormat = DataFormat.Default)]
 		public List<Voucher> Vouchers {
 			get { return _vouchers; }
 		}
@@ -7257,6 +7281,15 @@ namespace Protos {
 			set { _rarity = value; }
 		}
 
+		// The id of the rune definition two runes of this type are crafted into (RuneDefinitionDO.CraftTo): no other reply carries it.
+		private string _craftTo = "";
+		[ProtoMember(10, IsRequired=false, Name=@"craft_to", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string CraftTo {
+			get { return _craftTo; }
+			set { _craftTo = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -7602,6 +7635,24 @@ namespace Protos {
 		public int NumGearSlots {
 			get { return _numGearSlots; }
 			set { _numGearSlots = value; }
+		}
+
+		// The id of the unit definition a unit of this type evolves into with a tome (UnitDefinitionDO.EvoUpgradeId): no other reply carries it.
+		private string _evoUpgradeId = "";
+		[ProtoMember(24, IsRequired=false, Name=@"evo_upgrade_id", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string EvoUpgradeId {
+			get { return _evoUpgradeId; }
+			set { _evoUpgradeId = value; }
+		}
+
+		// Whether a unit of this type has a prestige gear slot, bought with gems (UnitDefinitionDO.HasPrestigeSlot): no other reply carries it.
+		private bool _hasPrestigeSlot;
+		[ProtoMember(25, IsRequired=false, Name=@"has_prestige_slot", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(bool))]
+		public bool HasPrestigeSlot {
+			get { return _hasPrestigeSlot; }
+			set { _hasPrestigeSlot = value; }
 		}
 
 		private IExtension extensionObject;

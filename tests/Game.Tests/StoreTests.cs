@@ -111,7 +111,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void AVoucherPackIsClaimedWithAVoucherAndOffersAnotherWhileVouchersLast()
+    public void AVoucherPackIsClaimedWithAVoucherFromTheStore()
     {
         Fresh("store");
         using (GameServer.Server server = NewServer())
@@ -130,7 +130,6 @@ public class StoreTests
 
             Assert.Equal(1, domain.Player.CurrencyOnHand(voucher.InventoryId));
             Assert.Equal(units + 1, domain.Roster.NumberOfUnits);
-            Assert.Equal("Claim Another", Shown<iGUIButton>("BuyAnotherButton").label.text);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }

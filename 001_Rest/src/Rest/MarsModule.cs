@@ -2,6 +2,7 @@ using SimpleJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Rest;
 
 // Dependency Injection
 
