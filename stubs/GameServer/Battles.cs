@@ -11,12 +11,16 @@ namespace GameServer
     public sealed partial class Rpcs
     {
         private const int MAX_ACTIONS = 200;
-        /// <summary>The wallet id of revive potions (the client's CurrencyEnum.Revive_Potion).</summary>
-        private const int REVIVE_POTIONS = 13;
         private readonly List<BattleRecord> _history = new List<BattleRecord>();
         private readonly Dictionary<string, BattleReplay> _replays = new Dictionary<string, BattleReplay>();
         /// <summary>The opponent matchmaking last sent: the one a PvP battle without a target fights.</summary>
         private MatchedPlayer _matchedOpponent;
+        /// <summary>
+        /// A nexus map lost at a node that costs potions: the health its enemies had left, by unit
+        /// id. A revived squad fights on against them (the fallen stay out); the map's run ending
+        /// or the node won forgets it.
+        /// </summary>
+        private readonly Dictionary<NexusMapStatus, Dictionary<string, int>> _nexusEnemyHealth = new Dictionary<NexusMapStatus, Dictionary<string, int>>();
 
         private void BattleHandlers()
         {
@@ -38,6 +42,12 @@ namespace GameServer
                 }
                 MatchMakingResponse match = Match(new MatchMakingRequest { EnemyPlayerId = NodeOpponent(r.Step).Id });
                 match.Player = ProtoBuf.Serializer.DeepClone(match.Player);
+                if (!string.IsNullOrEmpty(r.EventId))
+                {
+                    match.Player = NexusOpponent(r.EventId, r.MapId, r.Step);
+                    match.UnitBattleData.Clear();
+                    match.UnitBattleData.AddRange(match.Player.SquadUnit.Select(u => new UnitBattleData { Id = u.Id, Enemy = true, Power = u.Power, Health = u.Health, MaxHealth = u.BattleMaxHealth }));
+                }
                 int wins = string.IsNullOrEmpty(r.EventId) ? node.Wins : NexusNodeStatus(NexusMap(r.EventId, r.MapId), r.Step).Wins;
                 PVEAward award = wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
                 match.Player.GuaranteedAward = award == null ? null : award.InventoryDelta;
@@ -89,7 +99,7 @@ namespace GameServer
                 {
                     throw new RpcException(400, "INVALID_DATA nexus map " + r.MapId + " needs no revive");
                 }
-                Pay(REVIVE_POTIONS, NexusNode(r.MapId, map.MapStep).PotionCost);
+                Pay(POTIONS, NexusNode(r.MapId, map.MapStep).PotionCost);
                 map.Reset = false;
                 return new PayToContinueResponse { Inventory = Player.Inventory };
             });
@@ -104,6 +114,34 @@ namespace GameServer
                 throw new RpcException(400, "INVALID_DATA no nexus map " + eventId + "/" + mapId);
             }
             return map;
+        }
+
+        /// <summary>
+        /// A nexus node's enemy squad: its seed opponent, a boss node's with twice the health, and
+        /// after a revive only what the lost battle left of it.
+        /// </summary>
+        private MatchedPlayer NexusOpponent(string eventId, string mapId, int step)
+        {
+            MatchedPlayer opponent = ProtoBuf.Serializer.DeepClone(NodeOpponent(step));
+            if (NexusNode(mapId, step).Boss)
+            {
+                foreach (Unit unit in opponent.SquadUnit)
+                {
+                    unit.Health *= 2;
+                    unit.BattleMaxHealth *= 2;
+                }
+            }
+            Dictionary<string, int> left;
+            if (_nexusEnemyHealth.TryGetValue(NexusMap(eventId, mapId), out left))
+            {
+                opponent.SquadUnit.RemoveAll(u => left[u.Id] <= 0);
+                if (opponent.Squad != null)
+                {
+                    opponent.Squad.Cell.RemoveAll(c => left.ContainsKey(c.UnitId) && left[c.UnitId] <= 0);
+                }
+                opponent.SquadUnit.ForEach(u => u.Health = left[u.Id]);
+            }
+            return opponent;
         }
 
         /// <summary>A node of a nexus map's definition (the game data's nexus maps).</summary>
@@ -130,8 +168,9 @@ namespace GameServer
         }
 
         /// <summary>A nexus map's run ends (quit or completed): back to the first node, the best wins kept.</summary>
-        private static void ResetNexusMap(NexusMapStatus map)
+        private void ResetNexusMap(NexusMapStatus map)
         {
+            _nexusEnemyHealth.Remove(map);
             map.MapStep = 1;
             map.Committed = false;
             map.Reset = false;
@@ -172,8 +211,14 @@ namespace GameServer
             {
                 status.Losses++;
                 map.Reset = node.PotionCost > 0;
+                if (map.Reset)
+                {
+                    // Each enemy's health at the start less the hits it took.
+                    _nexusEnemyHealth[map] = result.UnitBattleData.Where(u => u.Enemy).ToDictionary(u => u.Id, u => u.Health + result.Action.SelectMany(a => a.Target).Where(t => t.TargetUnitId == u.Id).Sum(t => t.HealthDelta));
+                }
                 return;
             }
+            _nexusEnemyHealth.Remove(map);
             PVEAward award = status.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
             status.Wins++;
             GainXp(award == null ? 10 : award.XpGain);
@@ -251,7 +296,9 @@ namespace GameServer
             {
                 throw new RpcException(404, "INVALID_DATA no opponent");
             }
-            MatchedPlayer opponent = pve
+            MatchedPlayer opponent = pve && !string.IsNullOrEmpty(request.EventId)
+                ? NexusOpponent(request.EventId, request.TargetId, request.PveNodeStep)
+                : pve
                 ? NodeOpponent(request.PveNodeStep)
                 : State.Opponents.FirstOrDefault(o => o.Id == request.TargetId) ?? _matchedOpponent ?? State.Opponents[0];
 

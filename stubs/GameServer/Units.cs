@@ -11,7 +11,7 @@ namespace GameServer
     public sealed partial class Rpcs
     {
         private const int GEMS = 1;
-        private const int POTIONS = 6;
+        private const int POTIONS = 13;
         private const int SEED_XP = 10;
 
         private void UnitHandlers()

@@ -109,7 +109,7 @@ public class EventsTests
     }
 
     [Fact]
-    public void AnUnlockedNexusMapsBattlesHoldTheirLootUntilTheLastNodeIsWonAndTheRewardsAreCelebrated()
+    public void ANexusMapHoldsItsLootThroughALostBossBattleThatAPotionRevivesUntilTheLastWinCelebratesIt()
     {
         Fresh("events");
         using (Play.StartToMainScreen(NewServer(), firstScene: true))
@@ -132,24 +132,47 @@ public class EventsTests
             Assert.Equal(2, map.NodeCount);
             Assert.Equal("The Outer Wall", Shown<iGUILabel>("NodeTitleLabel").label.text);
             int gold = domain.Player.Wallet[4];
-            for (int node = 1; node <= 2; node++)
+            Action fight = () =>
             {
-                Tap("EnterButton");
                 RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
                 RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
                 Tap("ContinueButton");
+            };
+            Action won = () =>
+            {
                 RunUntil(() => Shown<iGUIButton>("pveContinueButton") != null, 900);
                 Assert.Equal("Victory!", Shown<iGUILabel>("battleResultsTitle").label.text);
                 // The node's gold is held on the map, not paid.
                 Assert.Equal(gold, domain.Player.Wallet[4]);
                 Tap("pveContinueButton");
-                RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
-                Assert.True(map.Committed);
-            }
+            };
+            Tap("EnterButton");
+            fight();
+            won();
+            RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
+            Assert.True(map.Committed);
 
-            RunUntil(() => Shown<iGUIRoot>("ui.NexusRewardCelebrationPopupV") != null, 3000);
-            Assert.NotNull(Shown<iGUIButton>("ReturnToPVEHubButton"));
-            // The last win pays out the 80 and 120 gold held.
+            // The gate is a boss: lost, it offers a revive for a potion, the loot held shown.
+            Tap("EnterButton");
+            fight();
+            RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
+            Assert.Equal("3 / 5", Shown<iGUILabel>("PotionsLabel").label.text);
+            Assert.Equal("-1", Shown<iGUILabel>("ReviveCostLabel").label.text);
+            Assert.Equal("80", Shown<iGUILabel>("Loot0Label").label.text);
+            Tap("ReviveButton");
+            RunUntil(() => UIController.Instance.FocusView() is NexusReviveConfirmationPopupView && !UIController.Instance.FocusView().InputBlocked, 900);
+            Assert.Equal(2, domain.Player.Wallet[13]);
+            // A tap anywhere fights on, against the enemies' wounds.
+            iGUIImage scrim = AllShown<iGUIImage>("BackgroundImage").First(i => i.transform.parent.name == "ScrimV(Clone)");
+            scrim.clickCallback(scrim);
+            RunUntil(() => In<BattleMatchmakingScreenState>(), 600);
+            fight();
+            won();
+
+            // The navigation shows once the rewards have come in.
+            RunUntil(() => Shown<iGUIRoot>("ui.NexusRewardCelebrationPopupV") != null && Shown<iGUIButton>("ReturnToPVEHubButton") != null, 3000);
+            // The last win pays out the 80 and 120 gold and the potion held.
+            Assert.Equal(new[] { "+200", "+1" }, AllShown<iGUILabel>("CurrencyAmount").Select(l => l.label.text).OrderByDescending(t => t.Length));
             Assert.Equal(gold + 200, domain.Player.Wallet[4]);
         }
     }
