@@ -133,6 +133,9 @@ public class BuyRevivePopupView : PopupView
 	
 	private void OnPlayerChanged()
 	{
+		// The purchase changes the player several times; the popup goes once (each Destroy would
+		// reveal the view under it again).
+		_domain.Player.OnChange -= OnPlayerChanged;
 		Destroy();
 	}
 

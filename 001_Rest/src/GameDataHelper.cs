@@ -134,6 +134,25 @@ public class GameDataHelper
             });
         }
 
+        // The nexus key definitions; a key with no tint keeps white.
+        Domain.NexusKeyDefinitions.NexusKeyDefinitions = new List<NexusKeyDefinitionDO>();
+        foreach (Key key in response.Keys)
+        {
+            NexusKeyDefinitionDO keyDef = new NexusKeyDefinitionDO
+            {
+                InventoryName = key.InventoryName,
+                InventoryId = key.InventoryId,
+                InventoryMax = key.InventoryMax,
+                SmallIcon = key.SmallIcon,
+                LargeIcon = key.LargeIcon
+            };
+            if (key.TintColor != null)
+            {
+                keyDef.TintColor = new Color(key.TintColor.R / 255f, key.TintColor.G / 255f, key.TintColor.B / 255f, 1.0f);
+            }
+            Domain.NexusKeyDefinitions.NexusKeyDefinitions.Add(keyDef);
+        }
+
         Domain.RuneDefinitions.RuneDefinitions = new Dictionary<string, RuneDefinitionDO>();
         foreach (RuneDef runeDef in response.Runes)
         {

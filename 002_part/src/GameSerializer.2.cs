@@ -2628,6 +2628,7 @@ public sealed partial class GameSerializer {
         foreach(int item in obj.PrestigeGearSlotGemCost) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteInt32(item, writer); }
         if(obj.PrestigeRuneUnlockCost != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PrestigeRuneUnlockCost, writer); }
         foreach(Protos.Voucher item in obj.Vouchers) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        foreach(Protos.Key item in obj.Keys) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2650,6 +2651,7 @@ public sealed partial class GameSerializer {
                 case 12: ReadRepeated(obj.PrestigeGearSlotGemCost, WireType.Variant, r => r.ReadInt32(), reader); break;
                 case 13: obj.PrestigeRuneUnlockCost = reader.ReadInt32(); break;
                 case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Vouchers.Add(Read((Protos.Voucher)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Keys.Add(Read((Protos.Key)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }
@@ -3489,12 +3491,29 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.Key obj, ProtoWriter writer) {
+        if(obj.InventoryName != null && obj.InventoryName != "") { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); ProtoWriter.WriteString(obj.InventoryName, writer); }
+        if(obj.InventoryId != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InventoryId, writer); }
+        if(obj.InventoryMax != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.InventoryMax, writer); }
+        if(obj.SmallIcon != null && obj.SmallIcon != "") { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); ProtoWriter.WriteString(obj.SmallIcon, writer); }
+        if(obj.LargeIcon != null && obj.LargeIcon != "") { ProtoWriter.WriteFieldHeader(5, WireType.String, writer); ProtoWriter.WriteString(obj.LargeIcon, writer); }
+        if(obj.TintColor != null) { ProtoWriter.WriteFieldHeader(6, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.TintColor, writer); Write(obj.TintColor, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.Key Read(Protos.Key obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.Key();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.InventoryName = reader.ReadString(); break;
+                case 2: obj.InventoryId = reader.ReadInt32(); break;
+                case 3: obj.InventoryMax = reader.ReadInt32(); break;
+                case 4: obj.SmallIcon = reader.ReadString(); break;
+                case 5: obj.LargeIcon = reader.ReadString(); break;
+                case 6: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.TintColor = Read(obj.TintColor, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 

@@ -2984,6 +2984,13 @@ namespace Protos {
 			get { return _vouchers; }
 		}
 
+		// The nexus key definitions (NexusKeyDefinitionsDO): no other reply carries them.
+		private readonly List<Key> _keys = new List<Key>();
+		[ProtoMember(15, Name=@"keys", DataFormat = DataFormat.Default)]
+		public List<Key> Keys {
+			get { return _keys; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -4258,9 +4265,59 @@ namespace Protos {
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 
+	// A nexus key definition as the game data carries it (NexusKeyDefinitionDO's fields; the tint as red,
+	// green and blue 0-255, as an event's highlight colour).
 	[ProtoContract(Name=@"Key")]
 	[global::System.Serializable]
 	public class Key : IExtensible {
+		private string _inventoryName = "";
+		[ProtoMember(1, IsRequired=false, Name=@"inventory_name", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string InventoryName {
+			get { return _inventoryName; }
+			set { _inventoryName = value; }
+		}
+
+		private int _inventoryId;
+		[ProtoMember(2, IsRequired=false, Name=@"inventory_id", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InventoryId {
+			get { return _inventoryId; }
+			set { _inventoryId = value; }
+		}
+
+		private int _inventoryMax;
+		[ProtoMember(3, IsRequired=false, Name=@"inventory_max", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int InventoryMax {
+			get { return _inventoryMax; }
+			set { _inventoryMax = value; }
+		}
+
+		private string _smallIcon = "";
+		[ProtoMember(4, IsRequired=false, Name=@"small_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string SmallIcon {
+			get { return _smallIcon; }
+			set { _smallIcon = value; }
+		}
+
+		private string _largeIcon = "";
+		[ProtoMember(5, IsRequired=false, Name=@"large_icon", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute("")]
+		public string LargeIcon {
+			get { return _largeIcon; }
+			set { _largeIcon = value; }
+		}
+
+		private HighlightColor _tintColor = null;
+		[ProtoMember(6, IsRequired=false, Name=@"tint_color", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public HighlightColor TintColor {
+			get { return _tintColor; }
+			set { _tintColor = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

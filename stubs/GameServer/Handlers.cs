@@ -40,7 +40,8 @@ namespace GameServer
             On<LocalizationBundleRequest, LocalizationBundleResponse>("GameRpc", "GetLocalizationBundle", r => State.Localization);
 
             // Player
-            On<PlayerRequest, PlayerResponse>("PlayerRpc", "GetPlayer", r => Stamp(Player));
+            // The player comes with the store's catalogue (a combined request's store part).
+            On<PlayerRequest, PlayerResponse>("PlayerRpc", "GetPlayer", r => { Player.Store = Catalogue(); return Stamp(Player); });
             On<PlayerRequest, PlayerResponse>("PlayerRpc", "Reset", r => { State.Player = State.SeedPlayer(); return Stamp(Player); });
             On<PlayerUpdateRequest, PlayerUpdateResponse>("PlayerRpc", "UpdatePlayer", r =>
             {

@@ -1,5 +1,5 @@
 // Stand-in for the game server: units, squads, runes, gear and the store. Costs are taken from
-// the wallet (wallet item ids: 1 gems, 4 gold, 6 potions, 29 tomes); an unknown id or too little money is
+// the wallet (wallet item ids: 1 gems, 4 gold, 13 potions, 29 tomes); an unknown id or too little money is
 // refused with 400.
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ namespace GameServer
     {
         private const int GEMS = 1;
         private const int POTIONS = 13;
+        private const int POTION_ITEM = 3;
         private const int TOMES = 29;
         private const int SEED_XP = 10;
 
@@ -318,9 +319,10 @@ namespace GameServer
                     }
                     return reply;
                 }
-                // Any other item's ItemType names the wallet item it adds to.
-                SetWallet(item.ItemType, Wallet(item.ItemType) + item.Quantity);
-                reply.PurchasedResult.Item.Add(new InventoryItem { Id = item.ItemType, Quantity = item.Quantity });
+                // Any other item's ItemType names the wallet item it adds to; a potion item (ItemType 3) the potions'.
+                int walletId = item.ItemType == POTION_ITEM ? POTIONS : item.ItemType;
+                SetWallet(walletId, Wallet(walletId) + item.Quantity);
+                reply.PurchasedResult.Item.Add(new InventoryItem { Id = walletId, Quantity = item.Quantity });
                 return reply;
             });
             On<RefreshTransactionRequest, RefreshTransactionResponse>("StoreRpc", "RefreshEnergy", r =>

@@ -96,6 +96,8 @@ public class EventsTests
             NexusMapEventDO nexusEvent = domain.NexusMapEventCollection.FindNexusMapEvent("nexus-1");
             Assert.True(nexusEvent.IsLocked);
             Assert.Equal(2, domain.Player.Wallet[101]);
+            // The game data's key definition: the hub lists the keys held.
+            Assert.Equal("2", Shown<iGUILabel>("QuantityLabel").label.text);
 
             Tap("_unlockEventButton");
             RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
@@ -152,16 +154,23 @@ public class EventsTests
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
             Assert.True(map.Committed);
 
-            // The gate is a boss: lost, it offers a revive for a potion, the loot held shown.
+            // The gate is a boss: lost, it offers a revive for four potions, the loot held shown;
+            // with three, the missing potion is bought with gems and the revive goes on.
             Tap("EnterButton");
             fight();
             RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
             Assert.Equal("3 / 5", Shown<iGUILabel>("PotionsLabel").label.text);
-            Assert.Equal("-1", Shown<iGUILabel>("ReviveCostLabel").label.text);
+            Assert.Equal("-4", Shown<iGUILabel>("ReviveCostLabel").label.text);
             Assert.Equal("80", Shown<iGUILabel>("Loot0Label").label.text);
             Tap("ReviveButton");
+            RunUntil(() => Shown<iGUIRoot>("ui.BuyRevivePopupV") != null, 300);
+            Assert.Equal("20", Shown<iGUILabel>("CostLabel").label.text);
+            Play.Tap(AllShown<iGUIButton>("ReviveButton").Last());
+            RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
+            Tap("ConfirmGemSpendConfirmButton");
             RunUntil(() => UIController.Instance.FocusView() is NexusReviveConfirmationPopupView && !UIController.Instance.FocusView().InputBlocked, 900);
-            Assert.Equal(2, domain.Player.Wallet[13]);
+            Assert.Equal(0, domain.Player.Wallet[13]);
+            Assert.Equal(80, domain.Player.Wallet[1]);
             // A tap anywhere fights on, against the enemies' wounds.
             iGUIImage scrim = AllShown<iGUIImage>("BackgroundImage").First(i => i.transform.parent.name == "ScrimV(Clone)");
             scrim.clickCallback(scrim);
@@ -171,8 +180,9 @@ public class EventsTests
 
             // The navigation shows once the rewards have come in.
             RunUntil(() => Shown<iGUIRoot>("ui.NexusRewardCelebrationPopupV") != null && Shown<iGUIButton>("ReturnToPVEHubButton") != null, 3000);
-            // The last win pays out the 80 and 120 gold and the potion held.
-            Assert.Equal(new[] { "+200", "+1" }, AllShown<iGUILabel>("CurrencyAmount").Select(l => l.label.text).OrderByDescending(t => t.Length));
+            // The last win pays out the 80 and 120 gold, the potion and the key held (in its tint).
+            Assert.Equal(new[] { "+200", "+1", "1" }, AllShown<iGUILabel>("CurrencyAmount").Select(l => l.label.text).OrderByDescending(t => t.Length));
+            Assert.Equal(new Color(1f, 160 / 255f, 0f, 1f), AllShown<iGUIImage>("CurrencyIcon").Single(i => i.transform.parent.name == "Keys").backgroundColor);
             Assert.Equal(gold + 200, domain.Player.Wallet[4]);
         }
     }
