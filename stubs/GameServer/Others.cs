@@ -28,14 +28,27 @@ namespace GameServer
                 Player.AllowPushNotifications = r.AllowPushNotifications;
                 return new SetAllowPushNotificationsResponse();
             });
+            // Debug: the nexus events' key, CHEAT_KEYS more of it; the reply gives the new count.
+            On<GetKeysCheatRequest, GetKeysCheatResponse>("PlayerRpc", "GetKeysCheat", r =>
+            {
+                int keyId = Player.NexusMapEvent.Select(e => e.UnlockInvItemId).FirstOrDefault(id => id > 0);
+                if (keyId == 0)
+                {
+                    throw new RpcException(400, "INVALID_DATA no nexus key");
+                }
+                SetWallet(keyId, Wallet(keyId) + CHEAT_KEYS);
+                return new GetKeysCheatResponse { KeyId = keyId, NumKeys = Wallet(keyId) };
+            });
             // Allies: the list is kept in the state.
             On<AllyListRequest, AllyListResponse>("AllyListRpc", "GetAllyList", r => AllyList());
             On<AllyListRequest, AllyListResponse>("AllyListRpc", "GrantRandomAllies", r =>
             {
-                // Debug: every seed opponent not yet on the list sends the player a request.
-                foreach (MatchedPlayer opponent in State.Opponents.Where(o => !State.Allies.Any(a => a.AllyId == o.Id)))
+                // Debug: other players not yet on the list, in random order, become allies while the
+                // list has room.
+                int room = State.AllyMaxSize - State.Allies.Count(a => a.AllyStatus == AllyStatus.ALLIED);
+                foreach (MatchedPlayer opponent in State.Opponents.Where(o => !State.Allies.Any(a => a.AllyId == o.Id)).OrderBy(o => Random.Shared.Next()).Take(room).ToList())
                 {
-                    State.Allies.Add(new Ally { AllyId = opponent.Id, AllyName = opponent.FullName, AllyStatus = AllyStatus.REQUEST_RECEIVED });
+                    State.Allies.Add(new Ally { AllyId = opponent.Id, AllyName = opponent.FullName, AllyStatus = AllyStatus.ALLIED });
                 }
                 return AllyList();
             });
@@ -94,6 +107,8 @@ namespace GameServer
         }
 
         private const int ALLY_CODE_TYPE = 10;
+        /// <summary>The nexus keys that the keys cheat adds (no file gives the number).</summary>
+        private const int CHEAT_KEYS = 10;
         /// <summary>The inventory id of a unit (CurrencyEnum.Unit).</summary>
         private const int UNIT_CLAIM = 7;
 

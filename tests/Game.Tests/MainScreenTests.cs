@@ -360,4 +360,22 @@ public class MainScreenTests
         }
         Assert.Equal(LanguageType.ENG_US, LanguageUtil.ConvertLanguageStringToEnum("xx"));
     }
+
+    [Fact]
+    public void TheKeysCheatCreditsNexusKeysThatTheWalletShows()
+    {
+        Fresh("main");
+        using (GameServer.Server server = NewServer())
+        {
+            SignIn(server);
+            // Seed: the nexus event unlocks with key 101, of which the player holds 2.
+            Domain domain = Injector.Instance.Get<Domain>();
+            string failure = null;
+            bool done = false;
+            Injector.Instance.Get<GetKeysCheatService>().Call(new ServiceActions { Succeeded = () => done = true, Failed = e => failure = e }, new Protos.GetKeysCheatRequest());
+            RunUntil(() => done || failure != null);
+            Assert.Null(failure);
+            Assert.Equal(12, domain.Player.Wallet[101]);
+        }
+    }
 }

@@ -121,6 +121,25 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void RandomAlliesGrantedByTheServerReplaceTheAllyList()
+    {
+        using (StartAtMainScreen())
+        {
+            // Seed: npc-2 has sent a request; npc-1, the server's other player, is not on the list.
+            string failure = null;
+            bool done = false;
+            Injector.Instance.Get<GrantRandomAlliesService>().Call(new ServiceActions { Succeeded = () => done = true, Failed = e => failure = e });
+            RunUntil(() => done || failure != null);
+            Assert.Null(failure);
+            AllyListDO allies = Injector.Instance.Get<Domain>().AllyList;
+            Assert.Equal(AllyStatus.ALLIED, allies.Allies.Single(a => a.AllyId == "npc-1").AllyStatus);
+            Assert.Equal("Sparring Partner", allies.Allies.Single(a => a.AllyId == "npc-1").AllyName);
+            Assert.Equal(AllyStatus.REQUEST_RECEIVED, allies.Allies.Single(a => a.AllyId == "npc-2").AllyStatus);
+            Assert.Equal(2, allies.Allies.Count);
+        }
+    }
+
     /// <summary>The guild button is the main screen's that the top bar's home button enters (from a popup that shows it).</summary>
     static void OpenGuilds()
     {
