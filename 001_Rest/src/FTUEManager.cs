@@ -71,8 +71,8 @@ public class FtueScriptStep
 /// <summary>
 /// The first-time-user tutorial, on the systems prefab (ui.ftue_manager). It follows the game
 /// states and views the player reaches; while a tutorial script runs it can take over input. No
-/// tutorial script ships with this code, so the tutorial stays Off: it never overrides input and
-/// no script is in play.
+/// tutorial script ships with this code, so the tutorial never runs (Off, or Complete once the
+/// player has finished it): it never overrides input and no script is in play.
 /// </summary>
 public class FTUEManager : MonoBehaviour, ILoggable
 {
@@ -115,7 +115,20 @@ public class FTUEManager : MonoBehaviour, ILoggable
         COMPLETE
     }
 
-    public FTUEState FtueState { get; private set; }
+    private FTUEState _ftueState;
+
+    /// <summary>
+    /// A player who has finished the tutorial (the server's FTUEComplete) counts as complete.
+    /// </summary>
+    public FTUEState FtueState
+    {
+        get
+        {
+            PlayerDO player = Injector.Instance.Get<Domain>().Player;
+            return _ftueState == FTUEState.Off && player != null && player.FTUEComplete ? FTUEState.Complete : _ftueState;
+        }
+        private set { _ftueState = value; }
+    }
 
     public FtueProgressionStates ftueState
     {

@@ -337,6 +337,23 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void APlayerWhoFinishedTheTutorialGoesFromTheSquadScreensQuestToTheHubNotTheFirstTimeRoute()
+    {
+        using (GameServer.Server server = StartAtHome())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => Shown<iGUIButton>("EditFormationQuestButton") != null);
+            FrameLoop.RunFrames(60);
+            Tap("EditFormationQuestButton");
+            RunUntil(() => Shown<iGUIButton>("PVEHubPopupElements_QuestContinueButton") != null);
+
+            // The first-time route would open the map itself.
+            Assert.NotNull(Shown<iGUIButton>("PVEHubPopupElements_QuestContinueButton"));
+            Assert.False(UIC.IsVisible<BattleMapScreenView>());
+        }
+    }
+
+    [Fact]
     public void TheNewsFeedOpensByItselfOnlyWhileAMessageIsUnderItsViewLimit()
     {
         Fresh("main");
