@@ -781,6 +781,8 @@ public class DoBattleHelper : ILoggable
         _domain.BattleReplay.Runes.AddRange(CreateRuneDOs(response.BattleReplay.Rune, false));
         _domain.BattleReplay.EnemyRunes.Clear();
         _domain.BattleReplay.EnemyRunes.AddRange(CreateRuneDOs(response.BattleReplay.EnemyRune, false));
+        // The matchmaking screen reads the replayed opponent's runes (and guild) from its side's player.
+        _domain.BattleReplay.EnemySide.Opponent = new OpponentPlayer() { Runes = _domain.BattleReplay.EnemyRunes };
 
         _domain.BattleReplay.UnitBattleDataCollection.Populate(response.BattleReplay.UnitBattleData);
         foreach (var action in response.BattleReplay.Action)

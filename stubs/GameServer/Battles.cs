@@ -376,6 +376,7 @@ namespace GameServer
                 replay.AllyUnit.AddRange(mine);
                 replay.EnemyUnit.AddRange(theirs);
                 replay.Action.AddRange(result.Action);
+                replay.UnitBattleData.AddRange(result.UnitBattleData);
                 _replays[result.Id] = replay;
             }
             return new BattleResponse { Result = result };

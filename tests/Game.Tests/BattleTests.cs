@@ -76,6 +76,42 @@ public class BattleTests {
         }
     }
 
+    // A replay from the battle history: after a PvP battle, the leaderboard's My Battles lists it
+    // with its replay; the game's GetReplayService fetches it, the matchmaking screen sets it up in
+    // replay mode and the battle screen plays the recorded battle to its end (health bars hidden,
+    // as in replays), and its continue returns to the main screen.
+    [Fact]
+    public void ReplayOfAFoughtBattlePlaysItToTheEnd() {
+        using (GameServer.Server server = NewServer()) {
+            StartToMainScreen(server);
+            Domain domain = Injector.Instance.Get<Domain>();
+            Tap("BuiPvpButtonElement");
+            RunUntil(() => In<BattleScreenGS>(), 3000, "fightButton");
+            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            Protos.Outcome outcome = domain.BattleResult.Result;
+            int actions = domain.BattleResult.BattleTimeline.Count;
+            Tap("ContinueButton");
+            RunUntil(() => Shown<iGUIButton>("newBattleButton") != null, 900);
+            Tap("newBattleButton");
+            RunUntil(() => Entered<BattleMatchmakingScreenGS>() && Shown<iGUIButton>("retreatButton") != null, 1500);
+            Tap("retreatButton");
+            RunUntil(() => Entered<MainScreenGS>() && Shown<iGUIButton>("BuiLeaderboardButtonElement") != null, 1500);
+            Tap("BuiLeaderboardButtonElement");
+            RunUntil(() => domain.BattleHistory.Records.Any(r => r.ReplayAvailable), 1500);
+
+            BattleRecordDO record = domain.BattleHistory.Records.Single(r => r.ReplayAvailable);
+            Injector.Instance.Get<GetReplayService>().Call(new ServiceActions(), new Protos.BattleReplayRequest { BattleId = record.Id });
+            RunUntil(() => UIC.IsVisible<BattleScreenView>() && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            Assert.Equal(outcome, domain.BattleReplay.Result);
+            Assert.Equal(actions, domain.BattleReplay.BattleTimeline.Count);
+            Assert.Null(Shown<iGUIContainer>("LeftBarContainer"));
+
+            Tap("ContinueButton");
+            RunUntil(() => UIC.IsVisible<MainScreenView>(), 900);
+            Assert.True(UIC.IsVisible<MainScreenView>());
+        }
+    }
+
     // A unit's walk to the battle stage, which every stage ability waits on: the mover reports
     // arrival once the unit is close, and further steps set it exactly on the stage, hop gone.
     [Fact]
