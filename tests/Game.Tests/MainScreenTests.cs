@@ -337,6 +337,23 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void APlayerWhoFinishedTheTutorialGoesFromTheSquadScreensQuestToTheHubNotTheFirstTimeRoute()
+    {
+        using (GameServer.Server server = StartAtHome())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => Shown<iGUIButton>("EditFormationQuestButton") != null);
+            FrameLoop.RunFrames(60);
+            Tap("EditFormationQuestButton");
+            RunUntil(() => Shown<iGUIButton>("PVEHubPopupElements_QuestContinueButton") != null);
+
+            // The first-time route would open the map itself.
+            Assert.NotNull(Shown<iGUIButton>("PVEHubPopupElements_QuestContinueButton"));
+            Assert.False(UIC.IsVisible<BattleMapScreenView>());
+        }
+    }
+
+    [Fact]
     public void TheNewsFeedOpensByItselfOnlyWhileAMessageIsUnderItsViewLimit()
     {
         Fresh("main");
@@ -359,5 +376,23 @@ public class MainScreenTests
             Assert.Equal(language, LanguageUtil.ConvertLanguageStringToEnum(LanguageUtil.ConvertLanguageTypeToString(language)));
         }
         Assert.Equal(LanguageType.ENG_US, LanguageUtil.ConvertLanguageStringToEnum("xx"));
+    }
+
+    [Fact]
+    public void TheKeysCheatCreditsNexusKeysThatTheWalletShows()
+    {
+        Fresh("main");
+        using (GameServer.Server server = NewServer())
+        {
+            SignIn(server);
+            // Seed: the nexus event unlocks with key 101, of which the player holds 2.
+            Domain domain = Injector.Instance.Get<Domain>();
+            string failure = null;
+            bool done = false;
+            Injector.Instance.Get<GetKeysCheatService>().Call(new ServiceActions { Succeeded = () => done = true, Failed = e => failure = e }, new Protos.GetKeysCheatRequest());
+            RunUntil(() => done || failure != null);
+            Assert.Null(failure);
+            Assert.Equal(12, domain.Player.Wallet[101]);
+        }
     }
 }
