@@ -58,6 +58,8 @@ public class GameDataHelper
                 NumGearSlots    = unitDef.NumGearSlots,
                 EvoUpgradeId    = unitDef.EvoUpgradeId,
                 HasPrestigeSlot = unitDef.HasPrestigeSlot,
+                Groups          = new List<string>(unitDef.Groups),
+                Specialties     = new List<string>(unitDef.Specialties),
                 // The game data carries no consume progression, so each unit gets an empty table.
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.

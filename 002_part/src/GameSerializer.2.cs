@@ -5813,6 +5813,8 @@ public sealed partial class GameSerializer {
         if(obj.NumGearSlots != 0) { ProtoWriter.WriteFieldHeader(23, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.NumGearSlots, writer); }
         if(obj.EvoUpgradeId != null && obj.EvoUpgradeId != "") { ProtoWriter.WriteFieldHeader(24, WireType.String, writer); ProtoWriter.WriteString(obj.EvoUpgradeId, writer); }
         if(obj.HasPrestigeSlot != false) { ProtoWriter.WriteFieldHeader(25, WireType.Variant, writer); ProtoWriter.WriteBoolean(obj.HasPrestigeSlot, writer); }
+        foreach(string item in obj.Groups) { ProtoWriter.WriteFieldHeader(26, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
+        foreach(string item in obj.Specialties) { ProtoWriter.WriteFieldHeader(27, WireType.String, writer); ProtoWriter.WriteString(item, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -5846,6 +5848,8 @@ public sealed partial class GameSerializer {
                 case 23: obj.NumGearSlots = reader.ReadInt32(); break;
                 case 24: obj.EvoUpgradeId = reader.ReadString(); break;
                 case 25: obj.HasPrestigeSlot = reader.ReadBoolean(); break;
+                case 26: obj.Groups.Add(reader.ReadString()); break;
+                case 27: obj.Specialties.Add(reader.ReadString()); break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

@@ -7712,6 +7712,19 @@ namespace Protos {
 			set { _hasPrestigeSlot = value; }
 		}
 
+		// The groups and specialties of the unit (UnitDefinitionDO.Groups, Specialties), by which the gallery, filters and gear limits go: no other reply carries them.
+		private readonly List<string> _groups = new List<string>();
+		[ProtoMember(26, Name=@"groups", DataFormat = DataFormat.Default)]
+		public List<string> Groups {
+			get { return _groups; }
+		}
+
+		private readonly List<string> _specialties = new List<string>();
+		[ProtoMember(27, Name=@"specialties", DataFormat = DataFormat.Default)]
+		public List<string> Specialties {
+			get { return _specialties; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
