@@ -506,25 +506,58 @@ public class UnitsTests
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.True(string.IsNullOrEmpty(domain.Squads.CurrentSquad.GetUnitAtLocation(1, 1)));
             iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == "u-4").UnitButton;
-            Rect rect = portrait.getAbsoluteRect();
-            Vector2 from = new Vector2(rect.center.x, Screen.height - rect.center.y);
-            Vector2 to = Camera.main.WorldToScreenPoint(GameObject.Find("Cell11").transform.position);
-
-            Input.SetTouch(from, true);
-            portrait.triggerEvent("ClickDown");
-            FrameLoop.RunFrames(5);
-            for (int step = 1; step <= 4; step++)
-            {
-                Input.SetTouch(Vector2.Lerp(from, to, step / 4f), true);
-                FrameLoop.RunFrame();
-            }
-            Input.SetTouch(to, false);
-            FrameLoop.RunFrames(2);
+            Drag(portrait, GameObject.Find("Cell11").transform);
             Assert.Equal("u-4", domain.Squads.CurrentSquad.GetUnitAtLocation(1, 1));
 
             Tap("HomeButton");
             RunUntil(() => server.State.Player.Squad[0].Cell.Any(c => c.UnitId == "u-4"), 600);
             Assert.Contains(server.State.Player.Squad[0].Cell, c => c.UnitId == "u-4" && c.X == 1 && c.Y == 1);
+        }
+    }
+
+    // A finger pressing the portrait and dragging it onto the scene object as the main camera shows it.
+    static void Drag(iGUIButton portrait, Transform onto)
+    {
+        Rect rect = portrait.getAbsoluteRect();
+        Vector2 from = new Vector2(rect.center.x, Screen.height - rect.center.y);
+        Vector2 to = Camera.main.WorldToScreenPoint(onto.position);
+        Input.SetTouch(from, true);
+        portrait.triggerEvent("ClickDown");
+        FrameLoop.RunFrames(5);
+        for (int step = 1; step <= 4; step++)
+        {
+            Input.SetTouch(Vector2.Lerp(from, to, step / 4f), true);
+            FrameLoop.RunFrame();
+        }
+        Input.SetTouch(to, false);
+        FrameLoop.RunFrames(2);
+    }
+
+    /// <summary>
+    /// From the start: on the squad screen's combine screen the two Footmen dragged onto the two
+    /// pads are combined into one Footman Sergeant, on the server and in the domain, and shown.
+    /// </summary>
+    [Fact]
+    public void TwoFootmenDraggedOntoThePadsAreCombinedIntoAFootmanSergeant()
+    {
+        using (GameServer.Server server = StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("CombineButton") != null, 600);
+            Tap("CombineButton");
+            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
+            RunUntil(() => StateController.Instance.ActiveState is PromoteScreenGS && StateController.Instance.ActiveState.Initialized && portrait("u-5") != null, 600);
+            Transform pads = GameObject.Find("PromoteGrid").transform;
+            Drag(portrait("u-1"), pads.Find("Seed1"));
+            Drag(portrait("u-5"), pads.Find("Seed2"));
+            Tap("PromoteScreen_promoteButton");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-5") == null && Shown<iGUILabel>("UnitTitleLabel") != null, 900);
+
+            Assert.Equal("Footman Sergeant", domain.Roster.GetUnitByUuid("u-1").UnitDef.DefaultName);
+            Assert.Equal("Footman Sergeant", Shown<iGUILabel>("UnitTitleLabel").label.text);
+            Assert.DoesNotContain(server.State.Player.Unit, u => u.Id == "u-5");
+            Assert.Equal(domain.Roster.GetUnitByUuid("u-1").UnitDefinitionId, server.State.Player.Unit.First(u => u.Id == "u-1").DefinitionId);
         }
     }
 
