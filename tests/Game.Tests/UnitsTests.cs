@@ -385,23 +385,7 @@ public class UnitsTests
     {
         using (GameServer.Server server = StartAtTheSquadScreen())
         {
-            Tap("RunesButton");
-            RunUntil(() => Shown<iGUIButton>("RunesScreen_InactiveCraftModeButton") != null, 600);
-            Tap("RunesScreen_InactiveCraftModeButton");
-            FrameLoop.RunFrames(5);
-            iGUIButton rune = Shown<iGUIButton>("RuneButton");
-            Rect from = rune.getAbsoluteRect(), to = Shown<iGUIContainer>("RunesScreen_ActiveRuneDropLocation1").getAbsoluteRect();
-            Input.SetTouch(new Vector2(from.center.x, Screen.height - from.center.y), true);
-            rune.triggerEvent("ClickDown");
-            for (int step = 1; step <= 4; step++)
-            {
-                FrameLoop.RunFrame();
-                Vector2 at = Vector2.Lerp(from.center, to.center, step / 4f);
-                Input.SetTouch(new Vector2(at.x, Screen.height - at.y), true);
-            }
-            FrameLoop.RunFrame();
-            Input.SetTouch(new Vector2(to.center.x, Screen.height - to.center.y), false);
-            FrameLoop.RunFrames(5);
+            DragARuneOntoTheFirstCraftSlot();
             Tap("RunesScreen_CraftButton");
             FrameLoop.RunFrames(5);
             Tap("RunesScreen_ConfirmationCraftButton");
@@ -411,6 +395,29 @@ public class UnitsTests
             Assert.Equal(new[] { "rune-2" }, domain.Runes.Runes.Select(r => r.DefinitionId));
             Assert.Equal(new[] { "rune-2" }, server.State.Player.Rune.Select(r => r.RuneDefId));
             Assert.NotNull(Shown<iGUIContainer>("RunesScreen_SinglePostCraftContainer"));
+        }
+    }
+
+    /// <summary>
+    /// From the start: crafting all of the pair's rarity goes through the multiple craft's own
+    /// confirmation and shows the count of runes the server crafted.
+    /// </summary>
+    [Fact]
+    public void CraftingAllOfARarityShowsHowManyRunesWereCrafted()
+    {
+        using (GameServer.Server server = StartAtTheSquadScreen())
+        {
+            DragARuneOntoTheFirstCraftSlot();
+            Tap("RunesScreen_CraftMultipleButton");
+            FrameLoop.RunFrames(5);
+            Tap("RunesScreen_CraftRarityButton");
+            FrameLoop.RunFrames(5);
+            Tap("RunesScreen_CraftMultipleConfirmButton");
+            RunUntil(() => Shown<iGUIContainer>("RunesScreen_MultiplePostCraftContainer") != null, 600);
+
+            Assert.Equal(1, Injector.Instance.Get<Domain>().Runes.CraftedCount);
+            Assert.Equal("Runes crafted: 1", Shown<iGUILabel>("RunesScreen_PostCraftMultipleRuneCountLabel").label.text);
+            Assert.Equal(new[] { "rune-2" }, server.State.Player.Rune.Select(r => r.RuneDefId));
         }
     }
 
@@ -506,7 +513,7 @@ public class UnitsTests
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.True(string.IsNullOrEmpty(domain.Squads.CurrentSquad.GetUnitAtLocation(1, 1)));
             iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == "u-4").UnitButton;
-            Drag(portrait, GameObject.Find("Cell11").transform);
+            Drag(portrait, At(GameObject.Find("Cell11").transform));
             Assert.Equal("u-4", domain.Squads.CurrentSquad.GetUnitAtLocation(1, 1));
 
             Tap("HomeButton");
@@ -515,14 +522,12 @@ public class UnitsTests
         }
     }
 
-    // A finger pressing the portrait and dragging it onto the scene object as the main camera shows it.
-    static void Drag(iGUIButton portrait, Transform onto)
+    // A finger pressing the button and dragging it to this point of the screen (pixels, y up).
+    static void Drag(iGUIButton button, Vector2 to)
     {
-        Rect rect = portrait.getAbsoluteRect();
-        Vector2 from = new Vector2(rect.center.x, Screen.height - rect.center.y);
-        Vector2 to = Camera.main.WorldToScreenPoint(onto.position);
+        Vector2 from = At(button);
         Input.SetTouch(from, true);
-        portrait.triggerEvent("ClickDown");
+        button.triggerEvent("ClickDown");
         FrameLoop.RunFrames(5);
         for (int step = 1; step <= 4; step++)
         {
@@ -530,7 +535,30 @@ public class UnitsTests
             FrameLoop.RunFrame();
         }
         Input.SetTouch(to, false);
-        FrameLoop.RunFrames(2);
+        FrameLoop.RunFrames(5);
+    }
+
+    // The centre of the element on the screen.
+    static Vector2 At(iGUIElement element)
+    {
+        Rect rect = element.getAbsoluteRect();
+        return new Vector2(rect.center.x, Screen.height - rect.center.y);
+    }
+
+    // The point of the scene object as the main camera shows it.
+    static Vector2 At(Transform scene)
+    {
+        return Camera.main.WorldToScreenPoint(scene.position);
+    }
+
+    // From the squad screen: the runes popup in craft mode with a rune dragged onto its first craft slot (its twin follows).
+    static void DragARuneOntoTheFirstCraftSlot()
+    {
+        Tap("RunesButton");
+        RunUntil(() => Shown<iGUIButton>("RunesScreen_InactiveCraftModeButton") != null, 600);
+        Tap("RunesScreen_InactiveCraftModeButton");
+        FrameLoop.RunFrames(5);
+        Drag(Shown<iGUIButton>("RuneButton"), At(Shown<iGUIContainer>("RunesScreen_ActiveRuneDropLocation1")));
     }
 
     /// <summary>
@@ -548,8 +576,8 @@ public class UnitsTests
             Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
             RunUntil(() => StateController.Instance.ActiveState is PromoteScreenGS && StateController.Instance.ActiveState.Initialized && portrait("u-5") != null, 600);
             Transform pads = GameObject.Find("PromoteGrid").transform;
-            Drag(portrait("u-1"), pads.Find("Seed1"));
-            Drag(portrait("u-5"), pads.Find("Seed2"));
+            Drag(portrait("u-1"), At(pads.Find("Seed1")));
+            Drag(portrait("u-5"), At(pads.Find("Seed2")));
             Tap("PromoteScreen_promoteButton");
             Domain domain = Injector.Instance.Get<Domain>();
             RunUntil(() => domain.Roster.GetUnitByUuid("u-5") == null && Shown<iGUILabel>("UnitTitleLabel") != null, 900);
