@@ -28,7 +28,7 @@ public static class TimeUtil
     /// <summary>
     /// A span in its largest whole unit, from the text "TIME_DAYS", "TIME_HOURS", "TIME_MINUTES"
     /// or "TIME_SECONDS" with the suffix appended to the key (for example "_AGO"); with
-    /// twoTerms the next smaller unit follows ("2 days 3 hours").
+    /// twoTerms the next smaller unit follows, the suffix on it alone ("2d 3h ago").
     /// </summary>
     public static string RelativeTimeString(long seconds, string suffix = "", bool twoTerms = false)
     {
@@ -50,7 +50,8 @@ public static class TimeUtil
             long rest = (seconds % sizes[unit]) / sizes[unit + 1];
             if (rest > 0)
             {
-                text += " " + localizationManager.LocalizeAndFormat(keys[unit + 1] + suffix, rest);
+                // the suffix ("ago") goes on the last term only: "2d 3h ago"
+                text = localizationManager.LocalizeAndFormat(keys[unit], seconds / sizes[unit]) + " " + localizationManager.LocalizeAndFormat(keys[unit + 1] + suffix, rest);
             }
         }
         return text;

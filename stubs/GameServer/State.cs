@@ -81,6 +81,8 @@ namespace GameServer
             state.Allies = state.Allies ?? new List<Ally>();
             state.Leaderboard = state.Leaderboard ?? new LeaderboardResponse();
             state.BattleHistory = state.BattleHistory ?? new List<BattleRecord>();
+            // like the events' times, the seed's battle times are seconds from the moment it is read
+            state.BattleHistory.ForEach(b => b.UnixTime += DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             return state;
         }
 

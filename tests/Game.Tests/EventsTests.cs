@@ -58,6 +58,9 @@ public class EventsTests
             Assert.Equal("120", Shown<iGUILabel>("PlayerTrophiesLabel").label.text);
             Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester", "Roving Blade" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
             Assert.Equal(new[] { "+1000", "+200", "+500" }, AllShown<iGUILabel>("PVPEventRankColumn_RewardLabel").Select(l => l.label.text));
+            // The seed's defense was 30000 s before the server started; "ago" ends the two terms once.
+            RunUntil(() => Shown<iGUILabel>("TimeLabel") != null);
+            Assert.Equal("8h 20m ago", Shown<iGUILabel>("TimeLabel").label.text);
         }
     }
 
