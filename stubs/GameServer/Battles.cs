@@ -321,7 +321,8 @@ namespace GameServer
                 int xp = 10;
                 if (pve)
                 {
-                    Node node = Player.PveStatus.MapStatus.SelectMany(m => m.Node).FirstOrDefault(n => n.Step == request.PveNodeStep);
+                    // The battle's map (the request's target) holds the node.
+                    Node node = Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId).SelectMany(m => m.Node).FirstOrDefault(n => n.Step == request.PveNodeStep);
                     PVEAward award = node == null ? null : (node.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward);
                     if (node != null)
                     {
@@ -330,16 +331,15 @@ namespace GameServer
                     if (award != null)
                     {
                         xp = award.XpGain;
-                        if (award.InventoryDelta != null)
-                        {
-                            foreach (InventoryItem item in award.InventoryDelta.Item)
-                            {
-                                SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
-                            }
-                            result.BattleAward.Add(award.InventoryDelta);
-                        }
+                        PveAward(award, "BATTLE_AWARD", result);
                     }
-                    foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Node.Any(n => n.Step == request.PveNodeStep)))
+                    // The win that brings the node to its wins to master also gives its mastery award.
+                    if (node != null && node.Wins == node.WinsToMaster && node.NodeMasteryAward != null)
+                    {
+                        xp += node.NodeMasteryAward.XpGain;
+                        PveAward(node.NodeMasteryAward, "PVE_NODE_MASTERY", result);
+                    }
+                    foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId && m.Node.Any(n => n.Step == request.PveNodeStep)))
                     {
                         if (map.CurrentStep == request.PveNodeStep)
                         {
@@ -380,6 +380,22 @@ namespace GameServer
                 _replays[result.Id] = replay;
             }
             return new BattleResponse { Result = result };
+        }
+
+        /// <summary>Credits a PvE award's items and sends them as a battle award with its reason.</summary>
+        private void PveAward(PVEAward award, string reasonCode, BattleResult result)
+        {
+            if (award.InventoryDelta == null)
+            {
+                return;
+            }
+            foreach (InventoryItem item in award.InventoryDelta.Item)
+            {
+                SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
+            }
+            InventoryDelta delta = ProtoBuf.Serializer.DeepClone(award.InventoryDelta);
+            delta.ReasonCode = reasonCode;
+            result.BattleAward.Add(delta);
         }
 
         /// <summary>Fights in turns and records every hit as an action; true when the player's side wins.</summary>

@@ -18,7 +18,8 @@ public class BattleTests {
 
     // A PvE node battle from the main screen: the map's current node is fought (the server fights it
     // out), the battle screen plays the actions to the end, and the first win goes through the
-    // node's completion to the results, which show the victory and the node's first-win gold.
+    // node's completion (its gold payout) to the results, which show the victory and the node's
+    // first-win gold.
     [Fact]
     public void PveNodeBattleFromTheMapPlaysToItsResult() {
         using (GameServer.Server server = NewServer()) {
@@ -36,7 +37,9 @@ public class BattleTests {
             Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);
 
             Tap("ContinueButton");
-            RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
+            RunUntil(() => In<PVENodeCompletionScreenGS>() && StateController.Instance.ActiveState.Initialized, 600);
+            // The completion shows the node's battle award (the server sends it as BATTLE_AWARD).
+            Assert.Equal("100 gold", Shown<iGUILabel>("GoldPayoutLabel").label.text);
             RunUntil(() => In<BattleResultsPopupGS>(), 600, "WholeScreenButton");
             RunUntil(() => Shown<iGUIButton>("mapButton") != null, 600);
             Assert.Equal("Victory!", Shown<iGUILabel>("battleResultsTitle").label.text);
