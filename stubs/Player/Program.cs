@@ -163,12 +163,8 @@ public static class Program
                     iGUIImage image = element as iGUIImage;
                     if (image != null)
                     {
-                        // An image answers a tap with its Click event and click callback, as it does when drawn.
+                        // An image answers a tap with its Click event, which runs its click callback, as it does when drawn.
                         image.triggerEvent("Click");
-                        if (image.clickCallback != null)
-                        {
-                            image.clickCallback(image);
-                        }
                     }
                     else if (element != null)
                     {
