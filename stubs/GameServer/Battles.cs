@@ -29,8 +29,8 @@ namespace GameServer
             On<BattleRequest, BattleResponse>("BattleRpc", "DoPVE", r => Battle(r, true));
             On<PVESquadRequest, PVESquadResponse>("BattleRpc", "GetSquadForNode", r =>
             {
-                // The node's enemy squad, as matchmaking sends an opponent, with the node's award
-                // (the first win's while the node has none) as the guaranteed award.
+                // The node's enemy squad, as matchmaking sends an opponent, with what a win there
+                // pays as the guaranteed award.
                 if (State.Opponents.Count == 0)
                 {
                     throw new RpcException(404, "INVALID_DATA no opponent");
@@ -49,7 +49,7 @@ namespace GameServer
                     match.UnitBattleData.AddRange(match.Player.SquadUnit.Select(u => new UnitBattleData { Id = u.Id, Enemy = true, Power = u.Power, Health = u.Health, MaxHealth = u.BattleMaxHealth }));
                 }
                 int wins = string.IsNullOrEmpty(r.EventId) ? node.Wins : NexusNodeStatus(NexusMap(r.EventId, r.MapId), r.Step).Wins;
-                PVEAward award = wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
+                PVEAward award = WinAward(node, wins);
                 match.Player.GuaranteedAward = award == null ? null : award.InventoryDelta;
                 // How hard the node's squad is for each of the player's squads (by squad index).
                 match.Player.Squad = match.Player.Squad ?? new Squad();
@@ -219,7 +219,7 @@ namespace GameServer
                 return;
             }
             _nexusEnemyHealth.Remove(map);
-            PVEAward award = status.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
+            PVEAward award = WinAward(node, status.Wins);
             status.Wins++;
             GainXp(award == null ? 10 : award.XpGain);
             map.DelayedRewards = map.DelayedRewards ?? new InventoryDelta { Delayed = true };
@@ -323,7 +323,7 @@ namespace GameServer
                 {
                     // The battle's map (the request's target) holds the node.
                     Node node = Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId).SelectMany(m => m.Node).FirstOrDefault(n => n.Step == request.PveNodeStep);
-                    PVEAward award = node == null ? null : (node.Wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward);
+                    PVEAward award = node == null ? null : WinAward(node, node.Wins);
                     if (node != null)
                     {
                         node.Wins++;
@@ -380,6 +380,35 @@ namespace GameServer
                 _replays[result.Id] = replay;
             }
             return new BattleResponse { Result = result };
+        }
+
+        /// <summary>
+        /// What a node's win pays, as the game's node rewards (MapNodeRewardsDO) preview it: the
+        /// node's default award, and on its first win the first-win award added to it (one award,
+        /// since the completion and results screens show one battle award's gold).
+        /// </summary>
+        private static PVEAward WinAward(Node node, int wins)
+        {
+            if (wins > 0 || node.FirstWinAward == null || node.DefaultAward == null)
+            {
+                return wins == 0 && node.FirstWinAward != null ? node.FirstWinAward : node.DefaultAward;
+            }
+            PVEAward award = ProtoBuf.Serializer.DeepClone(node.DefaultAward);
+            award.XpGain += node.FirstWinAward.XpGain;
+            award.InventoryDelta = award.InventoryDelta ?? new InventoryDelta();
+            foreach (InventoryItem item in node.FirstWinAward.InventoryDelta == null ? new List<InventoryItem>() : node.FirstWinAward.InventoryDelta.Item)
+            {
+                InventoryItem same = award.InventoryDelta.Item.FirstOrDefault(i => i.Id == item.Id);
+                if (same == null)
+                {
+                    award.InventoryDelta.Item.Add(ProtoBuf.Serializer.DeepClone(item));
+                }
+                else
+                {
+                    same.Quantity += item.Quantity;
+                }
+            }
+            return award;
         }
 
         /// <summary>Credits a PvE award's items and sends them as a battle award with its reason.</summary>

@@ -83,6 +83,8 @@ namespace GameServer
             state.BattleHistory = state.BattleHistory ?? new List<BattleRecord>();
             // like the events' times, the seed's battle times are seconds from the moment it is read
             state.BattleHistory.ForEach(b => b.UnixTime += DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            // and the seed guilds' dates are milliseconds from it
+            state.Guilds.ForEach(g => { g.CreationDate += Now(); g.Members.ForEach(m => { m.JoinDate += Now(); m.LastLoginDate += Now(); }); });
             return state;
         }
 

@@ -18,8 +18,8 @@ public class BattleTests {
 
     // A PvE node battle from the main screen: the map's current node is fought (the server fights it
     // out), the battle screen plays the actions to the end, and the first win goes through the
-    // node's completion (its gold payout) to the results, which show the victory and the node's
-    // first-win gold.
+    // node's completion (its gold payout) to the results, which show the victory; a first win pays
+    // the node's default and first-win gold together, as the node's rewards preview sums them.
     [Fact]
     public void PveNodeBattleFromTheMapPlaysToItsResult() {
         using (GameServer.Server server = NewServer()) {
@@ -30,6 +30,7 @@ public class BattleTests {
             Tap("BuiPveButtonElement");
             RunUntil(() => In<BattleMapGS>() && StateController.Instance.ActiveState.Initialized, 1500);
             Assert.Equal("0/3", UnityEngine.Object.FindObjectsOfType<PveNodeDetailsSmartElements>().Single(e => e.gameObject.activeInHierarchy).NodeCompletionProgressLabel.label.text);
+            int preview = domain.PVEStatus.CurrentMap.SelectedNode.Rewards.FindCurrencyRewardsOfType(CurrencyEnum.Gold);
 
             Tap("BMGoButton");
             RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
@@ -39,11 +40,11 @@ public class BattleTests {
             Tap("ContinueButton");
             RunUntil(() => In<PVENodeCompletionScreenGS>() && StateController.Instance.ActiveState.Initialized, 600);
             // The completion shows the node's battle award (the server sends it as BATTLE_AWARD).
-            Assert.Equal("100 gold", Shown<iGUILabel>("GoldPayoutLabel").label.text);
+            Assert.Equal(preview + " gold", Shown<iGUILabel>("GoldPayoutLabel").label.text);
             RunUntil(() => In<BattleResultsPopupGS>(), 600, "WholeScreenButton");
             RunUntil(() => Shown<iGUIButton>("mapButton") != null, 600);
             Assert.Equal("Victory!", Shown<iGUILabel>("battleResultsTitle").label.text);
-            Assert.Equal(gold + 100, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
+            Assert.Equal(gold + preview, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
             Assert.Equal(2, domain.PVEStatus.CurrentMap.CurrentNodeStep);
         }
     }
