@@ -49,6 +49,37 @@ public class BattleTests {
         }
     }
 
+    // On the second main screen's map, the boss's first win on a map whose challenge (grind) node
+    // follows the boss brings the map back at that node and shows that it is unlocked (the seed's
+    // first map: its steps 1 and 2 won here, the boss is step 3, the challenge node step 4).
+    [Fact]
+    public void ABossFirstWinShowsTheChallengeNodeAfterItUnlocked() {
+        using (GameServer.Server server = NewServer()) {
+            Protos.MapStatus map = server.State.Player.PveStatus.MapStatus.First(m => m.Id == "map-1");
+            map.Node.Where(n => n.Step < 3).ToList().ForEach(n => n.Wins = 1);
+            map.CurrentStep = 3;
+            StartToMainScreen(server);
+            Domain domain = Injector.Instance.Get<Domain>();
+
+            GoHome();
+            Tap("BuiPveButtonElement");
+            RunUntil(() => Shown<iGUIButton>("PVEHubPopupElements_QuestContinueButton") != null);
+            Tap("PVEHubPopupElements_QuestContinueButton");
+            RunUntil(() => In<BattleMapScreenState>() && Shown<iGUIButton>("BMGoButton") != null, 1500);
+            Tap("BMGoButton");
+            RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
+            RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
+            Tap("ContinueButton");
+            RunUntil(() => In<BattleResultsPopupState>() && Shown<iGUIButton>("pveContinueButton") != null, 1500, "WholeScreenButton");
+            Assert.Equal(1, domain.PVEStatus.CurrentMap.BossNode.Wins);
+            Tap("pveContinueButton");
+            RunUntil(() => Shown<ChallengeNodeUnlockedPopupElements>(), 1500);
+
+            Assert.True(Shown<ChallengeNodeUnlockedPopupElements>());
+            Assert.True(domain.PVEStatus.CurrentMap.SelectedNode.IsGrindNode);
+        }
+    }
+
     // Revenge from the battle history: the leaderboard's My Battles tab lists the seed opponent's
     // attack; its button matches the player against that opponent, the fight is played out and the
     // results count the trophies that opponent is worth.

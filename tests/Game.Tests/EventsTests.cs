@@ -94,7 +94,7 @@ public class EventsTests
             Tap("BuiPveButtonElement");
             RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
 
-            Assert.Equal("1/3", Shown<iGUILabel>("PVEHubPopupElements_QuestProgressLabel").label.text);
+            Assert.Equal("1/4", Shown<iGUILabel>("PVEHubPopupElements_QuestProgressLabel").label.text);
             Domain domain = Injector.Instance.Get<Domain>();
             NexusMapEventDO nexusEvent = domain.NexusMapEventCollection.FindNexusMapEvent("nexus-1");
             Assert.True(nexusEvent.IsLocked);
