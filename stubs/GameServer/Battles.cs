@@ -225,18 +225,7 @@ namespace GameServer
             map.DelayedRewards = map.DelayedRewards ?? new InventoryDelta { Delayed = true };
             if (award != null && award.InventoryDelta != null)
             {
-                foreach (InventoryItem item in award.InventoryDelta.Item)
-                {
-                    InventoryItem held = map.DelayedRewards.Item.FirstOrDefault(i => i.Id == item.Id);
-                    if (held == null)
-                    {
-                        map.DelayedRewards.Item.Add(new InventoryItem { Id = item.Id, Quantity = item.Quantity });
-                    }
-                    else
-                    {
-                        held.Quantity += item.Quantity;
-                    }
-                }
+                AddItems(map.DelayedRewards, award.InventoryDelta.Item);
             }
             int lastStep = State.GameData.NexusMaps.First(m => m.Id == request.TargetId).Node.Max(n => n.Step);
             if (node.Step < lastStep)
@@ -396,19 +385,28 @@ namespace GameServer
             PVEAward award = ProtoBuf.Serializer.DeepClone(node.DefaultAward);
             award.XpGain += node.FirstWinAward.XpGain;
             award.InventoryDelta = award.InventoryDelta ?? new InventoryDelta();
-            foreach (InventoryItem item in node.FirstWinAward.InventoryDelta == null ? new List<InventoryItem>() : node.FirstWinAward.InventoryDelta.Item)
+            if (node.FirstWinAward.InventoryDelta != null)
             {
-                InventoryItem same = award.InventoryDelta.Item.FirstOrDefault(i => i.Id == item.Id);
+                AddItems(award.InventoryDelta, node.FirstWinAward.InventoryDelta.Item);
+            }
+            return award;
+        }
+
+        /// <summary>Adds the items' quantities to a delta, each to its item there or as a new one.</summary>
+        private static void AddItems(InventoryDelta into, IEnumerable<InventoryItem> items)
+        {
+            foreach (InventoryItem item in items)
+            {
+                InventoryItem same = into.Item.FirstOrDefault(i => i.Id == item.Id);
                 if (same == null)
                 {
-                    award.InventoryDelta.Item.Add(ProtoBuf.Serializer.DeepClone(item));
+                    into.Item.Add(new InventoryItem { Id = item.Id, Quantity = item.Quantity });
                 }
                 else
                 {
                     same.Quantity += item.Quantity;
                 }
             }
-            return award;
         }
 
         /// <summary>Credits a PvE award's items and sends them as a battle award with its reason.</summary>

@@ -10,6 +10,24 @@ namespace GameServer
 {
     public sealed partial class Rpcs
     {
+        /// <summary>A leaderboard's event id as asked: none, or one of the player's events (else refused).</summary>
+        private string EventIdOrNone(string eventId)
+        {
+            if (!string.IsNullOrEmpty(eventId) && !Player.PvpEvent.Any(e => e.Id == eventId))
+            {
+                throw new RpcException(400, "INVALID_DATA no event " + eventId);
+            }
+            return eventId;
+        }
+
+        /// <summary>The page of a ranking that Start and Limit ask for (no limit: all of it).</summary>
+        private static LeaderboardResponse LeaderboardPage(List<LeaderboardPlayer> ranking, LeaderboardRequest r)
+        {
+            var reply = new LeaderboardResponse { TotalCount = ranking.Count };
+            reply.Player.AddRange(ranking.Skip(Math.Max(0, r.Start)).Take(r.Limit > 0 ? r.Limit : ranking.Count));
+            return reply;
+        }
+
         private void EventHandlers()
         {
             On<GameEventRequest, GameEventResponse>("PlayerRpc", "GetGameEvent", r =>
@@ -35,14 +53,7 @@ namespace GameServer
             // (no limit: all of it).
             On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getLeaderboard", r =>
             {
-                if (!string.IsNullOrEmpty(r.EventId) && !Player.PvpEvent.Any(e => e.Id == r.EventId))
-                {
-                    throw new RpcException(400, "INVALID_DATA no event " + r.EventId);
-                }
-                List<LeaderboardPlayer> ranking = Ranking(r.EventId);
-                var reply = new LeaderboardResponse { TotalCount = ranking.Count };
-                reply.Player.AddRange(ranking.Skip(Math.Max(0, r.Start)).Take(r.Limit > 0 ? r.Limit : ranking.Count));
-                return reply;
+                return LeaderboardPage(Ranking(EventIdOrNone(r.EventId)), r);
             });
 
             // The reward of an event that has ended, once: the rank award whose range holds the

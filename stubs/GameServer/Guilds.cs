@@ -160,13 +160,7 @@ namespace GameServer
             // paged by Start and Limit; with the members of the player's guild and their own.
             On<LeaderboardRequest, LeaderboardResponse>("LeaderboardRpc", "getGuildLeaderboard", r =>
             {
-                if (!string.IsNullOrEmpty(r.EventId) && !Player.PvpEvent.Any(e => e.Id == r.EventId))
-                {
-                    throw new RpcException(400, "INVALID_DATA no event " + r.EventId);
-                }
-                List<LeaderboardPlayer> ranking = GuildRanking(r.EventId);
-                var reply = new LeaderboardResponse { TotalCount = ranking.Count };
-                reply.Player.AddRange(ranking.Skip(Math.Max(0, r.Start)).Take(r.Limit > 0 ? r.Limit : ranking.Count));
+                LeaderboardResponse reply = LeaderboardPage(GuildRanking(EventIdOrNone(r.EventId)), r);
                 if (Player.GuildData != null)
                 {
                     // The client ranks members by PlayerXp and shows it as their banners.

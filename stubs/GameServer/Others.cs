@@ -134,7 +134,7 @@ namespace GameServer
                     UnitDef def = State.GameData.Units.First(d => d.Id.ToString() == claim.Param);
                     for (int i = 0; i < Math.Max(1, claim.Quantity); i++)
                     {
-                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() };
+                        Unit unit = NewUnit(def);
                         Player.Unit.Add(unit);
                         delta.Unit.Add(unit);
                     }

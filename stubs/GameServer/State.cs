@@ -82,9 +82,10 @@ namespace GameServer
             state.Leaderboard = state.Leaderboard ?? new LeaderboardResponse();
             state.BattleHistory = state.BattleHistory ?? new List<BattleRecord>();
             // like the events' times, the seed's battle times are seconds from the moment it is read
-            state.BattleHistory.ForEach(b => b.UnixTime += DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            long now = Now();
+            state.BattleHistory.ForEach(b => b.UnixTime += now / 1000);
             // and the seed guilds' dates are milliseconds from it
-            state.Guilds.ForEach(g => { g.CreationDate += Now(); g.Members.ForEach(m => { m.JoinDate += Now(); m.LastLoginDate += Now(); }); });
+            state.Guilds.ForEach(g => { g.CreationDate += now; g.Members.ForEach(m => { m.JoinDate += now; m.LastLoginDate += now; }); });
             return state;
         }
 

@@ -185,7 +185,9 @@ namespace GameServer
                 foreach (int id in ids)
                 {
                     UnitDef def = State.GameData.Units.First(d => d.Id == id);
-                    Player.Unit.Add(new Unit { Id = NewId("u"), DefinitionId = id, Level = 1, ConsumeLevel = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() });
+                    Unit unit = NewUnit(def);
+                    unit.ConsumeLevel = 1;
+                    Player.Unit.Add(unit);
                 }
                 return Roster();
             });
@@ -295,7 +297,7 @@ namespace GameServer
                     for (int i = 0; i < item.Quantity && defs.Count > 0; i++)
                     {
                         UnitDef def = defs[_nextPackUnit++ % defs.Count];
-                        Unit unit = new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() };
+                        Unit unit = NewUnit(def);
                         Player.Unit.Add(unit);
                         reply.PurchasedResult.Unit.Add(unit);
                     }
@@ -411,6 +413,12 @@ namespace GameServer
         {
             ArchetypeDef archetype = State.GameData.Archetypes.FirstOrDefault(a => a.Id == "default");
             return archetype == null ? 0 : archetype.Slot.Count;
+        }
+
+        /// <summary>A new unit of a definition, at level 1 with the definition's base stats.</summary>
+        private Unit NewUnit(UnitDef def)
+        {
+            return new Unit { Id = NewId("u"), DefinitionId = def.Id, Level = 1, NextLevelXp = 100, Power = def.BasePower, Health = def.BaseHealth, BattleMaxHealth = def.BaseHealth, CreatedTimeUtc = NowSeconds(), FortificationSlotsUnlocked = FortifySlots() };
         }
 
         private RuneDef RuneDefOf(Rune rune)
