@@ -44,17 +44,13 @@ public static class TimeUtil
             unit++;
         }
         LocalizationManager localizationManager = LocalizationManager.Instance;
-        string text = localizationManager.LocalizeAndFormat(keys[unit] + suffix, seconds / sizes[unit]);
-        if (twoTerms && unit < sizes.Length - 1)
+        long rest = twoTerms && unit < sizes.Length - 1 ? (seconds % sizes[unit]) / sizes[unit + 1] : 0;
+        if (rest == 0)
         {
-            long rest = (seconds % sizes[unit]) / sizes[unit + 1];
-            if (rest > 0)
-            {
-                // the suffix ("ago") goes on the last term only: "2d 3h ago"
-                text = localizationManager.LocalizeAndFormat(keys[unit], seconds / sizes[unit]) + " " + localizationManager.LocalizeAndFormat(keys[unit + 1] + suffix, rest);
-            }
+            return localizationManager.LocalizeAndFormat(keys[unit] + suffix, seconds / sizes[unit]);
         }
-        return text;
+        // the suffix ("ago") goes on the last term only: "2d 3h ago"
+        return localizationManager.LocalizeAndFormat(keys[unit], seconds / sizes[unit]) + " " + localizationManager.LocalizeAndFormat(keys[unit + 1] + suffix, rest);
     }
 
     public static string RelativeTimeStringPastTenseMediumFormat(long seconds)
