@@ -23,6 +23,17 @@ public class MainScreenTests
         StartToMainScreen(server, firstScene: true);
     }
 
+    // The main screen's PvE map: its node fought and won, the battle played to its end and continued.
+    static void WinTheMapsNode()
+    {
+        Tap("BuiPveButtonElement");
+        RunUntil(() => Entered<BattleMapGS>(), 1500);
+        Tap("BMGoButton");
+        RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
+        RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
+        Tap("ContinueButton");
+    }
+
     // A fresh start to the main screen, then the second main screen.
     static GameServer.Server StartAtHome()
     {
@@ -193,12 +204,7 @@ public class MainScreenTests
             int nextLevel = server.State.Player.Level + 1;
             SignIn(server);
 
-            Tap("BuiPveButtonElement");
-            RunUntil(() => Entered<BattleMapGS>(), 1500);
-            Tap("BMGoButton");
-            RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
-            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
-            Tap("ContinueButton");
+            WinTheMapsNode();
             RunUntil(() => Entered<PlayerLevelUpScreenGS>(), 600);
 
             Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), nextLevel), Shown<iGUILabel>("LevelUpLabel").label.text);
@@ -216,12 +222,7 @@ public class MainScreenTests
         {
             typeof(RateReminderSmartElements).GetField("_rateReminderAlreadyShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             SignIn(server);
-            Tap("BuiPveButtonElement");
-            RunUntil(() => Entered<BattleMapGS>(), 1500);
-            Tap("BMGoButton");
-            RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
-            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
-            Tap("ContinueButton");
+            WinTheMapsNode();
             RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
             RunUntil(() => Shown<iGUILabel>("RateReminderMessageTitle") != null, 1200, "WholeScreenButton");
 
