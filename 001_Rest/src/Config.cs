@@ -39,13 +39,13 @@ public class Config : ILoggable
     public bool GetClientFtueEnabled() { return true; }
     public string GetClientGcmSenderId() { return ""; }
     public bool GetClientLocalPushNotesEnabled() { return true; }
-    public int GetClientLocalPushNotesEnqueueThresholdTime() { return 0; }
+    public int GetClientLocalPushNotesEnqueueThresholdTime() { return 300; }
     public string GetClientLocalPushNotesLapsedPlayerThresholdDays() { return "7"; }
     public int GetClientLocalPushNotesRuneOffsetTime() { return 0; }
     public bool GetClientLocalPushNotesUnclaimedEventsAnyEnabled() { return false; }
     public bool GetClientLocalPushNotesUnclaimedEventsEndEnabled() { return false; }
-    public long GetClientLocalPushNotesUnclaimedEventsTimeSecs() { return 0L; }
-    public long GetClientLocalPushNotesUnclaimedMissionsTimeSecs() { return 0L; }
+    public long GetClientLocalPushNotesUnclaimedEventsTimeSecs() { return 86400L; }
+    public long GetClientLocalPushNotesUnclaimedMissionsTimeSecs() { return 86400L; }
     public string GetClientMainScreenScene() { return "env.mainscreen_pre"; }
     public long GetClientMinimumRequiredAvailableStorageBytes() { return 0L; }
     public bool GetClientMtxEnabled() { return true; }
@@ -73,7 +73,7 @@ public class Config : ILoggable
     public int GetFortifyFtueParentUnitId() { return 0; }
     public int GetFortifyFtueTargetSlotIndex() { return 0; }
     public bool GetGuildAllowDuels() { return false; }
-    public int GetGuildCreationCost() { return 0; }
+    public int GetGuildCreationCost() { return 1000; }
     public long GetGuildInactivePlayerTimeSeconds() { return 604800L; }
     public int GetGuildLevelUnlock() { return 1; }
     public long GetGuildPlayerCacheTime() { return 300000L; }

@@ -94,6 +94,8 @@ public class MessageManager : MonoBehaviour, ILoggable
                 e.MainMessageButton.label.text = Localize(string.IsNullOrEmpty(okButton) ? OK_BUTTON : okButton);
                 e.MainMessageButton.setEnabled(showOkButton);
                 e.MainMessageButton.clickUpCallback = Close(view, onOk);
+                // Without its OK button the message closes on a tap anywhere on it.
+                e.MainContainer_BackgroundImage.clickCallback = showOkButton ? null : Close(view, onOk);
             }
         });
     }
@@ -152,6 +154,7 @@ public class MessageManager : MonoBehaviour, ILoggable
             e.ConfirmGemSpendMessageTitle.label.text = title ?? Localize("CONFIRM_GEM_SPEND_TITLE");
             e.ConfirmGemSpendMessageBody.label.text = message ?? Localize("CONFIRM_GEM_SPEND_MESSAGE");
             e.ConfirmGemSpendCostLabel.label.text = cost;
+            e.ConfirmGemSpendCurrencyLabel.label.text = Localize("BUTTON_STORE_GEMS_TAB");
             e.ConfirmGemSpendConfirmButton.label.text = confirmButton ?? Localize(YES_BUTTON);
             e.ConfirmGemSpendCancelButton.label.text = Localize(NO_BUTTON);
             e.ConfirmGemSpendConfirmButton.clickUpCallback = Close(view, onConfirm);
@@ -300,6 +303,12 @@ public class MessageManager : MonoBehaviour, ILoggable
             view.BackAction = onCancel;
             int[] costs = Config.Instance.GetRemoveFortifyGemCostByRarity();
             e.UnfortifyMessageContainer.setEnabled(true);
+            e.Unfortify_PurchaseMessageTitle.label.text = Localize("UNFORTIFY_TITLE");
+            e.Unfortify_PurchaseMessageBody.label.text = Localize("UNFORTIFY_MESSAGE");
+            e.Unfortify_PurchaseOkLabel.label.text = Localize("UNFORTIFY_REMOVE_BUTTON");
+            e.Unfortify_CostTitle.label.text = Localize("UNFORTIFY_COST_TITLE");
+            e.Unfortify_PurchaseCancelButton.label.text = Localize("FORTIFY_CANCEL_BUTTON");
+            e.Unfortify_RemoveAllButton.label.text = Localize("UNFORTIFY_REMOVE_ALL_BUTTON");
             e.Unfortify_PurchaseCostLabel.label.text = child != null && child.Rarity >= 1 && child.Rarity <= costs.Length ? costs[child.Rarity - 1].ToString() : string.Empty;
             e.Unfortify_RemoveOkButton.clickUpCallback = Close(view, onRemove);
             e.Unfortify_PurchaseCancelButton.clickUpCallback = Close(view, onCancel);
@@ -313,6 +322,11 @@ public class MessageManager : MonoBehaviour, ILoggable
         {
             view.BackAction = onCancel;
             e.UnfortifyAllMessageContainer.setEnabled(true);
+            e.UnfortifyAll_PurchaseMessageTitle.label.text = Localize("UNFORTIFY_ALL_TITLE");
+            e.UnfortifyAll_PurchaseMessageBody.label.text = Localize("UNFORTIFY_ALL_MESSAGE");
+            e.UnfortifyAll_PurchaseOkLabel.label.text = Localize("UNFORTIFY_REMOVE_BUTTON");
+            e.UnfortifyAll_CostTitle.label.text = Localize("UNFORTIFY_COST_TITLE");
+            e.UnfortifyAll_PurchaseCancelButton.label.text = Localize("FORTIFY_CANCEL_BUTTON");
             e.UnfortifyAll_PurchaseCostLabel.label.text = cost ?? string.Empty;
             e.UnfortifyAll_RemoveOkButton.clickUpCallback = Close(view, onRemove);
             e.UnfortifyAll_PurchaseCancelButton.clickUpCallback = Close(view, onCancel);

@@ -32,7 +32,7 @@ public class PopupManager : ILoggable
     /// </summary>
     public GameState GetActivePopup()
     {
-        return IsActive ? StateController.Instance.ActiveState : null;
+        return IsActive ? StateController.Instance.TopState : null;
     }
 
     public GameState Show<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()

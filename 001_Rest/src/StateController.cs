@@ -32,9 +32,17 @@ public class StateController : MonoBehaviour, ILoggable
     }
 
     /// <summary>
-    /// The topmost game state, or null before the first Go.
+    /// The screen's game state (the one Go entered, under any popups), or null before the first Go.
     /// </summary>
     public GameState ActiveState
+    {
+        get { return _stateStack.Count > 0 ? _stateStack[0] : null; }
+    }
+
+    /// <summary>
+    /// The topmost game state: the newest popup, else the screen's state.
+    /// </summary>
+    public GameState TopState
     {
         get { return _stateStack.Count > 0 ? _stateStack[_stateStack.Count - 1] : null; }
     }
@@ -130,14 +138,14 @@ public class StateController : MonoBehaviour, ILoggable
         leaving.OnExit();
         if (reveal)
         {
-            ActiveState.OnReveal(leaving);
+            TopState.OnReveal(leaving);
         }
         return leaving;
     }
 
     void Update()
     {
-        GameState active = ActiveState;
+        GameState active = TopState;
         if (active != null)
         {
             active.OnUpdate();

@@ -28,17 +28,17 @@ public class BattleTests {
             int gold = domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold);
 
             Tap("BuiPveButtonElement");
-            RunUntil(() => In<BattleMapGS>() && StateController.Instance.ActiveState.Initialized, 1500);
+            RunUntil(() => In<BattleMapGS>() && StateController.Instance.TopState.Initialized, 1500);
             Assert.Equal("0/3", UnityEngine.Object.FindObjectsOfType<PveNodeDetailsSmartElements>().Single(e => e.gameObject.activeInHierarchy).NodeCompletionProgressLabel.label.text);
             int preview = domain.PVEStatus.CurrentMap.SelectedNode.Rewards.FindCurrencyRewardsOfType(CurrencyEnum.Gold);
 
             Tap("BMGoButton");
             RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
-            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            RunUntil(() => StateController.Instance.TopState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
             Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);
 
             Tap("ContinueButton");
-            RunUntil(() => In<PVENodeCompletionScreenGS>() && StateController.Instance.ActiveState.Initialized, 600);
+            RunUntil(() => In<PVENodeCompletionScreenGS>() && StateController.Instance.TopState.Initialized, 600);
             // The completion shows the node's battle award (the server sends it as BATTLE_AWARD).
             Assert.Equal(preview + " gold", Shown<iGUILabel>("GoldPayoutLabel").label.text);
             RunUntil(() => In<BattleResultsPopupGS>(), 600, "WholeScreenButton");
@@ -99,7 +99,7 @@ public class BattleTests {
 
             revengeLine().BattleButton.triggerEvent("click");
             RunUntil(() => In<BattleScreenGS>(), 3000, "fightButton");
-            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            RunUntil(() => StateController.Instance.TopState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
             Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);
 
             Tap("ContinueButton");
@@ -122,7 +122,7 @@ public class BattleTests {
             Domain domain = Injector.Instance.Get<Domain>();
             Tap("BuiPvpButtonElement");
             RunUntil(() => In<BattleScreenGS>(), 3000, "fightButton");
-            RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
+            RunUntil(() => StateController.Instance.TopState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
             Protos.Outcome outcome = domain.BattleResult.Result;
             int actions = domain.BattleResult.BattleTimeline.Count;
             Tap("ContinueButton");

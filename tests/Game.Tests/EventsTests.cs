@@ -22,7 +22,7 @@ public class EventsTests
     {
         Fresh("events");
         GameServer.Server server = Play.StartToMainScreen(NewServer(seed));
-        Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+        Assert.IsType<MainScreenGS>(StateController.Instance.TopState);
         return server;
     }
 
@@ -32,9 +32,9 @@ public class EventsTests
         using (StartToMainScreen())
         {
             Tap("BuiLeaderboardButtonElement");
-            RunUntil(() => Shown<iGUIRoot>("ui.LeaderboardScreenV") != null && StateController.Instance.ActiveState.Initialized);
+            RunUntil(() => Shown<iGUIRoot>("ui.LeaderboardScreenV") != null && StateController.Instance.TopState.Initialized);
 
-            Assert.IsType<LeaderboardScreenGS>(StateController.Instance.ActiveState);
+            Assert.IsType<LeaderboardScreenGS>(StateController.Instance.TopState);
             // Seed: Warden Captain 850 trophies, Sparring Partner 300, the new player none.
             Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
             Assert.Equal(new[] { "1", "2", "3" }, AllShown<iGUILabel>("RankLabel").Select(l => l.label.text));

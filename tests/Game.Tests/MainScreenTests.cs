@@ -30,7 +30,7 @@ public class MainScreenTests
         RunUntil(() => Entered<BattleMapGS>(), 1500);
         Tap("BMGoButton");
         RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
-        RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
+        RunUntil(() => StateController.Instance.TopState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 12000, "fightButton");
         Tap("ContinueButton");
     }
 
@@ -59,7 +59,7 @@ public class MainScreenTests
         {
             SignIn(server);
 
-            Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+            Assert.IsType<MainScreenGS>(StateController.Instance.TopState);
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.Equal(domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold).ToString(), Shown<iGUILabel>("SoftQuantityLabel").label.text);
             Assert.Equal(domain.Player.Level.ToString(), Shown<iGUILabel>("LevelLabel").label.text);
@@ -210,7 +210,7 @@ public class MainScreenTests
             Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), nextLevel), Shown<iGUILabel>("LevelUpLabel").label.text);
             Shown<iGUIImage>("ClickOverlay").triggerEvent("Click");
             RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
-            Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.ActiveState);
+            Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.TopState);
         }
     }
 

@@ -89,13 +89,13 @@ static class Play
 
     public static bool In<TState>()
     {
-        return StateController.Instance.ActiveState is TState;
+        return StateController.Instance.TopState is TState;
     }
 
     // In this state, and done entering it.
     public static bool Entered<TState>()
     {
-        return In<TState>() && StateController.Instance.ActiveState.Initialized;
+        return In<TState>() && StateController.Instance.TopState.Initialized;
     }
 
     // Runs frames (the server answers in real time; the named button is tapped each frame it is shown, if one is given) until done.
@@ -144,7 +144,7 @@ static class Play
     public static void GoHome(string from = "optionsButton")
     {
         Tap(from);
-        RunUntil(() => Shown<iGUIButton>("HomeButton") != null && StateController.Instance.ActiveState.Initialized);
+        RunUntil(() => Shown<iGUIButton>("HomeButton") != null && StateController.Instance.TopState.Initialized);
         Tap("HomeButton");
         RunUntil(() => UIC.IsVisible<MainScreenView>() && UIC.GetView<MainScreenView>(true).Initialized && !UIC.GetView<MainScreenView>(true).InputBlocked
             && AllShown<iGUIRoot>("ui.MainScreenV").Count() == 1 && Shown<iGUIButton>("NewsFeedButtonElement") != null);

@@ -61,7 +61,7 @@ public class SocialTests
     {
         Fresh("social");
         GameServer.Server server = StartToMainScreen(NewServer(), name: null);
-        Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+        Assert.IsType<MainScreenGS>(StateController.Instance.TopState);
         return server;
     }
 

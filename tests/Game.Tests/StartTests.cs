@@ -21,7 +21,7 @@ public class StartTests
             new GameObject("GameStart").AddComponent<GameStart>();
             RunUntil(() => In<LoginGS>() && Shown<LoginScreenElements>());
 
-            Assert.IsType<LoginGS>(StateController.Instance.ActiveState);
+            Assert.IsType<LoginGS>(StateController.Instance.TopState);
             Assert.True(Shown<LoginScreenElements>());
         }
     }
@@ -33,7 +33,7 @@ public class StartTests
 
         StateController.Instance.Go<OuterTestGS>();
 
-        Assert.IsType<InnerTestGS>(StateController.Instance.ActiveState);
+        Assert.IsType<InnerTestGS>(StateController.Instance.TopState);
         Assert.Equal(0, StateController.Instance.PushedStateCount);
     }
 
@@ -46,7 +46,7 @@ public class StartTests
 
         PopupManager.Instance.Hide();
 
-        Assert.Same(baseState, StateController.Instance.ActiveState);
+        Assert.Same(baseState, StateController.Instance.TopState);
         Assert.Same(popup, baseState.Revealed);
         Assert.False(PopupManager.Instance.IsActive);
     }

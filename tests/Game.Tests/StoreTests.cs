@@ -26,7 +26,7 @@ public class StoreTests
     static void StartToTheMainScreen(GameServer.Server server)
     {
         StartToMainScreen(server);
-        Assert.IsType<MainScreenGS>(StateController.Instance.ActiveState);
+        Assert.IsType<MainScreenGS>(StateController.Instance.TopState);
     }
 
     [Fact]
@@ -208,7 +208,7 @@ public class StoreTests
 
             Tap("BuiPvpButtonElement");
             RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
-            Assert.IsType<BuyStaminaPopupGS>(StateController.Instance.ActiveState);
+            Assert.IsType<BuyStaminaPopupGS>(StateController.Instance.TopState);
             Tap("RefillButton");
             RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
             FrameLoop.RunFrames(5);
@@ -242,7 +242,7 @@ public class StoreTests
             FrameLoop.RunFrames(30);
             // The main screen shows the payment when it next opens.
             Tap("BuiHeroesButtonElement");
-            RunUntil(() => !In<MainScreenState>() && StateController.Instance.ActiveState != null && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("HomeButton") != null);
+            RunUntil(() => !In<MainScreenState>() && StateController.Instance.TopState != null && StateController.Instance.TopState.Initialized && Shown<iGUIButton>("HomeButton") != null);
             Tap("HomeButton");
             RunUntil(() => UIC.IsVisible<TransactionCompletePopupView>() && Shown<iGUIButton>("ClaimButton") != null);
             Assert.Equal("+100", Shown<iGUILabel>("CurrencyLabel").label.text);

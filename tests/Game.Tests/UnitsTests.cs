@@ -37,7 +37,7 @@ public class UnitsTests
 
     static bool MainScreenUp()
     {
-        GameState active = StateController.Instance.ActiveState;
+        GameState active = StateController.Instance.TopState;
         return (active != null && active.GetType().Name == "MainScreenGS")
             || StateController.Instance.IsStateActive(Type.GetType("MainScreenState, Assembly-CSharp"));
     }
@@ -135,11 +135,11 @@ public class UnitsTests
         using (StartAtTheMainScreen())
         {
             Tap("BuiHeroesButtonElement");
-            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("UnitButton") != null, 600);
+            RunUntil(() => StateController.Instance.TopState is EditFormationScreenGS && StateController.Instance.TopState.Initialized && Shown<iGUIButton>("UnitButton") != null, 600);
             Tap("UnitButton");
             RunUntil(() => Shown<UnitDetailsPopupElements>(), 300);
 
-            Assert.IsType<UnitDetailsPopupGS>(StateController.Instance.ActiveState);
+            Assert.IsType<UnitDetailsPopupGS>(StateController.Instance.TopState);
             UnitDO unit = Injector.Instance.Get<Domain>().Roster.Units.First(u => LocalizationManager.Instance.Localize(u.UnitDef.DefaultName) == Shown<iGUILabel>("UnitTitleLabel").label.text);
             Assert.Equal(unit.Level.ToString(), Shown<iGUILabel>("CurrentLevel").label.text);
             Assert.Equal(unit.Health.ToString(), Shown<iGUILabel>("HPLabel").label.text);
@@ -571,10 +571,10 @@ public class UnitsTests
         using (GameServer.Server server = StartAtTheMainScreen())
         {
             Tap("BuiHeroesButtonElement");
-            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("CombineButton") != null, 600);
+            RunUntil(() => StateController.Instance.TopState is EditFormationScreenGS && StateController.Instance.TopState.Initialized && Shown<iGUIButton>("CombineButton") != null, 600);
             Tap("CombineButton");
             Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
-            RunUntil(() => StateController.Instance.ActiveState is PromoteScreenGS && StateController.Instance.ActiveState.Initialized && portrait("u-5") != null, 600);
+            RunUntil(() => StateController.Instance.TopState is PromoteScreenGS && StateController.Instance.TopState.Initialized && portrait("u-5") != null, 600);
             Transform pads = GameObject.Find("PromoteGrid").transform;
             Drag(portrait("u-1"), At(pads.Find("Seed1")));
             Drag(portrait("u-5"), At(pads.Find("Seed2")));
