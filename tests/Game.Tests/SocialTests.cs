@@ -76,6 +76,11 @@ public class SocialTests
             Tap("AcceptButton", 150);
             Assert.Equal("Allies (1/30)", Shown<iGUIButton>("AllyListButton").label.text);
             Assert.Equal("Requests (0)", Shown<iGUIButton>("AllyRequestButton").label.text);
+            // Closing the ally screen updates the main screen's request badge under it.
+            Assert.Equal("1", Shown<iGUILabel>("AllyBadgeLabel").label.text);
+            Tap("CloseButton", 30);
+            Assert.Null(Shown<iGUIContainer>("AllyBadgeContainer"));
+            Tap("BuiAllyButtonElement", 150);
 
             // The text-message plug-in of this machine reports the invite sent.
             Tap("InviteSMSButton");

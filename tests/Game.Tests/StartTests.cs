@@ -51,16 +51,20 @@ public class StartTests
         Assert.False(PopupManager.Instance.IsActive);
     }
 
-    [Fact]
-    public void AMessageButtonClosesTheMessageAndRunsItsAction()
+    // A message without its OK button (as most error messages are shown) closes on a tap on it.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AMessageButtonClosesTheMessageAndRunsItsAction(bool showOkButton)
     {
         Fresh("start");
         bool ran = false;
-        MessageManager.Instance.ShowMessage("Title", "Body", () => ran = true);
+        MessageManager.Instance.ShowMessage("Title", "Body", () => ran = true, string.Empty, showOkButton, false);
         FrameLoop.RunFrames(20);
         MessageManagerElements message = UnityEngine.Object.FindObjectsOfType<MessageManagerElements>().Single(e => e.gameObject.activeInHierarchy);
 
-        message.MainMessageButton.triggerEvent("click");
+        Assert.Equal(showOkButton, message.MainMessageButton.enabled);
+        (showOkButton ? (iGUI.iGUIElement)message.MainMessageButton : message.MainContainer_BackgroundImage).triggerEvent(showOkButton ? "click" : "Click");
         FrameLoop.RunFrames(20);
 
         Assert.True(ran);
