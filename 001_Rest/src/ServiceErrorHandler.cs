@@ -7,7 +7,8 @@ using UnityEngine;
 /// resent (RetryOperationOnTimeout or ResubmitOnTimeout) is resent through retry, a little later
 /// and after the task has completed, up to MAX_RESENDS times; any other failure is reported
 /// through failed with the task's error, after a message to the player if the call asked for one
-/// (ShowNoInternetMessage when no reply came, ShowMessageToUserOnError otherwise).
+/// (when no reply came: ShowNoInternetMessage, else ShowMessageToUserOnError; a server's refusal
+/// is left to the caller, which reads its text).
 /// </summary>
 public class ServiceErrorHandler : ILoggable
 {
@@ -41,7 +42,7 @@ public class ServiceErrorHandler : ILoggable
             {
                 (_messageManager ?? Injector.Instance.Get<MessageManager>()).ShowConnectionErrorMessage();
             }
-            else if (actions.ShowMessageToUserOnError)
+            else if (task.TimedOut && actions.ShowMessageToUserOnError)
             {
                 (_messageManager ?? Injector.Instance.Get<MessageManager>()).ShowServiceFailedMessage();
             }

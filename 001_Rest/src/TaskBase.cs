@@ -8,8 +8,8 @@ using UnityEngine;
 /// One RPC call to the game server. The request is POSTed to
 /// &lt;endpoint&gt;/&lt;service name&gt;/&lt;method name&gt; (see ServerSettings) with the protobuf payload as
 /// body; a 2xx reply carries the protobuf reply as body and raises Success, any other status or
-/// no reply raises Failure. Completion follows either way. The request leaves on the next frame,
-/// so the creator can hook its handlers first.
+/// no reply raises Failure (Error: the server's text, else the HTTP error). Completion follows
+/// either way. The request leaves on the next frame, so the creator can hook its handlers first.
 /// </summary>
 public abstract class TaskBase : ILoggable
 {
@@ -77,8 +77,9 @@ public abstract class TaskBase : ILoggable
         {
             // Without any response header the server was never reached.
             TimedOut = www.responseHeaders == null || www.responseHeaders.Count == 0;
+            // The callers read the server's text ("CODE - message") from its first word on.
             string body = TimedOut ? null : www.text;
-            Error = string.IsNullOrEmpty(body) ? www.error : www.error + ": " + body;
+            Error = string.IsNullOrEmpty(body) ? www.error : body;
         }
         else
         {

@@ -132,12 +132,13 @@ namespace GameServer
             });
             On<ChangeSettingsRequest, ChangeSettingsResponse>("GuildRpc", "ChangeSettings", r =>
             {
+                // The game sends only the changed fields; an unchanged one comes empty (or 0).
                 GuildData guild = MyGuild();
-                guild.Description = r.Description;
-                guild.Icon = r.Icon;
-                guild.Language = r.Language;
-                guild.MessageOfTheDay = r.MessageOfTheDay;
-                guild.RequiredPlayerLevel = r.RequiredLevel;
+                guild.Description = string.IsNullOrEmpty(r.Description) ? guild.Description : r.Description;
+                guild.Icon = r.Icon == 0 ? guild.Icon : r.Icon;
+                guild.Language = string.IsNullOrEmpty(r.Language) ? guild.Language : r.Language;
+                guild.MessageOfTheDay = string.IsNullOrEmpty(r.MessageOfTheDay) ? guild.MessageOfTheDay : r.MessageOfTheDay;
+                guild.RequiredPlayerLevel = r.RequiredLevel == 0 ? guild.RequiredPlayerLevel : r.RequiredLevel;
                 guild.Status = r.Status;
                 return new ChangeSettingsResponse { ResponseCode = GuildResponseCode.SUCCESS, GuildData = guild };
             });

@@ -48,7 +48,7 @@ namespace GameServer
                 int room = State.AllyMaxSize - State.Allies.Count(a => a.AllyStatus == AllyStatus.ALLIED);
                 foreach (MatchedPlayer opponent in State.Opponents.Where(o => !State.Allies.Any(a => a.AllyId == o.Id)).OrderBy(o => Random.Shared.Next()).Take(room).ToList())
                 {
-                    State.Allies.Add(new Ally { AllyId = opponent.Id, AllyName = opponent.FullName, AllyStatus = AllyStatus.ALLIED });
+                    State.Allies.Add(new Ally { AllyId = opponent.Id, AllyName = opponent.FullName, AllyStatus = AllyStatus.ALLIED, AllyCode = AllyCodeOf(opponent.Id) });
                 }
                 return AllyList();
             });
@@ -58,7 +58,7 @@ namespace GameServer
                 string playerId;
                 if (!State.AllyCodes.TryGetValue(r.AllyId ?? string.Empty, out playerId))
                 {
-                    throw new RpcException(400, "INVALID_DATA no player with ally code " + r.AllyId);
+                    throw new RpcException(404, "RECORD_NOT_FOUND no player with ally code " + r.AllyId);
                 }
                 var reply = new AllyChangeResponse { Ally = RequestAlly(playerId) };
                 // The first ally code entered earns the player's entry incentive: an ally-code
@@ -181,10 +181,16 @@ namespace GameServer
             Ally ally = State.Allies.FirstOrDefault(a => a.AllyId == playerId);
             if (ally == null)
             {
-                ally = new Ally { AllyId = player.Id, AllyName = player.FullName, AllyStatus = AllyStatus.REQUEST_SENT };
+                ally = new Ally { AllyId = player.Id, AllyName = player.FullName, AllyStatus = AllyStatus.REQUEST_SENT, AllyCode = AllyCodeOf(player.Id) };
                 State.Allies.Add(ally);
             }
             return ally;
+        }
+
+        /// <summary>A seed player's ally code (0: none).</summary>
+        private long AllyCodeOf(string playerId)
+        {
+            return State.AllyCodes.Where(c => c.Value == playerId).Select(c => long.Parse(c.Key)).FirstOrDefault();
         }
 
         private AllyListResponse AllyList()

@@ -1,7 +1,7 @@
 // Stand-in for the game server: the HTTP side. A call is POST <base>rpc/<service>/<method> with
 // the protobuf request as body (an empty request comes as a GET without body); the reply is 200
 // with the protobuf reply as body, or an error status with a text body (404 unknown method, 4xx
-// refused, 500 server fault). <base>version answers the reachability check, <base>debug takes
+// refused, 500 server fault) that starts with its code in the game's form, "INVALIDDATA - ...". <base>version answers the reachability check, <base>debug takes
 // the game's debug log, <base>telemetry/... is the telemetry collector.
 using System;
 using System.IO;
@@ -105,12 +105,12 @@ namespace GameServer
                 catch (RpcException e)
                 {
                     status = e.Status;
-                    reply = Encoding.UTF8.GetBytes(e.Message);
+                    reply = ErrorText(e.Message);
                 }
                 catch (Exception e)
                 {
                     status = 500;
-                    reply = Encoding.UTF8.GetBytes("SERVER_ERROR " + e.GetType().Name + ": " + e.Message);
+                    reply = ErrorText("SERVER_ERROR " + e.GetType().Name + ": " + e.Message);
                 }
             }
             else if (parts.Length == 1 && parts[0] == "version")
@@ -136,6 +136,16 @@ namespace GameServer
             context.Response.ContentLength64 = reply.Length;
             context.Response.OutputStream.Write(reply, 0, reply.Length);
             context.Response.Close();
+        }
+
+        /// <summary>
+        /// The text of a refusal ("INVALID_DATA no gear 3") as the game reads it: its code's enum name
+        /// (no underscores), " - ", then the text ("INVALIDDATA - INVALID_DATA no gear 3"; some
+        /// callers look for the code as written).
+        /// </summary>
+        private static byte[] ErrorText(string message)
+        {
+            return Encoding.UTF8.GetBytes(message.Split(' ')[0].Replace("_", string.Empty) + " - " + message);
         }
     }
 

@@ -96,7 +96,7 @@ public class SocialTests
             Tap("AllyPopup_AddAlliesButton", 30);
             // The add allies tab opens on its Facebook page; "More" goes to the ally code page.
             Tap("AllyPopup_AddAlliesMoreInviteOptionsButton", 30);
-            Type("AllyPopup_EnterAllyCodeBox", "111111");
+            Type("AllyPopup_EnterAllyCodeBox", "111111111");
             Tap("AllyPopup_RedeemAllyCodeButton", 150);
             Assert.Equal("Request Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
             Domain domain = Injector.Instance.Get<Domain>();
