@@ -35,8 +35,11 @@ public class RemoveFortifyService : Service
             FortifySlotDO slotDO = unit.FortifyTable.FindSlotAtIndex(slot.Index);
             unit.Health -= slotDO.CalculateCurrentBonusHealth();
             unit.Power -= slotDO.CalculateCurrentBonusPower();
+            // The server took the gems of the child's rarity, as the unfortify message showed them.
+            _domain.Player.Wallet[1] -= Config.Instance.GetRemoveFortifyGemCostByRarity()[(int)slotDO.FindChildUnitDef().Rarity - 1];
             slotDO.ChildUnitDefId = null;
         }
+        _domain.Player.WalletChanged();
     }
 
     ~RemoveFortifyService() 

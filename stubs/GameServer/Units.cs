@@ -15,6 +15,8 @@ namespace GameServer
         private const int POTION_ITEM = 3;
         private const int TOMES = 29;
         private const int SEED_XP = 10;
+        /// <summary>The gems that taking a child out of a fortify slot costs, by its rarity (as the game's Config has them).</summary>
+        private static readonly int[] REMOVE_FORTIFY_GEMS = { 5, 10, 20, 40, 80, 160 };
 
         private void UnitHandlers()
         {
@@ -146,8 +148,11 @@ namespace GameServer
             {
                 Unit unit = MyUnit(r.UnitId);
                 var reply = new RemoveFortifyResponse { ParentUnitId = r.UnitId };
-                // Index -1 empties every filled slot.
-                foreach (FortifySlot slot in unit.FortifySlot.Where(s => r.FortifyIndex < 0 || s.Index == r.FortifyIndex).ToList())
+                // Index -1 empties every filled slot; each costs the gems of its child's rarity (the
+                // game's table, rarity 1 first).
+                List<FortifySlot> slots = unit.FortifySlot.Where(s => r.FortifyIndex < 0 || s.Index == r.FortifyIndex).ToList();
+                Pay(GEMS, slots.Sum(s => REMOVE_FORTIFY_GEMS[Math.Min(Math.Max(State.GameData.Units.First(d => d.Id.ToString() == s.UnitDefId).Rarity, 1), REMOVE_FORTIFY_GEMS.Length) - 1]));
+                foreach (FortifySlot slot in slots)
                 {
                     unit.FortifySlot.Remove(slot);
                     reply.FortifySlot.Add(new FortifySlot { Index = slot.Index });
