@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 /// <summary>
 /// Wraps the sell-gear RPC and keeps the last gear response code for callers.
@@ -35,7 +36,10 @@ public class SellGearService : Service
         if (m_lastResponseCode != GearResponseCode.RESPONSE_SUCCESS)
             return;
 
-        _domain.GearList.RemoveGear(request.GearId);
+        // The squad screen names the gear by its definition's id: the first gear of it leaves the
+        // list, as on the server.
+        GearDO sold = _domain.GearList.GearList.FirstOrDefault(gear => gear.DefinitionId == request.GearId);
+        _domain.GearList.RemoveGear(sold == null ? request.GearId : sold.Id);
     }
 
     ~SellGearService() 

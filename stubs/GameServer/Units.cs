@@ -129,8 +129,8 @@ namespace GameServer
             });
             On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
             {
-                // The squad screen names the gear by its definition's id.
-                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId) ?? Player.Gear.FirstOrDefault(g => g.GearDefId == r.GearId);
+                // The squad screen names the gear by its definition's id: the first gear of it is sold.
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearDefId == r.GearId);
                 if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
