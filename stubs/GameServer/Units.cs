@@ -221,12 +221,12 @@ namespace GameServer
                 foreach (Rune rune in r.Rune.Where(x => !squad.RuneId.Contains(x.Id)))
                 {
                     squad.RuneId.Add(rune.Id);
-                    // An applied rune is active for its definition's duration from now on.
+                    // An applied rune is active for its definition's duration (minutes, as the game reads it) from now on.
                     Rune owned = Player.Rune.FirstOrDefault(x => x.Id == rune.Id);
                     RuneDef def = owned == null ? null : State.GameData.Runes.FirstOrDefault(d => d.Id == owned.RuneDefId);
                     if (def != null && owned.ExpireTime == 0)
                     {
-                        owned.ExpireTime = NowSeconds() + def.Duration;
+                        owned.ExpireTime = NowSeconds() + def.Duration * 60L;
                     }
                 }
                 var reply = new ApplyRunesResponse();
@@ -252,8 +252,10 @@ namespace GameServer
                             : Player.Rune.Where(x => x.RuneDefId == craftDef.Id && Free(x) == RuneCraftingResponseCode.SUCCESS).Select(x => x.Id).ToList();
                         for (int i = 0; i + 1 < ids.Count; i += 2)
                         {
+                            // The crafted rune leaves the inventory when the first of its pair would have.
+                            long inventoryExpireTime = Player.Rune.Where(x => x.Id == ids[i] || x.Id == ids[i + 1]).Min(x => x.InventoryExpireTime);
                             Player.Rune.RemoveAll(x => x.Id == ids[i] || x.Id == ids[i + 1]);
-                            Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = craftDef.CraftTo, NewlyOwned = true });
+                            Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = craftDef.CraftTo, InventoryExpireTime = inventoryExpireTime, NewlyOwned = true });
                             reply.CraftedRuneCount++;
                         }
                     }
@@ -431,14 +433,14 @@ namespace GameServer
             return State.GameData.Runes.FirstOrDefault(d => d.Id == rune.RuneDefId);
         }
 
-        /// <summary>A rune is free to craft when neither applied to a squad nor activated, and not expired from the inventory.</summary>
+        /// <summary>A rune is free to craft when neither applied to a squad nor activated, and not expired from the inventory (as the game counts it, one with no inventory time has).</summary>
         private RuneCraftingResponseCode Free(Rune rune)
         {
             if (rune.ExpireTime != 0 || Player.Squad.Any(s => s.RuneId.Contains(rune.Id)))
             {
                 return RuneCraftingResponseCode.RUNE_ALREADY_ASSIGNED;
             }
-            return rune.InventoryExpireTime != 0 && rune.InventoryExpireTime < NowSeconds() ? RuneCraftingResponseCode.EXPIRED : RuneCraftingResponseCode.SUCCESS;
+            return rune.InventoryExpireTime < NowSeconds() ? RuneCraftingResponseCode.EXPIRED : RuneCraftingResponseCode.SUCCESS;
         }
 
         /// <summary>Whether the runes of these ids can be crafted together: two owned free runes of one
