@@ -60,7 +60,7 @@ public class GameDataHelper
                 HasPrestigeSlot = unitDef.HasPrestigeSlot,
                 Groups          = new List<string>(unitDef.Groups),
                 Specialties     = new List<string>(unitDef.Specialties),
-                // The game data carries no consume progression, so each unit gets an empty table.
+                // What each consume level unlocks, one table for every unit (filled below).
                 ConsumeProgressionTable = new ConsumeProgressionTableDO(),
                 // The consume levels' xp, one table for every unit.
                 ConsumeLevelTable = new XpTableDO(),
@@ -71,6 +71,25 @@ public class GameDataHelper
             for (int row = 0; row < response.ConsumeLevelXp.Count; row++)
             {
                 unitDefDO.ConsumeLevelTable.AddRow(row, response.ConsumeLevelXp[row]);
+            }
+            if (response.ConsumeProgression != null)
+            {
+                foreach (ConsumeProgressionLevel level in response.ConsumeProgression.Level)
+                {
+                    ConsumeProgressionUnlocks unlocks = level.Unlocks ?? new ConsumeProgressionUnlocks();
+                    if (unlocks.Crit != 0)
+                    {
+                        unitDefDO.ConsumeProgressionTable.AddUnlock(level.ConsumeLevel, ConsumeUnlockType.CRIT, unlocks.Crit);
+                    }
+                    if (unlocks.FortifySlot != 0)
+                    {
+                        unitDefDO.ConsumeProgressionTable.AddUnlock(level.ConsumeLevel, ConsumeUnlockType.FORTIFY_SLOT, unlocks.FortifySlot);
+                    }
+                    if (unlocks.Promotion != 0)
+                    {
+                        unitDefDO.ConsumeProgressionTable.AddUnlock(level.ConsumeLevel, ConsumeUnlockType.PROMOTION, unlocks.Promotion);
+                    }
+                }
             }
             // The unit levels' xp, one table for every unit (its units add nothing new to it).
             if (response.UnitLevelXp.Count > 0)

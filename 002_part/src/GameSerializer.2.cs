@@ -2091,32 +2091,59 @@ public sealed partial class GameSerializer {
     }
 
     static void Write(Protos.ConsumeProgressionLevel obj, ProtoWriter writer) {
+        if(obj.ConsumeLevel != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.ConsumeLevel, writer); }
+        if(obj.Unlocks != null) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.Unlocks, writer); Write(obj.Unlocks, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ConsumeProgressionLevel Read(Protos.ConsumeProgressionLevel obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ConsumeProgressionLevel();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.ConsumeLevel = reader.ReadInt32(); break;
+                case 2: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Unlocks = Read(obj.Unlocks, reader); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ConsumeProgressionTable obj, ProtoWriter writer) {
+        foreach(Protos.ConsumeProgressionLevel item in obj.Level) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ConsumeProgressionTable Read(Protos.ConsumeProgressionTable obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ConsumeProgressionTable();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Level.Add(Read((Protos.ConsumeProgressionLevel)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
     static void Write(Protos.ConsumeProgressionUnlocks obj, ProtoWriter writer) {
+        if(obj.Crit != 0) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Crit, writer); }
+        if(obj.FortifySlot != 0) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.FortifySlot, writer); }
+        if(obj.Promotion != 0) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.Promotion, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
     static Protos.ConsumeProgressionUnlocks Read(Protos.ConsumeProgressionUnlocks obj, ProtoReader reader) {
         if(obj == null) obj = new Protos.ConsumeProgressionUnlocks();
-        while(reader.ReadFieldHeader() > 0) reader.AppendExtensionData(obj);
+        int field;
+        while((field = reader.ReadFieldHeader()) > 0) {
+            switch(field) {
+                case 1: obj.Crit = reader.ReadInt32(); break;
+                case 2: obj.FortifySlot = reader.ReadInt32(); break;
+                case 3: obj.Promotion = reader.ReadInt32(); break;
+                default: reader.AppendExtensionData(obj); break;
+            }
+        }
         return obj;
     }
 
@@ -2629,6 +2656,7 @@ public sealed partial class GameSerializer {
         if(obj.PrestigeRuneUnlockCost != 0) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteInt32(obj.PrestigeRuneUnlockCost, writer); }
         foreach(Protos.Voucher item in obj.Vouchers) { ProtoWriter.WriteFieldHeader(14, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
         foreach(Protos.Key item in obj.Keys) { ProtoWriter.WriteFieldHeader(15, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(item, writer); Write(item, writer); ProtoWriter.EndSubItem(token, writer); }
+        if(obj.ConsumeProgression != null) { ProtoWriter.WriteFieldHeader(16, WireType.String, writer); SubItemToken token = ProtoWriter.StartSubItem(obj.ConsumeProgression, writer); Write(obj.ConsumeProgression, writer); ProtoWriter.EndSubItem(token, writer); }
         ProtoWriter.AppendExtensionData(obj, writer);
     }
 
@@ -2652,6 +2680,7 @@ public sealed partial class GameSerializer {
                 case 13: obj.PrestigeRuneUnlockCost = reader.ReadInt32(); break;
                 case 14: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Vouchers.Add(Read((Protos.Voucher)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
                 case 15: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.Keys.Add(Read((Protos.Key)null, reader)); ProtoReader.EndSubItem(token, reader); } break;
+                case 16: { SubItemToken token = ProtoReader.StartSubItem(reader); obj.ConsumeProgression = Read(obj.ConsumeProgression, reader); ProtoReader.EndSubItem(token, reader); } break;
                 default: reader.AppendExtensionData(obj); break;
             }
         }

@@ -2172,6 +2172,23 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeProgressionLevel")]
 	[global::System.Serializable]
 	public class ConsumeProgressionLevel : IExtensible {
+		private int _consumeLevel;
+		[ProtoMember(1, IsRequired=false, Name=@"consume_level", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int ConsumeLevel {
+			get { return _consumeLevel; }
+			set { _consumeLevel = value; }
+		}
+
+		// What reaching the next consume level unlocks (ConsumeProgressionTableDO).
+		private ConsumeProgressionUnlocks _unlocks = null;
+		[ProtoMember(2, IsRequired=false, Name=@"unlocks", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ConsumeProgressionUnlocks Unlocks {
+			get { return _unlocks; }
+			set { _unlocks = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2180,6 +2197,12 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeProgressionTable")]
 	[global::System.Serializable]
 	public class ConsumeProgressionTable : IExtensible {
+		private readonly List<ConsumeProgressionLevel> _level = new List<ConsumeProgressionLevel>();
+		[ProtoMember(1, Name=@"level", DataFormat = DataFormat.Default)]
+		public List<ConsumeProgressionLevel> Level {
+			get { return _level; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2188,6 +2211,32 @@ namespace Protos {
 	[ProtoContract(Name=@"ConsumeProgressionUnlocks")]
 	[global::System.Serializable]
 	public class ConsumeProgressionUnlocks : IExtensible {
+		// 0: not unlocked here. Crit: the crit chance from then on; fortify slot: its number, 1 first;
+		// promotion: the promotion level reached.
+		private int _crit;
+		[ProtoMember(1, IsRequired=false, Name=@"crit", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Crit {
+			get { return _crit; }
+			set { _crit = value; }
+		}
+
+		private int _fortifySlot;
+		[ProtoMember(2, IsRequired=false, Name=@"fortify_slot", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int FortifySlot {
+			get { return _fortifySlot; }
+			set { _fortifySlot = value; }
+		}
+
+		private int _promotion;
+		[ProtoMember(3, IsRequired=false, Name=@"promotion", DataFormat = DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValueAttribute(default(int))]
+		public int Promotion {
+			get { return _promotion; }
+			set { _promotion = value; }
+		}
+
 		private IExtension extensionObject;
 		IExtension IExtensible.GetExtensionObject(bool createIfMissing)
 			{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
@@ -2989,6 +3038,15 @@ namespace Protos {
 		[ProtoMember(15, Name=@"keys", DataFormat = DataFormat.Default)]
 		public List<Key> Keys {
 			get { return _keys; }
+		}
+
+		// What each consume level unlocks, the units' consume progression table.
+		private ConsumeProgressionTable _consumeProgression = null;
+		[ProtoMember(16, IsRequired=false, Name=@"consume_progression", DataFormat = DataFormat.Default)]
+		[global::System.ComponentModel.DefaultValueAttribute(null)]
+		public ConsumeProgressionTable ConsumeProgression {
+			get { return _consumeProgression; }
+			set { _consumeProgression = value; }
 		}
 
 		private IExtension extensionObject;

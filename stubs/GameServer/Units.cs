@@ -30,17 +30,17 @@ namespace GameServer
             On<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits", r =>
             {
                 Unit target = MyUnit(r.TargetId);
-                // Each seed is worth the player's consume xp for its rarity (giants their own
-                // table); the consume level is the number of level thresholds reached.
+                UnitDef targetDef = State.GameData.Units.First(d => d.Id == target.DefinitionId);
+                int promotionLevel = targetDef.PromotionLevel;
                 foreach (string id in r.SeedId)
                 {
-                    UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == MyUnit(id).DefinitionId);
-                    int[] worths = (def != null && def.Giant ? Player.ConsumeXpBaseWorthsGiant : Player.ConsumeXpBaseWorthsStandard)
-                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
-                    int rarity = def != null ? def.Rarity : 1;
-                    target.ConsumeXp += worths.Length > 0 ? worths[Math.Min(Math.Max(rarity, 1), worths.Length) - 1] : SEED_XP;
+                    target.ConsumeXp += ConsumeXpOf(State.GameData.Units.First(d => d.Id == MyUnit(id).DefinitionId), targetDef, ref promotionLevel);
                 }
+                // The consume level is the number of level thresholds reached; the crit chance the
+                // one the levels below it unlock.
                 target.ConsumeLevel = Math.Max(1, State.GameData.ConsumeLevelXp.Count(xp => xp <= target.ConsumeXp));
+                target.CritChance = ConsumeProgression().Where(l => l.ConsumeLevel < target.ConsumeLevel && l.Unlocks != null && l.Unlocks.Crit > 0)
+                    .Select(l => l.Unlocks.Crit).DefaultIfEmpty(target.CritChance).Max();
                 // A seed passes on its own xp and its rarity's level xp bonus (giants their own table).
                 Feed(target, r.SeedId, (seed, def) =>
                 {
@@ -474,6 +474,49 @@ namespace GameServer
                 throw new RpcException(400, "INVALID_DATA no unit " + id);
             }
             return unit;
+        }
+
+        /// <summary>
+        /// A seed's consume xp, as the training screen's preview counts it: the gain of a seed of the
+        /// target's promote or consume group toward the target's next promotion levels (the consume
+        /// xp between the levels that unlock them), and the player's worth for the seed's rarity
+        /// (giants their own table) raised by the tier, faction and combine bonuses. The game data
+        /// gives no unit a consume group, and the game counts two empty ones as the same group, so
+        /// every seed counts as one of the target's group.
+        /// </summary>
+        private int ConsumeXpOf(UnitDef seed, UnitDef target, ref int promotionLevel)
+        {
+            int amount = 0;
+            float combine = Player.ConsumeSamePromoteGroupBonusCoefficient;
+            int tiers = Math.Min(seed.PromotionLevel + 1, target.MaxPromotionLevel - promotionLevel);
+            if (tiers > 0)
+            {
+                amount += ConsumeLevelXp(PromotionConsumeLevel(promotionLevel + tiers) + 1) - ConsumeLevelXp(PromotionConsumeLevel(promotionLevel) + 1);
+            }
+            promotionLevel += tiers;
+            int[] worths = (seed.Giant ? Player.ConsumeXpBaseWorthsGiant : Player.ConsumeXpBaseWorthsStandard)
+                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            float worth = worths[seed.Rarity - 1];
+            float tier = seed.PromotionLevel == target.PromotionLevel ? Player.ConsumeSamePromoteLevelBonusCoefficient * (seed.PromotionLevel + 1) : 0;
+            float faction = (seed.Faction & target.Faction & 15) != 0 || (seed.Giant && target.Giant) ? Player.ConsumeSameFactionBonusCoefficient : 0;
+            return amount + (int)Math.Round(worth + worth * (tier + faction + combine));
+        }
+
+        private List<ConsumeProgressionLevel> ConsumeProgression()
+        {
+            return State.GameData.ConsumeProgression == null ? new List<ConsumeProgressionLevel>() : State.GameData.ConsumeProgression.Level;
+        }
+
+        /// <summary>The consume level whose unlock promotes to the promotion level; 0 for none.</summary>
+        private int PromotionConsumeLevel(int promotionLevel)
+        {
+            return ConsumeProgression().Where(l => l.Unlocks != null && l.Unlocks.Promotion == promotionLevel).Select(l => l.ConsumeLevel).FirstOrDefault();
+        }
+
+        /// <summary>The consume xp a consume level starts at (level 1 first).</summary>
+        private int ConsumeLevelXp(int level)
+        {
+            return State.GameData.ConsumeLevelXp[level - 1];
         }
 
         /// <summary>The seed units leave the roster and the xp each is worth goes to the target, levelling it up.</summary>

@@ -147,31 +147,33 @@ public class UnitsTests
     }
 
     /// <summary>
-    /// From the squad screen's nav bar the consume screen opens; consuming a seed into a target (as
-    /// the screen's consume button does) takes the seed out of the roster and gives the target the
-    /// consume xp of the seed's rarity.
+    /// From the squad screen's nav bar the consume screen opens; a seed dragged onto the pad beside
+    /// the target shows the consume xp it brings (with the tier, faction and combine bonuses) and
+    /// the next consume level's unlock; training takes the seed out of the roster and gives the
+    /// target that xp.
     /// </summary>
     [Fact]
-    public void ConsumeScreenOpensFromTheNavBarAndAConsumedSeedLeavesItsXpInTheTarget()
+    public void ConsumeScreenOpensFromTheNavBarAndAConsumedSeedLeavesItsPreviewedXpInTheTarget()
     {
         using (StartAtTheSquadScreen())
         {
             // Consuming opens at a player level that battles bring.
             Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.ConsumeFeatureUnlockLevel;
             Tap("ConsumeButton");
-            RunUntil(() => Shown<ConsumeScreenElements>(), 600);
-            Assert.True(Shown<ConsumeScreenElements>());
+            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
+            RunUntil(() => Shown<ConsumeScreenElements>() && portrait("u-4") != null, 600);
+            Transform pads = GameObject.Find("TrainingGrid").transform;
+            Drag(portrait("u-3"), At(pads.Find("Target")));
+            Drag(portrait("u-4"), At(pads.Find("Seed0")));
+            RunUntil(() => Shown<iGUILabel>("AspirationXPAmountLabel").label.text.Contains("(+"), 600);
+            FrameLoop.RunFrames(300);
+            string preview = Shown<iGUILabel>("AspirationXPAmountLabel").label.text;
+            Assert.Equal("15% critical hits", Shown<iGUILabel>("ConsumeScreen_previewConsumeUnlockLabel").label.text);
 
+            Tap("ConsumeScreen_trainButton");
             Domain domain = Injector.Instance.Get<Domain>();
-            UnitDO seed = domain.Roster.GetUnitByUuid("u-4");
-            int worth = domain.Player.ConsumeXpBaseWorthStandard[seed.UnitDef.Rarity - 1];
-            Protos.ConsumeUnitsRequest request = new Protos.ConsumeUnitsRequest { TargetId = "u-1" };
-            request.SeedId.Add("u-4");
-            Services.ConsumeUnits(new ServiceActions(), request);
             RunUntil(() => domain.Roster.GetUnitByUuid("u-4") == null, 600);
-
-            Assert.Null(domain.Roster.GetUnitByUuid("u-4"));
-            Assert.Equal(worth, domain.Roster.GetUnitByUuid("u-1").ConsumeXP);
+            Assert.Equal("0 XP (+" + domain.Roster.GetUnitByUuid("u-3").ConsumeXP + ")", preview);
         }
     }
 
