@@ -96,9 +96,14 @@ public class SocialTests
             Tap("AllyPopup_AddAlliesButton", 30);
             // The add allies tab opens on its Facebook page; "More" goes to the ally code page.
             Tap("AllyPopup_AddAlliesMoreInviteOptionsButton", 30);
-            Type("AllyPopup_EnterAllyCodeBox", "111111111");
-            Tap("AllyPopup_RedeemAllyCodeButton", 150);
-            Assert.Equal("Request Sent", Shown<iGUILabel>("MainMessageTitle").label.text);
+            // A code no player has, and that of a player whose request waits, get the popup's own
+            // answers (each message stays over the last).
+            foreach (var (code, title) in new[] { ("999999999", "Not Found"), ("222222222", "Request Waiting"), ("111111111", "Request Sent") })
+            {
+                Type("AllyPopup_EnterAllyCodeBox", code);
+                Tap("AllyPopup_RedeemAllyCodeButton", 150);
+                Assert.Equal(title, Shown<iGUILabel>("MainMessageTitle").label.text);
+            }
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.Equal(AllyStatus.REQUEST_SENT, domain.AllyList.Allies.Single(a => a.AllyId == "npc-1").AllyStatus);
 
@@ -150,7 +155,7 @@ public class SocialTests
     [Fact]
     public void ACreatedGuildsApplicantIsAcceptedPromotedAndRemovedItsSettingsChangedAndTheGuildLeft()
     {
-        using (StartAtMainScreen())
+        using (GameServer.Server server = StartAtMainScreen())
         {
             Domain domain = Injector.Instance.Get<Domain>();
             OpenGuilds();
@@ -184,10 +189,15 @@ public class SocialTests
             Tap("ConfirmButtonYes", 150);
             Assert.Equal(domain.Player.Name, Shown<iGUILabel>("NameLabel").label.text);
 
+            // The save sends only the changed description; the other settings stay.
+            Protos.GuildData saved = server.State.Player.GuildData;
+            string language = saved.Language;
+            int icon = saved.Icon, level = saved.RequiredPlayerLevel;
             Tap("GuildSettingsButton", 150);
             Type("GuildDescriptionTextfield", "New words");
             Tap("SaveButton", 150);
             Assert.Equal("New words", Shown<iGUILabel>("GuildDescriptionLabel").label.text);
+            Assert.Equal((language, icon, level), (saved.Language, saved.Icon, saved.RequiredPlayerLevel));
 
             Tap("LeaveGuildButton", 30);
             Tap("ConfirmButtonYes", 150);

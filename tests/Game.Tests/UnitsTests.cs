@@ -185,7 +185,7 @@ public class UnitsTests
     [Fact]
     public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlotUntilRemoved()
     {
-        using (StartAtTheSquadScreen())
+        using (GameServer.Server server = StartAtTheSquadScreen())
         {
             // Fortifying opens at a player level that battles bring.
             Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.FortifyFeatureUnlockLevel;
@@ -214,10 +214,14 @@ public class UnitsTests
             FrameLoop.RunFrames(10);
             Tap("_removeButton");
             FrameLoop.RunFrames(10);
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) - int.Parse(Shown<iGUILabel>("Unfortify_PurchaseCostLabel").label.text);
             Tap("Unfortify_RemoveOkButton");
             RunUntil(() => parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId == null, 600);
             Assert.Null(parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
             Assert.Equal(health, parent.Health);
+            // The removal costs the gems its message showed.
+            Assert.Equal(gems, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
+            Assert.Equal(gems, server.State.Player.Inventory.Item.First(i => i.Id == 1).Quantity);
         }
     }
 
@@ -521,6 +525,31 @@ public class UnitsTests
             Tap("HomeButton");
             RunUntil(() => server.State.Player.Squad[0].Cell.Any(c => c.UnitId == "u-4"), 600);
             Assert.Contains(server.State.Player.Squad[0].Cell, c => c.UnitId == "u-4" && c.X == 1 && c.Y == 1);
+        }
+    }
+
+    /// <summary>
+    /// From the start: the squad screen's runes screen counts both of the player's runes; a rune
+    /// dragged onto the first slot and applied is active for its definition's duration, which the
+    /// game reads as minutes.
+    /// </summary>
+    [Fact]
+    public void TheRunesScreenCountsTheRunesAndAnAppliedRuneLastsItsDefinitionsMinutes()
+    {
+        using (StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("RunesButton") != null, 600);
+            Tap("RunesButton");
+            RunUntil(() => Shown<iGUILabel>("RunesScreen_TitleLabel") != null && Shown<iGUILabel>("RunesScreen_TitleLabel").label.text != "", 600);
+            Assert.Equal("Runes (2)", Shown<iGUILabel>("RunesScreen_TitleLabel").label.text);
+
+            Drag(Shown<iGUIButton>("RuneButton"), At(Shown<iGUIContainer>("RunesScreen_ActiveRuneDropLocation1")));
+            Tap("RunesScreen_ApplyButton");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Runes.Runes.Any(r => r.HasBeenActivated), 600);
+            RuneDO rune = domain.Runes.Runes.Single(r => r.HasBeenActivated);
+            Assert.InRange(rune.RemainingSeconds, rune.RuneDef.Duration * 60 - 5, rune.RuneDef.Duration * 60);
         }
     }
 
