@@ -15,6 +15,8 @@ namespace GameServer
         private const int POTION_ITEM = 3;
         private const int TOMES = 29;
         private const int SEED_XP = 10;
+        /// <summary>The gems that taking a child out of a fortify slot costs, by its rarity (as the game's Config has them).</summary>
+        private static readonly int[] REMOVE_FORTIFY_GEMS = { 5, 10, 20, 40, 80, 160 };
 
         private void UnitHandlers()
         {
@@ -28,17 +30,17 @@ namespace GameServer
             On<ConsumeUnitsRequest, ConsumeUnitsResponse>("UnitRpc", "ConsumeUnits", r =>
             {
                 Unit target = MyUnit(r.TargetId);
-                // Each seed is worth the player's consume xp for its rarity (giants their own
-                // table); the consume level is the number of level thresholds reached.
+                UnitDef targetDef = State.GameData.Units.First(d => d.Id == target.DefinitionId);
+                int promotionLevel = targetDef.PromotionLevel;
                 foreach (string id in r.SeedId)
                 {
-                    UnitDef def = State.GameData.Units.FirstOrDefault(d => d.Id == MyUnit(id).DefinitionId);
-                    int[] worths = (def != null && def.Giant ? Player.ConsumeXpBaseWorthsGiant : Player.ConsumeXpBaseWorthsStandard)
-                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
-                    int rarity = def != null ? def.Rarity : 1;
-                    target.ConsumeXp += worths.Length > 0 ? worths[Math.Min(Math.Max(rarity, 1), worths.Length) - 1] : SEED_XP;
+                    target.ConsumeXp += ConsumeXpOf(State.GameData.Units.First(d => d.Id == MyUnit(id).DefinitionId), targetDef, ref promotionLevel);
                 }
+                // The consume level is the number of level thresholds reached; the crit chance the
+                // one the levels below it unlock.
                 target.ConsumeLevel = Math.Max(1, State.GameData.ConsumeLevelXp.Count(xp => xp <= target.ConsumeXp));
+                target.CritChance = ConsumeProgression().Where(l => l.ConsumeLevel < target.ConsumeLevel && l.Unlocks != null && l.Unlocks.Crit > 0)
+                    .Select(l => l.Unlocks.Crit).DefaultIfEmpty(target.CritChance).Max();
                 // A seed passes on its own xp and its rarity's level xp bonus (giants their own table).
                 Feed(target, r.SeedId, (seed, def) =>
                 {
@@ -127,8 +129,8 @@ namespace GameServer
             });
             On<SellGearRequest, SellGearResponse>("UnitRpc", "SellGear", r =>
             {
-                // The squad screen names the gear by its definition's id.
-                Gear gear = Player.Gear.FirstOrDefault(g => g.GearId == r.GearId) ?? Player.Gear.FirstOrDefault(g => g.GearDefId == r.GearId);
+                // The squad screen names the gear by its definition's id: the first gear of it is sold.
+                Gear gear = Player.Gear.FirstOrDefault(g => g.GearDefId == r.GearId);
                 if (gear == null)
                 {
                     throw new RpcException(400, "INVALID_DATA no gear " + r.GearId);
@@ -146,8 +148,11 @@ namespace GameServer
             {
                 Unit unit = MyUnit(r.UnitId);
                 var reply = new RemoveFortifyResponse { ParentUnitId = r.UnitId };
-                // Index -1 empties every filled slot.
-                foreach (FortifySlot slot in unit.FortifySlot.Where(s => r.FortifyIndex < 0 || s.Index == r.FortifyIndex).ToList())
+                // Index -1 empties every filled slot; each costs the gems of its child's rarity (the
+                // game's table, rarity 1 first).
+                List<FortifySlot> slots = unit.FortifySlot.Where(s => r.FortifyIndex < 0 || s.Index == r.FortifyIndex).ToList();
+                Pay(GEMS, slots.Sum(s => REMOVE_FORTIFY_GEMS[Math.Min(Math.Max(State.GameData.Units.First(d => d.Id.ToString() == s.UnitDefId).Rarity, 1), REMOVE_FORTIFY_GEMS.Length) - 1]));
+                foreach (FortifySlot slot in slots)
                 {
                     unit.FortifySlot.Remove(slot);
                     reply.FortifySlot.Add(new FortifySlot { Index = slot.Index });
@@ -216,12 +221,12 @@ namespace GameServer
                 foreach (Rune rune in r.Rune.Where(x => !squad.RuneId.Contains(x.Id)))
                 {
                     squad.RuneId.Add(rune.Id);
-                    // An applied rune is active for its definition's duration from now on.
+                    // An applied rune is active for its definition's duration (minutes, as the game reads it) from now on.
                     Rune owned = Player.Rune.FirstOrDefault(x => x.Id == rune.Id);
                     RuneDef def = owned == null ? null : State.GameData.Runes.FirstOrDefault(d => d.Id == owned.RuneDefId);
                     if (def != null && owned.ExpireTime == 0)
                     {
-                        owned.ExpireTime = NowSeconds() + def.Duration;
+                        owned.ExpireTime = NowSeconds() + def.Duration * 60L;
                     }
                 }
                 var reply = new ApplyRunesResponse();
@@ -247,8 +252,10 @@ namespace GameServer
                             : Player.Rune.Where(x => x.RuneDefId == craftDef.Id && Free(x) == RuneCraftingResponseCode.SUCCESS).Select(x => x.Id).ToList();
                         for (int i = 0; i + 1 < ids.Count; i += 2)
                         {
+                            // The crafted rune leaves the inventory when the first of its pair would have.
+                            long inventoryExpireTime = Player.Rune.Where(x => x.Id == ids[i] || x.Id == ids[i + 1]).Min(x => x.InventoryExpireTime);
                             Player.Rune.RemoveAll(x => x.Id == ids[i] || x.Id == ids[i + 1]);
-                            Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = craftDef.CraftTo, NewlyOwned = true });
+                            Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = craftDef.CraftTo, InventoryExpireTime = inventoryExpireTime, NewlyOwned = true });
                             reply.CraftedRuneCount++;
                         }
                     }
@@ -426,14 +433,14 @@ namespace GameServer
             return State.GameData.Runes.FirstOrDefault(d => d.Id == rune.RuneDefId);
         }
 
-        /// <summary>A rune is free to craft when neither applied to a squad nor activated, and not expired from the inventory.</summary>
+        /// <summary>A rune is free to craft when neither applied to a squad nor activated, and not expired from the inventory (as the game counts it, one with no inventory time has).</summary>
         private RuneCraftingResponseCode Free(Rune rune)
         {
             if (rune.ExpireTime != 0 || Player.Squad.Any(s => s.RuneId.Contains(rune.Id)))
             {
                 return RuneCraftingResponseCode.RUNE_ALREADY_ASSIGNED;
             }
-            return rune.InventoryExpireTime != 0 && rune.InventoryExpireTime < NowSeconds() ? RuneCraftingResponseCode.EXPIRED : RuneCraftingResponseCode.SUCCESS;
+            return rune.InventoryExpireTime < NowSeconds() ? RuneCraftingResponseCode.EXPIRED : RuneCraftingResponseCode.SUCCESS;
         }
 
         /// <summary>Whether the runes of these ids can be crafted together: two owned free runes of one
@@ -467,6 +474,49 @@ namespace GameServer
                 throw new RpcException(400, "INVALID_DATA no unit " + id);
             }
             return unit;
+        }
+
+        /// <summary>
+        /// A seed's consume xp, as the training screen's preview counts it: the gain of a seed of the
+        /// target's promote or consume group toward the target's next promotion levels (the consume
+        /// xp between the levels that unlock them), and the player's worth for the seed's rarity
+        /// (giants their own table) raised by the tier, faction and combine bonuses. The game data
+        /// gives no unit a consume group, and the game counts two empty ones as the same group, so
+        /// every seed counts as one of the target's group.
+        /// </summary>
+        private int ConsumeXpOf(UnitDef seed, UnitDef target, ref int promotionLevel)
+        {
+            int amount = 0;
+            float combine = Player.ConsumeSamePromoteGroupBonusCoefficient;
+            int tiers = Math.Min(seed.PromotionLevel + 1, target.MaxPromotionLevel - promotionLevel);
+            if (tiers > 0)
+            {
+                amount += ConsumeLevelXp(PromotionConsumeLevel(promotionLevel + tiers) + 1) - ConsumeLevelXp(PromotionConsumeLevel(promotionLevel) + 1);
+            }
+            promotionLevel += tiers;
+            int[] worths = (seed.Giant ? Player.ConsumeXpBaseWorthsGiant : Player.ConsumeXpBaseWorthsStandard)
+                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            float worth = worths[seed.Rarity - 1];
+            float tier = seed.PromotionLevel == target.PromotionLevel ? Player.ConsumeSamePromoteLevelBonusCoefficient * (seed.PromotionLevel + 1) : 0;
+            float faction = (seed.Faction & target.Faction & 15) != 0 || (seed.Giant && target.Giant) ? Player.ConsumeSameFactionBonusCoefficient : 0;
+            return amount + (int)Math.Round(worth + worth * (tier + faction + combine));
+        }
+
+        private List<ConsumeProgressionLevel> ConsumeProgression()
+        {
+            return State.GameData.ConsumeProgression == null ? new List<ConsumeProgressionLevel>() : State.GameData.ConsumeProgression.Level;
+        }
+
+        /// <summary>The consume level whose unlock promotes to the promotion level; 0 for none.</summary>
+        private int PromotionConsumeLevel(int promotionLevel)
+        {
+            return ConsumeProgression().Where(l => l.Unlocks != null && l.Unlocks.Promotion == promotionLevel).Select(l => l.ConsumeLevel).FirstOrDefault();
+        }
+
+        /// <summary>The consume xp a consume level starts at (level 1 first).</summary>
+        private int ConsumeLevelXp(int level)
+        {
+            return State.GameData.ConsumeLevelXp[level - 1];
         }
 
         /// <summary>The seed units leave the roster and the xp each is worth goes to the target, levelling it up.</summary>

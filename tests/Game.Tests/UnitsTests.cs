@@ -147,31 +147,33 @@ public class UnitsTests
     }
 
     /// <summary>
-    /// From the squad screen's nav bar the consume screen opens; consuming a seed into a target (as
-    /// the screen's consume button does) takes the seed out of the roster and gives the target the
-    /// consume xp of the seed's rarity.
+    /// From the squad screen's nav bar the consume screen opens; a seed dragged onto the pad beside
+    /// the target shows the consume xp it brings (with the tier, faction and combine bonuses) and
+    /// the next consume level's unlock; training takes the seed out of the roster and gives the
+    /// target that xp.
     /// </summary>
     [Fact]
-    public void ConsumeScreenOpensFromTheNavBarAndAConsumedSeedLeavesItsXpInTheTarget()
+    public void ConsumeScreenOpensFromTheNavBarAndAConsumedSeedLeavesItsPreviewedXpInTheTarget()
     {
         using (StartAtTheSquadScreen())
         {
             // Consuming opens at a player level that battles bring.
             Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.ConsumeFeatureUnlockLevel;
             Tap("ConsumeButton");
-            RunUntil(() => Shown<ConsumeScreenElements>(), 600);
-            Assert.True(Shown<ConsumeScreenElements>());
+            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
+            RunUntil(() => Shown<ConsumeScreenElements>() && portrait("u-4") != null, 600);
+            Transform pads = GameObject.Find("TrainingGrid").transform;
+            Drag(portrait("u-3"), At(pads.Find("Target")));
+            Drag(portrait("u-4"), At(pads.Find("Seed0")));
+            RunUntil(() => Shown<iGUILabel>("AspirationXPAmountLabel").label.text.Contains("(+"), 600);
+            FrameLoop.RunFrames(300);
+            string preview = Shown<iGUILabel>("AspirationXPAmountLabel").label.text;
+            Assert.Equal("15% critical hits", Shown<iGUILabel>("ConsumeScreen_previewConsumeUnlockLabel").label.text);
 
+            Tap("ConsumeScreen_trainButton");
             Domain domain = Injector.Instance.Get<Domain>();
-            UnitDO seed = domain.Roster.GetUnitByUuid("u-4");
-            int worth = domain.Player.ConsumeXpBaseWorthStandard[seed.UnitDef.Rarity - 1];
-            Protos.ConsumeUnitsRequest request = new Protos.ConsumeUnitsRequest { TargetId = "u-1" };
-            request.SeedId.Add("u-4");
-            Services.ConsumeUnits(new ServiceActions(), request);
             RunUntil(() => domain.Roster.GetUnitByUuid("u-4") == null, 600);
-
-            Assert.Null(domain.Roster.GetUnitByUuid("u-4"));
-            Assert.Equal(worth, domain.Roster.GetUnitByUuid("u-1").ConsumeXP);
+            Assert.Equal("0 XP (+" + domain.Roster.GetUnitByUuid("u-3").ConsumeXP + ")", preview);
         }
     }
 
@@ -183,7 +185,7 @@ public class UnitsTests
     [Fact]
     public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlotUntilRemoved()
     {
-        using (StartAtTheSquadScreen())
+        using (GameServer.Server server = StartAtTheSquadScreen())
         {
             // Fortifying opens at a player level that battles bring.
             Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.FortifyFeatureUnlockLevel;
@@ -212,10 +214,14 @@ public class UnitsTests
             FrameLoop.RunFrames(10);
             Tap("_removeButton");
             FrameLoop.RunFrames(10);
+            int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS) - int.Parse(Shown<iGUILabel>("Unfortify_PurchaseCostLabel").label.text);
             Tap("Unfortify_RemoveOkButton");
             RunUntil(() => parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId == null, 600);
             Assert.Null(parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
             Assert.Equal(health, parent.Health);
+            // The removal costs the gems its message showed.
+            Assert.Equal(gems, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
+            Assert.Equal(gems, server.State.Player.Inventory.Item.First(i => i.Id == 1).Quantity);
         }
     }
 
@@ -519,6 +525,31 @@ public class UnitsTests
             Tap("HomeButton");
             RunUntil(() => server.State.Player.Squad[0].Cell.Any(c => c.UnitId == "u-4"), 600);
             Assert.Contains(server.State.Player.Squad[0].Cell, c => c.UnitId == "u-4" && c.X == 1 && c.Y == 1);
+        }
+    }
+
+    /// <summary>
+    /// From the start: the squad screen's runes screen counts both of the player's runes; a rune
+    /// dragged onto the first slot and applied is active for its definition's duration, which the
+    /// game reads as minutes.
+    /// </summary>
+    [Fact]
+    public void TheRunesScreenCountsTheRunesAndAnAppliedRuneLastsItsDefinitionsMinutes()
+    {
+        using (StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.ActiveState is EditFormationScreenGS && StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("RunesButton") != null, 600);
+            Tap("RunesButton");
+            RunUntil(() => Shown<iGUILabel>("RunesScreen_TitleLabel") != null && Shown<iGUILabel>("RunesScreen_TitleLabel").label.text != "", 600);
+            Assert.Equal("Runes (2)", Shown<iGUILabel>("RunesScreen_TitleLabel").label.text);
+
+            Drag(Shown<iGUIButton>("RuneButton"), At(Shown<iGUIContainer>("RunesScreen_ActiveRuneDropLocation1")));
+            Tap("RunesScreen_ApplyButton");
+            Domain domain = Injector.Instance.Get<Domain>();
+            RunUntil(() => domain.Runes.Runes.Any(r => r.HasBeenActivated), 600);
+            RuneDO rune = domain.Runes.Runes.Single(r => r.HasBeenActivated);
+            Assert.InRange(rune.RemainingSeconds, rune.RuneDef.Duration * 60 - 5, rune.RuneDef.Duration * 60);
         }
     }
 
