@@ -1,12 +1,16 @@
 // Stand-in for the engine's player: makes the first scene's objects (those of Resources/first_scene
 // and the game's start behaviour, GameStart) and runs frames. Lines on standard input stand in for
 // the touch screen and the display:
-//   tap NAME         clicks the shown iGUI element with that name (GameObject name or variableName)
+//   tap NAME         clicks the shown iGUI element with that name (GameObject name or variableName);
+//                    a switch flips its value; a passive element (or one in a passive element) is
+//                    not clicked, as iGUI takes no finger there, and the player says so
 //   type NAME TEXT   sets the text of a shown text field and raises its value change
 //   wait N           runs N frames
-//   screen           prints every shown element: name, type, text
+//   screen           prints every shown element: name, type, text (a switch's or a checkbox's
+//                    [on] or [off] before it)
 //   press NAME       a finger down and, a frame later, up on NAME: the centre of the shown iGUI
-//                    element with that name (a button also gets its ClickDown, ClickUp and Click),
+//                    element with that name (a button also gets its ClickDown, ClickUp and Click,
+//                    a switch flips; not where passive, as for tap),
 //                    or the point of the scene object with that name as the main camera shows it;
 //                    PARENT/NAME picks an element under the element PARENT (a scene object: its
 //                    path's end, e.g. TrainingGrid/Target)
@@ -161,12 +165,20 @@ public static class Program
                 {
                     iGUIElement element = parts.Length < 2 ? null : Find(parts[1]);
                     iGUIImage image = element as iGUIImage;
+                    if (element == null || Passive(element, parts[1]))
+                    {
+                        return true;
+                    }
                     if (image != null)
                     {
                         // An image answers a tap with its Click event, which runs its click callback, as it does when drawn.
                         image.triggerEvent("Click");
                     }
-                    else if (element != null)
+                    else if (element is iGUISwitch)
+                    {
+                        Flip((iGUISwitch)element);
+                    }
+                    else
                     {
                         element.triggerEvent("click");
                     }
@@ -198,6 +210,11 @@ public static class Program
                     if (!Point(names[0], from, out start) || !Point(names[names.Length - 1], Find(names[names.Length - 1], false), out end))
                     {
                         return true;
+                    }
+                    if (from != null)
+                    {
+                        // The finger still touches the screen; iGUI only leaves a passive element's events out.
+                        Passive(from, names[0]);
                     }
                     s_fingerSteps.Enqueue(() => { Input.SetTouch(start, true); Raise(from, "ClickDown"); });
                     if (names.Length == 1)
@@ -264,13 +281,42 @@ public static class Program
         return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    // A button's own handling of the finger (iGUI raises these on the button under it).
+    // A button's own handling of the finger (iGUI raises these on the button under it); a switch
+    // flips when the finger is lifted on it. iGUI leaves out a passive element.
     static void Raise(iGUIElement element, string eventName)
     {
+        if (element == null || Passive(element, null))
+        {
+            return;
+        }
         if (element is iGUIButton)
         {
             element.triggerEvent(eventName);
         }
+        else if (element is iGUISwitch && eventName == "Click")
+        {
+            Flip((iGUISwitch)element);
+        }
+    }
+
+    static void Flip(iGUISwitch control)
+    {
+        control.value = !control.value;
+        control.triggerEvent("ValueChange");
+    }
+
+    // Whether iGUI takes no finger on the element: it or an element it is drawn in is passive
+    // (iGUI turns the controls off from there down), or it is an image that ignores clicks.
+    // With a name, says so.
+    static bool Passive(iGUIElement element, string name)
+    {
+        iGUIImage image = element as iGUIImage;
+        bool passive = element.GetComponentsInParent<iGUIElement>(true).Any(e => e.passive) || (image != null && image.ignoreClicks);
+        if (passive && name != null)
+        {
+            System.Console.WriteLine("passive element " + name);
+        }
+        return passive;
     }
 
     // The elements the player can see: enabled, under enabled elements only, in an active root.
@@ -308,6 +354,14 @@ public static class Program
         {
             return field.value;
         }
-        return element.label != null ? element.label.text : string.Empty;
+        string text = element.label != null ? element.label.text : string.Empty;
+        iGUISwitch control = element as iGUISwitch;
+        iGUIToggleButton toggle = element as iGUIToggleButton;
+        if (control != null || toggle != null)
+        {
+            // A switch's or a checkbox's state, as its look shows it.
+            return ((control != null ? control.value : toggle.Active) ? "[on] " : "[off] ") + text;
+        }
+        return text;
     }
 }
