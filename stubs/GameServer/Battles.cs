@@ -1,6 +1,7 @@
 // Stand-in for the game server: battles. The opponent (PvP) or the node's enemy squad (PvE) comes
-// from the seed's opponents; the battle is fought out here in turns (each living unit hits the
-// first living enemy for its power) and sent as the timeline of actions with its outcome.
+// from the seed's opponents; the battle is fought out here in rounds (each living unit hits the
+// first living enemy for its power, a side of one faction for its faction bonus more) and sent as
+// the timeline of actions with its outcome. A PvE battle spends the node's energy, a PvP one stamina.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,8 @@ namespace GameServer
     public sealed partial class Rpcs
     {
         private const int MAX_ACTIONS = 200;
+        private const int ENERGY_MAX = 24;
+        private const long REVENGE_WAIT = 86400;
         private readonly List<BattleRecord> _history = new List<BattleRecord>();
         private readonly Dictionary<string, BattleReplay> _replays = new Dictionary<string, BattleReplay>();
         /// <summary>The opponent matchmaking last sent: the one a PvP battle without a target fights.</summary>
@@ -67,6 +70,13 @@ namespace GameServer
                 var reply = new BattleHistoryResponse();
                 reply.Battle.AddRange(_history);
                 reply.Battle.AddRange(State.BattleHistory);
+                // Revenge on a player waits a day from the player's last attack on them, as the
+                // game's leaderboard holds a second attack back.
+                foreach (BattleRecord battle in reply.Battle)
+                {
+                    long last = _history.Where(b => b.TargetPlayerId == battle.TargetPlayerId).Select(b => b.UnixTime).DefaultIfEmpty(long.MinValue / 2).Max();
+                    battle.TimeTillNextRevenge = Math.Max(0, last + REVENGE_WAIT - NowSeconds());
+                }
                 return reply;
             });
             On<BattleReplayRequest, BattleReplayResponse>("BattleRpc", "GetReplay", r =>
@@ -214,14 +224,14 @@ namespace GameServer
                 if (map.Reset)
                 {
                     // Each enemy's health at the start less the hits it took.
-                    _nexusEnemyHealth[map] = result.UnitBattleData.Where(u => u.Enemy).ToDictionary(u => u.Id, u => u.Health + result.Action.SelectMany(a => a.Target).Where(t => t.TargetUnitId == u.Id).Sum(t => t.HealthDelta));
+                    _nexusEnemyHealth[map] = result.UnitBattleData.Where(u => u.Enemy).ToDictionary(u => u.Id, u => u.Health + result.Action.SelectMany(a => a.Target).Where(t => t.TargetUnitId == u.Id).Sum(t => t.HealthDelta + t.HealthFactionDelta));
                 }
                 return;
             }
             _nexusEnemyHealth.Remove(map);
             PVEAward award = WinAward(node, status.Wins);
             status.Wins++;
-            GainXp(award == null ? 10 : award.XpGain);
+            GainXp(award == null ? 10 : award.XpGain, result);
             map.DelayedRewards = map.DelayedRewards ?? new InventoryDelta { Delayed = true };
             if (award != null && award.InventoryDelta != null)
             {
@@ -290,70 +300,99 @@ namespace GameServer
                 : pve
                 ? NodeOpponent(request.PveNodeStep)
                 : State.Opponents.FirstOrDefault(o => o.Id == request.TargetId) ?? _matchedOpponent ?? State.Opponents[0];
+            // A PvP event battle (DoPVPEvent names the event) fights for the event's banners.
+            string eventId = pve ? null : EventIdOrNone(request.EventId);
+            PVPEvent pvpEvent = string.IsNullOrEmpty(eventId) ? null : Player.PvpEvent.First(e => e.Id == eventId);
+            // The PvE node: of the battle's map (the request's target), or of the nexus map.
+            Node node = !pve ? null : string.IsNullOrEmpty(request.EventId)
+                ? Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId).SelectMany(m => m.Node).FirstOrDefault(n => n.Step == request.PveNodeStep)
+                : NexusNode(request.TargetId, request.PveNodeStep);
+            int losses = node == null ? 0 : string.IsNullOrEmpty(request.EventId) ? node.Losses : NexusNodeStatus(NexusMap(request.EventId, request.TargetId), node.Step).Losses;
 
             List<Unit> mine = squad.Cell.Select(c => Player.Unit.FirstOrDefault(u => u.Id == c.UnitId)).Where(u => u != null).ToList();
             List<Unit> theirs = opponent.SquadUnit.ToList();
             var result = new BattleResult { Id = NewId("battle"), EnemySquad = opponent.Squad ?? new Squad(), CurrentServerTime = NowSeconds() };
             result.Unit.AddRange(mine);
             result.EnemyUnit.AddRange(theirs);
-            bool won = Fight(mine, theirs, result);
+            bool won = Fight(mine, theirs, FactionBonus(mine), FactionBonus(theirs), result);
             result.Outcome = won ? Outcome.WIN : Outcome.LOSE;
             // A win asks the client for a rating; the client shows it once a session and not again once answered for its version.
             result.RateThisApp = won;
+            // What the fight costs, as the game checks it before: a PvE node its energy (a retry
+            // after a loss is free unless the node charges on retry: its CurrentEnergyCost), a PvP
+            // fight one stamina.
+            if (pve)
+            {
+                Player.EnergyFullTime = Spend(Player.EnergyFullTime, node == null || (!node.ChargeOnRetry && losses != 0) ? 0 : node.EnergyCost, Player.EnergyRegenRate);
+            }
+            else
+            {
+                Player.StaminaFullTime = Spend(Player.StaminaFullTime, 1, Player.StaminaRegenRate);
+            }
 
             if (pve && !string.IsNullOrEmpty(request.EventId))
             {
                 NexusBattle(request, result);
             }
-            else if (won)
+            else if (pve && !won)
             {
-                int xp = 10;
-                if (pve)
+                // As the game counts it after a lost battle.
+                if (node != null)
                 {
-                    // The battle's map (the request's target) holds the node.
-                    Node node = Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId).SelectMany(m => m.Node).FirstOrDefault(n => n.Step == request.PveNodeStep);
-                    PVEAward award = node == null ? null : WinAward(node, node.Wins);
-                    if (node != null)
+                    node.Losses++;
+                }
+            }
+            else if (pve)
+            {
+                PVEAward award = node == null ? null : WinAward(node, node.Wins);
+                int xp = award == null ? 10 : award.XpGain;
+                if (node != null)
+                {
+                    node.Wins++;
+                }
+                if (award != null)
+                {
+                    PveAward(award, "BATTLE_AWARD", result);
+                }
+                // The win that brings the node to its wins to master also gives its mastery award.
+                if (node != null && node.Wins == node.WinsToMaster && node.NodeMasteryAward != null)
+                {
+                    xp += node.NodeMasteryAward.XpGain;
+                    PveAward(node.NodeMasteryAward, "PVE_NODE_MASTERY", result);
+                }
+                foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId && m.Node.Any(n => n.Step == request.PveNodeStep)))
+                {
+                    if (map.CurrentStep == request.PveNodeStep)
                     {
-                        node.Wins++;
+                        map.CurrentStep = Math.Min(map.CurrentStep + 1, map.TotalSteps);
+                        map.Completed |= request.PveNodeStep >= map.TotalSteps;
                     }
-                    if (award != null)
-                    {
-                        xp = award.XpGain;
-                        PveAward(award, "BATTLE_AWARD", result);
-                    }
-                    // The win that brings the node to its wins to master also gives its mastery award.
-                    if (node != null && node.Wins == node.WinsToMaster && node.NodeMasteryAward != null)
-                    {
-                        xp += node.NodeMasteryAward.XpGain;
-                        PveAward(node.NodeMasteryAward, "PVE_NODE_MASTERY", result);
-                    }
-                    foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId && m.Node.Any(n => n.Step == request.PveNodeStep)))
-                    {
-                        if (map.CurrentStep == request.PveNodeStep)
-                        {
-                            map.CurrentStep = Math.Min(map.CurrentStep + 1, map.TotalSteps);
-                            map.Completed |= request.PveNodeStep >= map.TotalSteps;
-                        }
-                    }
+                }
+                GainXp(xp, result);
+            }
+            else
+            {
+                int delta = won ? opponent.TrophiesGain : -Math.Min(opponent.TrophiesLoss, pvpEvent == null ? Player.Trophies : pvpEvent.Banners);
+                if (pvpEvent == null)
+                {
+                    result.TrophiesDelta = delta;
+                    Player.Trophies += delta;
                 }
                 else
                 {
-                    result.TrophiesDelta = opponent.TrophiesGain;
+                    EventBattle(pvpEvent, delta, result);
                 }
-                GainXp(xp);
+                if (won)
+                {
+                    GainXp(10 + result.XpBannerAwardBonus, result);
+                }
             }
-            else if (!pve)
-            {
-                result.TrophiesDelta = -Math.Min(opponent.TrophiesLoss, Player.Trophies);
-            }
-            Player.Trophies += result.TrophiesDelta;
 
             result.PlayerLevel = Player.Level;
             result.PlayerXp = Player.Xp;
             result.PlayerCurrentLevelXp = Player.CurrentLevelXp;
             result.PlayerNextLevelXp = Player.NextLevelXp;
-            result.PlayerTrophies = Player.Trophies;
+            result.PlayerTrophies = pvpEvent == null ? Player.Trophies : pvpEvent.Banners;
             result.PlayerInventory = Player.Inventory;
             result.EnergyFullTime = Player.EnergyFullTime;
             result.StaminaFullTime = Player.StaminaFullTime;
@@ -369,6 +408,17 @@ namespace GameServer
                 _replays[result.Id] = replay;
             }
             return new BattleResponse { Result = result };
+        }
+
+        /// <summary>
+        /// Spends points of a value that refills over time. The game reads the value as its maximum
+        /// less one point for each regen period (or part of one) left until its full time
+        /// (RegenUpdater), so each point spent puts the full time one period later, from now when
+        /// the value is full.
+        /// </summary>
+        private static long Spend(long fullTime, int points, int regenRate)
+        {
+            return points <= 0 ? fullTime : Math.Max(fullTime, NowSeconds()) + (long)points * regenRate;
         }
 
         /// <summary>
@@ -425,8 +475,22 @@ namespace GameServer
             result.BattleAward.Add(delta);
         }
 
-        /// <summary>Fights in turns and records every hit as an action; true when the player's side wins.</summary>
-        private static bool Fight(List<Unit> mine, List<Unit> theirs, BattleResult result)
+        /// <summary>
+        /// A side's faction bonus, as the battle intro shows it (UnitFactionUtil): when all its units
+        /// but giants share a faction, the sum of their definitions' faction formation bonuses.
+        /// </summary>
+        private float FactionBonus(List<Unit> units)
+        {
+            List<UnitDef> defs = units.Select(u => State.GameData.Units.FirstOrDefault(d => d.Id == u.DefinitionId)).Where(d => d != null && !d.Giant).ToList();
+            return defs.Count > 0 && defs.Aggregate(15, (shared, d) => shared & d.Faction) != 0 ? defs.Sum(d => d.FactionFormationBonus) : 0f;
+        }
+
+        /// <summary>
+        /// Fights in rounds (each one begins with a new-round action, which the battle screen counts)
+        /// and records every hit as an action: a unit's power, and its side's faction bonus of it as
+        /// faction damage. True when the player's side wins.
+        /// </summary>
+        private static bool Fight(List<Unit> mine, List<Unit> theirs, float myBonus, float theirBonus, BattleResult result)
         {
             var health = mine.Concat(theirs).ToDictionary(u => u.Id, u => Math.Max(1, u.Health));
             foreach (Unit unit in mine.Concat(theirs))
@@ -436,6 +500,10 @@ namespace GameServer
             Func<List<Unit>, Unit> firstAlive = side => side.FirstOrDefault(u => health[u.Id] > 0);
             while (result.Action.Count < MAX_ACTIONS && firstAlive(mine) != null && firstAlive(theirs) != null)
             {
+                if (result.Action.Count > 0)
+                {
+                    result.Action.Add(new BattleAction { ActionId = "NEWROUND", AbilityId = "NEWROUND" });
+                }
                 foreach (Unit attacker in mine.Concat(theirs).ToList())
                 {
                     List<Unit> enemies = mine.Contains(attacker) ? theirs : mine;
@@ -445,23 +513,43 @@ namespace GameServer
                         continue;
                     }
                     int damage = Math.Max(1, attacker.Power);
-                    health[target.Id] -= damage;
+                    int factionDamage = (int)Math.Round(damage * (mine.Contains(attacker) ? myBonus : theirBonus));
+                    health[target.Id] -= damage + factionDamage;
                     var action = new BattleAction { ActionId = "attack", UnitId = attacker.Id };
-                    action.Target.Add(new Target { TargetUnitId = target.Id, HealthDelta = -damage });
+                    action.Target.Add(new Target { TargetUnitId = target.Id, HealthDelta = -damage, HealthFactionDelta = -factionDamage });
                     result.Action.Add(action);
                 }
             }
             return firstAlive(theirs) == null;
         }
 
-        private void GainXp(int xp)
+        /// <summary>
+        /// Adds the player's xp. A level-up refills energy and stamina and raises the maximum energy
+        /// to what the levels' data gives up to the new level, sent as a resource-max award (the
+        /// level-up screen shows the raise).
+        /// </summary>
+        private void GainXp(int xp, BattleResult result)
         {
+            int level = Player.Level;
             Player.Xp += xp;
             while (Player.NextLevelXp > 0 && Player.Xp >= Player.NextLevelXp)
             {
                 Player.Level++;
                 Player.CurrentLevelXp = Player.NextLevelXp;
                 Player.NextLevelXp *= 2;
+            }
+            if (Player.Level == level)
+            {
+                return;
+            }
+            Player.EnergyFullTime = Player.StaminaFullTime = NowSeconds();
+            int max = State.LevelEnergyMax.Where(l => l.Key <= Player.Level).Select(l => l.Value).DefaultIfEmpty(Player.EnergyMax).Max();
+            if (max > Player.EnergyMax)
+            {
+                var award = new InventoryDelta { ReasonCode = "RESOURCE_MAX_INCREASE" };
+                award.Item.Add(new InventoryItem { Id = ENERGY_MAX, Quantity = max - Player.EnergyMax });
+                result.BattleAward.Add(award);
+                Player.EnergyMax = max;
             }
         }
     }

@@ -165,7 +165,12 @@ namespace GameServer
             {
                 throw new RpcException(400, "INVALID_DATA no reward for the place in " + eventId);
             }
-            InventoryDelta delta = award.InventoryDelta ?? new InventoryDelta();
+            return Credit(award.InventoryDelta ?? new InventoryDelta());
+        }
+
+        /// <summary>Credits a delta's items, units, runes and gear to the player.</summary>
+        private InventoryDelta Credit(InventoryDelta delta)
+        {
             foreach (InventoryItem item in delta.Item)
             {
                 SetWallet(item.Id, Wallet(item.Id) + item.Quantity);
@@ -174,6 +179,35 @@ namespace GameServer
             Player.Rune.AddRange(delta.Rune);
             Player.Gear.AddRange(delta.Gear);
             return delta;
+        }
+
+        /// <summary>
+        /// A PvP event battle's banners, as the game reads its reply: the banners won (the
+        /// opponent's gain) or lost are its delta, the event's banners go as the player's trophies
+        /// and the most ever held as the max banners, with the player's place on the event's
+        /// leaderboard; each banner award that the most held passes for the first time is paid,
+        /// its xp and trophies sent as the banner award bonuses (the trophies are added to the
+        /// player's).
+        /// </summary>
+        private void EventBattle(PVPEvent pvpEvent, int delta, BattleResult result)
+        {
+            int before = pvpEvent.MaxBanners;
+            pvpEvent.Banners += delta;
+            pvpEvent.MaxBanners = Math.Max(before, pvpEvent.Banners);
+            result.TrophiesDelta = delta;
+            result.PlayerMaxBanners = pvpEvent.MaxBanners;
+            foreach (PVPEventAward award in pvpEvent.EventAward.Where(a => a.Banners > before && a.Banners <= pvpEvent.MaxBanners))
+            {
+                InventoryDelta paid = Credit(ProtoBuf.Serializer.DeepClone(award.InventoryDelta ?? new InventoryDelta()));
+                paid.ReasonCode = "EVENT_BANNER_ACHIEVEMENT_AWARD";
+                paid.ReasonDetail = award.Banners.ToString();
+                result.BattleAward.Add(paid);
+                result.XpBannerAwardBonus += award.XpGain;
+                result.TrophyBannerAwardBonus += award.TrophyGain;
+            }
+            Player.Trophies += result.TrophyBannerAwardBonus;
+            List<LeaderboardPlayer> ranking = Ranking(pvpEvent.Id);
+            result.PlayerRank = new Rank { Place = ranking.FindIndex(p => p.Id == Player.Id), Size = ranking.Count };
         }
     }
 }

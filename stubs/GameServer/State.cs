@@ -32,6 +32,8 @@ namespace GameServer
         /// <summary>The news feed's messages, answered by the news request only (the player's own
         /// interstitial messages come with the player and show as the main screen opens).</summary>
         public List<InterstitialMessage> News { get; set; } = new List<InterstitialMessage>();
+        /// <summary>The player's maximum energy from a level on (level to maximum): a level-up raises it.</summary>
+        public Dictionary<int, int> LevelEnergyMax { get; set; } = new Dictionary<int, int>();
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
