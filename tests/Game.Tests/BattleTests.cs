@@ -31,11 +31,16 @@ public class BattleTests {
             RunUntil(() => In<BattleMapGS>() && StateController.Instance.ActiveState.Initialized, 1500);
             Assert.Equal("0/3", UnityEngine.Object.FindObjectsOfType<PveNodeDetailsSmartElements>().Single(e => e.gameObject.activeInHierarchy).NodeCompletionProgressLabel.label.text);
             int preview = domain.PVEStatus.CurrentMap.SelectedNode.Rewards.FindCurrencyRewardsOfType(CurrencyEnum.Gold);
+            int cost = domain.PVEStatus.CurrentMap.SelectedNode.EnergyCost;
 
             Tap("BMGoButton");
             RunUntil(() => In<PVEBattleScreenGS>(), 3000, "fightButton");
+            // The battle spent the node's energy.
+            Assert.Equal(domain.Player.EnergyMax - cost, domain.Player.Energy);
             RunUntil(() => StateController.Instance.ActiveState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
             Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);
+            // The fight went on past its first round, as the round counter shows.
+            Assert.NotEqual("1", Shown<iGUILabel>("CounterLabel").label.text);
 
             Tap("ContinueButton");
             RunUntil(() => In<PVENodeCompletionScreenGS>() && StateController.Instance.ActiveState.Initialized, 600);
@@ -108,6 +113,12 @@ public class BattleTests {
             Assert.Equal((trophies + 12).ToString(), Shown<iGUILabel>("TrophyQuantityLabel").label.text);
             // The title fits between the ally button and its mirror, untrimmed.
             Assert.Equal("Victory over Warden Captain!", Shown<iGUILabel>("battleResultsTitle").label.text);
+
+            // The history fetched again holds the next revenge on that opponent back.
+            bool loaded = false;
+            Services.GetHistory(new ServiceActions { Succeeded = () => loaded = true }, null);
+            RunUntil(() => loaded, 600);
+            Assert.True(domain.BattleHistory.Records.Single(r => !r.PlayerInitiatedBattle).RevengeAvailableTime > domain.DeviceInfo.ServerAdjustedCurrentTime);
         }
     }
 

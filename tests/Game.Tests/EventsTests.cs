@@ -64,6 +64,26 @@ public class EventsTests
         }
     }
 
+    // A won event battle (the game's own event battle service) wins the opponent's banners for the
+    // event, not trophies; the top bar's banners show them.
+    [Fact]
+    public void AWonEventBattleAddsTheOpponentsBannersToTheEvent()
+    {
+        using (StartToMainScreen())
+        {
+            Domain domain = Injector.Instance.Get<Domain>();
+            bool done = false;
+            Injector.Instance.Get<DoPVPEventService>().Call(new ServiceActions { Succeeded = () => done = true }, new BattleRequest { EventId = "pvp-week-1", TargetId = "npc-1" });
+            RunUntil(() => done, 600);
+
+            Assert.Equal(Outcome.WIN, domain.BattleResult.Result);
+            Assert.Equal(130, domain.GameEvents.GetGameEventUsingId("pvp-week-1").Banners);
+            Assert.Equal(0, domain.Player.Trophies);
+            RunUntil(() => Shown<iGUILabel>("BannerQuantityLabel").label.text == "130", 300);
+            Assert.Equal("130", Shown<iGUILabel>("BannerQuantityLabel").label.text);
+        }
+    }
+
     [Fact]
     public void AKingOfTheHillEventsEnterButtonShowsItsLeaderboard()
     {
