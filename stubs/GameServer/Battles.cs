@@ -334,58 +334,58 @@ namespace GameServer
             {
                 NexusBattle(request, result);
             }
-            else if (pve && !won)
+            else if (won)
             {
-                // As the game counts it after a lost battle.
-                if (node != null)
+                int xp = 10;
+                if (pve)
                 {
-                    node.Losses++;
-                }
-            }
-            else if (pve)
-            {
-                PVEAward award = node == null ? null : WinAward(node, node.Wins);
-                int xp = award == null ? 10 : award.XpGain;
-                if (node != null)
-                {
-                    node.Wins++;
-                }
-                if (award != null)
-                {
-                    PveAward(award, "BATTLE_AWARD", result);
-                }
-                // The win that brings the node to its wins to master also gives its mastery award.
-                if (node != null && node.Wins == node.WinsToMaster && node.NodeMasteryAward != null)
-                {
-                    xp += node.NodeMasteryAward.XpGain;
-                    PveAward(node.NodeMasteryAward, "PVE_NODE_MASTERY", result);
-                }
-                foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId && m.Node.Any(n => n.Step == request.PveNodeStep)))
-                {
-                    if (map.CurrentStep == request.PveNodeStep)
+                    PVEAward award = node == null ? null : WinAward(node, node.Wins);
+                    if (node != null)
                     {
-                        map.CurrentStep = Math.Min(map.CurrentStep + 1, map.TotalSteps);
-                        map.Completed |= request.PveNodeStep >= map.TotalSteps;
+                        node.Wins++;
                     }
-                }
-                GainXp(xp, result);
-            }
-            else
-            {
-                int delta = won ? opponent.TrophiesGain : -Math.Min(opponent.TrophiesLoss, pvpEvent == null ? Player.Trophies : pvpEvent.Banners);
-                if (pvpEvent == null)
-                {
-                    result.TrophiesDelta = delta;
-                    Player.Trophies += delta;
+                    if (award != null)
+                    {
+                        xp = award.XpGain;
+                        PveAward(award, "BATTLE_AWARD", result);
+                    }
+                    // The win that brings the node to its wins to master also gives its mastery award.
+                    if (node != null && node.Wins == node.WinsToMaster && node.NodeMasteryAward != null)
+                    {
+                        xp += node.NodeMasteryAward.XpGain;
+                        PveAward(node.NodeMasteryAward, "PVE_NODE_MASTERY", result);
+                    }
+                    foreach (MapStatus map in Player.PveStatus.MapStatus.Where(m => m.Id == request.TargetId && m.Node.Any(n => n.Step == request.PveNodeStep)))
+                    {
+                        if (map.CurrentStep == request.PveNodeStep)
+                        {
+                            map.CurrentStep = Math.Min(map.CurrentStep + 1, map.TotalSteps);
+                            map.Completed |= request.PveNodeStep >= map.TotalSteps;
+                        }
+                    }
                 }
                 else
                 {
-                    EventBattle(pvpEvent, delta, result);
+                    result.TrophiesDelta = opponent.TrophiesGain;
                 }
-                if (won)
-                {
-                    GainXp(10 + result.XpBannerAwardBonus, result);
-                }
+                GainXp(xp, result);
+            }
+            else if (!pve)
+            {
+                result.TrophiesDelta = -Math.Min(opponent.TrophiesLoss, pvpEvent == null ? Player.Trophies : pvpEvent.Banners);
+            }
+            else if (node != null)
+            {
+                // As the game counts a lost battle on the node.
+                node.Losses++;
+            }
+            if (pvpEvent == null)
+            {
+                Player.Trophies += result.TrophiesDelta;
+            }
+            else
+            {
+                EventBattle(pvpEvent, result);
             }
 
             result.PlayerLevel = Player.Level;

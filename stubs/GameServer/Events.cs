@@ -182,19 +182,17 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A PvP event battle's banners, as the game reads its reply: the banners won (the
-        /// opponent's gain) or lost are its delta, the event's banners go as the player's trophies
-        /// and the most ever held as the max banners, with the player's place on the event's
-        /// leaderboard; each banner award that the most held passes for the first time is paid,
-        /// its xp and trophies sent as the banner award bonuses (the trophies are added to the
-        /// player's).
+        /// A PvP event battle's banners, as the game reads its reply: the trophies delta (the
+        /// opponent's gain or loss) is the event's banners', the event's banners go as the player's
+        /// trophies and the most ever held as the max banners, with the player's place on the
+        /// event's leaderboard; each banner award that the most held passes for the first time is
+        /// paid, its xp and trophies sent as the banner award bonuses and added to the player's.
         /// </summary>
-        private void EventBattle(PVPEvent pvpEvent, int delta, BattleResult result)
+        private void EventBattle(PVPEvent pvpEvent, BattleResult result)
         {
             int before = pvpEvent.MaxBanners;
-            pvpEvent.Banners += delta;
+            pvpEvent.Banners += result.TrophiesDelta;
             pvpEvent.MaxBanners = Math.Max(before, pvpEvent.Banners);
-            result.TrophiesDelta = delta;
             result.PlayerMaxBanners = pvpEvent.MaxBanners;
             foreach (PVPEventAward award in pvpEvent.EventAward.Where(a => a.Banners > before && a.Banners <= pvpEvent.MaxBanners))
             {
@@ -206,6 +204,7 @@ namespace GameServer
                 result.TrophyBannerAwardBonus += award.TrophyGain;
             }
             Player.Trophies += result.TrophyBannerAwardBonus;
+            GainXp(result.XpBannerAwardBonus, result);
             List<LeaderboardPlayer> ranking = Ranking(pvpEvent.Id);
             result.PlayerRank = new Rank { Place = ranking.FindIndex(p => p.Id == Player.Id), Size = ranking.Count };
         }

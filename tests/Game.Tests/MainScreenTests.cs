@@ -208,6 +208,10 @@ public class MainScreenTests
             RunUntil(() => Entered<PlayerLevelUpScreenGS>(), 600);
 
             Assert.Equal(string.Format(LocalizationManager.Instance.Localize("PLAYER_LEVEL_UP_STRING"), nextLevel), Shown<iGUILabel>("LevelUpLabel").label.text);
+            // The level-up refilled the energy the battle spent, to the maximum the seed's levels raise.
+            Domain domain = Injector.Instance.Get<Domain>();
+            Assert.Equal(server.State.LevelEnergyMax[nextLevel], domain.Player.EnergyMax);
+            Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
             Shown<iGUIImage>("ClickOverlay").triggerEvent("Click");
             RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
             Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.ActiveState);
