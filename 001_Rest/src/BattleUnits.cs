@@ -16,6 +16,7 @@ public class BattleUnits
 
     private readonly Dictionary<string, GameObject> _unitCollection = new Dictionary<string, GameObject>();
     private Dictionary<string, ResourceHandle> _unitHealthBars = new Dictionary<string, ResourceHandle>();
+    private List<ResourceHandle> _unitHandles = new List<ResourceHandle>();
 
     public Dictionary<string, GameObject> UnitCollection
     {
@@ -25,6 +26,7 @@ public class BattleUnits
     public void LoadUnits(BattleSystemData data, List<ResourceHandle> unitHandles, Dictionary<string, ResourceHandle> unitHealthBars, CombatGridComponent combatGrid, Action unitsLoaded)
     {
         _unitHealthBars = unitHealthBars ?? new Dictionary<string, ResourceHandle>();
+        _unitHandles = unitHandles ?? new List<ResourceHandle>();
 
         foreach (SquadCellDO cell in data.playerSquadCells)
         {
@@ -162,8 +164,9 @@ public class BattleUnits
     }
 
     /// <summary>
-    /// Resets every unit to a state with no battle and forgets them; the unit objects themselves
-    /// belong to the resource handles of the screen that loaded them.
+    /// Resets every unit to a state with no battle and forgets them; the unit objects and their
+    /// health bars, which the screen that loaded them handed to the battle, go back to their pools
+    /// (before the battle environment they stand in goes).
     /// </summary>
     public void Destroy()
     {
@@ -179,6 +182,15 @@ public class BattleUnits
             }
         }
         _unitCollection.Clear();
+        foreach (ResourceHandle handle in _unitHealthBars.Values)
+        {
+            handle.Release();
+        }
+        foreach (ResourceHandle handle in _unitHandles)
+        {
+            handle.Release();
+        }
         _unitHealthBars = new Dictionary<string, ResourceHandle>();
+        _unitHandles = new List<ResourceHandle>();
     }
 }

@@ -5,8 +5,11 @@ using UnityEngine;
 /// <summary>
 /// A view drawn by an iGUI prefab: the prefab named with SetPrefab is loaded through the
 /// ResourceCache ("ui." + name) or, with SetUseBuiltInResources, straight from Resources. Its root
-/// must carry an iGUIRoot and the view's Elements. Each UIC_ step reports to its callback on the
-/// next frame, after the step has returned.
+/// must carry an iGUIRoot and the view's Elements. Each load step reports to its callback on the
+/// next frame, after the step has returned; show, hide and destroy report as soon as they are done,
+/// as the screens' own steps do, so that what a screen does right after it shows (or hides) is not
+/// undone by a late report. A view hides at once (View's default fade-out): a screen or popup that
+/// the controller destroys is gone, and what was under it revealed, before the next one shows.
 /// </summary>
 public class UIView : View
 {
@@ -33,6 +36,14 @@ public class UIView : View
         }
         CoroutineCreator coroutineCreator = _coroutineCreator ?? CoroutineCreator.Instance;
         coroutineCreator.DelayActionOneFrame(() => callback(this, result));
+    }
+
+    private void Report(UIC_Callback callback)
+    {
+        if (callback != null)
+        {
+            callback(this, true);
+        }
     }
 
     #region Load Methods
@@ -121,7 +132,7 @@ public class UIView : View
         }
         Root.setEnabled(true);
         TickPresentationChg();
-        Complete(callback);
+        Report(callback);
         return true;
     }
 
@@ -129,18 +140,17 @@ public class UIView : View
     {
         if (Root == null || !Root.enabled)
         {
-            Complete(callback);
+            Report(callback);
             return true;
         }
-        FadeOut(view => Complete(callback));
+        FadeOut(view => Report(callback));
         return true;
     }
 
     public override bool UIC_Destroy(UIC_Callback callback = null)
     {
-        // The view stops being active as its elements go (the controller's destroyed callback
-        // comes a frame later), so its coroutines that run while it is active stop here; the
-        // overlay that blocked its input while an action ran goes with it.
+        // The view stops being active as its elements go, so its coroutines that run while it is
+        // active stop here; the overlay that blocked its input while an action ran goes with it.
         UIC_SetActive(false);
         HideAsyncBlockInputBO();
         FinishPendingFade();
@@ -161,7 +171,7 @@ public class UIView : View
         _elements = null;
         Root = null;
         ReadyToShow = false;
-        Complete(callback);
+        Report(callback);
         return true;
     }
     #endregion
@@ -246,11 +256,6 @@ public class UIView : View
     }
 
     public override float DefaultFadeInDuration()
-    {
-        return DEFAULT_POPUP_FADE_DURATION;
-    }
-
-    public override float DefaultFadeOutDuration()
     {
         return DEFAULT_POPUP_FADE_DURATION;
     }
@@ -437,6 +442,17 @@ public class ScrimView : GlobalView
         SetPrefab("Prefabs/ScrimV");
         SetUseBuiltInResources(true);
         return base.UIC_Initialize(callback);
+    }
+
+    // The controller hides the scrim at every focus check that needs none; a scrim already hidden
+    // has nothing to report (its report would check the focus, and hide it, again).
+    public override bool UIC_Hide(UIC_Callback callback = null)
+    {
+        if (Root == null || !Root.enabled)
+        {
+            return true;
+        }
+        return base.UIC_Hide(callback);
     }
 
     public override void UIC_OnReadyToShow()

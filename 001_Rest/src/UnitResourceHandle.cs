@@ -6,4 +6,14 @@ public class UnitResourceHandle : PrefabResourceHandle
     public UnitResourceHandle(string name, InternalResourceCache internalResourceCache) : base(name, internalResourceCache)
     {
     }
+
+    // A unit taken again from the pool gives back the base and faction icon of its last user,
+    // which then sets its own.
+    public override void Clean()
+    {
+        if (resource != null)
+        {
+            resource.GetComponent<UnitCharacterBase>().CleanResources();
+        }
+    }
 }

@@ -128,7 +128,8 @@ public class EventsTests
             RunUntil(() => Shown<iGUIButton>("_enter") != null);
             Tap("_enter");
             Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
-            RunUntil(() => mapEnter() != null, 600);
+            // The popup takes a finger once it has faded in.
+            RunUntil(() => mapEnter() != null && UIController.Instance.GetView<PVEHubNexusPopupView>(true).InputEnabled, 600);
             Play.Tap(mapEnter());
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
 
@@ -171,7 +172,7 @@ public class EventsTests
             Play.Tap(AllShown<iGUIButton>("ReviveButton").Last());
             RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
             Tap("ConfirmGemSpendConfirmButton");
-            RunUntil(() => UIController.Instance.FocusView() is NexusReviveConfirmationPopupView && !UIController.Instance.FocusView().InputBlocked, 900);
+            RunUntil(() => UIController.Instance.FocusView() is NexusReviveConfirmationPopupView && UIController.Instance.FocusView().InputEnabled, 900);
             Assert.Equal(0, domain.Player.Wallet[13]);
             Assert.Equal(80, domain.Player.Wallet[1]);
             // A tap anywhere fights on, against the enemies' wounds.

@@ -172,6 +172,11 @@ public class UnitsTests
 
             Assert.Null(domain.Roster.GetUnitByUuid("u-4"));
             Assert.Equal(worth, domain.Roster.GetUnitByUuid("u-1").ConsumeXP);
+
+            // Back on the squad screen, the nav bar is still there once the consume screen has gone.
+            StateController.Instance.EnterState<EditFormationScreenState>();
+            FrameLoop.RunFrames(30);
+            Assert.NotNull(Shown<iGUIButton>("FortifyButton"));
         }
     }
 
