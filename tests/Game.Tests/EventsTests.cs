@@ -152,6 +152,10 @@ public class EventsTests
                 Assert.Equal(gold, domain.Player.Wallet[4]);
                 Tap("pveContinueButton");
             };
+            // No pooled unit, base or health bar goes with a battle while it is still held.
+            List<string> destroyedHeld = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (text.Contains("already destroyed")) destroyedHeld.Add(text); };
+            Application.logMessageReceived += onLog;
             Tap("EnterButton");
             fight();
             won();
@@ -188,6 +192,8 @@ public class EventsTests
             Assert.Equal(new[] { "+200", "+1", "1" }, AllShown<iGUILabel>("CurrencyAmount").Select(l => l.label.text).OrderByDescending(t => t.Length));
             Assert.Equal(new Color(1f, 160 / 255f, 0f, 1f), AllShown<iGUIImage>("CurrencyIcon").Single(i => i.transform.parent.name == "Keys").backgroundColor);
             Assert.Equal(gold + 200, domain.Player.Wallet[4]);
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(destroyedHeld);
         }
     }
 
