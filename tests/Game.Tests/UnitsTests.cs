@@ -182,8 +182,9 @@ public class UnitsTests
 
     /// <summary>
     /// From the squad screen's nav bar the fortify screen opens with the default table's slots; a
-    /// unit fortified into a slot leaves the roster and its definition fills the slot, raising the
-    /// slot's stat on the parent; the slot's remove button empties it again.
+    /// unit fortified into a slot through the confirmation leaves the roster and its definition fills
+    /// the slot, raising the slot's stat on the parent, and the screen's roster comes back after the
+    /// celebration; the slot's remove button empties it again.
     /// </summary>
     [Fact]
     public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlotUntilRemoved()
@@ -201,12 +202,23 @@ public class UnitsTests
             int health = parent.Health;
             Protos.FortifyUnitRequest request = new Protos.FortifyUnitRequest { ParentUnitId = "u-1" };
             request.Slot.Add(new Protos.FortifySlotInput { Index = 0, UnitId = "u-2" });
-            Injector.Instance.Get<FortifyService>().Call(new ServiceActions(), request);
+            // Confirmed in the fortify confirmation (as the screen's apply button opens it).
+            StateController.Instance.EnterState<FortifyConfirmState>(new System.Collections.Hashtable { { FortifyScreenView.FORTIFY_REQUEST, request } });
+            RunUntil(() => Shown<iGUIButton>("FortifyConfirmPopup_ConfirmButton") != null, 600);
+            Tap("FortifyConfirmPopup_ConfirmButton");
             RunUntil(() => domain.Roster.GetUnitByUuid("u-2") == null, 600);
 
             Assert.Null(domain.Roster.GetUnitByUuid("u-2"));
             Assert.Equal(2, parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
             Assert.True(parent.Health > health);
+            // The fortify screen comes back under the celebration; once that is tapped away, the
+            // roster shows again.
+            RunUntil(() => Shown<iGUIImage>("FortifyCelebrationPopup_Background") != null, 600);
+            FrameLoop.RunFrames(30);
+            iGUIImage celebration = Shown<iGUIImage>("FortifyCelebrationPopup_Background");
+            celebration.clickCallback(celebration);
+            FrameLoop.RunFrames(30);
+            Assert.NotNull(Shown<iGUIScrollViewExposedBeforeDraw>("FortifyScreen_RosterGridView"));
 
             // Back on the screen with the parent selected (as after the fortify confirmation), the
             // unfortify mode shows the filled slot's remove button, which empties it after the
