@@ -148,7 +148,8 @@ public class EventsTests
             RunUntil(() => Shown<iGUIButton>("_enter") != null);
             Tap("_enter");
             Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
-            RunUntil(() => mapEnter() != null, 600);
+            // The popup takes a finger once it has faded in.
+            RunUntil(() => mapEnter() != null && UIController.Instance.GetView<PVEHubNexusPopupView>(true).InputEnabled, 600);
             Play.Tap(mapEnter());
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
 
@@ -171,6 +172,10 @@ public class EventsTests
                 Assert.Equal(gold, domain.Player.Wallet[4]);
                 Tap("pveContinueButton");
             };
+            // No pooled unit, base or health bar goes with a battle while it is still held.
+            List<string> destroyedHeld = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (text.Contains("already destroyed")) destroyedHeld.Add(text); };
+            Application.logMessageReceived += onLog;
             Tap("EnterButton");
             fight();
             won();
@@ -191,7 +196,7 @@ public class EventsTests
             Play.Tap(AllShown<iGUIButton>("ReviveButton").Last());
             RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
             Tap("ConfirmGemSpendConfirmButton");
-            RunUntil(() => UIController.Instance.FocusView() is NexusReviveConfirmationPopupView && !UIController.Instance.FocusView().InputBlocked, 900);
+            RunUntil(() => UIController.Instance.FocusView() is NexusReviveConfirmationPopupView && UIController.Instance.FocusView().InputEnabled, 900);
             Assert.Equal(0, domain.Player.Wallet[13]);
             Assert.Equal(80, domain.Player.Wallet[1]);
             // A tap anywhere fights on, against the enemies' wounds.
@@ -207,6 +212,8 @@ public class EventsTests
             Assert.Equal(new[] { "+200", "+1", "1" }, AllShown<iGUILabel>("CurrencyAmount").Select(l => l.label.text).OrderByDescending(t => t.Length));
             Assert.Equal(new Color(1f, 160 / 255f, 0f, 1f), AllShown<iGUIImage>("CurrencyIcon").Single(i => i.transform.parent.name == "Keys").backgroundColor);
             Assert.Equal(gold + 200, domain.Player.Wallet[4]);
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(destroyedHeld);
         }
     }
 
