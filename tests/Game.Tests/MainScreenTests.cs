@@ -101,7 +101,7 @@ public class MainScreenTests
             // The news feed asks the server again once its refresh interval (a second and more) has passed.
             Thread.Sleep(1100);
 
-            Tap("NewsFeedButtonElement");
+            Tap("1-NewsFeedButton");
             RunUntil(() => NewsItem("NEWS_GIFT_TITLE") != null);
             Tap(NewsItem("NEWS_GIFT_TITLE").ActionButton);
             RunUntil(() => domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold) != gold);
@@ -111,7 +111,7 @@ public class MainScreenTests
             // The announcement opens its interstitial.
             Tap("CloseButton");
             FrameLoop.RunFrames(300);
-            Tap("NewsFeedButtonElement");
+            Tap("1-NewsFeedButton");
             RunUntil(() => NewsItem("NEWS_WELCOME_TITLE") != null);
             Tap(NewsItem("NEWS_WELCOME_TITLE").ActionButton);
             RunUntil(() => Shown<iGUILabel>("AnnouncementTitleLabel") != null);

@@ -147,7 +147,7 @@ static class Play
         RunUntil(() => Shown<iGUIButton>("HomeButton") != null && StateController.Instance.ActiveState.Initialized);
         Tap("HomeButton");
         RunUntil(() => UIC.IsVisible<MainScreenView>() && UIC.GetView<MainScreenView>(true).Initialized && !UIC.GetView<MainScreenView>(true).InputBlocked
-            && AllShown<iGUIRoot>("ui.MainScreenV").Count() == 1 && Shown<iGUIButton>("NewsFeedButtonElement") != null);
+            && AllShown<iGUIRoot>("ui.MainScreenV").Count() == 1 && Shown<iGUIButton>("1-NewsFeedButton") != null);
         FrameLoop.RunFrames(60);
     }
 }

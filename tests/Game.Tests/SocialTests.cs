@@ -109,7 +109,7 @@ public class SocialTests
             // The news asks the server again once a second has passed since the last time.
             long now = domain.DeviceInfo.ServerAdjustedCurrentTime;
             RunUntil(() => domain.DeviceInfo.ServerAdjustedCurrentTime > now);
-            Tap("NewsFeedButtonElement", 150);
+            Tap("1-NewsFeedButton", 150);
             Tap("CloseButton", 30);
             Tap("BuiHeroesButtonElement", 300);
             Tap("HomeButton", 10);

@@ -236,7 +236,7 @@ public class StoreTests
             // The news asks the server again once a second has passed since the last time.
             long now = domain.DeviceInfo.ServerAdjustedCurrentTime;
             RunUntil(() => domain.DeviceInfo.ServerAdjustedCurrentTime > now);
-            Tap("NewsFeedButtonElement");
+            Tap("1-NewsFeedButton");
             RunUntil(() => domain.InterstitialMessages.GetInterstitialMessage("payment-1") != null);
             Tap("CloseButton");
             FrameLoop.RunFrames(30);
