@@ -24,7 +24,8 @@ namespace UnityEngine
 		// "  field.member: value" sets a member of a field of a plain serializable class, and
 		// "  field.N.member: value" one of the N-th element of an array field of them (the array
 		// grows as needed). A vector is written "x y z", a rect "x y w h"; under an engine component
-		// (Transform, BoxCollider, ...) the names are its properties, and a line "GameObject" takes
+		// (Transform, BoxCollider, ...) the names are its properties ("  label.text: ..." sets an iGUI
+		// element's text, a public field of the engine's GUIContent), and a line "GameObject" takes
 		// the object's own (its layer, by the layer's name).
 		// A serializable class is made as the engine makes it: without running a constructor when
 		// it has no parameterless one.
@@ -153,7 +154,9 @@ namespace UnityEngine
 				SetField(root, item, rest, value, file, references);
 				return;
 			}
-			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName);
+			// The engine's own plain classes keep their settings in public fields (a label's GUIContent text).
+			FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == fieldName)
+				?? (c.GetType().Assembly == typeof(Object).Assembly ? c.GetType().GetField(fieldName) : null);
 			// The engine's own objects keep their settings in properties: a number, a name (a layer)
 			// or a vector "x y z" (a transform's localPosition, a collider's size).
 			PropertyInfo p = f != null || c.GetType().Assembly != typeof(Object).Assembly ? null : c.GetType().GetProperty(fieldName);
