@@ -198,51 +198,88 @@ namespace UnityEngine
 			return Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
 		}
 
-		// Gives every unset serialized engine-object field a blank element named after the field.
+		// Gives every unset serialized engine-object field a blank element named after the field, in
+		// its container (see ContainerOf).
 		static void FillBlanks(Component c, int depth, HashSet<Type> path)
 		{
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			List<FieldInfo> fields = SerializedFields(c.GetType()).ToList();
+			foreach (FieldInfo f in fields)
+				FillBlank(c, f, fields, depth, path);
+		}
+
+		static void FillBlank(Component c, FieldInfo f, List<FieldInfo> fields, int depth, HashSet<Type> path)
+		{
+			Type t = f.FieldType;
+			object value = f.GetValue(c);
+			// As in the engine, a serialized string, array or list is never null: unset, it is empty.
+			if (t == typeof(string))
 			{
-				Type t = f.FieldType;
-				object value = f.GetValue(c);
-				// As in the engine, a serialized string, array or list is never null: unset, it is empty.
-				if (t == typeof(string))
-				{
-					if (value == null) f.SetValue(c, string.Empty);
-					continue;
-				}
-				if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
-				{
-					if (value == null) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
-					continue;
-				}
-				if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) continue;
-				// A GameObject field hidden from the inspector is the scripts' own to set (no prefab
-				// sets it): it stays null.
-				if (t == typeof(GameObject) && f.IsDefined(typeof(HideInInspector), false)) continue;
-				if (t == typeof(GameObject))
-				{
-					GameObject child = new GameObject(f.Name);
-					child.transform.SetParent(c.transform, false);
-					f.SetValue(c, child);
-				}
-				else if (typeof(Component).IsAssignableFrom(t))
-				{
-					if (t.IsAbstract || path.Contains(t)) continue;
-					GameObject child = new GameObject(f.Name);
-					child.transform.SetParent(c.transform, false);
-					Component blank = t == typeof(Transform) ? child.transform : child.AddComponent(t);
-					if (blank == null) continue;
-					f.SetValue(c, blank);
-					if (depth < MaxBlankDepth && !(blank is Transform))
-						FillBlanks(blank, depth + 1, new HashSet<Type>(path) { t });
-				}
-				else if (!t.IsAbstract && t != typeof(Object))
-				{
-					try { f.SetValue(c, Resources.Placeholder(f.Name, t)); }
-					catch (MissingMethodException) { }
-				}
+				if (value == null) f.SetValue(c, string.Empty);
+				return;
 			}
+			if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+			{
+				if (value == null) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
+				return;
+			}
+			if (!typeof(Object).IsAssignableFrom(t) || (value as Object) != null) return;
+			// A GameObject field hidden from the inspector is the scripts' own to set (no prefab
+			// sets it): it stays null.
+			if (t == typeof(GameObject) && f.IsDefined(typeof(HideInInspector), false)) return;
+			if (t == typeof(GameObject))
+			{
+				f.SetValue(c, BlankChild(c, f.Name, fields, depth, path));
+			}
+			else if (typeof(Component).IsAssignableFrom(t))
+			{
+				if (t.IsAbstract || path.Contains(t)) return;
+				GameObject child = BlankChild(c, f.Name, fields, depth, path);
+				Component blank = t == typeof(Transform) ? child.transform : child.GetComponent(t) ?? child.AddComponent(t);
+				if (blank == null) return;
+				f.SetValue(c, blank);
+				if (depth < MaxBlankDepth && !(blank is Transform))
+					FillBlanks(blank, depth + 1, new HashSet<Type>(path) { t });
+			}
+			else if (!t.IsAbstract && t != typeof(Object))
+			{
+				try { f.SetValue(c, Resources.Placeholder(f.Name, t)); }
+				catch (MissingMethodException) { }
+			}
+		}
+
+		const string ContainerWord = "Container";
+
+		// A screen's panel holds the elements named after it: the container of an element is the field
+		// beside it named "<stem>Container" whose stem begins the element's name (or is its name; any
+		// case; the longest such stem): "NameEntryContainer" holds "NameEntryTextField",
+		// "FightButtonContainer" "fightButton", so that hiding the panel hides them; a blank container is
+		// made first. Null: none, and for a container (one inside another is placed by the file).
+		static Transform ContainerOf(Component c, string name, List<FieldInfo> fields, int depth, HashSet<Type> path)
+		{
+			if (name.EndsWith(ContainerWord, StringComparison.Ordinal)) return null;
+			FieldInfo container = fields
+				.Where(x => x.Name != name && x.Name.Length > ContainerWord.Length && x.Name.EndsWith(ContainerWord, StringComparison.Ordinal))
+				.Where(x =>
+				{
+					int stem = x.Name.Length - ContainerWord.Length;
+					return name.StartsWith(x.Name.Substring(0, stem), StringComparison.OrdinalIgnoreCase) && (name.Length == stem || !char.IsLower(name[stem]));
+				})
+				.OrderByDescending(x => x.Name.Length).FirstOrDefault();
+			if (container == null) return null;
+			FillBlank(c, container, fields, depth, path);
+			return TransformOf(container.GetValue(c) as Object);
+		}
+
+		// The blank element's object: the child of that name in its container (or on the component's
+		// object) that the file made for other lines (a path under it, its settings), else a new one.
+		static GameObject BlankChild(Component c, string name, List<FieldInfo> fields, int depth, HashSet<Type> path)
+		{
+			Transform parent = ContainerOf(c, name, fields, depth, path) ?? c.transform;
+			Transform made = parent.Find(name);
+			if (made != null) return made.gameObject;
+			GameObject child = new GameObject(name);
+			child.transform.SetParent(parent, false);
+			return child;
 		}
 
 		// Fields the engine serializes: public or [SerializeField], not static, readonly or [NonSerialized],

@@ -137,9 +137,9 @@ public class EventsTests
             Assert.Equal(2, map.NodeCount);
             Assert.Equal("The Outer Wall", Shown<iGUILabel>("NodeTitleLabel").label.text);
             int gold = domain.Player.Wallet[4];
-            Action fight = () =>
+            Action<string> fight = button =>
             {
-                RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
+                RunUntil(() => In<BattleScreenState>(), 3000, button);
                 RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
                 Tap("ContinueButton");
             };
@@ -152,7 +152,7 @@ public class EventsTests
                 Tap("pveContinueButton");
             };
             Tap("EnterButton");
-            fight();
+            fight("fightButton");
             won();
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
             Assert.True(map.Committed);
@@ -160,7 +160,7 @@ public class EventsTests
             // The gate is a boss: lost, it offers a revive for four potions, the loot held shown;
             // with three, the missing potion is bought with gems and the revive goes on.
             Tap("EnterButton");
-            fight();
+            fight("fightButton");
             RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
             Assert.Equal("3 / 5", Shown<iGUILabel>("PotionsLabel").label.text);
             Assert.Equal("-4", Shown<iGUILabel>("ReviveCostLabel").label.text);
@@ -178,7 +178,8 @@ public class EventsTests
             iGUIImage scrim = AllShown<iGUIImage>("BackgroundImage").First(i => i.transform.parent.name == "ScrimV(Clone)");
             scrim.clickCallback(scrim);
             RunUntil(() => In<BattleMatchmakingScreenState>(), 600);
-            fight();
+            // The revived fight costs no potion: its button is the zero-cost one.
+            fight("fightZeroButton");
             won();
 
             // The navigation shows once the rewards have come in.
