@@ -179,9 +179,10 @@ public class StoreTests
             Tap("ToggleMapsButton");
             FrameLoop.RunFrames(30);
             UnityEngine.Object.FindObjectsOfType<MapButtonSmartElements>(true).First(e => (int)e.MapButton.userData == 2).MapButton.triggerEvent("click");
-            RunUntil(() => Shown<iGUILabel>("NodeTitleLabel").label.text.Contains("MAP-2"));
-            Tap("ToggleMapsButton");
             FrameLoop.RunFrames(30);
+            // The node's details show once the tray is closed.
+            Tap("ToggleMapsButton");
+            RunUntil(() => Shown<iGUILabel>("NodeTitleLabel") != null && Shown<iGUILabel>("NodeTitleLabel").label.text.Contains("MAP-2"));
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.True(domain.PVEStatus.CurrentMap.SelectedNode.EnergyCost > domain.Player.EnergyMax);
             Tap("BMGoButton");
