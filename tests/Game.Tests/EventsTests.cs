@@ -57,8 +57,11 @@ public class EventsTests
             Assert.Equal("3", Shown<iGUILabel>("PlayerRankLabel").label.text);
             Assert.Equal("120", Shown<iGUILabel>("PlayerTrophiesLabel").label.text);
             Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester", "Roving Blade" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
+            // The event's tab shows the rank rewards, the battles' tab the history.
+            Tap("EventButton");
             Assert.Equal(new[] { "+1000", "+200", "+500" }, AllShown<iGUILabel>("PVPEventRankColumn_RewardLabel").Select(l => l.label.text));
             // The seed's defense was 30000 s before the server started; "ago" ends the two terms once.
+            Tap("BattlesButton");
             RunUntil(() => Shown<iGUILabel>("TimeLabel") != null);
             Assert.Equal("8h 20m ago", Shown<iGUILabel>("TimeLabel").label.text);
         }
@@ -73,7 +76,10 @@ public class EventsTests
         using (StartToMainScreen(seed))
         {
             Tap("BannersButtonTopUI");
-            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_EnterButton") != null && AllShown<iGUILabel>("NameLabel").Count() == 4);
+            RunUntil(() => AllShown<iGUILabel>("NameLabel").Count() == 4);
+            // The popup leaves the leaderboard to the event's own screen: its tab bar has no leaderboard tab.
+            Tap("EventButtonNoLeaderboard");
+            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_EnterButton") != null);
             Tap("PVPEventInfoPopup_EnterButton");
             Func<IEnumerable<string>> rows = () => AllShown<iGUILabel>("NameLabel").Where(l => l.transform.parent.parent.name == "ListBoxLeaderboard").Select(l => l.label.text);
             RunUntil(() => rows().Count() == 4);
