@@ -57,8 +57,11 @@ public class EventsTests
             Assert.Equal("3", Shown<iGUILabel>("PlayerRankLabel").label.text);
             Assert.Equal("120", Shown<iGUILabel>("PlayerTrophiesLabel").label.text);
             Assert.Equal(new[] { "Warden Captain", "Sparring Partner", "Tester", "Roving Blade" }, AllShown<iGUILabel>("NameLabel").Select(l => l.label.text));
+            // The event's tab shows the rank rewards, the battles' tab the history.
+            Tap("EventButton");
             Assert.Equal(new[] { "+1000", "+200", "+500" }, AllShown<iGUILabel>("PVPEventRankColumn_RewardLabel").Select(l => l.label.text));
             // The seed's defense was 30000 s before the server started; "ago" ends the two terms once.
+            Tap("BattlesButton");
             RunUntil(() => Shown<iGUILabel>("TimeLabel") != null);
             Assert.Equal("8h 20m ago", Shown<iGUILabel>("TimeLabel").label.text);
         }
@@ -93,7 +96,10 @@ public class EventsTests
         using (StartToMainScreen(seed))
         {
             Tap("BannersButtonTopUI");
-            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_EnterButton") != null && AllShown<iGUILabel>("NameLabel").Count() == 4);
+            RunUntil(() => AllShown<iGUILabel>("NameLabel").Count() == 4);
+            // The popup leaves the leaderboard to the event's own screen: its tab bar has no leaderboard tab.
+            Tap("EventButtonNoLeaderboard");
+            RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_EnterButton") != null);
             Tap("PVPEventInfoPopup_EnterButton");
             Func<IEnumerable<string>> rows = () => AllShown<iGUILabel>("NameLabel").Where(l => l.transform.parent.parent.name == "ListBoxLeaderboard").Select(l => l.label.text);
             RunUntil(() => rows().Count() == 4);
@@ -158,9 +164,9 @@ public class EventsTests
             Assert.Equal(2, map.NodeCount);
             Assert.Equal("The Outer Wall", Shown<iGUILabel>("NodeTitleLabel").label.text);
             int gold = domain.Player.Wallet[4];
-            Action fight = () =>
+            Action<string> fight = button =>
             {
-                RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
+                RunUntil(() => In<BattleScreenState>(), 3000, button);
                 RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
                 Tap("ContinueButton");
             };
@@ -177,7 +183,7 @@ public class EventsTests
             Application.LogCallback onLog = (text, stack, type) => { if (text.Contains("already destroyed")) destroyedHeld.Add(text); };
             Application.logMessageReceived += onLog;
             Tap("EnterButton");
-            fight();
+            fight("fightButton");
             won();
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
             Assert.True(map.Committed);
@@ -185,7 +191,7 @@ public class EventsTests
             // The gate is a boss: lost, it offers a revive for four potions, the loot held shown;
             // with three, the missing potion is bought with gems and the revive goes on.
             Tap("EnterButton");
-            fight();
+            fight("fightButton");
             RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
             Assert.Equal("3 / 5", Shown<iGUILabel>("PotionsLabel").label.text);
             Assert.Equal("-4", Shown<iGUILabel>("ReviveCostLabel").label.text);
@@ -203,7 +209,8 @@ public class EventsTests
             iGUIImage scrim = AllShown<iGUIImage>("BackgroundImage").First(i => i.transform.parent.name == "ScrimV(Clone)");
             scrim.clickCallback(scrim);
             RunUntil(() => In<BattleMatchmakingScreenState>(), 600);
-            fight();
+            // The revived fight costs no potion: its button is the zero-cost one.
+            fight("fightZeroButton");
             won();
 
             // The navigation shows once the rewards have come in.
