@@ -60,12 +60,12 @@ namespace Rest
 
         /// <summary>
         /// Host (with a path prefix) of the director service, which names the user and tracking
-        /// hosts: the local telemetry collector beside the game server stand-in. The environment
-        /// variable TELEMETRY_URL overrides it.
+        /// hosts: the local telemetry collector beside the game server stand-in (&lt;game server&gt;telemetry).
+        /// The environment variable TELEMETRY_URL overrides it.
         /// </summary>
         public static string DirectorHost
         {
-             get { return (System.Environment.GetEnvironmentVariable("TELEMETRY_URL") ?? "http://127.0.0.1:8090/telemetry").TrimEnd('/'); }
+             get { return (System.Environment.GetEnvironmentVariable("TELEMETRY_URL") ?? global::ServerSettings.BaseUrl + "telemetry").TrimEnd('/'); }
         }
     }
 }
