@@ -44,6 +44,7 @@ public class GlobalUi : ILoggable
     /// </summary>
     public void Startup(Action ready)
     {
+        UIC.OnNewFocusViewEvent += OnNewFocusView;
         _top = UIC.ShowView<GlobalTopUiView>(null, true, (view, result) =>
         {
             if (ready != null)
@@ -53,8 +54,22 @@ public class GlobalUi : ILoggable
         });
     }
 
+    /// <summary>
+    /// Under a game state's screen (the older states, whose views the UI controller does not hold)
+    /// no view is left with the focus once a popup over it goes, and the focus check takes input
+    /// from every view; the bar then takes it back as it does when it is enabled over such a screen.
+    /// </summary>
+    private void OnNewFocusView(IView focusView)
+    {
+        if (focusView == null && _top != null && _top.Enabled && _top.Visible && StateController.Instance.ActiveState != null)
+        {
+            UIC.NewFocusViewCheck(_top);
+        }
+    }
+
     public void Shutdown()
     {
+        UIC.OnNewFocusViewEvent -= OnNewFocusView;
         if (_top != null)
         {
             _top.Destroy();
