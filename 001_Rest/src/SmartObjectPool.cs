@@ -73,7 +73,8 @@ public class SmartObjectPool : MonoBehaviour, ILoggable
         }
         else if (onReady != null)
         {
-            onReady(this);
+            // A pool already loaded reports after the call has returned, as a load does.
+            CoroutineCreator.Instance.DelayActionOneFrame(() => onReady(this));
         }
     }
 
