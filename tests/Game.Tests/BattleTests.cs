@@ -102,7 +102,7 @@ public class BattleTests {
             Tap("MyBattlesButton");
             Assert.Equal("Warden Captain", domain.BattleHistory.Records.Single(r => !r.PlayerInitiatedBattle).OpponentName);
 
-            revengeLine().BattleButton.triggerEvent("click");
+            Tap(revengeLine().BattleButton);
             RunUntil(() => In<BattleScreenGS>(), 3000, "fightButton");
             RunUntil(() => StateController.Instance.TopState.Initialized && Shown<iGUIButton>("ContinueButton") != null, 9000);
             Assert.Equal(Protos.Outcome.WIN, domain.BattleResult.Result);

@@ -108,8 +108,8 @@ public class MainScreenTests
             Assert.Equal(gold + 500, domain.Player.CurrencyOnHand((int)CurrencyEnum.Gold));
             Assert.Equal(LocalizationManager.Instance.Localize("BUTTON_CLAIMED_LOC_KEY"), NewsItem("NEWS_GIFT_TITLE").ActionButtonLabel.label.text);
 
-            // The announcement opens its interstitial.
-            Tap("CloseButton");
+            // The announcement opens its interstitial. A close while the popup still grows is not taken: tapped until it goes.
+            RunUntil(() => !UIC.IsVisible<NewsFeedPopupView>(), 300, "CloseButton");
             FrameLoop.RunFrames(300);
             Tap("NewsFeedButtonElement");
             RunUntil(() => NewsItem("NEWS_WELCOME_TITLE") != null);
@@ -212,7 +212,7 @@ public class MainScreenTests
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.Equal(server.State.LevelEnergyMax[nextLevel], domain.Player.EnergyMax);
             Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
-            Shown<iGUIImage>("ClickOverlay").triggerEvent("Click");
+            Tap(Shown<iGUIImage>("ClickOverlay"));
             RunUntil(() => In<PVENodeCompletionScreenGS>(), 600);
             Assert.IsType<PVENodeCompletionScreenGS>(StateController.Instance.TopState);
         }

@@ -78,13 +78,29 @@ static class Play
         }
         if (button != null)
         {
-            button.triggerEvent("click");
+            Tap(button);
         }
     }
 
     public static void Tap(iGUIElement element)
     {
-        element.triggerEvent("click");
+        TakesFinger(element);
+        // An image answers a tap with its Click event, as for the player.
+        element.triggerEvent(element is iGUIImage ? "Click" : "click");
+    }
+
+    // Waits, as a player would, for the element to take a finger (a popup fading in is passive); a passive
+    // element, or one inside a passive element, takes none (as for the player): then the test fails.
+    public static void TakesFinger(iGUIElement element)
+    {
+        RunUntil(() => !Passive(element), 300);
+        Assert.False(Passive(element), "passive element " + element.gameObject.name);
+    }
+
+    public static bool Passive(iGUIElement element)
+    {
+        iGUIImage image = element as iGUIImage;
+        return element.GetComponentsInParent<iGUIElement>(true).Any(e => e.passive) || (image != null && image.ignoreClicks);
     }
 
     public static bool In<TState>()
@@ -98,12 +114,12 @@ static class Play
         return In<TState>() && StateController.Instance.TopState.Initialized;
     }
 
-    // Runs frames (the server answers in real time; the named button is tapped each frame it is shown, if one is given) until done.
+    // Runs frames (the server answers in real time; the named button is tapped each frame it is shown and takes a finger, if one is given) until done.
     public static void RunUntil(Func<bool> done, int frames = 3000, string tap = null)
     {
         for (int frame = 0; frame < frames && !done(); frame++)
         {
-            if (tap != null) Tap(tap);
+            if (tap != null && Shown<iGUIButton>(tap) != null && !Passive(Shown<iGUIButton>(tap))) Tap(tap);
             FrameLoop.RunFrame();
             Thread.Sleep(1);
         }

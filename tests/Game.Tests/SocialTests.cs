@@ -35,7 +35,7 @@ public class SocialTests
     {
         iGUIElement element = Shown<iGUIElement>(name);
         Assert.True(element != null, "no shown " + name);
-        element.triggerEvent("click");
+        Play.Tap(element);
         Run(frames);
     }
 
@@ -102,12 +102,13 @@ public class SocialTests
             // The add allies tab opens on its Facebook page; "More" goes to the ally code page.
             Tap("AllyPopup_AddAlliesMoreInviteOptionsButton", 30);
             // A code no player has, and that of a player whose request waits, get the popup's own
-            // answers (each message stays over the last).
+            // answers (each message closes on a tap on it).
             foreach (var (code, title) in new[] { ("999999999", "Not Found"), ("222222222", "Request Waiting"), ("111111111", "Request Sent") })
             {
                 Type("AllyPopup_EnterAllyCodeBox", code);
                 Tap("AllyPopup_RedeemAllyCodeButton", 150);
                 Assert.Equal(title, Shown<iGUILabel>("MainMessageTitle").label.text);
+                Tap("MainContainer_BackgroundImage", 30);
             }
             Domain domain = Injector.Instance.Get<Domain>();
             Assert.Equal(AllyStatus.REQUEST_SENT, domain.AllyList.Allies.Single(a => a.AllyId == "npc-1").AllyStatus);
@@ -181,15 +182,15 @@ public class SocialTests
             // The applicant's row (the rows stand in the guild's order, which may put the player first).
             Func<GuildMemberSmartElements> applicant = () => UnityEngine.Object.FindObjectsOfType<GuildMemberSmartElements>(true)
                 .First(row => row.NameLabel.label.text == "Sparring Partner" && ShownElements().Contains(row.NameLabel));
-            applicant().RolloutButton.triggerEvent("click");
+            Play.Tap(applicant().RolloutButton);
             Run(30);
-            applicant().PromoteButton.triggerEvent("click");
+            Play.Tap(applicant().PromoteButton);
             Run(30);
             Tap("ConfirmButtonYes", 150);
             Assert.Equal("Officer", applicant().GuildRankLabel.label.text);
-            applicant().RolloutButton.triggerEvent("click");
+            Play.Tap(applicant().RolloutButton);
             Run(30);
-            applicant().KickButton.triggerEvent("click");
+            Play.Tap(applicant().KickButton);
             Run(30);
             Tap("ConfirmButtonYes", 150);
             Assert.Equal(domain.Player.Name, Shown<iGUILabel>("NameLabel").label.text);
@@ -222,6 +223,7 @@ public class SocialTests
             Assert.Equal("Search Results", Shown<iGUILabel>("ListBoxTitleLabel").label.text);
             Tap("BackgroundButton", 150);
             Tap("JoinGuildButton", 150);
+            Tap("FanfareMessageButton", 30);
             Assert.Equal("Iron Wardens", Shown<iGUILabel>("GuildNameLabel").label.text);
             Assert.Equal("Members 2/30", Shown<iGUILabel>("MemberCountLabel").label.text);
             Assert.Equal(GuildRank.MEMBER, Injector.Instance.Get<GuildHelper>().GetGuildRank());
@@ -243,6 +245,7 @@ public class SocialTests
             Tap("FindGuildButton", 150);
             Tap("BackgroundButton", 150);
             Tap("JoinGuildButton", 150);
+            Tap("FanfareMessageButton", 30);
             Tap("GuildWarButton", 300);
 
             // Seed: the guild event's banners are the player's 60 and Warden Captain's 400 (Iron

@@ -64,7 +64,7 @@ public class StartTests
         MessageManagerElements message = UnityEngine.Object.FindObjectsOfType<MessageManagerElements>().Single(e => e.gameObject.activeInHierarchy);
 
         Assert.Equal(showOkButton, message.MainMessageButton.enabled);
-        (showOkButton ? (iGUI.iGUIElement)message.MainMessageButton : message.MainContainer_BackgroundImage).triggerEvent(showOkButton ? "click" : "Click");
+        Tap(showOkButton ? (iGUI.iGUIElement)message.MainMessageButton : message.MainContainer_BackgroundImage);
         FrameLoop.RunFrames(20);
 
         Assert.True(ran);

@@ -44,7 +44,7 @@ public class StoreTests
             Tap("BackButton");
             FrameLoop.RunFrames(5);
             string items = Injector.Instance.Get<LocalizationManager>().Localize("STORE_CATEGORY_3_ITEMS_TEXT");
-            UnityEngine.Object.FindObjectsOfType<LandingPageSmartElement>().First(e => e.CategoryLabel.label.text == items).CategoryButton.triggerEvent("click");
+            Tap(UnityEngine.Object.FindObjectsOfType<LandingPageSmartElement>().First(e => e.CategoryLabel.label.text == items).CategoryButton);
             FrameLoop.RunFrames(5);
             Tap("PackButton");
             RunUntil(() => Shown<iGUIButton>("ConfirmGemSpendConfirmButton") != null, 300);
@@ -125,7 +125,7 @@ public class StoreTests
 
             Tap("SoftCurrencyButton");
             RunUntil(() => Shown<iGUIButton>("PackButton") != null);
-            UnityEngine.Object.FindObjectsOfType<PackSmartElements>().First(p => p.TitleLabel.label.text == "Voucher Pack").PackButton.triggerEvent("click");
+            Tap(UnityEngine.Object.FindObjectsOfType<PackSmartElements>().First(p => p.TitleLabel.label.text == "Voucher Pack").PackButton);
             RunUntil(() => Shown<iGUIButton>("nextButton") != null);
 
             Assert.Equal(1, domain.Player.CurrencyOnHand(voucher.InventoryId));
@@ -135,13 +135,14 @@ public class StoreTests
     }
 
     [Fact]
-    public void SpentEnergyIsRefilledForGemsFromTheTopBar()
+    public void SpentEnergyAndStaminaAreRefilledForGemsOneAfterTheOtherFromTheTopBar()
     {
         Fresh("store");
         using (GameServer.Server server = NewServer())
         {
-            // Two energy short of the maximum.
+            // Two energy and one stamina short of the maximum.
             server.State.Player.EnergyFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2 * server.State.Player.EnergyRegenRate;
+            server.State.Player.StaminaFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + server.State.Player.StaminaRegenRate;
             StartToTheMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
             int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
@@ -155,6 +156,17 @@ public class StoreTests
 
             Assert.Equal(gems - domain.Player.EnergyRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
             Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
+
+            // The top bar takes a finger again once the energy popup has gone.
+            gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+            Tap("StaminaButton", true);
+            RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
+            Tap("RefillButton");
+            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+            FrameLoop.RunFrames(5);
+
+            Assert.Equal(gems - domain.Player.StaminaRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+            Assert.Equal(domain.Player.StaminaMax, domain.Player.Stamina);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }
@@ -178,7 +190,7 @@ public class StoreTests
             // The seed's second map: its node costs more than the player's maximum energy.
             Tap("ToggleMapsButton");
             FrameLoop.RunFrames(30);
-            UnityEngine.Object.FindObjectsOfType<MapButtonSmartElements>(true).First(e => (int)e.MapButton.userData == 2).MapButton.triggerEvent("click");
+            Tap(UnityEngine.Object.FindObjectsOfType<MapButtonSmartElements>(true).First(e => (int)e.MapButton.userData == 2).MapButton);
             RunUntil(() => Shown<iGUILabel>("NodeTitleLabel").label.text.Contains("MAP-2"));
             Tap("ToggleMapsButton");
             FrameLoop.RunFrames(30);
@@ -238,7 +250,7 @@ public class StoreTests
             RunUntil(() => domain.DeviceInfo.ServerAdjustedCurrentTime > now);
             Tap("NewsFeedButtonElement");
             RunUntil(() => domain.InterstitialMessages.GetInterstitialMessage("payment-1") != null);
-            Tap("CloseButton");
+            RunUntil(() => !UIC.IsVisible<NewsFeedPopupView>(), 300, "CloseButton");
             FrameLoop.RunFrames(30);
             // The main screen shows the payment when it next opens.
             Tap("BuiHeroesButtonElement");

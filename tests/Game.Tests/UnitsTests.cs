@@ -51,7 +51,7 @@ public class UnitsTests
 
     static void Tap(string name)
     {
-        Shown<iGUIButton>(name).triggerEvent("click");
+        Play.Tap(Shown<iGUIButton>(name));
     }
 
     /// <summary>
@@ -72,8 +72,8 @@ public class UnitsTests
         RunUntil(() =>
         {
             LoginScreenElements login = UnityEngine.Object.FindObjectsOfType<LoginScreenElements>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
-            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) login.SetNameButton.triggerEvent("click");
-            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) login.EulaAcceptButton.triggerEvent("click");
+            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.NameEntryContainer.enabled) Play.Tap(login.SetNameButton);
+            if (login != null && login.GetComponent<iGUIRoot>().enabled && login.EulaContainer.enabled) Play.Tap(login.EulaAcceptButton);
             return MainScreenUp();
         }, 6000);
         Assert.True(MainScreenUp());
@@ -109,16 +109,16 @@ public class UnitsTests
             Assert.Null(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(domain.Squads.MaxSquadSlots));
 
             int unlocked = domain.Squads.NumberOfUnlockedSquads;
-            elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked - 1).triggerEvent("click");
+            Play.Tap(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked - 1));
             RunUntil(() => domain.Squads.CurrentSquadIndex == unlocked - 1, 30);
             Assert.Equal(unlocked - 1, domain.Squads.CurrentSquadIndex);
 
             int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
             int cost = domain.Squads.CostOfNextSquadSlot;
             Assert.True(domain.Squads.CanUnlockMoreSlots && gems >= cost);
-            elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked).triggerEvent("click");
+            Play.Tap(elements.SquadCollectionView.GetSquadSlotButtonAtIndex(unlocked));
             RunUntil(() => Shown<BuySquadSlotPopupElements>(), 300);
-            UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton.triggerEvent("click");
+            Play.Tap(UnityEngine.Object.FindObjectsOfType<BuySquadSlotPopupElements>()[0].BuySquadSlot_PurchaseButton);
             RunUntil(() => domain.Squads.NumberOfUnlockedSquads > unlocked, 600);
             Assert.Equal(unlocked + 1, domain.Squads.NumberOfUnlockedSquads);
             Assert.Equal(gems - cost, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
@@ -310,9 +310,9 @@ public class UnitsTests
             Func<string, iGUIButton> clickHandlerIn = ClickHandlerIn;
             RunUntil(() => clickHandlerIn("GearSlotContainer1") != null);
             Assert.NotNull(clickHandlerIn("GearSlotContainer1"));
-            clickHandlerIn("GearSlotContainer1").triggerEvent("click");
+            Play.Tap(clickHandlerIn("GearSlotContainer1"));
             FrameLoop.RunFrames(10);
-            clickHandlerIn("EditFormation_GearGridView").triggerEvent("click");
+            Play.Tap(clickHandlerIn("EditFormation_GearGridView"));
             FrameLoop.RunFrames(10);
             Tap("EditFormation_EquipButton");
             FrameLoop.RunFrames(10);
@@ -334,6 +334,7 @@ public class UnitsTests
         iGUIButton portrait = UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().First(e => e.UnitId == unitId).UnitButton;
         Rect rect = portrait.getAbsoluteRect();
         Vector2 at = new Vector2(rect.center.x, Screen.height - rect.center.y);
+        Play.TakesFinger(portrait);
         Input.SetTouch(at, true);
         portrait.triggerEvent("ClickDown");
         RunUntil(() => false, 200);
@@ -363,7 +364,7 @@ public class UnitsTests
         {
             PressUnit("u-2");
             RunUntil(() => ClickHandlerIn("TomeSlotContainer") != null);
-            ClickHandlerIn("TomeSlotContainer").triggerEvent("click");
+            Play.Tap(ClickHandlerIn("TomeSlotContainer"));
             FrameLoop.RunFrames(10);
             Tap("AscendOkButton");
             Domain domain = Injector.Instance.Get<Domain>();
@@ -388,7 +389,7 @@ public class UnitsTests
             int gems = domain.Player.CurrencyOnHand(PlayerCurrency.GEMS);
             PressUnit("u-1");
             RunUntil(() => ClickHandlerIn("PrestigeGearSlotContainer1") != null);
-            ClickHandlerIn("PrestigeGearSlotContainer1").triggerEvent("click");
+            Play.Tap(ClickHandlerIn("PrestigeGearSlotContainer1"));
             FrameLoop.RunFrames(10);
             Tap("ConfirmGemSpendConfirmButton");
             RunUntil(() => domain.Roster.GetUnitByUuid("u-1").PrestigeGearUnlocked, 600);
@@ -458,7 +459,7 @@ public class UnitsTests
             {
                 UIC.ShowView<StoreTabsPopupView>(new System.Collections.Hashtable { { StoreTabsPopupView.OPEN_TAB_KEY, StoreTabsPopupView.STORE_CATEGORY_ITEMS } });
                 RunUntil(() => UnityEngine.Object.FindObjectsOfType<PackSmartElements>().Any(p => p.PackId == pack && p.PackButton.enabled), 600);
-                UnityEngine.Object.FindObjectsOfType<PackSmartElements>().First(p => p.PackId == pack).PackButton.triggerEvent("click");
+                Play.Tap(UnityEngine.Object.FindObjectsOfType<PackSmartElements>().First(p => p.PackId == pack).PackButton);
                 if (pack == "rune-pack")
                 {
                     RunUntil(() => Shown<RuneRevealPopupElements>(), 600);
@@ -574,6 +575,7 @@ public class UnitsTests
     static void Drag(iGUIButton button, Vector2 to)
     {
         Vector2 from = At(button);
+        Play.TakesFinger(button);
         Input.SetTouch(from, true);
         button.triggerEvent("ClickDown");
         FrameLoop.RunFrames(5);
