@@ -110,7 +110,6 @@ public class BattleTests {
             Tap("ContinueButton");
             RunUntil(() => In<BattleResultsPopupGS>() && Shown<iGUIButton>("newBattleButton") != null, 900);
             Assert.Equal(trophies + 12, domain.Player.Trophies);
-            Assert.Equal((trophies + 12).ToString(), Shown<iGUILabel>("TrophyQuantityLabel").label.text);
             // The title fits between the ally button and its mirror, untrimmed.
             Assert.Equal("Victory over Warden Captain!", Shown<iGUILabel>("battleResultsTitle").label.text);
 
@@ -119,6 +118,11 @@ public class BattleTests {
             Services.GetHistory(new ServiceActions { Succeeded = () => loaded = true }, null);
             RunUntil(() => loaded, 600);
             Assert.True(domain.BattleHistory.Records.Single(r => !r.PlayerInitiatedBattle).RevengeAvailableTime > domain.DeviceInfo.ServerAdjustedCurrentTime);
+
+            // The top bar shows the trophies on the PvP screens (the results show the gems).
+            Tap("newBattleButton");
+            RunUntil(() => In<BattleMatchmakingScreenGS>() && Shown<iGUILabel>("TrophyQuantityLabel") != null, 900);
+            Assert.Equal((trophies + 12).ToString(), Shown<iGUILabel>("TrophyQuantityLabel").label.text);
         }
     }
 

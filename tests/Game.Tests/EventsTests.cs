@@ -42,12 +42,24 @@ public class EventsTests
         }
     }
 
+    // The second main screen's PvP hub opens the running event's popup.
+    static void OpenEventPopup()
+    {
+        GoHome("BuiLeaderboardButtonElement");
+        Tap("BuiPvpButtonElement");
+        RunUntil(() => Shown<iGUIButton>("PVPEventButton") != null);
+        Tap("PVPEventButton");
+        RunUntil(() => Shown<iGUIRoot>("ui.PVPEventInfoPopupV") != null && Shown<iGUIButton>("CloseButton") != null);
+    }
+
     [Fact]
     public void TheBannersButtonShowsTheRunningEventsRankLeaderboardAndRankRewards()
     {
         using (StartToMainScreen())
         {
-            Tap("BannersButtonTopUI");
+            // Its banners tab holds the event's leaderboard.
+            OpenEventPopup();
+            Tap("BannersButton");
             RunUntil(() => AllShown<iGUILabel>("NameLabel").Count() == 4);
 
             GameEventDO running = Injector.Instance.Get<Domain>().GameEvents.CurrentActiveEvent;
@@ -68,11 +80,12 @@ public class EventsTests
     }
 
     // A won event battle (the game's own event battle service) wins the opponent's banners for the
-    // event, not trophies; the top bar's banners show them.
+    // event, not trophies; the top bar's banners (on the PvP screens) show them.
     [Fact]
     public void AWonEventBattleAddsTheOpponentsBannersToTheEvent()
     {
-        using (StartToMainScreen())
+        Fresh("events");
+        using (Play.StartToMainScreen(NewServer(), firstScene: true))
         {
             Domain domain = Injector.Instance.Get<Domain>();
             bool done = false;
@@ -82,7 +95,9 @@ public class EventsTests
             Assert.Equal(Outcome.WIN, domain.BattleResult.Result);
             Assert.Equal(130, domain.GameEvents.GetGameEventUsingId("pvp-week-1").Banners);
             Assert.Equal(0, domain.Player.Trophies);
-            RunUntil(() => Shown<iGUILabel>("BannerQuantityLabel").label.text == "130", 300);
+            // The top bar shows the banners on the PvP screens.
+            Tap("BuiPvpButtonElement");
+            RunUntil(() => Shown<iGUILabel>("BannerQuantityLabel") != null && Shown<iGUILabel>("BannerQuantityLabel").label.text == "130", 300);
             Assert.Equal("130", Shown<iGUILabel>("BannerQuantityLabel").label.text);
         }
     }
@@ -90,13 +105,13 @@ public class EventsTests
     [Fact]
     public void AKingOfTheHillEventsEnterButtonShowsItsLeaderboard()
     {
-        // The seed's running event as a king-of-the-hill one.
+        // The seed's running event (its first) as a king-of-the-hill one; the ended one stays as it is, or the
+        // second main screen would present its final leaderboard beside the running event's.
         string seed = Path.Combine(Path.GetTempPath(), "koth-seed-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"PVP_EVENT\"", "\"PVP_KOTH\""));
+        File.WriteAllText(seed, new System.Text.RegularExpressions.Regex("\"PVP_EVENT\"").Replace(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")), "\"PVP_KOTH\"", 1));
         using (StartToMainScreen(seed))
         {
-            Tap("BannersButtonTopUI");
-            RunUntil(() => AllShown<iGUILabel>("NameLabel").Count() == 4);
+            OpenEventPopup();
             // The popup leaves the leaderboard to the event's own screen: its tab bar has no leaderboard tab.
             Tap("EventButtonNoLeaderboard");
             RunUntil(() => Shown<iGUIButton>("PVPEventInfoPopup_EnterButton") != null);
