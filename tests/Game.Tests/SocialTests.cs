@@ -125,8 +125,9 @@ public class SocialTests
             Tap("HomeButton", 10);
             RunUntil(() => Shown<iGUIButton>("IncentiveRecievedPopup_OkButton") != null);
             Tap("IncentiveRecievedPopup_OkButton", 10);
-            RunUntil(() => Shown<iGUILabel>("UnitTitleLabel") != null && Shown<iGUILabel>("UnitTitleLabel").label.text != "");
-            Assert.Equal("Ranger", Shown<iGUILabel>("UnitTitleLabel").label.text);
+            // The unit's details hold the title (the pack opening's own title, beside them, stays blank here).
+            RunUntil(() => AllShown<iGUILabel>("UnitTitleLabel").Any(l => l.label.text != ""));
+            Assert.Equal("Ranger", AllShown<iGUILabel>("UnitTitleLabel").Single(l => l.label.text != "").label.text);
             Assert.Equal(units + 1, domain.Roster.NumberOfUnits);
         }
     }
