@@ -29,6 +29,18 @@ public class StoreTests
         Assert.IsType<MainScreenGS>(StateController.Instance.TopState);
     }
 
+    // Taps the shown refill popup's RefillButton: the gems drop by its cost and the bar is full.
+    static void RefillForGems(Domain domain, int cost, Func<int> bar, int max)
+    {
+        int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
+        Tap("RefillButton");
+        RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
+        FrameLoop.RunFrames(5);
+
+        Assert.Equal(gems - cost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
+        Assert.Equal(max, bar());
+    }
+
     [Fact]
     public void AGemPaidItemBoughtInTheStoreLowersTheGemsAndAddsTheGold()
     {
@@ -145,28 +157,16 @@ public class StoreTests
             server.State.Player.StaminaFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + server.State.Player.StaminaRegenRate;
             StartToTheMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
-            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             Assert.True(domain.Player.Energy < domain.Player.EnergyMax);
 
             Tap("EnergyButton");
             RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
-            Tap("RefillButton");
-            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
-            FrameLoop.RunFrames(5);
-
-            Assert.Equal(gems - domain.Player.EnergyRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
-            Assert.Equal(domain.Player.EnergyMax, domain.Player.Energy);
+            RefillForGems(domain, domain.Player.EnergyRefreshCost, () => domain.Player.Energy, domain.Player.EnergyMax);
 
             // The top bar takes a finger again once the energy popup has gone.
-            gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             Tap("StaminaButton", true);
             RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
-            Tap("RefillButton");
-            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
-            FrameLoop.RunFrames(5);
-
-            Assert.Equal(gems - domain.Player.StaminaRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
-            Assert.Equal(domain.Player.StaminaMax, domain.Player.Stamina);
+            RefillForGems(domain, domain.Player.StaminaRefreshCost, () => domain.Player.Stamina, domain.Player.StaminaMax);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }
@@ -216,18 +216,12 @@ public class StoreTests
             server.State.Player.StaminaFullTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + server.State.Player.StaminaMax * server.State.Player.StaminaRegenRate;
             StartToTheMainScreen(server);
             Domain domain = Injector.Instance.Get<Domain>();
-            int gems = domain.Player.CurrencyOnHand(CurrencyType.GEMS);
             Assert.Equal(0, domain.Player.Stamina);
 
             Tap("BuiPvpButtonElement");
             RunUntil(() => Shown<iGUIButton>("RefillButton") != null);
             Assert.IsType<BuyStaminaPopupGS>(StateController.Instance.TopState);
-            Tap("RefillButton");
-            RunUntil(() => domain.Player.CurrencyOnHand(CurrencyType.GEMS) != gems);
-            FrameLoop.RunFrames(5);
-
-            Assert.Equal(gems - domain.Player.StaminaRefreshCost, domain.Player.CurrencyOnHand(CurrencyType.GEMS));
-            Assert.Equal(domain.Player.StaminaMax, domain.Player.Stamina);
+            RefillForGems(domain, domain.Player.StaminaRefreshCost, () => domain.Player.Stamina, domain.Player.StaminaMax);
             ServerSettings.BaseUrl = ServerSettings.DEFAULT_BASE_URL;
         }
     }
