@@ -3,7 +3,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The game's tuning settings. The server sends its config entries with the metadata at start-up
 /// (GetMetadataService); the entries of this protocol carry no fields the client reads, so each
-/// setting keeps the value below, and only the debug-mode flag comes from the server.
+/// setting keeps the value below, and only the debug-mode flag comes from the server (the server
+/// debug options follow it).
 /// </summary>
 public class Config : ILoggable
 {
@@ -102,7 +103,7 @@ public class Config : ILoggable
     public string GetRateThisAppIosNaUrl() { return ""; }
     public string GetRateThisAppIosRowUrl() { return ""; }
     public int[] GetRemoveFortifyGemCostByRarity() { return new int[] { 5, 10, 20, 40, 80, 160 }; }
-    public bool GetServerDebugOptionsEnabled() { return false; }
+    public bool GetServerDebugOptionsEnabled() { return _debugMode; }
     public bool GetSquadBasedRunesFeatureEnabled() { return false; }
     public int GetTipLoadingScreenWeight() { return 0; }
     public string[] GetViralEmailBlacklistedCountries() { return new string[0]; }

@@ -478,20 +478,25 @@ public class UnitsTests
     }
 
     /// <summary>
-    /// A development build's debug options: the squad level-up raises every unit a level.
+    /// A development build's debug options, from the first main screen and then the second: each
+    /// one's squad level-up raises every unit a level.
     /// </summary>
     [Fact]
     public void TheDebugOptionsLevelUpRaisesEveryUnitALevel()
     {
         using (StartAtTheMainScreen())
         {
-            StateController.Instance.EnterState<DebugOptionsScreenState>();
+            Transition.ToState<DebugOptionsScreenGS>(null);
             RunUntil(() => Shown<iGUIButton>("LevelUpButton") != null);
             Tap("LevelUpButton");
             Domain domain = Injector.Instance.Get<Domain>();
             RunUntil(() => domain.Roster.GetUnitByUuid("u-1").Level == 2, 600);
+            StateController.Instance.EnterState<DebugOptionsScreenState>();
+            RunUntil(() => Shown<iGUIButton>("LevelUpButton") != null);
+            Tap("LevelUpButton");
+            RunUntil(() => domain.Roster.GetUnitByUuid("u-1").Level == 3, 600);
 
-            Assert.All(domain.Roster.Units, u => Assert.Equal(2, u.Level));
+            Assert.All(domain.Roster.Units, u => Assert.Equal(3, u.Level));
         }
     }
 
