@@ -17,6 +17,8 @@
 //   drag FROM TO     a finger down on FROM (a button gets its ClickDown), held for a few frames,
 //                    moved over four frames onto TO and lifted there (FROM, TO named as for press)
 //   pause [off]      the device leaves the app (off: comes back to it), as the engine tells every script
+//   send NAME METHOD [TEXT]  as the hosting web page does: calls METHOD (with TEXT) on the scripts of
+//                    the scene object NAME through SendMessage
 //   quit             ends the program
 // Typed at a terminal, frames run in real time (30 a second) between commands. With input from a
 // pipe or file they run as fast as they can; at the end of the input (or with no input at all)
@@ -236,8 +238,20 @@ public static class Program
                     wait = s_fingerSteps.Count;
                     return true;
                 }
+            case "send":
+                {
+                    string[] message = parts.Length < 3 ? new string[0] : parts[2].Split(new[] { ' ' }, 2);
+                    GameObject target = message.Length == 0 ? null : GameObject.Find(parts[1]);
+                    if (target == null)
+                    {
+                        System.Console.WriteLine(message.Length == 0 ? "usage: send NAME METHOD [TEXT]" : "no scene object " + parts[1]);
+                        return true;
+                    }
+                    target.SendMessage(message[0], message.Length < 2 ? null : message[1]);
+                    return true;
+                }
             default:
-                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, press NAME, drag FROM TO, wait N, screen, pause [off], quit");
+                System.Console.WriteLine("commands: tap NAME, type NAME TEXT, press NAME, drag FROM TO, send NAME METHOD [TEXT], wait N, screen, pause [off], quit");
                 return true;
         }
     }

@@ -2,6 +2,7 @@
 // its data folder, log hook and URLs.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -85,7 +86,8 @@ namespace UnityEngine
 		public static void CancelQuit() { }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-		public static void ExternalCall(string functionName, params object[] args) { }
+		// No page hosts the player: the call the page would get is logged.
+		public static void ExternalCall(string functionName, params object[] args) { Debug.Log("ExternalCall: " + string.Join(" ", new object[] { functionName }.Concat(args))); }
 		public static void ExternalEval(string script) { }
 		public static void RegisterLogCallback(LogCallback handler) { s_registered = handler; }
 		public static void RegisterLogCallbackThreaded(LogCallback handler) { s_registered = handler; }

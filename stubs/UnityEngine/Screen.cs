@@ -1,4 +1,4 @@
-// Stands in for the engine's Screen: a fixed 1024x768 display.
+// Stands in for the engine's Screen: a 1024x768 display, until SetResolution (logged) sets another.
 namespace UnityEngine
 {
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -36,7 +36,7 @@ namespace UnityEngine
 		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 		public static Rect safeArea { get { return new Rect(0f, 0f, s_width, s_height); } }
 
-		public static void SetResolution(int width, int height, bool fullscreen) { s_width = width; s_height = height; fullScreen = fullscreen; }
+		public static void SetResolution(int width, int height, bool fullscreen) { s_width = width; s_height = height; fullScreen = fullscreen; Debug.Log("Screen: " + width + "x" + height + (fullscreen ? ", full screen" : ", windowed")); }
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 	}
 }

@@ -44,6 +44,7 @@ public class EditorGameServicePlugin : IGameServicePlugin
 
 	public void DoFacebookInvite(string message, Action cancelled, Action<string[]> succeeded, Action<string> failed)
 	{
+		Debug.Log("Game service: Facebook invite (" + message + ") is not available");
 		if (failed != null)
 		{
 			failed(NOT_AVAILABLE);
