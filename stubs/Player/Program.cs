@@ -192,8 +192,14 @@ public static class Program
                         System.Console.WriteLine("no text field " + (parts.Length < 2 ? string.Empty : parts[1]));
                         return true;
                     }
-                    field.value = parts.Length < 3 ? string.Empty : parts[2];
+                    // As a user types: the field takes focus (its screen may open the keyboard), the
+                    // text goes in on that keyboard and in the field, and a tap elsewhere leaves it.
+                    string text = parts.Length < 3 ? string.Empty : parts[2];
+                    field.focus();
+                    TouchScreenKeyboard.Type(text);
+                    field.value = text;
                     field.triggerEvent("ValueChange");
+                    field.blur();
                     return true;
                 }
             case "press":

@@ -1,4 +1,4 @@
-// Stands in for the engine's device and platform services: TouchScreenKeyboard (never shown),
+// Stands in for the engine's device and platform services: TouchScreenKeyboard (not drawn; takes the player's typing),
 // AndroidJavaObject/AndroidJavaClass/AndroidJavaRunnable/AndroidJNI (not available on this platform), Handheld,
 // SystemInfo, QualitySettings, Caching and the Profiler.
 using System;
@@ -18,7 +18,10 @@ namespace UnityEngine
 		public bool done { get; private set; }
 		public bool wasCanceled { get; private set; }
 
-		// No keyboard shows on this platform: the one opened is at once done and cancelled, with the text it was given.
+		// The keyboard opened last; the player's typing goes onto it.
+		static TouchScreenKeyboard s_opened;
+
+		// Nothing is drawn: the one opened is active, with the text it was given, until its opener sets active false.
 		public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return Open(text, keyboardType, autocorrection, false); }
@@ -27,7 +30,13 @@ namespace UnityEngine
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert) { return Open(text, keyboardType, autocorrection, multiline, secure, alert, ""); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
 		{
-			return new TouchScreenKeyboard { text = text ?? "", done = true, wasCanceled = true };
+			return s_opened = new TouchScreenKeyboard { text = text ?? "", active = true };
+		}
+
+		/// <summary>The keys (not in the engine): the player types text on the keyboard opened last, while it is active.</summary>
+		public static void Type(string text)
+		{
+			if (s_opened != null && s_opened.active) s_opened.text = text;
 		}
 	}
 

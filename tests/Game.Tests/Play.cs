@@ -103,6 +103,16 @@ static class Play
         return element.GetComponentsInParent<iGUIElement>(true).Any(e => e.passive) || (image != null && image.ignoreClicks);
     }
 
+    // Types as the player does: the field takes focus, the text goes in (on a keyboard its screen opened too), the field is left.
+    public static void Type(iGUITextfield field, string text)
+    {
+        field.focus();
+        TouchScreenKeyboard.Type(text);
+        field.value = text;
+        field.triggerEvent("ValueChange");
+        field.blur();
+    }
+
     public static bool In<TState>()
     {
         return StateController.Instance.TopState is TState;
@@ -146,8 +156,7 @@ static class Play
             }
             else if (name != null && nameField != null && Shown<iGUIContainer>("NameEntryContainer") != null && nameField.value != name)
             {
-                nameField.value = name;
-                nameField.triggerEvent("ValueChange");
+                Type(nameField, name);
                 Tap("SetNameButton");
             }
             FrameLoop.RunFrame();

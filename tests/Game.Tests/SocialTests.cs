@@ -43,8 +43,7 @@ public class SocialTests
     {
         iGUITextfield field = Shown<iGUITextfield>(name);
         Assert.True(field != null, "no shown " + name);
-        field.value = text;
-        field.triggerEvent("ValueChange");
+        Play.Type(field, text);
     }
 
     static void Run(int frames)
@@ -210,6 +209,27 @@ public class SocialTests
             Tap("ConfirmButtonYes", 150);
             Assert.Equal("Find a Guild", Shown<iGUILabel>("TitleLabel").label.text);
             Assert.Null(domain.Player.Guild);
+        }
+    }
+
+    [Fact]
+    public void AGuildsMinimumLevelTypedInItsSettingsIsSavedAndShownAgain()
+    {
+        using (GameServer.Server server = StartAtMainScreen())
+        {
+            OpenGuilds();
+            Tap("CreateGuildButton", 150);
+            Type("GuildNameTextfield", "Testers");
+            Tap("EmblemButton", 10);
+            Tap("CreateGuildButton", 30);
+            Tap("PurchaseOkButton", 150);
+            Tap("GuildSettingsButton", 150);
+            // The level is read when the field is left.
+            Type("MinimumLevelTextfield", "5");
+            Tap("SaveButton", 150);
+            Assert.Equal(5, server.State.Player.GuildData.RequiredPlayerLevel);
+            Tap("GuildSettingsButton", 150);
+            Assert.Equal("5", Shown<iGUITextfield>("MinimumLevelTextfield").value);
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the iGUI library's text inputs iGUITextfield and iGUITextarea: they keep the typed
-// text in value. Typing (the player stand-in's "type") sets value and triggers "ValueChange".
+// text in value. Typing (the player stand-in's "type") focuses the field, sets value, triggers
+// "ValueChange" and blurs it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,6 +48,16 @@ namespace iGUI
 			{
 				isFocused=true;
 				triggerEvent("Focus");
+			}
+		}
+
+		/// <summary>Takes the keyboard focus away, as a tap elsewhere does.</summary>
+		public void blur()
+		{
+			if(isFocused)
+			{
+				isFocused=false;
+				triggerEvent("Blur");
 			}
 		}
 
