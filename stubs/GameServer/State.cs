@@ -37,6 +37,8 @@ namespace GameServer
         /// <summary>Gold (wallet item 4) that creating a guild costs.</summary>
         public int GuildCreationCost { get; set; }
         public int GuildMaxMembers { get; set; } = 50;
+        /// <summary>Seconds that a rune the debug options grant stays in the inventory from the grant.</summary>
+        public long RuneInventoryTime { get; set; }
         public int AllyMaxSize { get; set; } = 30;
         /// <summary>Other players who ask to join a guild the player creates: they join an open one, apply to an application-only one.</summary>
         public List<GuildPendingJoinRequest> GuildApplicants { get; set; } = new List<GuildPendingJoinRequest>();
@@ -88,6 +90,11 @@ namespace GameServer
             state.BattleHistory.ForEach(b => b.UnixTime += now / 1000);
             // and the seed guilds' dates are milliseconds from it
             state.Guilds.ForEach(g => { g.CreationDate += now; g.Members.ForEach(m => { m.JoinDate += now; m.LastLoginDate += now; }); });
+            // and a pack's runes leave the inventory seconds from it, as the player's own do
+            foreach (InventoryDelta contents in state.PackContents.Values)
+            {
+                contents.Rune.ForEach(r => r.InventoryExpireTime += now / 1000);
+            }
             return state;
         }
 
@@ -99,7 +106,8 @@ namespace GameServer
 
         /// <summary>
         /// The seed gives the start and end of events in seconds from the moment it is read
-        /// (negative: before), so they are running, over or to come whenever the server starts.
+        /// (negative: before), so they are running, over or to come whenever the server starts;
+        /// the player's runes leave the inventory seconds from it too.
         /// </summary>
         private static PlayerResponse FromNow(PlayerResponse player)
         {
@@ -118,6 +126,10 @@ namespace GameServer
             {
                 nexusEvent.StartTime += now;
                 nexusEvent.EndTime += now;
+            }
+            foreach (Rune rune in player.Rune)
+            {
+                rune.InventoryExpireTime += now;
             }
             return player;
         }

@@ -200,7 +200,7 @@ namespace GameServer
             {
                 foreach (RuneDef def in State.GameData.Runes)
                 {
-                    Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = def.Id, NewlyOwned = true });
+                    Player.Rune.Add(new Rune { Id = NewId("r"), RuneDefId = def.Id, InventoryExpireTime = NowSeconds() + State.RuneInventoryTime, NewlyOwned = true });
                 }
                 var reply = new GetRunesResponse();
                 reply.Rune.AddRange(Player.Rune);
