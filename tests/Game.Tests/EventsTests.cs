@@ -80,7 +80,8 @@ public class EventsTests
     }
 
     // A won event battle (the game's own event battle service) wins the opponent's banners for the
-    // event, not trophies; the top bar's banners (on the PvP screens) show them.
+    // event, not trophies, and the banner award it passes (125: a pack voucher, kept for the rewards
+    // popup); the top bar's banners (on the PvP screens) show them.
     [Fact]
     public void AWonEventBattleAddsTheOpponentsBannersToTheEvent()
     {
@@ -95,6 +96,8 @@ public class EventsTests
             Assert.Equal(Outcome.WIN, domain.BattleResult.Result);
             Assert.Equal(130, domain.GameEvents.GetGameEventUsingId("pvp-week-1").Banners);
             Assert.Equal(0, domain.Player.Trophies);
+            GameEventAwardDO award = Assert.Single(domain.BattleResult.EventBannerAchievementAwards);
+            Assert.Equal((125, 201, 1), (award.Banners, award.Awards.Single().CurrencyType, award.Awards.Single().Quantity));
             // The top bar shows the banners on the PvP screens.
             Tap("BuiPvpButtonElement");
             RunUntil(() => Shown<iGUILabel>("BannerQuantityLabel") != null && Shown<iGUILabel>("BannerQuantityLabel").label.text == "130", 300);
