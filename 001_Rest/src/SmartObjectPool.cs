@@ -73,8 +73,7 @@ public class SmartObjectPool : MonoBehaviour, ILoggable
         }
         else if (onReady != null)
         {
-            // A pool already loaded reports after the call has returned, as a load does.
-            CoroutineCreator.Instance.DelayActionOneFrame(() => onReady(this));
+            onReady(this);
         }
     }
 

@@ -285,10 +285,16 @@ public class UIView : View
     }
 
     /// <summary>
-    /// Blocks the view's input until UnblockInput.
+    /// Blocks the view's input while its load runs, until the load's UnblockInput. A load that
+    /// finished at once (the view is ready to show: its pools and data were at hand) has unblocked
+    /// already and is not blocked again.
     /// </summary>
     protected void BlockInput()
     {
+        if (ReadyToShow)
+        {
+            return;
+        }
         InputBlocked = true;
         InputEnabled = false;
     }

@@ -126,6 +126,33 @@ public class UnitsTests
     }
 
     /// <summary>
+    /// From the second main screen, the squad screen opened again (home, then the heroes button)
+    /// builds its roster again, from the unit pool its first visit loaded, with no exception.
+    /// </summary>
+    [Fact]
+    public void TheSquadScreenOpenedAgainListsTheRoster()
+    {
+        using (StartAtTheMainScreen())
+        {
+            Play.GoHome();
+            int exceptions = 0;
+            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) exceptions++; };
+            Application.logMessageReceived += onLog;
+            for (int visit = 0; visit < 2; visit++)
+            {
+                RunUntil(() => Shown<iGUIButton>("BuiHeroesButtonElement") != null && !Play.Passive(Shown<iGUIButton>("BuiHeroesButtonElement")));
+                Tap("BuiHeroesButtonElement");
+                RunUntil(() => Shown<EditFormationScreenElements>() && Shown<iGUIButton>("UnitButton") != null && Shown<iGUIButton>("HomeButton") != null, 600);
+                Assert.Equal(LocalizationManager.Instance.LocalizeAndFormat("SQUAD_ROSTER_TITLE", Injector.Instance.Get<Domain>().Roster.Units.Count()),
+                    UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0].TitleLabel.label.text);
+                Tap("HomeButton");
+            }
+            Application.logMessageReceived -= onLog;
+            Assert.Equal(0, exceptions);
+        }
+    }
+
+    /// <summary>
     /// From the main screen's heroes button the squad screen (its game state) lists the roster; a
     /// tapped portrait opens the unit's details with its name, level and stats.
     /// </summary>
