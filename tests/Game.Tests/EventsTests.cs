@@ -79,6 +79,25 @@ public class EventsTests
         }
     }
 
+    // Closing the event popup takes its reward tiers out of the list: reopened, it shows each once.
+    [Fact]
+    public void TheReopenedEventPopupShowsEachRewardTierOnce()
+    {
+        using (StartToMainScreen())
+        {
+            OpenEventPopup();
+            Tap("CloseButton");
+            RunUntil(() => Shown<iGUIRoot>("ui.PVPEventInfoPopupV") == null, 300);
+            RunUntil(() => Shown<iGUIButton>("PVPEventButton") != null, 300, "BuiPvpButtonElement");
+            Tap("PVPEventButton");
+            RunUntil(() => Shown<iGUIRoot>("ui.PVPEventInfoPopupV") != null && Shown<iGUIButton>("CloseButton") != null);
+
+            // The seed event's tiers: 100, 125 and 250 banners.
+            Assert.Equal(new[] { 100, 125, 250 }, UnityEngine.Object.FindObjectsOfType<PVPEventRewardsListSmartElements>()
+                .Where(e => e.gameObject.activeInHierarchy).Select(e => e.Banners).OrderBy(b => b));
+        }
+    }
+
     // A won event battle (the game's own event battle service) wins the opponent's banners for the
     // event, not trophies, and the banner award it passes (125: a pack voucher, kept for the rewards
     // popup); the top bar's banners (on the PvP screens) show them.
