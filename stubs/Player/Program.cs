@@ -4,7 +4,8 @@
 //   tap NAME         clicks the shown iGUI element with that name (GameObject name or variableName);
 //                    a switch flips its value; a passive element (or one in a passive element) is
 //                    not clicked, as iGUI takes no finger there, and the player says so
-//   type NAME TEXT   sets the text of a shown text field and raises its value change
+//   type NAME TEXT   types into a shown text field: it takes focus (a keyboard its screen opened
+//                    takes TEXT too), TEXT becomes its text (a value change), and it is left (blurred)
 //   wait N           runs N frames
 //   screen           prints every shown element: name, type, text (a switch's or a checkbox's
 //                    [on] or [off] before it)
