@@ -213,13 +213,19 @@ public class UnitsTests
     /// From the squad screen's nav bar the fortify screen opens with the default table's slots; a
     /// unit fortified into a slot through the confirmation leaves the roster and its definition fills
     /// the slot, raising the slot's stat on the parent, and the screen's roster comes back after the
-    /// celebration; the slot's remove button empties it again.
+    /// celebration; a squad member dropped on a slot is refused with a message, and the squad screen
+    /// opened once that has gone lays out the whole roster; the slot's remove button empties it again.
     /// </summary>
     [Fact]
     public void FortifyScreenOpensFromTheNavBarAndAFortifiedUnitFillsItsSlotUntilRemoved()
     {
-        using (GameServer.Server server = StartAtTheSquadScreen())
+        using (GameServer.Server server = StartAtTheMainScreen())
         {
+            // To the squad screen as a player goes, through the second main screen.
+            Play.GoHome();
+            RunUntil(() => Shown<iGUIButton>("BuiHeroesButtonElement") != null && !Play.Passive(Shown<iGUIButton>("BuiHeroesButtonElement")));
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => Shown<iGUIButton>("FortifyButton") != null, 600);
             // Fortifying opens at a player level that battles bring.
             Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.FortifyFeatureUnlockLevel;
             Tap("FortifyButton");
@@ -248,6 +254,25 @@ public class UnitsTests
             celebration.clickCallback(celebration);
             FrameLoop.RunFrames(30);
             Assert.NotNull(Shown<iGUIScrollViewExposedBeforeDraw>("FortifyScreen_RosterGridView"));
+
+            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
+            UnitDO member = domain.Roster.Units.First(u => u.UUID != "u-1" && domain.Squads.IsInAnySquad(u));
+            Rect slots = Shown<iGUIScrollViewExposedBeforeDraw>("FortifyScreen_TopSlotContainer").getAbsoluteRect();
+            Drag(portrait(member.UUID), new Vector2(slots.xMin + slots.width / 10, Screen.height - slots.center.y));
+            RunUntil(() => Shown<iGUIImage>("MainContainer_BackgroundImage") != null, 300);
+            Play.Tap(Shown<iGUIImage>("MainContainer_BackgroundImage"));
+            int exceptions = 0;
+            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) exceptions++; };
+            Application.logMessageReceived += onLog;
+            FrameLoop.RunFrames(30);
+            Tap("SquadButton");
+            RunUntil(() => Shown<EditFormationScreenElements>() && Shown<iGUIButton>("UnitButton") != null, 600);
+            FrameLoop.RunFrames(30);
+            Application.logMessageReceived -= onLog;
+            Assert.Equal(0, exceptions);
+            int units = domain.Roster.Units.Count();
+            Assert.Equal(LocalizationManager.Instance.LocalizeAndFormat("SQUAD_ROSTER_TITLE", units), UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0].TitleLabel.label.text);
+            Assert.Equal(units, UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Count(e => e.gameObject.activeInHierarchy && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled)));
 
             // Back on the screen with the parent selected (as after the fortify confirmation), the
             // unfortify mode shows the filled slot's remove button, which empties it after the

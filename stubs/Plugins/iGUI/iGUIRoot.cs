@@ -10,7 +10,9 @@ namespace iGUI
 	public class iGUIRoot : iGUIContainer
 	{
 		private static iGUIRoot s_instance;
-		/// <summary>The root elements attach to when they are set up: the last root that started.</summary>
+		// The started roots, in the order they started; a destroyed one leaves the list.
+		private static readonly List<iGUIRoot> s_started=new List<iGUIRoot>();
+		/// <summary>The root elements attach to when they are set up: the last root that started and is still there.</summary>
 		public static iGUIRoot instance
 		{
 			get
@@ -148,6 +150,7 @@ namespace iGUI
 			}
 			codeType=codeTypeRuntime;
 			instance=this;
+			s_started.Add(this);
 			root=this;
 			isFirstRun=true;
 			init(null,new Rect(0f,0f,Screen.width,Screen.height));
@@ -182,9 +185,10 @@ namespace iGUI
 
 		void OnDestroy()
 		{
+			s_started.Remove(this);
 			if(s_instance==this)
 			{
-				s_instance=null;
+				s_instance=s_started.Count>0?s_started[s_started.Count-1]:null;
 			}
 		}
 	}
