@@ -187,11 +187,10 @@ public class UnitsTests
             // Consuming opens at a player level that battles bring.
             Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.ConsumeFeatureUnlockLevel;
             Tap("ConsumeButton");
-            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
-            RunUntil(() => Shown<ConsumeScreenElements>() && portrait("u-4") != null, 600);
+            RunUntil(() => Shown<ConsumeScreenElements>() && Portrait("u-4") != null, 600);
             Transform pads = GameObject.Find("TrainingGrid").transform;
-            Drag(portrait("u-3"), At(pads.Find("Target")));
-            Drag(portrait("u-4"), At(pads.Find("Seed0")));
+            Drag(Portrait("u-3"), At(pads.Find("Target")));
+            Drag(Portrait("u-4"), At(pads.Find("Seed0")));
             RunUntil(() => Shown<iGUILabel>("AspirationXPAmountLabel").label.text.Contains("(+"), 600);
             FrameLoop.RunFrames(300);
             string preview = Shown<iGUILabel>("AspirationXPAmountLabel").label.text;
@@ -255,10 +254,9 @@ public class UnitsTests
             FrameLoop.RunFrames(30);
             Assert.NotNull(Shown<iGUIScrollViewExposedBeforeDraw>("FortifyScreen_RosterGridView"));
 
-            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
             UnitDO member = domain.Roster.Units.First(u => u.UUID != "u-1" && domain.Squads.IsInAnySquad(u));
             Rect slots = Shown<iGUIScrollViewExposedBeforeDraw>("FortifyScreen_TopSlotContainer").getAbsoluteRect();
-            Drag(portrait(member.UUID), new Vector2(slots.xMin + slots.width / 10, Screen.height - slots.center.y));
+            Drag(Portrait(member.UUID), new Vector2(slots.xMin + slots.width / 10, Screen.height - slots.center.y));
             RunUntil(() => Shown<iGUIImage>("MainContainer_BackgroundImage") != null, 300);
             Play.Tap(Shown<iGUIImage>("MainContainer_BackgroundImage"));
             int exceptions = 0;
@@ -645,6 +643,12 @@ public class UnitsTests
         FrameLoop.RunFrames(5);
     }
 
+    // The button of the shown roster portrait of this unit (null while none is shown).
+    static iGUIButton Portrait(string unitId)
+    {
+        return UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == unitId && e.gameObject.activeInHierarchy)?.UnitButton;
+    }
+
     // The centre of the element on the screen.
     static Vector2 At(iGUIElement element)
     {
@@ -680,11 +684,10 @@ public class UnitsTests
             Tap("BuiHeroesButtonElement");
             RunUntil(() => StateController.Instance.TopState is EditFormationScreenGS && StateController.Instance.TopState.Initialized && Shown<iGUIButton>("CombineButton") != null, 600);
             Tap("CombineButton");
-            Func<string, iGUIButton> portrait = id => UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().FirstOrDefault(e => e.UnitId == id && e.gameObject.activeInHierarchy)?.UnitButton;
-            RunUntil(() => StateController.Instance.TopState is PromoteScreenGS && StateController.Instance.TopState.Initialized && portrait("u-5") != null, 600);
+            RunUntil(() => StateController.Instance.TopState is PromoteScreenGS && StateController.Instance.TopState.Initialized && Portrait("u-5") != null, 600);
             Transform pads = GameObject.Find("PromoteGrid").transform;
-            Drag(portrait("u-1"), At(pads.Find("Seed1")));
-            Drag(portrait("u-5"), At(pads.Find("Seed2")));
+            Drag(Portrait("u-1"), At(pads.Find("Seed1")));
+            Drag(Portrait("u-5"), At(pads.Find("Seed2")));
             Tap("PromoteScreen_promoteButton");
             Domain domain = Injector.Instance.Get<Domain>();
             RunUntil(() => domain.Roster.GetUnitByUuid("u-5") == null && Shown<iGUILabel>("UnitTitleLabel") != null, 900);
