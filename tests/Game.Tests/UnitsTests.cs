@@ -135,20 +135,17 @@ public class UnitsTests
         using (StartAtTheMainScreen())
         {
             Play.GoHome();
-            int exceptions = 0;
-            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) exceptions++; };
-            Application.logMessageReceived += onLog;
-            for (int visit = 0; visit < 2; visit++)
+            Assert.Equal(0, ExceptionsDuring(() =>
             {
-                RunUntil(() => Shown<iGUIButton>("BuiHeroesButtonElement") != null && !Play.Passive(Shown<iGUIButton>("BuiHeroesButtonElement")));
-                Tap("BuiHeroesButtonElement");
-                RunUntil(() => Shown<EditFormationScreenElements>() && Shown<iGUIButton>("UnitButton") != null && Shown<iGUIButton>("HomeButton") != null, 600);
-                Assert.Equal(LocalizationManager.Instance.LocalizeAndFormat("SQUAD_ROSTER_TITLE", Injector.Instance.Get<Domain>().Roster.Units.Count()),
-                    UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0].TitleLabel.label.text);
-                Tap("HomeButton");
-            }
-            Application.logMessageReceived -= onLog;
-            Assert.Equal(0, exceptions);
+                for (int visit = 0; visit < 2; visit++)
+                {
+                    RunUntil(() => Shown<iGUIButton>("BuiHeroesButtonElement") != null && !Play.Passive(Shown<iGUIButton>("BuiHeroesButtonElement")));
+                    Tap("BuiHeroesButtonElement");
+                    RunUntil(() => Shown<EditFormationScreenElements>() && Shown<iGUIButton>("UnitButton") != null && Shown<iGUIButton>("HomeButton") != null, 600);
+                    AssertTheTitleCountsTheRoster();
+                    Tap("HomeButton");
+                }
+            }));
         }
     }
 
@@ -259,18 +256,15 @@ public class UnitsTests
             Drag(Portrait(member.UUID), new Vector2(slots.xMin + slots.width / 10, Screen.height - slots.center.y));
             RunUntil(() => Shown<iGUIImage>("MainContainer_BackgroundImage") != null, 300);
             Play.Tap(Shown<iGUIImage>("MainContainer_BackgroundImage"));
-            int exceptions = 0;
-            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) exceptions++; };
-            Application.logMessageReceived += onLog;
-            FrameLoop.RunFrames(30);
-            Tap("SquadButton");
-            RunUntil(() => Shown<EditFormationScreenElements>() && Shown<iGUIButton>("UnitButton") != null, 600);
-            FrameLoop.RunFrames(30);
-            Application.logMessageReceived -= onLog;
-            Assert.Equal(0, exceptions);
-            int units = domain.Roster.Units.Count();
-            Assert.Equal(LocalizationManager.Instance.LocalizeAndFormat("SQUAD_ROSTER_TITLE", units), UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0].TitleLabel.label.text);
-            Assert.Equal(units, UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Count(e => e.gameObject.activeInHierarchy && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled)));
+            Assert.Equal(0, ExceptionsDuring(() =>
+            {
+                FrameLoop.RunFrames(30);
+                Tap("SquadButton");
+                RunUntil(() => Shown<EditFormationScreenElements>() && Shown<iGUIButton>("UnitButton") != null, 600);
+                FrameLoop.RunFrames(30);
+            }));
+            AssertTheTitleCountsTheRoster();
+            Assert.Equal(domain.Roster.Units.Count(), UnityEngine.Object.FindObjectsOfType<UnitSmartElements>().Count(e => e.gameObject.activeInHierarchy && e.GetComponentsInParent<iGUIElement>().All(p => p.enabled)));
 
             // Back on the screen with the parent selected (as after the fortify confirmation), the
             // unfortify mode shows the filled slot's remove button, which empties it after the
@@ -641,6 +635,30 @@ public class UnitsTests
         }
         Input.SetTouch(to, false);
         FrameLoop.RunFrames(5);
+    }
+
+    // How many exceptions the game logs while the action runs.
+    static int ExceptionsDuring(Action action)
+    {
+        int exceptions = 0;
+        Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) exceptions++; };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Application.logMessageReceived -= onLog;
+        }
+        return exceptions;
+    }
+
+    // The squad screen's title counts the player's roster.
+    static void AssertTheTitleCountsTheRoster()
+    {
+        Assert.Equal(LocalizationManager.Instance.LocalizeAndFormat("SQUAD_ROSTER_TITLE", Injector.Instance.Get<Domain>().Roster.Units.Count()),
+            UnityEngine.Object.FindObjectsOfType<EditFormationScreenElements>()[0].TitleLabel.label.text);
     }
 
     // The button of the shown roster portrait of this unit (null while none is shown).
