@@ -502,10 +502,10 @@ public class AllyScreenGS : GameState
 		PopupManager.Instance.Hide(true);
 		Hashtable args = new Hashtable();
 		args.Add("battleMode", BattleMode.PVP);
-		// The ally id is kept in a field so EnemyPlayerCallback can pass it to matchmaking. Only a
-		// success callback is supplied.
+		// The ally id is kept in a field so EnemyPlayerCallback can pass it to matchmaking. A
+		// failure clears the wait message.
 		_selectedPlayerId = element.userData as string;
-		Services.GetEnemyPlayer(new ServiceActions {Succeeded = EnemyPlayerCallback }, new Protos.MatchMakingRequest { EnemyPlayerId = _selectedPlayerId });
+		Services.GetEnemyPlayer(new ServiceActions {Succeeded = EnemyPlayerCallback, Failed = (string msg) => { Debug.Log ("GetEnemyPlayerFailed " + msg); ClickCatcher.Instance.ClearWaitMessage(); } }, new Protos.MatchMakingRequest { EnemyPlayerId = _selectedPlayerId });
 	}
 
 	public void EnemyPlayerCallback()
