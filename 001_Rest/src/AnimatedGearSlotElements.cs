@@ -220,10 +220,10 @@ public abstract class AnimatedGearSlotElements : Elements
 			float yOffset = UnityEngine.Random.Range(-0.90f, 0.90f);
 			// The x offset is applied to the vertical edges and the y offset to the horizontal
 			// ones, keeping the rect's size while it moves.
-			offset.yMin -= xOffset;
-			offset.yMax -= xOffset;
-			offset.xMin -= yOffset;
-			offset.xMax -= yOffset;
+			offset.xMin -= xOffset;
+			offset.xMax -= xOffset;
+			offset.yMin -= yOffset;
+			offset.yMax -= yOffset;
 			// Lifetimes vary by up to 0.25 below sparkleTime, so sparkles fade out at staggered
 			// times.
 			float duration = sparkleTime - UnityEngine.Random.Range(0f, 0.25f);
