@@ -130,8 +130,8 @@ public class AnnouncementSmartElements : Elements, ILoggable
         FooterLabel.label.text      = _localizationManager.Localize(interstitial.AnnouncementFooterText);
         _footerURL                  = interstitial.URLLink;
 
-        // The footer bar is disabled in both branches. Only the scroll view height changes, to the
-        // full 1.0 without a URL and to 0.87 with one.
+        // The footer bar is shown only with a URL. The scroll view height is the full 1.0 without
+        // a URL and 0.87 with one.
         if (string.IsNullOrEmpty(_footerURL))
         {
             AnnouncementScrollView.setHeight(1.0f);
@@ -140,7 +140,7 @@ public class AnnouncementSmartElements : Elements, ILoggable
         else
         {
             AnnouncementScrollView.setHeight(0.87f);
-            FooterBarContainer.setEnabled(false);
+            FooterBarContainer.setEnabled(true);
         }
 
         AnnouncementNewsContainer.positionAndSize.y = AnnouncementHeaderBar.rect.height;
