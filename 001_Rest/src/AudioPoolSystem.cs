@@ -335,11 +335,15 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 	}
 
 	/// <summary>
-	/// Asks the current Android activity through Java interop. The Java method is called on every
-	/// use, including from GetMuteMusic and GetMuteSFX.
+	/// On Android, asks the current activity through Java interop; elsewhere returns false. The Java
+	/// method is called on every use, including from GetMuteMusic and GetMuteSFX.
 	/// </summary>
 	public bool OtherAudioIsPlaying()
 	{
+		if(Application.platform != RuntimePlatform.Android)
+		{
+			return false;
+		}
 		using(AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			using(AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
