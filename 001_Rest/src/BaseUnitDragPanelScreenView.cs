@@ -178,7 +178,8 @@ public abstract class BaseUnitDragPanelScreenView : ScreenView, ILoggable, IDrag
 				if (unitDragPos.x < 0 || unitDragPos.x > 1 || unitDragPos.y < 0 || unitDragPos.y > 1)
 				{
 					releaseUnitInWorldCallback();
-					CleanDraggingUnitReferences(uuidOfSquadUnit);
+					shouldBeDragging = false;
+					DragPanelCleanup(uuidOfSquadUnit);
 				}
 				else
 				{
