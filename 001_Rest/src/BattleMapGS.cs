@@ -786,7 +786,7 @@ public class BattleMapGS : GameState
 			resources.Add(MAP_BUTTON_SMART);
 		}
 
-		ResourceCache.Instance.GetResources(resources, MapTrayButtonResourceLoadComplete, null, (resError, payload) => { Debug.LogError("Could not load map assets for the map tray buttons! " + resError); });
+		ResourceCache.Instance.GetResources(resources, MapTrayButtonResourceLoadComplete, null, (resError, payload) => { Debug.LogError("Could not load map assets for the map tray buttons! " + resError); ClickCatcher.Instance.ClearWaitMessage(); MessageManager.Instance.ShowServiceFailedMessageAndReturnHome(); });
 	}
 
 	private void MapTrayButtonResourceLoadComplete(ResourceCollection resources, List<object> extraPayload)
@@ -829,7 +829,7 @@ public class BattleMapGS : GameState
 			resources.Add(NODE_PRE);
 		}
 		
-		ResourceCache.Instance.GetResources(resources, MapLoadComplete, null, (resError, payload) => { Debug.LogError("Could not load map assets for pve map! Quit!"); });
+		ResourceCache.Instance.GetResources(resources, MapLoadComplete, null, (resError, payload) => { Debug.LogError("Could not load map assets for pve map! Quit!"); ClickCatcher.Instance.ClearWaitMessage(); MessageManager.Instance.ShowServiceFailedMessageAndReturnHome(); });
 	}
 	
 	private void MapLoadComplete(ResourceCollection resCollection, List<object> payload)
@@ -951,6 +951,7 @@ public class BattleMapGS : GameState
 			// Changed only after the old map is unloaded, because LoadResourcesForCurrentMap reads
 			// CurrentMap.
 			Domain.PVEStatus.CurrentMapStep = mapStep;
+			_mapNodeDOs = Domain.PVEStatus.CurrentMap.Nodes;
 			LoadResourcesForCurrentMap();
 		}
 		else // This will center back onto the selected node and select it after we close the palette.
