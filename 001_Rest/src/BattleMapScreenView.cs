@@ -712,13 +712,13 @@ public class BattleMapScreenView : ScreenView, INodeInputHelperContext
 		switch (direction)
 		{
 		case PanningDirection.LEFT:
-			// Arriving by panning left selects the map's first node. Every other way in selects
-			// the step after the highest unlocked one, which is never less than 1. The
-			// selectedNodeStep argument is not read.
+			// Arriving by panning left selects the map's first node. A positive selectedNodeStep
+			// is selected as given. Every other way in selects the step after the highest
+			// unlocked one, which is never less than 1.
 			mapStatus.SelectedStep = 1;
 			break;
 		default:
-			mapStatus.SelectedStep = Mathf.Max(mapStatus.HighestUnlockedNodeStep + 1, 1);
+			mapStatus.SelectedStep = selectedNodeStep > 0 ? selectedNodeStep : Mathf.Max(mapStatus.HighestUnlockedNodeStep + 1, 1);
 			break;
 		}
 
