@@ -325,11 +325,12 @@ public class BattleMatchmakingScreenGS : GameState
 
 	private void ReadyToShow()
 	{
-		// The waiter is re-armed without LoadPrefabs because OnEnter calls LoadPrefabs directly on
-		// every entry. On later entries the show step therefore waits only for the environment and
-		// the view.
+		// The waiter is re-armed with LoadPrefabs too, because OnEnter calls LoadPrefabs again on
+		// every entry. On later entries the show step therefore waits for the environment, the
+		// view and the prefabs.
 		ShowWaiter.Wait(LoadEnvironment)
 			      .Wait(ViewReady)
+				  .Wait(LoadPrefabs)
 				  .OnFinished(ReadyToShow);
 		PveNodeDetailsPrefab.SetActive(true);
         NodeDetailsSmartObject = View.Elements.PveNodeDetailsContainer.PushListItemWithAllocatedElement<PveNodeDetailsSmartElements>(PveNodeDetailsPrefab);
@@ -782,9 +783,20 @@ public class BattleMatchmakingScreenGS : GameState
 		//the user may have no/different changes to their squad ( misc on change order )
 		//so ensure server log matches client log to prevent desync clients.
 		Services.GetRoster(new ServiceActions{
-			                   Failed = (string error) => { Debug.LogError("GetRoster service failed!"); },
+			                   Failed = (string error) => { Debug.LogError("GetRoster service failed!"); RestorePreFightState(); },
 			                   Succeeded = GetRosterSucceeded
 			});
+	}
+
+	private void RestorePreFightState()
+	{
+		ClickCatcher.Instance.ClearWaitMessage();
+		GlobalUi.Instance.Top.HomeButtonActive = true;
+		TimeRemaining = TIME_TILL_BATTLE;
+		View.Elements.retreatButton.passive = false;
+		View.Elements.refreshButton.passive = false;
+		View.Elements.fightButton.passive = false;
+		FightStarted = false;
 	}
 	
 	protected virtual void GetRosterSucceeded()
@@ -793,7 +805,7 @@ public class BattleMatchmakingScreenGS : GameState
 		if(_currentBattleMode == BattleMode.PVP)
 		{
 			Services.DoBattle(new ServiceActions{
-				                  Failed = (string error) => { Debug.LogWarning("DoBattle service failed! " + error); }, 
+				                  Failed = (string error) => { Debug.LogWarning("DoBattle service failed! " + error); GlobalUi.Instance.Top.AutoUpdateOnDomainChange(true); RestorePreFightState(); }, 
 				                  Succeeded = BattleDataReady
 				});
 		}
@@ -801,7 +813,7 @@ public class BattleMatchmakingScreenGS : GameState
 		{
 			Debug.LogWarning("BattleMatchmakingScreenGS Services.DoPVE()");
 			Services.DoPVE(new ServiceActions{
-				                  Failed = (string error) => { Debug.LogWarning("DoBattle service failed! " + error); }, 
+				                  Failed = (string error) => { Debug.LogWarning("DoBattle service failed! " + error); GlobalUi.Instance.Top.AutoUpdateOnDomainChange(true); RestorePreFightState(); }, 
 				                  Succeeded = DoPVEBattleSucceeded,
 				                  },
 			               new Protos.BattleRequest{						
@@ -962,6 +974,8 @@ public class BattleMatchmakingScreenGS : GameState
 		AudioPoolSystem.Instance.PlayUIButtonClick();
 
 		IsWaitingForServer = true;
+		ReadyToFight = false;
+		TimeRemaining = TIME_TILL_BATTLE;
 		View.Elements.refreshButton.passive = true;
 		View.Elements.fightButton.passive = true;
 
@@ -1000,11 +1014,22 @@ public class BattleMatchmakingScreenGS : GameState
 		}
 		
 		PlayerUnitHandleList.Clear();
-		InitializedPlayerCount = squadDO.Cells.Count;
+		InitializedPlayerCount = 0;
+		foreach(SquadCellDO countedCell in squadDO.Cells)
+		{
+			if(!string.IsNullOrEmpty(countedCell.UUID))
+			{
+				InitializedPlayerCount++;
+			}
+		}
 		if(!string.IsNullOrEmpty(squadDO.GiantUnitId))
 		{
 			InitializedPlayerCount++;
 			UnitDO giantUnitDO = Domain.Roster.GetUnitByUuid(squadDO.GiantUnitId);
+			if(_currentBattleMode == BattleMode.REPLAY)
+			{
+				giantUnitDO = Domain.BattleReplay.AllySide.GetUnitByUuid(squadDO.GiantUnitId);
+			}
 			// Giants without a unit definition or prefab are still counted in the player total.
 			if(giantUnitDO.UnitDef != null && !string.IsNullOrEmpty(giantUnitDO.UnitDef.UnitPrefab))
 			{
@@ -1162,8 +1187,8 @@ public class BattleMatchmakingScreenGS : GameState
 		relevantList.Add(resHandle);
 		
 		// A screen is ready only when both handle lists reach their expected counts. Each expected
-		// count starts at -1, so neither matches before its side has been counted. Cells with no
-		// UUID and units with no prefab are skipped but still counted, so in those cases this test
+		// count starts at -1, so neither matches before its side has been counted. Player units
+		// with no prefab are skipped but still counted, so in that case this test
 		// never passes.
 		bool didLastLoad = PlayerUnitHandleList.Count == InitializedPlayerCount && OpponentUnitHandleList.Count == InitializedOpponentCount;
 		if(didLastLoad)
@@ -1245,34 +1270,45 @@ public class BattleMatchmakingScreenGS : GameState
 		
 		// The opponent count is set before any unit is requested, so the first unit to load cannot
 		// meet a -1 target.
-		InitializedOpponentCount = opponent.OpponentSquads.Cells.Count;
-		
+		InitializedOpponentCount = 0;
+		UnitDO giantUnitDO = null;
 		if(!string.IsNullOrEmpty(opponent.OpponentSquads.GiantUnitId))
 		{
-			InitializedOpponentCount++;
-			UnitDO giantUnitDO = opponent.GetUnitByUuid(opponent.OpponentSquads.GiantUnitId);
+			giantUnitDO = opponent.GetUnitByUuid(opponent.OpponentSquads.GiantUnitId);
 			if(giantUnitDO != null)
 			{
-				SetupUnit(giantUnitDO, CombatGrid.OpponentGiantPosition.gameObject);
+				InitializedOpponentCount++;
 			}
+		}
+		foreach(SquadCellDO countedCell in opponent.OpponentSquads.Cells)
+		{
+			UnitDO countedUnit = opponent.GetUnitByUuid(countedCell.UUID);
+			if(countedUnit != null && countedUnit.UnitDef != null)
+			{
+				InitializedOpponentCount++;
+			}
+		}
+		
+		if(giantUnitDO != null)
+		{
+			SetupUnit(giantUnitDO, CombatGrid.OpponentGiantPosition.gameObject);
 		}
 		
 		foreach(SquadCellDO squadInfo in opponent.OpponentSquads.Cells)
 		{
 			UnitDO unit = opponent.GetUnitByUuid(squadInfo.UUID);
 			
-			// A missing unit or definition stops setup for the rest of the squad. The count
-			// already includes those cells.
+			// A missing unit or definition is skipped. The count leaves those cells out.
 			if(unit == null)
 			{
 				Debug.Log("Unit is null");
-				return;
+				continue;
 			}
 			
 			if(unit.UnitDef == null)
 			{
 				Debug.Log("Unit is definition null");
-				return;
+				continue;
 			}
 			
 			GameObject marker = CombatGrid.GetOpponentPos(squadInfo.x, squadInfo.y);
@@ -1373,7 +1409,14 @@ public class BattleMatchmakingScreenGS : GameState
 		// A failure is retried until the count reaches 3; after that the player is sent home.
 		if(ServerRetryCount < SERVER_RETRY_LIMIT)
 		{
-			FindRandomOpponent();
+			if(_currentBattleMode == BattleMode.PVE)
+			{
+				FindPVENodeOpponent();
+			}
+			else
+			{
+				FindRandomOpponent();
+			}
 		}
 		else
 		{
