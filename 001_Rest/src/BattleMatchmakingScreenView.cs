@@ -558,7 +558,7 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 			{
 				currentPvPOpponent = _domain.Matchmaking.Opponents[0];
 			}
-			if (currentPvPOpponent != null)
+			if (currentPvPOpponent != null && currentPvPOpponent.Opponent != null && currentPvPOpponent.Opponent.Runes != null)
 			{
 				List<RuneDO> opponentActiveRunes = new List<RuneDO>();
 				opponentActiveRunes = new List<RuneDO>(currentPvPOpponent.Opponent.Runes);
@@ -1394,8 +1394,8 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 		else
 		{
 			// Set before the service call so SetPassiveInputMode and the tutorial trigger treat
-			// the screen as busy. The NODUPE failure paths clear it again, and other failures
-			// leave it set.
+			// the screen as busy. Every failure path clears it again, except an expired event,
+			// which sends the player home.
 			this.FightStarted = true;
 			GetRosterSucceeded();
 		}
@@ -1412,6 +1412,8 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 				Failed = (string error) =>
 				{
 					this._logger.LogWarning(this, "DoBattle service failed! " + error);
+					FightStarted = false;
+					UnblockInput();
 				},
 				Succeeded = BattleDataReady
 			}, new BattleRequest()
@@ -1452,6 +1454,11 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 							UnblockInput();
 						}, string.Empty, false);
 					}
+					else
+					{
+						FightStarted = false;
+						UnblockInput();
+					}
 				},
 				Succeeded = BattleDataReady
 			}, new BattleRequest()
@@ -1482,6 +1489,8 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 				Failed = (string error) =>
 				{
 					this._logger.LogWarning(this, "DoBattle service failed! " + error);
+					FightStarted = false;
+					UnblockInput();
 				},
 				Succeeded = DoPVEBattleSucceeded
 			}, battleRequest);
@@ -2247,7 +2256,10 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 		// The opponent's runes are reordered in place, so the god rune ends up last before the
 		// first three are shown. Runes beyond index 2 are not displayed, and a missing list or a
 		// short list fills the remaining slots with null.
-		SortRunes(ref opponentActiveRunes);
+		if (opponentActiveRunes != null)
+		{
+			SortRunes(ref opponentActiveRunes);
+		}
 		for (int i = 0; i < 3; ++i)
 		{
 			Elements.SetOpponentRune(opponentActiveRunes != null && i < opponentActiveRunes.Count ? opponentActiveRunes[i] : null, i);
@@ -2260,7 +2272,7 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 			ResourceCacheUtil.LoadTextureIntoIGUIImage(this._domain.GuildIconList.GetIconAtIndex(this._domain.Player.Guild.Icon), this.Elements.playerGuildIcon, _textureHandles);
 		}
 
-		if (activeBattleOpponent.Opponent.OtherPlayerGuildInfo != null)
+		if (activeBattleOpponent.Opponent != null && activeBattleOpponent.Opponent.OtherPlayerGuildInfo != null)
 		{
 			ResourceCacheUtil.LoadTextureIntoIGUIImage(this._domain.GuildIconList.GetIconAtIndex(activeBattleOpponent.Opponent.OtherPlayerGuildInfo.GuildIcon), this.Elements.opponentGuildIcon, _textureHandles);
 		}
