@@ -19,6 +19,8 @@ public class BattleReplayScreenGS : BattleScreenGS
     /// </summary>
     int InitializedPlayerCount = -1;
     int InitializedOpponentCount = -1;
+    int FailedPlayerCount = 0;
+    int FailedOpponentCount = 0;
 
     public BattleReplayScreenGS() : base()
     {
@@ -49,16 +51,18 @@ public class BattleReplayScreenGS : BattleScreenGS
         CombatGrid = environmentPrefab.GetComponentInChildren<CombatGridComponent>();            
 
         PlayerUnitHandleList.Clear();
+        FailedPlayerCount = 0;
         // The counts are set after the loads are requested, so a unit load that finishes before
         // this line returns still sees -1 and does not trigger completion; the check below covers
         // that case.
         InitializedPlayerCount = InitializeUnitPrefabs(Domain.BattleReplay.AllySide, PlayerUnitHandleList, CombatGrid.GetPlayerPos, CombatGrid.PlayerGiantPosition.gameObject);
 
         OpponentUnitHandleList.Clear();
+        FailedOpponentCount = 0;
         InitializedOpponentCount = InitializeUnitPrefabs(Domain.BattleReplay.EnemySide, OpponentUnitHandleList, CombatGrid.GetOpponentPos, CombatGrid.OpponentGiantPosition.gameObject);
 
         //we are checking for *all* units to be loaded before activating
-        if (PlayerUnitHandleList.Count == InitializedPlayerCount && OpponentUnitHandleList.Count == InitializedOpponentCount)
+        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
         {
             HandleRefreshComplete();
         }
@@ -151,7 +155,7 @@ public class BattleReplayScreenGS : BattleScreenGS
         uac.unitCharacterBase.SetFactionPrefabName(unitDO.UnitDef.FactionPrefab);
 
         // Giants are drawn at twice their scale and lifted by the base-to-character offset; the
-        // parenting below then moves the world position onto the marker.
+        // parenting below then places it at that offset from the marker.
         if (unitDO.UnitDef.Giant)
         {
             unitPrefabGO.transform.localScale = unitPrefabGO.transform.localScale * 2;
@@ -159,16 +163,16 @@ public class BattleReplayScreenGS : BattleScreenGS
         }
 
         unitPrefabGO.transform.parent = gridMarker.transform;
-        unitPrefabGO.transform.position = gridMarker.transform.position;
+        unitPrefabGO.transform.position = gridMarker.transform.TransformPoint(unitDO.UnitDef.Giant ? new Vector3(0, uac.BaseToCharacterOffset, 0) : Vector3.zero);
         unitPrefabGO.transform.rotation = gridMarker.transform.rotation;
 
         // Adding the handle is what moves the side toward its requested count, so it must happen
         // before the check below.
         handleList.Add(resHandle);
 
-        // Only the last unit of both sides to finish passes this check. A failed load never adds a
-        // handle, so completion is not reached.
-        bool success = PlayerUnitHandleList.Count == InitializedPlayerCount && OpponentUnitHandleList.Count == InitializedOpponentCount;
+        // Only the last unit of both sides to finish passes this check. A failed load adds the
+        // placeholder's handle, or is counted in UnitLoadFailure when no placeholder follows.
+        bool success = PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount;
         if (success)
         {
             HandleRefreshComplete();
@@ -178,6 +182,14 @@ public class BattleReplayScreenGS : BattleScreenGS
     private void UnitLoadFailure(ResourceError resError, List<object> extraPayload)
     {
         Debug.LogError("[BattleReplayScreenGS] Unable to get resource from ResourceCache.");
+        // A unit that fails to load is followed by the placeholder unit through UnitLoadSuccess
+        // (UnitResourceFactory), so only an error that gets no placeholder is counted.
+        if (resError.ErrorType == ResourceError.ResourceErrorType.LoadingError) return;
+        if ((List<ResourceHandle>)extraPayload[2] == PlayerUnitHandleList) FailedPlayerCount++; else FailedOpponentCount++;
+        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
+        {
+            HandleRefreshComplete();
+        }
     }
 
     /// <summary>
