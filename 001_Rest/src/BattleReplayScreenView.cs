@@ -13,6 +13,8 @@ public class BattleReplayScreenView : BattleScreenView
     //Count for Initializing Unit prefabs
     private int InitializedPlayerCount = -1;
     private int InitializedOpponentCount = -1;
+    private int FailedPlayerCount = 0;
+    private int FailedOpponentCount = 0;
 
     public override bool UIC_Destroy(UIC_Callback callback)
     {
@@ -87,14 +89,16 @@ public class BattleReplayScreenView : BattleScreenView
 
         // Lists are emptied before refilling so the counts compare only this load's handles.
         PlayerUnitHandleList.Clear();
+        FailedPlayerCount = 0;
 		InitializedPlayerCount = InitializeUnitPrefabs(_domain.BattleReplay.AllySide, PlayerUnitHandleList, CombatGrid.GetPlayerPos, CombatGrid.PlayerGiantPosition.gameObject);
         OpponentUnitHandleList.Clear();
+        FailedOpponentCount = 0;
 		InitializedOpponentCount = InitializeUnitPrefabs(_domain.BattleReplay.EnemySide, OpponentUnitHandleList, CombatGrid.GetOpponentPos, CombatGrid.OpponentGiantPosition.gameObject);
         
 
         // Covers the case where no unit load finishes after the counts are set, for example zero
         // units on both sides. Otherwise the last UnitLoadSuccess reaches completion.
-        if (PlayerUnitHandleList.Count == InitializedPlayerCount && OpponentUnitHandleList.Count == InitializedOpponentCount)
+        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
         {
             HandleRefreshComplete();
         }
@@ -207,20 +211,22 @@ public class BattleReplayScreenView : BattleScreenView
         if(unitDO.UnitDef.Giant)
         {
             go.transform.localScale = go.transform.localScale * 2f;
-
-            go.transform.localPosition = new Vector3(0, argUnit.BaseToCharacterOffset, 0);
         }
 
         // The unit becomes a child of the marker, then takes on its world position and rotation.
         go.transform.parent = marker.transform;
         go.transform.position = marker.transform.position;        
         go.transform.rotation = marker.transform.rotation;
+        if(unitDO.UnitDef.Giant)
+        {
+            go.transform.localPosition = new Vector3(0, argUnit.BaseToCharacterOffset, 0);
+        }
 
         //Adding Resource handle to our backwards reference list.
         resourceHandles.Add(resHandle);
 
         //Check if we have initialized all the prefabs, then call HandleRefreshComplete.
-        bool allUnitsLoaded = (PlayerUnitHandleList.Count == InitializedPlayerCount && OpponentUnitHandleList.Count == InitializedOpponentCount);
+        bool allUnitsLoaded = (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount);
         if(allUnitsLoaded){
             HandleRefreshComplete();
         }
@@ -229,6 +235,15 @@ public class BattleReplayScreenView : BattleScreenView
     private void UnitLoadFailure(ResourceError resError, List<object> extraPayload)
     {
 		this.LogError("[BattleReplayScreenView] Unable to get resource from ResourceCache.");
+        // A unit that fails to load is followed by the placeholder unit through UnitLoadSuccess
+        // (UnitResourceFactory), so only an error that gets no placeholder is counted.
+        if (resError.ErrorType == ResourceError.ResourceErrorType.LoadingError) return;
+        List<ResourceHandle> resourceHandles = (List<ResourceHandle>)extraPayload[2];
+        if (resourceHandles == PlayerUnitHandleList) FailedPlayerCount++; else FailedOpponentCount++;
+        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
+        {
+            HandleRefreshComplete();
+        }
     }
 
     private void HandleRefreshComplete()
