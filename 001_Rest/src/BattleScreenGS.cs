@@ -149,7 +149,7 @@ public class BattleScreenGS : GameState
     private void ReadyToShow()
     {
         // Re-arms the load waiter so the next view startup goes through ReadyToShow again.
-        _loadWaiter.Wait(ViewReady).OnFinished(ReadyToShow);
+        _loadWaiter.Wait(ViewReady).Wait(SetupIcons).Wait(OnTransitionComplete).OnFinished(ReadyToShow);
 
         //we want to enable the top toggle - for ftue this should only be done once the battle begins
         SetupView();
