@@ -314,7 +314,7 @@ public class BattleScreenView : ScreenView
         BattleSpeed battleSpeed = (BattleSpeed)_localPrefs.GetSharedInt(BATTLE_SPEED_KEY, (int)BattleSpeed.PAUSED);
 
         //if the actual battle speed setting is not paused, set the speed.
-        if (_battleSpeed != BattleSpeed.PAUSED)
+        if (battleSpeed != BattleSpeed.PAUSED)
         {
             SetBattleSpeed(battleSpeed);    
         }
@@ -424,10 +424,11 @@ public class BattleScreenView : ScreenView
                     this.Elements.PlayerNameLabel.setColor(bsd.playerWon ? UIUtils.StyleBrightGreen : UIUtils.StyleBrightRed);
                 }
 
-                // The matchmaking opponent is read in every non-replay mode, including PvE, for
-                // the guild display.
-                OpponentPlayer opponentPlayer = _domain.Matchmaking.Opponents[_domain.CurrentPVPOpponent.MatchmakingOpponentsIndex].Opponent;
-                bool otherPlayerGuild = opponentPlayer.OtherPlayerGuildInfo != null;
+                // The matchmaking opponent is read only in PvP modes for the guild display.
+                OpponentPlayer opponentPlayer = (_currentBattleMode != BattleMode.PVE && _currentBattleMode != BattleMode.PVE_NEXUS)
+                    ? _domain.Matchmaking.Opponents[_domain.CurrentPVPOpponent.MatchmakingOpponentsIndex].Opponent
+                    : null;
+                bool otherPlayerGuild = opponentPlayer != null && opponentPlayer.OtherPlayerGuildInfo != null;
 
                 // display guild name below opponent name
                 if (otherPlayerGuild)
