@@ -264,10 +264,9 @@ public class BattleSystem : ILoggable
         {
             ++_loadedVFXCount;
 
-            // Reopens the gate only on every tenth successful load. With 25 elements, loads 10 and
-            // 20 open it, and load 25 only matters because the loop then finds the enumerator
-            // exhausted. Any failure reopens it immediately.
-            if (_loadedVFXCount % NUM_VFX_TO_PRECACHE == 0)
+            // Reopens the gate on every tenth finished load and on the last one. With 25 elements,
+            // loads 10, 20 and 25 open it. Any failure reopens it immediately.
+            if (_loadedVFXCount % NUM_VFX_TO_PRECACHE == 0 || _loadedVFXCount == ElementsToPrecache.Count)
                 _isPrecacherReadyForNext = true;
 
             var go = rh.Get<GameObject>();
@@ -292,7 +291,11 @@ public class BattleSystem : ILoggable
             _resourceHandleList.Add(rh);
         }
         else
+        {
+            // A failure counts as finished too, so the last load of the list is still reached.
+            ++_loadedVFXCount;
             _isPrecacherReadyForNext = true;
+        }
     }
 
     public void InitializeTeamHealth()
@@ -623,15 +626,15 @@ public class BattleSystem : ILoggable
 
     /// <summary>
     /// Requests up to NUM_VFX_TO_PRECACHE assets, then blocks the next batch until EffectLoaded
-    /// reopens the gate. Returns false only once the enumerator is exhausted, and that ends the
-    /// coroutine.
+    /// reopens the gate. Returns false only once the enumerator is exhausted at the start of a
+    /// batch, and that ends the coroutine.
     /// </summary>
     private bool PrecacheABatchOfAssets()
     {
         for (int index = 0; index < NUM_VFX_TO_PRECACHE; index++)
         {
             if (!ElementEnumerator.MoveNext())
-                return false;
+                return index > 0;
 
             // Closed before the request so that a callback which fires synchronously can reopen it
             // right away.
