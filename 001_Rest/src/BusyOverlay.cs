@@ -21,6 +21,8 @@ public class BusyOverlay
 	private CoroutineCreator _coroutineCreator;
 
 	private bool _active;
+	private bool _counted;
+	private int _showGeneration;
 
 	private static Manager busyOverlayManager => Injector.Instance.Get<Manager>();
 
@@ -35,8 +37,10 @@ public class BusyOverlay
 			return;
 		}
 		_active = true;
+		int generation = ++_showGeneration;
 		if (automaticDelay <= 0)
 		{
+			_counted = true;
 			busyOverlayManager.ShowWaitMessage(mode, tipsMessageKey, onShownOrReadyToShowCallback: onShownCallback);
 		}
 		else
@@ -45,8 +49,9 @@ public class BusyOverlay
 			{
 				// Hide during the delay drops the message; the callback still fires so callers are
 				// not left waiting.
-				if (_active)
+				if (_active && generation == _showGeneration)
 				{
+					_counted = true;
 					busyOverlayManager.ShowWaitMessage(mode, tipsMessageKey, onShownOrReadyToShowCallback: onShownCallback);
 				}
 				else
@@ -63,7 +68,9 @@ public class BusyOverlay
 		if (!_active)
 			return;
 
-		busyOverlayManager.ClearWaitMessage();
+		if (_counted)
+			busyOverlayManager.ClearWaitMessage();
+		_counted = false;
 		_active = false;
 	}
 
