@@ -205,6 +205,7 @@ public class CaptureCharIcons : MonoBehaviour
             if (GUI.Button(new Rect(10, 0, 148, 32), "Take Screenshots"))
             {
                 running = true;
+                captureComplete = false;
                 return;
             }
             if (GUI.Button(new Rect(10, 36, 148, 32), "Take Test Screenshots"))
@@ -212,6 +213,7 @@ public class CaptureCharIcons : MonoBehaviour
                 // Same as the first button, but it also sets testCapture. That flag is cleared
                 // when the run finishes.
                 running = true;
+                captureComplete = false;
                 testCapture = true;
                 return;
             }
@@ -350,9 +352,9 @@ public class CaptureCharIcons : MonoBehaviour
 
         if ((currentUnitIndex) > m_loadedUnitCount - 1)
         {
-            // Stepping past the last unit wraps to index 0 and slides the cube back by count *
+            // Stepping past the last unit wraps to index 0 and slides the cube back by (count - 1) *
             // charSpacing.
-            iconCaptureCube.transform.Translate(-(currentUnitIndex * charSpacing), 0, 0);
+            iconCaptureCube.transform.Translate(-((currentUnitIndex - 1) * charSpacing), 0, 0);
             currentUnitIndex = 0;
         }
         else
@@ -469,8 +471,12 @@ public class CaptureCharIcons : MonoBehaviour
     void SetUnitBackground()
     {
         // Needs the data component added in SetAllUnitFactions. Without gameData, that component
-        // is absent.
-        ToggleBackgroundLayer(allUnits[currentUnitIndex].GetComponent<Portrait_Icon_DataUnit>().factionPrefabName);
+        // is absent and the background is left as it is.
+        Portrait_Icon_DataUnit data = allUnits[currentUnitIndex].GetComponent<Portrait_Icon_DataUnit>();
+        if (data != null)
+        {
+            ToggleBackgroundLayer(data.factionPrefabName);
+        }
         ToggleBorderLayer(allUnits[currentUnitIndex].gameObject.name);
     }
 
