@@ -1671,6 +1671,7 @@ public class ConsumeScreenView : BaseUnitDragPanelScreenView
         // promote past the max.
         int remainingTiers = _targetUnit.Definition.MaxPromotionLevel - targetPromotionLevel;
         int amount = 0;
+        var targetDef = _targetUnit.Definition;
 
         bool samePromoteGroup = unit.UnitDef.PromoteGroup == _targetUnit.Definition.PromoteGroup;
         bool sameConsumeGroup = (unit.UnitDef.ConsumeGroup == null) || (_targetUnit.Definition.ConsumeGroup == null)
@@ -1701,15 +1702,13 @@ public class ConsumeScreenView : BaseUnitDragPanelScreenView
                     }
                 }
 
-                _targetUnit.Definition = newUnitDef;
-                _targetUnit.Domain.UnitDefinitionId = newUnitDef.Id;
-                _targetUnit.Domain.UnitDef = newUnitDef;
+                targetDef = newUnitDef;
             }
 
             if (percentToUnitDesignTier > 0)
             {
-                ConsumeProgressionTableDO progression = _targetUnit.Definition.ConsumeProgressionTable;
-                XpTableDO levelXpTable = _targetUnit.Definition.ConsumeLevelTable;
+                ConsumeProgressionTableDO progression = targetDef.ConsumeProgressionTable;
+                XpTableDO levelXpTable = targetDef.ConsumeLevelTable;
 
                 int startAmount = levelXpTable.GetXpForLevel(progression.GetLevelForPromotionLevel(targetPromotionLevel) + 1);
                 int endAmount = levelXpTable.GetXpForLevel(progression.GetLevelForPromotionLevel(targetPromotionLevel + percentToUnitDesignTier) + 1);
