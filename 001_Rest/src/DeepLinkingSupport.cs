@@ -197,7 +197,12 @@ public class DeepLinkingSupport : MonoBehaviour
     {
         Log.Info("DeepLinkGot: " + res.Text);
 
-        string queryString = new Uri(res.Text).Query;
+        Uri deepLinkUri;
+        if (!Uri.TryCreate(res.Text, UriKind.Absolute, out deepLinkUri))
+        {
+            return;
+        }
+        string queryString = deepLinkUri.Query;
         // Splitting on both '?' and '&' yields an empty first entry for "?a=1&b=2", which never
         // matches. The first parameter starting with request_ids wins.
         string[] stringParams = queryString.Split(new char[] { '&', '?' });
