@@ -24,6 +24,7 @@ public class DeviceGraphicsTester : MonoBehaviour
 	private	int framesRenderedAtStart;
 	private int	savedTargetFrameRate;
 	private int	savedVsyncCount;
+	private int	savedPixelLightCount;
 	private	Material material;
 	private	Texture2D texture1;
 	private Texture2D texture2;
@@ -91,6 +92,7 @@ public class DeviceGraphicsTester : MonoBehaviour
 		this.texture2.Apply();
 		
 		// Save settings values that we plan to override
+		this.savedPixelLightCount = UnityEngine.QualitySettings.pixelLightCount;
 		UnityEngine.QualitySettings.pixelLightCount = 4;
 		this.savedTargetFrameRate = UnityEngine.Application.targetFrameRate;
 		// Uncapping the frame rate and disabling vsync lets the measured rate reflect rendering
@@ -232,6 +234,7 @@ public class DeviceGraphicsTester : MonoBehaviour
 		// Put back the values we changed
 		UnityEngine.Application.targetFrameRate = this.savedTargetFrameRate;
 		UnityEngine.QualitySettings.vSyncCount = this.savedVsyncCount;
+		UnityEngine.QualitySettings.pixelLightCount = this.savedPixelLightCount;
 		
 		// Destroy gameobjects and components we created
 		UnityEngine.Object.Destroy(this.texture1);
