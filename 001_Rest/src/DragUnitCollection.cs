@@ -409,7 +409,7 @@ public class DragUnitCollection : ILoggable, IPaginatedCollection
                 valid = false;
             }
 
-            if (valid)
+            if (valid && unit.Elements != null)
             {
                 // If the unit button is not in a squad, use it. If there is no backup button, use this one as backup.
                 if (!unit.Elements.InSquadImage.enabled || result == null)
