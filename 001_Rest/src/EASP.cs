@@ -1232,9 +1232,11 @@ public class EASP {
 
     ~Client () {
       // A finalizer runs only after the object is unreachable, and instance itself keeps a
-      // reference to it. The reset therefore takes effect only once instance already points
-      // elsewhere.
-      instance = null;
+      // reference to it. The reset is therefore limited to the case where instance still refers
+      // to this Client, so a newer Client stays the target.
+      if (object.ReferenceEquals(instance, this)) {
+        instance = null;
+      }
     }
 
     public void Init(string appId, string appVersion, string appEnvironment, string gcmSenderId) {
