@@ -759,6 +759,9 @@ public class EditFormationScreenGS : BaseUnitDragPanelScreen
 
     private void GetRosterFailed(string s)
     {
+        Debug.LogError("Getting Roster Failed: " + s);
+        this.SetRoster();
+        this.HandleUnitDataUpdate();
     }
 
     /// <summary>
