@@ -21,7 +21,7 @@ public class FileWatcher : ILoggable
 
     private void OnFileChanged(object source, FileSystemEventArgs e)
     {
-		NotifyFileChanged();
+		NotifyFileChanged?.Invoke();
     }
 
     public void EnableEvents(bool enable)
