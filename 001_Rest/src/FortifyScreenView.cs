@@ -1270,8 +1270,15 @@ public class FortifyScreenView : ScreenView, IDragUnitCollectionContext, IFortif
 			}
 		}
 		else {
-			UnitDragObject unit = _dragUnits.FindUnitDragObject( unitUUID );
-			AttemptRemoveFortify(unit.position);
+			if( string.IsNullOrEmpty( unitUUID ) )
+			{
+				return;
+			}
+			int slotIndex = _fortifySlots.FindIndexForSlot( _fortifySlots.FindSlotForUnit( unitUUID ) );
+			if( slotIndex >= 0 )
+			{
+				AttemptRemoveFortify(slotIndex);
+			}
 		}
 	}
 
