@@ -196,9 +196,12 @@ public class FortifySlotSmartElements : Elements, ILoggable
     public void SetSlotData(FortifySlotDO parentSlot)
     //------------------------------------------
     {
-        // The stored slot is replaced but the pending candidate is kept, so a candidate set
-        // earlier is measured against the new slot.
+        // The stored slot is replaced and the pending candidate is dropped, so the slot shows
+        // only what the new data holds.
         _parentSlot = parentSlot;
+        _childUnitUUID = string.Empty;
+        _childUnitDef = null;
+        _unitButton.setEnabled(false);
         if (_parentSlot != null)
         {
             _background.image = FindBackgroundImage(parentSlot);
