@@ -101,8 +101,8 @@ public class GalleryPopupElements : Elements
 		},
 		null,
 		(ResourceError resError, List<object> _) => {
-			// The popup still opens after a load failure, but _resourceHandles stays unset and
-			// later page creation or Shutdown will reach it.
+			// The popup still opens after a load failure, but _resourceHandles stays unset, so
+			// page creation and the release in Shutdown are skipped.
 			Log.Error("Unable to obtain ui.GalleryPageSmart and ui.GalleryPortraitSmart from resource cache");			
 			initializedCallback();
 			Profile.EndProfile("GalleryPopupElements::Initialize");
@@ -128,7 +128,8 @@ public class GalleryPopupElements : Elements
 		}
 
 		_galleryPages.Clear();
-		_resourceHandles.ReleaseAll();
+		if(_resourceHandles != null)
+			_resourceHandles.ReleaseAll();
 	}
 
 	/// <summary>
@@ -268,7 +269,7 @@ public class GalleryPopupElements : Elements
 		Profile.StartProfile("GalleryPopupElements::ShowPromotionGroups 4");
 		// Pages are only ever added, never destroyed, so the pool grows to the largest page count
 		// seen and later calls reuse it.
-		if(displayGroups.Count > _galleryPages.Count)
+		if(displayGroups.Count > _galleryPages.Count && _resourceHandles != null)
 		{
 			var handlePage = _resourceHandles.GetFirst("ui.GalleryPageSmart");
 			var handlePortrait = _resourceHandles.GetFirst("ui.GalleryPortraitSmart");
@@ -289,7 +290,7 @@ public class GalleryPopupElements : Elements
 		Profile.EndProfile("GalleryPopupElements::ShowPromotionGroups 4");
 
 		Profile.StartProfile("GalleryPopupElements::ShowPromotionGroups 5");
-		for(var p = 0; p < displayGroups.Count; ++p)
+		for(var p = 0; p < displayGroups.Count && p < _galleryPages.Count; ++p)
 		{
 			var page = _galleryPages[p];
 
