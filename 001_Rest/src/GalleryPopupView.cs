@@ -329,7 +329,7 @@ public class GalleryPopupView : PopupView
         switch (_currentCategory)
         {
             case GalleryCategory.ALL:
-                _currentCategory = GalleryCategory.GROUP;
+                _currentCategory = hasGroups ? GalleryCategory.GROUP : GalleryCategory.RARITY;
                 break;
             case GalleryCategory.GROUP:
                 _currentCategory = GalleryCategory.RARITY;
