@@ -40,6 +40,12 @@ public static class Transition
             CameraTransitionManager cameraTransition = CameraTransitionManager.Instance;
             GameState gameState = StateController.Instance.Go(state, temp);
 
+            if (gameState == null)
+            {
+                UnityEngine.Debug.LogError("Can't get state " + state.Name);
+                return;
+            }
+
             if (cameraTransition.ContainsTransitionData(state.ToString()))
             {
                 cameraTransition.BeginTransition(state.ToString(), UnityEngine.Camera.main, gameState.OnShow, gameState.OnTransitionComplete);
