@@ -75,9 +75,12 @@ public class GearRevealPopupView : PopupView
 		// popup next. Just starting the destroy process should block any future touches.
 		HideGearDetails();
 
-		_gearDetails.Shutdown();
-		Destroy(_gearDetails.gameObject);
-		_gearDetails = null;
+		if (_gearDetails != null)
+		{
+			_gearDetails.Shutdown();
+			Destroy(_gearDetails.gameObject);
+			_gearDetails = null;
+		}
 
 		if (_loadedObjects != null)
 		{
