@@ -79,6 +79,15 @@ public class GlobalLeaderboardBasedPVPEventSmartElements : PVPEventSmartElements
 
         PVPEventInfoPopup_BannerRankLabel.enabled = _currentGameEvent.PlayerIsRanked;
 
+        // Remove the rows from any earlier show before the list is built again
+        foreach (PVPEventRewardsListSmartElements pvpEventReward in _rewardsList)
+        {
+            EventRewardsListBox.removeElementSilent(pvpEventReward.PVPEventRewardsContainer);
+            pvpEventReward.Shutdown();
+        }
+        _rewardsList.Clear();
+        _currentlySelectedReward = null;
+
         GenerateRewardsList();
     }
 
@@ -188,13 +197,13 @@ public class GlobalLeaderboardBasedPVPEventSmartElements : PVPEventSmartElements
 
         // Load the new icon
         Action override_Callback = null;
-        // Key awards tint the icon using the first award's currency colour after the texture has
+        // Key awards tint the icon using the first key's colour after the texture has
         // loaded.
         if (element.Award.GetListOfKeys().Count > 0)
         {
             override_Callback = () =>
             {
-                PVPEventInfoPopup_RewardIcon.backgroundColor = _domain.NexusKeyDefinitions.GetKeyDefinition(element.Award.Awards[0].CurrencyType).TintColor;
+                PVPEventInfoPopup_RewardIcon.backgroundColor = _domain.NexusKeyDefinitions.GetKeyDefinition(element.Award.GetListOfKeys()[0].Key).TintColor;
             };
         }
 
