@@ -512,7 +512,6 @@ public class GlobalTopUiView : GlobalView
 			if (lvPopup == null)
 			{
 				UIC.DestroyAllPopups();
-				UIC.ShowView<PVPEventInfoPopupView> (null, true, null, BusyOverlay.BusyOverlayMode.disabled);
 			}
 			else
 			{
