@@ -191,24 +191,34 @@ public class GridLayout : MonoBehaviour, ILoggable
         if (Centered)
         {
             // Check for incomplete last row
-            int spotsLeft = items.Length % CellsPerLine;
+            int spotsLeft = idx % realCellsPerLine;
             // Lines to the left without the last one
-            int linesToLeft = items.Length / CellsPerLine;
+            int linesToLeft = idx / realCellsPerLine;
 
             float totalSpacesLeft = spotsLeft * cellSize;
             // Offset that centres the leftover cells: half the free space minus half their width.
             float sizeWithSpaces = usableSize / 2f - totalSpacesLeft / 2f;
 
-            for (int i = 0; i < spotsLeft; i++)
+            int laidOut = 0;
+            foreach (iGUIElement element in items)
             {
-                int elIdx = linesToLeft * CellsPerLine + i;
+                if (!element.enabled && !forceDraw || IsPaginationButton(element))
+                {
+                    continue;
+                }
+
+                if (laidOut++ < linesToLeft * realCellsPerLine)
+                {
+                    continue;
+                }
+
                 if (Orientation == Style.Horizontal)
                 {
-                    items[elIdx].setY(items[elIdx].positionAndSize.y + sizeWithSpaces);
+                    element.setY(element.positionAndSize.y + sizeWithSpaces);
                 }
                 else
                 {
-                    items[elIdx].setX(items[elIdx].positionAndSize.x + sizeWithSpaces);
+                    element.setX(element.positionAndSize.x + sizeWithSpaces);
                 }
             }
         }
