@@ -434,8 +434,8 @@ public class GuildCreatePopupView : PopupView
     }
 
     /// <summary>
-    /// The selected button is the only record of the status. When no button is selected, which
-    /// happens after a toggle-off, OPEN is sent.
+    /// The selected button is the only record of the status. When no button is selected, OPEN is
+    /// sent.
     /// </summary>
     private GuildStatus GetSelectedStatus()
     {
@@ -550,8 +550,15 @@ public class GuildCreatePopupView : PopupView
             }
         }
 
+        // Clicking the button that is already selected keeps it on and changes nothing else.
+        if (_selectedGuildStatusButton == button)
+        {
+            toggleButton.Active = true;
+            return;
+        }
+
         // The clicked button is turned on first, and then the previously selected one is turned
-        // off. If the same button is clicked again, it ends up off and the selection becomes null.
+        // off.
         toggleButton.Active = true;
         
         if (_selectedGuildStatusButton != null)
