@@ -113,10 +113,11 @@ public class GuildEventRankRewardsSmartElements : Elements, ILoggable
 			rewardElements.RewardContainer.enabled = false;
 		}
 		
-		// With no award, the waiter still waits on PopulateRewardsComplete, so the initialized
-		// callback is not reached from this path.
+		// With no award, PopulateRewardsComplete is still called so the initialized callback is
+		// reached from this path.
 		if (rankAward == null)
 		{
+			PopulateRewardsComplete();
 			return;
 		}
 
@@ -176,14 +177,14 @@ public class GuildEventRankRewardsSmartElements : Elements, ILoggable
 			}
 			Color? element = null;
 			// Falls back to the injector's Domain when the inherited field is null; the voucher
-			// lookup below reads the field directly.
+			// lookup below does the same.
 			var nexusKeyDefinitionDO = (_domain ?? Injector.Instance.Get<Domain>()).NexusKeyDefinitions.GetKeyDefinition(reward.CurrencyType);
 			if (nexusKeyDefinitionDO != null)
 			{
 				element = nexusKeyDefinitionDO.TintColor;
 			}
 			float iconScale = 1.0f;
-			var voucherDefinitionDO = _domain.PackVoucherDefinitions.GetVoucherDefinition(reward.CurrencyType);
+			var voucherDefinitionDO = (_domain ?? Injector.Instance.Get<Domain>()).PackVoucherDefinitions.GetVoucherDefinition(reward.CurrencyType);
 			
 			if (voucherDefinitionDO != null)
 			{
