@@ -408,7 +408,7 @@ public class GuildHelper : ILoggable
         // A saved rank of NOT_MEMBER with a guild id means the player had only applied. With no
         // guild now, the application counts as denied; with a member rank now, it counts as
         // accepted.
-        if(lastGuildRank == GuildRank.NOT_MEMBER)
+        if(lastGuildRank == GuildRank.NOT_MEMBER && !string.IsNullOrEmpty(lastGuildId))
         {
             if(!string.IsNullOrEmpty(lastGuildId) && null == _domain.Player.Guild)
             {
