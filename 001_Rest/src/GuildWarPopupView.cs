@@ -281,8 +281,8 @@ public class GuildWarPopupView : GuildCommonFooter
             if (_displayState == DISPLAY_STATE.CURRENT_EVENT || _displayState == DISPLAY_STATE.PREVIOUS_EVENT)
             {
                 _leaderboardAndRewardsWaiter.Wait(GetGuildLeaderboardComplete);
-                // PopulateLeaderboardList runs only on success. GetGuildLeaderboardComplete runs
-                // on completion either way, so a failed request does not stall the waiter.
+                // PopulateLeaderboardList runs on success, and on failure from what the domain
+                // already holds. GetGuildLeaderboardComplete runs on completion either way.
                 GetGuildLeaderboard(PopulateLeaderboardList);
             }
             else
@@ -814,6 +814,7 @@ public class GuildWarPopupView : GuildCommonFooter
 
     private void GetGuildLeaderboardFailed(string error)
     {
+        PopulateLeaderboardList();
     }
 
     private void CheckForGuildEvents()
