@@ -325,7 +325,7 @@ public class InterstitialMessageService
 			if(domainObject.UseFeaturedPackSmartObjectLegacy())
 			{
 				// Insert the default values here. 
-				domainObject.HeaderKey = defaultBulkDealKey;
+				domainObject.HeaderKey = defaultFeaturedHeaderKey;
 			}
 
 			domainObject.LogValidationWarnings();
