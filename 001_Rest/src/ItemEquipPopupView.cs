@@ -909,7 +909,7 @@ public class ItemEquipPopupView : PopupView, IItemEquipPopupController
 
                     // The displaced rune is queued for deletion in the next apply request. The
                     // Contains check keeps repeated replacements from queuing the same rune twice.
-                    if (!_runesToDestroy.Contains(previouslyActivatedRuneInLocation.Domain))
+                    if (previouslyActivatedRuneInLocation != null && !_runesToDestroy.Contains(previouslyActivatedRuneInLocation.Domain))
                     {
                         _runesToDestroy.Add(previouslyActivatedRuneInLocation.Domain);
                     }
@@ -1321,7 +1321,7 @@ public class ItemEquipPopupView : PopupView, IItemEquipPopupController
         // The remaining time is the expiry tick minus the server-adjusted now, clamped at 0 so an
         // already-expired rune shows zero.
         long ticksUntilExpired = _currentRuneDO.InventoryExpireTime - _domain.DeviceInfo.ServerAdjustedCurrentTime;
-        ticksUntilExpired = Math.Max((int) ticksUntilExpired, 0);
+        ticksUntilExpired = Math.Max(ticksUntilExpired, 0L);
         Elements.ExpirationLabel.label.text = TimeUtil.RelativeTimeString(ticksUntilExpired);
     }
 
