@@ -297,8 +297,12 @@ public class LeaderBoardController : SmartScrollableListController<LeaderboardIt
             // Show this opponent as blocked if blocked
             if (IsOpponentInRevengeCooldown(player.Id))
             {
-                // Gray is set only here and never reset, so a recycled row can keep it.
+                // Gray marks a blocked opponent; other rows are reset so a recycled row does not keep it.
                 context.BattleButton.setColor(Color.gray);
+            }
+            else
+            {
+                context.BattleButton.setColor(Color.white);
             }
 
             context.BattleButton.clickUpCallback = _onBattlesButtonClicked;
