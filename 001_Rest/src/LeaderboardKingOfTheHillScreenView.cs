@@ -393,7 +393,17 @@ public class LeaderboardKingOfTheHillScreenView : PopupView
     int localPlayerIndex;
     int attackDistance;
 
-    FindPlayersAttackDistanceAndPlacement(out localPlayerIndex, out attackDistance);
+    if (!FindPlayersAttackDistanceAndPlacement(out localPlayerIndex, out attackDistance))
+    {
+      // As in ToggleBattleButtons: without the local player, rows that scroll into view show no
+      // battle or claim button.
+      for (int i = 0; i < leaderboardElements.Count; i++)
+      {
+        leaderboardElements[i].BattleButton.enabled = false;
+        leaderboardElements[i].ClaimButton.enabled = false;
+      }
+      return;
+    }
 
     // The visible region can reach past the player list; those rows are logged and skipped.
     for (int i = topIndex; i < topIndex + leaderboardElements.Count; i++)
