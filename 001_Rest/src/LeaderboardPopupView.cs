@@ -636,8 +636,8 @@ public class LeaderboardPopupView : PopupView
 
     public void OnBattleButtonClicked(iGUIElement element)
     {
-        // The home button is turned off while matchmaking may start, and it is turned back on only
-        // in the failure handler.
+        // The home button is turned off while matchmaking may start, and it is turned back on in
+        // the cooldown path and in the failure handler.
         _globalUi.Top.HomeButtonActive = false;
         SelectedPlayerId = element.userData as string;
 
@@ -656,6 +656,7 @@ public class LeaderboardPopupView : PopupView
 
             // The button callback is wrapped by AsyncBlockInput, so every path that does not leave
             // the screen must unblock input. The failure handler does the same.
+            _globalUi.Top.HomeButtonActive = true;
             UnblockInput();
         }
         else
@@ -699,6 +700,10 @@ public class LeaderboardPopupView : PopupView
             if (IsOpponentInRevengeCooldown(player.Id))
             {
                 context.BattleButton.setColor(Color.gray);
+            }
+            else
+            {
+                context.BattleButton.setColor(Color.white);
             }
             // Pooled rows can be reused, so the callback and userData are set again for each
             // player.
@@ -799,6 +804,10 @@ public class LeaderboardPopupView : PopupView
             if (battleRecord.RevengeAvailableTime > _domain.DeviceInfo.ServerAdjustedCurrentTime)
             {
                 historyLine.BattleButton.setColor(Color.gray);
+            }
+            else
+            {
+                historyLine.BattleButton.setColor(Color.white);
             }
             historyLine.BattleButton.userData = battleRecord;
             historyLine.BattleButton.clickUpCallback = OnRevengeButton;
