@@ -135,9 +135,8 @@ public class LeaderboardScreenGS : GameState
 		ClickCatcher.Instance.ShowWaitMessage(ClickCatcher.ClickCatcherState.darkenedScreen);
 		_isReadyForCallback = true;
 		
-		// The leaderboard step only advances on success; on failure the load never finishes and
-		// the wait message stays up.
-		Services.GetLeaderboard(new ServiceActions() { Succeeded = this.LeaderboardDataReceived }, new Protos.LeaderboardRequest() { Start = start, Limit = LEADERBOARD_RECORDS_TO_DISPLAY });
+		// The leaderboard step advances on either success or failure, so the load always finishes.
+		Services.GetLeaderboard(new ServiceActions() { Completed = this.LeaderboardDataReceived }, new Protos.LeaderboardRequest() { Start = start, Limit = LEADERBOARD_RECORDS_TO_DISPLAY });
 		// History uses Completed, so it advances the waiter on either success or failure.
 		Services.GetHistory(new ServiceActions() { Completed = this.ServerReturned });
 		
@@ -307,7 +306,7 @@ public class LeaderboardScreenGS : GameState
 		AudioPoolSystem.Instance.PlayUIBigButtonClick();
 		PopupManager.Instance.Hide(true);
 		view.Enabled = false;
-		Services.GetEnemyPlayer(new ServiceActions { Succeeded = this.EnemyPlayerCallback}, new Protos.MatchMakingRequest {EnemyPlayerId = SelectedPlayerId});
+		Services.GetEnemyPlayer(new ServiceActions { Succeeded = this.EnemyPlayerCallback, Failed = this.RevengePlayerFailed }, new Protos.MatchMakingRequest {EnemyPlayerId = SelectedPlayerId});
 	}
 	
 	public void EnemyPlayerCallback()
@@ -333,6 +332,7 @@ public class LeaderboardScreenGS : GameState
 			// A greyed button stays clickable; the click shows the cooldown message instead of
 			// starting a battle.
 			if(IsOpponentInRevengeCooldown(player.Id)) context.BattleButton.setColor(Color.gray);
+			else context.BattleButton.setColor(Color.white);
 			context.BattleButton.clickUpCallback = OnBattleButtonClicked;
 			context.BattleButton.userData = player.Id;
 		}
@@ -401,6 +401,8 @@ public class LeaderboardScreenGS : GameState
 			historyLine.BattleButton.enabled = true;
 			if( battleRecord.RevengeAvailableTime > TimeUtil.CurrentTimestamp())
 				historyLine.BattleButton.setColor(Color.gray);
+			else
+				historyLine.BattleButton.setColor(Color.white);
 			// The whole record is stored so OnRevengeButton can read the cooldown and the opponent
 			// id.
 			historyLine.BattleButton.userData = battleRecord;
