@@ -621,6 +621,16 @@ public class LegacyWebAssetLoader:AssetLoaderBase, IAssetLoader, ILifecycleAware
 			// it rather than opening a second request for the same bundle.
 			while(cachedBundleReference.AssetBundle == null)
 			{
+				CachedAssetBundle registeredBundle;
+				if (!_cachedBundles.TryGetValue(resName.BundleName, out registeredBundle) || !ReferenceEquals(registeredBundle, cachedBundleReference))
+				{
+					this.LogError("AssetBundle load failed for bundle: " + resName.BundleName);
+					if (errorCallback != null)
+					{
+						errorCallback(AssetErrorCode.UnableToLoadAsset, AssetErrorCode.UnableToLoadAsset.ToString(), assetName);
+					}
+					yield break;
+				}
 				yield return null;
 			}
 
@@ -663,6 +673,17 @@ public class LegacyWebAssetLoader:AssetLoaderBase, IAssetLoader, ILifecycleAware
 				bundle = webBundleRequest.assetBundle;
 			}
 			
+			if (bundle == null)
+			{
+				this.LogError("AssetBundle load failed for bundle: " + resName.BundleName);
+				_cachedBundles.Remove(resName.BundleName);
+				if (errorCallback != null)
+				{
+					errorCallback(AssetErrorCode.UnableToLoadAsset, AssetErrorCode.UnableToLoadAsset.ToString(), assetName);
+				}
+				yield break;
+			}
+
 			// Bundles that fully finish their request do not have a current reference
 			// post-cache and will continue to be registered.
 			cachedBundleReference.AssetBundle = bundle;
@@ -738,6 +759,13 @@ public class LegacyWebAssetLoader:AssetLoaderBase, IAssetLoader, ILifecycleAware
 				if (loadedObject == null)
 				{
 					this.LogError("Loaded object is null: " + assetName);
+
+					if (errorCallback != null)
+					{
+						errorCallback(AssetErrorCode.UnableToLoadAsset, AssetErrorCode.UnableToLoadAsset.ToString(), assetName);
+					}
+
+					return;
 				}
 
 				GameObject instanceObj = (GameObject) UnityEngine.Object.Instantiate(loadedObject);
