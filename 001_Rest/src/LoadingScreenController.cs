@@ -103,7 +103,7 @@ public class LoadingScreenController : MonoBehaviour
 
       // Each show is paired with exactly one clear through _showedClickCatcher, keeping the click
       // catcher's count balanced.
-      if (ClickCatcher.IsInitialized && _isActive)
+      if (ClickCatcher.IsInitialized && _isActive && !_showedClickCatcher)
       {
         ClickCatcher.Instance.ShowWaitMessage(ClickCatcher.ClickCatcherState.rotatingTips);
         _showedClickCatcher = true;
