@@ -1379,6 +1379,7 @@ public class LoginPopupView : PopupView {
 	private void GameServicesAuthRpcFailed(string failure) 
 	{
 		this.LogError("GameServicesAuthRpcFailed() Auth failure: " + failure);
+		SetUIMode(UIMode.Login);
 	}
 
 	private void BindYes() 
@@ -1571,8 +1572,8 @@ public class LoginPopupView : PopupView {
 		{
 			_conflictResolutionSquadLayouts.player[i].playerLevel = conflictingPlayer.Level;
 			_conflictResolutionSquadLayouts.player[i].playerName = conflictingPlayer.Name;
-			_conflictResolutionSquadLayouts.player[i].CoinsValue = conflictingPlayer.Inventory.Item.FirstOrDefault((item) => {return item.Id == 4;}).Quantity;
-			_conflictResolutionSquadLayouts.player[i].GemsValue = conflictingPlayer.Inventory.Item.FirstOrDefault((item) => {return item.Id == 1;}).Quantity;
+			_conflictResolutionSquadLayouts.player[i].CoinsValue = conflictingPlayer.Inventory.Item.Where((item) => {return item.Id == 4;}).Select((item) => item.Quantity).FirstOrDefault();
+			_conflictResolutionSquadLayouts.player[i].GemsValue = conflictingPlayer.Inventory.Item.Where((item) => {return item.Id == 1;}).Select((item) => item.Quantity).FirstOrDefault();
 
 			Protos.Squad squadWithUnits = GetFirstSquadWithUnitsInAccount(conflictingPlayer);
 
