@@ -173,6 +173,7 @@ public class MainInitGS : GameState
         delegate(ResourceError resError, List<object> extraPayload)
         {
           Debug.LogError("[MainInitGS] Unable to preload unit prefabs.");
+          CheckAllocationState();
         },
         null
       );
