@@ -45,9 +45,8 @@ public class MainScreenGS : GameState
 			Debug.LogWarning("Couldn't start notification manager.");
 		}
 
-		// The load gate also waits for AllyListDataReceived, which UpdateAllyBadge only triggers
-		// by a request when the ally list is stale. If the list is fresh, that call has to come
-		// from elsewhere or ReadyToShow never runs.
+		// The load gate also waits for AllyListDataReceived, which UpdateAllyBadge reports at once
+		// when the ally list is fresh, and otherwise when the refresh from the server completes.
 		mLoadWaiter.Wait(ViewReady).Wait(AllyListDataReceived).Wait(OnEnter).OnFinished(ReadyToShow);
 		mShowWaiter.Wait(ReadyToShow).Wait(OnShow).OnFinished(FadeIn);
 	}
@@ -126,11 +125,15 @@ public class MainScreenGS : GameState
 	{
 		ShowAllyBadge(Domain.AllyList.GetNumRequests());
 
-		// Refreshes from the server only when the cached list is stale. The reply runs
-		// AllyListDataReceived, which also reports to the load gate.
+		// Refreshes from the server only when the cached list is stale. The reply, or a failure,
+		// runs AllyListDataReceived, which also reports to the load gate.
 		if (Domain.AllyList.IsListStale())
 		{
-			Services.GetAllyList(new ServiceActions { Succeeded = AllyListDataReceived});
+			Services.GetAllyList(new ServiceActions { Completed = AllyListDataReceived});
+		}
+		else
+		{
+			mLoadWaiter.Called(AllyListDataReceived);
 		}
 	}
 
