@@ -513,7 +513,7 @@ public class MainScreenView : ScreenView
 				break;
 
 			case KING_OF_THE_HILL_LEADERBOARD_KEY:
-				TransitionInfo.Add("current-game-event", GetTransitionInfoItem("current-game-event"));
+				TransitionInfo["current-game-event"] = GetTransitionInfoItem("current-game-event");
 				UIC.ShowView<LeaderboardKingOfTheHillScreenView>(TransitionInfo);
 				break;
 
