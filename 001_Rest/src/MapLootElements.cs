@@ -282,11 +282,12 @@ public class MapLootElements : MonoBehaviour
             ShowLoot(oldVoucherCount, countArrayIdx, voucherIcons, voucherCounts, _numShownLootTypes);
 
             //Load voucher image for display
+            int voucherSlot = _numShownLootTypes;
             ResourceCacheUtil.LoadTextureIntoIGUIImage(voucherIcons[0], _lootModelList[_numShownLootTypes]._lootImage, _textureHandles, delegate()
             {
-                // The slot index is read when the texture finishes loading, not when the load was
-                // started; by then _numShownLootTypes may already point at a later slot.
-                _lootModelList[_numShownLootTypes]._lootImage.backgroundColor = Color.white;
+                // The slot index is captured when the load is started, since by the time the
+                // texture finishes loading _numShownLootTypes may already point at a later slot.
+                _lootModelList[voucherSlot]._lootImage.backgroundColor = Color.white;
             }, null, true);
             _lootModelList[_numShownLootTypes]._lootLabel.label.text = voucherCounts[0];
             _numShownLootTypes++;
@@ -297,11 +298,12 @@ public class MapLootElements : MonoBehaviour
             ShowLoot(oldKeyCount, countArrayIdx, keyIcons, keyCounts, _numShownLootTypes, keyIconTints, imageTints);
 
             //Load key image for display
+            int keySlot = _numShownLootTypes;
             ResourceCacheUtil.LoadTextureIntoIGUIImage(keyIcons[0], _lootModelList[_numShownLootTypes]._lootImage, _textureHandles, delegate()
             {
-                // The same applies here: the tint is applied to whatever slot _numShownLootTypes
-                // indexes when the load finishes.
-                _lootModelList[_numShownLootTypes]._lootImage.backgroundColor = keyIconTints[0];
+                // The same applies here: the tint is applied to the slot captured when the load
+                // was started.
+                _lootModelList[keySlot]._lootImage.backgroundColor = keyIconTints[0];
             }, null, true);
             _lootModelList[_numShownLootTypes]._lootLabel.label.text = keyCounts[0];
             _numShownLootTypes++;
@@ -312,6 +314,7 @@ public class MapLootElements : MonoBehaviour
     {
         // Cycling is stopped and the slot counter reset before refilling, so slots from an earlier
         // display are reused from slot 0.
+        StopAllCoroutines();
         StopImageAnimation();
         _numShownLootTypes = 0;
 
