@@ -61,7 +61,9 @@ public class MapNodeDetailsElements : Elements, ILoggable
                                     NODE_DESCRIPTION_LABEL_GRIND_POSITION :
                                     NODE_DESCRIPTION_LABEL_ORIGINAL_POSITION);
 
-        NodeCTALabel.setY(NODE_CTA_LABEL_ORIGINAL_POSITION);
+        NodeCTALabel.setY(selectedNode.IsGrindNode ?
+                                    NODE_CTA_LABEL_GRIND_POSITION :
+                                    NODE_CTA_LABEL_ORIGINAL_POSITION);
 
         NodeTitleLabel.label.text = selectedNode.NodeName;
         NodeDescriptionLabel.label.text = selectedNode.NodeDescription;
