@@ -125,7 +125,7 @@ public class MapResourceHandle : ResourceHandle
 		Renderer[] renderers = go.GetComponents<Renderer>();
 		foreach(Renderer renderer in renderers)
 		{
-			foreach(Material material in renderer.materials)
+			foreach(Material material in renderer.sharedMaterials)
 			{
 				if(material != null && material.HasProperty("_MainTex") && material.mainTexture != null)
 				{
@@ -212,11 +212,7 @@ public class MapResourceHandle : ResourceHandle
 		MeshFilter[] meshfilters = go.GetComponents<MeshFilter>();
 		foreach(MeshFilter meshfilter in meshfilters)
 		{
-			// Both mesh and sharedMesh are counted, each at 12 bytes per vertex.
-			if(meshfilter.mesh != null)
-			{
-				size += (uint)(meshfilter.mesh.vertexCount * VertexSizeBytes);
-			}
+			// The sharedMesh is counted at 12 bytes per vertex.
 			if(meshfilter.sharedMesh != null)
 			{
 				size += (uint)(meshfilter.sharedMesh.vertexCount * VertexSizeBytes);
