@@ -166,6 +166,8 @@ public class MissionLineSmartElements : Elements, ILoggable
 		if (currentMission.GetUnitRewards().Count == 0)
 		{
 			UnitImage.enabled = false;
+			MissionCurrencyRewardIconImage.enabled = true;
+			MissionCurrencyRewardLabel.enabled = true;
 		}
 		else
 		{
