@@ -51,7 +51,7 @@ public class NexusMapDO : DomainObject, IQuestMapDO, ILoggable
         _chaserAcquiredKey = string.IsNullOrEmpty(map.ChaserUnitAcquired) ? null : map.ChaserUnitAcquired;
 
         _mapDefinition = maps.FindMapDefinition(map.MapId);
-        // A missing definition is logged, yet node creation below still dereferences it.
+        // A missing definition is logged and leaves the map without nodes.
         if (_mapDefinition == null)
             this.LogError("Not able to find the Nexus map definition for map ID " + map.MapId);
         else
@@ -69,6 +69,7 @@ public class NexusMapDO : DomainObject, IQuestMapDO, ILoggable
             nodeStepToPreviousWinsMapping[nodeStatus.NodeStep] = nodeStatus.PreviousWins;
         }
         _nodes = new List<IQuestMapNodeDO>();
+        if (_mapDefinition != null)
         foreach (IQuestMapNodeDO node in _mapDefinition.CreateMapNodes(this, nodeStepToWinsMapping, nodeStepToLossesMapping, nodeStepToPreviousWinsMapping))
         {
             _nodes.Add(node);
