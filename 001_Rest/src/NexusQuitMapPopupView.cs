@@ -330,7 +330,7 @@ public class NexusQuitMapPopupView : PopupView
                                               // Only a death leaves a battle running behind this
                                               // popup, so only then is the battle system torn
                                               // down.
-                                              if (IsDueToDeath())
+                                              if (IsDueToDeath() || _quitMode == QuitMode.CONFIRM)
                                               {
                                                   DestroyBattleSystem();
                                               }
