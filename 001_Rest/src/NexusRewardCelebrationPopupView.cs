@@ -107,9 +107,9 @@ public class NexusRewardCelebrationPopupView: PopupView
 		// destroyed before resources load reaches Shutdown with them unset.
 		HideRewardDetails();
 
-		_unitDetails.Shutdown();
-		_runeDetails.Shutdown();
-		_gearDetails.Shutdown();
+		if (_unitDetails != null) _unitDetails.Shutdown();
+		if (_runeDetails != null) _runeDetails.Shutdown();
+		if (_gearDetails != null) _gearDetails.Shutdown();
 
 		if(_loadedObjects != null)
 		{
