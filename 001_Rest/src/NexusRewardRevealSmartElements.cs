@@ -212,6 +212,7 @@ public class NexusRewardRevealSmartElements : Elements, ILoggable {
         _revealFanfare = revealFanfare;
         _finishedRevealAnimationCallback = finishedRevealAnimationCallback;
         IsCurrency = false;
+        IsRevealing = false;
         AmountLabel.enabled = false;
 
         NexusRuneRewardImage.enabled = false;
@@ -314,7 +315,7 @@ public class NexusRewardRevealSmartElements : Elements, ILoggable {
 
     /// <summary>
     /// Guarded so repeated taps start only one animation; IsRevealing is never cleared here, so a
-    /// tile reveals once per lifetime.
+    /// tile reveals once per CommonConfiguration.
     /// </summary>
     public void Reveal() {
         if (IsRevealing) {
