@@ -140,6 +140,7 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 				}, null, delegate(ResourceError resError, List<object> payload)
 				{
 					this.LogError("[NexusScreenView] Could not load battle map complete prefab!");
+					OnMapCompletePrefabLoaded();
 				}, null, true);
 		}
 		_resourceCache.GetResource("vfx.fx_pve_nodetransition", delegate(ResourceHandle rh, List<object> payload)
@@ -202,7 +203,7 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 
 	public void ShowMapCompleteCelebrationText()
 	{
-		_mapCompleteObj = (_mapCompleteResourceHandle.Get() as GameObject);
+		_mapCompleteObj = (_mapCompleteResourceHandle != null) ? (_mapCompleteResourceHandle.Get() as GameObject) : null;
 		if (_mapCompleteObj != null)
 		{
 			_coroutineCreator.StartCoroutine(ShowMapCompleteCelebration());
