@@ -178,10 +178,10 @@ public class NodeInputHelper : INodeInputHelper
             // full screen width moves it 10 units.
             float diff = _swipeStartPos.x - inputPos.Value.x;
 
-            // A zero drag ends the swipe without moving, so the next input starts a new one.
+            // A zero drag keeps the swipe going without moving the camera.
             if (diff == 0)
             {
-                _wasSwiping = false;
+                _swipeLastPos = inputPos.Value;
             }
             else
             {
