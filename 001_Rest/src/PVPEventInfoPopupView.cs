@@ -430,6 +430,7 @@ public class PVPEventInfoPopupView : PopupView
 		// Returns pooled rows so the next show can rebuild the lists without duplicates. This
 		// relies on the pools having been created whenever the lists hold elements.
 		CleanList(_historySmartObjectPool, _historyElementsToClean);
+		_battlesReceived = false;
 		CleanList(_rankRewardsSmartObjectPool, _rankRewardsElementsToClean);
 		CleanList(_bannersRankRewardsSmartObjectPool, _bannersRankRewardsElementsToClean);
 
@@ -448,9 +449,9 @@ public class PVPEventInfoPopupView : PopupView
 		
 		if (Elements.EventInfoTabContents.enabled)
         {
-			// A direct cast throws for a presentation of any other type rather than giving null,
-			// so the null check below only covers a null field.
-			var ptGraulonControl = (GlobalLeaderboardBasedPVPEventSmartElements)_eventDisplaySmartElements;
+			// The cast gives null for a presentation of any other type, so the null check below
+			// skips both that case and a null field.
+			var ptGraulonControl = _eventDisplaySmartElements as GlobalLeaderboardBasedPVPEventSmartElements;
             if (ptGraulonControl != null ) 
 			{
 				if (!ptGraulonControl.EventRewardsListBox.isLocked )
