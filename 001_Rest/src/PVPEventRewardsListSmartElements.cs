@@ -108,8 +108,8 @@ public class PVPEventRewardsListSmartElements : Elements
 			Quantity = award.TrophyGain;
 		} else if (award.GetListOfKeys().Count > 0)
 		{
-			IconName = CurrencyEnumHelper.GetIconFromInventoryId(award.Awards[0].CurrencyType, true);
-			Quantity = award.Awards[0].Quantity;
+			IconName = CurrencyEnumHelper.GetIconFromInventoryId(award.GetListOfKeys()[0].Key, true);
+			Quantity = award.GetListOfKeys()[0].Value;
 			// Only keys get a tint; vouchers load untinted.
 			handleCurrencyColor = true;
 		} else if (award.GetListOfVouchers().Count > 0)
@@ -159,7 +159,7 @@ public class PVPEventRewardsListSmartElements : Elements
 			var domain = Injector.Instance.Get<Domain>();
 			ResourceCacheUtil.LoadTextureIntoIGUIImage(IconName, RewardImage, _textureHandles, () => 
 			{
-				RewardImage.backgroundColor = domain.NexusKeyDefinitions.GetKeyDefinition(award.Awards[0].CurrencyType).TintColor;
+				RewardImage.backgroundColor = domain.NexusKeyDefinitions.GetKeyDefinition(award.GetListOfKeys()[0].Key).TintColor;
 		    });
 		}
 		
