@@ -189,14 +189,17 @@ public class PVPEventRewardsPopupView : PopupView
 		var container = Elements.EventRewardsListBox;
 		container.refreshRect();
 
-		var rect = highestBanners.PVPEventRewardsContainer.rect;
-		// Centre the highest reached tier in the viewport: scroll = rect.y - viewHeight / 2 +
-		// rect.height / 2. For example, a row at y 300 with height 100 in a 400-high list gives
-		// 300 - 200 + 50 = 150.
-		Elements.EventRewardsListBox.setScrollPosition(new Vector2(0, rect.y - Elements.EventRewardsListBox.rect.height / 2 + rect.height / 2));
+		if (highestBanners != null)
+		{
+			var rect = highestBanners.PVPEventRewardsContainer.rect;
+			// Centre the highest reached tier in the viewport: scroll = rect.y - viewHeight / 2 +
+			// rect.height / 2. For example, a row at y 300 with height 100 in a 400-high list gives
+			// 300 - 200 + 50 = 150.
+			Elements.EventRewardsListBox.setScrollPosition(new Vector2(0, rect.y - Elements.EventRewardsListBox.rect.height / 2 + rect.height / 2));
 
-		UpdateCenterTicker(highestBanners);
-		highestBanners.CheckMarkAnimation();
+			UpdateCenterTicker(highestBanners);
+			highestBanners.CheckMarkAnimation();
+		}
 
 		if (lowestUnachievedReward != null)
 		{
@@ -332,8 +335,8 @@ public class PVPEventRewardsPopupView : PopupView
 		}
 		else if (rewarData.GetListOfKeys().Count > 0)
 		{
-			iconName = CurrencyEnumHelper.GetIconFromInventoryId(rewarData.Awards[0].CurrencyType);
-			quantity = rewarData.Awards[0].Quantity;
+			iconName = CurrencyEnumHelper.GetIconFromInventoryId(rewarData.GetListOfKeys()[0].Key);
+			quantity = rewarData.GetListOfKeys()[0].Value;
 			isCurrency = true;
 		}
 		else if (rewarData.GetListOfVouchers().Count > 0)
@@ -392,7 +395,7 @@ public class PVPEventRewardsPopupView : PopupView
 		{
 			iconLoadedCallback = () =>
 			{
-				Elements.PVPEventRewardsPopup_RewardIcon.backgroundColor = _domain.NexusKeyDefinitions.GetKeyDefinition(element.Award.Awards[0].CurrencyType).TintColor;
+				Elements.PVPEventRewardsPopup_RewardIcon.backgroundColor = _domain.NexusKeyDefinitions.GetKeyDefinition(element.Award.GetListOfKeys()[0].Key).TintColor;
 			};
 		}
 
