@@ -92,12 +92,13 @@ public abstract class PVPEventSmartElements : Elements, ILoggable
 
     /// <summary>
     /// Column count is capped by the number of rank awards, so a summary count larger than the
-    /// award list never indexes past it; it is not capped by RewardSmartElements.Length.
+    /// award list never indexes past it; it is also capped by RewardSmartElements.Length.
     /// </summary>
     public virtual void InitiailizeRankRewardColumns(GameEventDO currentEvent, PVPEventInfoPopupView parent)
     {
         int rankRewardColumns = currentEvent.RankSummaryCount;
         rankRewardColumns = Math.Min(rankRewardColumns, currentEvent.RankAwards.Count);
+        rankRewardColumns = Math.Min(rankRewardColumns, RewardSmartElements.Length);
 
         // First disable all the containers
         for (int i = 0; i < RewardSmartElements.Length; i++)
