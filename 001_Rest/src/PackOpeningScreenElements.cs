@@ -101,7 +101,7 @@ public class PackOpeningScreenElements : Elements {
 	            _unitDetails.EnableLoreFlipAnimation = true;
 	        }, null, ( ResourceError resError, List<object> payload ) => {
                 // initializedCallback still runs on failure, so the screen does not wait forever.
-                // _unitDetails then stays null, and Shutdown would dereference it.
+                // _unitDetails then stays null, which Shutdown tolerates.
                 Log.Error("Unable to obtain ui.UnitDetailsSmart from resource cache");
                 initializedCallback();
 	        });
@@ -109,13 +109,13 @@ public class PackOpeningScreenElements : Elements {
     }
 
     /// <summary>
-    /// Shutdown assumes Initialize completed successfully, since both _unitDetails and the handle
-    /// must have been assigned.
+    /// Shutdown releases whatever Initialize managed to assign; _unitDetails and the handle
+    /// may still be null.
     /// </summary>
     public override void Shutdown()
     {
-        _unitDetails.Shutdown();
+        if (_unitDetails != null) _unitDetails.Shutdown();
         UnitDetailsContainer.removeAll();
-        _unitDetailsResourceHandle.Release();
+        if (_unitDetailsResourceHandle != null) _unitDetailsResourceHandle.Release();
     }
 }
