@@ -171,6 +171,8 @@ public class PackOpeningScreenGS : GameState
                 // With no animation controller, the screen jumps straight to its finished state,
                 // so the buttons still become usable.
                 ReadyForCleanup();
+                UpdateStats();
+                return;
             }
         }
 
@@ -446,7 +448,7 @@ public class PackOpeningScreenGS : GameState
     private void OnSkip(iGUIElement element)
     {
         AudioPoolSystem.Instance.PlayUIButtonClick();
-        _mpoc.SkipToEnd();
+        if (_mpoc != null) _mpoc.SkipToEnd();
     }
 
 
