@@ -150,7 +150,7 @@ public class PackOpeningScreenView : ScreenView
     public override bool UIC_Hide(UIC_Callback callback)
     {
         // Forces any running pack animation to finish before textures are released below.
-        _mpoc.SkipToEnd(true);
+        if (_mpoc != null) _mpoc.SkipToEnd(true);
         ResourceCacheUtil.ReleaseAndClearResourceHandles(_textureHandles);
         UnlockAchievements();
 
