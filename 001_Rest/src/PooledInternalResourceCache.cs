@@ -693,7 +693,7 @@ public abstract class PooledInternalResourceCache : InternalResourceCache {
 					resourceHandlesToRemove.Add(node);
 					
 					// when destroying, if resource has instances, just get instance size, otherwise use the Base Size
-					uint resourceBytes = resourcePool.Count > 0 ? resourceHandle.GetInstanceSizeBytes() : resourceHandle.GetBaseSizeBytes();
+					uint resourceBytes = (resourcePool.Count - resourceHandlesToRemove.Count) > 0 ? resourceHandle.GetInstanceSizeBytes() : resourceHandle.GetBaseSizeBytes();
 					resourceHandle._destroy();
 					_resourceCache._memoryFreed(resourceBytes);
 					
