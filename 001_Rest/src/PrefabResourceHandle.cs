@@ -137,7 +137,7 @@ public class PrefabResourceHandle : ResourceHandle
 
         foreach (Renderer r in renderers)
         {
-            foreach (Material m in r.materials)
+            foreach (Material m in r.sharedMaterials)
             {
                 if (m == null)
                 {
@@ -236,15 +236,8 @@ public class PrefabResourceHandle : ResourceHandle
 
             _alreadyEstimatedObjects.Add(mf);
 
-            // Both mesh and sharedMesh are added. When they are the same mesh, its vertices are
-            // counted twice.
-            if (null != mf.mesh)
-            {
-                // Vertex count times 12 bytes, for example 1000 vertices give 12000 bytes. Only
-                // positions are covered.
-                estimate += (uint)mf.mesh.vertexCount * VertexSizeBytes;
-            }
-
+            // The shared mesh is counted once: vertex count times 12 bytes, for example 1000
+            // vertices give 12000 bytes. Only positions are covered.
             if (null != mf.sharedMesh)
             {
                 estimate += (uint)mf.sharedMesh.vertexCount * VertexSizeBytes;
