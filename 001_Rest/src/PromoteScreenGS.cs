@@ -413,7 +413,10 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
         _view.Elements.PromoteScreen_Grid.UpdateLayout(false);
     }
 
-    private void GetRosterFailed(string s) {}
+    private void GetRosterFailed(string s) {
+        Debug.Log("GetRosterFailed " + s);
+        _showWaiter.Called(GetRosterSucceeded);
+    }
 
     /// <summary>
     /// Re-arms the show waiter before anything else, so the next entry waits for all three steps
@@ -726,6 +729,9 @@ public class PromoteScreenGS : BaseUnitDragPanelScreen {
 
     private void PromoteFailed(string s) {
         Debug.Log("PromoteFailed " + s);
+        _view.Elements.PromoteScreen_promoteButton.enabled = true;
+        _view.Elements.PromoteScreen_CancelButton.enabled = true;
+        GlobalUi.Instance.Top.FadeIn(null, 0.1f);
     }
 
     private void PromoteCompleted() {
