@@ -55,6 +55,7 @@ public class ProvingGroundsRankRewardsSmartElements : Elements, ILoggable
         // No awards to populate
         if (rankAward == null)
         {
+            PopulateRewardsComplete();
             return;
         }
 
@@ -151,7 +152,7 @@ public class ProvingGroundsRankRewardsSmartElements : Elements, ILoggable
 
     private void TextureLoadFailed(string error)
     {
-        _initWaiter.Wait(TextureLoadComplete);
+        _initWaiter.Called(TextureLoadComplete);
     }
 
     private GuildEventRankRewardSmartElements GetRewardElements()
