@@ -85,7 +85,7 @@ namespace Rest
             url.Append(this._host);
             url.Append(this._path);
             // Parameters must be set before ConstructUrl; keys are appended as given and values
-            // are not percent-encoded.
+            // are percent-encoded as UTF-8.
             if (this._params.Count > 0)
             {
                 url.Append('?');
@@ -103,11 +103,10 @@ namespace Rest
         }
 
         /// <summary>
-        /// Non-ASCII characters become one '?' per UTF-8 byte, e.g. "é" gives "??".
+        /// Characters are percent-encoded per UTF-8 byte, e.g. "é" gives "%C3%A9".
         /// </summary>
         private string convertUnicodeToUTF8(string unicodeString) {
-            byte[] bytes = Encoding.UTF8.GetBytes(unicodeString);
-            return Encoding.ASCII.GetString(bytes);
+            return Uri.EscapeDataString(unicodeString);
         }
     }
 }
