@@ -199,6 +199,8 @@ public class RewardReveal : IComparable<RewardReveal>, ILoggable
             return -1;
         if (IsGear && other.IsUnit)
             return -1;
+        if (IsGear && other.IsRune)
+            return -1;
 
         var e = RevealFanfare;
         var g = other.RevealFanfare;
