@@ -68,7 +68,10 @@ public class RuneRevealPopupView : PopupView
 	public override bool UIC_Destroy(UIC_Callback callback)
 	{
 		HideRuneDetails();
-		_runeDetails.Shutdown();
+		if (_runeDetails != null)
+		{
+			_runeDetails.Shutdown();
+		}
 		if (_loadedObjects != null)
 		{
 			_loadedObjects.ReleaseAll();
