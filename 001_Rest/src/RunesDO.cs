@@ -90,7 +90,7 @@ public class RunesDO : DomainObject
 		List<RuneDO> activeRunes = this.GetActiveRunes();
 		if (activeRunes.Count > 0)
 		{
-			activeRunes.Sort((RuneDO x, RuneDO y) => y.ExpireTime.CompareTo(x.ExpireTime));
+			activeRunes.Sort((RuneDO x, RuneDO y) => x.ExpireTime.CompareTo(y.ExpireTime));
 			return activeRunes[0];
 		}
 		return null;
