@@ -149,7 +149,12 @@ public class RunesScreenView : ScreenView, IItemEquipPopupParentController
 					ActivationVfxReady();
 				},
 			null,
-			(error, extraPayload) => { this.LogError("Couldn't load rune activation VFX: " + error.ErrorMessage); },
+			(error, extraPayload) =>
+				{
+					this.LogError("Couldn't load rune activation VFX: " + error.ErrorMessage);
+					_runeActivationVFX = new List<ResourceHandle>();
+					ActivationVfxReady();
+				},
 			null,
 			false, true);
 	}
@@ -476,6 +481,10 @@ public class RunesScreenView : ScreenView, IItemEquipPopupParentController
 
 	public void PlayRuneActivationFX()
 	{
+		if (_runeActivationVFX.Count == 0)
+		{
+			return;
+		}
 		int index = 0;
 		// VFX copies are used in order for occupied positions only, then the giant; the list has
 		// enough for every position plus one.
