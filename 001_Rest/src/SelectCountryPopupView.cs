@@ -77,20 +77,23 @@ public class SelectCountryPopupView : PopupView
 			(ResourceHandle resource, List<object> payload) =>
 			{
 				PrefabsLoaded(resource, payload);
-				// A null handle reports failure to the view controller; on a load error the
-				// callback is never called.
+				// A null handle reports failure to the view controller; a load error also
+				// reports failure.
 				callback(this, resource != null);
 			},
 			null,
 			(ResourceError resError, List<object> payload) =>
 			{
 				((ILoggable)this).LogError("Could not load ally screen assets for pve map! Quit!");
+				callback(this, false);
 			});
 	}
 	
 	void PrefabsLoaded(ResourceHandle resource, List<object> payload)
 	{
 		_resource = resource;
+		if (_resource == null)
+			return;
 		_countryListSmartItemPrefab = (GameObject)_resource.Get();
 		
 	}
@@ -162,6 +165,11 @@ public class SelectCountryPopupView : PopupView
 		string localizedCountryString1 = _localizationManager.Localize(country1);
 		string localizedCountryString2 = _localizationManager.Localize(country2);
 
+		if (country1 == country2)
+		{
+			return 0;
+		}
+		
 		if (country1 == COUNTRY_US_CODE)
 		{
 			return -1;
