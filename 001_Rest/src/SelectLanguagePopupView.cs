@@ -83,11 +83,15 @@ public class SelectLanguagePopupView : PopupView {
             callback(this, resource != null);
         }, null, (ResourceError resError, List<object> payload) => {
             this.LogError("Could not load languages! Quit!");
+            callback(this, false);
         });
     }
     
     private void PrefabsLoaded(ResourceHandle resource, List<object> payload) {
         _resource = resource;
+        if (_resource == null) {
+            return;
+        }
         // all resources load together
         _languageListSmartItemPrefab = (GameObject)_resource.Get();
     }
