@@ -72,7 +72,7 @@ public class SimpleIGUIButtonGridLayout : MonoBehaviour, ILoggable
             }
             if (this.distance.y > 0)
             {
-                container.positionAndSize.y = (i / this.maxRows) * this.distance.y;
+                container.positionAndSize.y = (i % this.maxRows) * this.distance.y;
             }
             container.refreshRect();
             furthestYPosition = container.rect.y + container.rect.height;
