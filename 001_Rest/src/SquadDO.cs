@@ -449,8 +449,14 @@ public class SquadDO : DomainObject
 		{
 			return false;
 		}
-		this._cellMap[key] = cellB;
-		this._cellMap[key2] = cellA;
+		this._cellMap[key] = squadCellDO2;
+		this._cellMap[key2] = squadCellDO;
+		var swapX = squadCellDO.x;
+		var swapY = squadCellDO.y;
+		squadCellDO.x = squadCellDO2.x;
+		squadCellDO.y = squadCellDO2.y;
+		squadCellDO2.x = swapX;
+		squadCellDO2.y = swapY;
 		this.Change();
 		return true;
 	}
