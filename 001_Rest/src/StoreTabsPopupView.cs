@@ -89,6 +89,7 @@ public class StoreTabsPopupView : PopupView
     private bool previousPremiumCurrencyVisible;
     private ResourceCollection _smartObjects;
     private List<ResourceHandle> _textureHandles = new List<ResourceHandle>();
+    private Dictionary<SubscriptionPackSmartElements, Coroutine> _packTimerCoroutines = new Dictionary<SubscriptionPackSmartElements, Coroutine>();
     
     private bool _LastMTXBusyState = false;
     private readonly string[] _storeCategories = { STORE_CATEGORY_UNITS, STORE_CATEGORY_GEMS, STORE_CATEGORY_ITEMS, STORE_CATEGORY_SUBSCRIPTIONS, STORE_CATEGORY_FEATURED };
@@ -134,6 +135,7 @@ public class StoreTabsPopupView : PopupView
 
     public override bool UIC_Destroy(UIC_Callback callback) {
         ResourceCacheUtil.ReleaseAndClearResourceHandles(_textureHandles);
+        StopPackTimers();
         
         return base.UIC_Destroy(callback);
     }
@@ -342,7 +344,10 @@ public class StoreTabsPopupView : PopupView
             Elements.LandingPageListBox.removeAll();
             Elements.LandingPageFeatured.removeAll();
             Elements.InactiveContainer.removeAll();
+            _uiLandingPageButtons.Clear();
+            _uiLandingPageFeaturedButton.Clear();
         }
+        StopPackTimers();
         // Telemetry is sent only if the gems tab was opened this visit; the value is "1" if a gems
         // purchase was started.
         if (_hasBeenToGemsTab) {
@@ -918,8 +923,8 @@ public class StoreTabsPopupView : PopupView
             }
         }
 
-        // Landing buttons are created only once per view, so later rebuilds reuse them and keep
-        // the first featured image.
+        // Landing buttons are created only when none exist; UIC_Hide clears the lists, so the
+        // next show builds them again.
         if (_uiLandingPageButtons.Count == 0)
         {
             InstantiateLandingPageButton(STORE_CATEGORY_UNITS, OnBuyCardsTabHit, STORE_HEROES_PAGE_TITLE_KEY);
@@ -1159,14 +1164,14 @@ public class StoreTabsPopupView : PopupView
 
     /// <summary>
     /// Re-schedules itself once a second while time remains. At expiry it refreshes the pack's
-    /// state. Nothing stops the chain if the view is hidden.
+    /// state. The chain is stopped when the view is hidden or destroyed.
     /// </summary>
     private IEnumerator DecrementPackTimer(SubscriptionPackSmartElements pack, int itemType)
     {
         yield return new WaitForSeconds(1.0f);
         if (getTimeRemaining(itemType) > 0)
         {
-            _coroutineCreator.StartCoroutine(DecrementPackTimer(pack, itemType));
+            _packTimerCoroutines[pack] = _coroutineCreator.StartCoroutine(DecrementPackTimer(pack, itemType));
         }
         else
         {
@@ -1178,6 +1183,18 @@ public class StoreTabsPopupView : PopupView
         }
         // This runs once more after the chain ends, so the label settles at zero or negative time.
         UpdatePackTimer(pack, itemType);
+    }
+
+    private void StopPackTimers()
+    {
+        foreach (Coroutine timer in _packTimerCoroutines.Values)
+        {
+            if (timer != null)
+            {
+                _coroutineCreator.StopCoroutine(timer);
+            }
+        }
+        _packTimerCoroutines.Clear();
     }
 
     private void UpdatePackTimer(SubscriptionPackSmartElements pack, int itemType)
@@ -1210,9 +1227,14 @@ public class StoreTabsPopupView : PopupView
             pack.SubPack_TimerContainer.enabled = true;
             pack.SubPack_TimerLabel.label.text = "00:00:00:00";
             UpdatePackTimer(pack, storeItem.ItemType);
-            // Every call starts another coroutine, and UpdateStoreCounters calls this after each
-            // refresh, so several chains can run at once.
-            _coroutineCreator.StartCoroutine(DecrementPackTimer(pack, storeItem.ItemType));
+            // Any chain already running for this pack is stopped first, so each pack has at
+            // most one.
+            Coroutine runningTimer;
+            if (_packTimerCoroutines.TryGetValue(pack, out runningTimer) && runningTimer != null)
+            {
+                _coroutineCreator.StopCoroutine(runningTimer);
+            }
+            _packTimerCoroutines[pack] = _coroutineCreator.StartCoroutine(DecrementPackTimer(pack, storeItem.ItemType));
 
             pack.SubPack_CheckmarkIcon.enabled = true;
             pack.SubPack_FooterLabel.label.text = _localizationManager.Localize(STORE_SUBSCRIPTION_FOOTER_ACTIVE_KEY);
@@ -1475,13 +1497,13 @@ public class StoreTabsPopupView : PopupView
         }
 
         // Find each pack that uses real money in the UI...
-        List<GemPackSmartElements> realMoneyGemPacks = new List<GemPackSmartElements>(Elements.PackListBox.
+        List<GemPackSmartElements> realMoneyGemPacks = new List<GemPackSmartElements>(Elements.
             gameObject.GetComponentsInChildren<GemPackSmartElements>(true));
-        List<SubscriptionPackSmartElements> realMoneySubscriptionPacks = new List<SubscriptionPackSmartElements>(Elements.PackListBox.gameObject.GetComponentsInChildren<SubscriptionPackSmartElements>(true));
-        // Unlike the two searches above, this one skips inactive packs, so only packs currently
-        // shown on screen get real-money prices.
-        List<PackSmartElements> realMoneyPacks = new List<PackSmartElements>(Elements.PackListBox.
-            gameObject.GetComponentsInChildren<PackSmartElements>());
+        List<SubscriptionPackSmartElements> realMoneySubscriptionPacks = new List<SubscriptionPackSmartElements>(Elements.gameObject.GetComponentsInChildren<SubscriptionPackSmartElements>(true));
+        // Like the two searches above, this one includes inactive and parked packs, so every pack
+        // gets real-money prices.
+        List<PackSmartElements> realMoneyPacks = new List<PackSmartElements>(Elements.
+            gameObject.GetComponentsInChildren<PackSmartElements>(true));
 
         foreach (StoreItemDO storeItem in _storeItems)
         {
