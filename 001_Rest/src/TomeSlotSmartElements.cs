@@ -420,6 +420,7 @@ public class TomeSlotSmartElements
         yield return null;
 
         var animation2 = animParams.SparkleBurst;
+        animation2.Begin();
         isComplete = false;
         checkForSwitch = true;
         while (!isComplete)
