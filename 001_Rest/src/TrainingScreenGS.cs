@@ -570,6 +570,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
 
                 currentXpLevel = targetXpLevel;
                 xpEasing = null;
+                GlobalUi.Instance.Top.HomeButtonActive = true;
             } else if(targetXpLevel > currentXpLevel) {
                 currentXpLevel++;
                 view.Elements.TrainingScreen_xpMaxedOutLabel.label.text = LocalizationManager.Instance.LocalizeString(CONSUME_PROGRESS_BAR_INCREASED_LOC_STRING);
