@@ -454,7 +454,7 @@ public class UIController : MonoBehaviour, ILifecycleAware, ILoggable
 		{
 			// The new view is already in _activeViews at this point, so it is disabled too and
 			// waits for NewFocusViewCheck to enable it again.
-			if (!showViewIsGlobalOrMessage || view.ViewType != ViewType.Global) // Global or Message view always undermine Global views.
+			if (showViewIsGlobalOrMessage || view.ViewType != ViewType.Global) // Global or Message view always undermine Global views.
 				view.InputEnabled = false;
 		}
 
@@ -890,6 +890,10 @@ public class UIController : MonoBehaviour, ILifecycleAware, ILoggable
 			{
 				_scrim.Show(OnScrimReady);	
 			}
+			if (_scrim == null)
+			{
+				return;
+			}
 			if (_scrimOpacityOverride >= 0f)
 			{
 				_scrim.setOpacity(_scrimOpacityOverride);
@@ -957,8 +961,8 @@ public class UIController : MonoBehaviour, ILifecycleAware, ILoggable
 		    view.UIC_OnApplicationPause(isPaused);
 		}
 
-		if (isPaused) {
-			// On pause the screen is captured and handed to the Android activity as an overlay
+		if (isPaused && Application.platform == RuntimePlatform.Android) {
+			// On pause on Android the screen is captured and handed to the activity as an overlay
 			// image. The activity handle is disposed on both paths.
 			using (AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
 				AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
