@@ -25,9 +25,9 @@ public class UIImageAndLabelCycler : UIImageCycler
 	public void Animate(List<string> imageNames, List<string> values, iGUIImage image, iGUILabel valueLabel, List<Color> imageColors = null, List<Color> valueColors = null)
 	{
 		this._label = valueLabel;
-		// The label is made fully opaque before the textures load, so it is visible before the
-		// first image shows.
-		_label.setOpacity(1);
+		// The label is hidden while the textures load, so it does not show before the
+		// first image.
+		_label.setOpacity(0);
 
 		_values = values;
 		_valueColors = valueColors;
