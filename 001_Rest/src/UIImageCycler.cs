@@ -56,9 +56,10 @@ public class UIImageCycler: MonoBehaviour
 			}
 		}
 		_image.setEnabled(true);
-		// Throws if the start index is outside the loaded textures, for example when no image
-		// loaded at all.
-		_image.image = _textures[_imageIndex];
+		// Falls back to the first texture if the start index is outside the loaded textures; the
+		// image is left unset when no image loaded at all.
+		if (_imageIndex < 0 || _imageIndex >= _textures.Count) _imageIndex = 0;
+		if (_textures.Count > 0) _image.image = _textures[_imageIndex];
 		if(_imageColors != null) _image.backgroundColor = _imageColors[_imageIndex];
         _image.setOpacity(1);
 		_loadingTextures = false;
@@ -110,10 +111,11 @@ public class UIImageCycler: MonoBehaviour
 		while (true)
 		{	
 
-			// With zero or one image, this yields and loops again each frame and never fades; when
-			// there are two or more, the fade sequence runs.
-			if (_imageNames == null || _imageNames.Count <= 1){
+			// With zero or one image, or fewer than two loaded textures (as while they load), this
+			// yields and loops again each frame and never fades; otherwise the fade sequence runs.
+			if (_imageNames == null || _imageNames.Count <= 1 || _loadingTextures || _textures.Count <= 1){
 				yield return (false);
+				continue;
 			}
 			
 			// fade out
