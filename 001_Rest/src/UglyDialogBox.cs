@@ -28,6 +28,7 @@ public class UglyDialogBox : MonoBehaviour {
 	{
 		uglyDialogBoxHolder = new GameObject("_UglyDialogBoxHolder");
 		uglyDialogBoxHolder.hideFlags = HideFlags.HideInHierarchy;
+		DontDestroyOnLoad(uglyDialogBoxHolder);
 		uglyDialogBoxHolder.SetActive(false);
 	}
 
@@ -43,7 +44,9 @@ public class UglyDialogBox : MonoBehaviour {
 	{
 		// The component is reused, so a second Show before OK replaces the first title, message
 		// and callback.
-		UglyDialogBox dialog = uglyDialogBoxHolder.GetComponent<UglyDialogBox>() ?? uglyDialogBoxHolder.AddComponent<UglyDialogBox>();
+		UglyDialogBox dialog = uglyDialogBoxHolder.GetComponent<UglyDialogBox>();
+		if (dialog == null)
+			dialog = uglyDialogBoxHolder.AddComponent<UglyDialogBox>();
 		// The title must not be null, because ToUpper is called on it.
 		dialog.title = new GUIContent(title.ToUpper());
 		dialog.message = message;
