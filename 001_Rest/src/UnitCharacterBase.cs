@@ -232,6 +232,10 @@ public class UnitCharacterBase : MonoBehaviour
                 ResourceCache.Instance.GetResource("prefab." + _unitBasePrefabName,
                     (ResourceHandle handle, List<object> extraPayload) =>
                     {
+                        if (_unitBaseResourceHandle != null && _unitBaseResourceHandle != handle)
+                        {
+                            _unitBaseResourceHandle.Release();
+                        }
                         _unitBaseResourceHandle = handle;
                         _charBaseData = UnitBase.GetComponent<CharacterBaseData>();
 
@@ -273,6 +277,10 @@ public class UnitCharacterBase : MonoBehaviour
             ResourceCache.Instance.GetResource("prefab." + _unitFactionPrefabName,
                 (ResourceHandle handle, List<object> extraPayload) =>
                 {
+                    if (_unitFactionIconResourceHandle != null && _unitFactionIconResourceHandle != handle)
+                    {
+                        _unitFactionIconResourceHandle.Release();
+                    }
                     _unitFactionIconResourceHandle = handle;
 
                     LocateFactionIcon();
