@@ -72,7 +72,7 @@ public class UnitStats : MonoBehaviour {
             }
             // Clamps the ratio before scaling, e.g. 30 of 40 health gives 75, and overhealing 50
             // of 40 gives 100.
-            return Mathf.Max(0.0f, Mathf.Min(100.0f, Health / StartHealth)) * 100.0f;
+            return Mathf.Max(0.0f, Mathf.Min(1.0f, Health / StartHealth)) * 100.0f;
         }
     }
 
