@@ -27,7 +27,7 @@ public class UnitTextureController : MonoBehaviour, ILoggable {
         Texture _texture = container.GetTexture(UnitTexture);
         if (_texture == null) {
             this.LogError("[UnitTextureController] Unable to load Unit texture." + this.gameObject.name);
-            yield return false;
+            yield break;
         }
 
         // Reads the temporary semi-transparent material installed in LoadTextureInPlayMode, not
