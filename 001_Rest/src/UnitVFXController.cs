@@ -296,6 +296,9 @@ public class UnitVFXController : MonoBehaviour, ILoggable {
                 ProjectileControllerChild.Fire(i);
                 _projectilesSpawned++;
             }
+            if (_targets.Count == 0) {
+                InvokePlayBackComplete();
+            }
         } else {
             // With no ability there is nothing to wait for, so completion is reported at once.
             InvokePlayBackComplete();
@@ -366,7 +369,7 @@ public class UnitVFXController : MonoBehaviour, ILoggable {
         }
         ImpactRegistered();
         // An index of -1 or beyond the target list skips the impact effect.
-        if (!string.IsNullOrEmpty(Impact) && projectileIndex < _targets.Count) {
+        if (!string.IsNullOrEmpty(Impact) && projectileIndex >= 0 && projectileIndex < _targets.Count) {
             GameObject impactGO = GetActiveGameObject(Impact, _targets[projectileIndex]);
             if (impactGO == null) {
                 this.LogWarning("UnitVFXController: impactGO is null");
@@ -384,10 +387,13 @@ public class UnitVFXController : MonoBehaviour, ILoggable {
         }
 
         // Play Sustained Effect
-        if (!string.IsNullOrEmpty(Sustained)) {
-            // Unlike the impact, this uses the index and the allocated object without range or
-            // null checks.
+        if (!string.IsNullOrEmpty(Sustained) && projectileIndex >= 0 && projectileIndex < _targets.Count) {
+            // An index outside the target list or a failed allocation skips the sustained effect.
             GameObject susGo = GetActiveGameObject(Sustained, _targets[projectileIndex]);
+            if (susGo == null) {
+                this.LogWarning("UnitVFXController: susGo is null");
+                return;
+            }
             List<ParticleSystem> ps = new List<ParticleSystem>();
             ParticleSystem[] effects = susGo.GetComponents<ParticleSystem>();
             foreach (ParticleSystem effect in effects) {
