@@ -383,6 +383,11 @@ public class WebPlayerAssetLoader : AssetLoaderBase, IAssetLoader, ILifecycleAwa
             //yet, someone else may already be downloading it. Wait for this to be ready before loading objects from it.
             while (cachedBundleReference.AssetBundle == null)
             {
+                CachedAssetBundle currentBundle;
+                if (!_cachedBundles.TryGetValue(resName.BundleName, out currentBundle) || currentBundle != cachedBundleReference)
+                {
+                    break;
+                }
                 yield return null;
             }
 
@@ -448,7 +453,7 @@ public class WebPlayerAssetLoader : AssetLoaderBase, IAssetLoader, ILifecycleAwa
             else
             {
                 // Removing the entry lets a later request retry the download; waiters on this
-                // entry keep polling its null AssetBundle.
+                // entry see it gone, stop polling and report the failure.
                 _cachedBundles.Remove(resName.BundleName);                
                 // Only foreground failures trigger the network failure flow; background failures
                 // just report to the caller.
@@ -543,6 +548,10 @@ public class WebPlayerAssetLoader : AssetLoaderBase, IAssetLoader, ILifecycleAwa
 			if (loadedObject == null)
 			{
 				this.LogError("Loaded object is null: " + assetName );
+				if (errorCallback != null)
+				{
+					errorCallback(AssetErrorCode.UnableToLoadAsset, AssetErrorCode.UnableToLoadAsset.ToString(), assetName);
+				}
 				return;
 			}
 
