@@ -64,11 +64,16 @@ public class WebPlayerFileUtils : IFileUtils, ILoggable
         {
             string[] path = SeparatePath(fullPath);
             Directory parrent = GetParentDirectoryByPath(path);
+            if (parrent == null)
+            {
+                CreateDirectory(fullPath.Substring(0, fullPath.LastIndexOf(WebPlayerFileUtils.PATH_SEPARATOR[0])));
+                parrent = GetParentDirectoryByPath(path);
+            }
             File newFile = new File(fullPath);
             newFile.Data = data;
-            // Throws if the parent is missing (null) or the name already exists, because
-            // Dictionary.Add rejects duplicate keys. At startup the shared root is still fresh, so
-            // each stored path is added once.
+            // Missing parent directories are created first. Throws if the name already exists,
+            // because Dictionary.Add rejects duplicate keys. At startup the shared root is still
+            // fresh, so each stored path is added once.
             parrent._files.Add(path[path.Length-1], newFile);
         }
 
