@@ -22,7 +22,7 @@ class iGuiTileImage : iGUICustomElement
         //get how many tiles we have to draw. This is not a simple division, since we can only have whole numbers.
         int numHorizontalTiles = 1;
         // The tile count along the tiling axis is ceil(1 / RatioOfTilingAxis). For example, 0.3
-        // gives 4 tiles, each rect.width / 0.3 wide.
+        // gives 4 tiles, each rect.width * 0.3 wide.
         int numVerticalTiles = 1;
         //We also can't just divide our rect height/width by our ratio percentage, since we need to preserve the original tile's shape (not stretch and squash it).
         //Thus, we need a width AND height variable for our single tile, along with knowing which axis we use to determine how to compute the width/height.
@@ -32,7 +32,7 @@ class iGuiTileImage : iGUICustomElement
         if (UseHorizontalAxisForSizing)
         {
             numHorizontalTiles = Mathf.CeilToInt(1 / RatioOfTilingAxis);
-            tileWidth = rect.width / RatioOfTilingAxis;
+            tileWidth = rect.width * RatioOfTilingAxis;
             // The tile height follows the texture's aspect ratio, so tiles keep the image's shape.
             // The last tiles can reach past the rect.
             tileHeight = tileWidth * ((float)Image.height / (float)Image.width);
@@ -43,7 +43,7 @@ class iGuiTileImage : iGUICustomElement
         {
             //!UseHorizontalAxisForSizing
             numVerticalTiles = Mathf.CeilToInt(1 / RatioOfTilingAxis);
-            tileHeight = rect.height / RatioOfTilingAxis;
+            tileHeight = rect.height * RatioOfTilingAxis;
             tileWidth = tileHeight * ((float)Image.width / (float)Image.height);
 
             numHorizontalTiles = Mathf.CeilToInt(rect.width / tileWidth);
