@@ -21,12 +21,15 @@ public class NimbleBridge_Message : SafeHandle {
     /// successful.
     /// </summary>
     protected override bool ReleaseHandle() {
-        NimbleBridge_Message_dispose(this);
+        NimbleBridge_Message_dispose(handle);
         return true;
     }
 
     [DllImport("NimbleCInterface", EntryPoint = "NimbleBridge_Message_dispose")]
     private static extern void NimbleBridge_Message_dispose(NimbleBridge_Message wrapper);
+
+    [DllImport("NimbleCInterface", EntryPoint = "NimbleBridge_Message_dispose")]
+    private static extern void NimbleBridge_Message_dispose(IntPtr wrapper);
 
     [DllImport("NimbleCInterface", EntryPoint = "NimbleBridge_Message_isNull")]
     private static extern bool NimbleBridge_Message_isNull(NimbleBridge_Message wrapper);
