@@ -395,6 +395,9 @@ namespace iGUI
 					}
 				}
 				Array.Resize(ref actionList, currentLength-1);
+				Array storedList=Array.CreateInstance(actionListFieldInfo.FieldType.GetElementType(),actionList.Length);
+				Array.Copy(actionList,storedList,actionList.Length);
+				actionListFieldInfo.SetValue(this,storedList);
 			}
 		}
 
@@ -1390,7 +1393,7 @@ namespace iGUI
 			}
 			// The previous-position tracker is reset so the first updatePosition gives a diff from
 			// the real current position, not from an earlier tween.
-			animLastPosition=getTargetPosition(rect);
+			animLastPosition=new Vector2(rect.x,rect.y);
 			animPositionDiff=Vector2.zero;
 			if(!hasFrom)
 			{
