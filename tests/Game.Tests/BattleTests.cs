@@ -126,6 +126,29 @@ public class BattleTests {
         }
     }
 
+    // A PvP fight that the server refuses (it has no opponent left) gives the matchmaking screen
+    // back: the wait message clears and the fight button takes the next tap, which fights.
+    [Fact]
+    public void ARefusedPvpFightGivesTheMatchmakingScreenBack() {
+        using (GameServer.Server server = NewServer()) {
+            StartToMainScreen(server);
+            Tap("BuiPvpButtonElement");
+            RunUntil(() => Entered<BattleMatchmakingScreenGS>() && Shown<iGUILabel>("opponentNameLabel") != null && !ClickCatcher.Instance.IsWaitMessageShowing(), 600);
+            List<Protos.MatchedPlayer> opponents = server.State.Opponents.ToList();
+            server.State.Opponents.Clear();
+
+            Tap("fightButton", required: true);
+            RunUntil(() => !Passive(Shown<iGUIButton>("fightButton")) && !ClickCatcher.Instance.IsWaitMessageShowing(), 2000);
+            Assert.True(In<BattleMatchmakingScreenGS>());
+            Assert.False(ClickCatcher.Instance.IsWaitMessageShowing());
+
+            server.State.Opponents.AddRange(opponents);
+            Tap("fightButton", required: true);
+            RunUntil(() => In<BattleScreenGS>(), 600);
+            Assert.True(In<BattleScreenGS>());
+        }
+    }
+
     // A replay from the battle history: after a PvP battle, the leaderboard's My Battles lists it
     // with its replay; the game's GetReplayService fetches it, the matchmaking screen sets it up in
     // replay mode and the battle screen plays the recorded battle to its end (health bars hidden,
