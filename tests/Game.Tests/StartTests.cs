@@ -51,6 +51,32 @@ public class StartTests
         Assert.False(PopupManager.Instance.IsActive);
     }
 
+    // A busy request hidden before its delay has counted nothing, so it leaves another request's
+    // overlay up; shown again, only its last delay counts, so one hide clears it.
+    [Fact]
+    public void ABusyOverlayHiddenBeforeItsDelayLeavesAnotherRequestsOverlayUp()
+    {
+        Fresh("start");
+        BusyOverlay shown = new BusyOverlay();
+        BusyOverlay delayed = new BusyOverlay();
+        shown.Inject();
+        delayed.Inject();
+
+        shown.Show();
+        delayed.Show(BusyOverlay.BusyOverlayMode.darkenedScreen, 1f);
+        delayed.Hide();
+        FrameLoop.RunFrames(60);
+        Assert.True(BusyOverlay.IsAnyShowing());
+
+        delayed.Show(BusyOverlay.BusyOverlayMode.darkenedScreen, 1f);
+        delayed.Hide();
+        delayed.Show(BusyOverlay.BusyOverlayMode.darkenedScreen, 1f);
+        FrameLoop.RunFrames(60);
+        delayed.Hide();
+        shown.Hide();
+        Assert.False(BusyOverlay.IsAnyShowing());
+    }
+
     // A message without its OK button (as most error messages are shown) closes on a tap on it.
     [Theory]
     [InlineData(true)]
