@@ -150,6 +150,24 @@ public class UnitsTests
     }
 
     /// <summary>
+    /// From the main screen, the squad screen (its game state) whose roster request gets no answer
+    /// (the server is gone) still fades in and lists the roster the domain holds.
+    /// </summary>
+    [Fact]
+    public void TheSquadScreenWhoseRosterRequestFailsListsTheRosterItHolds()
+    {
+        using (StartAtTheMainScreen())
+        {
+            ServerSettings.BaseUrl = "http://127.0.0.1:" + FreePort() + "/";
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.TopState is EditFormationScreenGS && StateController.Instance.TopState.Initialized && Shown<iGUIButton>("UnitButton") != null, 1200);
+            Assert.True(StateController.Instance.TopState.Initialized);
+            Assert.NotNull(Shown<iGUIButton>("UnitButton"));
+            AssertTheTitleCountsTheRoster();
+        }
+    }
+
+    /// <summary>
     /// From the main screen's heroes button the squad screen (its game state) lists the roster; a
     /// tapped portrait opens the unit's details with its name, level and stats.
     /// </summary>
