@@ -305,6 +305,56 @@ public class UnitsTests
     }
 
     /// <summary>
+    /// A unit dropped on the fortify screen's second slot, beside a first slot fortified through the
+    /// confirmation, and tapped in the unfortify mode asks to remove that slot's unit: the first
+    /// slot keeps its unit.
+    /// </summary>
+    [Fact]
+    public void AnUnfortifyTapOnADroppedUnitsSlotLeavesTheFortifiedSlotFilled()
+    {
+        using (GameServer.Server server = StartAtTheMainScreen())
+        {
+            Play.GoHome();
+            RunUntil(() => Shown<iGUIButton>("BuiHeroesButtonElement") != null && !Play.Passive(Shown<iGUIButton>("BuiHeroesButtonElement")));
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => Shown<iGUIButton>("FortifyButton") != null, 600);
+            Injector.Instance.Get<Domain>().Player.Level = Injector.Instance.Get<Domain>().Player.FortifyFeatureUnlockLevel;
+            Tap("FortifyButton");
+            RunUntil(() => Shown<FortifyScreenElements>(), 600);
+
+            Domain domain = Injector.Instance.Get<Domain>();
+            UnitDO parent = domain.Roster.GetUnitByUuid("u-1");
+            Protos.FortifyUnitRequest request = new Protos.FortifyUnitRequest { ParentUnitId = "u-1" };
+            request.Slot.Add(new Protos.FortifySlotInput { Index = 0, UnitId = "u-2" });
+            StateController.Instance.EnterState<FortifyConfirmState>(new System.Collections.Hashtable { { FortifyScreenView.FORTIFY_REQUEST, request } });
+            RunUntil(() => Shown<iGUIButton>("FortifyConfirmPopup_ConfirmButton") != null, 600);
+            Tap("FortifyConfirmPopup_ConfirmButton");
+            RunUntil(() => Shown<iGUIImage>("FortifyCelebrationPopup_Background") != null, 600);
+            FrameLoop.RunFrames(30);
+            iGUIImage celebration = Shown<iGUIImage>("FortifyCelebrationPopup_Background");
+            celebration.clickCallback(celebration);
+            FrameLoop.RunFrames(30);
+
+            StateController.Instance.EnterState<FortifyScreenState>(new System.Collections.Hashtable { { FortifyScreenView.SELECTED_PARENT, "u-1" } });
+            RunUntil(() => Shown<iGUIButton>("FortifyScreen_FortifyModeButton") != null, 600);
+            UnitDO child = domain.Roster.Units.First(u => u.UUID != "u-1" && !domain.Squads.IsInAnySquad(u));
+            RunUntil(() => Portrait(child.UUID) != null, 600);
+            Rect slots = Shown<iGUIScrollViewExposedBeforeDraw>("FortifyScreen_TopSlotContainer").getAbsoluteRect();
+            Drag(Portrait(child.UUID), new Vector2(slots.xMin + slots.width * 3 / 10, Screen.height - slots.center.y));
+            RunUntil(() => Shown<iGUIButton>("_unitButton") != null, 60);
+            Tap("FortifyScreen_FortifyModeButton");
+            FrameLoop.RunFrames(10);
+            Tap("_unitButton");
+            FrameLoop.RunFrames(10);
+            Tap("Unfortify_RemoveOkButton");
+            FrameLoop.RunFrames(300);
+
+            Assert.Equal(2, parent.FortifyTable.FindSlotAtIndex(0).ChildUnitDefId);
+            Assert.Contains(server.State.Player.Unit.First(u => u.Id == "u-1").FortifySlot, s => s.Index == 0);
+        }
+    }
+
+    /// <summary>
     /// From the squad screen's nav bar the runes popup opens; the prestige rune slot is bought with
     /// gems through the gem spend message and is then open on the current squad.
     /// </summary>
