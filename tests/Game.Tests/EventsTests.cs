@@ -42,6 +42,24 @@ public class EventsTests
         }
     }
 
+    // With the server out of reach, the leaderboard's request fails: the screen still finishes its
+    // load (its wait message cleared) instead of waiting for a reply that never comes.
+    [Fact]
+    public void TheLeaderboardOpensWhenItsRequestFails()
+    {
+        using (StartToMainScreen())
+        using (GameServer.Server unreachable = NewServer())
+        {
+            ServerSettings.BaseUrl = unreachable.BaseUrl;
+            Tap("BuiLeaderboardButtonElement");
+            RunUntil(() => In<LeaderboardScreenGS>() && StateController.Instance.TopState.Initialized);
+
+            Assert.IsType<LeaderboardScreenGS>(StateController.Instance.TopState);
+            Assert.True(StateController.Instance.TopState.Initialized);
+            Assert.NotNull(Shown<iGUIRoot>("ui.LeaderboardScreenV"));
+        }
+    }
+
     // The second main screen's PvP hub opens the running event's popup.
     static void OpenEventPopup()
     {
