@@ -330,4 +330,27 @@ public class SocialTests
         domain.Player.Guild = null;
         Assert.Equal(GuildHelper.PendingGuildEvent.APPLICATION_DENIED, guildHelper.GetPendingGuildEvent());
     }
+
+    [Fact]
+    public void AGuildMemberWithNoSavedGuildStateHasNoPendingGuildEvent()
+    {
+        ResetGame();
+        Domain domain = Injector.Instance.Get<Domain>();
+        GuildHelper guildHelper = Injector.Instance.Get<GuildHelper>();
+        domain.Player.Id = "me";
+        GuildDO guild = new GuildDO { Id = "g1", Name = "G" };
+        guild.Members.Add(new GuildMemberDO { Id = "me", Rank = GuildRank.MEMBER });
+        domain.Player.Guild = guild;
+
+        // Nothing saved yet: no application was made, so none is reported as accepted.
+        Assert.Equal(GuildHelper.PendingGuildEvent.NONE, guildHelper.GetPendingGuildEvent());
+
+        // A saved application (no membership) that became a membership is.
+        guild.Members.Clear();
+        guild.PendingRequests.Add(new GuildPendingJoinRequestDO { Id = "me" });
+        guildHelper.PersistGuildEventState();
+        guild.PendingRequests.Clear();
+        guild.Members.Add(new GuildMemberDO { Id = "me", Rank = GuildRank.MEMBER });
+        Assert.Equal(GuildHelper.PendingGuildEvent.APPLICATION_ACCEPTED, guildHelper.GetPendingGuildEvent());
+    }
 }
