@@ -279,6 +279,49 @@ public class EventsTests
         }
     }
 
+    [Fact]
+    public void QuittingANexusMapAtTheLostBossBattlesReviveTearsDownThatBattle()
+    {
+        Fresh("events");
+        using (Play.StartToMainScreen(NewServer(), firstScene: true))
+        {
+            GoHome("BuiLeaderboardButtonElement");
+            Tap("BuiPveButtonElement");
+            RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
+            Tap("_unlockEventButton");
+            RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
+            Tap("ConfirmButtonYes");
+            RunUntil(() => Shown<iGUIButton>("_enter") != null);
+            Tap("_enter");
+            Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
+            RunUntil(() => mapEnter() != null && UIController.Instance.GetView<PVEHubNexusPopupView>(true).InputEnabled, 600);
+            Play.Tap(mapEnter());
+            RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
+            Action fight = () =>
+            {
+                RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
+                RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
+                Tap("ContinueButton");
+            };
+            Tap("EnterButton");
+            fight();
+            RunUntil(() => Shown<iGUIButton>("pveContinueButton") != null, 900);
+            Tap("pveContinueButton");
+            RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
+
+            // The lost gate leaves its battle up behind the revive; retreating and confirming ends it.
+            Tap("EnterButton");
+            fight();
+            RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
+            Assert.NotNull(GameObject.Find("VFXContainer"));
+            Tap("QuitMapButton");
+            RunUntil(() => Shown<iGUIButton>("ConfirmYesButton") != null, 300);
+            Tap("ConfirmYesButton");
+            RunUntil(() => In<MainScreenState>(), 1500);
+            Assert.Null(GameObject.Find("VFXContainer"));
+        }
+    }
+
     static NexusMapEventDO NexusEvent(long start, long end, int timeLimit, int maximumRuns, long lastUnlocked = 0, int remainingRuns = 0)
     {
         return new NexusMapEventDO(new NexusMapEvent
