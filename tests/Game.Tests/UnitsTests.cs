@@ -785,6 +785,32 @@ public class UnitsTests
         }
     }
 
+    /// <summary>
+    /// A combine the server refuses (the seed is gone there) leaves the promote and cancel buttons
+    /// shown again, so the player can try again or leave.
+    /// </summary>
+    [Fact]
+    public void ACombineTheServerRefusesShowsThePromoteButtonAgain()
+    {
+        using (GameServer.Server server = StartAtTheMainScreen())
+        {
+            Tap("BuiHeroesButtonElement");
+            RunUntil(() => StateController.Instance.TopState is EditFormationScreenGS && StateController.Instance.TopState.Initialized && Shown<iGUIButton>("CombineButton") != null, 600);
+            Tap("CombineButton");
+            RunUntil(() => StateController.Instance.TopState is PromoteScreenGS && StateController.Instance.TopState.Initialized && Portrait("u-5") != null, 600);
+            Transform pads = GameObject.Find("PromoteGrid").transform;
+            Drag(Portrait("u-1"), At(pads.Find("Seed1")));
+            Drag(Portrait("u-5"), At(pads.Find("Seed2")));
+            server.State.Player.Unit.RemoveAll(u => u.Id == "u-5");
+            Tap("PromoteScreen_promoteButton");
+            RunUntil(() => Shown<iGUIButton>("PromoteScreen_promoteButton") != null, 900);
+
+            Assert.NotNull(Shown<iGUIButton>("PromoteScreen_promoteButton"));
+            Assert.True(UnityEngine.Object.FindObjectOfType<PromoteScreenElements>().PromoteScreen_CancelButton.enabled);
+            Assert.NotNull(Injector.Instance.Get<Domain>().Roster.GetUnitByUuid("u-5"));
+        }
+    }
+
     static GearDO Gear(Domain domain, string id, RarityEnum rarity)
     {
         domain.GearDefinitions.GearDefinitions[id] = new GearDefinitionDO() { Id = id, Rarity = rarity };
