@@ -124,7 +124,7 @@ public class UIResourceHandle : ResourceHandle
 		Renderer[] renderers = go.GetComponents<Renderer>();
 		foreach(Renderer renderer in renderers)
 		{
-			foreach(Material material in renderer.materials)
+			foreach(Material material in renderer.sharedMaterials)
 			{
 				if(material != null && material.HasProperty("_MainTex") && material.mainTexture != null)
 				{
@@ -210,11 +210,7 @@ public class UIResourceHandle : ResourceHandle
 		MeshFilter[] meshfilters = go.GetComponents<MeshFilter>();
 		foreach(MeshFilter meshfilter in meshfilters)
 		{
-			// Both mesh and sharedMesh add 12 bytes per vertex.
-			if(meshfilter.mesh != null)
-			{
-				size += (uint)(meshfilter.mesh.vertexCount * VertexSizeBytes);
-			}
+			// The sharedMesh adds 12 bytes per vertex.
 			if(meshfilter.sharedMesh != null)
 			{
 				size += (uint)(meshfilter.sharedMesh.vertexCount * VertexSizeBytes);
