@@ -610,6 +610,7 @@ public class LoginGS : GameState
     private void AuthFailed(string message)
     {
         Debug.LogError("LoginGS::AuthFailed() Auth failure!: " + message);
+        SwitchToLoginScreenState();
     }
 
     private void GuestAuthFailed(string message)
