@@ -85,6 +85,39 @@ public class BattleTests {
         }
     }
 
+    // A PvP fight from the second main screen's PvP hub that the server refuses (its squad is
+    // empty there) gives the screen back: input is no longer blocked, and the next fight tap,
+    // once the squad is back, starts the battle.
+    [Fact]
+    public void ARefusedPvPHubFightGivesItsMatchmakingScreenBack() {
+        using (GameServer.Server server = NewServer()) {
+            StartToMainScreen(server);
+
+            GoHome();
+            Tap("BuiPvpButtonElement");
+            RunUntil(() => Shown<iGUIButton>("ProvingGroundsButton") != null);
+            Tap("ProvingGroundsButton");
+            RunUntil(() => UIC.IsVisible<BattleMatchmakingScreenView>() && Shown<iGUIButton>("fightButton") != null && !Passive(Shown<iGUIButton>("fightButton")), 3000);
+            BattleMatchmakingScreenView view = UIC.GetView<BattleMatchmakingScreenView>(true);
+            RunUntil(() => view.Initialized && !view.InputBlocked, 600);
+            Dictionary<Protos.Squad, List<Protos.SquadCell>> cells = server.State.Player.Squad.ToDictionary(s => s, s => s.Cell.ToList());
+            server.State.Player.Squad.ToList().ForEach(s => s.Cell.Clear());
+
+            Tap("fightButton");
+            RunUntil(() => view.InputBlocked, 300);
+            RunUntil(() => !view.InputBlocked, 1000);
+            Assert.False(view.InputBlocked);
+            Assert.True(UIC.IsVisible<BattleMatchmakingScreenView>());
+
+            foreach (KeyValuePair<Protos.Squad, List<Protos.SquadCell>> squad in cells) {
+                squad.Value.ForEach(c => squad.Key.Cell.Add(c));
+            }
+            Tap("fightButton");
+            RunUntil(() => UIC.IsVisible<BattleScreenView>(), 3000);
+            Assert.True(UIC.IsVisible<BattleScreenView>());
+        }
+    }
+
     // Revenge from the battle history: the leaderboard's My Battles tab lists the seed opponent's
     // attack; its button matches the player against that opponent, the fight is played out and the
     // results count the trophies that opponent is worth.
