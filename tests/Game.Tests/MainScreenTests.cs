@@ -120,6 +120,24 @@ public class MainScreenTests
         }
     }
 
+    // An announcement with a link shows its footer bar with the link's button.
+    [Fact]
+    public void AnAnnouncementWithALinkShowsItsFooterButton()
+    {
+        using (GameServer.Server server = StartAtHome())
+        {
+            server.State.News.First(n => n.Id == "news_welcome").UrlLink = "http://127.0.0.1/welcome";
+            // The news feed asks the server again once its refresh interval (a second and more) has passed.
+            Thread.Sleep(1100);
+
+            Tap("1-NewsFeedButton");
+            RunUntil(() => NewsItem("NEWS_WELCOME_TITLE") != null);
+            Tap(NewsItem("NEWS_WELCOME_TITLE").ActionButton);
+            RunUntil(() => Shown<iGUILabel>("AnnouncementTitleLabel") != null);
+            Assert.NotNull(Shown<iGUIButton>("FooterButton"));
+        }
+    }
+
     [Fact]
     public void AnInterstitialMessageShowsOverTheMainScreenOnceAndGoesWhereItLinks()
     {
