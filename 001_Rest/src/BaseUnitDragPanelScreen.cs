@@ -427,6 +427,9 @@ public class BaseUnitDragPanelScreen : GameState, ILoggable
                             {
                                 this.releaseUnitInWorldCallback.Invoke();
                                 this.CleanDraggingUnitReferences(uuid);
+                                this._isScrollingLocked = false;
+                                this._navBar.InteractionEnabled = true;
+                                this.updateUnitDataCallback.Invoke(false);
                             }
                             else
                             {
