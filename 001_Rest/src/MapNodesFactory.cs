@@ -55,7 +55,7 @@ public class MapNodesFactory : ILoggable
         {
             _mapResources = resourceCollection;
             LoadedPrimaryResourcesHandler(mapDefinition, completedCreationCallback);
-        });
+        }, null, (resError, payload) => { Debug.LogError("Could not load map assets! " + resError); MessageManager.Instance.ShowServiceFailedMessageAndReturnHome(); });
     }
 
     /// <summary>
@@ -111,7 +111,7 @@ public class MapNodesFactory : ILoggable
                 _additionalNodeMarkerResources = resourceCollection;
                 ConfigureDynamicNodeMarkers(currentMapController);
                 ContinueMapCreation(mapDefinition, currentMapController, completedCreationCallback);
-            });
+            }, null, (resError, payload) => { Debug.LogError("Could not load map assets! " + resError); MessageManager.Instance.ShowServiceFailedMessageAndReturnHome(); });
         }
         else
         {
