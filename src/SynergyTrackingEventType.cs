@@ -210,7 +210,7 @@ public enum SynergyTrackingEventType
 	GAME_END = EVT_APPEND_NORMALLY,
 	CUSTOM = EVT_APP_SESSION_TIME,
 	/// <summary>
-	/// Names the other copy of the RIVER session (REST.RiverModule, RiverModule.2.cs) logs its
+	/// Names the other copy of the RIVER session (REST.RiverModule, REST.RiverModule.cs) logs its
 	/// mandatory events under: the same codes as APP_START, APP_UPGRADE, APP_INSTALL,
 	/// SESSION_BEGIN, CUSTOM, GAME_END and SESSION_END above.
 	/// </summary>
