@@ -374,7 +374,7 @@ public class EventsTests
         Fresh("events");
         Domain domain = Injector.Instance.Get<Domain>();
         long now = Injector.Instance.Get<TimeInfo>().ServerAdjustedCurrentTime;
-        Func<int, int, PVPEventAward> award = (rank, gems) => new PVPEventAward { Rank = rank, DisplayItemType = DisplayItemType.DISPLAY_CURRENCY, DisplayItemId = "1", InventoryDelta = new InventoryDelta { Item = { new InventoryItem { Id = 1, Quantity = gems } } } };
+        Func<int, int, PVPEventAward> award = (rank, gems) => new PVPEventAward { Rank = rank, DisplayItemType = DisplayItemType.DISPLAY_CURRENCY, DisplayItemId = "1", InventoryDelta = new InventoryDelta { Item = { new InventoryItem { Id = PlayerCurrency.GEMS, Quantity = gems } } } };
         PVPEvent ended = new PVPEvent { Id = "ended", EventType = "PVP_EVENT", StartTime = now - 200, EndTime = now - 100, PlayerRank = new Rank { Place = 5, Size = 50 } };
         // Out of order on purpose: the brackets are 0-0, 1-9 and 10-49 whatever order they come in.
         ended.RankedEventAward.Add(award(49, 10));

@@ -300,7 +300,7 @@ public class UnitsTests
             Assert.Equal(health, parent.Health);
             // The removal costs the gems its message showed.
             Assert.Equal(gems, domain.Player.CurrencyOnHand(PlayerCurrency.GEMS));
-            Assert.Equal(gems, server.State.Player.Inventory.Item.First(i => i.Id == 1).Quantity);
+            Assert.Equal(gems, server.State.Player.Inventory.Item.First(i => i.Id == PlayerCurrency.GEMS).Quantity);
         }
     }
 
