@@ -26,7 +26,7 @@ public class DomainTests {
         // 200*0.5*(0.3-0.1) = 20, shared faction (10+20)*0.5 = 15.
         UnitDefinitionDO parent = UnitDef(3, 0, 1);
         FortifyBonusCalculatorDO calculator = Calculator();
-        FortifySlotDO slot = new FortifySlotDO(parent, new FortifySlotDefinitionDO(new ArchetypeSlot { TargetAttribute = 0, Value = 0.5f }), null, calculator);
+        FortifySlotDO slot = new FortifySlotDO(parent, new FortifySlotDefinitionDO(new ArchetypeSlot { TargetAttribute = (int)FortifySlotType.Health, Value = 0.5f }), null, calculator);
 
         Assert.Equal(45, calculator.CalculateFortifyBonus(parent, UnitDef(1, 1, 1), slot));
         Assert.Equal(30, calculator.CalculateFortifyBonus(parent, UnitDef(1, 1, 2), slot));
