@@ -218,7 +218,7 @@ public class EventsTests
             NexusMapDO map = domain.NexusMapEventCollection.FindNexusMap("nexus-1", "nexus-map-1");
             Assert.Equal(2, map.NodeCount);
             Assert.Equal("The Outer Wall", Shown<iGUILabel>("NodeTitleLabel").label.text);
-            int gold = domain.Player.Wallet[4];
+            int gold = domain.Player.Wallet[(int)CurrencyEnum.Gold];
             Action<string> fight = button =>
             {
                 RunUntil(() => In<BattleScreenState>(), 3000, button);
@@ -230,7 +230,7 @@ public class EventsTests
                 RunUntil(() => Shown<iGUIButton>("pveContinueButton") != null, 900);
                 Assert.Equal("Victory!", Shown<iGUILabel>("battleResultsTitle").label.text);
                 // The node's gold is held on the map, not paid.
-                Assert.Equal(gold, domain.Player.Wallet[4]);
+                Assert.Equal(gold, domain.Player.Wallet[(int)CurrencyEnum.Gold]);
                 Tap("pveContinueButton");
             };
             // No pooled unit, base or health bar goes with a battle while it is still held.
@@ -273,7 +273,7 @@ public class EventsTests
             // The last win pays out the 80 and 120 gold, the potion and the key held (in its tint).
             Assert.Equal(new[] { "+200", "+1", "1" }, AllShown<iGUILabel>("CurrencyAmount").Select(l => l.label.text).OrderByDescending(t => t.Length));
             Assert.Equal(new Color(1f, 160 / 255f, 0f, 1f), AllShown<iGUIImage>("CurrencyIcon").Single(i => i.transform.parent.name == "Keys").backgroundColor);
-            Assert.Equal(gold + 200, domain.Player.Wallet[4]);
+            Assert.Equal(gold + 200, domain.Player.Wallet[(int)CurrencyEnum.Gold]);
             Application.logMessageReceived -= onLog;
             Assert.Empty(destroyedHeld);
         }
