@@ -59,8 +59,8 @@ public class GetGuildLeaderboardService : Service {
             this.LogError("While attempting to associate leaderboard with game event " + request.EventId + ", we were unable to find a record of that event.");
         }
 
-        for (int num = 0; num < response.Player.Count; num++) {
-            var protoLeaderboardPlayer = response.Player[num];
+        for (int i = 0; i < response.Player.Count; i++) {
+            var protoLeaderboardPlayer = response.Player[i];
             _domain.GuildLeaderboard.LeaderboardPlayers.Add(new LeaderboardPlayerDO {
                 Id = protoLeaderboardPlayer.Id,
                 Name = protoLeaderboardPlayer.FullName,
@@ -87,24 +87,24 @@ public class GetGuildLeaderboardService : Service {
             response.GuildMembers.Sort(CompareLeaderboardPlayersBySquadXp);
             // Ties share a rank and the next distinct score skips places. For example, XP 50, 50,
             // 40 gives ranks 1, 1, 3.
-            int num = 1;
-            int num2 = 1;
+            int rank = 1;
+            int position = 1;
             // Starts at int.MaxValue so the first member always opens rank 1.
-            int num3 = int.MaxValue;
+            int previousXp = int.MaxValue;
             foreach (var protoLeaderboardPlayer in response.GuildMembers) {
-                if (protoLeaderboardPlayer.PlayerXp < num3) {
-                    num = num2;
-                    num3 = protoLeaderboardPlayer.PlayerXp;
+                if (protoLeaderboardPlayer.PlayerXp < previousXp) {
+                    rank = position;
+                    previousXp = protoLeaderboardPlayer.PlayerXp;
                 }
-                num2++;
+                position++;
                 _domain.GuildMemberLeaderboard.LeaderboardPlayers.Add(new LeaderboardPlayerDO {
                     Id = protoLeaderboardPlayer.Id,
                     Name = protoLeaderboardPlayer.FullName,
                     Trophies = protoLeaderboardPlayer.PlayerXp,
-                    Rank = num
+                    Rank = rank
                 });
                 if (protoLeaderboardPlayer.Id == _domain.Player.Id) {
-                    _domain.GuildMemberLeaderboard.PlayerRank = num;
+                    _domain.GuildMemberLeaderboard.PlayerRank = rank;
                     _domain.GuildMemberLeaderboard.PlayerName = protoLeaderboardPlayer.FullName;
                     _domain.GuildMemberLeaderboard.PlayerBanners = protoLeaderboardPlayer.PlayerXp;
                 }
