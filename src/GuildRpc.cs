@@ -18,10 +18,10 @@ public sealed class GuildRpc
     // buffer bytes.
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     // The copy is taken before Close, since a closed stream can no longer be read.
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.CreateGuildResponseTask(nameof (GuildRpc), "CreateGuild", array, serviceActions);
   }
 
@@ -29,9 +29,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.GuildInfoResponseTask(nameof (GuildRpc), "GetGuildInfo", array, serviceActions);
   }
 
@@ -39,9 +39,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.ChangeSettingsResponseTask(nameof (GuildRpc), "ChangeSettings", array, serviceActions);
   }
 
@@ -49,9 +49,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.GuildMessagesResponseTask(nameof (GuildRpc), "UpdateGuildMessages", array, serviceActions);
   }
 
@@ -63,9 +63,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.GetGuildSearchResponseTask(nameof (GuildRpc), "GetGuildByName", array, serviceActions);
   }
 
@@ -77,9 +77,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.GetGuildSearchResponseTask(nameof (GuildRpc), "GetRecommendedGuilds", array, serviceActions);
   }
 
@@ -91,9 +91,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.JoinGuildResponseTask(nameof (GuildRpc), "JoinGuild", array, serviceActions);
   }
 
@@ -101,9 +101,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.AcceptJoinResponseTask(nameof (GuildRpc), "AcceptJoin", array, serviceActions);
   }
 
@@ -111,9 +111,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.RemovePlayerResponseTask(nameof (GuildRpc), "RemovePlayer", array, serviceActions);
   }
 
@@ -121,9 +121,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.LeaveGuildResponseTask(nameof (GuildRpc), "LeaveGuild", array, serviceActions);
   }
 
@@ -131,9 +131,9 @@ public sealed class GuildRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GuildRpc.RankChangeResponseTask(nameof (GuildRpc), "RankChange", array, serviceActions);
   }
 
@@ -165,8 +165,8 @@ public sealed class GuildRpc
           GameSerializer gameSerializer = new GameSerializer();
           // A null existing value makes protobuf-net create a new CreateGuildResponse; zero reply
           // bytes decode to an object with default fields, not null.
-          this.result = (CreateGuildResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (CreateGuildResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (CreateGuildResponse) gameSerializer.Deserialize(memoryStream, null, typeof (CreateGuildResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -223,8 +223,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (GuildInfoResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (GuildInfoResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (GuildInfoResponse) gameSerializer.Deserialize(memoryStream, null, typeof (GuildInfoResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -280,8 +280,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (ChangeSettingsResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (ChangeSettingsResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (ChangeSettingsResponse) gameSerializer.Deserialize(memoryStream, null, typeof (ChangeSettingsResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -337,8 +337,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (GuildMessagesResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (GuildMessagesResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (GuildMessagesResponse) gameSerializer.Deserialize(memoryStream, null, typeof (GuildMessagesResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -396,8 +396,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (GetGuildSearchResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (GetGuildSearchResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (GetGuildSearchResponse) gameSerializer.Deserialize(memoryStream, null, typeof (GetGuildSearchResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -452,8 +452,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (JoinGuildResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (JoinGuildResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (JoinGuildResponse) gameSerializer.Deserialize(memoryStream, null, typeof (JoinGuildResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -508,8 +508,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (AcceptJoinResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (AcceptJoinResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (AcceptJoinResponse) gameSerializer.Deserialize(memoryStream, null, typeof (AcceptJoinResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -565,8 +565,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (RemovePlayerResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (RemovePlayerResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (RemovePlayerResponse) gameSerializer.Deserialize(memoryStream, null, typeof (RemovePlayerResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -621,8 +621,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (LeaveGuildResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (LeaveGuildResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (LeaveGuildResponse) gameSerializer.Deserialize(memoryStream, null, typeof (LeaveGuildResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -677,8 +677,8 @@ public sealed class GuildRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (RankChangeResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (RankChangeResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (RankChangeResponse) gameSerializer.Deserialize(memoryStream, null, typeof (RankChangeResponse));
+          memoryStream.Close();
         }
         return this.result;
       }

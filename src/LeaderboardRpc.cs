@@ -15,9 +15,9 @@ public sealed class LeaderboardRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new LeaderboardRpc.LeaderboardResponseTask(nameof (LeaderboardRpc), "getLeaderboard", array, serviceActions);
   }
 
@@ -29,9 +29,9 @@ public sealed class LeaderboardRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new LeaderboardRpc.LeaderboardResponseTask(nameof (LeaderboardRpc), "getGuildLeaderboard", array, serviceActions);
   }
 
@@ -58,8 +58,8 @@ public sealed class LeaderboardRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (LeaderboardResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (LeaderboardResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (LeaderboardResponse) gameSerializer.Deserialize(memoryStream, null, typeof (LeaderboardResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
