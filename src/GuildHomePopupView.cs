@@ -133,7 +133,7 @@ public class GuildHomePopupView : GuildCommonFooter
         return base.UIC_Destroy(callback);
     }
 
-    private GuildHomePopupElements Elements { get { return (GuildHomePopupElements)(object)_elements; } }
+    private GuildHomePopupElements Elements { get { return (GuildHomePopupElements)_elements; } }
 
     public override void UIC_OnReadyToShow()
     {
