@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Protos;
-using Err = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
 /// <summary>
