@@ -453,8 +453,7 @@ public class ItemEquipPopupView : PopupView, IItemEquipPopupController
     /// </summary>
     void SmartObjectsReady()
     {
-        var root2 = NEW_ROSTER_UNIT_DRAG_ROOT;
-        _draggingRoot = ((GameObject) ((_smartObjects.GetFirst(root2).Get()))).GetComponent<iGUIRoot>();
+        _draggingRoot = ((GameObject) _smartObjects.GetFirst(NEW_ROSTER_UNIT_DRAG_ROOT).Get()).GetComponent<iGUIRoot>();
         _draggingRoot.gameObject.SetActive(true);
         _draggingRoot.setEnabled(true);
         Root.refreshRect();
