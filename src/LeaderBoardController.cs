@@ -312,8 +312,8 @@ public class LeaderBoardController : SmartScrollableListController<LeaderboardIt
 
         // Icon colour uses the player's list position found by value, while the labels use the row
         // index passed in.
-        int index2 = _domain.Leaderboard.LeaderboardPlayers.IndexOf(player);
-        context.SetRankIconColor(_currentGameEventDO, index2);
+        int playerListIndex = _domain.Leaderboard.LeaderboardPlayers.IndexOf(player);
+        context.SetRankIconColor(_currentGameEventDO, playerListIndex);
 
         // Set labels
         SetLabelIfValid(context.RankLabel, (index + 1).ToString());
