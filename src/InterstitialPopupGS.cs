@@ -22,9 +22,9 @@ public class InterstitialPopupGS : GameState
 
     private void ViewReady()
     {
-        View.Elements.ClickCatcher.clickCallback = (iGUIEventCallback)OnClose;
-        View.Elements.CloseButton.clickUpCallback = (iGUIEventCallback)OnClose;
-        View.Elements.LinkButton.clickUpCallback = (iGUIEventCallback)OnInterstitialClick;
+        View.Elements.ClickCatcher.clickCallback = OnClose;
+        View.Elements.CloseButton.clickUpCallback = OnClose;
+        View.Elements.LinkButton.clickUpCallback = OnInterstitialClick;
         View.Elements.LinkButton.label.text = LocalizationManager.Instance.LocalizeString("INTERSTITIAL_BUTTON_GO");
 
         // Kept hidden until FadeIn so the popup never appears half-filled.
