@@ -2002,7 +2002,7 @@ public class ItemEquipPopupView : PopupView, IItemEquipPopupController
         // More than three active runes is treated as bad state. Only the first SLOT_COUNT are
         // kept, so with five active runes, indices 3 and 4 are dropped before the delete check
         // below.
-        if (activeRunes.Count > 3)
+        if (activeRunes.Count > SLOT_COUNT)
         {
             this.LogWarning("We expect to have only " + SLOT_COUNT + " active runes, but instead we have " + activeRunes.Count + ".  Removing runes from the active list to reach the expected slot count while building apply request.");
             for (int i = activeRunes.Count - 1; i >= SLOT_COUNT; i--)
@@ -2306,7 +2306,7 @@ public class ItemEquipPopupView : PopupView, IItemEquipPopupController
         ClearRuneSlot(Elements.RunesScreen_ActiveRuneDropLocation3);
 
         int loc = 0;
-        RuneDO[] activeRunes = new RuneDO[3];
+        RuneDO[] activeRunes = new RuneDO[SLOT_COUNT];
         // Prestige runes (rarity MYTHIC_RARITY + 1) always go in the last slot, and the others
         // fill from slot 0 upward. Example: active runes Rare, Prestige, Epic give slots [Rare,
         // Epic, Prestige].
