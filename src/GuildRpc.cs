@@ -20,9 +20,9 @@ public sealed class GuildRpc
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
     // The copy is taken before Close, since a closed stream can no longer be read.
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.CreateGuildResponseTask(nameof (GuildRpc), "CreateGuild", array, serviceActions);
+    return new GuildRpc.CreateGuildResponseTask(nameof (GuildRpc), "CreateGuild", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.GuildInfoResponseTask GetGuildInfo(GuildInfoRequest request, ServiceActions serviceActions)
@@ -30,9 +30,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.GuildInfoResponseTask(nameof (GuildRpc), "GetGuildInfo", array, serviceActions);
+    return new GuildRpc.GuildInfoResponseTask(nameof (GuildRpc), "GetGuildInfo", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.ChangeSettingsResponseTask ChangeSettings(ChangeSettingsRequest request, ServiceActions serviceActions)
@@ -40,9 +40,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.ChangeSettingsResponseTask(nameof (GuildRpc), "ChangeSettings", array, serviceActions);
+    return new GuildRpc.ChangeSettingsResponseTask(nameof (GuildRpc), "ChangeSettings", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.GuildMessagesResponseTask UpdateGuildMessages(GuildMessagesRequest request, ServiceActions serviceActions)
@@ -50,9 +50,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.GuildMessagesResponseTask(nameof (GuildRpc), "UpdateGuildMessages", array, serviceActions);
+    return new GuildRpc.GuildMessagesResponseTask(nameof (GuildRpc), "UpdateGuildMessages", serializedPayload, serviceActions);
   }
 
   /// <summary>
@@ -64,9 +64,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.GetGuildSearchResponseTask(nameof (GuildRpc), "GetGuildByName", array, serviceActions);
+    return new GuildRpc.GetGuildSearchResponseTask(nameof (GuildRpc), "GetGuildByName", serializedPayload, serviceActions);
   }
 
   /// <summary>
@@ -78,9 +78,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.GetGuildSearchResponseTask(nameof (GuildRpc), "GetRecommendedGuilds", array, serviceActions);
+    return new GuildRpc.GetGuildSearchResponseTask(nameof (GuildRpc), "GetRecommendedGuilds", serializedPayload, serviceActions);
   }
 
   /// <summary>
@@ -92,9 +92,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.JoinGuildResponseTask(nameof (GuildRpc), "JoinGuild", array, serviceActions);
+    return new GuildRpc.JoinGuildResponseTask(nameof (GuildRpc), "JoinGuild", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.AcceptJoinResponseTask AcceptJoin(AcceptJoinRequest request, ServiceActions serviceActions)
@@ -102,9 +102,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.AcceptJoinResponseTask(nameof (GuildRpc), "AcceptJoin", array, serviceActions);
+    return new GuildRpc.AcceptJoinResponseTask(nameof (GuildRpc), "AcceptJoin", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.RemovePlayerResponseTask RemovePlayer(RemovePlayerRequest request, ServiceActions serviceActions)
@@ -112,9 +112,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.RemovePlayerResponseTask(nameof (GuildRpc), "RemovePlayer", array, serviceActions);
+    return new GuildRpc.RemovePlayerResponseTask(nameof (GuildRpc), "RemovePlayer", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.LeaveGuildResponseTask LeaveGuild(LeaveGuildRequest request, ServiceActions serviceActions)
@@ -122,9 +122,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.LeaveGuildResponseTask(nameof (GuildRpc), "LeaveGuild", array, serviceActions);
+    return new GuildRpc.LeaveGuildResponseTask(nameof (GuildRpc), "LeaveGuild", serializedPayload, serviceActions);
   }
 
   public static GuildRpc.RankChangeResponseTask RankChange(RankChangeRequest request, ServiceActions serviceActions)
@@ -132,9 +132,9 @@ public sealed class GuildRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new GuildRpc.RankChangeResponseTask(nameof (GuildRpc), "RankChange", array, serviceActions);
+    return new GuildRpc.RankChangeResponseTask(nameof (GuildRpc), "RankChange", serializedPayload, serviceActions);
   }
 
   /// <summary>

@@ -16,9 +16,9 @@ public sealed class LeaderboardRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new LeaderboardRpc.LeaderboardResponseTask(nameof (LeaderboardRpc), "getLeaderboard", array, serviceActions);
+    return new LeaderboardRpc.LeaderboardResponseTask(nameof (LeaderboardRpc), "getLeaderboard", serializedPayload, serviceActions);
   }
 
   /// <summary>
@@ -30,9 +30,9 @@ public sealed class LeaderboardRpc
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
     gameSerializer.Serialize(memoryStream, request);
-    byte[] array = memoryStream.ToArray();
+    byte[] serializedPayload = memoryStream.ToArray();
     memoryStream.Close();
-    return new LeaderboardRpc.LeaderboardResponseTask(nameof (LeaderboardRpc), "getGuildLeaderboard", array, serviceActions);
+    return new LeaderboardRpc.LeaderboardResponseTask(nameof (LeaderboardRpc), "getGuildLeaderboard", serializedPayload, serviceActions);
   }
 
   /// <summary>
