@@ -451,13 +451,13 @@ public class PVPEventInfoPopupView : PopupView
         {
 			// The cast gives null for a presentation of any other type, so the null check below
 			// skips both that case and a null field.
-			var ptGraulonControl = _eventDisplaySmartElements as GlobalLeaderboardBasedPVPEventSmartElements;
-            if (ptGraulonControl != null ) 
+			var leaderboardEventElements = _eventDisplaySmartElements as GlobalLeaderboardBasedPVPEventSmartElements;
+            if (leaderboardEventElements != null ) 
 			{
-				if (!ptGraulonControl.EventRewardsListBox.isLocked )
+				if (!leaderboardEventElements.EventRewardsListBox.isLocked )
 				{
-					Elements.TopScrollButton.enabled = ptGraulonControl.CanScrollUp();
-					Elements.BottomScrollButton.enabled = ptGraulonControl.CanScrollDown();
+					Elements.TopScrollButton.enabled = leaderboardEventElements.CanScrollUp();
+					Elements.BottomScrollButton.enabled = leaderboardEventElements.CanScrollDown();
 				}
 			}
         }
@@ -813,10 +813,10 @@ public class PVPEventInfoPopupView : PopupView
 	{
 	((iGUIButton)caller).backgroundColor = Color.white;
 
-	    var ptGraulonControl = (GlobalLeaderboardBasedPVPEventSmartElements)_eventDisplaySmartElements;
-	    if (ptGraulonControl != null )
+	    var leaderboardEventElements = (GlobalLeaderboardBasedPVPEventSmartElements)_eventDisplaySmartElements;
+	    if (leaderboardEventElements != null )
 	    {
-		    ptGraulonControl.HandleEventRewardsScrolling(true);
+		    leaderboardEventElements.HandleEventRewardsScrolling(true);
 	    }
 	}
 
@@ -824,10 +824,10 @@ public class PVPEventInfoPopupView : PopupView
 	{
 		((iGUIButton)caller).backgroundColor = Color.white;
 
-	    var ptGraulonControl = (GlobalLeaderboardBasedPVPEventSmartElements)_eventDisplaySmartElements;
-	    if (ptGraulonControl != null )
+	    var leaderboardEventElements = (GlobalLeaderboardBasedPVPEventSmartElements)_eventDisplaySmartElements;
+	    if (leaderboardEventElements != null )
 	    {
-		    ptGraulonControl.HandleEventRewardsScrolling(false);
+		    leaderboardEventElements.HandleEventRewardsScrolling(false);
 	    }
 	}
 
