@@ -186,15 +186,15 @@ public class MapLootElements : MonoBehaviour
 
         List<string> icons;
         List<string> counts;
-        RarityEnum oolRarity = RarityEnum.Common;
+        RarityEnum topRarity = RarityEnum.Common;
 
         if (forUnits)
         {
-            oolRarity = FindUnitLootCountsAndHighestRarity(bundle, out icons, out counts);
+            topRarity = FindUnitLootCountsAndHighestRarity(bundle, out icons, out counts);
         }
         else
         {
-            oolRarity = FindRuneLootCountsAndHighestRarity(bundle, out icons, out counts);
+            topRarity = FindRuneLootCountsAndHighestRarity(bundle, out icons, out counts);
         }
 
         // Null means no snapshot, which makes the count appear at once without animating.
@@ -203,13 +203,13 @@ public class MapLootElements : MonoBehaviour
         {
             if (forUnits)
             {
-                // oolRarity is the rarity at the front of the lists, so the old count is read for
+                // topRarity is the rarity at the front of the lists, so the old count is read for
                 // the same rarity whose new count is counts[0].
-                oldCount = _lootSnapshot.Loot.GetNumUnitsOfRarity(oolRarity);
+                oldCount = _lootSnapshot.Loot.GetNumUnitsOfRarity(topRarity);
             }
             else
             {
-                oldCount = _lootSnapshot.Loot.GetNumRunesOfRarity(oolRarity);
+                oldCount = _lootSnapshot.Loot.GetNumRunesOfRarity(topRarity);
             }
         }
         // counts[0] is the entry shown first, for example the rarity whose count changed since the
