@@ -1308,7 +1308,7 @@ public class MainScreenView : ScreenView
 		
 		Color testcolor = 
 			MaterialUtilities.NextTestColor();
-		Texture poo = MaterialUtilities.CreateSolidColoredTexture(testcolor);
+		Texture testTexture = MaterialUtilities.CreateSolidColoredTexture(testcolor);
 		
 		Debug.LogWarning("RUM: color = " + testcolor);
 		
@@ -1341,7 +1341,7 @@ public class MainScreenView : ScreenView
 				{
 					GameObject child = unitMarker.transform.GetChild(i).gameObject;
 					MaterialUtilities.ReplaceAllShadersOnObject(child, shader);
-					MaterialUtilities.ReplaceTextureOnObject(child, mainTex, poo, true);
+					MaterialUtilities.ReplaceTextureOnObject(child, mainTex, testTexture, true);
 				}
 				
 				unitMarkerIndex++;
@@ -1354,7 +1354,7 @@ public class MainScreenView : ScreenView
 				{
 					GameObject child = basegunnerUnitMarker.transform.GetChild(i).gameObject;
 					MaterialUtilities.ReplaceAllShadersOnObject(child, shader);
-					MaterialUtilities.ReplaceTextureOnObject(child, mainTex, poo, true);
+					MaterialUtilities.ReplaceTextureOnObject(child, mainTex, testTexture, true);
 				}
 			}
 		}
