@@ -39,7 +39,7 @@ public class MissionsHelper : ILoggable
 				}
 				else
 				{
-					_domain.Player.Wallet.Add((int)currencyRewards.Current.Key, (int)currencyRewards.Current.Value);
+					_domain.Player.Wallet.Add((int)currencyRewards.Current.Key, currencyRewards.Current.Value);
 				}
 			}
 			
