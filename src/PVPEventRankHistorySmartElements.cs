@@ -71,7 +71,7 @@ public class PVPEventRankHistorySmartElements : Elements
 		PVPEventRankHistory_QualifyingRanksLabel.label.text = Injector.Instance.Get<LocalizationManager>().LocalizeAndFormat("PVP_EVENT_RANK_BRACKET", rankAward.HighestRank+1, rankAward.LowestRank+1);
 		
 		// Update control state
-		SetControlEnablement(false); //  Hack for TF-1318
+		SetControlEnablement(false);
 
 		// This must come after SetControlEnablement(false), which turns the tier label on
 		// unconditionally. The next line then hides the label again when there is no title key.
