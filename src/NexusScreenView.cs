@@ -113,8 +113,7 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 				NodeInputHandler component = nodeObj.GetComponent<NodeInputHandler>();
 				component.NodePressed = HandleNodePressed;
 				component.Domain = _nexusMap.GetNodeAtIndex(i);
-				PVENodeController[] componentsInChildren = nodeObj.GetComponentsInChildren<PVENodeController>(true);
-				PVENodeController pVENodeController = componentsInChildren[0];
+				PVENodeController pVENodeController = nodeObj.GetComponentsInChildren<PVENodeController>(true)[0];
 				// Only the last completed node (step-2) and the newly current node (step-1)
 				// animate, e.g. step 4 animates indices 2 and 3.
 				bool playAnimation = _context.GetHasPendingProgressAnimation() && (i == _nexusMap.CurrentNodeStep - 1 || i == _nexusMap.CurrentNodeStep - 2);
@@ -241,10 +240,9 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 			_nexusMap.DelayedRewards.GetCurrencyCount(CurrencyEnum.Revive_Potion)
 		};
 		int highestCurrencyAmount = 0;
-		int[] array = currenciesFlyUp;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < currenciesFlyUp.Length; i++)
 		{
-			int num = array[i];
+			int num = currenciesFlyUp[i];
 			highestCurrencyAmount = ((num <= highestCurrencyAmount) ? highestCurrencyAmount : num);
 		}
 		yield return new WaitForSeconds(LOOT_VOMIT_DELAY + (float)highestCurrencyAmount * LOOT_VOMIT_ANIMATION_DELAY);
@@ -422,13 +420,12 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 		{
 			Hashtable hashtable = new Hashtable();
 			hashtable.Add("initMainScreenPopup", "SHOW_PVE_HUB_KEY");
-			Hashtable hashtable2 = hashtable;
 			// An uncommitted map sends the hub back to this event.
 			if (!_nexusMap.Committed)
 			{
-				hashtable2.Add("ShowNexusEvent", _nexusMap.NexusEvent.Id);
+				hashtable.Add("ShowNexusEvent", _nexusMap.NexusEvent.Id);
 			}
-			ReturnToCampScreen(hashtable2);
+			ReturnToCampScreen(hashtable);
 		}
 	}
 
@@ -465,10 +462,9 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 			{
 				// Snapshot taken before battle so the loot diff can be computed on return.
 				Elements.TakeLootSnapshot(_nexusMap);
-				Hashtable hashtable2 = new Hashtable();
-				hashtable2.Add("battleMode", BattleMode.PVE_NEXUS);
-				hashtable2.Add("map", _nexusMap);
-				Hashtable transitionData = hashtable2;
+				Hashtable transitionData = new Hashtable();
+				transitionData.Add("battleMode", BattleMode.PVE_NEXUS);
+				transitionData.Add("map", _nexusMap);
 				StateController.Instance.EnterState<BattleMatchmakingScreenState>(transitionData, BusyOverlay.BusyOverlayMode.rotatingTips, 0f, "CLICKCATCHER_WAIT");
 			}
 		}
