@@ -154,32 +154,32 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 		// Selection state is updated before the camera moves so the enter button and rewards
 		// reflect the new node at once.
 		_nexusMap.SelectedStep = selectedNode.Step;
-		int num = _nexusMap.FindIndexForNode(selectedNode);
-		GameObject gameObject = _currentMapNodes.Nodes[num];
-		Vector3 position = _currentMapNodes.MapCamera.transform.position;
-		Vector3 position2 = gameObject.transform.position;
+		int nodeIndex = _nexusMap.FindIndexForNode(selectedNode);
+		GameObject nodeObject = _currentMapNodes.Nodes[nodeIndex];
+		Vector3 cameraPosition = _currentMapNodes.MapCamera.transform.position;
+		Vector3 nodePosition = nodeObject.transform.position;
 		// The camera keeps its own height; it follows the node along z, and along x too on 2D
 		// maps.
-		position.z = position2.z;
+		cameraPosition.z = nodePosition.z;
 		if (_currentMapNodes.Is2D)
 		{
-			position.x = position2.x;
+			cameraPosition.x = nodePosition.x;
 		}
-		_currentMapNodes.SelectNode(gameObject);
+		_currentMapNodes.SelectNode(nodeObject);
 		Elements.SetMapNodeRewardsElements(selectedNode.Rewards);
 		// Before completion, only the current step can be entered; after completion the button
 		// always stays active since it leaves the map.
 		Elements.EnterButton.passive = !_finalNodeCompleted && selectedNode.Step != _nexusMap.CurrentNodeStep;
 		// The input helper uses this target to decide when panning ends and scrolling may resume.
-		_inputHelper.SetFinalCameraPosition(position);
+		_inputHelper.SetFinalCameraPosition(cameraPosition);
 		iTweeniGUI.Stop(Camera.main.gameObject);
 		if (goImmediately)
 		{
-			Camera.main.transform.position = position;
+			Camera.main.transform.position = cameraPosition;
 		}
 		else
 		{
-			iTweeniGUI.MoveTo(Camera.main.gameObject, position, 4f);
+			iTweeniGUI.MoveTo(Camera.main.gameObject, cameraPosition, 4f);
 		}
 	}
 
@@ -242,8 +242,8 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 		int highestCurrencyAmount = 0;
 		for (int i = 0; i < currenciesFlyUp.Length; i++)
 		{
-			int num = currenciesFlyUp[i];
-			highestCurrencyAmount = ((num <= highestCurrencyAmount) ? highestCurrencyAmount : num);
+			int amount = currenciesFlyUp[i];
+			highestCurrencyAmount = ((amount <= highestCurrencyAmount) ? highestCurrencyAmount : amount);
 		}
 		yield return new WaitForSeconds(LOOT_VOMIT_DELAY + (float)highestCurrencyAmount * LOOT_VOMIT_ANIMATION_DELAY);
 		// The object is destroyed in UIC_Hide, so the screen may have closed during the wait.
@@ -512,10 +512,10 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 	{
 		if (_scrollingUnlocked)
 		{
-			bool flag = Input.touchCount > 0 || Input.GetMouseButton(0);
+			bool isInputDown = Input.touchCount > 0 || Input.GetMouseButton(0);
 			// A position is passed only while touching or holding the mouse; null signals release
 			// to the helper.
-			Vector3? currentInputPosition = (!flag) ? null : new Vector3?(GetCurrentInputPos());
+			Vector3? currentInputPosition = (!isInputDown) ? null : new Vector3?(GetCurrentInputPos());
 			_inputHelper.Update(currentInputPosition);
 		}
 		else if (this == UIC.TopMostView(ViewType.PopupMsgOrScreen, true) && _inputHelper.IsNearFinalCameraPosition(Camera.main) && !_finalNodeCompleted)
@@ -724,22 +724,22 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 		if (_diffMapLoot != null && !_diffMapLoot.IsEmpty())
 		{
 			// Loot comes from the node just beaten (step-2); a single-node map uses the only node.
-			int num = (_currentMapNodes.Nodes.Count == 1) ? 1 : 2;
-			GameObject gameObject = _currentMapNodes.Nodes[_nexusMap.CurrentNodeStep - num];
-			Vector3 position = gameObject.transform.position;
-			Vector3 position2 = _currentMapNodes.MapCamera.transform.position;
-			position2.z = position.z;
+			int stepsBack = (_currentMapNodes.Nodes.Count == 1) ? 1 : 2;
+			GameObject lootNode = _currentMapNodes.Nodes[_nexusMap.CurrentNodeStep - stepsBack];
+			Vector3 nodePosition = lootNode.transform.position;
+			Vector3 cameraPosition = _currentMapNodes.MapCamera.transform.position;
+			cameraPosition.z = nodePosition.z;
 			if (_currentMapNodes.Is2D)
 			{
-				position2.x = position.x;
+				cameraPosition.x = nodePosition.x;
 			}
-			Camera.main.transform.position = position2;
-			Vector3 vector = Camera.main.WorldToScreenPoint(gameObject.transform.position);
+			Camera.main.transform.position = cameraPosition;
+			Vector3 screenPosition = Camera.main.WorldToScreenPoint(lootNode.transform.position);
 			// Screen y is flipped because iGUI measures from the top while Unity measures from the
 			// bottom.
-			vector.y = (float)iGUIRoot.screenHeight - vector.y;
+			screenPosition.y = (float)iGUIRoot.screenHeight - screenPosition.y;
 			Vector2 locationOfMapLootElements = Elements.GetLocationOfMapLootElements();
-			Vector2 pos = new Vector2(vector.x, vector.y);
+			Vector2 pos = new Vector2(screenPosition.x, screenPosition.y);
 			GlobalUi.Instance.ParticleManager.PlayRewardsBundle(pos, locationOfMapLootElements, _diffMapLoot);
 		}
 	}
