@@ -94,14 +94,14 @@ public class PVEHubNexusEventSmartCollection
 
 	private static int SortNexusEvents(PVEHubNexusEventSmartElements lhs, PVEHubNexusEventSmartElements rhs)
 	{
-		NexusMapEventDO currentNexusEvent = lhs.CurrentNexusEvent;
-		NexusMapEventDO currentNexusEvent2 = rhs.CurrentNexusEvent;
-		bool flag = currentNexusEvent.IsCommitted();
+		NexusMapEventDO lhsEvent = lhs.CurrentNexusEvent;
+		NexusMapEventDO rhsEvent = rhs.CurrentNexusEvent;
+		bool lhsCommitted = lhsEvent.IsCommitted();
 		// A committed event sorts before an uncommitted one; ties fall through to time remaining,
 		// ascending. Example: uncommitted with 100 left and committed with 500 left gives the
 		// committed one first.
-		int num = (flag == currentNexusEvent2.IsCommitted()) ? 0 : (flag ? -1 : 1);
-		return (num != 0) ? num : currentNexusEvent.TimeRemaining.CompareTo(currentNexusEvent2.TimeRemaining);
+		int commitmentOrder = (lhsCommitted == rhsEvent.IsCommitted()) ? 0 : (lhsCommitted ? -1 : 1);
+		return (commitmentOrder != 0) ? commitmentOrder : lhsEvent.TimeRemaining.CompareTo(rhsEvent.TimeRemaining);
 	}
 
 	public void AddNexusEvent(NexusMapEventDO nexusEvent)
