@@ -61,16 +61,16 @@ public class NexusTimeFormatHelper
 
 	public string FormatNexusTimeString(NexusMapEventDO nexusEvent)
 	{
-		long num;
+		long secondsRemaining;
 		if (nexusEvent.IsUnlockableAndTimeGated && nexusEvent.IsUnlocked)
 		{
-			num = nexusEvent.UnlockTimeRemaining;
+			secondsRemaining = nexusEvent.UnlockTimeRemaining;
 		}
 		else
 		{
-			num = nexusEvent.TimeRemaining;
+			secondsRemaining = nexusEvent.TimeRemaining;
 		}
 		// Clamped at zero so a countdown that has passed shows zero instead of a negative time.
-		return TimeUtil.ShortTimeString((num > 0) ? num : 0);
+		return TimeUtil.ShortTimeString((secondsRemaining > 0) ? secondsRemaining : 0);
 	}
 }

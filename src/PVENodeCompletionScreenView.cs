@@ -62,20 +62,20 @@ public class PVENodeCompletionScreenView : ScreenView
 		Elements.MasteryBackgroundImage.setEnabled(_battleTransitionInfo.MasteredNode);
 		Elements.QuestCompleteLabel.label.text = _localizationManager.Localize(_battleTransitionInfo.MasteredNode ? "PVE_QUEST_MASTERED" : "PVE_QUEST_COMPLETED");
 		Elements.TapAnywhereLabel.label.text = _localizationManager.Localize(WebPlayerSettings.IsWebPlayerMode ? "CLICK_ANYWHERE_BUTTON_1" : "TAP_TO_CONTINUE");
-		int num = 0;
+		int goldReward = 0;
 		// If several gold battle awards are present, the last one wins; with none, the label shows
 		// 0 gold.
 		foreach (CurrencyRewardDO currencyReward in _domain.BattleResult.Opponent.CurrencyRewards)
 		{
 			if (currencyReward.RewardReason == CurrencyRewardDO.RewardReasonCode.BATTLE_AWARD && currencyReward.CurrencyType == DataEnums.CURRENCY_TYPE_COINS)
 			{
-				num = currencyReward.Quantity;
+				goldReward = currencyReward.Quantity;
 			}
 		}
 		IQuestMapDO map = _battleTransitionInfo.Map;
 		MapNodeRewardsDO mapNodeRewardsDO = map.SelectedNode.Rewards as MapNodeRewardsDO;
 		Elements.MasteryVictoriesLabel.label.text = _localizationManager.Localize("PVE_VICTORIES").Replace("[numberOfVictories]", map.SelectedNode.WinsToMaster.ToString());
-		Elements.GoldPayoutLabel.label.text = _localizationManager.Localize("PVE_GOLD_REWARD").Replace("[amount]", num.ToString());
+		Elements.GoldPayoutLabel.label.text = _localizationManager.Localize("PVE_GOLD_REWARD").Replace("[amount]", goldReward.ToString());
 		// The gem amount stays hidden as "?" until the node is mastered.
 		Elements.GemsPayoutLabel.label.text = ((!_battleTransitionInfo.MasteredNode) ? "?" : _localizationManager.Localize("PVE_GEM_REWARD").Replace("[amount]", mapNodeRewardsDO.MasteryGemReward.ToString()));
 		return base.UIC_Show(callback);
