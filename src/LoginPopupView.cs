@@ -1572,8 +1572,8 @@ public class LoginPopupView : PopupView {
 		{
 			_conflictResolutionSquadLayouts.player[i].playerLevel = conflictingPlayer.Level;
 			_conflictResolutionSquadLayouts.player[i].playerName = conflictingPlayer.Name;
-			_conflictResolutionSquadLayouts.player[i].CoinsValue = conflictingPlayer.Inventory.Item.Where((item) => {return item.Id == 4;}).Select((item) => item.Quantity).FirstOrDefault();
-			_conflictResolutionSquadLayouts.player[i].GemsValue = conflictingPlayer.Inventory.Item.Where((item) => {return item.Id == 1;}).Select((item) => item.Quantity).FirstOrDefault();
+			_conflictResolutionSquadLayouts.player[i].CoinsValue = conflictingPlayer.Inventory.Item.Where((item) => {return item.Id == DataEnums.CURRENCY_TYPE_COINS;}).Select((item) => item.Quantity).FirstOrDefault();
+			_conflictResolutionSquadLayouts.player[i].GemsValue = conflictingPlayer.Inventory.Item.Where((item) => {return item.Id == DataEnums.CURRENCY_TYPE_GEMS;}).Select((item) => item.Quantity).FirstOrDefault();
 
 			Protos.Squad squadWithUnits = GetFirstSquadWithUnitsInAccount(conflictingPlayer);
 

@@ -696,13 +696,13 @@ public class NexusRewardCelebrationPopupView: PopupView
 		// This cast runs even when the key is absent. With no map, the DelayedRewards access that
 		// follows would fail.
 		NexusMapDO mapDO = (NexusMapDO)GetTransitionInfoItem(NEXUS_MAPDO_KEY);
-		if (mapDO.DelayedRewards.Items.ContainsKey(4))
+		if (mapDO.DelayedRewards.Items.ContainsKey(DataEnums.CURRENCY_TYPE_COINS))
 		{
-			_synergyProxy.SendRequiredTelemetryEvent(40011, SynergyTrackingEventKey.Total_Coins, mapDO.DelayedRewards.Items[4].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
+			_synergyProxy.SendRequiredTelemetryEvent(40011, SynergyTrackingEventKey.Total_Coins, mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_COINS].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
 		}
-		if (mapDO.DelayedRewards.Items.ContainsKey(1))
+		if (mapDO.DelayedRewards.Items.ContainsKey(DataEnums.CURRENCY_TYPE_GEMS))
 		{
-			_synergyProxy.SendRequiredTelemetryEvent(40012, SynergyTrackingEventKey.Total_Gems, mapDO.DelayedRewards.Items[1].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
+			_synergyProxy.SendRequiredTelemetryEvent(40012, SynergyTrackingEventKey.Total_Gems, mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_GEMS].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
 		}
 		foreach(UnitDO unit in mapDO.DelayedRewards.Units)
 		{
@@ -731,9 +731,9 @@ public class NexusRewardCelebrationPopupView: PopupView
 			}
 			
 			// Currencies are filled from a map. If the keys are missing, just fill in 0
-			_rewards.Coins = mapDO.DelayedRewards.Items.ContainsKey(4) ? mapDO.DelayedRewards.Items[4] : 0;
-			_rewards.Gems = mapDO.DelayedRewards.Items.ContainsKey(1) ? mapDO.DelayedRewards.Items[1] : 0;
-			_rewards.Revive_Potions = mapDO.DelayedRewards.Items.ContainsKey(13) ? mapDO.DelayedRewards.Items[13] : 0;
+			_rewards.Coins = mapDO.DelayedRewards.Items.ContainsKey(DataEnums.CURRENCY_TYPE_COINS) ? mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_COINS] : 0;
+			_rewards.Gems = mapDO.DelayedRewards.Items.ContainsKey(DataEnums.CURRENCY_TYPE_GEMS) ? mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_GEMS] : 0;
+			_rewards.Revive_Potions = mapDO.DelayedRewards.Items.ContainsKey((int)CurrencyEnum.Revive_Potion) ? mapDO.DelayedRewards.Items[(int)CurrencyEnum.Revive_Potion] : 0;
 			
 			for (int i = 0; i < _domain.NexusKeyDefinitions.NexusKeyDefinitions.Count; ++i)
 			{

@@ -203,11 +203,11 @@ public class PVPEventRankHistorySmartElements : Elements
 			InitializeRewardElements(elements, currency.Quantity, CurrencyEnumHelper.GetIconFromInventoryId(currency.CurrencyType, true), tintColor);
 			// These images are the sources passed when EndClaimSequence releases the held currency
 			// animations. If no award has these types, the fields keep whatever they held before.
-			if (currency.CurrencyType == 1)
+			if (currency.CurrencyType == DataEnums.CURRENCY_TYPE_GEMS)
 			{
 				_gemRewardImage = elements.PVPEventRankReward_Image;
 			}
-			else if (currency.CurrencyType == 4)
+			else if (currency.CurrencyType == DataEnums.CURRENCY_TYPE_COINS)
 			{
 				_goldRewardImage = elements.PVPEventRankReward_Image;
 			}
