@@ -231,9 +231,8 @@ public class MainScreenGS : GameState
 		if (mShouldOnlyTriggerOnce)
 		{
 			mShouldOnlyTriggerOnce = false;
-			Debug.Log("SendRequiredTelemetryEvent EVT_IGE_GAME_START_CASH_DETAIL Gems("+ Domain.Player.CurrencyOnHand( 1) + ") Gold(" + Domain.Player.CurrencyOnHand( 4) + ")");
-			// Gems and coins are sent as score values. The log line above passes the literal ids 1
-			// and 4 rather than the named constants.
+			Debug.Log("SendRequiredTelemetryEvent EVT_IGE_GAME_START_CASH_DETAIL Gems("+ Domain.Player.CurrencyOnHand(DataEnums.CURRENCY_TYPE_GEMS) + ") Gold(" + Domain.Player.CurrencyOnHand(DataEnums.CURRENCY_TYPE_COINS) + ")");
+			// Gems and coins are sent as score values.
 			EASPProxy.SendRequiredTelemetryEvent(EASP.Tracking.EventType.EVT_IGE_GAME_START_CASH_DETAIL,
 				EventKeyType.EVT_KEYTYPE_SCORE, Domain.Player.CurrencyOnHand(DataEnums.CURRENCY_TYPE_GEMS).ToString(),
 				EventKeyType.EVT_KEYTYPE_SCORE, Domain.Player.CurrencyOnHand(DataEnums.CURRENCY_TYPE_COINS).ToString(),

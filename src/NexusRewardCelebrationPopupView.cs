@@ -780,10 +780,10 @@ public class NexusRewardCelebrationPopupView: PopupView
 
 			// Each tome is revealed as its own gear card, so an amount of 3 adds three identical
 			// reveals.
-			if (mapDO.DelayedRewards.Items.ContainsKey(29))
+			if (mapDO.DelayedRewards.Items.ContainsKey((int)CurrencyEnum.Tome))
 			{
 				GearDefinitionDO fakeTomeGearDefinition = GearUtil.GetFakeTomeGearDefintion();
-				int gearTomesRewarded = mapDO.DelayedRewards.Items[29];
+				int gearTomesRewarded = mapDO.DelayedRewards.Items[(int)CurrencyEnum.Tome];
 				for (int i = 0; i < gearTomesRewarded; i++)
 				{
 					_rewards.Rewards.Add(new RewardReveal(fakeTomeGearDefinition, true));

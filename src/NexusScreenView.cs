@@ -602,7 +602,7 @@ public class NexusScreenView : ScreenView, INodeInputHelperContext
 			_context.SetHasPendingProgressAnimation(false);
 		}
 		// 13 is passed to CurrencyOnHand as stated.
-		Elements.PotionLabel.label.text = string.Format("{0} / {1}", _domain.Player.CurrencyOnHand(13).ToString(), _domain.NexusMapEventCollection.PotionMaxCap.ToString());
+		Elements.PotionLabel.label.text = string.Format("{0} / {1}", _domain.Player.CurrencyOnHand((int)CurrencyEnum.Revive_Potion).ToString(), _domain.NexusMapEventCollection.PotionMaxCap.ToString());
 		_coroutineCreator.StartCoroutine(UpdateRemainingTimeHelper());
 		if (_finalNodeCompleted)
 		{
