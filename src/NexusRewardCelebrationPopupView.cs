@@ -698,11 +698,11 @@ public class NexusRewardCelebrationPopupView: PopupView
 		NexusMapDO mapDO = (NexusMapDO)GetTransitionInfoItem(NEXUS_MAPDO_KEY);
 		if (mapDO.DelayedRewards.Items.ContainsKey(DataEnums.CURRENCY_TYPE_COINS))
 		{
-			_synergyProxy.SendRequiredTelemetryEvent(40011, SynergyTrackingEventKey.Total_Coins, mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_COINS].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
+			_synergyProxy.SendRequiredTelemetryEvent((int)SynergyTrackingEventType.EVT_IGE_FREE_CREDITS_EARNED, SynergyTrackingEventKey.Total_Coins, mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_COINS].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
 		}
 		if (mapDO.DelayedRewards.Items.ContainsKey(DataEnums.CURRENCY_TYPE_GEMS))
 		{
-			_synergyProxy.SendRequiredTelemetryEvent(40012, SynergyTrackingEventKey.Total_Gems, mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_GEMS].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
+			_synergyProxy.SendRequiredTelemetryEvent((int)SynergyTrackingEventType.EVT_IGE_PAID_CREDITS_EARNED, SynergyTrackingEventKey.Total_Gems, mapDO.DelayedRewards.Items[DataEnums.CURRENCY_TYPE_GEMS].ToString(), SynergyTrackingEventKey.Placement, "Nexus_Event", SynergyTrackingEventKey.Transaction_Type, string.Empty);
 		}
 		foreach(UnitDO unit in mapDO.DelayedRewards.Units)
 		{
