@@ -359,7 +359,7 @@ namespace Rest
             requestObject.Put("pflag", "0"); // Not Supported "0"
             if (!string.IsNullOrEmpty(_uid)) {
                 // "uid" is left out of the body when no uid is known yet.
-                requestObject.Put("uid", ((object)_uid).ToString());    // Optional
+                requestObject.Put("uid", _uid);    // Optional
             }
             requestObject.Put("networkAccess", networkAccess);
             requestObject.Put("firmwareVer", fserver);
