@@ -161,10 +161,10 @@ public class RuneRevealPopupView : PopupView
 		{
 			// Keys, vouchers and potions all share index 1 of the borderless rarity icons as their
 			// hidden face, so it is loaded once if any of them is present.
-			string UNITY_RARITY_BORDERLESS_ICON_1 = RarityUtils.GetUnityRarityBorderlessIcons()[1];
-			if (resourcesToLoad.Contains(UNITY_RARITY_BORDERLESS_ICON_1) == false)
+			string commonBorderlessIcon = RarityUtils.GetUnityRarityBorderlessIcons()[1];
+			if (resourcesToLoad.Contains(commonBorderlessIcon) == false)
 			{
-				resourcesToLoad.Add(UNITY_RARITY_BORDERLESS_ICON_1);
+				resourcesToLoad.Add(commonBorderlessIcon);
 			}
 		}
 		
@@ -319,7 +319,7 @@ public class RuneRevealPopupView : PopupView
 			columnIndex++;
 		}
 		
-		string UNITY_RARITY_BORDERLESS_ICON_1 = RarityUtils.GetUnityRarityBorderlessIcons()[1];
+		string commonBorderlessIcon = RarityUtils.GetUnityRarityBorderlessIcons()[1];
 		for (int keyIndex = 0; keyIndex < _rewards.Keys.icons.Count; keyIndex++)
 		{
             GameObject gobj = _rewardRevealPool.GetElement();
@@ -329,7 +329,7 @@ public class RuneRevealPopupView : PopupView
 			_rewardRevealElements.Add(elements);
 			
 			elements.NexusRevealObjectContainer.setPosition(new Vector2((columnIndex % REVEAL_REWARDS_PER_LINE) * 0.25f,  (singleRow == true) ? 0.5f : ((columnIndex / REVEAL_REWARDS_PER_LINE) * (elements.NexusRevealObjectContainer.positionAndSize.height * 2))));
-			elements.CommonConfiguration(OnRewardRevealed, false, (Texture)_loadedObjects.GetFirst(UNITY_RARITY_BORDERLESS_ICON_1).Get(), (Texture)_loadedObjects.GetFirst(_rewards.Keys.icons[keyIndex]).Get(), RewardReveal.Fanfare.Normal, OnRewardRevealedAnimationComplete);
+			elements.CommonConfiguration(OnRewardRevealed, false, (Texture)_loadedObjects.GetFirst(commonBorderlessIcon).Get(), (Texture)_loadedObjects.GetFirst(_rewards.Keys.icons[keyIndex]).Get(), RewardReveal.Fanfare.Normal, OnRewardRevealedAnimationComplete);
 			elements.ConfigureForCurrency(_rewards.Keys.amounts[keyIndex], _rewards.Keys.iconTints[keyIndex], _rewards.Keys.amountTints[keyIndex]);
 
 			elements.NexusRevealObjectContainer.refreshRect();
@@ -348,7 +348,7 @@ public class RuneRevealPopupView : PopupView
 			_rewardRevealElements.Add(elements);
 			
 			elements.NexusRevealObjectContainer.setPosition(new Vector2((columnIndex % REVEAL_REWARDS_PER_LINE) * 0.25f,  (singleRow == true) ? 0.5f : ((columnIndex / REVEAL_REWARDS_PER_LINE) * (elements.NexusRevealObjectContainer.positionAndSize.height * 2))));
-			elements.CommonConfiguration(OnRewardRevealed, false, (Texture)_loadedObjects.GetFirst(UNITY_RARITY_BORDERLESS_ICON_1).Get(), (Texture)_loadedObjects.GetFirst(_rewards.Vouchers.icons[voucherIndex]).Get(), RewardReveal.Fanfare.Normal, OnRewardRevealedAnimationComplete);
+			elements.CommonConfiguration(OnRewardRevealed, false, (Texture)_loadedObjects.GetFirst(commonBorderlessIcon).Get(), (Texture)_loadedObjects.GetFirst(_rewards.Vouchers.icons[voucherIndex]).Get(), RewardReveal.Fanfare.Normal, OnRewardRevealedAnimationComplete);
 			elements.ConfigureForCurrency(_rewards.Vouchers.amounts[voucherIndex], _rewards.Vouchers.iconTints[voucherIndex], _rewards.Vouchers.amountTints[voucherIndex]);
 
 			elements.NexusRevealObjectContainer.refreshRect();
@@ -367,7 +367,7 @@ public class RuneRevealPopupView : PopupView
 		    _rewardRevealElements.Add(elements);
 		
 		    elements.NexusRevealObjectContainer.setPosition(new Vector2((columnIndex % REVEAL_REWARDS_PER_LINE) * 0.25f,  (singleRow == true) ? 0.5f : ((columnIndex / REVEAL_REWARDS_PER_LINE) * (elements.NexusRevealObjectContainer.positionAndSize.height * 2))));
-		    elements.CommonConfiguration(OnRewardRevealed, false, (Texture)_loadedObjects.GetFirst(UNITY_RARITY_BORDERLESS_ICON_1).Get(), (Texture)_loadedObjects.GetFirst(REVIVE_POTION_ICON).Get(), RewardReveal.Fanfare.Normal, OnRewardRevealedAnimationComplete);
+		    elements.CommonConfiguration(OnRewardRevealed, false, (Texture)_loadedObjects.GetFirst(commonBorderlessIcon).Get(), (Texture)_loadedObjects.GetFirst(REVIVE_POTION_ICON).Get(), RewardReveal.Fanfare.Normal, OnRewardRevealedAnimationComplete);
 		    elements.ConfigureForCurrency(_rewards.Revive_Potions.ToString(), Color.white, Color.white);
 
 		    elements.NexusRevealObjectContainer.refreshRect();
