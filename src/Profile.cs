@@ -65,7 +65,7 @@ public class Profile : ILoggable
         foreach (KeyValuePair<string, ProfilePoint> kvp in profiles)
         {
             var t = kvp.Value.totalTime.TotalSeconds;
-            int ct = (int) kvp.Value.totalCalls;
+            int ct = kvp.Value.totalCalls;
 
             // Tags that were started but never ended are left out of the output.
             if ( ct < 1 ) continue;
