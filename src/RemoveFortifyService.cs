@@ -36,7 +36,7 @@ public class RemoveFortifyService : Service
             unit.Health -= slotDO.CalculateCurrentBonusHealth();
             unit.Power -= slotDO.CalculateCurrentBonusPower();
             // The server took the gems of the child's rarity, as the unfortify message showed them.
-            _domain.Player.Wallet[PlayerCurrency.GEMS] -= Config.Instance.GetRemoveFortifyGemCostByRarity()[(int)slotDO.FindChildUnitDef().Rarity - 1];
+            _domain.Player.Wallet[PlayerCurrency.GEMS] -= Config.Instance.GetRemoveFortifyGemCostByRarity()[slotDO.FindChildUnitDef().Rarity - 1];
             slotDO.ChildUnitDefId = null;
         }
         _domain.Player.WalletChanged();

@@ -58,7 +58,7 @@ public class RewardReveal : IComparable<RewardReveal>, ILoggable
     /// <summary>
     /// This is null for a Normal reveal or a non-unit, so the caller shows no stat card.
     /// </summary>
-    public int? UnitStatCardDefinitionID { get { return ShowsUnitStatCardWhenRevealed ? UnitDef.Id : ((int?)null); } }
+    public int? UnitStatCardDefinitionID { get { return ShowsUnitStatCardWhenRevealed ? UnitDef.Id : null; } }
 
     bool ShowsRuneStatCardWhenRevealed { get { return IsRune && !RevealFanfare.Equals(Fanfare.Normal); } }
 

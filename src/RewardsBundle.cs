@@ -389,7 +389,7 @@ public class RewardsBundle
     /// </summary>
     public int GetCurrencyCount(int currencyKey)
     {
-        int key = (int)currencyKey;
+        int key = currencyKey;
         if (!Items.ContainsKey(key))
         {
             Items.Add(key, 0);

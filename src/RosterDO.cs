@@ -89,7 +89,7 @@ public class RosterDO : DomainObject
     public int GetNumberOfPromotions()
     {
         Dictionary<int, int> possiblePromotions = new Dictionary<int, int>();
-        foreach(UnitDO u in (_domain ?? Injector.Instance.Get<Domain>((string)null, (string)null)).Roster.Units)
+        foreach(UnitDO u in (_domain ?? Injector.Instance.Get<Domain>(null, null)).Roster.Units)
         {
 
             if(u.UnitDef.PromoteTo ==0 )
@@ -104,7 +104,7 @@ public class RosterDO : DomainObject
             // A unit qualifies only if another unit in its group has a nonzero PromoteTo; that
             // partner may be at max level.
             bool canPromote = false;
-            foreach(UnitDO u2 in (_domain ?? Injector.Instance.Get<Domain>((string)null, (string)null)).Roster.Units)
+            foreach(UnitDO u2 in (_domain ?? Injector.Instance.Get<Domain>(null, null)).Roster.Units)
             {
                 bool diffUnit = !ReferenceEquals(u, u2);
                 bool promotable = u2.UnitDef.PromoteTo != 0;

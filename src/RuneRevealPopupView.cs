@@ -182,7 +182,7 @@ public class RuneRevealPopupView : PopupView
 				null,
 				(ResourceError resError, List<object> payload) =>
 				{
-					((ILoggable)this).LogError("Could not load smart objects for RuneRevealPopupView!");
+					this.LogError("Could not load smart objects for RuneRevealPopupView!");
 					// A failed load leaves the popup unusable, so the player is sent back to the
 					// main screen instead.
 					Injector.Instance.Get<StateController>().EnterState<MainScreenState>();
@@ -232,7 +232,7 @@ public class RuneRevealPopupView : PopupView
 		
 		if (_domain.RuneDefinitions.FindRuneDefinition(id) == null)
 		{
-			((ILoggable)this).LogError("Attempted to show an invalid Rune ID on the Rune Reveal details panel: " + id);
+			this.LogError("Attempted to show an invalid Rune ID on the Rune Reveal details panel: " + id);
 			return false;
 		}
 		

@@ -84,7 +84,7 @@ public class SelectCountryPopupView : PopupView
 			null,
 			(ResourceError resError, List<object> payload) =>
 			{
-				((ILoggable)this).LogError("Could not load ally screen assets for pve map! Quit!");
+				this.LogError("Could not load ally screen assets for pve map! Quit!");
 				callback(this, false);
 			});
 	}

@@ -171,7 +171,7 @@ public class SmartObjectPool : MonoBehaviour, ILoggable
             this.LogError("No prefab for smart object " + _resourceName);
             return null;
         }
-        GameObject element = (GameObject)Instantiate(archetype);
+        GameObject element = Instantiate(archetype);
         element.name = archetype.name;
         return element;
     }
