@@ -68,7 +68,7 @@ public class PlayerLevelUpPopupView : PopupView
 		{
 			// Only the player-level-up bonus in currency type 4 shows in the gold row; if several
 			// match, the last one's quantity is shown.
-			if(reward.RewardReason == CurrencyRewardDO.RewardReasonCode.PLAYER_LEVEL_UP_BONUS && reward.CurrencyType == 4)
+			if(reward.RewardReason == CurrencyRewardDO.RewardReasonCode.PLAYER_LEVEL_UP_BONUS && reward.CurrencyType == (int)CurrencyEnum.Gold)
 			{
 				Elements.GoldRewardContainer.setEnabled(true);
 				
