@@ -1098,11 +1098,11 @@ public class PlayerDO : DomainObject
 				// Ids 14 and 15 take the server quantity as the new balance, while other ids add
 				// to it. For example, a balance of 40 and a quantity of 10 gives 10 for id 14 but
 				// 50 for any other id.
-				if (inventoryItem.Id == 14 || inventoryItem.Id == 15)
+				if (inventoryItem.Id == (int)CurrencyEnum.Energy || inventoryItem.Id == (int)CurrencyEnum.Stamina)
 				{
 					playerDO.Wallet[inventoryItem.Id] = inventoryItem.Quantity;
 				}
-				else if (inventoryItem.Id == 8)
+				else if (inventoryItem.Id == (int)CurrencyEnum.Xp)
 				{
 					// Id 8 goes to Xp instead of the wallet. Its wallet entry is still created at
 					// 0 above, and each Xp addition raises its own change.
