@@ -1137,23 +1137,23 @@ public class RunesScreenGS : GameState
 
 		switch (def.Rarity)
 		{
-			case 1:
+			case (int)RarityEnum.Common:
 			_view.Elements.RuneRarityLabel.setColor(RarityUtils.GetColor(RarityEnum.Common));
 			_view.Elements.CommonHeader.enabled = true;
 			break;
-			case 2:
+			case (int)RarityEnum.Uncommon:
 			_view.Elements.RuneRarityLabel.setColor(RarityUtils.GetColor(RarityEnum.Uncommon));
 			_view.Elements.UncommonHeader.enabled = true;
 			break;
-			case 3:
+			case (int)RarityEnum.Rare:
 			_view.Elements.RuneRarityLabel.setColor(RarityUtils.GetColor(RarityEnum.Rare));
 			_view.Elements.RareHeader.enabled = true;
 			break;
-			case 4:
+			case (int)RarityEnum.Epic:
 			_view.Elements.RuneRarityLabel.setColor(RarityUtils.GetColor(RarityEnum.Epic));
 			_view.Elements.EpicHeader.enabled = true;
 			break;
-			case 5:
+			case (int)RarityEnum.Legendary:
 			_view.Elements.RuneRarityLabel.setColor(RarityUtils.GetColor(RarityEnum.Legendary));
 			_view.Elements.LegendaryHeader.enabled = true;
 			break;
