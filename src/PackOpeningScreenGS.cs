@@ -577,7 +577,7 @@ public class PackOpeningScreenGS : GameState
    }
 
     //------------------------------------
-    private const int UnitPackItemType = 10;
+    private const int UnitPackItemType = (int)StoreItemType.CurrencyPack;
 
     private int contentsIndex;
 

@@ -14,7 +14,7 @@ public class PlayerLevelUpScreenGS : GameState
     /// <summary>
     /// Only a level-up bonus in this currency type fills the gold reward line.
     /// </summary>
-    private const int LevelUpGoldCurrencyType = 4;
+    private const int LevelUpGoldCurrencyType = (int)CurrencyEnum.Gold;
 
     private readonly View<PlayerLevelUpScreenElements> View = new View<PlayerLevelUpScreenElements>();
     private readonly Waiter LoadWaiter = new Waiter();
