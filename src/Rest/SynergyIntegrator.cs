@@ -13,7 +13,6 @@ namespace Rest
     {
         private SynergyIntegratorCallback _callback;
 
-        // DRAP-15816
         private static int _debugRequestIDCounter = 1;
         private int _debugRequestID;
 
