@@ -125,7 +125,7 @@ public class BuyEnergyPopupView : PopupView
 		{
 			// Converts seconds to DateTime ticks (10,000,000 per second) to format the value as
 			// HH:mm:ss. Example: 125 s shows 00:02:05. Values of 24 h or more wrap.
-			long seconds = ((long)Mathf.RoundToInt(_energyUpdater.SecondsUntilNextRefill()))*10000000;
+			long seconds = ((long)Mathf.RoundToInt(_energyUpdater.SecondsUntilNextRefill()))*TimeSpan.TicksPerSecond;
 			Elements.TimerLabel.label.text = new DateTime(seconds).ToString("HH:mm:ss");
 		}
 	}
