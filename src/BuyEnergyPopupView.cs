@@ -125,8 +125,8 @@ public class BuyEnergyPopupView : PopupView
 		{
 			// Converts seconds to DateTime ticks (10,000,000 per second) to format the value as
 			// HH:mm:ss. Example: 125 s shows 00:02:05. Values of 24 h or more wrap.
-			long seconds = ((long)Mathf.RoundToInt(_energyUpdater.SecondsUntilNextRefill()))*TimeSpan.TicksPerSecond;
-			Elements.TimerLabel.label.text = new DateTime(seconds).ToString("HH:mm:ss");
+			long ticks = ((long)Mathf.RoundToInt(_energyUpdater.SecondsUntilNextRefill()))*TimeSpan.TicksPerSecond;
+			Elements.TimerLabel.label.text = new DateTime(ticks).ToString("HH:mm:ss");
 		}
 	}
 
