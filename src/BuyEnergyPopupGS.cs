@@ -149,7 +149,7 @@ public class BuyEnergyPopupGS : GameState
         {
             // Seconds are rounded and turned into ticks so DateTime can format them, e.g. 3725 s
             // shows as 01:02:05. At 24 hours or more the HH field wraps back to 00.
-            var ticks = (long)Mathf.RoundToInt(EnergyUpdater.Instance.SecondsUntilNextRefill()) * (long)System.TimeSpan.TicksPerSecond;
+            var ticks = (long)Mathf.RoundToInt(EnergyUpdater.Instance.SecondsUntilNextRefill()) * System.TimeSpan.TicksPerSecond;
             _view.Elements.TimerLabel.label.text = new DateTime(ticks).ToString("HH:mm:ss");
         }
     }

@@ -144,7 +144,7 @@ public class BuyStaminaPopupGS : GameState
         {
             // Rounded seconds become ticks for HH:mm:ss, e.g. 90 s shows as 00:01:30. Durations of
             // a day or more wrap.
-            var ticks = (long)Mathf.RoundToInt(StaminaUpdater.Instance.SecondsUntilNextRefill()) * (long)System.TimeSpan.TicksPerSecond;
+            var ticks = (long)Mathf.RoundToInt(StaminaUpdater.Instance.SecondsUntilNextRefill()) * System.TimeSpan.TicksPerSecond;
             _view.Elements.TimerLabel.label.text = new DateTime(ticks).ToString("HH:mm:ss");
         }
     }
