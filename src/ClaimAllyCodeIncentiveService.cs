@@ -21,8 +21,8 @@ public class ClaimAllyCodeIncentiveService : Service
 		// Each awarded unit is added to the roster as a new unit object.
 		foreach (Unit unit in response.Award.Unit)
 		{
-            UnitDO uniter = UnitUtil.CreateUnitDO(unit);
-            (_domain ?? Injector.Instance.Get<Domain>(null, null)).Roster.AddUnit(uniter, true);
+            UnitDO unitDO = UnitUtil.CreateUnitDO(unit);
+            (_domain ?? Injector.Instance.Get<Domain>(null, null)).Roster.AddUnit(unitDO, true);
 		}
         
         // A null or empty gallery list is skipped; ids must parse as integers and exist among the
