@@ -499,10 +499,10 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 		{
 			// Mode change. The fade restarts from silence on the new source and full volume on the
 			// old one.
-			float num = 0f;
+			float playDelay = 0f;
 			musicFadeInValue = 0f;
 			musicFadeOutValue = 1f;
-			AudioClip audioClip = null;
+			AudioClip newClip = null;
 			bool loop = true;
 			CurrentMusicMode = DesiredMusicMode;
 			if(CurrentMusicMode == AudioPoolSystem.MusicMode.UI)
@@ -519,8 +519,8 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 					}
 				}
 				// The UI track starts after a 5 s delay counted down at the top of Update.
-				num = 5f;
-				audioClip = audioClip2;
+				playDelay = 5f;
+				newClip = audioClip2;
 				_prevUIAudioClip = audioClip2;
 				if(tavernAmbientClip != null)
 				{
@@ -534,13 +534,13 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 			}
 			else if(CurrentMusicMode == AudioPoolSystem.MusicMode.PreCombat)
 			{
-				audioClip = preCombatMusicClip;
+				newClip = preCombatMusicClip;
 			}
 			else if(CurrentMusicMode == AudioPoolSystem.MusicMode.PackOpening)
 			{
 				// Pack opening has no music clip. Only the ambient loop plays, and the warning
 				// below is logged.
-				audioClip = null;
+				newClip = null;
 				MusicAudioSource1.clip = null;
 				MusicAudioSource2.clip = null;
 				if(PackOpeningAmbientClip != null)
@@ -556,18 +556,18 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 			else if(CurrentMusicMode == AudioPoolSystem.MusicMode.Victory)
 			{
 				// Victory and defeat stingers play once instead of looping.
-				audioClip = combatVictoryClip;
+				newClip = combatVictoryClip;
 				loop = false;
 			}
 			else if(CurrentMusicMode == AudioPoolSystem.MusicMode.Defeat)
 			{
-				audioClip = combatDefeatClip;
+				newClip = combatDefeatClip;
 				loop = false;
 			}
 			else
 			{
 				AudioClip audioClip3 = combatMusicClips[global::UnityEngine.Random.Range(0, combatMusicClips.Length)];
-				audioClip = audioClip3;
+				newClip = audioClip3;
 			}
 			// The sources alternate so the new clip fades in on one while the old clip fades out
 			// on the other.
@@ -579,14 +579,14 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 			{
 				CurrentMusicSource = MusicAudioSource1;
 			}
-			if(audioClip != null)
+			if(newClip != null)
 			{
 				SetAmbientVolume(1f);
-				CurrentMusicSource.clip = audioClip;
+				CurrentMusicSource.clip = newClip;
 				CurrentMusicSource.loop = loop;
-				if(num > 0f)
+				if(playDelay > 0f)
 				{
-					_currentMusicPlayDelay = num;
+					_currentMusicPlayDelay = playDelay;
 				}
 				else
 				{
