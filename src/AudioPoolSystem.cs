@@ -507,12 +507,12 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 			CurrentMusicMode = DesiredMusicMode;
 			if(CurrentMusicMode == AudioPoolSystem.MusicMode.UI)
 			{
-				AudioClip audioClip2 = null;
+				AudioClip uiClip = null;
 				// Picks a UI track other than the previous one. A single-clip array breaks out so
 				// the loop cannot spin forever.
-				while(audioClip2 == null || audioClip2 == _prevUIAudioClip)
+				while(uiClip == null || uiClip == _prevUIAudioClip)
 				{
-					audioClip2 = UiMusicClips[global::UnityEngine.Random.Range(0, UiMusicClips.Length)];
+					uiClip = UiMusicClips[global::UnityEngine.Random.Range(0, UiMusicClips.Length)];
 					if(UiMusicClips.Length == 1)
 					{
 						break;
@@ -520,8 +520,8 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 				}
 				// The UI track starts after a 5 s delay counted down at the top of Update.
 				playDelay = 5f;
-				newClip = audioClip2;
-				_prevUIAudioClip = audioClip2;
+				newClip = uiClip;
+				_prevUIAudioClip = uiClip;
 				if(tavernAmbientClip != null)
 				{
 					AmbientAudioSource.clip = tavernAmbientClip;
