@@ -566,8 +566,7 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 			}
 			else
 			{
-				AudioClip audioClip3 = combatMusicClips[global::UnityEngine.Random.Range(0, combatMusicClips.Length)];
-				newClip = audioClip3;
+				newClip = combatMusicClips[global::UnityEngine.Random.Range(0, combatMusicClips.Length)];
 			}
 			// The sources alternate so the new clip fades in on one while the old clip fades out
 			// on the other.
