@@ -291,18 +291,18 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 			// happens in the background is reported on the first poll after focus returns.
 			if(_isFocused)
 			{
-				bool flag = CheckForOtherAudioSources();
-				if(wasPlayingOtherAudio && !flag && this.OtherAudioStopped != null)
+				bool isPlayingOtherAudio = CheckForOtherAudioSources();
+				if(wasPlayingOtherAudio && !isPlayingOtherAudio && this.OtherAudioStopped != null)
 				{
 					this.OtherAudioStopped.Invoke();
 				}
-				else if(!wasPlayingOtherAudio && flag && this.OtherAudioStarted != null)
+				else if(!wasPlayingOtherAudio && isPlayingOtherAudio && this.OtherAudioStarted != null)
 				{
 					this.OtherAudioStarted.Invoke();
 				}
 				// The remembered state is updated after the events fire, so each transition is
 				// reported once.
-				wasPlayingOtherAudio = flag;
+				wasPlayingOtherAudio = isPlayingOtherAudio;
 			}
 		}
 	}
@@ -321,12 +321,12 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 	/// </summary>
 	private bool CheckForOtherAudioSources()
 	{
-		bool flag = OtherAudioIsPlaying();
+		bool isPlayingOtherAudio = OtherAudioIsPlaying();
 		if(_isFocused)
 		{
-			AudioListener.volume = flag ? 0f : 1f;
+			AudioListener.volume = isPlayingOtherAudio ? 0f : 1f;
 		}
-		return flag;
+		return isPlayingOtherAudio;
 	}
 
 	private bool NeedsToPollForOtherAudio()
@@ -752,14 +752,14 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 		isLoadingPrefs = true;
 		if(Injector.Instance.Get<LocalPrefs>(null, null).HasSharedKey(MUSIC_MUTE_KEY))
 		{
-			int sharedInt = Injector.Instance.Get<LocalPrefs>(null, null).GetSharedInt(MUSIC_MUTE_KEY, 0);
+			int musicMuteValue = Injector.Instance.Get<LocalPrefs>(null, null).GetSharedInt(MUSIC_MUTE_KEY, 0);
 			// Only the value 1 counts as muted.
-			SetMusicMute(sharedInt == 1);
+			SetMusicMute(musicMuteValue == 1);
 		}
 		if(Injector.Instance.Get<LocalPrefs>(null, null).HasSharedKey(SFX_MUTE_KEY))
 		{
-			int sharedInt2 = Injector.Instance.Get<LocalPrefs>(null, null).GetSharedInt(SFX_MUTE_KEY, 0);
-			SetSFXMute(sharedInt2 == 1);
+			int sfxMuteValue = Injector.Instance.Get<LocalPrefs>(null, null).GetSharedInt(SFX_MUTE_KEY, 0);
+			SetSFXMute(sfxMuteValue == 1);
 		}
 		isLoadingPrefs = false;
 	}
@@ -1071,18 +1071,18 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 	{
 		if(sounds.Length > 0)
 		{
-			int num = UnityEngine.Random.Range(0, sounds.Length);
-			if(num == lastIndex)
+			int index = UnityEngine.Random.Range(0, sounds.Length);
+			if(index == lastIndex)
 			{
-				num++;
-				if(num >= sounds.Length)
+				index++;
+				if(index >= sounds.Length)
 				{
-					num = 0;
+					index = 0;
 				}
 			}
-			AudioClip clip = sounds[num];
+			AudioClip clip = sounds[index];
 			PlaySoundEffect(clip, true, 1f, false, false, false);
-			return num;
+			return index;
 		}
 		return -1;
 	}
@@ -1110,14 +1110,14 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 	/// </summary>
 	public void PlayUILevelUp(int rarity)
 	{
-		int num = rarity - 1;
-		if(num < 0 || num >= levelUpClips.Length)
+		int clipIndex = rarity - 1;
+		if(clipIndex < 0 || clipIndex >= levelUpClips.Length)
 		{
 			this.LogError("PlayUILevelUp: Invalid rarity value " + rarity);
 		}
 		else
 		{
-			PlaySoundEffect(levelUpClips[num], true, 1f, true, false, false);
+			PlaySoundEffect(levelUpClips[clipIndex], true, 1f, true, false, false);
 		}
 	}
 
@@ -1153,33 +1153,33 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 		{
 			return;
 		}
-		int num;
+		int i;
 		// Without allowDuplicate, a clip already playing on any pooled source is not started
 		// again.
 		if(!allowDuplicate)
 		{
-			num = 0;
-			while(num < fXPoolSize)
+			i = 0;
+			while(i < fXPoolSize)
 			{
-				if(sFXAudioSourcePool[num].isPlaying && sFXAudioSourcePool[num].clip == clip)
+				if(sFXAudioSourcePool[i].isPlaying && sFXAudioSourcePool[i].clip == clip)
 				{
 					return;
 				}
-				num++;
+				i++;
 			}
 		}
-		num = 0;
-		while(num < fXPoolSize)
+		i = 0;
+		while(i < fXPoolSize)
 		{
-			if(!sFXAudioSourcePool[num].isPlaying)
+			if(!sFXAudioSourcePool[i].isPlaying)
 			{
-				sFXAudioSourcePool[num].clip = clip;
-				sFXAudioSourcePool[num].volume = volume;
-				sFXAudioSourcePool[num].loop = loop;
+				sFXAudioSourcePool[i].clip = clip;
+				sFXAudioSourcePool[i].volume = volume;
+				sFXAudioSourcePool[i].loop = loop;
 				// With respectTimeScale the pitch follows Time.timeScale, so at a time scale of 2
 				// the clip plays at double speed and pitch.
-				sFXAudioSourcePool[num].pitch = ((!respectTimeScale) ? 1f : Time.timeScale);
-				sFXAudioSourcePool[num].Play();
+				sFXAudioSourcePool[i].pitch = ((!respectTimeScale) ? 1f : Time.timeScale);
+				sFXAudioSourcePool[i].Play();
 				if(fadeMusic)
 				{
 					// Ducks the music for this clip's length, through the ducking branch in
@@ -1188,7 +1188,7 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 				}
 				return;
 			}
-			num++;
+			i++;
 		}
 		this.LogWarning("MusicManager failed to find available SFX pool entry to play clip " + clip.name);
 	}
