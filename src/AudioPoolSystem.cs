@@ -230,7 +230,7 @@ public class AudioPoolSystem : MonoBehaviour, ILifecycleAware, ILoggable
 
 	public float musicFadeScale = 1f;
 
-	private AudioSource[] sFXAudioSourcePool = new AudioSource[20];
+	private AudioSource[] sFXAudioSourcePool = new AudioSource[fXPoolSize];
 
 	private Dictionary<string, AudioClip> UnitAudioPoolClipsDictionary = new Dictionary<string, AudioClip>();
 
