@@ -352,7 +352,7 @@ public class AllyScreenGS : GameState
 			switch (ally.AllyStatus)
 			{
 			case AllyStatus.ALLIED:
-				AllyListSmartElements e = SmartObjectUtil.PushListItemSilent<AllyListSmartElements>(_view.Elements.MainListBox, _allyListSmartItemPrefab) as AllyListSmartElements;
+				AllyListSmartElements e = SmartObjectUtil.PushListItemSilent<AllyListSmartElements>(_view.Elements.MainListBox, _allyListSmartItemPrefab);
 				e.NameLabel.label.text = ally.AllyName;
 				e.BattleButton.clickUpCallback = OnBattleButtonClicked;
 				e.BattleButton.userData = ally.AllyId;
@@ -368,7 +368,7 @@ public class AllyScreenGS : GameState
 				allyNumber ++;
 				break;
 			case AllyStatus.REQUEST_RECEIVED:
-				AllyRequestListSmartElements ee = SmartObjectUtil.PushListItemSilent<AllyRequestListSmartElements>(_view.Elements.AllyRequestList, _allyRequestSmartPrefab) as AllyRequestListSmartElements;
+				AllyRequestListSmartElements ee = SmartObjectUtil.PushListItemSilent<AllyRequestListSmartElements>(_view.Elements.AllyRequestList, _allyRequestSmartPrefab);
 				ee.DescriptionLabel.label.text = ally.AllyName;
 				if(isListFull)
 				{
@@ -386,7 +386,7 @@ public class AllyScreenGS : GameState
 			}
 		}
 		foreach (AllyDO pendingAlly in _pendingList) {
-			AllyListSmartElements e = SmartObjectUtil.PushListItemSilent<AllyListSmartElements>(_view.Elements.MainListBox, _allyListSmartItemPrefab) as AllyListSmartElements;
+			AllyListSmartElements e = SmartObjectUtil.PushListItemSilent<AllyListSmartElements>(_view.Elements.MainListBox, _allyListSmartItemPrefab);
 			e.NameLabel.label.text = pendingAlly.AllyName;
 			e.BattleButton.enabled = false;
 			e.RemoveButton.clickUpCallback = OnRemoveAllyRequest;
