@@ -736,11 +736,11 @@ public class BattleMapGS : GameState
 		}
 	}
 
-	private void GetPVEStatusReturnedFailed(string obj)
+	private void GetPVEStatusReturnedFailed(string error)
 	{
 		ClickCatcher.Instance.ClearWaitMessage();
 
-		Debug.LogError("Get PVE Status FAILED! " + obj);
+		Debug.LogError("Get PVE Status FAILED! " + error);
 		MessageManager.Instance.ShowServiceFailedMessageAndReturnHome();
 	}
 
