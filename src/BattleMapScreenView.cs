@@ -287,7 +287,7 @@ public class BattleMapScreenView : ScreenView, INodeInputHelperContext
 		bool isThisAnAutomaticNodeScroll = _domain.PVEStatus.CurrentMap.CurrentNodeStep == 1 && _domain.PVEStatus.CurrentMap.CurrentNode.Wins == 0;
 		if (isThisAnAutomaticNodeScroll)
 		{
-			if (!_ftueManager.Suspended && _ftueManager.FtueState != 0 && _context.GetHasPendingGuideDialog()) {
+			if (!_ftueManager.Suspended && _ftueManager.FtueState != FTUEManager.FTUEState.Off && _context.GetHasPendingGuideDialog()) {
 				_showPveAboutOnReveal = true;
                 _context.SetHasPendingGuideDialog(false);
 			}

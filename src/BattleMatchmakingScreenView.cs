@@ -2423,7 +2423,7 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 			{
 				reward = opponent.CurrencyRewards[x];
 				
-				if (reward.CurrencyType == 4)
+				if (reward.CurrencyType == (int)CurrencyEnum.Gold)
 				{
 					rewardCount += reward.Quantity;
 				}
@@ -2446,11 +2446,11 @@ public class BattleMatchmakingScreenView : ScreenView, IItemEquipPopupParentCont
 			{
 				reward = opponent.CurrencyRewards[x];
 				
-				if (reward.CurrencyType == 4)
+				if (reward.CurrencyType == (int)CurrencyEnum.Gold)
 				{
 					currencyRewardCount += reward.Quantity;
 				}
-				if (reward.CurrencyType == 8)
+				if (reward.CurrencyType == (int)CurrencyEnum.Xp)
 				{
 					experienceRewardCount += reward.Quantity;
 				}

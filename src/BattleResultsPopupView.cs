@@ -280,7 +280,7 @@ public class BattleResultsPopupView : PopupView
 			_battleTransitionInfo.BattleScreen._battleSystem.UpdatedMissonsIds = null;
 		}
 
-		if( _currentMode != 0 )
+		if( _currentMode != BattleMode.NONE )
 		{
 			List<string> rewardSmarts = new List<string>();
 			// One reward slot is counted per distinct currency type across all four reward lists,
@@ -1410,7 +1410,7 @@ public class BattleResultsPopupView : PopupView
 		AudioPoolSystem.Instance.PlayUIButtonClick();
 
 		// A mode of 0 means the transition info carried no battle mode.
-		if( _currentMode == 0 )
+		if( _currentMode == BattleMode.NONE )
 		{
 			this.LogError( "Battle results missing battle mode in transition data." );
 			return;
