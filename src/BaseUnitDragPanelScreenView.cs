@@ -693,7 +693,7 @@ public abstract class BaseUnitDragPanelScreenView : ScreenView, ILoggable, IDrag
 		{
 			ResourceHandle handle = unitPrefabs[uuid];
 
-			//Releasing this makes it so your unit does not render as of BF-2641.
+			//Releasing this makes it so your unit does not render.
 			handle.Release();
 			unitPrefabs.Remove(uuid);
 		}
@@ -1147,7 +1147,7 @@ public abstract class BaseUnitDragPanelScreenView : ScreenView, ILoggable, IDrag
 				}
 			}
 
-			//BF-2721 If FTUE doesn't find an appropriate unit, just return
+			//If FTUE doesn't find an appropriate unit, just return
 			return result;
 		}
 
