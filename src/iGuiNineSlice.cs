@@ -41,15 +41,15 @@ public class iGuiNineSlice : iGUICustomElement
     private void RefreshPoints()
     {
         // Clamp needed offset values to the max allowable inside the element (so they can't be farther than the dimensions of the rect)
-        float verticalBorderTopit = Mathf.Max(0, Mathf.Min((int)rect.height, Border.top));
-        float bottomBottomit = Mathf.Max(0, Mathf.Min((int)rect.height, Border.bottom));
-        float bottomLeftit = Mathf.Max(0, Mathf.Min((int)rect.width, Border.left));
-        float bottomRightit = Mathf.Max(0, Mathf.Min((int)rect.width, Border.right));
+        float clampedTop = Mathf.Max(0, Mathf.Min((int)rect.height, Border.top));
+        float clampedBottom = Mathf.Max(0, Mathf.Min((int)rect.height, Border.bottom));
+        float clampedLeft = Mathf.Max(0, Mathf.Min((int)rect.width, Border.left));
+        float clampedRight = Mathf.Max(0, Mathf.Min((int)rect.width, Border.right));
 
-        float verticalBorderTop = verticalBorderTopit;
-        float bottomBottom = bottomBottomit;
-        float bottomLeft = bottomLeftit;
-        float bottomRight = bottomRightit;
+        float borderTop = clampedTop;
+        float borderBottom = clampedBottom;
+        float borderLeft = clampedLeft;
+        float borderRight = clampedRight;
 
         bool horizontal = HorizontalEdgePercentage > 0;
         bool vertical = VerticalEdgePercentage > 0;
@@ -64,16 +64,16 @@ public class iGuiNineSlice : iGUICustomElement
         // The contents stretch with the box, then
         if (horizontal)
         {
-            bottomLeft = rect.width * HorizontalEdgePercentage;
-            bottomRight = rect.width * HorizontalEdgePercentage;
+            borderLeft = rect.width * HorizontalEdgePercentage;
+            borderRight = rect.width * HorizontalEdgePercentage;
 
             // do specify a uniform vertical border size, but only if the vertical isn't directly specified too
             if (!vertical)
             {
                 // Simplifies to rect.width * HorizontalEdgePercentage, so the top and bottom
                 // borders match the side borders in pixels.
-                verticalBorderTop = rect.height * HorizontalEdgePercentage * (rect.width / rect.height);
-                bottomBottom = rect.height * HorizontalEdgePercentage * (rect.width / rect.height);
+                borderTop = rect.height * HorizontalEdgePercentage * (rect.width / rect.height);
+                borderBottom = rect.height * HorizontalEdgePercentage * (rect.width / rect.height);
             }
         }
 
@@ -85,16 +85,16 @@ public class iGuiNineSlice : iGUICustomElement
         // of vertical space of the element's geometric real estate
         if (vertical)
         {
-            verticalBorderTop = rect.height * VerticalEdgePercentage;
-            bottomBottom = rect.height * VerticalEdgePercentage;
+            borderTop = rect.height * VerticalEdgePercentage;
+            borderBottom = rect.height * VerticalEdgePercentage;
 
             // do specify a uniform horizontal border size, but only if the horizontal isn't directly specified too
             if (!horizontal)
             {
                 // Simplifies to rect.height * VerticalEdgePercentage, matching the top and bottom
                 // borders in pixels.
-                bottomLeft = rect.width * VerticalEdgePercentage * (rect.height / rect.width);
-                bottomRight = rect.width * VerticalEdgePercentage * (rect.height / rect.width);
+                borderLeft = rect.width * VerticalEdgePercentage * (rect.height / rect.width);
+                borderRight = rect.width * VerticalEdgePercentage * (rect.height / rect.width);
             }
         }
 
@@ -102,35 +102,35 @@ public class iGuiNineSlice : iGUICustomElement
         // You could use these to fine tune the vertical and horizontal sub-boundaries in the event that you don't want the border sizes to be the same
         // Use Vert for the amount of space at the top and bottom of an element (or sub-element) and Horiz for the space on
         // the left and right. Proceed by setting whichever one's size you want to be independent of the full border size
-        verticalBorderTop = (TopEdgePercentage > 0) ? rect.height * TopEdgePercentage : verticalBorderTop;
-        bottomBottom = (BottomEdgePercentage > 0) ? rect.height * BottomEdgePercentage : bottomBottom;
+        borderTop = (TopEdgePercentage > 0) ? rect.height * TopEdgePercentage : borderTop;
+        borderBottom = (BottomEdgePercentage > 0) ? rect.height * BottomEdgePercentage : borderBottom;
 
-        bottomLeft = (LeftEdgePercentage > 0) ? rect.width * LeftEdgePercentage : bottomLeft;
-        bottomRight = (RightEdgePercentage > 0) ? rect.width * RightEdgePercentage : bottomRight;
+        borderLeft = (LeftEdgePercentage > 0) ? rect.width * LeftEdgePercentage : borderLeft;
+        borderRight = (RightEdgePercentage > 0) ? rect.width * RightEdgePercentage : borderRight;
 
         float textureWidthInv = 1.0f / Image.width;
         float textureHeightInv = 1.0f / Image.height;
 
         xPositions[0] = rect.x;
-        xPositions[1] = rect.x + bottomLeft;
-        xPositions[2] = rect.xMax - bottomRight;
+        xPositions[1] = rect.x + borderLeft;
+        xPositions[2] = rect.xMax - borderRight;
         xPositions[3] = rect.xMax;
 
         yPositions[0] = rect.y;
-        yPositions[1] = rect.y + verticalBorderTop;
-        yPositions[2] = rect.yMax - bottomBottom;
+        yPositions[1] = rect.y + borderTop;
+        yPositions[2] = rect.yMax - borderBottom;
         yPositions[3] = rect.yMax;
 
         xCoordinates[0] = 0.0f;
-        xCoordinates[1] = bottomLeftit * textureWidthInv;
-        xCoordinates[2] = 1.0f - (bottomRightit * textureWidthInv);
+        xCoordinates[1] = clampedLeft * textureWidthInv;
+        xCoordinates[2] = 1.0f - (clampedRight * textureWidthInv);
         xCoordinates[3] = 1.0f;
 
         // Texture v runs bottom to top, so index 0 is the top edge at 1.0. DrawSlice flips yMin
         // and yMax to match.
         yCoordinates[0] = 1.0f;
-        yCoordinates[1] = 1.0f - (verticalBorderTopit * textureHeightInv);
-        yCoordinates[2] = bottomBottomit * textureHeightInv;
+        yCoordinates[1] = 1.0f - (clampedTop * textureHeightInv);
+        yCoordinates[2] = clampedBottom * textureHeightInv;
         yCoordinates[3] = 0.0f;
     }
 
