@@ -38,7 +38,7 @@ public class TransactionCompletePopupView : PopupView
   /// </summary>
   public void InitPopup(List<InterstitialMessageDO> messageList)
   {
-    LogExtensions.Log((ILoggable) this, (object) "TransactionCompletePopupView.InitPopup called", (UnityEngine.Object) null);
+    LogExtensions.Log(this, "TransactionCompletePopupView.InitPopup called", null);
     this._messageList = messageList;
     this._messageListEnumerator = this._messageList.GetEnumerator();
     this._messageListEnumerator.MoveNext();
@@ -105,13 +105,13 @@ public class TransactionCompletePopupView : PopupView
         this.Elements.PackContainer.enabled = false;
         // The icon loads asynchronously; if it fails, the game leaves for the main screen instead
         // of showing a blank reward.
-        this._resourceCache.GetResource(CurrencyEnumHelper.GetIconFromEnum((CurrencyEnum) itemType), (Action<ResourceHandle, List<object>>) ((handle, extraPayload) => this.Elements.CurrencyIconImage.image = (Texture2D) handle.Get()), (Action<ResourceHandle, float>) null, (Action<ResourceError, List<object>>) ((error, extraPayload) =>
+        this._resourceCache.GetResource(CurrencyEnumHelper.GetIconFromEnum((CurrencyEnum) itemType), (handle, extraPayload) => this.Elements.CurrencyIconImage.image = (Texture2D) handle.Get(), null, (error, extraPayload) =>
         {
-          LogExtensions.LogError((ILoggable) this, (object) ("Couldn't get transaction complete reward texture " + (object) error), (UnityEngine.Object) null);
-          this._stateController.EnterState<MainScreenState>((Hashtable) null, BusyOverlay.BusyOverlayMode.darkenedScreen, 0.0f, "CLICKCATCHER_WAIT");
-        }), (List<object>) null, true);
+          LogExtensions.LogError(this, "Couldn't get transaction complete reward texture " + error, null);
+          this._stateController.EnterState<MainScreenState>(null, BusyOverlay.BusyOverlayMode.darkenedScreen, 0.0f, "CLICKCATCHER_WAIT");
+        }, null, true);
         // Shows the amount with a plus sign, e.g. quantity 500 gives "+500".
-        this.Elements.CurrencyLabel.label.text = string.Format("+{0}", (object) quanitity);
+        this.Elements.CurrencyLabel.label.text = string.Format("+{0}", quanitity);
         this.Elements.MessageLabel.label.text = this._localizationManager.Localize(this.ASYNC_PACK_PURCHASE_COMPLETE_ID);
       }
       else if (itemType == 10)
@@ -201,7 +201,7 @@ public class TransactionCompletePopupView : PopupView
   private void OnClaimRpcCallSucceeded()
   {
     AudioPoolSystem.Instance.PlayStaminaRefreshSound();
-    LogExtensions.Log((ILoggable) this, (object) "TransactionCompletePopupView ClaimDelayedPurchase OnSucceeded", (UnityEngine.Object) null);
+    LogExtensions.Log(this, "TransactionCompletePopupView ClaimDelayedPurchase OnSucceeded", null);
     // The message is removed from the domain list before the lookup, but the enumerator still
     // holds it as Current, so the lookup below still works.
     this._domain.InterstitialMessages.InterstitialMessages.Remove(this._messageListEnumerator.Current);
@@ -210,15 +210,15 @@ public class TransactionCompletePopupView : PopupView
     this.GetItemQuantityAndTypeFromMessage(this._messageListEnumerator.Current, out num, out type);
     if (WebPlayerSettings.IsWebPlayerMode)
     {
-      NanigansTelemetry instance = Injector.Instance.Get<NanigansTelemetry>((string) null, (string) null);
-      instance.PostPurchaseEvent(this._currentItemId, (string) null);
+      NanigansTelemetry instance = Injector.Instance.Get<NanigansTelemetry>(null, null);
+      instance.PostPurchaseEvent(this._currentItemId, null);
     }
     // A pack with contents hands off to the pack opening screen and closes this popup, so any
     // remaining messages are not shown here.
     if (type == 10 && this._domain.PackContents.Units.Count > 0)
     {
-      this._domain.PackOpenTransitionInfo.TransitionInfo.Add((object) "PackOpeningScreenView.ReturnToMainCampScreen", (object) true);
-      this._stateController.EnterState<PackOpeningScreenState>((Hashtable) null, BusyOverlay.BusyOverlayMode.rotatingTips, 0.0f, "CLICKCATCHER_WAIT");
+      this._domain.PackOpenTransitionInfo.TransitionInfo.Add("PackOpeningScreenView.ReturnToMainCampScreen", true);
+      this._stateController.EnterState<PackOpeningScreenState>(null, BusyOverlay.BusyOverlayMode.rotatingTips, 0.0f, "CLICKCATCHER_WAIT");
       this.OnClose();
       // Counts this purchase per item id, starting at 1 the first time.
       if (this._domain.Player.Purchases.ContainsKey(this._currentItemId))
@@ -237,7 +237,7 @@ public class TransactionCompletePopupView : PopupView
 
   private void OnClaimRpcCallFailed(string s)
   {
-    LogExtensions.Log((ILoggable) this, (object) ("TransactionCompletePopupView ClaimDelayedPurchase OnFailed: " + s), (UnityEngine.Object) null);
+    LogExtensions.Log(this, "TransactionCompletePopupView ClaimDelayedPurchase OnFailed: " + s, null);
     // An empty id means the message matched no store item; it is dropped from the domain so it is
     // not offered again, while messages with a known item stay for another try.
     if (string.IsNullOrEmpty(this._currentItemId))
