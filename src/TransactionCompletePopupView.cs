@@ -56,13 +56,13 @@ public class TransactionCompletePopupView : PopupView
     this._currentItemId = string.Empty;
     // The message key embeds the item id after the completion prefix; stripping that prefix leaves
     // the id compared against store items.
-    string b = msg.MessageKey.Replace(ASYNC_PAYMENT_COMPLETE_KEY, string.Empty);
+    string itemId = msg.MessageKey.Replace(ASYNC_PAYMENT_COMPLETE_KEY, string.Empty);
     using (Dictionary<string, StoreItemDO>.Enumerator enumerator = this._domain.Store.StoreItems.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         KeyValuePair<string, StoreItemDO> current = enumerator.Current;
-        if (current.Value.Id == b)
+        if (current.Value.Id == itemId)
         {
           quantity = current.Value.Quantity;
           type = current.Value.ItemType;
@@ -75,19 +75,19 @@ public class TransactionCompletePopupView : PopupView
 
   private void InitCurrentPurchaseInfo()
   {
-    int quanitity;
+    int quantity;
     int itemType;
-    this.GetItemQuantityAndTypeFromMessage(this._messageListEnumerator.Current, out quanitity, out itemType);
-    this.InitControls(itemType, quanitity);
+    this.GetItemQuantityAndTypeFromMessage(this._messageListEnumerator.Current, out quantity, out itemType);
+    this.InitControls(itemType, quantity);
   }
 
   /// <summary>
   /// Quantity -1 selects the failure layout; types 1 and 4 show a currency amount, type 10 shows a
   /// pack, and any other type leaves both containers as they were.
   /// </summary>
-  private void InitControls(int itemType, int quanitity = 0)
+  private void InitControls(int itemType, int quantity = 0)
   {
-    if (quanitity == QUANTITY_IS_ABSENT)
+    if (quantity == QUANTITY_IS_ABSENT)
     {
       this.Elements.CurrencyContainer.enabled = false;
       this.Elements.PackContainer.enabled = false;
@@ -111,7 +111,7 @@ public class TransactionCompletePopupView : PopupView
           this._stateController.EnterState<MainScreenState>(null, BusyOverlay.BusyOverlayMode.darkenedScreen, 0.0f, "CLICKCATCHER_WAIT");
         }, null, true);
         // Shows the amount with a plus sign, e.g. quantity 500 gives "+500".
-        this.Elements.CurrencyLabel.label.text = string.Format("+{0}", quanitity);
+        this.Elements.CurrencyLabel.label.text = string.Format("+{0}", quantity);
         this.Elements.MessageLabel.label.text = this._localizationManager.Localize(this.ASYNC_PACK_PURCHASE_COMPLETE_ID);
       }
       else if (itemType == 10)
@@ -205,9 +205,9 @@ public class TransactionCompletePopupView : PopupView
     // The message is removed from the domain list before the lookup, but the enumerator still
     // holds it as Current, so the lookup below still works.
     this._domain.InterstitialMessages.InterstitialMessages.Remove(this._messageListEnumerator.Current);
-    int num;
+    int quantity;
     int type = 0;
-    this.GetItemQuantityAndTypeFromMessage(this._messageListEnumerator.Current, out num, out type);
+    this.GetItemQuantityAndTypeFromMessage(this._messageListEnumerator.Current, out quantity, out type);
     if (WebPlayerSettings.IsWebPlayerMode)
     {
       NanigansTelemetry instance = Injector.Instance.Get<NanigansTelemetry>(null, null);
