@@ -114,7 +114,7 @@ public class TransactionCompletePopupView : PopupView
         this.Elements.CurrencyLabel.label.text = string.Format("+{0}", quantity);
         this.Elements.MessageLabel.label.text = this._localizationManager.Localize(this.ASYNC_PACK_PURCHASE_COMPLETE_ID);
       }
-      else if (itemType == 10)
+      else if (itemType == (int)StoreItemType.CurrencyPack)
       {
         this.Elements.CurrencyContainer.enabled = false;
         this.Elements.PackContainer.enabled = true;
@@ -215,7 +215,7 @@ public class TransactionCompletePopupView : PopupView
     }
     // A pack with contents hands off to the pack opening screen and closes this popup, so any
     // remaining messages are not shown here.
-    if (type == 10 && this._domain.PackContents.Units.Count > 0)
+    if (type == (int)StoreItemType.CurrencyPack && this._domain.PackContents.Units.Count > 0)
     {
       this._domain.PackOpenTransitionInfo.TransitionInfo.Add("PackOpeningScreenView.ReturnToMainCampScreen", true);
       this._stateController.EnterState<PackOpeningScreenState>(null, BusyOverlay.BusyOverlayMode.rotatingTips, 0.0f, "CLICKCATCHER_WAIT");
