@@ -927,8 +927,8 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
 
     private void InitializeXpBarValues(UnitDragObject unit) {
         oldXP = unit.Domain.TrainingXp;
-        targetXpStart = (int)unit.Domain.TrainingXpStart;
-        targetXpEnd = (int)unit.Domain.TrainingXpEnd;
+        targetXpStart = unit.Domain.TrainingXpStart;
+        targetXpEnd = unit.Domain.TrainingXpEnd;
         currentXpLevel = unit.Domain.TrainingLevel;
         view.Elements.TrainingScreen_oldXpBar.min = view.Elements.TrainingScreen_newXpBar.min = targetXpStart;
         view.Elements.TrainingScreen_oldXpBar.max = view.Elements.TrainingScreen_newXpBar.max = targetXpEnd;
@@ -939,8 +939,8 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
 
     private void InitializePreviewBarValues(UnitDragObject unit) {
         previewXpBase = unit.Domain.TrainingXp;
-        previewXpStart = (int)unit.Domain.TrainingXpStart;
-        previewXpEnd = (int)unit.Domain.TrainingXpEnd;
+        previewXpStart = unit.Domain.TrainingXpStart;
+        previewXpEnd = unit.Domain.TrainingXpEnd;
         previewXpGainAmount = 0;
         view.Elements.TrainingScreen_previewOldXpBar.min = view.Elements.TrainingScreen_previewNewXpBar.min = previewXpStart;
         view.Elements.TrainingScreen_previewOldXpBar.max = view.Elements.TrainingScreen_previewNewXpBar.max = previewXpEnd;
@@ -1035,7 +1035,7 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
         // Reads the unit after training from the roster, not from targetUnit. The level comparison
         // below depends on targetUnit still holding the pre-training level.
         UnitDO updatedUnit = Domain.Roster.GetUnitByUuid(targetUnit.Domain.UUID);        
-        newXP = (int)updatedUnit.TrainingXp;
+        newXP = updatedUnit.TrainingXp;
         targetXpLevel = updatedUnit.TrainingLevel;
         
         Hashtable hash = new Hashtable();
@@ -1044,22 +1044,22 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
         // popup just shows the current unit.
         if(prepForAnimation) {
             hash.Add("XP_ANIMATION_DATA", new UnitDetailsPopupGS.XpAnimationData {
-                xp = (int)previousUnitDo.Xp,
-                xpStart = (int)previousUnitDo.XpStart,
-                xpEnd = (int)previousUnitDo.XpEnd,
-                level = (int)previousUnitDo.Level,
-                power = (int)previousUnitDo.Power,
-                health = (int)previousUnitDo.Health
+                xp = previousUnitDo.Xp,
+                xpStart = previousUnitDo.XpStart,
+                xpEnd = previousUnitDo.XpEnd,
+                level = previousUnitDo.Level,
+                power = previousUnitDo.Power,
+                health = previousUnitDo.Health
             });
             // On a level-up, the first ease only fills the old level's bar to its end. The start
             // and end of the new level are stored, so that OnUpdate can reset the bar and step one
             // level at a time.
             if(targetXpLevel > targetUnit.Domain.TrainingLevel) {
                 xpEasing = new Easing(2, oldXP, targetXpEnd);
-                targetXpStart = (int)updatedUnit.TrainingXpStart;
-                targetXpEnd = (int)updatedUnit.TrainingXpEnd;
+                targetXpStart = updatedUnit.TrainingXpStart;
+                targetXpEnd = updatedUnit.TrainingXpEnd;
             } else {
-                xpEasing = new Easing(2, oldXP, (int)updatedUnit.TrainingXp);
+                xpEasing = new Easing(2, oldXP, updatedUnit.TrainingXp);
             }
         }
         _unitDetailsPopup = PopupManager.Instance.Show<UnitDetailsPopupGS>(hash) as UnitDetailsPopupGS;

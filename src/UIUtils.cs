@@ -318,7 +318,7 @@ class UIUtils
 		}
 
 		// Determine font size given the character density factor
-		int fontSize = (int)Mathf.FloorToInt(rectWidth / relativeFontCharacterDensityFactor);
+		int fontSize = Mathf.FloorToInt(rectWidth / relativeFontCharacterDensityFactor);
 		
 		//Resize the iGUI text element to the size of the parent container then
 		//measure the text and increase the height of the Element to fit the full text
