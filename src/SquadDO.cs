@@ -51,13 +51,13 @@ public class SquadDO : DomainObject
 		{
 			this._activeRunes.Add(item);
 		}
-		foreach (SquadCellDO copy2 in copy._cells)
+		foreach (SquadCellDO cell in copy._cells)
 		{
 			this.AddCell(new SquadCellDO
 			{
-				UUID = copy2.UUID,
-				x = copy2.x,
-				y = copy2.y
+				UUID = cell.UUID,
+				x = cell.x,
+				y = cell.y
 			});
 		}
 		this.GiantUnitId = copy.GiantUnitId;
@@ -148,16 +148,16 @@ public class SquadDO : DomainObject
 
 	private void RemoveExpiredSquadRunes()
 	{
-		List<string> list = new List<string>();
-		foreach (string text in this._activeRunes)
+		List<string> expiredRunes = new List<string>();
+		foreach (string runeUuid in this._activeRunes)
 		{
-			RuneDO runeDO = (this._domain != null) ? this._domain.Runes.GetRuneByUuid(text) : Injector.Instance.Get<Domain>(null, null).Runes.GetRuneByUuid(text);
+			RuneDO runeDO = (this._domain != null) ? this._domain.Runes.GetRuneByUuid(runeUuid) : Injector.Instance.Get<Domain>(null, null).Runes.GetRuneByUuid(runeUuid);
 			if (runeDO == null || runeDO.IsExpired)
 			{
-				list.Add(text);
+				expiredRunes.Add(runeUuid);
 			}
 		}
-		foreach (string uuid in list)
+		foreach (string uuid in expiredRunes)
 		{
 			this.RemoveRuneFromSquad(uuid);
 		}
@@ -255,19 +255,19 @@ public class SquadDO : DomainObject
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			foreach (SquadCellDO squadCellDO in this._cells)
 			{
 				if (!string.IsNullOrEmpty(squadCellDO.UUID))
 				{
-					num++;
+					count++;
 				}
 			}
 			if (!string.IsNullOrEmpty(this.GiantUnitId))
 			{
-				num++;
+				count++;
 			}
-			return num;
+			return count;
 		}
 	}
 
