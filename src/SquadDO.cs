@@ -103,7 +103,7 @@ public class SquadDO : DomainObject
 	public static int ToPosition(int x, int y)
 	{
 		// Position is y + 2x: (0,0)=0, (0,1)=1, (1,0)=2, (1,1)=3. Anything off the grid gives -1.
-		return (x >= 0 && x < 2 && y >= 0 && y < 2) ? (y + x * 2) : -1;
+		return (x >= 0 && x < UNITS_WIDTH && y >= 0 && y < UNITS_HEIGHT) ? (y + x * 2) : -1;
 	}
 
 	public static int ToX(int position)
@@ -463,7 +463,7 @@ public class SquadDO : DomainObject
 
 	private bool ValidCellLocation(SquadCellDO cell)
 	{
-		return cell.x >= 0 && cell.x < 2 && (cell.y >= 0 && cell.y < 2);
+		return cell.x >= 0 && cell.x < UNITS_WIDTH && (cell.y >= 0 && cell.y < UNITS_HEIGHT);
 	}
 
 	private bool NotDuplicateUnitUUID(SquadCellDO cell)
