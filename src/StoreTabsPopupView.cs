@@ -883,8 +883,8 @@ public class StoreTabsPopupView : PopupView
 
         // The quest tip tile is shown unless DISABLE_QUEST_BUTTON is set to true. It is pushed
         // first and its name is prefixed with "00-".
-        object object_owned_disable_quest_button = GetTransitionInfoItem(DISABLE_QUEST_BUTTON);
-        if (object_owned_disable_quest_button == null || !((bool)object_owned_disable_quest_button))
+        object disableQuestButton = GetTransitionInfoItem(DISABLE_QUEST_BUTTON);
+        if (disableQuestButton == null || !((bool)disableQuestButton))
         {
             GemPackSmartElements gemPackObject = SmartObjectUtil.PushListItemSilent<GemPackSmartElements>(Elements.PackListBox, _gemPackPrefab);
             SetupGemPack(gemPackObject, null);
