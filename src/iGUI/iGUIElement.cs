@@ -2232,11 +2232,11 @@ namespace iGUI
 			{
 				return orderComp;
 			}
-			string[] strArray1=x.name.Split(new char[]{'-'});
-			string[] strArray2=y.name.Split(new char[]{'-'});
+			string[] xNameParts=x.name.Split(new char[]{'-'});
+			string[] yNameParts=y.name.Split(new char[]{'-'});
 			
 			int intX,intY;
-			if(strArray1.Length>0 && strArray2.Length>0 && int.TryParse(strArray1[0],out intX) && int.TryParse(strArray2[0],out intY))
+			if(xNameParts.Length>0 && yNameParts.Length>0 && int.TryParse(xNameParts[0],out intX) && int.TryParse(yNameParts[0],out intY))
 			{
 				return intX.CompareTo(intY);
 			}
@@ -2283,15 +2283,15 @@ namespace iGUI
 
 			if(ignoreDisabled)
 			{
-				List<iGUIElement> dIE = new List<iGUIElement>();
+				List<iGUIElement> disabledItems = new List<iGUIElement>();
 				foreach(var ele in _m_items)
 				{
 					if(!ele.enabled)
 					{
-						dIE.Add(ele);
+						disabledItems.Add(ele);
 					}
 				}
-				foreach(var ele in dIE)
+				foreach(var ele in disabledItems)
 				{
 					_m_items.Remove(ele);
 
