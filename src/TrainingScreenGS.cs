@@ -161,15 +161,15 @@ public class TrainingScreenGS : BaseUnitDragPanelScreen {
                 // Rarities 3, 4 and 5 need a yes/no confirmation before they can become seeds. Any
                 // other rarity is placed at once.
                 switch(dragUnit.Definition.Rarity) {
-                    case 3:
+                    case (int)RarityEnum.Rare:
                         isRare = true;
                         message = LocalizationManager.Instance.LocalizeString( CONSUME_CONFIRMATION_RARE_WARNING_LOC_STRING );
                         break;
-                    case 4:
+                    case (int)RarityEnum.Epic:
                         isRare = true;
                         message = LocalizationManager.Instance.LocalizeString(CONSUME_CONFIRMATION_EPIC_WARNING_LOC_STRING);
                         break;
-                    case 5:
+                    case (int)RarityEnum.Legendary:
                         isRare = true;
                         message = LocalizationManager.Instance.LocalizeString(CONSUME_CONFIRMATION_LEGENDARY_WARNING_LOC_STRING);
                         break;

@@ -180,27 +180,27 @@ public class UnitFilterSorter : ILoggable
 			return true;
 		}
 		// Rarity 1 to 6 maps to COMMON through MYTHIC; other values match no rarity category.
-		if (category == UnitCategories.COMMON && unit.UnitDef.Rarity == 1)
+		if (category == UnitCategories.COMMON && unit.UnitDef.Rarity == (int)RarityEnum.Common)
 		{
 			return true;
 		}
-		if (category == UnitCategories.UNCOMMON && unit.UnitDef.Rarity == 2)
+		if (category == UnitCategories.UNCOMMON && unit.UnitDef.Rarity == (int)RarityEnum.Uncommon)
 		{
 			return true;
 		}
-		if (category == UnitCategories.RARE && unit.UnitDef.Rarity == 3)
+		if (category == UnitCategories.RARE && unit.UnitDef.Rarity == (int)RarityEnum.Rare)
 		{
 			return true;
 		}
-		if (category == UnitCategories.EPIC && unit.UnitDef.Rarity == 4)
+		if (category == UnitCategories.EPIC && unit.UnitDef.Rarity == (int)RarityEnum.Epic)
 		{
 			return true;
 		}
-		if (category == UnitCategories.LEGENDARY && unit.UnitDef.Rarity == 5)
+		if (category == UnitCategories.LEGENDARY && unit.UnitDef.Rarity == (int)RarityEnum.Legendary)
 		{
 			return true;
 		}
-		if (category == UnitCategories.MYTHIC && unit.UnitDef.Rarity == 6)
+		if (category == UnitCategories.MYTHIC && unit.UnitDef.Rarity == (int)RarityEnum.Mythic)
 		{
 			return true;
 		}
