@@ -483,7 +483,7 @@ public class StoreTabsScreenGS : GameState
 			// Item type 1 goes into the fixed gem slots in OfferContainer, and every other type
 			// becomes a pack in the list. There must be no more type-1 items than slots, or the
 			// slot index runs past the array.
-			if (storeItem.ItemType == 1)
+			if (storeItem.ItemType == (int)StoreItemType.Currency)
 			{
 				SetupGemPack(container.relevantObjects[gemPackCount], storeItem);
 				gemPackCount++;
