@@ -228,14 +228,14 @@ namespace iGUI
 				hasLabel = true;
 				labelRect = rect;
 				sliderRect = rect;
-				float width = labelHeight;
+				float height = labelHeight;
 				// A ratio of 1 or less is a fraction of the element height: 0.2 of a 200 high
 				// element gives a 40 high label; above 1 it is pixels, as with the default 25.
 				if (labelHeight <= 1f)
 				{
-					width = rect.height * labelHeight;
+					height = rect.height * labelHeight;
 				}
-				int roundedHeight = (int)width;
+				int roundedHeight = (int)height;
 				labelRect.height = roundedHeight;
 				sliderRect.height -= roundedHeight;
 				sliderRect.y += roundedHeight;
