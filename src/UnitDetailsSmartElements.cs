@@ -627,8 +627,8 @@ public class UnitDetailsSmartElements : Elements
             AbilityDesc.label.text += "  " + _lm.Localize(unitDefinition.TargetWeightDescriptionKey);
         }
 
-        //Bug15709 - Some Galleried units do not always get initial CalculateBounds() done when ResizeRectToTextHeight() is called.
-        //           manually refresh the rect after SetText has been called to avoid using the wrong height for label
+        //Some Galleried units do not always get initial CalculateBounds() done when ResizeRectToTextHeight() is called.
+        //manually refresh the rect after SetText has been called to avoid using the wrong height for label
         DescriptionContainer.refreshRect();
         
         // The key uses the enum name, e.g. "UNIT_DETAIL_INITIATIVE_FAST".
