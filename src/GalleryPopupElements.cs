@@ -91,7 +91,7 @@ public class GalleryPopupElements : Elements
 				resources.Add(def.ThumbImage);
 			}
 		}
-		resources.AddRange(RarityUtils.GetUnityRarityBorderlessIcons());
+		resources.AddRange(RarityUtils.GetUnitRarityBorderlessIcons());
 
 		ResourceCache.Instance.GetResources(resources,
 		(handles, _) => {

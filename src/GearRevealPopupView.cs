@@ -176,7 +176,7 @@ public class GearRevealPopupView : PopupView
 		// texture, so it is loaded only when at least one of them is present.
 		if(_rewards.Keys.icons.Count != 0 || _rewards.Vouchers.icons.Count != 0 || _rewards.Revive_Potions != 0)
 		{
-			string rarityIcon = RarityUtils.GetUnityRarityBorderlessIcons()[(int)Rarity.NORMAL];
+			string rarityIcon = RarityUtils.GetUnitRarityBorderlessIcons()[(int)Rarity.NORMAL];
 			if(!resources.Contains(rarityIcon))
 				resources.Add(rarityIcon);
 		}
@@ -335,7 +335,7 @@ public class GearRevealPopupView : PopupView
 			revealIndex++;
 		}
 
-		String rarityBorderlessIcon = RarityUtils.GetUnityRarityBorderlessIcons()[(int)Rarity.NORMAL];
+		String rarityBorderlessIcon = RarityUtils.GetUnitRarityBorderlessIcons()[(int)Rarity.NORMAL];
 
 		for (int i = 0; i < _rewards.Keys.icons.Count; i++)
 		{

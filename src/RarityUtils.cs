@@ -85,7 +85,7 @@ public static class RarityUtils
     /// <summary>
     /// The borderless unit icon of every rarity, indexed by the rarity's value.
     /// </summary>
-    public static string[] GetUnityRarityBorderlessIcons()
+    public static string[] GetUnitRarityBorderlessIcons()
     {
         RarityEnum[] rarities = (RarityEnum[])System.Enum.GetValues(typeof(RarityEnum));
         string[] icons = new string[rarities.Length];

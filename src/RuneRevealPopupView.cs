@@ -161,7 +161,7 @@ public class RuneRevealPopupView : PopupView
 		{
 			// Keys, vouchers and potions all share index 1 of the borderless rarity icons as their
 			// hidden face, so it is loaded once if any of them is present.
-			string commonBorderlessIcon = RarityUtils.GetUnityRarityBorderlessIcons()[(int)RarityEnum.Common];
+			string commonBorderlessIcon = RarityUtils.GetUnitRarityBorderlessIcons()[(int)RarityEnum.Common];
 			if (resourcesToLoad.Contains(commonBorderlessIcon) == false)
 			{
 				resourcesToLoad.Add(commonBorderlessIcon);
@@ -319,7 +319,7 @@ public class RuneRevealPopupView : PopupView
 			columnIndex++;
 		}
 		
-		string commonBorderlessIcon = RarityUtils.GetUnityRarityBorderlessIcons()[(int)RarityEnum.Common];
+		string commonBorderlessIcon = RarityUtils.GetUnitRarityBorderlessIcons()[(int)RarityEnum.Common];
 		for (int keyIndex = 0; keyIndex < _rewards.Keys.icons.Count; keyIndex++)
 		{
             GameObject gobj = _rewardRevealPool.GetElement();
