@@ -188,11 +188,11 @@ public class GameEventAwardDO : DomainObject
             KeyValuePair<int, int> award = new KeyValuePair<int, int>(this._Awards[index].CurrencyType, this._Awards[index].Quantity);
             // Plain currencies are skipped first so only extended ids reach the key definition
             // lookup.
-            if (!Enum.IsDefined(typeof(CurrencyEnum), (object)award.Key))
+            if (!Enum.IsDefined(typeof(CurrencyEnum), award.Key))
             {
                 // The domain is resolved through the injector on every non-currency award, not
                 // cached.
-                Domain domain = Injector.Instance.Get<Domain>((string)null, (string)null);
+                Domain domain = Injector.Instance.Get<Domain>(null, null);
                 NexusKeyDefinitionDO keyDefinition = domain.NexusKeyDefinitions.GetKeyDefinition(award.Key);
                 // Ids with no key definition are dropped here; GetListOfVouchers may still pick
                 // them up.
@@ -213,9 +213,9 @@ public class GameEventAwardDO : DomainObject
         for (int index = 0; index < this._Awards.Count; ++index)
         {
             KeyValuePair<int, int> award = new KeyValuePair<int, int>(this._Awards[index].CurrencyType, this._Awards[index].Quantity);
-            if (!Enum.IsDefined(typeof(CurrencyEnum), (object)award.Key))
+            if (!Enum.IsDefined(typeof(CurrencyEnum), award.Key))
             {
-                Domain domain = Injector.Instance.Get<Domain>((string)null, (string)null);
+                Domain domain = Injector.Instance.Get<Domain>(null, null);
                 PackVoucherDefinitionDO voucherDefinition = domain.PackVoucherDefinitions.GetVoucherDefinition(award.Key);
                 if (voucherDefinition != null)
                     vouchers.Add(award);

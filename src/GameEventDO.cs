@@ -102,12 +102,12 @@ public class GameEventDO : DomainObject, ILoggable
         AttackRangeDO rangeForPlacement = this.GetAttackRangeForPlacement(forPlacement);
         if (rangeForPlacement == null)
         {
-            this.LogWarning((object)("We could not find an attack range domain object for placement " + forPlacement.ToString() + ".  Attempting to fix by finding an attack range for first place."), (UnityEngine.Object)null);
+            this.LogWarning("We could not find an attack range domain object for placement " + forPlacement.ToString() + ".  Attempting to fix by finding an attack range for first place.", null);
             rangeForPlacement = this.GetAttackRangeForPlacement(1);
         }
         if (rangeForPlacement == null)
         {
-            this.LogError((object)("We could not find an attack range domain object for placement " + forPlacement.ToString() + ".  Returning max range."), (UnityEngine.Object)null);
+            this.LogError("We could not find an attack range domain object for placement " + forPlacement.ToString() + ".  Returning max range.", null);
             return int.MaxValue;
         }
         // A positive AbsoluteRange wins over RelativeRange.
@@ -128,7 +128,7 @@ public class GameEventDO : DomainObject, ILoggable
             if (placement >= attackRange.StartInclusive && (attackRange.EndInclusive == 0 || placement <= attackRange.EndInclusive))
                 return attackRange;
         }
-        return (AttackRangeDO)null;
+        return null;
     }
 
     public GameEventDO.GameType GameEventType
@@ -164,7 +164,7 @@ public class GameEventDO : DomainObject, ILoggable
             // Types without an EventInfo attribute, such as PROVING_GROUNDS, are absent, so these
             // properties give null or false.
             if (!this.KnownEventTypes.ContainsKey(this._gameEventType))
-                return (string)null;
+                return null;
             return this.KnownEventTypes[this._gameEventType].PrefabName;
         }
     }
@@ -174,7 +174,7 @@ public class GameEventDO : DomainObject, ILoggable
         get
         {
             if (!this.KnownEventTypes.ContainsKey(this._gameEventType))
-                return (string)null;
+                return null;
             return this.KnownEventTypes[this._gameEventType].WindowTitleLocKey;
         }
     }
@@ -206,8 +206,8 @@ public class GameEventDO : DomainObject, ILoggable
     {
         return typeof(GameEventDO.GameType)
             .GetFields(BindingFlags.Static | BindingFlags.Public)
-            .Where((FieldInfo fieldInfo) => Attribute.IsDefined((MemberInfo)fieldInfo, typeof(EventInfoAttribute)))
-            .Select(info => new { Value = (GameEventDO.GameType)info.GetValue((object)null), EventType = (EventInfoAttribute)Attribute.GetCustomAttribute((MemberInfo)info, typeof(EventInfoAttribute)) })
+            .Where((FieldInfo fieldInfo) => Attribute.IsDefined(fieldInfo, typeof(EventInfoAttribute)))
+            .Select(info => new { Value = (GameEventDO.GameType)info.GetValue(null), EventType = (EventInfoAttribute)Attribute.GetCustomAttribute(info, typeof(EventInfoAttribute)) })
             .ToDictionary(x => x.Value, x => x.EventType);
     }
 
@@ -311,9 +311,9 @@ public class GameEventDO : DomainObject, ILoggable
         get
         {
             // The injector domain is used only when _domain is null.
-            if (this.StartTime > (this._domain ?? Injector.Instance.Get<Domain>((string)null, (string)null)).DeviceInfo.ServerAdjustedCurrentTime)
+            if (this.StartTime > (this._domain ?? Injector.Instance.Get<Domain>(null, null)).DeviceInfo.ServerAdjustedCurrentTime)
                 return GameEventDO.EventStatus.NOT_STARTED;
-            if (this.EndTime < (this._domain ?? Injector.Instance.Get<Domain>((string)null, (string)null)).DeviceInfo.ServerAdjustedCurrentTime)
+            if (this.EndTime < (this._domain ?? Injector.Instance.Get<Domain>(null, null)).DeviceInfo.ServerAdjustedCurrentTime)
                 return GameEventDO.EventStatus.EXPIRED;
             return GameEventDO.EventStatus.ACTIVE;
         }
@@ -380,7 +380,7 @@ public class GameEventDO : DomainObject, ILoggable
     {
         get
         {
-            GameEventRankAwardDO eventRankAwardDo = (GameEventRankAwardDO)null;
+            GameEventRankAwardDO eventRankAwardDo = null;
             if (this.RankAwards != null)
             {
                 foreach (GameEventRankAwardDO rankAward in this.RankAwards)
@@ -402,7 +402,7 @@ public class GameEventDO : DomainObject, ILoggable
         get
         {
             if (this.Status != GameEventDO.EventStatus.EXPIRED)
-                return (GameEventRankAwardDO)null;
+                return null;
             if (this.RankAwards != null)
             {
                 foreach (GameEventRankAwardDO rankAward in this.RankAwards)
@@ -412,8 +412,8 @@ public class GameEventDO : DomainObject, ILoggable
                 }
             }
             else
-                this.LogError((object)("Event has a null RankAwards: " + this.DescriptionKey), (UnityEngine.Object)null);
-            return (GameEventRankAwardDO)null;
+                this.LogError("Event has a null RankAwards: " + this.DescriptionKey, null);
+            return null;
         }
     }
 
@@ -534,7 +534,7 @@ public class GameEventDO : DomainObject, ILoggable
 
     public override string ToString()
     {
-        return string.Format("[GameEventDO: Id={0}, TitleKey={1}, DescriptionKey={2}, TextureKey={3}, StartTime={4}, EndTime={5}]", (object)this.Id, (object)this.TitleKey, (object)this.DescriptionKey, (object)this.TextureKey, (object)this.StartTime, (object)this.EndTime);
+        return string.Format("[GameEventDO: Id={0}, TitleKey={1}, DescriptionKey={2}, TextureKey={3}, StartTime={4}, EndTime={5}]", this.Id, this.TitleKey, this.DescriptionKey, this.TextureKey, this.StartTime, this.EndTime);
     }
 
     public int Banners
@@ -698,7 +698,7 @@ public class GameEventDO : DomainObject, ILoggable
         get
         {
             if (this.Status != GameEventDO.EventStatus.EXPIRED)
-                return (GameEventRankAwardDO)null;
+                return null;
             if (this.GuildRankAwards != null)
             {
                 foreach (GameEventRankAwardDO guildRankAward in this.GuildRankAwards)
@@ -708,8 +708,8 @@ public class GameEventDO : DomainObject, ILoggable
                 }
             }
             else
-                this.LogError((object)("Event has a null GuildRankAwards: " + this.DescriptionKey), (UnityEngine.Object)null);
-            return (GameEventRankAwardDO)null;
+                this.LogError("Event has a null GuildRankAwards: " + this.DescriptionKey, null);
+            return null;
         }
     }
 

@@ -215,8 +215,8 @@ public class GameEventRankAwardDO : DomainObject
     public void SetTopUnitAward(int id)
     {
         this.m_topAwardCount = 0;
-        this.m_topAwardIcon = (string)null;
-        this.m_topAwardFrame = (string)null;
+        this.m_topAwardIcon = null;
+        this.m_topAwardFrame = null;
         foreach (UnitDO unitAward in this._UnitAwards)
         {
             if (unitAward.UnitDefinitionId == id)
@@ -234,8 +234,8 @@ public class GameEventRankAwardDO : DomainObject
     public void SetTopRuneAward(string id)
     {
         this.m_topAwardCount = 0;
-        this.m_topAwardIcon = (string)null;
-        this.m_topAwardFrame = (string)null;
+        this.m_topAwardIcon = null;
+        this.m_topAwardFrame = null;
         foreach (RuneDO runeAward in this._RuneAwards)
         {
             if (runeAward.DefinitionId == id)
@@ -249,8 +249,8 @@ public class GameEventRankAwardDO : DomainObject
     public void SetTopGearAward(string id)
     {
         this.m_topAwardCount = 0;
-        this.m_topAwardIcon = (string)null;
-        this.m_topAwardFrame = (string)null;
+        this.m_topAwardIcon = null;
+        this.m_topAwardFrame = null;
         foreach (GearDO gearAward in this._GearAwards)
         {
             if (gearAward.DefinitionId == id)
@@ -269,8 +269,8 @@ public class GameEventRankAwardDO : DomainObject
     public void SetTopCurrencyAward(int id)
     {
         this.m_topAwardCount = 0;
-        this.m_topAwardIcon = (string)null;
-        this.m_topAwardFrame = (string)null;
+        this.m_topAwardIcon = null;
+        this.m_topAwardFrame = null;
         foreach (CurrencyRewardDO current in this.Awards)
         {
             if (current.CurrencyType == id)
