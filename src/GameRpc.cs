@@ -19,10 +19,10 @@ public sealed class GameRpc
     // exactly.
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     // The array is copied before Close, because the stream cannot be read after it is closed.
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GameRpc.GameDataResponseTask(nameof (GameRpc), "GetGameData", array, serviceActions);
   }
 
@@ -34,9 +34,9 @@ public sealed class GameRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GameRpc.LocalizationBundleResponseTask(nameof (GameRpc), "GetLocalizationBundle", array, serviceActions);
   }
 
@@ -47,9 +47,9 @@ public sealed class GameRpc
   {
     MemoryStream memoryStream = new MemoryStream();
     GameSerializer gameSerializer = new GameSerializer();
-    ((ProtoBuf.Meta.TypeModel) gameSerializer).Serialize((Stream) memoryStream, (object) request);
+    gameSerializer.Serialize(memoryStream, request);
     byte[] array = memoryStream.ToArray();
-    ((Stream) memoryStream).Close();
+    memoryStream.Close();
     return new GameRpc.ClientLogResponseTask(nameof (GameRpc), "LogClientMessage", array, serviceActions);
   }
 
@@ -83,8 +83,8 @@ public sealed class GameRpc
           // Passing null as the existing value makes protobuf-net build a new GameDataResponse
           // rather than merging into one; an empty reply still yields an object with default
           // fields.
-          this.result = (GameDataResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (GameDataResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (GameDataResponse) gameSerializer.Deserialize(memoryStream, null, typeof (GameDataResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -141,8 +141,8 @@ public sealed class GameRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (LocalizationBundleResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (LocalizationBundleResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (LocalizationBundleResponse) gameSerializer.Deserialize(memoryStream, null, typeof (LocalizationBundleResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
@@ -197,8 +197,8 @@ public sealed class GameRpc
           this.cached = true;
           MemoryStream memoryStream = new MemoryStream(this.ResultBytes);
           GameSerializer gameSerializer = new GameSerializer();
-          this.result = (ClientLogResponse) ((ProtoBuf.Meta.TypeModel) gameSerializer).Deserialize((Stream) memoryStream, (object) null, typeof (ClientLogResponse));
-          ((Stream) memoryStream).Close();
+          this.result = (ClientLogResponse) gameSerializer.Deserialize(memoryStream, null, typeof (ClientLogResponse));
+          memoryStream.Close();
         }
         return this.result;
       }
