@@ -46,9 +46,9 @@ public class FortifyService : Service, IService, ILoggable
 			this.LogError("Not able to find parent unit with ID " + response.ParentUnitId, null);
 		}
 		FortifyBonusCalculatorDO fortifyBonusCalculator = this._domain.FortifyBonusCalculator;
-		// num collects health change and num2 power change, both rounded once at the end.
-		float num = 0f;
-		float num2 = 0f;
+		// healthChange collects the health change and powerChange the power change, both rounded once at the end.
+		float healthChange = 0f;
+		float powerChange = 0f;
 		using (IEnumerator<FortifySlot> enumerator = response.FortifySlot.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -72,16 +72,16 @@ public class FortifyService : Service, IService, ILoggable
 						FortifySlotDO fortifySlotDO = unitByUuid.FortifyTable.FindSlotAtIndex(current.Index);
 						// One bonus value per slot; the slot's type decides if it adds to health
 						// or power.
-						int num3 = fortifyBonusCalculator.CalculateFortifyBonus(unitByUuid.UnitDef, unitDefinitionDO, fortifySlotDO);
+						int bonus = fortifyBonusCalculator.CalculateFortifyBonus(unitByUuid.UnitDef, unitDefinitionDO, fortifySlotDO);
 						if (fortifySlotDO.Type == FortifySlotType.Health)
 						{
 							// Only the gain over the slot's current bonus is added, e.g. 50 new
 							// over 30 old adds 20.
-							num += (float)num3 - (float)fortifySlotDO.CalculateCurrentBonusHealth();
+							healthChange += (float)bonus - (float)fortifySlotDO.CalculateCurrentBonusHealth();
 						}
 						else
 						{
-							num2 += (float)num3 - (float)fortifySlotDO.CalculateCurrentBonusPower();
+							powerChange += (float)bonus - (float)fortifySlotDO.CalculateCurrentBonusPower();
 						}
 						// Telemetry runs before ChildUnitDefId changes and before units are
 						// deleted, since it reads the previous child and looks up the consumed
@@ -111,8 +111,8 @@ public class FortifyService : Service, IService, ILoggable
 			}
 		}
 		// Rounding happens after summing so fractions are not lost per slot.
-		unitByUuid.Health += Mathf.RoundToInt(num);
-		unitByUuid.Power += Mathf.RoundToInt(num2);
+		unitByUuid.Health += Mathf.RoundToInt(healthChange);
+		unitByUuid.Power += Mathf.RoundToInt(powerChange);
 	}
 
 	/// <summary>
