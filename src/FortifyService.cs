@@ -87,7 +87,7 @@ public class FortifyService : Service, IService, ILoggable
 						// deleted, since it reads the previous child and looks up the consumed
 						// unit in the roster.
 						this.SendTelemetryForFortify(unitDefinitionDO, current, unitByUuid, request);
-						fortifySlotDO.ChildUnitDefId = (int?)unitDefId;
+						fortifySlotDO.ChildUnitDefId = unitDefId;
 					}
 				}
 			}
