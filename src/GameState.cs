@@ -5,7 +5,7 @@ using iGUI;
 
 public static class Transition
 {
-        public static void ToState<TGameState>(Hashtable temp = null) where TGameState : GameState, new()
+        public static void ToState<TGameState>(Hashtable transitionInfo = null) where TGameState : GameState, new()
         {
             // Only these two screens start a profile named after the state type. The profile is
             // not ended here.
@@ -15,7 +15,7 @@ public static class Transition
             // The key is the type name with its namespace. ToState(Type) builds it the same way,
             // so both overloads find the same transition entry.
             String stateKey = typeof(TGameState).ToString();
-            GameState gameState = StateController.Instance.Go<TGameState>(temp);
+            GameState gameState = StateController.Instance.Go<TGameState>(transitionInfo);
 
             // Go can return null. That case is logged and no camera transition starts.
             if (gameState == null)
@@ -35,10 +35,10 @@ public static class Transition
         /// <summary>
         /// Run-time-type counterpart of ToState&lt;TGameState&gt;; it does no profiling.
         /// </summary>
-        public static void ToState(Type state, Hashtable temp = null)
+        public static void ToState(Type state, Hashtable transitionInfo = null)
         {
             CameraTransitionManager cameraTransition = CameraTransitionManager.Instance;
-            GameState gameState = StateController.Instance.Go(state, temp);
+            GameState gameState = StateController.Instance.Go(state, transitionInfo);
 
             if (gameState == null)
             {
