@@ -84,29 +84,29 @@ public class FindPlayerService : Service
 		}
 		// Squad and GuaranteedAward are dereferenced without a null check, so the response must
 		// always carry them.
-		foreach (Protos.SquadCell current2 in proto.Squad.Cell)
+		foreach (Protos.SquadCell cell in proto.Squad.Cell)
 		{
 			opponentsDO.OpponentSquads.AddCell(new SquadCellDO
 			{
-				UUID = current2.UnitId,
-				x = current2.X,
-				y = current2.Y
+				UUID = cell.UnitId,
+				x = cell.X,
+				y = cell.Y
 			});
 		}
 		opponentsDO.OpponentSquads.GiantUnitId = proto.Squad.GiantUnitId;
 		opponentsDO.OpponentSquads.RelativeDifficulty = proto.Squad.RelativeDifficulty;
-		foreach (Protos.Unit current3 in proto.SquadUnit)
+		foreach (Protos.Unit unit in proto.SquadUnit)
 		{
-			opponentsDO.OpponentUnits.Add(UnitUtil.CreateUnitDO(current3));
+			opponentsDO.OpponentUnits.Add(UnitUtil.CreateUnitDO(unit));
 		}
 		// Pre-sized to the item count, e.g. three award items give a list of capacity three.
 		opponentsDO.CurrencyRewards = new List<CurrencyRewardDO>(proto.GuaranteedAward.Item.Count);
-		foreach (Protos.InventoryItem current4 in proto.GuaranteedAward.Item)
+		foreach (Protos.InventoryItem item in proto.GuaranteedAward.Item)
 		{
 			CurrencyRewardDO currencyRewardDO = new CurrencyRewardDO
 			{
-				CurrencyType = current4.Id,
-				Quantity = current4.Quantity
+				CurrencyType = item.Id,
+				Quantity = item.Quantity
 			};
 			opponentsDO.CurrencyRewards.Add(currencyRewardDO);
 		}
