@@ -98,15 +98,15 @@ public class FortifyService : Service, IService, ILoggable
 		{
 			while (enumerator2.MoveNext())
 			{
-				FortifySlotInput current2 = enumerator2.Current;
-				UnitDO unitByUuid2 = domain.Roster.GetUnitByUuid(current2.UnitId);
-				if (unitByUuid2 == null)
+				FortifySlotInput slotInput = enumerator2.Current;
+				UnitDO consumedUnit = domain.Roster.GetUnitByUuid(slotInput.UnitId);
+				if (consumedUnit == null)
 				{
-					this.LogError("The unit " + current2.UnitId + " is not in the player's roster", null);
+					this.LogError("The unit " + slotInput.UnitId + " is not in the player's roster", null);
 				}
 				else
 				{
-					domain.Roster.DeleteUnitByUuid(current2.UnitId);
+					domain.Roster.DeleteUnitByUuid(slotInput.UnitId);
 				}
 			}
 		}
