@@ -31,7 +31,7 @@ public class FortifyMockService : IService
 				// The child leaves the roster only after its definition was read for the bonus.
 				this._domain.Roster.DeleteUnitByUuid(current.UnitId);
 				// Set last so the current-bonus terms above still use the old child.
-				fortifySlotDO.ChildUnitDefId = (int?)unitByUuid.UnitDefinitionId;
+				fortifySlotDO.ChildUnitDefId = unitByUuid.UnitDefinitionId;
 			}
 		}
 		serviceActions.Succeeded();
