@@ -41,7 +41,7 @@ public class CreateGuildService : Service
             var wallet = _domain.Player.Wallet;
             // Slot 4 is overwritten with the server's remaining balance instead of having a cost
             // subtracted, which avoids a mismatch with the server total.
-            wallet[4] = response.PlayerRemainingGold;
+            wallet[CurrencyType.GOLD] = response.PlayerRemainingGold;
             // WalletChanged must follow the direct write, since an indexer assignment alone raises
             // no change notification.
             _domain.Player.WalletChanged();

@@ -52,7 +52,7 @@ public class EvoUpgradeUnitService : Service
         _domain.Roster.EvoUpgradeUnit(request.UnitId, UnitUtil.CreateUnitDO(response.Unit));
         // Takes one from wallet slot 29 for each successful upgrade on the client side. A retried
         // success would take one more.
-        _domain.Player.Wallet[29] = _domain.Player.Wallet[29] - 1;
+        _domain.Player.Wallet[PlayerDO.ASCENSION_ITEM_CURRENCY_TYPE] = _domain.Player.Wallet[PlayerDO.ASCENSION_ITEM_CURRENCY_TYPE] - 1;
     }
 
     ~EvoUpgradeUnitService()
