@@ -191,17 +191,12 @@ public class FPS : MonoBehaviour, ILifecycleAware, ILoggable, IInitializable {
 
 		CurrentFPS = AverageFPS();
 
-		string newFPSString = string.Format("{0:F2} FPS", CurrentFPS);
-		_fpsString = newFPSString;
+		_fpsString = string.Format("{0:F2} FPS", CurrentFPS);
 		// Average frame time in milliseconds: 50 FPS gives 20.00 ms.
-		newFPSString = string.Format("{0:F2}ms Frame Time", 1000/CurrentFPS);
-		_frameTimeString = newFPSString;
-		newFPSString = string.Format("{0:F2}ms Peak Frame Time", PeakFrameTime() * 1000);
-		_peakFrameTimeString = newFPSString;
-		newFPSString = string.Format("{0} Peak Frame Time Count", PeakFrameTimeCount());
-        _peakFrameTimeCountString = newFPSString;
-        newFPSString = string.Format("{0} Frame Rate Threshold", _frameRateThreshold);
-        _FrameRateThresholdString = newFPSString;
+		_frameTimeString = string.Format("{0:F2}ms Frame Time", 1000/CurrentFPS);
+		_peakFrameTimeString = string.Format("{0:F2}ms Peak Frame Time", PeakFrameTime() * 1000);
+        _peakFrameTimeCountString = string.Format("{0} Peak Frame Time Count", PeakFrameTimeCount());
+        _FrameRateThresholdString = string.Format("{0} Frame Rate Threshold", _frameRateThreshold);
 
         Style.normal.textColor = CurrentFPS < _frameRateThreshold ? Color.red : Color.green;
 		_timeRemaining = UPDATE_INTERVAL;
