@@ -53,13 +53,13 @@ public class DeviceGraphicsTester : MonoBehaviour
 		
 		// Create a new camera
 		cameraGO = new GameObject("_TestCamera");
-		myCamera = cameraGO.AddComponent<Camera>() as Camera;
+		myCamera = cameraGO.AddComponent<Camera>();
 
 		// Create a light to test with
 		lightGO = new GameObject("_TestLight");
 		lightGO.transform.position = new Vector3(0,0,0);
 		lightGO.transform.parent = gameObject.transform;
-		myLight = lightGO.AddComponent<Light>() as Light;
+		myLight = lightGO.AddComponent<Light>();
 		myLight.range = 1.7f;
 		myLight.intensity = 20.0f;
 		myLight.renderMode = UnityEngine.LightRenderMode.ForcePixel;
@@ -105,8 +105,8 @@ public class DeviceGraphicsTester : MonoBehaviour
 		material = new Material(shader);
 		material.SetTexture("_MainTex", this.texture1);
 		material.SetTexture("_BumpMap", this.texture2);
-		myMeshFilter = (gameObject.AddComponent<MeshFilter>() as MeshFilter);
-		myMeshRenderer = (gameObject.AddComponent<MeshRenderer>() as MeshRenderer);
+		myMeshFilter = gameObject.AddComponent<MeshFilter>();
+		myMeshRenderer = gameObject.AddComponent<MeshRenderer>();
 		myMeshRenderer.material = material;
 		// Each of the 7 layers is one quad of 4 vertices and 6 indices, so the mesh holds 28
 		// vertices and 42 indices.
@@ -115,10 +115,10 @@ public class DeviceGraphicsTester : MonoBehaviour
 		{
 			// Layer j sits at depth 1 + (7 - j), from z = 8 for the first layer to z = 2 for the
 			// last, so all layers overlap on screen.
-			verts[j*4] = new Vector3(-1, -1, 1f + (float)(DeviceGraphicsTester.Layers - j));
-			verts[j*4+1] = new Vector3(-1, 1, 1f + (float)(DeviceGraphicsTester.Layers - j));
-			verts[j*4+2] = new Vector3(1, 1, 1f + (float)(DeviceGraphicsTester.Layers - j));
-			verts[j*4+3] = new Vector3(1, -1,  1f + (float)(DeviceGraphicsTester.Layers - j));
+			verts[j*4] = new Vector3(-1, -1, 1f + (DeviceGraphicsTester.Layers - j));
+			verts[j*4+1] = new Vector3(-1, 1, 1f + (DeviceGraphicsTester.Layers - j));
+			verts[j*4+2] = new Vector3(1, 1, 1f + (DeviceGraphicsTester.Layers - j));
+			verts[j*4+3] = new Vector3(1, -1,  1f + (DeviceGraphicsTester.Layers - j));
 		}
 		Vector2[] uvs = new Vector2[4 * DeviceGraphicsTester.Layers];
 		for (int k = 0; k < DeviceGraphicsTester.Layers; k++)
@@ -190,7 +190,7 @@ public class DeviceGraphicsTester : MonoBehaviour
 		// Calculate framerate and set quality setting estimate accordingly
 		this.estimatedQuality = QualityEnum.Medium;
 		
-		float nframes = (float)(UnityEngine.Time.frameCount - this.framesRenderedAtStart);
+		float nframes = UnityEngine.Time.frameCount - this.framesRenderedAtStart;
 		float totalTime = UnityEngine.Time.time - this.timeStarted;
 		// Truncation to int means 54.9 fps counts as 54 and lands in High, not Ultra.
 		int averageFPS = (int)(nframes / totalTime); // In units fps (actual framerate)
