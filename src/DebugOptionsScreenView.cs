@@ -232,11 +232,11 @@ public class DebugOptionsScreenView : ScreenView
 
         if( dropDownElement.selectedIndex > 0 )
         {
-            string codenumber = dropDownElement.options[dropDownElement.selectedIndex].text;
+            string lang = dropDownElement.options[dropDownElement.selectedIndex].text;
             
-            this.Log("LanguageChanged ( " + codenumber + " )");
+            this.Log("LanguageChanged ( " + lang + " )");
             // Option text must equal a LanguageType name exactly, or Enum.Parse throws.
-            _localizationManager.LoadLanguage((LanguageType)Enum.Parse(typeof(LanguageType), codenumber),false);
+            _localizationManager.LoadLanguage((LanguageType)Enum.Parse(typeof(LanguageType), lang),false);
         }
         else
         {
