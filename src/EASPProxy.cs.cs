@@ -141,7 +141,7 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 		else
 			_readyForUpdates = false;
 
-		if ((bool)_EASPInstance)
+		if (_EASPInstance)
 		{
 			Setup_Telemetry();
 		}
@@ -950,7 +950,7 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 
 	public static void SetTelemetryUserLevel(Int32 level)
 	{
-		if ((bool)Instance())
+		if (Instance())
 		{
 			Instance().tracking.SetUserLevel(level);
 		}
@@ -963,7 +963,7 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 	{
 		// Optional events are dropped while the user has opted out. Required events are sent
 		// whenever an instance exists.
-		if ((bool)Instance() && _optionalTelemetryEnabled)
+		if (Instance() && _optionalTelemetryEnabled)
 		{
 			// Nulls are replaced with empty strings before they reach the tracking call.
 			if (param1Value == null) param1Value = string.Empty;
@@ -979,7 +979,7 @@ public class EASPProxy : global::EASP.Client , global::EASPClient
 												EASP.Tracking.EventKeyType param2Type = EASP.Tracking.EventKeyType.EVT_KEYTYPE_NONE, string param2Value = "",
 												EASP.Tracking.EventKeyType param3Type = EASP.Tracking.EventKeyType.EVT_KEYTYPE_NONE, string param3Value = "")
 	{
-		if ((bool)Instance())
+		if (Instance())
 		{
 			if (param1Value == null) param1Value = string.Empty;
 			if (param2Value == null) param2Value = string.Empty;
