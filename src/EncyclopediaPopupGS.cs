@@ -425,8 +425,7 @@ public class EncyclopediaPopupGS : GameState
     {
         // Keys take the form HELPOVERLAY_PANEL_<category>_<page>, e.g. category 2, page 1 gives
         // HELPOVERLAY_PANEL_2_1.
-        var helpText = LocalizationManager.Instance.LocalizeString("HELPOVERLAY_PANEL_" + categoryId + "_" + panelIndex);
-        return helpText;
+        return LocalizationManager.Instance.LocalizeString("HELPOVERLAY_PANEL_" + categoryId + "_" + panelIndex);
     }
 
     private void ShowHelpForRunes()

@@ -9,12 +9,11 @@ public class GearUtil
         {
             return null; 
         }
-        GearDO iGearDO = new GearDO
+        return new GearDO
         {
             Id = protoGear.GearId,
             DefinitionId = protoGear.GearDefId
         };
-        return iGearDO;
     }
 
     /// <summary>
