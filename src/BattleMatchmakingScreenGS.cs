@@ -748,22 +748,14 @@ public class BattleMatchmakingScreenGS : GameState
 			if(Domain.Player.Stamina < 1)
 			{
 				PopupManager.Instance.Show<BuyStaminaPopupGS>();
-				TimeRemaining = TIME_TILL_BATTLE;
-				View.Elements.retreatButton.passive = false;
-				View.Elements.refreshButton.passive = false;
-				View.Elements.fightButton.passive = false;
-				FightStarted = false;
+				ResetFightState();
 				return;
 			}
 		}
         else if(Domain.Player.Energy < 1)
         {
             PopupManager.Instance.Show<BuyEnergyPopupGS>();
-			TimeRemaining = TIME_TILL_BATTLE;
-			View.Elements.retreatButton.passive = false;
-			View.Elements.refreshButton.passive = false;
-			View.Elements.fightButton.passive = false;
-			FightStarted = false;
+			ResetFightState();
 			return;
 		}
 		
@@ -792,6 +784,12 @@ public class BattleMatchmakingScreenGS : GameState
 	{
 		ClickCatcher.Instance.ClearWaitMessage();
 		GlobalUi.Instance.Top.HomeButtonActive = true;
+		ResetFightState();
+	}
+
+	// The timer restarts, the buttons unlock and the fight-started flag clears.
+	private void ResetFightState()
+	{
 		TimeRemaining = TIME_TILL_BATTLE;
 		View.Elements.retreatButton.passive = false;
 		View.Elements.refreshButton.passive = false;
@@ -1014,17 +1012,9 @@ public class BattleMatchmakingScreenGS : GameState
 		}
 		
 		PlayerUnitHandleList.Clear();
-		InitializedPlayerCount = 0;
-		foreach(SquadCellDO countedCell in squadDO.Cells)
-		{
-			if(!string.IsNullOrEmpty(countedCell.UUID))
-			{
-				InitializedPlayerCount++;
-			}
-		}
+		InitializedPlayerCount = squadDO.NumberOfUnitsInSquad;
 		if(!string.IsNullOrEmpty(squadDO.GiantUnitId))
 		{
-			InitializedPlayerCount++;
 			UnitDO giantUnitDO = Domain.Roster.GetUnitByUuid(squadDO.GiantUnitId);
 			if(_currentBattleMode == BattleMode.REPLAY)
 			{
