@@ -21,6 +21,8 @@ public class BattleReplayScreenGS : BattleScreenGS
     int InitializedOpponentCount = -1;
     int FailedPlayerCount = 0;
     int FailedOpponentCount = 0;
+    // Every unit of both sides has loaded (a failed load counted once, as a placeholder or a failure).
+    bool AllUnitsFinished { get { return PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount; } }
 
     public BattleReplayScreenGS() : base()
     {
@@ -62,7 +64,7 @@ public class BattleReplayScreenGS : BattleScreenGS
         InitializedOpponentCount = InitializeUnitPrefabs(Domain.BattleReplay.EnemySide, OpponentUnitHandleList, CombatGrid.GetOpponentPos, CombatGrid.OpponentGiantPosition.gameObject);
 
         //we are checking for *all* units to be loaded before activating
-        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
+        if (AllUnitsFinished)
         {
             HandleRefreshComplete();
         }
@@ -172,7 +174,7 @@ public class BattleReplayScreenGS : BattleScreenGS
 
         // Only the last unit of both sides to finish passes this check. A failed load adds the
         // placeholder's handle, or is counted in UnitLoadFailure when no placeholder follows.
-        bool success = PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount;
+        bool success = AllUnitsFinished;
         if (success)
         {
             HandleRefreshComplete();
@@ -186,7 +188,7 @@ public class BattleReplayScreenGS : BattleScreenGS
         // (UnitResourceFactory), so only an error that gets no placeholder is counted.
         if (resError.ErrorType == ResourceError.ResourceErrorType.LoadingError) return;
         if ((List<ResourceHandle>)extraPayload[2] == PlayerUnitHandleList) FailedPlayerCount++; else FailedOpponentCount++;
-        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
+        if (AllUnitsFinished)
         {
             HandleRefreshComplete();
         }

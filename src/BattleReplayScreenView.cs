@@ -15,6 +15,8 @@ public class BattleReplayScreenView : BattleScreenView
     private int InitializedOpponentCount = -1;
     private int FailedPlayerCount = 0;
     private int FailedOpponentCount = 0;
+    // Every unit of both sides has loaded (a failed load counted once, as a placeholder or a failure).
+    private bool AllUnitsFinished { get { return PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount; } }
 
     public override bool UIC_Destroy(UIC_Callback callback)
     {
@@ -98,7 +100,7 @@ public class BattleReplayScreenView : BattleScreenView
 
         // Covers the case where no unit load finishes after the counts are set, for example zero
         // units on both sides. Otherwise the last UnitLoadSuccess reaches completion.
-        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
+        if (AllUnitsFinished)
         {
             HandleRefreshComplete();
         }
@@ -226,7 +228,7 @@ public class BattleReplayScreenView : BattleScreenView
         resourceHandles.Add(resHandle);
 
         //Check if we have initialized all the prefabs, then call HandleRefreshComplete.
-        bool allUnitsLoaded = (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount);
+        bool allUnitsLoaded = AllUnitsFinished;
         if(allUnitsLoaded){
             HandleRefreshComplete();
         }
@@ -240,7 +242,7 @@ public class BattleReplayScreenView : BattleScreenView
         if (resError.ErrorType == ResourceError.ResourceErrorType.LoadingError) return;
         List<ResourceHandle> resourceHandles = (List<ResourceHandle>)extraPayload[2];
         if (resourceHandles == PlayerUnitHandleList) FailedPlayerCount++; else FailedOpponentCount++;
-        if (PlayerUnitHandleList.Count + FailedPlayerCount == InitializedPlayerCount && OpponentUnitHandleList.Count + FailedOpponentCount == InitializedOpponentCount)
+        if (AllUnitsFinished)
         {
             HandleRefreshComplete();
         }
