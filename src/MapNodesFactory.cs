@@ -55,7 +55,14 @@ public class MapNodesFactory : ILoggable
         {
             _mapResources = resourceCollection;
             LoadedPrimaryResourcesHandler(mapDefinition, completedCreationCallback);
-        }, null, (resError, payload) => { Debug.LogError("Could not load map assets! " + resError); MessageManager.Instance.ShowServiceFailedMessageAndReturnHome(); });
+        }, null, MapResourcesFailed);
+    }
+
+    // A map that cannot load shows the service-failed message and goes home.
+    private void MapResourcesFailed(ResourceError resError, List<object> payload)
+    {
+        Debug.LogError("Could not load map assets! " + resError);
+        MessageManager.Instance.ShowServiceFailedMessageAndReturnHome();
     }
 
     /// <summary>
@@ -111,7 +118,7 @@ public class MapNodesFactory : ILoggable
                 _additionalNodeMarkerResources = resourceCollection;
                 ConfigureDynamicNodeMarkers(currentMapController);
                 ContinueMapCreation(mapDefinition, currentMapController, completedCreationCallback);
-            }, null, (resError, payload) => { Debug.LogError("Could not load map assets! " + resError); MessageManager.Instance.ShowServiceFailedMessageAndReturnHome(); });
+            }, null, MapResourcesFailed);
         }
         else
         {
