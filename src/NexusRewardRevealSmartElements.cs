@@ -314,8 +314,8 @@ public class NexusRewardRevealSmartElements : Elements, ILoggable {
     }
 
     /// <summary>
-    /// Guarded so repeated taps start only one animation; IsRevealing is never cleared here, so a
-    /// tile reveals once per CommonConfiguration.
+    /// Guarded so repeated taps start only one animation; only CommonConfiguration clears
+    /// IsRevealing, so a tile reveals once each time it is configured.
     /// </summary>
     public void Reveal() {
         if (IsRevealing) {
