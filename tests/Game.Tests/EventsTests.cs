@@ -200,31 +200,13 @@ public class EventsTests
         Fresh("events");
         using (Play.StartToMainScreen(NewServer(), firstScene: true))
         {
-            GoHome("BuiLeaderboardButtonElement");
-            Tap("BuiPveButtonElement");
-            RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
-            Tap("_unlockEventButton");
-            RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
-            Tap("ConfirmButtonYes");
-            RunUntil(() => Shown<iGUIButton>("_enter") != null);
-            Tap("_enter");
-            Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
-            // The popup takes a finger once it has faded in.
-            RunUntil(() => mapEnter() != null && UIController.Instance.GetView<PVEHubNexusPopupView>(true).InputEnabled, 600);
-            Play.Tap(mapEnter());
-            RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
+            UnlockAndEnterTheNexusMap();
 
             Domain domain = Injector.Instance.Get<Domain>();
             NexusMapDO map = domain.NexusMapEventCollection.FindNexusMap("nexus-1", "nexus-map-1");
             Assert.Equal(2, map.NodeCount);
             Assert.Equal("The Outer Wall", Shown<iGUILabel>("NodeTitleLabel").label.text);
             int gold = domain.Player.Wallet[(int)CurrencyEnum.Gold];
-            Action<string> fight = button =>
-            {
-                RunUntil(() => In<BattleScreenState>(), 3000, button);
-                RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
-                Tap("ContinueButton");
-            };
             Action won = () =>
             {
                 RunUntil(() => Shown<iGUIButton>("pveContinueButton") != null, 900);
@@ -238,7 +220,7 @@ public class EventsTests
             Application.LogCallback onLog = (text, stack, type) => { if (text.Contains("already destroyed")) destroyedHeld.Add(text); };
             Application.logMessageReceived += onLog;
             Tap("EnterButton");
-            fight("fightButton");
+            FightTheNexusBattle("fightButton");
             won();
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
             Assert.True(map.Committed);
@@ -246,7 +228,7 @@ public class EventsTests
             // The gate is a boss: lost, it offers a revive for four potions, the loot held shown;
             // with three, the missing potion is bought with gems and the revive goes on.
             Tap("EnterButton");
-            fight("fightButton");
+            FightTheNexusBattle("fightButton");
             RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
             Assert.Equal("3 / 5", Shown<iGUILabel>("PotionsLabel").label.text);
             Assert.Equal("-4", Shown<iGUILabel>("ReviveCostLabel").label.text);
@@ -265,7 +247,7 @@ public class EventsTests
             scrim.clickCallback(scrim);
             RunUntil(() => In<BattleMatchmakingScreenState>(), 600);
             // The revived fight costs no potion: its button is the zero-cost one.
-            fight("fightZeroButton");
+            FightTheNexusBattle("fightZeroButton");
             won();
 
             // The navigation shows once the rewards have come in.
@@ -285,33 +267,16 @@ public class EventsTests
         Fresh("events");
         using (Play.StartToMainScreen(NewServer(), firstScene: true))
         {
-            GoHome("BuiLeaderboardButtonElement");
-            Tap("BuiPveButtonElement");
-            RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
-            Tap("_unlockEventButton");
-            RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
-            Tap("ConfirmButtonYes");
-            RunUntil(() => Shown<iGUIButton>("_enter") != null);
-            Tap("_enter");
-            Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
-            RunUntil(() => mapEnter() != null && UIController.Instance.GetView<PVEHubNexusPopupView>(true).InputEnabled, 600);
-            Play.Tap(mapEnter());
-            RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
-            Action fight = () =>
-            {
-                RunUntil(() => In<BattleScreenState>(), 3000, "fightButton");
-                RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
-                Tap("ContinueButton");
-            };
+            UnlockAndEnterTheNexusMap();
             Tap("EnterButton");
-            fight();
+            FightTheNexusBattle("fightButton");
             RunUntil(() => Shown<iGUIButton>("pveContinueButton") != null, 900);
             Tap("pveContinueButton");
             RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1500);
 
             // The lost gate leaves its battle up behind the revive; retreating and confirming ends it.
             Tap("EnterButton");
-            fight();
+            FightTheNexusBattle("fightButton");
             RunUntil(() => Shown<iGUIButton>("ReviveButton") != null, 900);
             Assert.NotNull(GameObject.Find("VFXContainer"));
             Tap("QuitMapButton");
@@ -320,6 +285,33 @@ public class EventsTests
             RunUntil(() => In<MainScreenState>(), 1500);
             Assert.Null(GameObject.Find("VFXContainer"));
         }
+    }
+
+    // From the main screen, the second main screen's Quest hub unlocks the nexus event with a key
+    // and enters its map, up to its node's enter button.
+    static void UnlockAndEnterTheNexusMap()
+    {
+        GoHome("BuiLeaderboardButtonElement");
+        Tap("BuiPveButtonElement");
+        RunUntil(() => Shown<iGUIButton>("_unlockEventButton") != null);
+        Tap("_unlockEventButton");
+        RunUntil(() => Shown<iGUIButton>("ConfirmButtonYes") != null, 300);
+        Tap("ConfirmButtonYes");
+        RunUntil(() => Shown<iGUIButton>("_enter") != null);
+        Tap("_enter");
+        Func<iGUIButton> mapEnter = () => AllShown<iGUIButton>("_enter").FirstOrDefault(b => b.GetComponentsInParent<PVEHubNexusMapSmartElements>(true).Length > 0);
+        // The popup takes a finger once it has faded in.
+        RunUntil(() => mapEnter() != null && UIController.Instance.GetView<PVEHubNexusPopupView>(true).InputEnabled, 600);
+        Play.Tap(mapEnter());
+        RunUntil(() => In<NexusScreenState>() && Shown<iGUIButton>("EnterButton") != null, 1000);
+    }
+
+    // A nexus battle, started by its fight button, played out to its results' continue.
+    static void FightTheNexusBattle(string fightButton)
+    {
+        RunUntil(() => In<BattleScreenState>(), 3000, fightButton);
+        RunUntil(() => Shown<iGUIButton>("ContinueButton") != null, 9000);
+        Tap("ContinueButton");
     }
 
     static NexusMapEventDO NexusEvent(long start, long end, int timeLimit, int maximumRuns, long lastUnlocked = 0, int remainingRuns = 0)
