@@ -72,9 +72,9 @@ public class GlobalTopUi : ILoggable
 
   public void EnableTopUiButtons(bool enable, bool forceEnableHome = false)
   {
-    // If the buttons were enabled before this call, Home stays usable whatever forceEnableHome
-    // says; the flag only applies when the buttons were already disabled.
-    if (_areTopUiButtonsEnabled)
+    // Enabling leaves Home usable; when the buttons are disabled, forceEnableHome says whether
+    // Home stays usable.
+    if (enable)
     {
       _forceEnableHomeButton = true;
     }
