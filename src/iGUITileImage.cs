@@ -54,7 +54,7 @@ class iGuiTileImage : iGUICustomElement
             for (int verticalTile = 0; verticalTile < numVerticalTiles; ++verticalTile)
             {
                 //Draw!
-                GUI.DrawTexture(new Rect(horizontalTile * tileWidth, verticalTile * tileHeight, tileWidth, tileHeight), Image);
+                GUI.DrawTexture(new Rect(rect.x + horizontalTile * tileWidth, rect.y + verticalTile * tileHeight, tileWidth, tileHeight), Image);
             }
         }
     }
