@@ -40,10 +40,11 @@ public class FortifyService : Service, IService, ILoggable
 		// telemetry use _domain.
 		Domain domain = Injector.Instance.Get<Domain>(null, null);
 		UnitDO unitByUuid = domain.Roster.GetUnitByUuid(request.ParentUnitId);
-		// Only logged; a missing parent still throws when its fortify table is read below.
+		// A missing parent is logged and the roster is left as it is.
 		if (unitByUuid == null)
 		{
 			this.LogError("Not able to find parent unit with ID " + response.ParentUnitId, null);
+			return;
 		}
 		FortifyBonusCalculatorDO fortifyBonusCalculator = this._domain.FortifyBonusCalculator;
 		// healthChange collects the health change and powerChange the power change, both rounded once at the end.

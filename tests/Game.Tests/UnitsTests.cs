@@ -355,6 +355,29 @@ public class UnitsTests
     }
 
     /// <summary>
+    /// A fortify reply for a parent that has left the client's roster before it came back leaves the
+    /// roster as it is, consumed unit included, and the caller's success still runs.
+    /// </summary>
+    [Fact]
+    public void AFortifyReplyForAParentNoLongerInTheRosterKeepsTheConsumedUnitAndSucceeds()
+    {
+        using (StartAtTheMainScreen())
+        {
+            Domain domain = Injector.Instance.Get<Domain>();
+            Protos.FortifyUnitRequest request = new Protos.FortifyUnitRequest { ParentUnitId = "u-1" };
+            request.Slot.Add(new Protos.FortifySlotInput { Index = 0, UnitId = "u-2" });
+            bool succeeded = false, completed = false;
+            Injector.Instance.Get<FortifyService>().Call(new ServiceActions { Succeeded = () => succeeded = true, Completed = () => completed = true }, request);
+            // The server still holds the parent and answers with a normal reply.
+            domain.Roster.DeleteUnitByUuid("u-1");
+            RunUntil(() => completed, 600);
+
+            Assert.True(succeeded);
+            Assert.NotNull(domain.Roster.GetUnitByUuid("u-2"));
+        }
+    }
+
+    /// <summary>
     /// From the squad screen's nav bar the runes popup opens; the prestige rune slot is bought with
     /// gems through the gem spend message and is then open on the current squad.
     /// </summary>
