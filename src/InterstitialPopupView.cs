@@ -403,9 +403,9 @@ public class InterstitialPopupView : PopupView
 			case InterstitialLink.UNIT_STORE:
 			{
 				_asyncBlockInputBO.Show();
-				// The StoreItems lookup by PackID has no guard here, unlike the map and event
-				// links below.
-				StoreItemDO item = _domain.Store.StoreItems[_currentInterstitial.PackID];
+				// A pack the store does not hold opens the store with nothing to scroll to.
+				StoreItemDO item;
+				_domain.Store.StoreItems.TryGetValue(_currentInterstitial.PackID, out item);
 				AddTransitionInfoItem("AutoScroll_to_store_item", item);
 				AddTransitionInfoItem("Store_Item_Button_Glow", item);
 				UIC.ShowView<StoreTabsPopupView>(TransitionInfo, true, new UIC_Callback((view, result) =>
@@ -416,7 +416,8 @@ public class InterstitialPopupView : PopupView
 			case InterstitialLink.RUNE_STORE:
 			{
 				_asyncBlockInputBO.Show();
-				StoreItemDO item = _domain.Store.StoreItems[_currentInterstitial.PackID];
+				StoreItemDO item;
+				_domain.Store.StoreItems.TryGetValue(_currentInterstitial.PackID, out item);
 				AddTransitionInfoItem("AutoScroll_to_store_item", item);
 				AddTransitionInfoItem("Store_Item_Button_Glow", item);
 				UIC.ShowView<StoreTabsPopupView>(TransitionInfo, true, new UIC_Callback((view, result) =>

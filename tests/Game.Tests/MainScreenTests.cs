@@ -157,6 +157,23 @@ public class MainScreenTests
         }
     }
 
+    // The link shows the input-blocking overlay until the store has shown, with nothing to scroll to.
+    [Fact]
+    public void AUnitStoreLinkToAPackTheStoreDoesNotHoldOpensTheStoreAndLeavesInputFree()
+    {
+        using (GameServer.Server server = StartAtHome())
+        {
+            Injector.Instance.Get<Domain>().InterstitialMessages.InterstitialMessages.Add(new InterstitialMessageDO { Id = "unit_pack", TitleKey = "NEWS_WELCOME_TITLE", MessageKey = "NEWS_WELCOME_MESSAGE", Link = InterstitialLink.UNIT_STORE, PackID = "no_such_pack" });
+            InterstitialManager.Instance.ShowInterstitial("unit_pack");
+            RunUntil(() => Shown<iGUIButton>("InterstitialPopup_LinkButton") != null, 300);
+
+            Tap("InterstitialPopup_LinkButton", required: true);
+            RunUntil(() => UIC.IsVisible<StoreTabsPopupView>() && !BusyOverlay.IsAnyShowing());
+            Assert.False(BusyOverlay.IsAnyShowing());
+            Assert.True(UIC.IsVisible<StoreTabsPopupView>());
+        }
+    }
+
     [Fact]
     public void AnAchievedMissionIsClaimedOnceAndItsSeriesGoesOn()
     {
