@@ -103,14 +103,15 @@ public abstract class NewsFeedBaseSmartElements : Elements, ILoggable
 			return;
 		}
 		
-		// Set before the expiry check, so tapping an expired gem promo leaves every row blocked
-		// until Initialize resets the flag.
+		// Set before the expiry check; the expired branch gives the guard back, so the other rows
+		// still take taps.
 		newsFeedItemShowing = true;
 
 		if (_eventTimeCategory == EventTimeCategory.Expired)
 		{
 			AudioPoolSystem.Instance.PlayUIErrorSound();
 			this.Log("User selected event that was expired: " + _interstitial.Id);
+			newsFeedItemShowing = false;
 			return;
 		}
 

@@ -138,6 +138,26 @@ public class MainScreenTests
         }
     }
 
+    // After a tap on an expired gem promo (refused), the feed's other rows still take taps.
+    [Fact]
+    public void AnExpiredGemPromosTapLeavesTheFeedsOtherRowsTakingTaps()
+    {
+        using (GameServer.Server server = StartAtHome())
+        {
+            // Times are the server's seconds: this promo ended an hour ago.
+            server.State.News.Add(new Protos.InterstitialMessage { Id = "news_gems", TitleKey = "NEWS_GEMS_EXPIRED_TITLE", Link = "GEM_STORE", InterstitialType = { 9 }, ExpireTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600 });
+            // The news feed asks the server again once its refresh interval (a second and more) has passed.
+            Thread.Sleep(1100);
+
+            Tap("1-NewsFeedButton");
+            RunUntil(() => NewsItem("NEWS_GEMS_EXPIRED_TITLE") != null && NewsItem("NEWS_WELCOME_TITLE") != null);
+            Tap(NewsItem("NEWS_GEMS_EXPIRED_TITLE").ActionButton);
+            Tap(NewsItem("NEWS_WELCOME_TITLE").ActionButton);
+            RunUntil(() => Shown<iGUILabel>("AnnouncementTitleLabel") != null);
+            Assert.Equal(LocalizationManager.Instance.Localize("NEWS_WELCOME_TITLE"), Shown<iGUILabel>("AnnouncementTitleLabel")?.label.text);
+        }
+    }
+
     [Fact]
     public void AnInterstitialMessageShowsOverTheMainScreenOnceAndGoesWhereItLinks()
     {
