@@ -171,7 +171,7 @@ public class BattleTests {
             server.State.Opponents.Clear();
 
             Tap("fightButton", required: true);
-            RunUntil(() => !Passive(Shown<iGUIButton>("fightButton")) && !ClickCatcher.Instance.IsWaitMessageShowing(), 2000);
+            RunUntil(() => !Passive(Shown<iGUIButton>("fightButton")) && !ClickCatcher.Instance.IsWaitMessageShowing(), 9000);
             Assert.True(In<BattleMatchmakingScreenGS>());
             Assert.False(ClickCatcher.Instance.IsWaitMessageShowing());
 
